@@ -1,0 +1,6 @@
+namespace CyroRex.Expose.Net.Client;
+
+/// <summary>
+/// Builds the reply sent back for a request that is denied.
+/// </summary>
+public delegate Task<HttpResponseMessage> DenyResponseMessageFactoryAsyncDelegate(HttpRequestMessage requestMessage, CancellationToken cancellationToken);

@@ -1,0 +1,9 @@
+namespace CyroRex.Expose.Net.Client.Routing;
+
+public interface IExposeRouter
+{
+    /// <summary>
+    /// Decides the outcome for one incoming request.
+    /// </summary>
+    Task<RouterRouteResult> RouteAsync(HttpRequestMessage requestMessage, CancellationToken cancellationToken = default);
+}

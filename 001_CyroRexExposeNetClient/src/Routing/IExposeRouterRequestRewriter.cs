@@ -1,0 +1,9 @@
+namespace CyroRex.Expose.Net.Client.Routing;
+
+public interface IExposeRouterRequestRewriter
+{
+    /// <summary>
+    /// Changes the request in place; nothing is returned.
+    /// </summary>
+    void Rewrite(HttpRequestMessage requestMessage);
+}

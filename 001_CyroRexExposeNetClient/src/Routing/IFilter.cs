@@ -1,0 +1,9 @@
+namespace CyroRex.Expose.Net.Client.Routing;
+
+public interface IFilter<T>
+{
+    /// <summary>
+    /// True when the item passes this filter.
+    /// </summary>
+    bool Matches(T item);
+}

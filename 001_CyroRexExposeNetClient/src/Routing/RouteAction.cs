@@ -1,0 +1,10 @@
+namespace CyroRex.Expose.Net.Client.Routing;
+
+/// <summary>
+/// Deny has value 0, so it is what an uninitialized value holds.
+/// </summary>
+public enum RouteAction
+{
+    Deny,
+    Allow
+}

@@ -1,0 +1,11 @@
+namespace CyroRex.Expose.Net.Client.Routing.Rules;
+
+public interface IExposeRouterRule
+{
+    /// <summary>
+    /// Name that identifies this rule.
+    /// </summary>
+    string Name { get; }
+
+    Task<RouterRuleRouteResult> RouteAsync(HttpRequestMessage requestMessage, CancellationToken cancellationToken = default);
+}

@@ -1,0 +1,19 @@
+using Newtonsoft.Json;
+
+namespace WellaLio.API.DTOs
+{
+	[JsonObject(MemberSerialization.OptIn)]
+	public sealed class CashRegisterPhysicalAddressLocationDTO : CashRegisterLocationDTO
+	{
+		/// <summary>
+		/// Hides the base property; the getter cast throws InvalidCastException if the base holds
+		/// another location type.
+		/// </summary>
+		[JsonProperty(Required = Required.Always)]
+		public new PhysicalAddressDTO Location
+		{
+			get => (PhysicalAddressDTO)base.Location;
+			set => base.Location = value;
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace WellaLio.EventHandlers
+{
+    public interface IApiConfigurationUpdatedInterceptor
+    {
+        /// <summary>
+        /// Called whenever the API configuration changes.
+        /// </summary>
+        void OnConfigurationChanged(ApiConfigurationUpdatedInterceptorContext context);
+    }
+}

@@ -1,0 +1,53 @@
+using CyroRex.Data;
+using CyroRex.mPOS.Core.Models;
+using System;
+
+namespace CyroRex.mPOS.Core.DTOs
+{
+    /// <summary>
+    /// Quantity with the unit carried as the name of the enum member.
+    /// </summary>
+    public class MeasureQuantityDto : IDeepCloneable<MeasureQuantityDto>
+    {
+        public decimal Amount { get; set; }
+        public string Unit { get; set; }
+
+        public MeasureQuantity ToModel()
+        {
+            var model = new MeasureQuantity
+            {
+                Amount = this.Amount,
+                Unit = (MeasureUnit)Enum.Parse(typeof(MeasureUnit), this.Unit, ignoreCase: true)
+            };
+
+            return model;
+        }
+
+        public static MeasureQuantityDto Create(MeasureQuantity model)
+        {
+            var dto = new MeasureQuantityDto
+            {
+                Amount = model.Amount,
+                Unit = model.Unit.ToString()
+            };
+
+            return dto;
+        }
+
+        public MeasureQuantityDto DeepClone()
+        {
+            var dto = new MeasureQuantityDto
+            {
+                Amount = this.Amount,
+                Unit = this.Unit,
+            };
+
+            return dto;
+        }
+
+        object IDeepCloneable.DeepClone()
+        {
+            return DeepClone();
+        }
+    }
+}

@@ -1,0 +1,5 @@
+using System;
+using CyroRex.Data;
+using CyroRex.mPOS.Core.Models;
+
+namespace CyroRex.mPOS.Core.DTOs{public class PluPackagingDto:IDeepCloneable<PluPackagingDto>{public MeasureQuantityDto Volume{get;set;}public PluIdDto PackagePluId{get;set;}public bool UsePackagePluOnSale{get;set;}public PluPackaging ToModel(){var packaging=new PluPackaging();packaging.BeginInit();packaging.Volume=Volume?.ToModel();packaging.PackagePluId=PackagePluId?.ToModel();packaging.UsePackagePluOnSale=UsePackagePluOnSale;packaging.EndInit();return packaging;}public static PluPackagingDto Create(PluPackaging model){if(model==null){throw new ArgumentNullException(nameof(model));}var volume=model.Volume!=null?MeasureQuantityDto.Create(model.Volume):null;var pluId=model.PackagePluId.HasValue?PluIdDto.Create(model.PackagePluId.Value):null;return new PluPackagingDto{Volume=volume,PackagePluId=pluId,UsePackagePluOnSale=model.UsePackagePluOnSale,};}public PluPackagingDto DeepClone(){return new PluPackagingDto{Volume=Volume?.DeepClone(),PackagePluId=PackagePluId?.DeepClone(),UsePackagePluOnSale=UsePackagePluOnSale,};}object IDeepCloneable.DeepClone()=>DeepClone();}}

@@ -1,0 +1,7 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using CyroRex.Common.Extensions;
+using CyroRex.mPOS.Core.Models;
+
+namespace CyroRex.mPOS.Core.DTOs{public class StockTakingItemPluDto{public string Name{get;set;}public int Code{get;set;}public List<string>Codes{get;set;}public string StockName{get;set;}public string ArticleCategoryLabel{get;set;}public VatInfoDto Vat{get;set;}public MoneyDto UnitPurchasePrice{get;set;}public MoneyDto UnitRetailPrice{get;set;}public StockTakingItemPlu ToModel(){var codes=Codes.IfNotNull(x=>new PluCodes(x));var vat=this.Vat?.ToModel()??default;var purchasePrice=this.UnitPurchasePrice?.ToMoney()??default;var retailPrice=this.UnitRetailPrice?.ToMoney()??default;return new StockTakingItemPlu(){Name=Name,Code=Code,Codes=codes,StockName=StockName,ArticleCategoryLabel=ArticleCategoryLabel,Vat=vat,UnitPurchasePrice=purchasePrice,UnitRetailPrice=retailPrice,};}public static StockTakingItemPluDto Create(StockTakingItemPlu model){if(model==null){throw new ArgumentNullException(nameof(model));}var codes=model.Codes?.ToList();var vat=VatInfoDto.Create(model.Vat);var purchasePrice=MoneyDto.Create(model.UnitPurchasePrice);var retailPrice=MoneyDto.Create(model.UnitRetailPrice);return new StockTakingItemPluDto{Name=model.Name,Code=model.Code,Codes=codes,StockName=model.StockName,ArticleCategoryLabel=model.ArticleCategoryLabel,Vat=vat,UnitPurchasePrice=purchasePrice,UnitRetailPrice=retailPrice,};}}}

@@ -1,0 +1,21 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace CyroRex.Data.MongoDB
+{
+	/// <summary>
+	/// Selects the failure message used when wrapping driver errors.
+	/// </summary>
+	[ExcludeFromCodeCoverage]
+	internal enum DatabaseOperation
+	{
+		Count,
+		Find,
+		FindAll,
+		Insert,
+		Update,
+		Delete,
+		InsertBatch,
+		UpdateBatch,
+		DeleteBatch
+	}
+}

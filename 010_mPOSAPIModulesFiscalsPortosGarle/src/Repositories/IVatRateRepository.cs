@@ -1,0 +1,14 @@
+using System.Threading;
+using System.Threading.Tasks;
+using mPOS.API.Modules.Fiscals.PortosGarlelia.Models;
+
+namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Repositories
+{
+    /// <summary>
+    /// Returns every VAT rate known to the module.
+    /// </summary>
+    internal interface IVatRateRepository
+    {
+        Task<VatRates> GetAllAsync(CancellationToken cancellationToken);
+    }
+}

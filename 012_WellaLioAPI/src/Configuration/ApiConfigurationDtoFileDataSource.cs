@@ -1,0 +1,23 @@
+using System.Text;
+
+namespace WellaLio.API.Configuration;
+
+/// <summary>
+/// Thin wrapper that keeps the settings DTO in a file; UTF-8 unless another encoding is given.
+/// </summary>
+internal class ApiConfigurationDtoFileDataSource : garleLia.Configuration.DataSources.IDataSource<ApiConfigurationDto>
+{
+    public ApiConfigurationDtoFileDataSource(string fileName, garleLia.Configuration.Converters.IConverter<ApiConfigurationDto> serializer)
+        : this(fileName, Encoding.UTF8, serializer)
+    {
+    }
+
+    public ApiConfigurationDtoFileDataSource(string fileName, Encoding encoding, garleLia.Configuration.Converters.IConverter<ApiConfigurationDto> serializer)
+    {
+        DataSource = new FileDataSource<ApiConfigurationDto>(fileName, encoding, serializer);
+    }
+
+    private garleLia.Configuration.DataSources.IDataSource<ApiConfigurationDto> DataSource { get; }
+    public ApiConfigurationDto Load() => DataSource.Load();
+    public void Save(ApiConfigurationDto configuration) => DataSource.Save(configuration);
+}

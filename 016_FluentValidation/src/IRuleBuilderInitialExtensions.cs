@@ -1,0 +1,41 @@
+using System;
+using System.Diagnostics.CodeAnalysis;
+using JetBrains.Annotations;
+using CyroRex.Settings;
+
+namespace FluentValidation;
+
+public static class IRuleBuilderInitialExtensions
+{
+    [PublicAPI]
+    public static IRuleBuilderOptions<T, Optional<TProperty>> MustHasValue<T, TProperty>(
+        this IRuleBuilderInitial<T, Optional<TProperty>> ruleBuilder
+    )
+    {
+        // Cascade Stop keeps later rules in this chain from running after the presence check
+        // fails.
+        var result = ruleBuilder
+            .Cascade(CascadeMode.Stop)
+            .Must(val => val.HasValue)
+            .WithMessage("Value must be provided.");
+
+        return result;
+    }
+
+    [PublicAPI]
+    public static IRuleBuilderOptions<T, Optional<TProperty>> MustHasValue<T, TProperty>(
+        this IRuleBuilderInitial<T, Optional<TProperty>> ruleBuilder,
+        Action<IRuleBuilderInitial<Optional<TProperty>, TProperty>> valueRuleBuilder
+    )
+    {
+        // With Stop, the ForValue rules run only when a value is present, so they never read Value
+        // from an unset Optional.
+        var result = ruleBuilder
+            .Cascade(CascadeMode.Stop)
+            .Must(val => val.HasValue)
+            .WithMessage("Value must be provided.")
+            .ForValue(valueRuleBuilder);
+
+        return result;
+    }
+}

@@ -1,0 +1,10 @@
+namespace WellaLio.API.Shopify {
+    /// <summary>
+    /// Empty response body returned for both Ok and Accepted.
+    /// </summary>
+    public class ShopifyInvoicePaymentResult {
+
+        public ShopifyInvoicePaymentResult() {
+        }
+    }
+}

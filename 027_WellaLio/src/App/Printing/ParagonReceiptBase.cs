@@ -1,0 +1,21 @@
+#nullable enable
+using Conversions;
+using Folders;
+using WellaLio;
+
+namespace App.Printing;
+
+/// <summary>
+/// Accepts both cash-register and paragon receipt types.
+/// </summary>
+internal class ParagonReceiptBase : StandardPrintingReceiptTemplate
+{
+    public ParagonReceiptBase(ReceiptPrintFormat formattingParameters) : base(formattingParameters)
+    {
+    }
+
+    protected override bool CheckReceiptType(ReceiptType receiptType)
+    {
+        return receiptType == ReceiptType.CashRegister || receiptType == ReceiptType.Paragon;
+    }
+}

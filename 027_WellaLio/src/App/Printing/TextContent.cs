@@ -1,0 +1,19 @@
+using App.Serialization;
+using Conversions;
+using WellaLio;
+
+namespace App.Printing;
+
+internal sealed class TextContent : DocumentBase
+{
+	public PrinterTextInfo? Text => null;
+
+	public PrintDocument CreateContent(IncrementalRequest receipt)
+	{
+		// Fixed test text; the receipt is not used.
+		const string data = "POKUS";
+
+		// A null encoding falls back to UTF-8.
+		return new TextContentStream(data, null);
+	}
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Text.Json.Serialization;
+
+namespace App.Serialization
+{
+    internal sealed class ResponseBody
+    {
+        /// <summary>
+        /// Starts as an empty list, so a body without "response" yields no transactions rather than
+        /// null.
+        /// </summary>
+        [JsonPropertyName("response")]
+        public List<Transaction> Response { get; set; } = new List<Transaction>();
+    }
+}

@@ -1,0 +1,31 @@
+#nullable enable
+
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace BlockStorage;
+
+/// <summary>
+/// Reads the printer status through the shared session and reports it as status info; readiness is
+/// never required before this read.
+/// </summary>
+internal sealed class PrinterInfoReader : global::Utilities.IPrinterStatusRepository
+{
+	private readonly global::App.Transport.PrinterSession session;
+
+	public bool IsPrinterReadinessRequired => false;
+
+	public PrinterInfoReader(global::App.Transport.PrinterSession session)
+	{
+		this.session = session ?? throw new ArgumentNullException(global::ExpressionNames.Strings.Do());
+	}
+
+	public async Task<global::WellaLio.PrinterStatusInfo> GetInfoAsync(CancellationToken cancellationToken)
+	{
+		// The session call is awaited without capturing the context, so the continuation can run
+		// on any thread.
+		global::ChduLite.Initialization.PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		return global::CollectionExtensions.PrinterStatusExtensions.ToPrinterStatusInfo(response);
+	}
+}

@@ -1,0 +1,30 @@
+#nullable enable
+
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace BlockStorage;
+
+/// <summary>
+/// Reads the printer status and then sends the drawer pin command on the same session.
+/// </summary>
+internal sealed class PrinterStatusReader : global::Utilities.IPrinterStatusProvider
+{
+	private readonly global::App.Transport.PrinterSession session;
+
+	public PrinterStatusReader(global::App.Transport.PrinterSession session)
+	{
+		this.session = session ?? throw new ArgumentNullException(global::ExpressionNames.Strings.Do());
+	}
+
+	public async Task<global::WellaLio.PrinterStatus> GetPrinterStatus(global::WellaLio.DrawerPin drawerPin, CancellationToken cancellationToken)
+	{
+		global::Protocol.PinCommand command = global::CollectionExtensions.DrawerPinExtensions.ToDrawerPinChannel(drawerPin);
+		// Status is read before the pin command is sent, so the returned status reflects the state
+		// before the drawer command, not after it.
+		global::ChduLite.Initialization.PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		await session.A(command, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		return global::CollectionExtensions.PrinterStatusExtensions.ToPrinterStatus(response);
+	}
+}

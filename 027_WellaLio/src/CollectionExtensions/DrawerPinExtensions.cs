@@ -1,0 +1,29 @@
+using System;
+
+using Messages;
+
+using WellaLio;
+
+using Protocol;
+
+namespace CollectionExtensions
+{
+    internal static class DrawerPinExtensions
+    {
+        /// <summary>
+        /// Only pins 2 and 5 have a drawer channel; any other value throws.
+        /// </summary>
+        public static PinCommand ToDrawerPinChannel(this DrawerPin pin)
+        {
+            switch (pin)
+            {
+                case DrawerPin.Pin2:
+                    return PinCommand.Pin2;
+                case DrawerPin.Pin5:
+                    return PinCommand.Pin5;
+                default:
+                    throw new NotImplementedException(Strings.LH());
+            }
+        }
+    }
+}

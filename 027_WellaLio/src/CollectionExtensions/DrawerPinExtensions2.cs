@@ -1,0 +1,22 @@
+using Messages;
+using Protocol;
+using System;
+
+namespace CollectionExtensions
+{
+    internal static class DrawerPinExtensions2
+    {
+        /// <summary>
+        /// Only Pin2 and Pin5 are mapped; any other pin throws.
+        /// </summary>
+        public static FailureReason ToDrawerPinType(this global::WellaLio.DrawerPin pin)
+        {
+            return pin switch
+            {
+                global::WellaLio.DrawerPin.Pin2 => FailureReason.Timeout,
+                global::WellaLio.DrawerPin.Pin5 => FailureReason.Cancelled,
+                _ => throw new NotImplementedException(Strings.LH()),
+            };
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using WellaLio;
+using WellaLio.Identity;
+
+namespace CollectionExtensions
+{
+    internal static class IdentityExtensions
+    {
+        /// <summary>
+        /// Only the postal code is carried over, and a null source throws NullReferenceException.
+        /// </summary>
+        internal static IdentityDeliveryAddress ToIdentityDeliveryAddress(this DeliveryAddressCType source)
+        {
+            return new IdentityDeliveryAddress(source.PostalCode);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Commands
+{
+	/// <summary>
+	/// Raised with AvailabilityChangedArgs when an entry changes.
+	/// </summary>
+	internal delegate void EntryChangedHandler(object sender, AvailabilityChangedArgs e);
+}

@@ -1,0 +1,14 @@
+#nullable enable
+using App.Printing;
+
+namespace Conversions;
+
+/// <summary>
+/// Renderer that needs only the base formatting parameters.
+/// </summary>
+internal abstract class GenericReceiptRenderer<TReceipt> : ReceiptRendererBase<FormattingParameters, TReceipt>
+{
+    public GenericReceiptRenderer(FormattingParameters formattingParameters) : base(formattingParameters)
+    {
+    }
+}

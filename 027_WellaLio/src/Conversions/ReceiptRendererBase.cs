@@ -1,0 +1,21 @@
+#nullable enable
+using App.Printing;
+using App.Serialization;
+
+namespace Conversions;
+
+/// <summary>
+/// Holds the formatting options shared by every renderer; derived types produce a printable output
+/// from one receipt.
+/// </summary>
+internal abstract class ReceiptRendererBase<TOptions, TReceipt> : ReceiptRenderer<TReceipt> where TOptions : FormattingParameters
+{
+    protected readonly TOptions Options;
+
+    public abstract PrintingOutput Render(TReceipt receipt);
+
+    public ReceiptRendererBase(TOptions formattingParameters)
+    {
+        Options = formattingParameters;
+    }
+}

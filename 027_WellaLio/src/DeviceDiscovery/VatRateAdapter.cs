@@ -1,0 +1,36 @@
+using System;
+using WellaLio;
+using VatRates;
+
+namespace DeviceDiscovery;
+
+/// <summary>
+/// Exposes the static VatRateInfo lookups through IVatRateSchedule. Each member forwards its
+/// arguments unchanged.
+/// </summary>
+internal class VatRateAdapter : IVatRateSchedule {
+    #region Validity
+
+    public bool IsRateValid(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.IsRateValid(vatRate, timestamp);
+    /// <summary>
+    /// Checks the rate against a whole effective period instead of a single instant.
+    /// </summary>
+    public bool IsRateValid(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.IsRateValid(vatRate, effectiveDate);
+
+    #endregion
+    #region Rate
+
+    public VatRateInfo GetRate(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.GetRate(vatRate, timestamp);
+    public VatRateInfo GetRate(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.GetRate(vatRate, effectiveDate);
+
+    #endregion
+    #region Percent
+
+    public int GetRatePercent(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.GetRatePercent(vatRate, timestamp);
+    /// <summary>
+    /// Despite its different name, this calls the same GetRatePercent lookup with a period.
+    /// </summary>
+    public int GetPercentIn(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.GetRatePercent(vatRate, effectiveDate);
+
+    #endregion
+}

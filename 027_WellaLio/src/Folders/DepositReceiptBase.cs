@@ -1,0 +1,22 @@
+#nullable enable
+using App.Printing;
+using WellaLio;
+
+namespace Folders;
+
+/// <summary>
+/// Deposit slip; the total is titled as a deposit amount.
+/// </summary>
+internal class DepositReceiptBase : ReceiptBodyBase
+{
+    public DepositReceiptBase(ReceiptPrintFormat formattingParameters) : base(formattingParameters)
+    {
+    }
+
+    protected override string TotalAmountTitle => Resources.DepositAmount;
+
+    protected override bool CheckReceiptType(ReceiptType receiptType)
+    {
+        return receiptType == ReceiptType.Deposit;
+    }
+}

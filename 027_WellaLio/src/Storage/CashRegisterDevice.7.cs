@@ -1,0 +1,111 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using App.Printing.Storage;
+using App.RegistrationSync;
+using App.ValidationRules;
+using CollectionExtensions;
+using WellaLio;
+using Replies;
+using Utilities;
+
+namespace Storage
+{
+	internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentityRecordStore, ICertificateStore, IConnectionProvider, IPrinterStatusProvider, IPrinterStatusRepository, IDisposable
+	{
+		/// <summary>
+		/// Returns null when the index table has no entry for the id. The whole read runs under
+		/// Lock, so sessions from concurrent callers never overlap.
+		/// </summary>
+		public async Task<ReceiptRegistrationRecordExchange> GetReceiptRegistrationAsync(ReceiptId id, CancellationToken abortToken)
+		{
+			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			{
+				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				{
+					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+
+					var indexEntry = await indexTable.FindReceiptRegistration(id, abortToken).ConfigureAwait(false);
+
+					if (indexEntry is not null)
+					{
+						// Memory is cast to CertificateMemory here, so this path requires that
+						// concrete memory type.
+						var receiptRecord = await RecordAsyncExtensions.ReceiptRecordExchangeAsync(indexEntry, (CertificateMemory)Memory, Serializer, abortToken).ConfigureAwait(false);
+
+						return receiptRecord;
+					}
+					else
+					{
+						return null;
+					}
+				}
+			}
+		}
+
+		public async Task<QueryResult<RegistrationRecordExchange>> QueryRegistrationsAsync(RegistrationQuery query, CancellationToken abortToken)
+		{
+			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			{
+				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				{
+					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+
+					var matches = await indexTable.FindRegistrations(query, abortToken).ConfigureAwait(false);
+
+					var result = await RecordAsyncExtensions.RegistrationQueryResultAsync(matches, (CertificateMemory)Memory, Serializer, abortToken).ConfigureAwait(false);
+
+					return result;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Only registrations the index table reports as unprocessed are listed, projected to
+		/// exchange pointers rather than full records.
+		/// </summary>
+		public async Task<RegistrationExchangeCursorResult> GetRegistrationCursorAsync(CancellationToken abortToken)
+		{
+			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			{
+				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				{
+					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+
+					var matches = await indexTable.FindUnprocessedRegistrations(abortToken).ConfigureAwait(false);
+
+					var result = new QueryResult<RegistrationBase>(matches)
+							.Project<IRegistrationRecordExchangePointer>(ToExchangePointer);
+
+					return RegistrationExchangeCursorResult.From(result);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The count is cached in session storage. Only the first call per session scans for the
+		/// next free entry address. Later calls return the stored value.
+		/// </summary>
+		private async Task<uint> CountRecords(DeviceSession session)
+		{
+			// indexLock is taken separately from Lock, so the check-then-set on the cached count
+			// cannot interleave between callers.
+			using (await indexLock.Lock(session.AbortToken).ConfigureAwait(false))
+			{
+				var storedCount = session.Storage.GetIndexTableBlocksCount();
+
+				if (storedCount.HasValue)
+				{
+					return storedCount.Value;
+				}
+
+				var count = await session.IndexTable.FindNextEntryAddress(session.AbortToken).ConfigureAwait(false);
+
+				// Stores the scanned count so the scan is not repeated for this session.
+				session.Storage.SetIndexTableBlocksCount(count);
+
+				return count;
+			}
+		}
+	}
+}

@@ -1,0 +1,26 @@
+#nullable enable
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using WellaLio;
+
+namespace Utilities
+{
+	/// <summary>
+	/// Change notifications go through explicit add and remove methods, so subscribers must remove
+	/// their handler to stop receiving events.
+	/// </summary>
+	internal interface IIdentityRecordStore
+	{
+		void AddIdentityChanged(EventHandler<IdentityRecord> handler);
+		void RemoveIdentityChanged(EventHandler<IdentityRecord> handler);
+		Task<IReadOnlyList<IdentityRecord>> FindIdentities(IdentityRecordFilter filter, CancellationToken cancellationToken);
+		Task<IReadOnlyList<IdentityRecord>> GetIdentities(CancellationToken cancellationToken);
+		/// <summary>
+		/// Returns null when no identity exists for the given ORP code.
+		/// </summary>
+		Task<IdentityRecord?> FindIdentity(ORPCode orpCode, CancellationToken cancellationToken);
+		Task SaveIdentity(IdentityRecord record, CancellationToken cancellationToken);
+	}
+}

@@ -1,0 +1,16 @@
+namespace Utilities;
+
+/// <summary>
+/// Converts an address; the delivery address is optional and stays null when absent.
+/// </summary>
+internal static class PhysicalAddressMapper
+{
+	internal static WellaLio.IdentityPhysicalAddress ToPhysicalAddress(this WellaLio.Identity.PhysicalAddressCType physicalAddress)
+	{
+		WellaLio.Identity.DeliveryAddressCType deliveryAddress = physicalAddress.DeliveryAddress;
+		// Delivery address conversion lives in a different helper class than the other address
+		// mapping.
+		WellaLio.IdentityDeliveryAddress deliveryAddress2 = ((deliveryAddress != null) ? global::CollectionExtensions.IdentityExtensions.ToIdentityDeliveryAddress(deliveryAddress) : null);
+		return new WellaLio.IdentityPhysicalAddress(physicalAddress.Country, physicalAddress.Municipality, physicalAddress.StreetName, physicalAddress.BuildingNumber, physicalAddress.PropertyRegistrationNumber, deliveryAddress2);
+	}
+}

@@ -1,0 +1,16 @@
+namespace Utilities;
+
+/// <summary>
+/// Instances must be disposed, because the interface extends IDisposable.
+/// </summary>
+internal interface ReceiptServiceBase : global::System.IDisposable {
+  global::System.Threading.Tasks.Task<global::WellaLio.IReceiptNumberToken> FindReceiptNumberTokenAsync(
+    global::WellaLio.ReceiptNumberSelector @selector,
+    global::System.Threading.CancellationToken @cancellationToken);
+  /// <summary>
+  /// Uses the same selector type as the token lookup.
+  /// </summary>
+  global::System.Threading.Tasks.Task<global::WellaLio.ReceiptId> FindReceiptIdAsync(
+    global::WellaLio.ReceiptNumberSelector @selector,
+    global::System.Threading.CancellationToken @cancellationToken);
+}

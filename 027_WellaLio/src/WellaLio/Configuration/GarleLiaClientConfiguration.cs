@@ -1,0 +1,33 @@
+using System;
+using WellaLio.Core.Helpers;
+
+namespace WellaLio.Configuration
+{
+    public sealed class GarleLiaClientConfiguration
+    {
+        private const int DefaultTimeout = 10_000;
+
+        private int timeout;
+
+        public GarleLiaClientConfiguration()
+        {
+            Timeout = DefaultTimeout;
+        }
+
+        public GarleLiaEnvironment Environment { get; set; }
+
+        public int Timeout
+        {
+            get => timeout;
+            set
+            {
+                // Only Timeout.Infinite (-1) or 2000 ms and above are accepted. For example, 0 and
+                // 1999 throw. The default is 10_000 ms.
+                if ((value != System.Threading.Timeout.Infinite) && (value < 2000))
+                    throw new ArgumentOutOfRangeException(nameof(value));
+
+                timeout = value;
+            }
+        }
+    }
+}

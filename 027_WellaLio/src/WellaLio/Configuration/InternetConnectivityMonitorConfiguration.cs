@@ -1,0 +1,49 @@
+using System;
+using WellaLio.Core.Helpers;
+
+namespace WellaLio.Configuration
+{
+    public sealed class InternetConnectivityMonitorConfiguration
+    {
+        /// <summary>
+        /// 15_000 ms is 15 s.
+        /// </summary>
+        private const int DefaultRetryTimeoutMilliseconds = 15_000;
+        private const int DefaultRequestTimeoutMilliseconds = 5000;
+
+        private int retryTimeout;
+        private int requestTimeout;
+
+        public InternetConnectivityMonitorConfiguration()
+        {
+            RetryTimeoutMilliseconds = DefaultRetryTimeoutMilliseconds;
+            RequestTimeoutMilliseconds = DefaultRequestTimeoutMilliseconds;
+        }
+
+        public int RetryTimeoutMilliseconds
+        {
+            get => retryTimeout;
+            set
+            {
+                // The value must be strictly positive. Zero and Timeout.Infinite (-1) both throw,
+                // unlike RequestTimeoutMilliseconds, which follows IsNonzeroTimeout.
+                if (value <= 0)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+
+                retryTimeout = value;
+            }
+        }
+
+        public int RequestTimeoutMilliseconds
+        {
+            get => requestTimeout;
+            set
+            {
+                if (TimeoutHelper.IsNonzeroTimeout(value) == false)
+                    throw new ArgumentOutOfRangeException(nameof(value));
+
+                requestTimeout = value;
+            }
+        }
+    }
+}

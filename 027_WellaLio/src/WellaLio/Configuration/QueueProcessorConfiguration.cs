@@ -1,0 +1,33 @@
+using System;
+
+namespace WellaLio.Configuration
+{
+    public sealed class QueueProcessorConfiguration
+    {
+        private const int DefaultMaxRetryCount = 3;
+
+        private int maxRetryCount;
+
+        public QueueProcessorConfiguration()
+        {
+            MaxRetryCount = DefaultMaxRetryCount;
+        }
+
+        /// <summary>
+        /// Zero is accepted; only negative counts throw. The default is 3.
+        /// </summary>
+        public int MaxRetryCount
+        {
+            get => maxRetryCount;
+            set
+            {
+                if (value < 0)
+                {
+                    throw new ArgumentOutOfRangeException(nameof(value));
+                }
+
+                maxRetryCount = value;
+            }
+        }
+    }
+}

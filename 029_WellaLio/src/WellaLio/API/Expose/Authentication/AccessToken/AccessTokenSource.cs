@@ -1,0 +1,8 @@
+namespace WellaLio.API.Expose.Authentication.AccessToken;
+
+public enum AccessTokenSource
+{
+    HeaderOrQueryString,
+    Header,
+    QueryString
+}

@@ -1,0 +1,131 @@
+using System;
+using System.Security.Authentication;
+using System.Web.Http;
+using global::mPOS.API.Bundle.Messages;
+using Microsoft.AspNetCore.Mvc.ModelBinding;
+using CyroRex.mPOS.API.Infrastructure.Extensions;
+using CyroRex.mPOS.API.Infrastructure.Resources;
+using CyroRex.mPOS.Core;
+using CyroRex.mPOS.Core.Exceptions;
+using CyroRex.Portos.API.Extensions;
+
+namespace CyroRex.Portos.API.Factories
+{
+    /// <summary>
+    /// Builds HttpError bodies that carry an error code set through SetErrorCode.
+    /// </summary>
+    internal static class HttpErrorFactory
+    {
+        public static HttpError Create(Exception ex, bool includeErrorDetail)
+        {
+            return Create(ErrorCodes.None, ex, includeErrorDetail);
+        }
+
+        public static HttpError Create(ErrorCodes errorCode, Exception ex, bool includeErrorDetail)
+        {
+            if (ex == null) throw new ArgumentNullException(nameof(ex));
+            
+            // Message is set from the exception whatever includeErrorDetail is, so the exception
+            // message always reaches the client.
+            var httpError = new HttpError(ex, includeErrorDetail)
+            {
+                Message = ex.Message
+            };
+
+            httpError.SetErrorCode(errorCode);
+            
+            return httpError;
+        }
+
+        public static HttpError Create(ErrorCodes errorCode, string message)
+        {
+            var httpError = new HttpError(message);
+            httpError.SetErrorCode(errorCode);
+            return httpError;
+        }
+
+        public static HttpError Create(ResourceLockedException ex, bool includeErrorDetail)
+        {
+            return Create(ErrorCodes.ResourceLocked, ex, includeErrorDetail);
+        }
+
+        /// <summary>
+        /// AuthenticationException is mapped to the Unauthorized code even though the filter
+        /// answers it with 401.
+        /// </summary>
+        public static HttpError Create(AuthenticationException ex, bool includeErrorDetail)
+        {
+            return CreateUnauthorized(ex, includeErrorDetail);
+        }
+
+        public static HttpError Create(UnauthenticatedException ex, bool includeErrorDetail)
+        {
+            return CreateUnauthenticated(ex, includeErrorDetail);
+        }
+
+        public static HttpError Create(UnauthorizedException ex, bool includeErrorDetail)
+        {
+            return CreateUnauthorized(ex, includeErrorDetail);
+        }
+
+        public static HttpError CreateUnauthenticated()
+        {
+            return Create(ErrorCodes.Unauthenticated, ApiErrorMessages.Unauthenticated);
+        }
+
+        private static HttpError CreateUnauthenticated(Exception ex, bool includeErrorDetail)
+        {
+            return Create(ErrorCodes.Unauthenticated, ex, includeErrorDetail);
+        }
+        
+        public static HttpError CreateUnauthorized()
+        {
+            return Create(ErrorCodes.Unauthorized, ApiErrorMessages.Unauthorized);
+        }
+
+        public static HttpError CreateUnauthorized(Exception ex, bool includeErrorDetail)
+        {
+            return Create(ErrorCodes.Unauthorized , ex, includeErrorDetail);
+        }
+
+        public static HttpError CreateNotFound()
+        {
+            return CreateNotFound(ApiErrorMessages.ResourceNotFound);
+        }
+
+        /// <summary>
+        /// Not-found errors carry ErrorCodes.None; no dedicated code is used.
+        /// </summary>
+        public static HttpError CreateNotFound(string message)
+        {
+            return Create(ErrorCodes.None, message);
+        }
+
+        public static HttpError CreateLicenceHasExpired()
+        {
+            return Create(ErrorCodes.LicenceInvalid, ApiErrorMessages.ExpiredLicence);
+        }
+
+        public static HttpError CreateLicenceIsInvalid()
+        {
+            return Create(ErrorCodes.LicenceInvalid, ApiErrorMessages.LicenceInvalid);
+        }
+
+        /// <summary>
+        /// Throws, through SetModelState, when the model state is valid, so call it only after
+        /// validation fails.
+        /// </summary>
+        public static HttpError Create(ModelStateDictionary modelState, bool includeErrorDetail)
+        {
+            var httpError = new HttpError
+            {
+                Message = Messages.ValidationFailed
+            };
+
+            httpError.SetModelState(modelState, includeErrorDetail);
+            httpError.SetErrorCode(ErrorCodes.ValidationFailed);
+            
+            return httpError;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CyroRex.Portos.API
+{
+    public partial class Startup
+    {
+    }
+}

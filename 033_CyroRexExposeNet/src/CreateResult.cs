@@ -1,0 +1,13 @@
+using CyroRex.Solari.Ddd.Application.Contracts;
+
+namespace CyroRex.Expose.Net;
+
+public class CreateResult<T> : SaveResult<T>
+{
+	/// <summary>
+	/// True maps to an insert result and false to an update of an existing model.
+	/// </summary>
+	public CreateResult(T model, bool created) : base(model, created ? SaveActionResult.Insert : SaveActionResult.Update)
+	{
+	}
+}

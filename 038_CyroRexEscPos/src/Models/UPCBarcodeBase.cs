@@ -1,0 +1,31 @@
+using System;
+using System.Linq;
+
+namespace CyroRex.EscPos.Models
+{
+    public abstract class UPCBarcodeBase : Barcode
+    {
+        internal UPCBarcodeBase(byte[] content, BarcodeSystemType type)
+            : base(content, type)
+        {
+            var cl = this.ContentLength;
+
+            // Accepts 11 or 12 bytes for both UPCA and UPCE.
+            if (cl < 11 || cl > 12)
+            {
+                throw new ArgumentException("UPC barcode system requires length of data to be between 11 and 12", nameof(content));
+            }
+
+            if (content.Any(b => !UPCBarcodeBase.IsValid(b)))
+            {
+                throw new ArgumentException("UPC barcode system supports only numeric characters.", nameof(content));
+            }
+        }
+        
+        public static bool IsValid(byte value)
+        {
+            // Only ASCII digits pass.
+            return char.IsDigit((char)value);
+        }
+    }
+}

@@ -1,0 +1,29 @@
+namespace WellaLio.Storage.Indexing.Services;
+
+using Domain;
+
+/// <summary>
+/// Subclasses supply only the duplicate lookup; this class pairs its results with the entries to
+/// insert.
+/// </summary>
+internal abstract class InsertBatchEntryValidator<TEntry> : IInsertBatchEntryValidator<TEntry>
+    where TEntry : Entry {
+    internal InsertBatchEntryValidator() { }
+
+    public async Task<InsertBatchEntryValidationResult<TEntry>> ValidateAsync(IEnumerable<TEntry> entriesToInsert, InsertBatchValidatorOptions options, CancellationToken cancellationToken) {
+        if (options is null) {
+            throw new ArgumentNullException(nameof(options));
+        }
+
+        // Only StopOnFirstIssue is carried over into the lookup options.
+        LookupDuplicatesOptions lookupDuplicatesOptions = new() {
+            StopOnFirstIssue = options.StopOnFirstIssue
+        };
+
+        var duplicateResults = await LookupDuplicatesAsync(entriesToInsert, lookupDuplicatesOptions, cancellationToken).ConfigureAwait(false);
+
+        return new(entriesToInsert, duplicateResults);
+    }
+
+    protected abstract Task<IEnumerable<DuplicateEntryLookupIndexResult<TEntry>>> LookupDuplicatesAsync(IEnumerable<TEntry> entriesToInsert, LookupDuplicatesOptions options, CancellationToken cancellationToken);
+}

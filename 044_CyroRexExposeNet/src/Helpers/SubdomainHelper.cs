@@ -1,0 +1,36 @@
+using CyroRex.Expose.Net.Subdomains;
+using CommunityToolkit.Diagnostics;
+
+namespace CyroRex.Expose.Net.Helpers;
+
+public static class SubdomainHelper
+{
+  /// <summary>
+  /// Tries to extract the subdomain of the passed request host given the specified base host.
+  /// </summary>
+  /// <param name="requestHost">The host as received in the HTTP request.</param>
+  /// <param name="baseHost">The root host where this expose server is hosted.</param>
+  /// <param name="subdomainName">The extracted subdomain, if any.</param>
+  /// <returns><c>true</c> if the subdomain component was properly extracted, <c>false</c> otherwise.</returns>
+  public static bool TryGetExposeSubdomain(string requestHost, string baseHost, out SubdomainName subdomainName)
+  {
+    Guard.IsNotNull(requestHost);
+    Guard.IsNotNull(baseHost);
+    
+    subdomainName = default;
+    
+    // The leading dot requires a label boundary. With base "example.com", "a.example.com" yields
+    // "a", while "aexample.com" or "example.com" itself fails.
+    var subdomainHeader = "." + baseHost;
+    var requestHeaderParse = requestHost.RemovePostfix(subdomainHeader, StringComparison.OrdinalIgnoreCase, out var subdomainKey);
+
+    if (!requestHeaderParse)
+      return false;
+
+    // The remainder may still hold dots or be invalid; SubdomainName decides whether it is
+    // accepted.
+    var subdomainParsing = SubdomainName.TryParse(subdomainKey, out subdomainName);
+
+    return subdomainParsing;
+  }
+}

@@ -1,0 +1,26 @@
+using System.Net.Http;
+using System.Threading.Tasks;
+using System;
+using Newtonsoft.Json;
+namespace CyroRex.Portos.ApiClient.Extensions {
+  internal static class HttpContentExtensions {
+    public static async Task<T> GetAsAsync<T>(this HttpContent self, JsonSerializer jsonSerializer) {
+      var type = typeof(T);
+      var data = await self.GetAsAsync(type, jsonSerializer);
+      return (T) data;
+    }
+    /// <summary>
+    /// Reads the whole content as one string, then deserializes it into the requested type with the
+    /// given serializer.
+    /// </summary>
+    public static async Task<object> GetAsAsync(this HttpContent self, Type type, JsonSerializer jsonSerializer) {
+      if (self == null) {
+        throw new ArgumentNullException(nameof(self));
+      }
+
+      var json = await self.ReadAsStringAsync();
+      var instance = jsonSerializer.Deserialize(json, type);
+      return instance;
+    }
+  }
+}

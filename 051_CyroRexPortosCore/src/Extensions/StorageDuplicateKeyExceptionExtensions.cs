@@ -1,0 +1,41 @@
+using CyroRex.Common.Extensions;
+using CyroRex.Data.Storage.Exceptions;
+using CyroRex.Portos.Core.Resources;
+using CyroRex.Portos.Core.Validation;
+using CyroRex.Validation;
+using System;
+using System.Linq;
+
+namespace CyroRex.Portos.Core.Extensions
+{
+  public static class StorageDuplicateKeyExceptionExtensions
+  {
+    /// <summary>
+    /// Uses the entry that failed to store as the model of the validation exception.
+    /// </summary>
+    public static ValidationException ToValidationException(this StorageDuplicateKeyException self)
+    {
+      return self.ToValidationException(self.Entry);
+    }
+
+    /// <summary>
+    /// Turns each duplicate key name into a member failure with the Unique code, and keeps the
+    /// storage exception as the inner cause.
+    /// </summary>
+    public static ValidationException ToValidationException(this StorageDuplicateKeyException self, object model)
+    {
+      if (self == null) throw new ArgumentNullException(nameof(self));
+
+      var vr = new ValidationResult(self.Keys.Select(CreateUniqueMemberValidationFailure));
+      return new ValidationException(vr, model, self);
+    }
+
+    private static MemberValidationFailure CreateUniqueMemberValidationFailure(string keyName)
+    {
+      // The key name serves both as the member name and as the argument of the message format.
+      var vf = new MemberValidationFailure(keyName, ValidationMessages.UniqueKeyFormat.FormatWith(keyName));
+      vf.SetCode(ValidationConstraint.Unique);
+      return vf;
+    }
+  }
+}

@@ -1,0 +1,80 @@
+using CyroRex.Collections.Comparers;
+using CyroRex.Collections.Extensions;
+using CyroRex.Data;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CyroRex.Portos.Core.Models
+{
+    public class DevicePreferences : Settings, IDevicePreferences, IDeepCloneable<DevicePreferences>
+    {
+        /// <summary>
+        /// Shared comparer that ignores order, so preferences holding a=1, b=2 equal those holding
+        /// b=2, a=1.
+        /// </summary>
+        private static readonly CollectionComparer<KeyValuePair<string, string>> preferencesComparer = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.IndependentOrder);
+
+        public DevicePreferences() { }
+
+        public DevicePreferences(IDevicePreferences preferences)
+            : base(preferences.ToDictionary()) { }
+
+        public DevicePreferences(DevicePreferences preferences)
+            : base(preferences) { }
+
+        public DevicePreferences(IDictionary<string, string> dict)
+            : base(dict) { }
+
+        /// <summary>
+        /// Any object that is not DevicePreferences reaches the comparer as null.
+        /// </summary>
+        public override bool Equals(object obj) => Equals(obj as DevicePreferences);
+
+        public bool Equals(IEnumerable<KeyValuePair<string, string>> other) => preferencesComparer.Equals(this, other);
+
+        public static bool operator ==(DevicePreferences first, DevicePreferences second)
+        {
+            // Same reference, including both null, counts as equal before the null check.
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+
+            if (first is null || second is null)
+            {
+                return false;
+            }
+
+            return first.Equals(second);
+        }
+
+        public static bool operator !=(DevicePreferences first, DevicePreferences second) => !(first == second);
+
+        public override int GetHashCode()
+        {
+            HashCode hash = default;
+
+            // Keys and values are hashed with ordinal string comparison over a snapshot array of
+            // the pairs.
+            foreach (KeyValuePair<string, string> pair in this.ToArray())
+            {
+                hash.Add(pair.Key, StringComparer.Ordinal);
+                hash.Add(pair.Value, StringComparer.Ordinal);
+            }
+
+            return hash.ToHashCode();
+        }
+
+        #region IDeepCloneable
+
+        /// <summary>
+        /// Builds a separate instance from this one through the base constructor.
+        /// </summary>
+        public DevicePreferences DeepClone() => new DevicePreferences(this);
+
+        object IDeepCloneable.DeepClone() => DeepClone();
+
+        #endregion // IDeepCloneable
+    }
+}

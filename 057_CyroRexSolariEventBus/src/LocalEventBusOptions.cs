@@ -1,0 +1,11 @@
+using CyroRex.Solari.Collections;
+
+namespace CyroRex.Solari.EventBus;
+
+/// <summary>
+/// Handler types that the bus subscribes when it is constructed.
+/// </summary>
+public class LocalEventBusOptions
+{
+    public ITypeList Handlers { get; } = new TypeList(typeof(IEventHandler<>));
+}

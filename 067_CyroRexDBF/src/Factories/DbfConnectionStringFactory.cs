@@ -1,0 +1,20 @@
+using System;
+using CyroRex.DBF.Helpers;
+
+namespace CyroRex.DBF.Factories
+{
+	internal class DbfConnectionStringFactory
+	{
+		public static string GetConnectionString(string directoryPath)
+		{
+			if (string.IsNullOrEmpty(directoryPath))
+			{
+				throw new ArgumentNullException(nameof(directoryPath));
+			}
+
+
+			var engine = OleDbHelper.GetDatabaseEngine(DbEngineLookupOptions.PreferJet);
+			return $"Provider={engine};Data Source={directoryPath};Extended Properties=dBASE III;";
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using System.Threading;
+using System.Threading.Tasks;
+using WellaLio.Core.Data;
+
+namespace WellaLio.Core.Services
+{
+    public interface ISwIdProvider
+    {
+        Task<SWID> GetSwIdAsync(CancellationToken cancellationToken);
+    }
+}

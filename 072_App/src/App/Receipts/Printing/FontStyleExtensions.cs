@@ -1,0 +1,72 @@
+using WellaLio.Core.Printing;
+
+using CyroRex.EscPos;
+
+using PdfSharp.Drawing;
+
+namespace App.Receipts.Printing
+{
+    /// <summary>
+    /// Maps each TextFormat flag on its own onto the printer FontStyle. Flags with no case here are
+    /// dropped, and a format with none of them gives 0.
+    /// </summary>
+    internal static class FontStyleExtensions
+    {
+        // Methods
+        public static FontStyle ToFontStyle(this TextFormat format)
+        {
+            FontStyle f = 0;
+            if (format.HasFlag(TextFormat.Bold))
+            {
+                f |= FontStyle.Bold;
+            }
+
+            if (format.HasFlag(TextFormat.DoubleHeight))
+            {
+                f |= FontStyle.DoubleHeight;
+            }
+
+            if (format.HasFlag(TextFormat.DoubleWidth))
+            {
+                f |= FontStyle.DoubleWidth;
+            }
+
+            if (format.HasFlag(TextFormat.Underline))
+            {
+                f |= FontStyle.Underline;
+            }
+
+            return f;
+        }
+
+        public static bool IsDoubleHeight(this TextFormat format)
+        {
+            return format.HasFlag(TextFormat.DoubleWidth);
+        }
+
+        public static bool IsDoubleWidth(this TextFormat format)
+        {
+            return format.HasFlag(TextFormat.DoubleHeight);
+        }
+
+        /// <summary>
+        /// XFontStyle has no double-size flags, so only Bold and Underline reach PDF output. For
+        /// example, Bold|DoubleWidth gives Bold.
+        /// </summary>
+        public static XFontStyle ToXFontStyle(this TextFormat format)
+        {
+            XFontStyle f = 0;
+            if (format.HasFlag(TextFormat.Bold))
+            {
+                f |= XFontStyle.Bold;
+            }
+
+            if (format.HasFlag(TextFormat.Underline))
+            {
+                f |= XFontStyle.Underline;
+            }
+
+            return f;
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using WellaLio.Core.Printing;
+
+namespace App.Receipts.Printing;
+
+internal interface ITextPrinter
+{
+    IFormatProvider FormatProvider { get; }
+    uint LineWidth { get; }
+
+    /// <summary>
+    /// Call Begin before writing; Finish returns the print result after Flush and Close.
+    /// </summary>
+    void Begin();
+
+    void Feed();
+
+    void Write(string text, TextFormat? format = null, TextAlignment? alignment = null);
+
+    void Write(BitmapSource image);
+
+    void Write(BarcodeCommand barcode);
+
+    void Flush();
+    void Close();
+    PrintResult Finish();
+}
+
+/// <summary>
+/// Flags combine bitwise, so First | Second selects both; None means neither.
+/// </summary>
+[Flags]
+internal enum PrintOptionFlags
+{
+    None = 0x0,
+    First = 0x1,
+    Second = 0x2
+}

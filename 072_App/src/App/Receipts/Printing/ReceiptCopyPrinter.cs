@@ -1,0 +1,35 @@
+using App.Text;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
+
+namespace App.Receipts.Printing
+{
+    /// <summary>
+    /// Prints a copy through the typed receipt layout: it adds a centred copy header and leaves the
+    /// copy body and footer empty.
+    /// </summary>
+    internal sealed class ReceiptCopyPrinter : TypedReceiptPrinter
+    {
+        /// <summary>
+        /// The copy context is converted to a receipt context before the base constructor runs, so
+        /// the base type check applies to copies too.
+        /// </summary>
+        public ReceiptCopyPrinter(PrintJob2<ReceiptCopyPrintContext> job)
+            : base(ContextFactory.ToReceiptContext(job))
+        {
+        }
+
+        protected override void PrintCopyHeader(ReceiptPrintContext context)
+        {
+            PrintHelper.Write(Printer, StringTable.GetString188(), null, TextAlignment.Center);
+        }
+
+        protected override void PrintCopyBody(ReceiptPrintContext context)
+        {
+        }
+
+        protected override void PrintCopyFooter(OKP okp)
+        {
+        }
+    }
+}

@@ -1,0 +1,221 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace CyroRex.Math.Extensions
+{
+    public static class MoneyExtensions
+    {
+        public static bool IsInCurrency(this Money money, Currency currency)
+        {
+            // Compares the label with the enum member's name using case-sensitive ordinal
+            // equality.
+            var result = money.CurrencyLabel == currency.ToString();
+            return result;
+        }
+
+        public static bool IsInCurrency(this Money money, string currencyLabel)
+        {
+            var result = money.CurrencyLabel == currencyLabel;
+            return result;
+        }
+
+        internal static bool HasDefaultValue(this Money self)
+        {
+            var result = self == default(Money);
+            return result;
+        }
+
+
+        /// <summary>
+        /// The rate is a percentage; a negative rate raises the amount instead of lowering it.
+        /// </summary>
+        public static Money ApplyDiscount(this Money self, decimal discountRate)
+        {
+            var amount = self.Amount;
+            // The rate is rounded to 4 places and the discount to 2 places, e.g. 99.99 at 12.5
+            // gives 0.125, then 12.49875 becomes 12.50, leaving 87.49.
+            var discountRateNorm = (discountRate / 100m).RoundTo(4);
+            var discountValue = (amount * discountRateNorm).RoundTo(2);
+            var netValue = amount - discountValue;
+
+            var result = new Money(netValue, self.CurrencyLabel);
+            return result;
+        }
+
+        public static Money AddPercentage(this Money self, decimal rate)
+        {
+            // A negated discount adds the percentage, e.g. 100 at 20 gives a discount of -20 and a
+            // result of 120.
+            var result = self.ApplyDiscount(rate * -1m);
+            return result;
+        }
+
+        public static Money SubctractPercentage(this Money self, decimal rate)
+        {
+            if (rate < 0)
+                throw new ArgumentOutOfRangeException(nameof(rate), "Positive value expected.");
+
+            // Removes the percentage already included in the amount, e.g. 120 at 20 gives 100.
+            var value = self.GetPercentage(rate);
+            var result = self - value;
+            return result;
+        }
+
+        public static Money GetPercentage(this Money self, decimal rate)
+        {
+            if (rate < 0)
+                throw new ArgumentOutOfRangeException(nameof(rate), "Positive value expected.");
+
+            // Extracts the share that the rate contributes to a gross amount without rounding,
+            // e.g. 120 at 20 gives 20; a rate of 0 gives 0.
+            var percent = (self.Amount*rate) / (100m + rate);
+            var result = new Money(percent, self.CurrencyLabel);
+            return result;
+        }
+
+        public static Money? Add(this Money? self, Money? m)
+        {
+            // Null is returned only when both operands are missing.
+            if (!self.HasValue && !m.HasValue)
+                return null;
+
+            // A missing operand is created with the other operand's label, so both sides share one
+            // currency.
+            var a = self ?? Money.Create(m.Value.CurrencyLabel);
+            var b = m ?? Money.Create(self.Value.CurrencyLabel);
+
+            var result = a + b;
+            return result;
+        }
+
+        public static Money? Subtract(this Money? self, Money? m)
+        {
+            if (!self.HasValue && !m.HasValue)
+                return null;
+
+            var a = self ?? Money.Create(m.Value.CurrencyLabel);
+            var b = m ?? Money.Create(self.Value.CurrencyLabel);
+
+            var result = a - b;
+            return result;
+        }
+
+        public static bool HasZeroAmount(this Money self)
+        {
+            const decimal zero = 0m;
+            var result = self.Amount == zero;
+            return result;
+        }
+
+        public static bool HasZeroAmount(this MoneyInfo self)
+        {
+            const decimal zero = 0m;
+            var result = self.Amount == zero;
+            return result;
+        }
+
+        public static Money? Sum<TSource>(this IEnumerable<TSource> self, Func<TSource, Money> selector)
+        {
+            if (self == null)
+                throw new ArgumentNullException(nameof(self));
+
+            if (selector == null)
+                throw new ArgumentNullException(nameof(selector));
+
+            Money? result = null;
+
+            // The sequence is enumerated once; an empty sequence yields null, and currency
+            // handling is left to the Money + operator.
+            foreach (var item in self.Select(selector))
+            {
+                if (result == null)
+                {
+                    result = item;
+                }
+                else
+                {
+                    result = result.Value + item;
+                }
+            }
+
+
+            return result;
+        }
+
+        public static Money SumOrDefault<TSource>(this IEnumerable<TSource> self, Func<TSource, Money> selector, string defaultCurrencyLabel)
+        {
+            var result = self.Sum(selector);
+            var result2 = result ?? new Money(defaultCurrencyLabel);
+            return result2;
+        }
+
+        public static Money? Sum<TSource>(this IEnumerable<TSource> self, Func<TSource, MoneyInfo> selector)
+        {
+            if (self == null)
+                throw new ArgumentNullException(nameof(self));
+
+            if (selector == null)
+                throw new ArgumentNullException(nameof(selector));
+
+            MoneyInfo? result = null;
+
+            foreach (var item in self.Select(selector))
+            {
+                if (result == null)
+                {
+                    result = item;
+                }
+                else
+                {
+                    result = result + item;
+                }
+            }
+
+            // The MoneyInfo total is returned as its Amount under its DomesticCurrencyLabel.
+            if (result != null)
+            {
+                var value = result.Value.Amount;
+                var label = result.Value.DomesticCurrencyLabel;
+                var money = new Money(value, label);
+                return money;
+            }
+
+            return null;
+        }
+
+        public static Money SumToDomesticOrDefault<TSource>(this IEnumerable<TSource> self, Func<TSource, MoneyInfo> selector, string defaultCurrencyLabel)
+        {
+            var result = self.Sum(selector);
+            var result2 = result ?? new Money(defaultCurrencyLabel);
+            return result2;
+        }
+
+        public static Money? Sum(this IEnumerable<Money> self)
+        {
+            var result = self.Sum(i => i);
+            return result;
+        }
+
+        public static Money? SumToDomestic(this IEnumerable<MoneyInfo> self)
+        {
+            // Each item is converted to domestic money before summing.
+            var result = self.Sum(i => i.ToDomesticMoney());
+            return result;
+        }
+
+        public static Money SumOrDefault(this IEnumerable<Money> self, string defaultCurrencyLabel)
+        {
+            var result = self.Sum();
+            var result2 = result ?? Money.Create(defaultCurrencyLabel);
+            return result2;
+        }
+
+        public static Money SumToDomesticOrDefault(this IEnumerable<MoneyInfo> self, string defaultCurrencyLabel)
+        {
+            var result = self.SumToDomestic();
+            var result2 = result ?? Money.Create(defaultCurrencyLabel);
+            return result2;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using CyroRex.Data;
+using CyroRex.Data.Querying;
+
+namespace CyroRex.Portos.API.Core.DTOs.Queries
+{
+    public class CountResultDto
+    {
+        public long Count { get; set; }
+
+        public long? TotalCount { get; set; }
+
+        /// <summary>
+        /// Copies both values unchanged; a null TotalCount stays null.
+        /// </summary>
+        public static CountResultDto Create(ICountResult countResult)
+        {
+            if(countResult is null)
+            {
+                throw new ArgumentNullException(nameof(countResult));
+            }
+
+            return new CountResultDto()
+            {
+                Count = countResult.Count,
+                TotalCount = countResult.TotalCount
+            };
+        }
+
+        public static CountResultDto Create(IQueryResult queryResult)
+        {
+            if(queryResult is null)
+            {
+                throw new ArgumentNullException(nameof(queryResult));
+            }
+
+            return new CountResultDto()
+            {
+                Count = queryResult.Count,
+                TotalCount = queryResult.TotalCount
+            };
+        }
+
+        /// <summary>
+        /// TotalCount is always set here.
+        /// </summary>
+        public static CountResultDto Create(long totalCount, Pagination pagination)
+        {
+            uint skip = pagination.Skip ?? 0;
+            // A missing Take means no page limit, so the total stands in as the page size.
+            long take = pagination.Take ?? totalCount;
+            // Count is the smaller of the records left after skipping and the page size; with
+            // totalCount 25, Skip 20 and Take 10 this gives 5.
+            long count = Math.Min(totalCount - skip, take);
+
+            CountResultDto result = new CountResultDto()
+            {
+                Count = count,
+                TotalCount = totalCount,
+            };
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace CyroRex.Portos.Link.Modules.StockItemStats.Configuration.ViewModels.Mocks;
+
+internal sealed class StockItemStatsModuleSettingsViewModelMock : IStockItemStatsModuleSettingsViewModel
+{
+	public bool IsModuleActive { get; set; } = true;
+}
