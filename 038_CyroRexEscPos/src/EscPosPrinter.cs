@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CommunityToolkit.Diagnostics;
+using CyroRex.EscPos.Extensions;
+using CyroRex.EscPos.Models;
 
 namespace CyroRex.EscPos;
 
@@ -103,7 +105,7 @@ public class EscPosPrinter
         byte height)
     {
         // Zero is rejected, so the height byte is always at least 1.
-        Guard.IsGreaterThan(height, 0);
+        Guard.IsGreaterThan(height, (byte)0);
 
         return [0x1D, 0x68, height];
     }
@@ -156,7 +158,7 @@ public class EscPosPrinter
         byte imageNumber,
         NVImageMode imageMode)
     {
-        Guard.IsGreaterThan(imageNumber, 0);
+        Guard.IsGreaterThan(imageNumber, (byte)0);
 
         return [28, 112, imageNumber, (byte)imageMode];
     }
@@ -188,7 +190,7 @@ public class EscPosPrinter
 
     private static IEnumerable<byte> SetPdf417ColumnsCount(byte columnsCount)
     {
-        Guard.IsLessThanOrEqualTo(columnsCount, 30);
+        Guard.IsLessThanOrEqualTo(columnsCount, (byte)30);
 
         var function = new TwoDimensionalSymbolFunctionId(Pdf417Function.SetColumnsCount);
         byte[] payload = { columnsCount };
@@ -212,7 +214,7 @@ public class EscPosPrinter
 
     private static IEnumerable<byte> SetPdf417ModuleWidth(byte moduleWidth)
     {
-        Guard.IsBetweenOrEqualTo(moduleWidth, 1, 4);
+        Guard.IsBetweenOrEqualTo(moduleWidth, (byte)1, (byte)4);
 
         var function = new TwoDimensionalSymbolFunctionId(Pdf417Function.SetModuleWidth);
         byte[] payload = { moduleWidth };
@@ -221,7 +223,7 @@ public class EscPosPrinter
 
     private static IEnumerable<byte> SetPdf417ModuleHeight(byte moduleHeight)
     {
-        Guard.IsBetweenOrEqualTo(moduleHeight, 2, 8);
+        Guard.IsBetweenOrEqualTo(moduleHeight, (byte)2, (byte)8);
 
         var function = new TwoDimensionalSymbolFunctionId(Pdf417Function.SetModuleHeight);
         byte[] payload = { moduleHeight };
@@ -249,7 +251,7 @@ public class EscPosPrinter
         Guard.IsNotNull(content);
         // The cap keeps the length field within 16 bits: content plus the 0x30 byte plus 2
         // function bytes comes to at most 65,535.
-        Guard.HasSizeBetweenOrEqualTo(content, 1, 65_535 - 3);
+        Guard.HasSizeGreaterThanOrEqualTo(content, 1); Guard.HasSizeLessThanOrEqualTo(content, 65_535 - 3);
 
         var function = new TwoDimensionalSymbolFunctionId(Pdf417Function.SetSymbolStorage);
         var payload = new List<byte> { 0x30 };
@@ -318,7 +320,7 @@ public class EscPosPrinter
         Guard.IsNotNull(content);
         // At most 7,089 bytes are allowed, so the length field (content + 1 + 2) stays far below
         // 65,535.
-        Guard.HasSizeBetweenOrEqualTo(content, 1, 7089);
+        Guard.HasSizeGreaterThanOrEqualTo(content, 1); Guard.HasSizeLessThanOrEqualTo(content, 7089);
 
         var function = new TwoDimensionalSymbolFunctionId(QrCodeFunction.SetSymbolStorage);
         var payload = new List<byte> { 0x30 };

@@ -15,7 +15,7 @@ public sealed class SaneiPrinter : EscPosPrinter
     public static byte[] PrintQrCode(byte[] content, int symbolSize, SaneiQrCodeCorrectionLevel correctionLevel)
     {
         Guard.IsNotNull(content);
-        Guard.HasSizeBetweenOrEqualTo(content, 1, 7089);
+        Guard.HasSizeGreaterThanOrEqualTo(content, 1); Guard.HasSizeLessThanOrEqualTo(content, 7089);
         Guard.IsBetweenOrEqualTo(symbolSize, 1, 40);
 
         int length = content.Length;

@@ -45,7 +45,7 @@ public sealed class DisconnectionInfo
         // without changing them.
         return new DisconnectionInfo(closeRequest.DisconnectionType, closeRequest.CloseStatus, closeRequest.StatusDescription, closeRequest.Error);
     }
-    internal static DisconnectionInfo ByUser(WebSocketCloseStatus? closeStatus, string? closeStatusDescription = default)
+    internal static DisconnectionInfo ByUser(WebSocketCloseStatus? closeStatus = default, string? closeStatusDescription = default)
     {
         // A disconnection by the user never carries an exception.
         return new DisconnectionInfo(DisconnectionType.ByUser, closeStatus, closeStatusDescription, null);

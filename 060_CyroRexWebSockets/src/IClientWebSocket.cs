@@ -13,7 +13,7 @@ namespace CyroRex.WebSockets
         /// <summary>
         /// Gets the <see cref="WebSocketState"/>.
         /// </summary>
-        WebSocketState State { get; }
+        System.Net.WebSockets.WebSocketState State { get; }
 
         /// <summary>
         /// Gets the <see cref="WebSocketCloseStatus"/>.

@@ -10,7 +10,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using CyroRex.WebSockets.Helpers;
 using SynchronizationContext = System.Threading.SynchronizationContext;
-using Timer = CyroRex.WebSockets.Helpers.Timer;
+using Timer = CyroRex.WebSockets.Timer;
 
 namespace CyroRex.WebSockets;
 
@@ -733,7 +733,7 @@ public sealed class WebSocketClient : ITestWebSocketClient
 
         lock (_stateContext)
         {
-            if (_stateContext.State.Value == WebSocketState.Closed)
+            if (_stateContext.State.Value == WebSocketState.Disconnected)
             {
                 return;
             }

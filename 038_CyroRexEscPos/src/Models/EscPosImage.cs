@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CyroRex.EscPos.Extensions;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Bmp;
 using SixLabors.ImageSharp.PixelFormats;

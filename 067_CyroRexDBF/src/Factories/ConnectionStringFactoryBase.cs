@@ -51,9 +51,7 @@ namespace CyroRex.DBF.Factories
 
         private static OleDbProviderCollection GetInstalledDatabaseEngines()
         {
-            System.Data.DataTable providersTable = OleDbHelper.GetInstalledDatabaseEngines();
-
-            return new OleDbProviderCollection(providersTable);
+            return OleDbHelper.GetInstalledDatabaseEngines();
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using CyroRex.DBF.Helpers;
+using static CyroRex.DBF.Factories.ConnectionStringFactoryBase;
 
 namespace CyroRex.DBF.Factories
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.OleDb;
 using System.Diagnostics.CodeAnalysis;
+using static CyroRex.DBF.Factories.ConnectionStringFactoryBase;
 
 namespace CyroRex.DBF.Helpers
 {

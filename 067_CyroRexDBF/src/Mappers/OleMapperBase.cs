@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using CyroRex.DBF.Attributes;
 using CyroRex.DBF.Extensions;
 using CyroRex.DBF.Helpers;
 using CyroRex.DBF.Models;
