@@ -4,7 +4,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace WellaLio.Infrastructure.ReceiptNumberProvider
+namespace WellaLio.Infrastructure
 {
     internal static class IReceiptNumberRepositoryExtensions
     {

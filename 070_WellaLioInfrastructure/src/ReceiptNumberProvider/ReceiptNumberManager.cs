@@ -5,7 +5,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace WellaLio.Infrastructure.ReceiptNumberProvider
+namespace WellaLio.Infrastructure
 {
     public sealed class ReceiptNumberManager : IReceiptNumberManager, IReceiptNumberProvider
     {

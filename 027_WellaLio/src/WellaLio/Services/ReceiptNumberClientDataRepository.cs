@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
-using WellaLio.Infrastructure.ReceiptNumberProvider;
+using WellaLio.Infrastructure;
 using WellaLio.Services;
 
 namespace WellaLio.Services
