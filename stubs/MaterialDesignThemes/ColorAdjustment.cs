@@ -1,0 +1,28 @@
+// Stand-in for the unserved package MaterialDesignThemes: only the members this project uses.
+namespace MaterialDesignThemes.Wpf
+{
+    public enum ColorSelection
+    {
+        None,
+        Primary,
+        Secondary,
+        All
+    }
+
+    public enum Contrast
+    {
+        Low,
+        Medium,
+        High
+    }
+
+    /// <summary>How a theme adjusts its colours to reach a contrast.</summary>
+    public class ColorAdjustment
+    {
+        public float DesiredContrastRatio { get; set; } = 4.5f;
+
+        public Contrast Contrast { get; set; } = Contrast.Medium;
+
+        public ColorSelection Colors { get; set; } = ColorSelection.All;
+    }
+}
