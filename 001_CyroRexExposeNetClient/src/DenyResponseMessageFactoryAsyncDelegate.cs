@@ -1,4 +1,4 @@
-namespace CyroRex.Expose.Net.Client;
+namespace CyroRex.Expose.Net;
 
 /// <summary>
 /// Builds the reply sent back for a request that is denied.

@@ -26,6 +26,7 @@ using CyroRex.Expose.Net.Tunneling;
 using CyroRex.Expose.Net.Users;
 using CyroRex.NWS4;
 using CyroRex.RFC7807;
+using ProblemDetailsException = CyroRex.Expose.Net.Exceptions.ProblemDetailsException;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -182,13 +183,13 @@ public class ExposeClient : IAsyncDisposable
                     // the call with ProxyRequestFailed.
                     problemDetails = subdomainError.Reason switch
                     {
-                        AuthenticateResponseSubdomainErrorReason.NotFound =>
+                        AuthenticateSubdomainErrorReason.NotFound =>
                             new ProxySubdomainNotFoundProblemDetails(subdomainError.SubdomainName),
-                        AuthenticateResponseSubdomainErrorReason.Forbidden =>
+                        AuthenticateSubdomainErrorReason.Forbidden =>
                             new ProxySubdomainForbiddenProblemDetails(subdomainError.SubdomainName),
-                        AuthenticateResponseSubdomainErrorReason.ReservedWord =>
+                        AuthenticateSubdomainErrorReason.Invalid =>
                             new ProxySubdomainInvalidProblemDetails(subdomainError.SubdomainName),
-                        AuthenticateResponseSubdomainErrorReason.AlreadyExists =>
+                        AuthenticateSubdomainErrorReason.InUse =>
                             new ProxySubdomainInUseProblemDetails(subdomainError.SubdomainName),
                         _ => new ExposeProblemDetails(
                             null,

@@ -125,7 +125,7 @@ internal sealed class ExposeProxyManager : IDisposable
         var originalRequestUri = request.Request.GetEncodedUri();
         HttpResponseMessage responseMessage;
 
-        if (routerResult.Action == RouterRouteAction.Deny)
+        if (routerResult.Action == RouteAction.Deny)
         {
             // Denied requests never reach interceptors or the application.
             responseMessage = await CreateDenyResponseMessageAsync(request.RequestMessage, cancellationToken).ConfigureAwait(false);

@@ -231,7 +231,7 @@ public class ExposeShareBackgroundService : BackgroundService
 
                 // Returning normally means the connection ended; the service reports unhealthy and
                 // retries after RestartTimeSpan, for example 5 seconds by default.
-                await shareCommand.StartAsync(router.Process, token).ConfigureAwait (false);
+                await shareCommand.StartAsync(velidAddressUri, shareOptions.Subdomains, deviceId.Value, router, token).ConfigureAwait (false);
 
                 HealthCheckReporter.ReportUnhealthy(i => i["RestartIn", options.RestartTimeSpan.TotalSeconds]);
                 await Task.Delay (options.RestartTimeSpan, token).ConfigureAwait (false);

@@ -6,7 +6,6 @@ using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using CyroRex.Expose.Net.Commands.Share;
-using CyroRex.Expose.Net.Services;
 using CyroRex.Expose.Net.Subdomains;
 
 namespace CyroRex.Expose.Net.AspNetCore;

@@ -1,4 +1,4 @@
-namespace CyroRex.Expose.Net.Client.Routing;
+namespace CyroRex.Expose.Net.Routing;
 
 public interface IFilter<T>
 {

@@ -1,4 +1,4 @@
-namespace CyroRex.Expose.Net.Client.Routing;
+namespace CyroRex.Expose.Net.Routing;
 
 /// <summary>
 /// Deny has value 0, so it is what an uninitialized value holds.

@@ -1,4 +1,4 @@
-namespace CyroRex.Expose.Net.Client.Routing.Rules;
+namespace CyroRex.Expose.Net.Routing.Rules;
 
 public interface IExposeRouterRule
 {
