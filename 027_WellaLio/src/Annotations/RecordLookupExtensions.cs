@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using App.Transport;
 using Messages;
 using ReceiptMapping;
+using Commands;
 
 namespace Annotations;
 

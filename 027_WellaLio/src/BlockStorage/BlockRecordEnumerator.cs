@@ -7,6 +7,7 @@ using Messages;
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Storage.DTOs;
+using WellaLio.Core.Services;
 
 namespace BlockStorage
 {

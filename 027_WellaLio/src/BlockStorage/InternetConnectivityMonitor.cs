@@ -12,6 +12,8 @@ using CommunityToolkit.Diagnostics;
 using Annotations;
 using CollectionExtensions;
 using Commands;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace BlockStorage;
 

@@ -1,5 +1,6 @@
 using WellaLio;
 using CollectionExtensions;
+using WellaLio.Core.Data;
 
 namespace BlockStorage
 {

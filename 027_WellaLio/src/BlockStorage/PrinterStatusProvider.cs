@@ -11,6 +11,7 @@ using WellaLio;
 using Protocol;
 
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace BlockStorage
 {

@@ -13,6 +13,7 @@ using Commands;
 using DeviceDiscovery;
 using Utilities;
 using VatRates;
+using WellaLio.Core.Services;
 
 namespace BlockStorage
 {

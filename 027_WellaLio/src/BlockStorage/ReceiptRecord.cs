@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Text;
+using WellaLio.Core.Data;
 
 namespace BlockStorage
 {

@@ -5,6 +5,7 @@ using CollectionExtensions;
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace BlockStorage;
 

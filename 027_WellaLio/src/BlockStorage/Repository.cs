@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace BlockStorage;
 

@@ -4,6 +4,8 @@ using Exchange;
 using Messages;
 using WellaLio;
 using Storage;
+using BlockStorage;
+using WellaLio.Core.Data;
 
 namespace CashRegister
 {

@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using Cryptography.Mac.Operations;
 using Messages;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace CashRegisterCache
 {

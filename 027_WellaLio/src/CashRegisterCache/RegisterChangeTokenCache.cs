@@ -10,6 +10,7 @@ using ReceiptMapping;
 using Utilities;
 
 using Microsoft.Extensions.Primitives;
+using WellaLio.Core.Services;
 
 namespace CashRegisterCache;
 

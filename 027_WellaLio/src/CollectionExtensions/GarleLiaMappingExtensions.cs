@@ -4,6 +4,7 @@ using System.Linq;
 using System.ServiceModel;
 using WellaLioClient.DTOs;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace CollectionExtensions
 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using WellaLio;
 using WellaLio.Identity;
+using WellaLio.Core.Data;
+using WellaLio.Factories;
 
 namespace CollectionExtensions
 {

@@ -5,6 +5,7 @@ using ChduLite.Initialization;
 using Messages;
 
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace CollectionExtensions
 {

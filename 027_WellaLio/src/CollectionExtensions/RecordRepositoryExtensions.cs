@@ -5,6 +5,7 @@ using App.Transport;
 using Messages;
 
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace CollectionExtensions
 {

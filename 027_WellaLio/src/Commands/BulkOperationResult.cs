@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Exchange;
 using WellaLio;
+using WellaLio.Core.Validation;
 
 namespace Commands
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WellaLio;
 using Exchange;
+using WellaLio.Core.Validation;
 
 namespace Commands;
 

@@ -3,6 +3,7 @@ using App.Printing.Storage;
 using WellaLio;
 using Replies;
 using Storage;
+using WellaLio.Core.Data;
 
 namespace Commands;
 

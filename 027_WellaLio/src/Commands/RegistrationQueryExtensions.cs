@@ -2,6 +2,8 @@ using CollectionExtensions;
 using Microsoft.EntityFrameworkCore;
 using WellaLio;
 using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Core.Data;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 #pragma warning disable CA1002
 

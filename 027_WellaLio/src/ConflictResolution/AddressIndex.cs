@@ -2,6 +2,7 @@ using Commands;
 using Exchange;
 using Microsoft.EntityFrameworkCore;
 using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace ConflictResolution;
 

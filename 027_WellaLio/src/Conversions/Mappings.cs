@@ -5,6 +5,8 @@ using WellaLio;
 using CyroRex.EscPos;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Bmp;
+using WellaLio.Core.Printing;
+using WellaLio.Core.Printing.Models;
 using BarcodeElementWidth = WellaLio.BarcodeElementWidth;
 using BarcodeType = WellaLio.BarcodeType;
 using TextAlignment = WellaLio.TextAlignment;

@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Net.Mime;
 using WellaLio;
 using VatRates;
+using App.Serialization;
 
 
 

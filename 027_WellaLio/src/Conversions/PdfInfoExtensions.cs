@@ -1,6 +1,7 @@
 using App.Serialization;
 using PdfSharpCore.Pdf;
 using System.Text;
+using CyroRex.PrintSpooler;
 
 namespace Conversions;
 

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Text;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Conversions;
 /// <summary>

@@ -8,6 +8,9 @@ using Folders;
 using Keys;
 using WellaLio;
 using VatRates;
+using BlockStorage;
+using EscPosRendering;
+using WellaLio.Core.Data;
 using static WellaLio.Resources;
 
 namespace Conversions;

@@ -1,5 +1,6 @@
 using WellaLio;
 using PdfSharpCore.Drawing;
+using WellaLio.Core.Printing;
 
 namespace Conversions;
 

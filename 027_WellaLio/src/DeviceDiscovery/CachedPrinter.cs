@@ -5,6 +5,8 @@ using App.Serialization;
 using Messages;
 using Microsoft.Extensions.Logging;
 using WellaLio;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace DeviceDiscovery;
 

@@ -2,6 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using App.Serialization;
 using App.ValidationRules;
+using WellaLio.Core.Services;
 
 namespace DeviceDiscovery
 {

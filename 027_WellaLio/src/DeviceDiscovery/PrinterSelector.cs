@@ -6,6 +6,8 @@ using WellaLio;
 using App.Device;
 using App.Serialization;
 using Messages;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace DeviceDiscovery
 {

@@ -2,6 +2,7 @@
 using App.Printing;
 using App.Serialization;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Folders;
 

@@ -18,6 +18,7 @@ using ReceiptMapping;
 using App.Printing2;
 using App.Printing.Repositories;
 using Messages;
+using WellaLio.Core.Data;
 
 namespace Folders;
 

@@ -8,6 +8,7 @@ using Keys;
 using WellaLio;
 using Utilities;
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace Folders
 {

@@ -1,6 +1,7 @@
 #nullable enable
 using App.Printing;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Folders;
 

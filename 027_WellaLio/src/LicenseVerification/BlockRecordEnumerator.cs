@@ -6,6 +6,7 @@ using App.Device;
 using App.Transport;
 using ChduLite.Initialization;
 using WellaLio;
+using WellaLio.Core.Services;
 
 namespace LicenseVerification
 {

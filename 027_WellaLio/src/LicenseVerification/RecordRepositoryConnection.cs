@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace LicenseVerification
 {

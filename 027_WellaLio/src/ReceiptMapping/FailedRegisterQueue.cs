@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace ReceiptMapping;
 

@@ -2,6 +2,7 @@ using App.Printing.Storage;
 using CollectionExtensions;
 using Exchange;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Replies
 {

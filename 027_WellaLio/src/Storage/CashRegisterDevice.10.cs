@@ -10,6 +10,8 @@ using Commands;
 using Utilities;
 using CollectionExtensions;
 using Messages;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace Storage;
 

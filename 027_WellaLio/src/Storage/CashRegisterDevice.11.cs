@@ -10,6 +10,8 @@ using Commands;
 using Exchange;
 using Messages;
 using Utilities;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace Storage
 {

@@ -13,6 +13,7 @@ using Messages;
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Services;
 
 namespace Storage
 {

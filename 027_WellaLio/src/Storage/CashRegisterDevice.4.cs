@@ -7,6 +7,7 @@ using App.ValidationRules;
 using CollectionExtensions;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Services;
 
 #nullable disable
 namespace Storage;

@@ -8,6 +8,7 @@ using App.ValidationRules;
 using CollectionExtensions;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Services;
 
 namespace Storage;
 

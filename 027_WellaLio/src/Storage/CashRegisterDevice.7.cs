@@ -8,6 +8,7 @@ using CollectionExtensions;
 using WellaLio;
 using Replies;
 using Utilities;
+using WellaLio.Core.Services;
 
 namespace Storage
 {

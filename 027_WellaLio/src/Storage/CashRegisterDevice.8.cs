@@ -11,6 +11,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Utilities;
+using WellaLio.Core.Services;
 
 namespace Storage
 {

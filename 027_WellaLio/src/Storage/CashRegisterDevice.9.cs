@@ -6,6 +6,7 @@ using Messages;
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Services;
 
 namespace Storage
 {

@@ -13,6 +13,7 @@ using CashRegister;
 using CollectionExtensions;
 using DeviceDiscovery;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace Storage
 {

@@ -1,6 +1,8 @@
 using App.ValidationRules;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace Storage;
 

@@ -15,6 +15,7 @@ using Messages;
 using Microsoft.Extensions.Logging;
 
 using Protocol;
+using App.Transport;
 
 namespace Storage
 {

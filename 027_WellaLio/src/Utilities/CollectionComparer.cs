@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using Assertions;
 using CommunityToolkit.Diagnostics;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Utilities;
 

@@ -3,6 +3,7 @@ using System.Threading;
 
 using VatRates;
 using WellaLio;
+using WellaLio.Core.Services;
 
 namespace Utilities
 {

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using App.Serialization;
 using Messages;
+using Conversions;
 
 namespace VatRates
 {

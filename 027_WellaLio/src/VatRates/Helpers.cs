@@ -5,6 +5,7 @@ using System.Threading;
 using CommunityToolkit.Diagnostics;
 using WellaLio;
 using Org.BouncyCastle.Asn1.X509;
+using WellaLio.Core.Data;
 
 namespace VatRates;
 

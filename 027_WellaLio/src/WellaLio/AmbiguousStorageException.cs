@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Immutable;
 using System.Diagnostics.CodeAnalysis;
+using CyroRex.Data.Storage.Exceptions;
 
 using static Messages.Strings;
 

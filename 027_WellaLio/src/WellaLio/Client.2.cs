@@ -12,6 +12,9 @@ using Assertions;
 using GarleLia.Results;
 using Messages;
 using VatRates;
+using WellaLio.Configuration;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace WellaLio;
 

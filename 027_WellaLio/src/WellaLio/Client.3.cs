@@ -18,6 +18,8 @@ using WellaLio.Core.Services;
 using ReceiptMapping;
 using Utilities;
 using VatRates;
+using GarleLia.Results;
+using WellaLio.Configuration;
 using ConversionsPrinter = Conversions.IPrinter;
 using SerializationPrinter = App.Serialization.IPrinter;
 using DevicePosPrinter = App.Printing.PosPrinter;

@@ -10,6 +10,7 @@ using WellaLio.Diagnostics;
 
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

@@ -3,6 +3,8 @@ using Messages;
 using Microsoft.Extensions.Logging;
 using ReceiptMapping;
 using VatRates;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace WellaLio;
 

@@ -16,6 +16,7 @@ using GarleLia.Results;
 using Messages;
 using ReceiptMapping;
 using Utilities;
+using WellaLio.Core.Printing;
 
 namespace WellaLio
 {

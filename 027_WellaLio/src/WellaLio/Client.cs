@@ -22,6 +22,9 @@ using ReceiptMapping;
 using Storage;
 using Utilities;
 using VatRates;
+using GarleLia.Results;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace WellaLio;
 

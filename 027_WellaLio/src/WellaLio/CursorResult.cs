@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using WellaLio.Core.Data.Queries;
 
 namespace WellaLio {
     /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
+using CyroRex.Data.Storage.Exceptions;
 
 using static Messages.Strings;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
+using WellaLio.Core.Exceptions;
 
 using static Messages.Strings;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using WellaLio.Core.Data;
 
 using static Messages.Strings;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Threading;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

@@ -1,5 +1,6 @@
 using System;
 using Assertions;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

@@ -1,6 +1,7 @@
 using System;
 using Messages;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace WellaLio
 {

@@ -1,3 +1,4 @@
+using WellaLio.Core.Data;
 namespace WellaLio;
 
 #pragma warning disable IDE0055 // Fix formatting

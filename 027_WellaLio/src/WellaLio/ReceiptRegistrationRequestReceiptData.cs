@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
 using WellaLio.Validation;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

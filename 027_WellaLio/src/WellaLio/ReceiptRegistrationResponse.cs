@@ -1,3 +1,4 @@
+using WellaLio.Core.Data;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
 
 namespace WellaLio;

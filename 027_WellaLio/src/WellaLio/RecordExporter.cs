@@ -1,3 +1,4 @@
+using WellaLio.Core.Services;
 namespace WellaLio;
 
 using System;

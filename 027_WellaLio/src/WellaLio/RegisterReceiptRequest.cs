@@ -2,6 +2,7 @@
 
 using System;
 using GarleLia.Results;
+using WellaLio.Core.Data;
 
 #endregion
 

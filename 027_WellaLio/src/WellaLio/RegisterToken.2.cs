@@ -1,5 +1,6 @@
 using System.Runtime;
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

@@ -6,6 +6,8 @@ using CyroRex.Payme;
 using Folders;
 using Utilities;
 using VatRates;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace WellaLio {
     /// <summary>

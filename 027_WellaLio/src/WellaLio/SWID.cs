@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using WellaLio.Resources;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

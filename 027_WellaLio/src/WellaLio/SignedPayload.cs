@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using JetBrains.Annotations;
 using WellaLio.Validation;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

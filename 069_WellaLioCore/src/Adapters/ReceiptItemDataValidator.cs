@@ -1,6 +1,6 @@
 using FluentValidation;
 using WellaLio.Core.Data;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 using WellaLio.Core.Extensions;
 using WellaLio.Core.Resources;
 

@@ -2,7 +2,7 @@ using App.Text;
 using FluentValidation;
 using WellaLio.Core;
 using WellaLio.Core.Data;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 using WellaLio.Core.Extensions;
 using WellaLio.Core.Resources;
 

@@ -1,6 +1,6 @@
 using Adapters;
 using App.Text;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 using System;
 
 namespace WellaLio.Core.Data

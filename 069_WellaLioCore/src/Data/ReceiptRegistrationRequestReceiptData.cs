@@ -1,4 +1,4 @@
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 using System;
 
 namespace WellaLio.Core.Data

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using CyroRex.Data.Storage.Exceptions;
 
 namespace WellaLio.Core.Exceptions
 {

@@ -8,6 +8,8 @@ using CyroRex.GardaVio.Models;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
 using WellaLio.Core.Services;
+using App.Printing;
+using Protocol;
 
 namespace Printing
 {

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 using WellaLio;
 using Conversions;
+using App.Serialization;
 
 namespace App.Device;
 

@@ -5,6 +5,7 @@ using LicenseVerification;
 using WellaLio;
 using ReceiptMapping;
 using Replies;
+using ChduLite.Initialization;
 
 namespace App.Device
 {

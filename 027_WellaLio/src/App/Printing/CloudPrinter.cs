@@ -6,6 +6,9 @@ using WellaLio.Core.Services;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using App.Serialization;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace App.Printing
 {

@@ -11,6 +11,9 @@ using Microsoft.Extensions.Logging;
 using MimeKit;
 using MimeKit.Text;
 using WellaLio;
+using App.Serialization;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace App.Printing
 {

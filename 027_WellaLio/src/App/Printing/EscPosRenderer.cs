@@ -2,6 +2,7 @@ using App.Serialization;
 using Conversions;
 using WellaLio;
 using CyroRex.EscPos;
+using WellaLio.Core.Printing;
 using TextAlignment = WellaLio.TextAlignment;
 
 namespace App.Printing;

@@ -2,6 +2,7 @@
 using Conversions;
 using Folders;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace App.Printing;
 

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using Messages;
 using PdfSharpCore.Pdf;
 using Conversions;
+using App.Serialization;
 
 namespace App.Printing;
 

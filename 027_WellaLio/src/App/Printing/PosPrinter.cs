@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using WellaLio;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace App.Printing
 {

@@ -7,6 +7,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using App.Serialization;
+using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace App.Printing
 {

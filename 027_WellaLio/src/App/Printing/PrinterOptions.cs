@@ -2,6 +2,7 @@ using Conversions;
 using WellaLio;
 using CyroRex.EscPos;
 using System.Text;
+using WellaLio.Configuration;
 
 namespace App.Printing;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using App.Serialization;
 using WellaLio;
+using WellaLio.Core.Printing;
 
 namespace App.Printing;
 

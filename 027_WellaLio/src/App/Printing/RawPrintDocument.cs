@@ -1,3 +1,4 @@
+using App.Serialization;
 namespace App.Printing;
 
 using Conversions;

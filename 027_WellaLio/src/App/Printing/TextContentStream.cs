@@ -1,5 +1,6 @@
 using Conversions;
 using System.Text;
+using App.Serialization;
 
 namespace App.Printing;
 

@@ -9,6 +9,8 @@ using App.Device;
 using App.Printing;
 using App.ValidationRules;
 using Conversions;
+using App.Serialization;
+using WellaLio.Core.Data;
 
 namespace App.Printing2;
 

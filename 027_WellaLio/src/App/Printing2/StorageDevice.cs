@@ -16,6 +16,8 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Storage.DTOs;
 using Utilities;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace App.Printing2
 {

@@ -16,6 +16,7 @@ using WellaLio;
 using WellaLio.Storage.Indexing;
 using Replies;
 using Storage;
+using WellaLio.Storage.Indexing.Services;
 
 namespace App.RegistrationSync
 {

@@ -12,6 +12,7 @@ using LicenseVerification;
 using CashRegisterCache;
 using CollectionExtensions;
 using VatRates;
+using ChduLite.Initialization;
 
 namespace App.RegistrationSync;
 

@@ -1,4 +1,5 @@
 using WellaLio;
+using WellaLio.Core.Printing.Models;
 
 namespace App.Serialization;
 

@@ -1,5 +1,6 @@
 using System.Globalization;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace App.Serialization
 {

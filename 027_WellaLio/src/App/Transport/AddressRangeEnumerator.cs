@@ -1,6 +1,7 @@
 using System.Collections;
 using Annotations;
 using Messages;
+using Commands;
 
 namespace App.Transport;
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Runtime.InteropServices;
 using Messages;
+using Commands;
 
 namespace App.Transport;
 

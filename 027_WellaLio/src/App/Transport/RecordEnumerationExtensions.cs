@@ -1,6 +1,7 @@
 using System.Collections;
 using Messages;
 using ReceiptMapping;
+using Commands;
 
 namespace App.Transport;
 

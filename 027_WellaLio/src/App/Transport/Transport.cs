@@ -6,6 +6,7 @@ using System.Linq;
 using App.Transport;
 using ChduLite.Initialization;
 using Microsoft.Extensions.Logging;
+using CyroRex.SerialTransport;
 
 namespace App.Transport
 {

@@ -1,3 +1,4 @@
+using WellaLio.Core.Data.Queries;
 #nullable enable
 
 namespace App.ValidationRules

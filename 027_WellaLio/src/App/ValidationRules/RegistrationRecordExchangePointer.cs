@@ -5,6 +5,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using VatRates;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace App.ValidationRules
 {

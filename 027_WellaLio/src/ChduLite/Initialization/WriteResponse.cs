@@ -1,5 +1,6 @@
 using System;
 using Protocol;
+using App.Transport;
 using static System.BitConverter;
 using static Messages.Strings;
 

@@ -1,3 +1,4 @@
+using CyroRex.SwissbitWormApi;
 namespace CyroRex.SwissBitWormApi
 {
     /// <summary>

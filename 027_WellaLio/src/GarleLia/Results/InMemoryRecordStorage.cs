@@ -8,6 +8,8 @@ using App.ValidationRules;
 using WellaLio;
 using Utilities;
 using VatRates;
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace GarleLia.Results
 {

@@ -1,3 +1,5 @@
+using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 namespace GarleLia.Results
 {
     using App.ValidationRules;

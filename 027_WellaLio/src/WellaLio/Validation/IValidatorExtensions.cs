@@ -1,3 +1,4 @@
+using WellaLio.Core.Validation;
 namespace WellaLio.Validation;
 
 /// <summary>

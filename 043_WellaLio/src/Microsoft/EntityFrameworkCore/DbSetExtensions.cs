@@ -7,6 +7,7 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Storage.Indexing;
 
 namespace Microsoft.EntityFrameworkCore
 {

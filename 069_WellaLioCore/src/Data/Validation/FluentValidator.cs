@@ -3,7 +3,7 @@ using FluentValidation;
 using FluentValidation.Internal;
 using WellaLio.Core.Validation;
 
-namespace WellaLio.Core.Data.Validation
+namespace WellaLio.Validation
 {
     /// <summary>
     /// Bridges FluentValidation rules to the library's validator interfaces and converts every

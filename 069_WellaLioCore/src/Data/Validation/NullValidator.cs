@@ -1,7 +1,7 @@
 using System;
 using WellaLio.Core.Validation;
 
-namespace WellaLio.Core.Data.Validation
+namespace WellaLio.Validation
 {
     /// <summary>
     /// Validator that accepts every model and property, for types needing no checks.

@@ -1,7 +1,7 @@
 using System;
 using WellaLio.Core.Validation;
 
-namespace WellaLio.Core.Data.Validation
+namespace WellaLio.Validation
 {
     /// <summary>
     /// Base for models that validate themselves through the validator passed in; the validator must

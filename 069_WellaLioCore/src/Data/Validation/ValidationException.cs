@@ -1,7 +1,7 @@
 using System;
 using WellaLio.Core.Validation;
 
-namespace WellaLio.Core.Data.Validation
+namespace WellaLio.Validation
 {
     /// <summary>
     /// Carries a failed validation result and the object it was produced for; constructors taking a

@@ -12,6 +12,7 @@ using WellaLio;
 using Protocol;
 using Storage;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace App.Printing.Storage
 {

@@ -14,6 +14,7 @@ using GarleLia.Results;
 using Messages;
 using Protocol;
 using Utilities;
+using WellaLio.Core.Data;
 
 #nullable enable
 

@@ -20,6 +20,7 @@ using WellaLio;
 using Protocol;
 
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace App.Printing.Storage
 {

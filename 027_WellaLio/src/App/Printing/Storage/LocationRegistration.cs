@@ -2,6 +2,7 @@ using CollectionExtensions;
 using Exchange;
 using WellaLio;
 using Replies;
+using WellaLio.Core.Data;
 
 namespace App.Printing.Storage
 {

@@ -5,6 +5,7 @@ using Commands;
 using Exchange;
 using Messages;
 using WellaLio;
+using BlockStorage;
 
 namespace App.Printing.Storage
 {

@@ -15,6 +15,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using Protocol;
 using Utilities;
+using WellaLio.Core.Data;
 using static System.Globalization.CultureInfo;
 
 namespace App.Printing.Storage;

@@ -13,6 +13,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using App.Serialization;
+using WellaLio.Configuration;
+using WellaLio.Core.Data;
 
 namespace Cryptography.Mac.Operations
 {

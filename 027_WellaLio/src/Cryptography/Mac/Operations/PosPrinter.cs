@@ -10,6 +10,9 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Utilities;
+using App.Serialization;
+using WellaLio.Configuration;
+using WellaLio.Core.Data;
 
 namespace Cryptography.Mac.Operations
 {

@@ -1,3 +1,4 @@
+using WellaLio.Core.Services;
 #nullable enable
 
 namespace Cryptography.Mac.Operations

@@ -6,6 +6,7 @@ using CashRegisterCache;
 using Messages;
 using WellaLio;
 using ReceiptMapping;
+using WellaLio.Core.Data;
 
 namespace Cryptography.Mac.Operations
 {

@@ -2,6 +2,7 @@
 using App.Serialization;
 using Folders;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Cryptography.Mac.Operations;
 

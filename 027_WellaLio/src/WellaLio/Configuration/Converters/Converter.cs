@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using CyroRex.NData.Edm.Converters;
 using Resources = WellaLio.Configuration.Resources;
 
 namespace WellaLio.Configuration.Converters

@@ -1,6 +1,7 @@
 using System;
 using WellaLio.Validation;
 using ReceiptMapping;
+using WellaLio.Core.Printing.Models;
 
 namespace WellaLio.Configuration.DTOs;
 

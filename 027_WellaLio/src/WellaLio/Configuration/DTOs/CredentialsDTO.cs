@@ -4,6 +4,7 @@ using FluentValidation;
 using Newtonsoft.Json;
 using WellaLio.Validation;
 using ReceiptMapping;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Configuration.DTOs {
     /// <summary>

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using WellaLio.Configuration.Converters;
+using CyroRex.NData.Edm.Converters;
 using Resources = WellaLio.Configuration.Resources;
 
 namespace WellaLio.Configuration.DataSources

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using WellaLio.Core.Exceptions;
 using WellaLio.Storage.Indexing.Resources;
+using CyroRex.Data.Storage.Exceptions;
 
 namespace WellaLio.Storage.Indexing.Exceptions;
 

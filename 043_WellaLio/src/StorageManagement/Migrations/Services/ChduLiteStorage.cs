@@ -4,6 +4,7 @@ using CyroRex.ChduLite;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using CyroRex.GardaVio;
 
 namespace WellaLio.StorageManagement.Migrations.Services
 {

@@ -6,6 +6,8 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Extensions;
 using WellaLio.Core.Printing;
+using App.Serialization;
+using EscPosRendering;
 
 namespace App.Receipts.Printing
 {

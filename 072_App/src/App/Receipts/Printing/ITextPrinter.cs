@@ -1,5 +1,6 @@
 using System;
 using WellaLio.Core.Printing;
+using WellaLio.Core.Data;
 
 namespace App.Receipts.Printing;
 

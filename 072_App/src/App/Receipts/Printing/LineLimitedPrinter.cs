@@ -1,6 +1,7 @@
 using System;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using App.Serialization;
 
 namespace App.Receipts.Printing
 {

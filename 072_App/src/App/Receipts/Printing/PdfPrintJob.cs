@@ -7,6 +7,7 @@ using WellaLio.Core.Printing;
 using PdfSharp;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
+using App.Serialization;
 
 namespace App.Receipts.Printing
 {

@@ -6,6 +6,9 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;
 using WellaLio.Infrastructure.Printing.Configuration;
+using App.Printing2;
+using App.Serialization;
+using EscPosRendering;
 
 namespace App.Receipts.Printing
 {

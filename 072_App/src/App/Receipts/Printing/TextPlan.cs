@@ -2,6 +2,8 @@ using System;
 
 using App.Text;
 using WellaLio.Core.Printing;
+using App.Serialization;
+using EscPosRendering;
 
 namespace App.Receipts.Printing
 {

@@ -11,6 +11,8 @@ using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Exceptions;
 using WellaLio.Core.Printing;
 using WellaLio.Infrastructure.Printing.Configuration;
+using EscPosRendering;
+using WellaLio.Core.Data;
 
 namespace App.Receipts.Printing {
     /// <summary>

@@ -3,6 +3,7 @@ using Storage;
 using CashRegister;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace WellaLio.Storage.Indexing.Entities
 {

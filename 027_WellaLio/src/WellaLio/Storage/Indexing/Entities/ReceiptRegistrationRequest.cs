@@ -8,6 +8,7 @@ using Messages;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace WellaLio.Storage.Indexing.Entities
 {

@@ -3,6 +3,8 @@ using Exchange;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using WellaLio.Core.Data;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace WellaLio.Storage.Indexing.Entities
 {

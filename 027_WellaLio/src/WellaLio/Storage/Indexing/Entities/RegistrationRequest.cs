@@ -10,6 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace WellaLio.Storage.Indexing.Entities
 {

@@ -2,6 +2,7 @@ using System;
 using App.Printing.Storage;
 using WellaLio.Entries;
 using WellaLio.Entries.Sales;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Storage.Indexing.Entities;
 

@@ -5,6 +5,7 @@ using App.Printing.Storage;
 using Commands;
 using Exchange;
 using WellaLio.Entries;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace WellaLio.Storage.Indexing.Entities;
 

@@ -8,6 +8,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Infrastructure.Storage.Core.Domain;
 
 namespace WellaLio.Infrastructure.Storage.Data
 {

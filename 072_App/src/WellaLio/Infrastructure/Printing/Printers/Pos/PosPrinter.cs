@@ -11,6 +11,7 @@ using WellaLio.Core.Services;
 using WellaLio.Core.Validation;
 using WellaLio.Core.Validation.Extensions;
 using WellaLio.Infrastructure.Printing.Configuration;
+using App.Serialization;
 using PrintingOptions = WellaLio.Core.Printing.PrintingOptions;
 
 namespace WellaLio.Infrastructure.Printing.Printers.Pos
