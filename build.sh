@@ -5,7 +5,7 @@ cd "$(dirname "$0")"
 case "${1:-test}" in
   test)
     for d in stubs/*/; do
-      if [ -f "$d/package.json" ]; then (cd "$d" && npm ci --no-audit --no-fund --silent); fi
+      if [ -f "$d/package-lock.json" ]; then (cd "$d" && npm ci --no-audit --no-fund --silent); fi
     done
     dotnet test CyroRex.sln
     ;;
