@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using CyroRex.KrosOmegaClient.Extensions;
 using CyroRex.KrosOmegaClient.Models.Documents;
-using CyroRex.KrosOmegaClient.Models.Enums;
 
 namespace CyroRex.KrosOmegaClient.Models
 {

@@ -1,4 +1,3 @@
-using CyroRex.KrosOmegaClient.Extensions;
 using CyroRex.KrosOmegaClient.Models.Documents;
 
 namespace CyroRex.KrosOmegaClient.Models

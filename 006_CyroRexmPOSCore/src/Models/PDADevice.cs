@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using CyroRex.Common.Extensions;
 using CyroRex.Data;
 using CyroRex.mPOS.Core.Extensions;
-using CyroRex.mPOS.Core.I18n;
 using CyroRex.mPOS.Core.Interfaces;
 using CyroRex.mPOS.Core.Resources;
 using CyroRex.mPOS.Core.Validators;

@@ -1,4 +1,3 @@
-using CyroRex.mPOS.Core.Reflection;
 using System;
 
 namespace CyroRex.mPOS.Core.Models

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using CyroRex.Collections;
 using CyroRex.Data;
 using CyroRex.Data.DomainModel;
-using CyroRex.mPOS.Core.Reflection;
 
 namespace CyroRex.mPOS.Core.Models
 {

@@ -4,7 +4,6 @@ using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using CyroRex.Data;
 using CyroRex.mPOS.Core.Helpers;
-using CyroRex.mPOS.Core.Properties;
 using CyroRex.mPOS.Core.Validators;
 using CyroRex.Math;
 using CyroRex.Math.Extensions;

@@ -3,7 +3,6 @@ using System.Linq;
 using CyroRex.Collections.Extensions;
 using CyroRex.Common.Extensions;
 using CyroRex.Data;
-using CyroRex.mPOS.Core.Properties;
 using CyroRex.Validation;
 
 namespace CyroRex.mPOS.Core.Models

@@ -1,5 +1,4 @@
 using CyroRex.mPOS.Core.Interfaces;
-using CyroRex.mPOS.Core.Models.Interpolation;
 using System;
 
 namespace CyroRex.mPOS.Core.Services

@@ -1,5 +1,4 @@
 using AutoMapper;
-using CyroRex.mPOS.Core.Models.Entities;
 using System.Security.Principal;
 using System.Threading;
 using System.Threading.Tasks;

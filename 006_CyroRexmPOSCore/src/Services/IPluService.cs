@@ -1,7 +1,6 @@
 using AutoMapper;
 using CyroRex.Data.Querying;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Entities;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Models.Security;
 using System.Linq;

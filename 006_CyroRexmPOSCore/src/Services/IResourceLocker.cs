@@ -1,7 +1,5 @@
 using Nito.AsyncEx;
 using CyroRex.Data;
-using CyroRex.mPOS.Core.Infrastructure;
-using CyroRex.Reflection.Caching;
 using System;
 using System.Collections.Concurrent;
 using System.Threading;

@@ -1,8 +1,6 @@
 using AutoMapper;
 using CyroRex.Data.Querying;
 using CyroRex.mPOS.Core.Models.Deltas;
-using CyroRex.mPOS.Core.Models.Entities;
-using CyroRex.mPOS.Core.Models.Extensions;
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -1,14 +1,12 @@
 using AutoMapper;
 using CyroRex.Data.Querying;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Entities;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Models.Security;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
-using CyroRex.mPOS.Core.Logging;
 
 using static CyroRex.mPOS.Core.Logging.LoggerEventIds;
 using static CyroRex.mPOS.Core.Logging.PortosLoggerExtensions;

@@ -1,16 +1,10 @@
 using AutoMapper;
 using CyroRex.Collections;
 using CyroRex.Data.Querying;
-using CyroRex.mPOS.Core.Linq;
-using CyroRex.mPOS.Core.Logging;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Deltas;
-using CyroRex.mPOS.Core.Models.Entities;
-using CyroRex.mPOS.Core.Models.Extensions;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Models.Security;
-using CyroRex.mPOS.Core.Models.Services;
-using CyroRex.mPOS.Core.Models.ValueObjects;
 using CyroRex.Validation;
 using System.Linq;
 using System.Linq.Expressions;

@@ -1,12 +1,8 @@
 using AutoMapper;
 using CyroRex.Data.Querying;
-using CyroRex.mPOS.Core.Logging;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Entities;
-using CyroRex.mPOS.Core.Models.Extensions;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Models.Security;
-using CyroRex.mPOS.Core.Models.Services;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Threading;

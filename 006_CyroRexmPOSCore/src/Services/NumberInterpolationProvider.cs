@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using CyroRex.mPOS.Core.Interfaces;
-using CyroRex.mPOS.Core.Models.Interpolation;
 
 namespace CyroRex.mPOS.Core.Services
 {

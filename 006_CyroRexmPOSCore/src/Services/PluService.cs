@@ -17,14 +17,11 @@ using CyroRex.mPOS.Core.Helpers;
 using CyroRex.mPOS.Core.Interfaces;
 using CyroRex.mPOS.Core.Interfaces.Events;
 using CyroRex.mPOS.Core.Interfaces.Repositories;
-using CyroRex.mPOS.Core.Interfaces.Services;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Deltas;
 using CyroRex.mPOS.Core.Models.Queries;
-using CyroRex.mPOS.Core.Models.Settings;
 using CyroRex.mPOS.Core.Models.Security;
 using CyroRex.mPOS.Core.Resources;
-using CyroRex.mPOS.Core.Services.Security;
 using CyroRex.Validation;
 using CyroRex.Validation.Extensions;
 

@@ -9,7 +9,6 @@ namespace CyroRex.mPOS.Core.Services
     using Models;
     using Models.Queries;
     using CyroRex.Common.Extensions;
-    using CyroRex.Data.Querying.Filtering;
     using CyroRex.Validation.Extensions;
     using System;
     using System.Linq;

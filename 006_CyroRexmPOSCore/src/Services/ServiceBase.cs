@@ -1,5 +1,4 @@
 using CyroRex.mPOS.Core.Models.Security;
-using CyroRex.mPOS.Core.Models.Validation;
 using CyroRex.Validation;
 
 namespace CyroRex.mPOS.Core.Services

@@ -1,7 +1,6 @@
 using FluentValidation;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Resources;
-using CyroRex.mPOS.Core.Validators.PropertyValidators;
 using CyroRex.Math;
 
 namespace CyroRex.mPOS.Core.Validators

@@ -1,4 +1,3 @@
-using CyroRex.mPOS.Core.Models.Restrictions;
 
 
 namespace CyroRex.mPOS.Core.Validators

@@ -15,7 +15,6 @@ using CyroRex.Data.MongoDB.Helpers;
 using CyroRex.Data.MongoDB.NData;
 using CyroRex.Data.Querying;
 using CyroRex.NData;
-using CyroRex.mPOS.Core.Common;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Interfaces.Repositories;
 using CyroRex.mPOS.Core.Models;

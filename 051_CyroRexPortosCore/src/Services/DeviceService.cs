@@ -4,7 +4,6 @@ using CyroRex.Portos.Core.Extensions;
 using CyroRex.Portos.Core.Interfaces;
 using CyroRex.Portos.Core.Interfaces.Events;
 using CyroRex.Portos.Core.Interfaces.Repositories;
-using CyroRex.Portos.Core.Interfaces.Services;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Core.Models.Queries;
 using CyroRex.Portos.Core.Models.Security;

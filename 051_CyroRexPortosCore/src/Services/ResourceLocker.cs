@@ -9,7 +9,6 @@ using Microsoft.Extensions.Logging;
 using CyroRex.Common;
 using CyroRex.Data;
 using CyroRex.Portos.Core.Exceptions;
-using CyroRex.Portos.Core.Interfaces.Services;
 using Nito.AsyncEx;
 
 namespace CyroRex.Portos.Core.Services

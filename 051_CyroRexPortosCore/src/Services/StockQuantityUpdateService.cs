@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using CyroRex.Portos.Core.Interfaces.Repositories;
-using CyroRex.Portos.Core.Interfaces.Services;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Core.Models.Deltas;
 

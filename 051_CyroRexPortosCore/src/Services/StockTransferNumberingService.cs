@@ -14,7 +14,6 @@ using CyroRex.Portos.Core.Resources;
 using CyroRex.Data.Querying;
 using CyroRex.Data.Storage.Exceptions;
 using CyroRex.Portos.Core.Events;
-using CyroRex.Portos.Core.Services.Validators;
 using CyroRex.Validation;
 using CyroRex.Portos.Core.Extensions;
 using CyroRex.Common.Extensions;

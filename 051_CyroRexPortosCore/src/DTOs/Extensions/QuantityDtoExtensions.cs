@@ -1,5 +1,4 @@
 using CyroRex.Math;
-using CyroRex.Portos.Core.Common.Extensions;
 
 namespace CyroRex.Portos.Core.DTOs.Extensions
 {

@@ -1,4 +1,3 @@
-using CyroRex.Portos.Data;
 using System;
 using System.Collections;
 using System.Collections.Generic;

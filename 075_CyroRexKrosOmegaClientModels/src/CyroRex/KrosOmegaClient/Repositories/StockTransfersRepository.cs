@@ -211,7 +211,7 @@ namespace CyroRex.KrosOmegaClient.Repositories
                 var rawOutline = db.T011_Outlines.FirstOrDefault(i => i.C010_IDRodic == rawStockTransferId);
                 try
                 {
-                    var item = rawItem.ToStockTransferItem(rawStockCard, rawOutline, media: null, rawOptionalAccompanyingItems: null);
+                    var item = rawItem.ToStockTransferItem(rawStockCard, rawOutline, null, null);
                     result.Items.Add(item);
                 }
                 catch (Exception ex)
