@@ -101,6 +101,7 @@ namespace Prism.Regions
         private readonly ViewsCollection activeViews = new ViewsCollection();
         private readonly Dictionary<object, string> viewNames = new Dictionary<object, string>();
         private IRegionNavigationService navigationService;
+        private IRegionManager regionManager;
 
         public Region()
         {
@@ -113,7 +114,16 @@ namespace Prism.Regions
 
         public virtual IViewsCollection ActiveViews => activeViews;
 
-        public IRegionManager RegionManager { get; set; }
+        public IRegionManager RegionManager
+        {
+            get => regionManager;
+            set
+            {
+                regionManager = value;
+                foreach (var view in views)
+                    AttachRegionManager(view);
+            }
+        }
 
         public IRegionBehaviorCollection Behaviors { get; }
 
@@ -145,6 +155,7 @@ namespace Prism.Regions
                     throw new InvalidOperationException($"A view with the name '{viewName}' already exists in the region.");
                 viewNames[view] = viewName;
             }
+            AttachRegionManager(view);
             views.Insert(view);
             return RegionManager;
         }
@@ -169,6 +180,13 @@ namespace Prism.Regions
         public virtual void Deactivate(object view)
         {
             activeViews.Remove(view);
+        }
+
+        /// <summary>A view without a region manager of its own takes the region's, so regions inside it find their manager.</summary>
+        private void AttachRegionManager(object view)
+        {
+            if (view is System.Windows.DependencyObject dependencyObject && regionManager != null && Regions.RegionManager.GetRegionManager(dependencyObject) == null)
+                Regions.RegionManager.SetRegionManager(dependencyObject, regionManager);
         }
 
         public object GetView(string viewName)
