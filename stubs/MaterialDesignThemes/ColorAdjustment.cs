@@ -1,12 +1,13 @@
 // Stand-in for the unserved package MaterialDesignThemes: only the members this project uses.
 namespace MaterialDesignThemes.Wpf
 {
+    [System.Flags]
     public enum ColorSelection
     {
-        None,
-        Primary,
-        Secondary,
-        All
+        None = 0,
+        Primary = 1,
+        Secondary = 2,
+        All = Primary | Secondary
     }
 
     public enum Contrast
