@@ -27,6 +27,7 @@ using CyroRex.Expose.Net.Users;
 using CyroRex.NWS4;
 using CyroRex.RFC7807;
 using ProblemDetailsException = CyroRex.Expose.Net.Exceptions.ProblemDetailsException;
+using StatusCodeProblemDetails = CyroRex.Expose.Net.Problems.StatusCodeProblemDetails;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -197,19 +198,19 @@ public class ExposeClient : IAsyncDisposable
                             null,
                             null,
                             null,
-                            ExposeError.ProxyRequestFailed)
+                            ExposeError.ProxyUnspecified)
                     };
                 }
                 else if (response.Error.Message != null)
                 {                        
                     problemDetails = new(null, "Failed to authenticate subdomain: " + response.Error.Message,
-                        null, null, null, ExposeError.ProxyRequestFailed);
+                        null, null, null, ExposeError.ProxyUnspecified);
                 }
                 else
                 {                        
                     // With neither a subdomain error nor a message, the failure is reported as a
                     // socket error.
-                    problemDetails = new(null, "Failed to authenticate", null, null, null, ExposeError.SocketError);
+                    problemDetails = new(null, "Failed to authenticate", null, null, null, ExposeError.Unspecified);
                 }
 
                 var exception = new ExposeProblemDetailsException(problemDetails);                    
@@ -546,7 +547,7 @@ public class ExposeClient : IAsyncDisposable
         {
             // A validation failure is read a second time from the same JSON to keep the per-field
             // errors; if that yields null, the general Expose exception is used.
-            if (exposeProblemDetails.Error == ExposeError.ValidationFailed)
+            if (exposeProblemDetails.Error == ExposeError.Validation)
             {
                 var validationProblemDetails = DeserializeJson<ValidationProblemDetails>(json);
                 if(validationProblemDetails != null)

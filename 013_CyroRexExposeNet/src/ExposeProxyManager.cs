@@ -84,7 +84,7 @@ internal sealed class ExposeProxyManager : IDisposable
         IExposeRouter? router,
         CancellationToken cancellationToken = default)
     {
-        Logger.LogTrace("Performing raw HTTP request:{NewLine}{RawRequest}", Environment.NewLine, request);
+        Logger.LogTrace("Performing raw HTTP request:{NewLine}{RawRequest}", System.Environment.NewLine, request);
 
         // This timing covers routing, interceptors or denial, and the application call. The inner
         // send reports its own timing separately.
@@ -176,7 +176,7 @@ internal sealed class ExposeProxyManager : IDisposable
         return new HttpResponseMessage(status)
         {
             RequestMessage = requestMessage,
-            ReasonPhrase = RFC7807.ReasonPhrases.GetReasonPhrase((int)status),
+            ReasonPhrase = Microsoft.AspNetCore.WebUtilities.ReasonPhrases.GetReasonPhrase((int)status),
         };
     }
 

@@ -1,5 +1,6 @@
 using CommunityToolkit.Diagnostics;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using CyroRex.Expose.Net.Proxy;
 using CyroRex.Expose.Net.Tunneling;

@@ -32,7 +32,7 @@ internal sealed class TunnelEndpointProxyRequestProcessor
         _queueProcessor = new QueueProcessor<TunnelEndpointBeginProxyRequest2, TunnelEndpointProxyResult>(
             ProcessRequestAsync,
             Logger,
-            maxQueueLength: 1_000,
+            capacity: 1_000,
             "TunnelEndpointProxyRequestProcessor");
     }
 
@@ -68,14 +68,14 @@ internal sealed class TunnelEndpointProxyRequestProcessor
     /// </summary>
     public void Cancel(TunnelEndpointCancelProxyRequest request)
     {
-        _queueProcessor.Cancel(predicateFunc: queued =>
+        _queueProcessor.Cancel(predicate: queued =>
             StringComparer.OrdinalIgnoreCase.Equals((string)queued.Subdomain, (string)request.Subdomain) &&
             queued.Id == request.Id);
     }
 
     public void CancelAll()
     {
-        _queueProcessor.Cancel(predicateFunc: _ => true);
+        _queueProcessor.Cancel(predicate: _ => true);
     }
 
 

@@ -7,7 +7,7 @@ public class CreateResult<T> : SaveResult<T>
 	/// <summary>
 	/// True maps to an insert result and false to an update of an existing model.
 	/// </summary>
-	public CreateResult(T model, bool created) : base(model, created ? SaveActionResult.Insert : SaveActionResult.Update)
+	public CreateResult(T model, bool created) : base(model, created ? Solari.Ddd.Application.Contracts.SaveActionResult.Insert : Solari.Ddd.Application.Contracts.SaveActionResult.Update)
 	{
 	}
 }

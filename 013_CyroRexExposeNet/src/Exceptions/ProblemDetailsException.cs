@@ -1,6 +1,7 @@
 using CommunityToolkit.Diagnostics;
 using CyroRex.Expose.Net.Problems;
 using CyroRex.RFC7807;
+using StatusCodeProblemDetails = CyroRex.Expose.Net.Problems.StatusCodeProblemDetails;
 using System.Text;
 
 namespace CyroRex.Expose.Net.Exceptions;

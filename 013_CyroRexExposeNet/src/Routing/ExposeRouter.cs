@@ -26,7 +26,7 @@ public class ExposeRouter : IExposeRouter
         Guard.IsNotNull(options);
 
         var options1 = options.Value;
-        Rules = new ExposeRouterRules(options1.Rules, deepClone: false);
+        Rules = new ExposeRouterRules(options1.Rules, isReadOnly: false);
         DefaultRouteAction = options1.DefaultRouteAction;
         Logger = logger ?? NullLogger<ExposeRouter>.Instance;
     }

@@ -14,7 +14,7 @@ internal static class HeaderDictionaryExtensions
     internal static bool TryGetExposeRequestId(this IHeaderDictionary self, [NotNullWhen(true)] out string? result)
     {
         // A repeated request id header fails rather than picking one of the values.
-        if (self.TryGetValue(Constants.HeaderNames.XExposeRequestId, out var values) && values.Count == 1)
+        if (self.TryGetValue(DefaultHeaderNames.XExposeRequestId, out var values) && values.Count == 1)
         {
             result = values.First();
             return true;
@@ -26,7 +26,7 @@ internal static class HeaderDictionaryExtensions
 
     internal static bool TryGetExposedBy(this IHeaderDictionary self, [NotNullWhen(true)] out ExposedBy? result)
     {
-        if (self.TryGetValue(Constants.HeaderNames.XExposedBy, out var values) && values.Count == 1)
+        if (self.TryGetValue(DefaultHeaderNames.Legacy.XExposedBy, out var values) && values.Count == 1)
             if (ExposedBy.TryParse(values[0], out result))
                 return true;
 
@@ -50,7 +50,7 @@ internal static class HeaderDictionaryExtensions
     {
         // An empty value list still counts as found here; Last() then yields null despite the true
         // return.
-        if (self.TryGetValue(Constants.HeaderNames.XForwardedHost, out StringValues values))
+        if (self.TryGetValue(DefaultHeaderNames.XForwardedHost, out StringValues values))
         {
             result = values.Last();
             return true;
@@ -62,7 +62,7 @@ internal static class HeaderDictionaryExtensions
 
     internal static bool TryGetOriginalHost(this IHeaderDictionary self, [NotNullWhen(true)] out string? result)
     {
-        if (self.TryGetValue(Constants.HeaderNames.XOriginalHost, out StringValues values))
+        if (self.TryGetValue(DefaultHeaderNames.XExposeOriginalHost, out StringValues values))
         {
             result = values.Last();
             return true;

@@ -10,7 +10,7 @@ public static class HttpRequestExtensions
     /// A request counts only with a non-empty request id, a parsable exposed-by header and a host
     /// header; a forwarded host wins over an original host.
     /// </summary>
-    public static bool IsExposeRequest(this HttpRequest self, [NotNullWhen(true)] out IncomingExposeRequestInfo? info)
+    public static bool IsExposeRequest(this HttpRequest self, [NotNullWhen(true)] out Authentication.IncomingExposeRequestInfo? info)
     {
         if (self.Headers.TryGetExposeRequestId(out var requestId) && !string.IsNullOrEmpty(requestId) &&
             self.Headers.TryGetExposedBy(out var exposedBy))
@@ -18,7 +18,7 @@ public static class HttpRequestExtensions
             // Short-circuit order makes the forwarded host win when both headers are present.
             if (self.Headers.TryGetForwardedHost(out var originalHost) || self.Headers.TryGetOriginalHost(out originalHost))
             {
-                info = new IncomingExposeRequestInfo(requestId, exposedBy, originalHost);
+                info = new Authentication.IncomingExposeRequestInfo(requestId, exposedBy, originalHost);
                 return true;
             }
         }

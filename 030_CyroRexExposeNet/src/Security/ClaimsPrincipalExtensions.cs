@@ -1,5 +1,6 @@
 using CommunityToolkit.Diagnostics;
 using CyroRex.Expose.Net.Authentication;
+using CyroRex.Expose.Net.Exceptions;
 using System.Collections.Immutable;
 using System.Security.Claims;
 

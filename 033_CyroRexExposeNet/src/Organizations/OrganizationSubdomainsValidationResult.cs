@@ -85,13 +85,13 @@ public sealed class OrganizationSubdomainsValidationResult : IEnumerable<Organiz
         var forbidden = items.FirstOrDefault(i => i.ErrorReason == CreateProxyErrorReason.Forbidden);
         if (forbidden != default!)
         {
-            throw new ForbiddenSubdomainException(forbidden.SubdomainName);
+            throw new SubdomainForbiddenException(forbidden.SubdomainName);
         }
 
         var invalid = items.FirstOrDefault(i => i.ErrorReason == CreateProxyErrorReason.BadRequest);
         if (invalid != default!)
         {
-            throw new InvalidSubdomainException(invalid.SubdomainName);
+            throw new SubdomainInvalidException(invalid.SubdomainName);
         }
     }
 

@@ -1,6 +1,7 @@
 using System.Net;
 
 using CyroRex.RFC7807;
+using Microsoft.AspNetCore.WebUtilities;
 
 namespace CyroRex.Expose.Net.Problems;
 

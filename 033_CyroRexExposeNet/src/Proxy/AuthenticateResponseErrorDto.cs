@@ -1,5 +1,4 @@
 using FluentValidation;
-using CyroRex.Settings.Primitives;
 using System;
 
 namespace CyroRex.Expose.Net.Proxy;
