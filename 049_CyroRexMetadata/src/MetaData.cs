@@ -9,7 +9,7 @@ namespace CyroRex.Metadata;
 /// <summary>
 /// Flat store of colon-separated keys; scopes are views over key prefixes, not nested objects.
 /// </summary>
-internal class MetaData<TValue> : IReadOnlyMeta<TValue>
+internal class MetaData<TValue> : IReadOnlyMeta<TValue>, IEnumerable<KeyValuePair<string, TValue>>
     where TValue : struct, IMetaValue
 {
     /// <summary>

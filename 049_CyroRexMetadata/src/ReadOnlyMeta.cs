@@ -16,12 +16,12 @@ namespace CyroRex.Metadata
         ICloneable
     {
         public ReadOnlyMeta() : base(new(isReadOnly: true)) { }
-        public ReadOnlyMeta(IReadOnlyMeta meta) : base(new(isReadOnly: true, data: meta)) { }
-        public ReadOnlyMeta(Meta meta) : base(new(isReadOnly: true, data: meta.Data)) { }
-        public ReadOnlyMeta(ReadOnlyMeta meta) : base(new(isReadOnly: true, data: meta.Data)) { }
-        public ReadOnlyMeta(IEnumerable<KeyValuePair<string, MetaValue>> data) : base(new(isReadOnly: true, data: data)) { }
-        public ReadOnlyMeta(IDictionary<string, MetaValue> data) : base(new(isReadOnly: true, data: data)) { }
-        internal ReadOnlyMeta(MetaData<MetaValue> data) : base(new(isReadOnly: true, data: data)) { }
+        public ReadOnlyMeta(IReadOnlyMeta meta) : base(new(isReadOnly: true, meta)) { }
+        public ReadOnlyMeta(Meta meta) : base(new(isReadOnly: true, meta.Data)) { }
+        public ReadOnlyMeta(ReadOnlyMeta meta) : base(new(isReadOnly: true, meta.Data)) { }
+        public ReadOnlyMeta(IEnumerable<KeyValuePair<string, MetaValue>> data) : base(new(isReadOnly: true, data)) { }
+        public ReadOnlyMeta(IDictionary<string, MetaValue> data) : base(new(isReadOnly: true, data)) { }
+        internal ReadOnlyMeta(MetaData<MetaValue> data) : base(new(isReadOnly: true, data)) { }
 
         /// <summary>
         /// Shared instance; it is read-only, so sharing it among callers is expected.

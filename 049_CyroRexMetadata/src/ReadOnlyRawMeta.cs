@@ -18,16 +18,16 @@ namespace CyroRex.Metadata
         /// <summary>
         /// Copies an IRawMeta through ToDictionary rather than reusing its store.
         /// </summary>
-        public ReadOnlyRawMeta(IRawMeta meta) : base(new(isReadOnly: true, data: meta.ToDictionary())) { }
-        public ReadOnlyRawMeta(RawMeta meta) : base(new(isReadOnly: true, data: meta.Data)) { }
-        public ReadOnlyRawMeta(ReadOnlyRawMeta meta) : base(new(isReadOnly: true, data: meta.Data)) { }
-        public ReadOnlyRawMeta(IEnumerable<KeyValuePair<string, RawMetaValue>> data) : base(new(isReadOnly: true, data: data)) { }
-        public ReadOnlyRawMeta(IDictionary<string, RawMetaValue> data) : base(new(isReadOnly: true, data: data)) { }
+        public ReadOnlyRawMeta(IRawMeta meta) : base(new(isReadOnly: true, meta.ToDictionary())) { }
+        public ReadOnlyRawMeta(RawMeta meta) : base(new(isReadOnly: true, meta.Data)) { }
+        public ReadOnlyRawMeta(ReadOnlyRawMeta meta) : base(new(isReadOnly: true, meta.Data)) { }
+        public ReadOnlyRawMeta(IEnumerable<KeyValuePair<string, RawMetaValue>> data) : base(new(isReadOnly: true, data)) { }
+        public ReadOnlyRawMeta(IDictionary<string, RawMetaValue> data) : base(new(isReadOnly: true, data)) { }
         /// <summary>
         /// Converts plain strings, null included, into raw values held in a read-only store.
         /// </summary>
         public ReadOnlyRawMeta(IDictionary<string, string?> data) : base(data.ToRawMetaData(isReadOnly: true)) { }
-        internal ReadOnlyRawMeta(MetaData<RawMetaValue> data) : base(new(isReadOnly: true, data: data)) { }
+        internal ReadOnlyRawMeta(MetaData<RawMetaValue> data) : base(new(isReadOnly: true, data)) { }
 
         public static readonly ReadOnlyRawMeta Empty = new();
 

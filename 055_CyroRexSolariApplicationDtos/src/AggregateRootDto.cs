@@ -5,7 +5,7 @@ namespace CyroRex.Solari.Application.Dtos;
 /// <summary>
 /// Adds a concurrency stamp to the entity identifier; the stamp starts empty rather than null.
 /// </summary>
-public class AggregateRootDto<TKey> : EntityDto<TKey>, IHasConcurrencyStamp
+public class AggregateRootDto<TKey> : EntityDto<TKey>, IHasConcurrencyStamp, IHasSettableConcurrencyStamp
 {
     public AggregateRootDto() { }
 

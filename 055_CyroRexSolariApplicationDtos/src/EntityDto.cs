@@ -3,7 +3,7 @@ namespace CyroRex.Solari.Application.Dtos;
 using CommunityToolkit.Diagnostics;
 using CyroRex.Solari.Domain.Entities;
 
-public abstract class EntityDto<TKey> : IEntity<TKey>
+public abstract class EntityDto<TKey> : IEntity<TKey>, IHasSettableId<TKey>
 {
     protected EntityDto()
     {

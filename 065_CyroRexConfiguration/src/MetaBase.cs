@@ -10,7 +10,7 @@ namespace CyroRex.Configuration
     {
         public static readonly StringComparer KeyComparer = StringComparer.Ordinal;
         private static readonly CollectionComparer<KeyValuePair<string, MetaValue>> dataComparer =
-                new CollectionComparer<KeyValuePair<string, MetaValue>>(CollectionOrderComparision.DontCare);
+                new CollectionComparer<KeyValuePair<string, MetaValue>>(CollectionOrderComparision.Irrespective);
 
         internal MetaBase() : base()
         {

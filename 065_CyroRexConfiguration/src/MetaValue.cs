@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using CyroRex.Configuration.Serializers;
 using CyroRex.Configuration.Serializers.Json;
 using System;
+using CyroRex.Metadata;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -28,7 +28,7 @@ namespace CyroRex.NData
 			
 			// Equality ignores the order in which operations were added, so two filters holding
 			// the same operations in any order compare equal.
-			operationsComparer = new CollectionComparer<IQueryModelFilterOperation>(CollectionOrderComparision.IgnoreOrder);
+			operationsComparer = new CollectionComparer<IQueryModelFilterOperation>(CollectionOrderComparision.Irrespective);
 			this.operations = new List<IQueryModelFilterOperation>();
 
 			foreach (var operation in operations)

@@ -1,6 +1,6 @@
 namespace CyroRex.Reflection
 {
-    public interface IPropertyAccessor : IPropertyValueAccessor
+    public interface IPropertyAccessor : IPropertyValueAccessor, IMemberAccessor
     {
     }
 

@@ -31,7 +31,7 @@ namespace CyroRex.Common.Extensions
 		/// turns negative in the cast, and Substring throws.
 		/// </summary>
 		public static string Crop(this string self, uint maxLength) =>
-			self.Substring(0, Math.Min(self.Length, (int)maxLength));
+			self.Substring(0, System.Math.Min(self.Length, (int)maxLength));
 
 		/// <summary>
 		/// Zero gives ""; a negative count throws ArgumentOutOfRangeException from

@@ -33,7 +33,7 @@ public class IncludeOptions : IIncludeOptions, IEquatable<IncludeOptions>
         this.items = new();
         this.itemComparer = new();
         // Two sets are equal when they hold the same items in any order.
-        this.itemsComparer = new(CollectionOrderComparision.NotOrdered);
+        this.itemsComparer = new(CollectionOrderComparision.Irrespective);
 
         // Each item goes through Add, so type checks apply and duplicates in the input are dropped
         // without error.

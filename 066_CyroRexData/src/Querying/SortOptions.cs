@@ -32,7 +32,7 @@ namespace CyroRex.Data.Querying
         /// Order matters for equality: the same options in a different order are a different sort.
         /// </summary>
         private readonly CollectionComparer<ISortOption> itemsComparer =
-            new CollectionComparer<ISortOption>(CollectionOrderComparision.RequireSameOrder);
+            new CollectionComparer<ISortOption>(CollectionOrderComparision.Respective);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="SortOptions" /> class.

@@ -2,7 +2,7 @@ using System.Reflection;
 
 namespace System
 {
-    internal static class TypeExtensions
+    internal static partial class TypeExtensions
     {
         /// <summary>
         /// Type has no Assembly property on .NET Standard 1.0, so it is reached through TypeInfo.

@@ -26,7 +26,7 @@ namespace CyroRex.NData.Operations
 			
             // This compares whole argument lists regardless of item order, using the same item
             // comparer as Contains.
-            collectionComparer = new CollectionComparer<object>(CollectionOrderComparision.IgnoreOrder, comparer);
+            collectionComparer = new CollectionComparer<object>(CollectionOrderComparision.Irrespective, comparer);
         }
 		
         public override string OperationName => QueryModelFilterOperations.In;

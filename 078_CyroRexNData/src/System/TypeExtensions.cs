@@ -2,7 +2,7 @@ using System.Reflection;
 
 namespace System
 {
-    internal static class TypeExtensions
+    internal static partial class TypeExtensions
     {
         #region Public Methods
 

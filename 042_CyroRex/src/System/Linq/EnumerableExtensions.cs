@@ -25,6 +25,8 @@ internal static class EnumerableExtensions
         return false;
     }
 
+#if !NET7_0_OR_GREATER
     internal static IReadOnlyDictionary<TKey, TValue> AsReadOnly<TKey, TValue>(this IDictionary<TKey, TValue> self)
         => new ReadOnlyDictionary<TKey, TValue>(self);
+#endif
 }

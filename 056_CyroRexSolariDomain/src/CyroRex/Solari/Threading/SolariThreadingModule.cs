@@ -1,0 +1,7 @@
+using CyroRex.Solari.Modularity;
+
+namespace CyroRex.Solari.Threading;
+
+public sealed class SolariThreadingModule : SolariModule
+{
+}
