@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Services;
 
 namespace WellaLio.Infrastructure
 {

@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Storage.DTOs;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Records;
 
 namespace BlockStorage
 {

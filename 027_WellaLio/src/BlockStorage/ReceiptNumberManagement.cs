@@ -14,6 +14,7 @@ using DeviceDiscovery;
 using Utilities;
 using VatRates;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace BlockStorage
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using CollectionExtensions;
 using WellaLio;
+using WellaLio.Core.Data.Records;
 
 namespace BlockStorage
 {

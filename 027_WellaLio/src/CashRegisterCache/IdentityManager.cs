@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Utilities;
+using WellaLio.Core.Data.Queries;
 
 namespace CashRegisterCache
 {

@@ -11,6 +11,7 @@ using Utilities;
 
 using Microsoft.Extensions.Primitives;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Records;
 
 namespace CashRegisterCache;
 

@@ -1,5 +1,6 @@
 using WellaLio;
 using System.Diagnostics;
+using WellaLio.Core.Data;
 
 namespace CollectionExtensions
 {

@@ -6,6 +6,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Records;
 
 namespace CollectionExtensions
 {

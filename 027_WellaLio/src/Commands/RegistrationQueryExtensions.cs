@@ -4,6 +4,7 @@ using WellaLio;
 using WellaLio.Storage.Indexing.Entities;
 using WellaLio.Core.Data;
 using WellaLio.Storage.Indexing.Domain.Entities;
+using WellaLio.Core.Data.Queries;
 
 #pragma warning disable CA1002
 

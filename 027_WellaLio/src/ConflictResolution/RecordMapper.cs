@@ -6,6 +6,7 @@ using Exchange;
 using WellaLio;
 using Replies;
 using VatRates;
+using WellaLio.Core.Data.Records;
 
 namespace ConflictResolution;
 

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using VatRates;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace DeviceDiscovery
 {

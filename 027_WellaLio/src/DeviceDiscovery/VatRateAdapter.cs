@@ -1,6 +1,8 @@
 using System;
 using WellaLio;
 using VatRates;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace DeviceDiscovery;
 

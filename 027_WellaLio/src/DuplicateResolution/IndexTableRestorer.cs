@@ -12,6 +12,7 @@ using ConflictResolution;
 using Exchange;
 using Messages;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace DuplicateResolution;
 

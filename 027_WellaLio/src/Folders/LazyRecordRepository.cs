@@ -19,6 +19,8 @@ using App.Printing2;
 using App.Printing.Repositories;
 using Messages;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 namespace Folders;
 

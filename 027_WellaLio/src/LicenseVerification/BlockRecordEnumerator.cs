@@ -7,6 +7,7 @@ using App.Transport;
 using ChduLite.Initialization;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Records;
 
 namespace LicenseVerification
 {

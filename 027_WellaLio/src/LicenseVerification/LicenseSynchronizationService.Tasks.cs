@@ -6,6 +6,7 @@ using DeviceDiscovery;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace LicenseVerification;
 

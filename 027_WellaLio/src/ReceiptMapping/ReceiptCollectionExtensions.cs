@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace ReceiptMapping
 {

@@ -1,5 +1,6 @@
 using System;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace ReceiptMapping
 {

@@ -12,6 +12,7 @@ using Messages;
 using Utilities;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Records;
 
 namespace Storage
 {

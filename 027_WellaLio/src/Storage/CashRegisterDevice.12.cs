@@ -14,6 +14,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Records;
 
 namespace Storage
 {

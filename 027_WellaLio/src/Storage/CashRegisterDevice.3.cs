@@ -1,4 +1,7 @@
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 #nullable disable
 namespace Storage;
 

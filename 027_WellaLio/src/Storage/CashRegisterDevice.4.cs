@@ -8,6 +8,8 @@ using CollectionExtensions;
 using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 #nullable disable
 namespace Storage;

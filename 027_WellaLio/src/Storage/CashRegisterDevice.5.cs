@@ -9,6 +9,8 @@ using CollectionExtensions;
 using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Records;
 
 namespace Storage;
 

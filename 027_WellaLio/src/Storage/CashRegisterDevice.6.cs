@@ -11,6 +11,7 @@ using WellaLio;
 using Replies;
 using Utilities;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace Storage;
 

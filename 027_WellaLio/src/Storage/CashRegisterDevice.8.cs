@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Utilities;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace Storage
 {

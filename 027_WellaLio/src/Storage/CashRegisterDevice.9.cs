@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace Storage
 {

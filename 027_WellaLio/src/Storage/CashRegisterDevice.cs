@@ -14,6 +14,7 @@ using CollectionExtensions;
 using DeviceDiscovery;
 using Utilities;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Records;
 
 namespace Storage
 {

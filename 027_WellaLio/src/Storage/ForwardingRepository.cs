@@ -3,6 +3,8 @@ using WellaLio;
 using Utilities;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 namespace Storage;
 

@@ -4,6 +4,8 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 namespace Utilities
 {

@@ -2,6 +2,7 @@
 using GarleLia.Results;
 using WellaLio;
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace Utilities
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio;
+using WellaLio.Core.Data.Queries;
 
 namespace Utilities
 {

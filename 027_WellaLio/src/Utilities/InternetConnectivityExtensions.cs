@@ -4,6 +4,7 @@ using System.Threading;
 using VatRates;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace Utilities
 {

@@ -2,6 +2,7 @@ using FluentValidation;
 using WellaLio;
 using WellaLio.Resources;
 using WellaLio.Validation;
+using WellaLio.Core.Data;
 
 namespace Utilities;
 

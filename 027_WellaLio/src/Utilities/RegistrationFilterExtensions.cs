@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using WellaLio;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace Utilities;
 

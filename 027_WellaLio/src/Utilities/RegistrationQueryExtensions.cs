@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Utilities;
 

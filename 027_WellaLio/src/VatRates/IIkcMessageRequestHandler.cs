@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using WellaLio;
 using p;
+using WellaLio.Core.Data;
 
 namespace VatRates
 {

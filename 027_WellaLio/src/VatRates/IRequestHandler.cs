@@ -2,6 +2,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace VatRates
 {

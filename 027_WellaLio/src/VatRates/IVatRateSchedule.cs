@@ -1,6 +1,8 @@
 #nullable enable
 using System;
 using WellaLio;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace VatRates
 {

@@ -3,6 +3,7 @@ using Assertions;
 using CollectionExtensions;
 using GarleLia.Results;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace VatRates 
 {

@@ -3,6 +3,7 @@ using ChduLite.Initialization;
 using GarleLia.Results;
 using WellaLio;
 using System.Net;
+using WellaLio.Core.Data;
 
 namespace VatRates;
 

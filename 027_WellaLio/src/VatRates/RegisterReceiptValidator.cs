@@ -5,6 +5,7 @@ using FluentValidation;
 using Messages;
 using WellaLio;
 using WellaLio.Validation;
+using WellaLio.Core.Data;
 
 namespace VatRates;
 

@@ -1,4 +1,5 @@
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace VatRates;
 

@@ -6,6 +6,8 @@ using System.Linq;
 using System.Reflection;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace VatRates;
 

@@ -1,5 +1,6 @@
 using Messages;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace VatRates;
 

@@ -1,5 +1,7 @@
 using CommunityToolkit.Diagnostics;
 using WellaLio;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace VatRates;
 

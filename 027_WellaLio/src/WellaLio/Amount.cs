@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

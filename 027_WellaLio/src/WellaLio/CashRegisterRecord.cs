@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using WellaLio.Core.Data.Records;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
 
 namespace WellaLio;

@@ -15,6 +15,7 @@ using VatRates;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using WellaLio.Core.Data.Queries;
 
 namespace WellaLio;
 

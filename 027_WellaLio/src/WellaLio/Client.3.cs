@@ -20,6 +20,7 @@ using Utilities;
 using VatRates;
 using GarleLia.Results;
 using WellaLio.Configuration;
+using WellaLio.Core.Data;
 using ConversionsPrinter = Conversions.IPrinter;
 using SerializationPrinter = App.Serialization.IPrinter;
 using DevicePosPrinter = App.Printing.PosPrinter;

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace WellaLio;
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using GarleLia.Results;
 using ReceiptMapping;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace WellaLio
 {

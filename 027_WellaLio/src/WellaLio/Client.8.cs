@@ -17,6 +17,7 @@ using Messages;
 using ReceiptMapping;
 using Utilities;
 using WellaLio.Core.Printing;
+using WellaLio.Core.Data;
 
 namespace WellaLio
 {

@@ -1,4 +1,5 @@
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 namespace WellaLio;
 
 using ExceptionContracts;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Runtime.Serialization;
 using Messages;
+using WellaLio.Core.Data;
 
 namespace WellaLio
 {

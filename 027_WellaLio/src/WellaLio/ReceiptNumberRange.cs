@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

@@ -1,5 +1,6 @@
 using System;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace WellaLio
 {

@@ -1,4 +1,5 @@
 using System;
+using WellaLio.Core.Data;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
 
 namespace WellaLio;

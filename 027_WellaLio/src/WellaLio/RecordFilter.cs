@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 namespace WellaLio
 {

@@ -1,4 +1,5 @@
 using System;
+using WellaLio.Core.Data.Records;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
 
 namespace WellaLio;

@@ -2,6 +2,8 @@ using System;
 using S = System;
 using C = System.Collections.Generic;
 using System.Collections.Generic;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace WellaLio
 {

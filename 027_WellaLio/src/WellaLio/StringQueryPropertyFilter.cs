@@ -1,3 +1,4 @@
+using WellaLio.Core.Data.Queries;
 namespace WellaLio
 {
     public sealed class StringQueryPropertyFilter : QueryPropertyFilter<string>

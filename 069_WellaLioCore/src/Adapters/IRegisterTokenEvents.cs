@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using WellaLio.Core.Data;
+using WellaLio;
 
 namespace Adapters
 {

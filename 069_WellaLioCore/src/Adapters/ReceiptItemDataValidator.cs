@@ -3,6 +3,7 @@ using WellaLio.Core.Data;
 using WellaLio.Validation;
 using WellaLio.Core.Extensions;
 using WellaLio.Core.Resources;
+using WellaLio;
 
 namespace Adapters
 {

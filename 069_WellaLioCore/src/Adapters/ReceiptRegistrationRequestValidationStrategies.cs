@@ -1,6 +1,7 @@
 using FluentValidation;
 using FluentValidation.Internal;
 using WellaLio.Core.Data;
+using WellaLio;
 
 namespace Adapters
 {

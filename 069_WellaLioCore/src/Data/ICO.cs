@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using WellaLio.Core.Data.Internal.Validation;
 using WellaLio.Core.Helpers;
+using System.Diagnostics.CodeAnalysis;
 
 namespace WellaLio.Core.Data {
 	/// <summary>

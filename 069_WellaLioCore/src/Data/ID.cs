@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using WellaLio.Core.Data.Internal.Validation;
 using WellaLio.Core.Helpers;
+using System.Diagnostics.CodeAnalysis;
 
 namespace WellaLio.Core.Data {
 	/// <summary>

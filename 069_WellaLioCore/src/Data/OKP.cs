@@ -5,6 +5,7 @@ using System.Text.RegularExpressions;
 using Adapters;
 using WellaLio.Core.Data.Internal.Validation;
 using WellaLio.Core.Helpers;
+using System.Diagnostics.CodeAnalysis;
 
 namespace WellaLio.Core.Data {
 	/// <summary>

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using WellaLio.Core.Data.Internal.Validation;
+using System.Diagnostics.CodeAnalysis;
 
 namespace WellaLio.Core.Data {
 

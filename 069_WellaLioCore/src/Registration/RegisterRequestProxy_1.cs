@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Adapters;
 using WellaLio.Core.Data;
 using WellaLio.Core.Extensions;
+using WellaLio;
 
 namespace Registration
 {

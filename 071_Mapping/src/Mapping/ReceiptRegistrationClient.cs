@@ -1,3 +1,4 @@
+using WellaLio;
 namespace Mapping;
 
 using System;

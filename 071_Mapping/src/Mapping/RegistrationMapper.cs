@@ -3,6 +3,7 @@ using System.Linq;
 using WellaLio.Core;
 using WellaLio.Core.Data;
 using WellaLioClient;
+using WellaLio;
 using Cache = WellaLioClient.DTOs;
 
 namespace Mapping

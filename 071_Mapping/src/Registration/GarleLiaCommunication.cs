@@ -8,6 +8,7 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Exceptions;
 
 using WellaLioClient;
+using WellaLio;
 
 namespace Registration
 {

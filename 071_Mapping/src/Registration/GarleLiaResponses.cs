@@ -4,6 +4,7 @@ using WellaLio.Core.Exceptions;
 
 using WellaLioClient;
 using System;
+using WellaLio;
 
 namespace Registration
 {

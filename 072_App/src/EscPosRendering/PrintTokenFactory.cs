@@ -2,6 +2,7 @@ using System;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Printing;
+using WellaLio;
 
 namespace EscPosRendering
 {

@@ -10,6 +10,7 @@ using WellaLio.Core.Data.Records;
 using WellaLio.Core.Services;
 using App.Printing;
 using Protocol;
+using WellaLio;
 
 namespace Printing
 {

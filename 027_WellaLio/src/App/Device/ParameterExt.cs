@@ -6,6 +6,7 @@ using WellaLio;
 
 #if NETCOREAPP
 using System.Runtime.CompilerServices;
+using WellaLio.Core.Data.Records;
 #endif
 
 namespace App.Device

@@ -6,6 +6,8 @@ using WellaLio;
 using ReceiptMapping;
 using Replies;
 using ChduLite.Initialization;
+using WellaLio.Core.Data;
+using WellaLio.Core.Data.Records;
 
 namespace App.Device
 {

@@ -11,6 +11,7 @@ using App.ValidationRules;
 using Conversions;
 using App.Serialization;
 using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace App.Printing2;
 

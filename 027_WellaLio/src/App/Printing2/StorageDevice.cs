@@ -18,6 +18,8 @@ using WellaLio.Storage.DTOs;
 using Utilities;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 namespace App.Printing2
 {

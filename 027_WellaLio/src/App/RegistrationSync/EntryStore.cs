@@ -17,6 +17,7 @@ using WellaLio.Storage.Indexing;
 using Replies;
 using Storage;
 using WellaLio.Storage.Indexing.Services;
+using WellaLio.Core.Data.Queries;
 
 namespace App.RegistrationSync
 {

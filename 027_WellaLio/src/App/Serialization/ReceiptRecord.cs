@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using WellaLio;
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace App.Serialization;
 

@@ -5,6 +5,7 @@ using Messages;
 using WellaLio;
 
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace App.Serialization;
 

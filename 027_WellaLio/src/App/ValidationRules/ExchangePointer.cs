@@ -1,4 +1,5 @@
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data;
 #nullable enable
 
 namespace App.ValidationRules

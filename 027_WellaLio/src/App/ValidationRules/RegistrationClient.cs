@@ -10,6 +10,7 @@ using System;
 using LoggerFactoryExtensions = Microsoft.Extensions.Logging.LoggerFactoryExtensions;
 using Utilities;
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace App.ValidationRules
 {

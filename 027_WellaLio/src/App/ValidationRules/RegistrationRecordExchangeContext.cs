@@ -1,6 +1,7 @@
 using System;
 
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace App.ValidationRules
 {

@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace App.ValidationRules
 {

@@ -6,6 +6,7 @@ using App.ValidationRules;
 using Assertions;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace GarleLia.Results
 {

@@ -10,6 +10,8 @@ using Utilities;
 using VatRates;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data.Records;
 
 namespace GarleLia.Results
 {

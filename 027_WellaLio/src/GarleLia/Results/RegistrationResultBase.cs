@@ -4,6 +4,7 @@ using App.ValidationRules;
 using ChduLite.Initialization;
 using WellaLio;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace GarleLia.Results
 {

@@ -9,6 +9,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Core;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace App.Printing.Storage;
 

@@ -5,6 +5,7 @@ using LicenseVerification;
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace App.Printing.Storage
 {

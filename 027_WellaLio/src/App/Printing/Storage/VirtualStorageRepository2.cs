@@ -10,6 +10,7 @@ using Microsoft.Extensions.Logging;
 
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace App.Printing.Storage
 {

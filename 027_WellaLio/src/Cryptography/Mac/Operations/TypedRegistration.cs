@@ -4,6 +4,7 @@ using Folders;
 using Keys;
 using WellaLio;
 using VatRates;
+using WellaLio.Core.Data;
 
 namespace Cryptography.Mac.Operations
 {

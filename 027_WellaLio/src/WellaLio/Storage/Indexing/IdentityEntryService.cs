@@ -14,6 +14,7 @@ using Exchange;
 using JetBrains.Annotations;
 using Microsoft.EntityFrameworkCore;
 using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Core.Data.Queries;
 
 namespace WellaLio.Storage.Indexing
 {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using App.Text;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {

@@ -1,5 +1,6 @@
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {

@@ -9,6 +9,7 @@ using WellaLio.Infrastructure.Printing.Configuration;
 using App.Printing2;
 using App.Serialization;
 using EscPosRendering;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {

@@ -7,6 +7,7 @@ using WellaLio.Infrastructure.Printing.Configuration;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {

@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio.Infrastructure.Storage.Core.Domain;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Infrastructure.Storage.Data
 {

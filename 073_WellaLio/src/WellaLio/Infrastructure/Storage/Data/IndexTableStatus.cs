@@ -1,4 +1,5 @@
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Infrastructure.Storage.Data
 {
