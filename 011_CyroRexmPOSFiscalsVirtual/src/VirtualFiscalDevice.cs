@@ -5,6 +5,7 @@ using CyroRex.Math;
 using CyroRex.mPOS.Core.Interfaces;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
+using IntervalSalesReportType = CyroRex.mPOS.Fiscals.Virtual.Models.IntervalSalesReportType;
 
 namespace CyroRex.mPOS.Fiscals.Virtual
 {

@@ -110,7 +110,7 @@ namespace Microsoft.Extensions.DependencyInjection
 			if (licence.IsExpired())
 			{
 				HttpError error = new HttpError(Resources.LicenceExpired);
-				error.SetErrorCode(ErrorCodes.LicenceHasExpired);
+				error.SetErrorCode(ErrorCodes.LicenceExpired);
 				await SendHttpErrorResponseAsync(httpContext, error, StatusCodes.Status403Forbidden);
 				return;
 			}

@@ -1,7 +1,5 @@
 using System;
 using CyroRex.Common.Extensions;
-using CyroRex.EscPos.Commands;
-using CyroRex.EscPos.Commands.Enums;
 using CyroRex.Math;
 using CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentBuilders;
 using CyroRex.mPOS.OrderManagement.Endpoints.Generic.Models;

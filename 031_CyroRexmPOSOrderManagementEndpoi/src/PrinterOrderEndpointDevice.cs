@@ -54,7 +54,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic
                 await PrintAsync(document, cancellationToken).ConfigureAwait(false);
                 // Items are marked Completed only after the driver's task finishes. Any failure,
                 // including cancellation, marks them Failed and is rethrown.
-                context.SetAllOrderItemsStatus(EndpointOrderProcessStatus.Completed);
+                context.SetAllOrderItemsStatus(EndpointOrderProcessStatus.Processed);
             }
             catch(Exception)
             {

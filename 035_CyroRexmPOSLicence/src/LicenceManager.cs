@@ -53,7 +53,7 @@ namespace CyroRex.mPOS.Licence
             this.licenceSignatureProvider = new LicenceSignatureProvider();
             this.licenceValidator = new LicenceValidator(certificateIdManager);
 
-            SystemEvents.TimeChanged += this.SystemEvents_TimeChanged;
+            if (OperatingSystem.IsWindows()) SystemEvents.TimeChanged += this.SystemEvents_TimeChanged;
 
             this.licenceChangeSubscription = ChangeToken.OnChange(
                 licenceProvider.GetLicenceChangeToken,
@@ -242,7 +242,7 @@ namespace CyroRex.mPOS.Licence
             {
                 if (disposing)
                 {
-                    SystemEvents.TimeChanged -= this.SystemEvents_TimeChanged;
+                    if (OperatingSystem.IsWindows()) SystemEvents.TimeChanged -= this.SystemEvents_TimeChanged;
                     this.licenceChangeSubscription.Dispose();
                 }
 

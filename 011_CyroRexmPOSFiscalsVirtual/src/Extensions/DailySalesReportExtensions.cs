@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DailySalesReport = CyroRex.mPOS.Core.Models.DailySalesReport;
+using VatRates = CyroRex.mPOS.Fiscals.Virtual.Models.VatRates;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Extensions
 {

@@ -1,5 +1,6 @@
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
+using VatRates = CyroRex.mPOS.Fiscals.Virtual.Models.VatRates;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Extensions
 {

@@ -15,7 +15,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Models
 
 			Category = category;
 			Rate = rate;
-			Amount = Math.Money.Create(currencyLabel);
+			Amount = Math.Money.CreateZero(currencyLabel);
 		}
 		public byte Category { get; }
 		public byte Rate { get; }

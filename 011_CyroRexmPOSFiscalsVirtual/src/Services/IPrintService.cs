@@ -1,5 +1,8 @@
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
+using DailySalesReport = CyroRex.mPOS.Fiscals.Virtual.Models.DailySalesReport;
+using VatRates = CyroRex.mPOS.Fiscals.Virtual.Models.VatRates;
+using IntervalSalesReportType = CyroRex.mPOS.Fiscals.Virtual.Models.IntervalSalesReportType;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services
 {

@@ -4,6 +4,7 @@ using CyroRex.mPOS.Fiscals.Virtual.Models;
 using CyroRex.Math;
 using System.Threading;
 using System.Threading.Tasks;
+using IntervalSalesReportType = CyroRex.mPOS.Fiscals.Virtual.Models.IntervalSalesReportType;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services
 {

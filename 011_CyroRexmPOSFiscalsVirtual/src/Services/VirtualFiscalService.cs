@@ -8,6 +8,8 @@ using CyroRex.mPOS.Fiscals.Virtual.Repositories;
 using CyroRex.mPOS.Fiscals.Virtual.Resources;
 using CyroRex.mPOS.Fiscals.Virtual.Services.Printing;
 using Money = CyroRex.Math.Money;
+using DailySalesReport = CyroRex.mPOS.Fiscals.Virtual.Models.DailySalesReport;
+using IntervalSalesReportType = CyroRex.mPOS.Fiscals.Virtual.Models.IntervalSalesReportType;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services
 {
@@ -76,7 +78,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services
             if (context == null)
                 throw new ArgumentNullException(nameof(context));
 
-            if (context.Ticket.Form != TicketForm.Prescribed)
+            if (context.Ticket.Form != TicketForm.Print)
                 throw new NotSupportedException(Messages.EmailTicketFormNotSupported);
 
             // Validation runs before the report is loaded or created, so a ticket that cannot be
@@ -329,7 +331,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services
 
                 currentDsr = DailySalesReport.CreateEmpty(
                     number: (uint)(lastDsr != null ? lastDsr.Number + 1 : 1),
-                    fmsn: fiscalMemorySerialNumber,
+                    fiscalMemorySerialNumber: fiscalMemorySerialNumber,
                     currencyLabel: domesticCurrencyLabel,
                     openDate: openDate,
                     vatRates: vatRates);

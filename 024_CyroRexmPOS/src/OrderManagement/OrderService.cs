@@ -24,10 +24,9 @@ using CyroRex.Common.Extensions;
 using CyroRex.mPOS.Core.Helpers;
 using CyroRex.Data;
 using CyroRex.Data.Querying;
-using CyroRex.Data.Exceptions;
+using CyroRex.mPOS.Core.Exceptions;
 using CyroRex.mPOS.Core.Models.Deltas;
 
-using CyroRex.NData.Extensions;
 
 namespace CyroRex.mPOS.OrderManagement
 {
@@ -119,7 +118,7 @@ namespace CyroRex.mPOS.OrderManagement
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(id));
             }
 
-            user.RequireRole(Roles.OrderManageAll);
+            user.RequireRole(Roles.OrderDelete);
 
             var affectedOrder = await orderRepository.Delete(id, cancellationToken);
 
@@ -334,7 +333,7 @@ namespace CyroRex.mPOS.OrderManagement
         {
             if (e is null) throw new ArgumentNullException(nameof(e));
 
-            if (e.TicketUpdateAction == TicketsUpdateAction.Deleted)
+            if (e.Action == ResourceChangeAction.Deleted)
             {
                 return;
             }

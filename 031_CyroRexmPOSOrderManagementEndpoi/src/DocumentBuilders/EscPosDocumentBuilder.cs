@@ -20,17 +20,17 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentBuilders
         {
             if (options.UseCondensedFont)
             {
-                defaultFontStyle |= FontStyle.CondensedPrinting;
+                defaultFontStyle |= FontStyle.CharacterFontB;
             }
 
             if (options.DoubleHeightFont)
             {
-                defaultFontStyle |= FontStyle.DoubleHeightPrinting;
+                defaultFontStyle |= FontStyle.DoubleHeight;
             }
 
             if (options.DoubleWidthFont)
             {
-                defaultFontStyle |= FontStyle.DoubleWidthPrinting;
+                defaultFontStyle |= FontStyle.DoubleWidth;
             }
         }
 
@@ -112,7 +112,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentBuilders
         {
             // Pulses drawer connector 1; the 50 and 250 are passed straight to the library as the
             // pulse on and off values.
-            AddBytes(EscPosPrinter.OpenDrawer(DrawerConnector.Connector1, 50, 250));
+            AddBytes(EscPosPrinter.OpenDrawer(DrawerConnector.ConnectorPin2, 50, 250));
         }
 
         protected virtual void PrintLogo()
@@ -152,7 +152,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentBuilders
         public override void AddPageBreak()
         {
             AddBytes(EscPosPrinter.FeedLines(5));
-            AddBytes(EscPosPrinter.PaperCut(PaperCutMode.Partial));
+            AddBytes(EscPosPrinter.PaperCut(PaperCutMode.PartialCut));
         }
     }
 }

@@ -123,7 +123,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
             // The customer block prints only when enabled, the purchase is delivery or pickup, and
             // a customer is set. It does not depend on SkipItemsPrinting.
             if(options.IsDeliveryInfoEnabled &&
-                (purchaseType == PurchaseType.Delivering || purchaseType == PurchaseType.PickUp) &&
+                (purchaseType == PurchaseType.Delivery || purchaseType == PurchaseType.TakeAway) &&
                 context.TicketInfo.Customer != null)
             {
                 builder.AddLine();
@@ -167,11 +167,11 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
                 }
             }
 
-            if(purchaseType == PurchaseType.PickUp)
+            if(purchaseType == PurchaseType.TakeAway)
             {
                 result += System.Environment.NewLine + " - Osobný odber";
             }
-            else if(purchaseType == PurchaseType.Delivering)
+            else if(purchaseType == PurchaseType.Delivery)
             {
                 var address = customer.Address;
                 if(address != null)

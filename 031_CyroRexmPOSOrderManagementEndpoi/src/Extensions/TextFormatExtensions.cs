@@ -8,14 +8,14 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.Extensions
     {
         /// <summary>
         /// Copies the flags one at a time. A flag without a branch here, such as Inverted, is
-        /// dropped. For example, Bold|DoubleWidth maps to FontStyle.Bold|FontStyle.DoubleWidth.
+        /// dropped. For example, Bold|DoubleWidth maps to FontStyle.Emphasized|FontStyle.DoubleWidth.
         /// </summary>
         public static FontStyle ToEscPosFontStyle(this TextFormat self)
         {
-            var result = FontStyle.None;
+            var result = FontStyle.CharacterFontA;
             if(self.HasFlag(TextFormat.Bold))
             {
-                result |= FontStyle.Bold;
+                result |= FontStyle.Emphasized;
             }
             if(self.HasFlag(TextFormat.DoubleHeight))
             {

@@ -38,7 +38,7 @@ namespace CyroRex.mPOS.Licence.Services
             this.Changed?.Invoke(this, EventArgs.Empty);
         }
 
-        private void FiscalRepository_DataStoreChanged(object sender, Data.Storage.DataStoreChangedEventArgs e)
+        private void FiscalRepository_DataStoreChanged(object sender, CyroRex.Data.Storage.DataStoreChangedEventArgs e)
         {
             this.RaiseChanged();
         }

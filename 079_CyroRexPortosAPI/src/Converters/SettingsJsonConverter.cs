@@ -8,6 +8,8 @@ using Newtonsoft.Json;
 
 namespace CyroRex.Portos.API.Converters
 {
+    using Settings = CyroRex.Portos.Configuration.Settings;
+
     public sealed class SettingsJsonConverter : JsonConverter<Settings>, IDisposable
     {
         private readonly MetaJsonSerializer metaJsonSerializer;

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CyroRex.Portos.Core.Interfaces;
-using CyroRex.Portos.Core.Models;
+using CyroRex.mPOS.Core.Interfaces;
+using CyroRex.Data;
 using CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs;
 using System;
 
@@ -37,7 +37,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Converters
             // A null Resources list skips the element converter, so nothing is looked up or
             // converted per item and the model takes the parameterless ToModel path.
             ResourceChangedNotificationPayload model = resourceNotificationPayload.Resources != null
-                 ? resourceNotificationPayload.ToModel(jToken => resourceTypeMapping.Converter.ConvertBack(((JToken)jToken).ToObject(resourceTypeMapping.DestinationType, resourceSerializer)))
+                 ? resourceNotificationPayload.ToModel(jToken => (IModel<string>)resourceTypeMapping.Converter.ConvertBack(((JToken)jToken).ToObject(resourceTypeMapping.DestinationType, resourceSerializer)))
                  : resourceNotificationPayload.ToModel();
 
             // For a generic target the result is rebuilt through the static Create of the closed

@@ -1,4 +1,4 @@
-using CyroRex.Portos.Core.Models.Security;
+using CyroRex.mPOS.Core.Models.Security;
 using Newtonsoft.Json;
 
 namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs

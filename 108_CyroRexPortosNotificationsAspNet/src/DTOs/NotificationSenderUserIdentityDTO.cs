@@ -15,7 +15,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         /// </summary>
         /// <param name="user">User.</param>
         /// <exception cref="ArgumentNullException"><paramref name="user"/> is null.</exception>
-        public NotificationSenderUserIdentityDTO(Core.Models.Security.UserIdentity user)
+        public NotificationSenderUserIdentityDTO(CyroRex.mPOS.Core.Models.Security.UserIdentity user)
         {
             if (user is null)
                 throw new ArgumentNullException(nameof(user));
@@ -43,6 +43,6 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         /// Creates <see cref="Core.Models.Security.UserIdentity"/>.
         /// </summary>
         /// <returns>User identity.</returns>
-        public Core.Models.Security.UserIdentity ToUserIdentity() => new Core.Models.Security.UserIdentity(this.UserName!, this.FeatureName, this.DeviceName!);
+        public CyroRex.mPOS.Core.Models.Security.UserIdentity ToUserIdentity() => new CyroRex.mPOS.Core.Models.Security.UserIdentity(this.UserName!, this.DeviceName!);
     }
 }

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using CyroRex.Portos.Core.Events;
-using CyroRex.Portos.Core.Models;
+using CyroRex.mPOS.Core.Events;
+using CyroRex.mPOS.Core.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +34,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         [JsonProperty(PropertyName = "r")]
         public List<JObject>? Resources { get; set; }
 
-        public Core.Interfaces.ResourceChangedNotificationPayload ToModel()
+        public ResourceChangedNotificationPayload ToModel()
         {
             // Without a converter every resource would become null, so a payload that carries
             // resources is refused here.
@@ -45,25 +45,25 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             return ToModel(token => null);
         }
 
-        public Core.Interfaces.ResourceChangedNotificationPayload ToModel(Func<JObject, IResource?> converter)
+        public ResourceChangedNotificationPayload ToModel(Func<JObject, CyroRex.Data.IModel<string>?> converter)
         {
             if (converter is null)
                 throw new ArgumentNullException(nameof(converter));
 
-            Core.Models.Security.UserIdentity? user = this.User?.ToUserIdentity();
+            CyroRex.mPOS.Core.Models.Security.UserIdentity? user = this.User?.ToUserIdentity();
             ResourceChangeAction action = ConvertToResourceChangeAction(this.ResourceAction);
             List<ResourceInfo>? infoList = this.ResourceInfo?.Select(i => i.ToResourceInfo()).ToList();
             // The converter may return null for an element; those nulls go into the array
             // unchanged.
-            IResource[]? resources = this.Resources?.Select(converter).ToArray()!;
+            CyroRex.Data.IModel<string>[]? resources = this.Resources?.Select(converter).ToArray()!;
 
-            return new Core.Interfaces.ResourceChangedNotificationPayload(user, this.ResourceName!, action, infoList, resources!);
+            return new ResourceChangedNotificationPayload(user, this.ResourceName!, action, infoList, resources!);
         }
 
         /// <summary>
         /// The converter is not checked for null; it is called only when the payload has resources.
         /// </summary>
-        public static ResourceChangedNotificationPayloadDTO Create(Core.Interfaces.ResourceChangedNotificationPayload payload, Func<IResource, JObject> converter)
+        public static ResourceChangedNotificationPayloadDTO Create(ResourceChangedNotificationPayload payload, Func<CyroRex.Data.IModel<string>, JObject> converter)
         {
             if (payload is null)
                 throw new ArgumentNullException(nameof(payload));
@@ -88,9 +88,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             // Only the three listed actions can be sent; any other value throws when serializing.
             switch (resourceAction)
             {
-                case ResourceChangeAction.Create: return 1;
-                case ResourceChangeAction.Update: return 2;
-                case ResourceChangeAction.Delete: return 3;
+                case ResourceChangeAction.Created: return 1;
+                case ResourceChangeAction.Updated: return 2;
+                case ResourceChangeAction.Deleted: return 3;
                 default:
                     throw new NotImplementedException();
             }
@@ -101,9 +101,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             // Rejects codes outside 1 to 3, which also covers a missing field read as 0.
             switch (value)
             {
-                case 1: return ResourceChangeAction.Create;
-                case 2: return ResourceChangeAction.Update;
-                case 3: return ResourceChangeAction.Delete;
+                case 1: return ResourceChangeAction.Created;
+                case 2: return ResourceChangeAction.Updated;
+                case 3: return ResourceChangeAction.Deleted;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(value));
             }

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using CyroRex.Portos.Core.Models;
+using CyroRex.mPOS.Core.Interfaces;
 
 namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
 {
@@ -19,7 +19,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         [JsonProperty(PropertyName = "v")]
         public int? Version { get; set; }
 
-        public ResourceInfo ToResourceInfo() => new ResourceInfo(this.Name!, this.Id, this.Version);
+        public ResourceInfo ToResourceInfo() => new ResourceInfo(this.Id!, this.Name!, (uint?)this.Version);
         
         /// <summary>
         /// The info is not checked for null; a null element in the list throws here.
@@ -28,7 +28,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         {
             Id = info.Id,
             Name = info.Name,
-            Version = info.Version
+            Version = (int?)info.Version
         };
     }
 }

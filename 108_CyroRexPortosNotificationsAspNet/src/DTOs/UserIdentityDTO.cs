@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using CyroRex.Portos.Core.Models.Security;
+using CyroRex.mPOS.Core.Models.Security;
 
 namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
 {
@@ -29,7 +29,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         /// <summary>
         /// Creates <see cref="UserIdentity"/>.
         /// </summary>
-        internal UserIdentity ToUserIdentity() => new UserIdentity(this.UserName!, this.FeatureName!, this.DeviceName!);
+        internal UserIdentity ToUserIdentity() => new UserIdentity(this.UserName!, this.DeviceName!);
         /// <summary>
         /// Creates <see cref="UserIdentityDTO"/>
         /// </summary>
@@ -44,8 +44,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             return new UserIdentityDTO
             {
                 UserName = identity.UserName,
-                DeviceName = identity.DeviceName,
-                FeatureName = identity.FeatureName
+                DeviceName = identity.DeviceName
             };
         }
     }

@@ -4,6 +4,9 @@ using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
 using CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents;
 using CyroRex.PrintSpooler;
+using VatRates = CyroRex.mPOS.Fiscals.Virtual.Models.VatRates;
+using DailySalesReport = CyroRex.mPOS.Fiscals.Virtual.Models.DailySalesReport;
+using IntervalSalesReportType = CyroRex.mPOS.Fiscals.Virtual.Models.IntervalSalesReportType;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing
 {
@@ -142,7 +145,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing
             // The spooler result is checked explicitly, because this call reports failure through
             // its return value rather than by throwing.
             PrintResult result = WinSpool.Print(this.printerAddress, documentName, documentBytes);
-            if (result != PrintResult.OK)
+            if (result != PrintResult.Success)
             {
                 throw new InvalidOperationException($"Printing document '{documentName}' to printer '{printerAddress}' failed with error: {result}.");
             }

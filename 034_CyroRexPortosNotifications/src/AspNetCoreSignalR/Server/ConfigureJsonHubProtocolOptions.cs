@@ -11,7 +11,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
     /// Builds the SignalR JSON payload settings from the resource mappings and the serializer in
     /// NotificationServerOptions.
     /// </summary>
-    public class ConfigureJsonHubProtocolOptions : IConfigureOptions<JsonHubProtocolOptions>
+    public class ConfigureJsonHubProtocolOptions : IConfigureOptions<NewtonsoftJsonHubProtocolOptions>
     {
         private readonly IOptions<NotificationServerOptions> serializationOptions;
 
@@ -20,7 +20,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
             this.serializationOptions = notificationServerOptions ?? throw new ArgumentNullException(nameof(notificationServerOptions));
         }
 
-        public void Configure(JsonHubProtocolOptions options)
+        public void Configure(NewtonsoftJsonHubProtocolOptions options)
         {
             var resourcesSerializationOptions = this.serializationOptions.Value.Serialization.Resources;
 

@@ -11,9 +11,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
     /// </summary>
     public class ConfigureNotificationServerOptions : IConfigureOptions<NotificationServerOptions>, IPostConfigureOptions<NotificationServerOptions>
     {
-        private readonly IOptions<MvcJsonOptions> mvcJsonOptions;
+        private readonly IOptions<MvcNewtonsoftJsonOptions> mvcJsonOptions;
 
-        public ConfigureNotificationServerOptions(IOptions<MvcJsonOptions> mvcJsonOptions)
+        public ConfigureNotificationServerOptions(IOptions<MvcNewtonsoftJsonOptions> mvcJsonOptions)
         {
             this.mvcJsonOptions = mvcJsonOptions ?? throw new ArgumentNullException(nameof(mvcJsonOptions));
         }

@@ -1,3 +1,4 @@
+using FluentValidation;
 using CyroRex.Portos.API.Core.DTOs;
 using CyroRex.Portos.Core.Resources;
 using CyroRex.Portos.Core.Validators;

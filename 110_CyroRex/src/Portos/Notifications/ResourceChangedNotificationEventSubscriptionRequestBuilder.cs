@@ -1,5 +1,6 @@
 using CyroRex.Portos.Core.Events;
 using CyroRex.Portos.Core.Models;
+using CyroRex.Portos.Core.Interfaces;
 using System.Collections.Generic;
 
 

@@ -39,7 +39,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
             
             // The drawer-open command is sent first, so the drawer opens whenever this slip
             // prints.
-            bytes.AddRange(EscPosPrinter.OpenDrawer(DrawerConnector.Pin2, 50, 250))
+            bytes.AddRange(EscPosPrinter.OpenDrawer(DrawerConnector.ConnectorPin2, 50, 250))
                 .AddLine(GetRecordHeader(this.cashTransfer))
                 .AddLine(Separator)
                 .AddLine(typeTitle)

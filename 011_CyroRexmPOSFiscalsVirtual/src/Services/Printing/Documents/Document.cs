@@ -6,7 +6,6 @@ using CyroRex.ByteArray;
 using CyroRex.Common.Extensions;
 using CyroRex.EscPos;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Printing;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
@@ -48,7 +47,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
             // table has to be set after it and before any text.
             return new ByteCollection(Encoding)
                 .AddRange(EscPosPrinter.InitPrinter)
-                .AddRange(EscPosPrinter.SetCharacterCodeTable(CharacterCodeTables.Pc852))
+                .AddRange(EscPosPrinter.SetCharacterCodeTable(CharacterCodeTables.PC852))
                 .AddRange(GetHeader())
                 .AddRange(GetBody())
                 .AddRange(GetFooter())
@@ -66,7 +65,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
         {
             return new ByteCollection(Encoding)
                 .AddRange(EscPosPrinter.FeedLines(6))
-                .AddRange(EscPosPrinter.PaperCut(PaperCutMode.ReservePaperForNextBegin))
+                .AddRange(EscPosPrinter.PaperCut(PaperCutMode.PartialCut))
                 .GetBytes();
         }
 

@@ -19,7 +19,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
         public override byte[] GetBytes()
         {
             return new ByteCollection(Document.Encoding)
-                .AddRange(EscPosPrinter.OpenDrawer(DrawerConnector.Pin2, 50, 250))
+                .AddRange(EscPosPrinter.OpenDrawer(DrawerConnector.ConnectorPin2, 50, 250))
                 .GetBytes();
         }
     }

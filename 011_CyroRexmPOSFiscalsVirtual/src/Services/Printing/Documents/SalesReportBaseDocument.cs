@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using CyroRex.ByteArray;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Printing;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents

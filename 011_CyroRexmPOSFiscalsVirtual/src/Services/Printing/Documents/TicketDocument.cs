@@ -9,6 +9,7 @@ using CyroRex.mPOS.Fiscals.Virtual.Extensions;
 using CyroRex.mPOS.Fiscals.Virtual.Models;
 using CyroRex.mPOS.Fiscals.Virtual.Resources;
 using CyroRex.Common.Extensions;
+using VatRates = CyroRex.mPOS.Fiscals.Virtual.Models.VatRates;
 
 namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
 {
@@ -74,9 +75,9 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
       // The drawer pulse on connector 1 is sent first so the buzzer sounds before any text is
       // printed.
       ByteCollection resultContent = new ByteCollection(Encoding)
-                                     .AddRange(EscPosPrinter.OpenDrawer(DrawerConnector.ConnectorId1,
-                                                                        pulseTimeMs: 50,
-                                                                        pulseOffTimeMs: 250)); // Buzzer
+                                     .AddRange(EscPosPrinter.OpenDrawer(DrawerConnector.ConnectorPin2,
+                                                                        time1: 50,
+                                                                        time2: 250)); // Buzzer
 
       ReceiptText headerText = options.Header;
       if (headerText != null)
@@ -172,7 +173,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
       if (isDobleFontSizeEnabled)
       {
         // Return the default (normal) font style.
-        result.AddRange(EscPosPrinter.SetFontStyle(FontStyle.Default));
+        result.AddRange(EscPosPrinter.SetFontStyle(FontStyle.CharacterFontA));
       }
 
       return result.GetBytes();
@@ -185,7 +186,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
     private static bool TryGetDeliveryOrTakeAwayInfo(Ticket ticket, out string result)
     {
       if (ticket.HasCustomer == false ||
-          (ticket.PurchaseType != PurchaseType.DeliveryOrder &&
+          (ticket.PurchaseType != PurchaseType.Delivery &&
            ticket.PurchaseType != PurchaseType.TakeAway
           ))
       {
@@ -198,7 +199,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
       Contact contact = customer.Contact;
       PurchaseType ticketPurchaseType = ticket.PurchaseType;
 
-      string title = (ticketPurchaseType == PurchaseType.DeliveryOrder) ? "Rozvoz" : "Osobný odber";
+      string title = (ticketPurchaseType == PurchaseType.Delivery) ? "Rozvoz" : "Osobný odber";
 
       result = "";
       result += Environment.NewLine;
@@ -216,7 +217,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
         }
       }
 
-      if (ticketPurchaseType == PurchaseType.DeliveryOrder && address != null)
+      if (ticketPurchaseType == PurchaseType.Delivery && address != null)
       {
         result += $"Adresa: {address.Street} {address.City} {address.ZipCode}{Environment.NewLine}";
       }
@@ -317,7 +318,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
       Math.Money rounding = ticket.RoundingAmount;
       // The printed total includes rounding, e.g. net 10.02 with rounding -0.02 prints SUMA 10.00.
       Math.Money total = ticket.TotalAmountNetto + rounding;
-      FontStyle fontSizeStyle = FontStyle.DoubleWidth | FontStyle.DoubleHeight | FontStyle.Bold;
+      FontStyle fontSizeStyle = FontStyle.DoubleWidth | FontStyle.DoubleHeight | FontStyle.Emphasized;
 
       ByteCollection result = new ByteCollection(Encoding);
 
@@ -340,7 +341,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
                            total.Amount,
                            total.CurrencyLabel
                           )
-            .AddRange(EscPosPrinter.SetFontStyle(FontStyle.Default))
+            .AddRange(EscPosPrinter.SetFontStyle(FontStyle.CharacterFontA))
             ;
 
       return result.GetBytes();

@@ -41,14 +41,14 @@ namespace Microsoft.Extensions.DependencyInjection
             services.AddSingleton<IConfigureOptions<NotificationServerOptions>, ConfigureNotificationServerOptions>();
             // Reads NotificationServerOptions to build the payload converters, so it runs after
             // the notification options are configured.
-            services.AddSingleton<IConfigureOptions<JsonHubProtocolOptions>, ConfigureJsonHubProtocolOptions>();
+            services.AddSingleton<IConfigureOptions<NewtonsoftJsonHubProtocolOptions>, ConfigureJsonHubProtocolOptions>();
             services.AddSingleton<IConfigureOptions<HubOptions<MainHub>>, ConfigureMainHubOptions>();
             // Copies the connection settings from NotificationServerOptions into the global hub
             // options.
             services.AddSingleton<IConfigureOptions<HubOptions>, ConfigureHubOptions>();
 
             services.AddSignalR() // IOptions<HubOptions> arrives first
-                    .AddJsonProtocol() // IOptions<JsonHubProtocolOptions> arrives second
+                    .AddNewtonsoftJsonProtocol() // IOptions<NewtonsoftJsonHubProtocolOptions> arrives second
                     .AddHubOptions<MainHub>(opts => // IOptions<HubOptions<THub>>
                     {
                         // This runs for MainHub only and turns detailed errors on for it, whatever
@@ -61,7 +61,7 @@ namespace Microsoft.Extensions.DependencyInjection
 
         public static IApplicationBuilder UseNotifications(this IApplicationBuilder app)
         {
-            app.UseSignalR(builder =>
+            app.UseRouting().UseEndpoints(builder =>
             {
                 // Clients must connect to this exact path; changing it breaks every existing
                 // client.

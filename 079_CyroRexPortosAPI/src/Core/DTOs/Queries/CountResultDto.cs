@@ -51,7 +51,7 @@ namespace CyroRex.Portos.API.Core.DTOs.Queries
             long take = pagination.Take ?? totalCount;
             // Count is the smaller of the records left after skipping and the page size; with
             // totalCount 25, Skip 20 and Take 10 this gives 5.
-            long count = Math.Min(totalCount - skip, take);
+            long count = System.Math.Min(totalCount - skip, take);
 
             CountResultDto result = new CountResultDto()
             {

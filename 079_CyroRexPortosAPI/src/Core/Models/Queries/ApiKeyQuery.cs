@@ -7,7 +7,7 @@ namespace CyroRex.Portos.API.Core.Models.Queries
     /// Specifies the ApiKey query options.
     /// </summary>
     /// <seealso cref="CyroRex.NData.QueryOptions{CyroRex.Portos.API.Core.Models.Queries.ApiKeyQueryFilter, CyroRex.Portos.API.Core.Models.ApiKey}" />
-    public class ApiKeyQuery : QueryOptions<ApiKeyQueryFilter, ApiKey>
+    public class ApiKeyQuery : CyroRex.NData.QueryOptions<ApiKeyQueryFilter, ApiKey>
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="ApiKeyQuery" /> class.

@@ -94,7 +94,7 @@ namespace CyroRex.mPOS.API.Infrastructure.Models
         /// </returns>
         public Envs GetEnvironments()
         {
-            Envs env = Envs.None;
+            Envs env = default;
 
             string name = EnvName;
 
@@ -133,7 +133,7 @@ namespace CyroRex.mPOS.API.Infrastructure.Models
         public bool IsInSaleEnvironment()
         {
             // Pos and Shop are combined, so either one alone is enough to match.
-            return IsInEnvironment(Envs.Pos | Envs.Shop);
+            return IsInEnvironment(Envs.CashRegister | Envs.PDA);
         }
         #endregion
 

@@ -55,7 +55,7 @@ namespace CyroRex.mPOS.API.Infrastructure.Services
                 byte[] textBytes = Encoding.UTF8.GetBytes(text);
 
                 // Compute the hash and return it in hexadecimal format
-                return hash.ComputeHash(textBytes).ToHexString(upperCase: true);
+                return hash.ComputeHash(textBytes).ToHexString(lowercase: false);
             }
         }
 

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Fiscals.Virtual.Models.DTO;
+using DailySalesReportDto = CyroRex.mPOS.Fiscals.Virtual.Models.DTO.DailySalesReportDto;
 
 namespace mPOS.API.Modules.Fiscal.Virtual.Repositories.MongoDB
 {
