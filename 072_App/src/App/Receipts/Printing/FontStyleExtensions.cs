@@ -2,7 +2,7 @@ using WellaLio.Core.Printing;
 
 using CyroRex.EscPos;
 
-using PdfSharp.Drawing;
+using PdfSharpCore.Drawing;
 
 namespace App.Receipts.Printing
 {

@@ -1,4 +1,4 @@
-using PdfSharp;
+using PdfSharpCore;
 using WellaLio.Infrastructure.Printing.Configuration;
 
 namespace App.Receipts.Printing

@@ -4,9 +4,9 @@ using System.Drawing.Imaging;
 using System.IO;
 using App.Text;
 using WellaLio.Core.Printing;
-using PdfSharp;
-using PdfSharp.Drawing;
-using PdfSharp.Pdf;
+using PdfSharpCore;
+using PdfSharpCore.Drawing;
+using PdfSharpCore.Pdf;
 using App.Serialization;
 
 namespace App.Receipts.Printing
