@@ -89,7 +89,7 @@ namespace CyroRex.mPOS.Core.Extensions
         /// <param name="value">The setting value.</param>
         /// <param name="key">Actual key name used to store setting. If it is not defined, the caller's name is used.</param>
         /// <exception cref="ArgumentException">Setting name is null, empty or just whitespaces.</exception>
-        public static void Set<T>(this Settings self, T value, [CallerMemberName] string key = default)
+        public static void Set<T>(this Models.Settings self, T value, [CallerMemberName] string key = default)
         {
             // A null value removes the setting instead of storing null, so IsSet becomes false
             // afterwards.
@@ -102,7 +102,7 @@ namespace CyroRex.mPOS.Core.Extensions
         /// <param name="self">This <see cref="Settings"/> instance.</param>
         /// <param name="key">Actual key name used to store setting. If it is not defined, the caller's name is used.</param>
         /// <exception cref="ArgumentException">Setting name is null, empty or just whitespaces.</exception>
-        public static void UnSet(this Settings self, [CallerMemberName] string key = default)
+        public static void UnSet(this Models.Settings self, [CallerMemberName] string key = default)
         {
             // When called from a property setter, the caller's name is that property's name, so
             // the matching setting is removed.

@@ -11,13 +11,13 @@ namespace CyroRex.mPOS.Core.Interfaces
     {
         public FiscalDeviceCloseTicketContext(
             FiscalDeviceCloseTicketContextTicket ticketOptions,
-            Settings fiscalOptions)
+            Models.Settings fiscalOptions)
         {
             this.Ticket = ticketOptions ?? throw new ArgumentNullException(nameof(ticketOptions));
             this.FiscalOptions = fiscalOptions ?? throw new ArgumentNullException(nameof(fiscalOptions));
         }
 
         public FiscalDeviceCloseTicketContextTicket Ticket { get; }
-        public Settings FiscalOptions { get; }
+        public Models.Settings FiscalOptions { get; }
     }
 }

@@ -3,7 +3,7 @@ namespace CyroRex.mPOS.Core.Interfaces
     /// <summary>
     /// Typed settings read by key.
     /// </summary>
-    public interface IReadOnlySettings
+    public interface IReadOnlySettings : System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>>
     {
         T GetAs<T>(string key);
         /// <summary>

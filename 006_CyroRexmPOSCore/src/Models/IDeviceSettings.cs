@@ -1,12 +1,11 @@
-using System.Collections.Generic;
 using CyroRex.mPOS.Core.Interfaces;
 
 namespace CyroRex.mPOS.Core.Models
 {
     /// <summary>
-    /// Read-only view of the DeviceSettings as settings that can also be listed as key/value pairs.
+    /// Read-only view of the DeviceSettings as read-only settings.
     /// </summary>
-    public interface IDeviceSettings : IReadOnlySettings, IEnumerable<KeyValuePair<string, string>>
+    public interface IDeviceSettings : IReadOnlySettings
     {
     }
 }

@@ -1,6 +1,7 @@
 namespace CyroRex.mPOS.Core.Services
 {
     using CyroRex.Data;
+    using JetBrains.Annotations;
     using CyroRex.Data.Querying;
     using CyroRex.Validation;
     using CyroRex.mPOS.Core.Interfaces.Repositories.Queries;

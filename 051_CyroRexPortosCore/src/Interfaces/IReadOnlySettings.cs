@@ -3,7 +3,7 @@ namespace CyroRex.Portos.Core.Interfaces
   /// <summary>
   /// Read-only view of keyed settings; values come back converted to the requested type.
   /// </summary>
-  public interface IReadOnlySettings
+  public interface IReadOnlySettings : System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, string>>
   {
     T GetAs<T>(string key);
     /// <summary>

@@ -7,7 +7,6 @@ using CyroRex.Data;
 
 namespace CyroRex.Portos.Core.Models
 {
-    public interface IReadOnlyUserRights : IReadOnlyCollection<string> { }
 
     /// <summary>
     /// Read-only user's rights container.
