@@ -1,0 +1,29 @@
+using CyroRex.Math;
+using CyroRex.mPOS.Fiscals.Virtual.Models;
+using CyroRex.mPOS.Fiscals.Virtual.Services.CurrentDateProviders;
+using Xunit;
+
+namespace CyroRex.Portos.Tests
+{
+    public class VirtualFiscalTests
+    {
+        [Fact]
+        public void DailySalesReportNumbersCashTransfersAndClosesOnce()
+        {
+            var clock = new SystemCurrentDateProvider();
+            var report = DailySalesReport.CreateEmpty(7, "VF0001", "EUR", DateTime.Now, new VatRates(20, 10, 0));
+
+            var first = report.CashTransfer(new Money(50m, "EUR"), clock);
+            var second = report.CashTransfer(new Money(-20m, "EUR"), clock);
+
+            Assert.Equal(new uint[] { 1, 2 }, new[] { first.RecordNumber, second.RecordNumber });
+            Assert.Equal(7u, second.DailySalesReportNumber);
+            Assert.Equal(30m, report.CashTransfersBalance.Amount);
+
+            var closed = report.Close(clock);
+            Assert.True(report.IsClosed);
+            Assert.Equal(7u, closed.DailySalesReportNumber);
+            Assert.Throws<InvalidOperationException>(() => report.Close(clock));
+        }
+    }
+}
