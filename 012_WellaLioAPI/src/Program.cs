@@ -32,7 +32,7 @@ public sealed class Program
         const string pathOptionsSectionName = nameof(PathResolverOptions);
         IConfigurationSection pathOptionsSection = configuration.GetSection(pathOptionsSectionName);
         PathResolverOptions pathOptions = pathOptionsSection.Get<PathResolverOptions>();
-        PathResolver pathResolver = new(pathOptions);
+        PathResolver pathResolver = new(pathOptions, GetEnvironmentName(configuration));
 
         using Serilog.Core.Logger serilogLogger = CreateSerilogLogger(pathResolver);
         using SerilogLoggerFactory serilogLoggerFactory = new(serilogLogger);
@@ -77,6 +77,7 @@ public sealed class Program
 
             try
             {
+                await host.InitAsync().ConfigureAwait(false);
                 await host.StartAsync().ConfigureAwait(false);
 
                 // True means a restart was requested; stopping the application cancels the wait,

@@ -42,6 +42,7 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
         Authentication = configuration.Authentication.DeepClone();
         Client = configuration.Client.DeepClone();
         Extensions = configuration.Extensions.DeepClone();
+        Cors = configuration.Cors.DeepClone();
     }
 
     public ClientConfiguration GetClientConfiguration() => Client;
@@ -56,7 +57,7 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
         var client = deepClone ? configuration.DeepClone() : configuration;
         var extensions = deepClone ? Extensions.DeepClone() : Extensions;
 
-        var configuration2 = new ApiConfiguration(auth, client, extensions);
+        var configuration2 = new ApiConfiguration(auth, client, extensions) { Cors = deepClone ? Cors.DeepClone() : Cors };
         return configuration2;
     }
 
@@ -84,6 +85,7 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
     public InternetConnectivityMonitorConfiguration ConnectivityMonitor => Client.ConnectivityMonitor;
     public PrintersConfiguration Printers => Client.Printers;
     public ApiExtensionsConfiguration Extensions { get; }
+    public ApiCorsConfigurationDto Cors { get; init; } = new();
 
     #region Conversion
 

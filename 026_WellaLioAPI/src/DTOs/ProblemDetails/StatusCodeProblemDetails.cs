@@ -7,7 +7,7 @@ namespace WellaLio.API.DTOs.ProblemDetails
     /// Problem-details error body that fills Type and Title from the status code, and exposes the
     /// same fields through IProblemDetails.
     /// </summary>
-    public class StatusCodeProblemDetails : CyroRex.AspNetCore.Mvc.ProblemDetails, IProblemDetails
+    public class StatusCodeProblemDetails : Microsoft.AspNetCore.Mvc.ProblemDetails, IProblemDetails
     {
         public StatusCodeProblemDetails()
         {
@@ -22,7 +22,7 @@ namespace WellaLio.API.DTOs.ProblemDetails
             SetDetails(this, statusCode);
         }
 
-        static void SetDetails(CyroRex.AspNetCore.Mvc.ProblemDetails details, int? statusCode = default)
+        static void SetDetails(Microsoft.AspNetCore.Mvc.ProblemDetails details, int? statusCode = default)
         {
             details.Status = statusCode;
             // Type and Title are only filled when a status is given; any status number is
