@@ -24,7 +24,7 @@ using CyroRex.Common.Extensions;
 using CyroRex.mPOS.Core.Helpers;
 using CyroRex.Data;
 using CyroRex.Data.Querying;
-using CyroRex.mPOS.Core.Exceptions;
+using CyroRex.Data.Exceptions;
 using CyroRex.mPOS.Core.Models.Deltas;
 
 
