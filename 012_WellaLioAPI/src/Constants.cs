@@ -2,6 +2,10 @@ namespace WellaLio.API
 {
     internal static class Constants
     {
+        public const string Title = "garleLia";
+
+        public static ProductId PPEKK => WellaLio.Constants.PPEKK;
+
         public const string DefaultHostUrls = "http://*:3010";
 
         public const string ContentTypeApplicationJson = "application/json";

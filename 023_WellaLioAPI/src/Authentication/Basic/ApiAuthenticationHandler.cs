@@ -13,7 +13,7 @@ using WellaLio.API.Users;
 namespace WellaLio.API.Authentication.Basic;
 
 public abstract class ApiAuthenticationHandler<TOptions> : AuthenticationHandler<TOptions>
-    where TOptions : AuthenticationOptions, new()
+    where TOptions : ApiAuthenticationOptions, new()
 {
     /// <summary>
     /// Called only when authentication is enabled and the request is not exempt.

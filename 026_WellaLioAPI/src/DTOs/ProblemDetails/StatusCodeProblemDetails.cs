@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.WebUtilities;
 using CyroRex.AspNetCore.Mvc;
+using CyroRex.RFC7807;
 
 namespace WellaLio.API.DTOs.ProblemDetails
 {
