@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,7 +6,7 @@ namespace CyroRex.NData.Operations
 {
     /// <summary>
     /// Base of filter operations: the value type the operation tests and its arguments. Two
-    /// operations are equal when name, value type and arguments (collections item by item) match.
+    /// operations are equal when name, value type and arguments match.
     /// </summary>
     public abstract class QueryModelFilterOperationBase : IEquatable<QueryModelFilterOperationBase>
     {
@@ -45,21 +44,9 @@ namespace CyroRex.NData.Operations
             return other != null
                 && OperationName == other.OperationName
                 && ValueType == other.ValueType
-                && Args.Count == other.Args.Count
-                && Args.Zip(other.Args, ArgEquals).All(i => i);
+                && Args.SequenceEqual(other.Args);
         }
 
         public override int GetHashCode() => HashCode.Combine(OperationName, ValueType, Args.Count);
-
-        private static bool ArgEquals(object first, object second)
-        {
-            if (first is IEnumerable firstItems && !(first is string)
-                && second is IEnumerable secondItems && !(second is string))
-            {
-                return firstItems.Cast<object>().SequenceEqual(secondItems.Cast<object>());
-            }
-
-            return Equals(first, second);
-        }
     }
 }
