@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.AspNetCore.Http;
+using WellaLio.API.Expose.Authentication.AccessToken;
 
 namespace WellaLio.API.Expose;
 
