@@ -1,4 +1,5 @@
 using System;
+using CyroRex.Data;
 using static CyroRex.Common.Extensions.ObjectExtensions;
 using CyroRex.mPOS.Core.Extensions;
 using CyroRex.mPOS.Core.Interfaces;
@@ -11,7 +12,7 @@ namespace CyroRex.mPOS.Core.Models
     /// fixed to "CashRegister".
     /// </summary>
     public sealed class CashRegisterDevice : DeviceBase,
-        ICashRegisterDevice,
+        ICashRegisterDevice, ISaleDevice,
         IDeepCloneable<CashRegisterDevice>
     {
         private DevicePreferences preferences;

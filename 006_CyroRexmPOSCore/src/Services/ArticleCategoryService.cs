@@ -19,7 +19,7 @@ namespace CyroRex.mPOS.Core.Services
     using NData;
     using NData.Extensions;
     using Resources;
-    using Validation.Extensions;
+    using CyroRex.Validation.Extensions;
 
     // ReSharper disable once ClassNeverInstantiated.Global
     /// <summary>

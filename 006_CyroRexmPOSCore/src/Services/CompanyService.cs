@@ -17,7 +17,7 @@ namespace CyroRex.mPOS.Core.Services
     using Models.Queries;
     using Models.Security;
     using Resources;
-    using Validation.Extensions;
+    using CyroRex.Validation.Extensions;
 
     // ReSharper disable once ClassNeverInstantiated.Global
     /// <summary>

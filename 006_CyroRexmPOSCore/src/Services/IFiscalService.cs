@@ -8,8 +8,6 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 
-using static CyroRex.mPOS.Core.ConfigurationStrings;
-using static CyroRex.mPOS.Core.Models.Services.IntegrationEvents;
 
 namespace CyroRex.mPOS.Core.Services {
     /// <summary>

@@ -1,4 +1,3 @@
-using static CyroRex.mPOS.Core.Infrastructure.FormattedNumberInterpolationTokens;
 
 namespace CyroRex.mPOS.Core.Services {
     /// <summary>

@@ -8,10 +8,7 @@ using System.Linq.Expressions;
 using System.Threading;
 using System.Threading.Tasks;
 
-using static CyroRex.mPOS.Core.Logging.LoggerEventIds;
-using static CyroRex.mPOS.Core.Logging.PortosLoggerExtensions;
 
-using static CyroRex.mPOS.Core.Models.Services.IntegrationEvents;
 
 namespace CyroRex.mPOS.Core.Services {
     /// <summary>

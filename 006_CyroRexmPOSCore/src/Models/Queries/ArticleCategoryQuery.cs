@@ -131,7 +131,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
 	/// query.
 	/// </summary>
 	[ExcludeFromCodeCoverage]
-	public class ArticleCategoryQuery : QueryOptions<ArticleCategoryQueryFilter, ArticleCategory>
+	public class ArticleCategoryQuery : CyroRex.NData.QueryOptions<ArticleCategoryQueryFilter, ArticleCategory>
 	{
 		/// <summary>
 		/// Initializes a new instance of the 

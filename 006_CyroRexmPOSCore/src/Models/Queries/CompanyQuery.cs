@@ -275,7 +275,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
 	/// query.
 	/// </summary>
 	[ExcludeFromCodeCoverage]
-	public class CompanyQuery : QueryOptions<CompanyQueryFilter, Company>
+	public class CompanyQuery : CyroRex.NData.QueryOptions<CompanyQueryFilter, Company>
 	{
 		/// <summary>
 		/// Initializes a new instance of the 

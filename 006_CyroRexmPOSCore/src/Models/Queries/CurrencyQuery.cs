@@ -114,7 +114,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
 	/// query.
 	/// </summary>
 	[ExcludeFromCodeCoverage]
-	public class CurrencyQuery : QueryOptions<CurrencyQueryFilter, Currency>
+	public class CurrencyQuery : CyroRex.NData.QueryOptions<CurrencyQueryFilter, Currency>
 	{
 		/// <summary>
 		/// Initializes a new instance of the 

@@ -311,7 +311,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
 	/// query.
 	/// </summary>
 	[ExcludeFromCodeCoverage]
-	public class CustomerQuery : QueryOptions<CustomerQueryFilter, Customer>
+	public class CustomerQuery : CyroRex.NData.QueryOptions<CustomerQueryFilter, Customer>
 	{
 		/// <summary>
 		/// Initializes a new instance of the 

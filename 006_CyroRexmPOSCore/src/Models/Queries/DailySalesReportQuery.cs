@@ -5,7 +5,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class DailySalesReportQuery : QueryOptions<DailySalesReportQueryFilter, DailySalesReport>
+    public class DailySalesReportQuery : CyroRex.NData.QueryOptions<DailySalesReportQueryFilter, DailySalesReport>
     {
         /// <summary>
         /// Starts with empty sort and include options.

@@ -5,7 +5,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class DeviceQuery : QueryOptions<DeviceQueryFilter, Device>
+    public class DeviceQuery : CyroRex.NData.QueryOptions<DeviceQueryFilter, Device>
     {
         /// <summary>
         /// Starts with empty sort and include options.

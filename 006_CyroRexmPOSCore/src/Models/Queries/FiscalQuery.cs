@@ -5,7 +5,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class FiscalQuery : QueryOptions<FiscalQueryFilter, Fiscal>
+    public class FiscalQuery : CyroRex.NData.QueryOptions<FiscalQueryFilter, Fiscal>
     {
         /// <summary>
         /// Starts with empty sort and include options.

@@ -5,7 +5,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class OrderEndpointQuery : QueryOptions<OrderEndpointQueryFilter, OrderEndpoint>
+    public class OrderEndpointQuery : CyroRex.NData.QueryOptions<OrderEndpointQueryFilter, OrderEndpoint>
     {
         /// <summary>
         /// Starts with empty sort and include options.

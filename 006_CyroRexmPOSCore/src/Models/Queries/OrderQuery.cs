@@ -5,7 +5,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class OrderQuery : QueryOptions<OrderQueryFilter, Order>
+    public class OrderQuery : CyroRex.NData.QueryOptions<OrderQueryFilter, Order>
     {
         /// <summary>
         /// Starts with empty sort and include options.

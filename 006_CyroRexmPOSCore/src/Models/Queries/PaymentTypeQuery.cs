@@ -5,7 +5,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class PaymentTypeQuery : QueryOptions<PaymentTypeQueryFilter, PaymentType>
+    public class PaymentTypeQuery : CyroRex.NData.QueryOptions<PaymentTypeQueryFilter, PaymentType>
     {
         /// <summary>
         /// Starts with empty sort and include options.

@@ -9,7 +9,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// Article query whose sort and include options are given by the caller, with a fresh article
     /// filter.
     /// </summary>
-    public class PluQuery : QueryOptions<PluQueryFilter, Plu>
+    public class PluQuery : CyroRex.NData.QueryOptions<PluQueryFilter, Plu>
     {
         public PluQuery()
             : this(new SortOptions<Plu>(), new IncludeOptions<Plu>())

@@ -9,7 +9,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// Role query with the caller's sort and include options, and a fresh role filter built with
     /// the no-op provider.
     /// </summary>
-    public class RoleQuery : QueryOptions<RoleQueryFilter, Role>
+    public class RoleQuery : CyroRex.NData.QueryOptions<RoleQueryFilter, Role>
     {
         public RoleQuery()
             : this(new SortOptions<Role>(), new IncludeOptions<Role>())

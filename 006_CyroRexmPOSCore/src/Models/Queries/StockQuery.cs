@@ -9,7 +9,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// Stock query with the caller's sort and include options, and a fresh stock filter built with
     /// the no-op provider.
     /// </summary>
-    public class StockQuery : QueryOptions<StockQueryFilter, Stock>
+    public class StockQuery : CyroRex.NData.QueryOptions<StockQueryFilter, Stock>
     {
         public StockQuery()
             : this(new SortOptions<Stock>(), new IncludeOptions<Stock>())

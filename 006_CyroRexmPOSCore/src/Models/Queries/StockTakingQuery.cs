@@ -9,7 +9,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// Stock-taking query with the caller's sort and include options, and a fresh filter built with
     /// the no-op provider.
     /// </summary>
-    public class StockTakingQuery : QueryOptions<StockTakingQueryFilter, StockTaking>
+    public class StockTakingQuery : CyroRex.NData.QueryOptions<StockTakingQueryFilter, StockTaking>
     {
         public StockTakingQuery()
             : this(new SortOptions<StockTaking>(), new IncludeOptions<StockTaking>())

@@ -6,7 +6,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// <summary>
     /// Query options for numbering records, made up of sort, include and filter.
     /// </summary>
-    public class StockTransferNumberingQuery : QueryOptions<StockTransferNumberingQueryFilter, StockTransferNumbering>
+    public class StockTransferNumberingQuery : CyroRex.NData.QueryOptions<StockTransferNumberingQueryFilter, StockTransferNumbering>
     {
         /// <summary>
         /// Starts with empty sort and include options.

@@ -6,7 +6,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// <summary>
     /// Query options for stock transfers, made up of sort, include and filter.
     /// </summary>
-    public class StockTransferQuery : QueryOptions<StockTransferQueryFilter, StockTransfer>
+    public class StockTransferQuery : CyroRex.NData.QueryOptions<StockTransferQueryFilter, StockTransfer>
     {
         /// <summary>
         /// Starts with empty sort and include options.

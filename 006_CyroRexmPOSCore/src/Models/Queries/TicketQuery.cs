@@ -5,7 +5,7 @@ using CyroRex.NData.Extensions;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-	public class TicketQuery : QueryOptions<TicketQueryFilter, Ticket>
+	public class TicketQuery : CyroRex.NData.QueryOptions<TicketQueryFilter, Ticket>
 	{
 		public TicketQuery()
 			: this(new SortOptions<Ticket>(), new IncludeOptions<Ticket>())

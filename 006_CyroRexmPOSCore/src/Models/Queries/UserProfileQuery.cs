@@ -7,7 +7,7 @@ using CyroRex.mPOS.Core.Interfaces.Repositories.Queries;
 
 namespace CyroRex.mPOS.Core.Models.Queries
 {
-    public class UserProfileQuery : QueryOptions<UserProfileQueryFilter, UserProfile>
+    public class UserProfileQuery : CyroRex.NData.QueryOptions<UserProfileQueryFilter, UserProfile>
     {
         public UserProfileQuery() : this(new SortOptions<UserProfile>(), new IncludeOptions<UserProfile>()) { }
 

@@ -6,7 +6,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// <summary>
     /// Starts with empty sort and include options and an empty VatQueryFilter.
     /// </summary>
-    public class VatQuery : QueryOptions<VatQueryFilter, Vat>
+    public class VatQuery : CyroRex.NData.QueryOptions<VatQueryFilter, Vat>
     {
         public VatQuery() : this(new SortOptions<Vat>(), new IncludeOptions<Vat>()) { }
 

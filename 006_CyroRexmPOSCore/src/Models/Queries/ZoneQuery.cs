@@ -6,7 +6,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
     /// <summary>
     /// Starts with empty sort and include options and an empty ZoneQueryFilter.
     /// </summary>
-    public class ZoneQuery : QueryOptions<ZoneQueryFilter, Zone>
+    public class ZoneQuery : CyroRex.NData.QueryOptions<ZoneQueryFilter, Zone>
     {
         public ZoneQuery() : this(new SortOptions<Zone>(), new IncludeOptions<Zone>()) { }
 

@@ -11,7 +11,7 @@ namespace CyroRex.mPOS.Core.Interfaces.Repositories.Queries
     /// <summary>
     /// Query for users: a filter plus sort, include and pagination options.
     /// </summary>
-    public class UserQuery : QueryOptions<UserQueryFilter, User>
+    public class UserQuery : CyroRex.NData.QueryOptions<UserQueryFilter, User>
     {
         public UserQuery()
             : this(new SortOptions<User>(), new IncludeOptions<User>())
