@@ -14,7 +14,7 @@ namespace CyroRex.PrismWpfApp.Modules.Configuration;
 /// Must be internal (according to Prism help: PRISM0005)
 /// </remarks>
 /// <inheritdoc cref="IModule"/>
-internal sealed class ConfigurationModule : IModule
+internal sealed partial class ConfigurationModule : IModule
 {
 	/// <summary>
 	/// Static so it can be set before Prism creates the module; OnInitialized reads it once, so

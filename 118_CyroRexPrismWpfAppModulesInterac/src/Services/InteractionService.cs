@@ -4,6 +4,7 @@ using System;
 using System.Security;
 using System.Threading.Tasks;
 using MaterialDesignThemes.Wpf;
+using CyroRex.PrismWpfApp.Core.Dialogs;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Models;
 using CyroRex.PrismWpfApp.Modules.Interactivity.ViewModels;
@@ -25,7 +26,7 @@ internal sealed class InteractionService : IInteractionService
     /// </summary>
     private readonly AsyncLock locker = new();
 
-    private readonly IDialogService dialogService;
+    private readonly DialogServiceEx dialogService;
 
     private readonly ISnackbarMessageQueue snackbarQueue;
 
@@ -33,7 +34,7 @@ internal sealed class InteractionService : IInteractionService
 
     #region Constructors
 
-    public InteractionService (IDialogService dialogService, ISnackbarMessageQueue snackbarQueue)
+    public InteractionService (DialogServiceEx dialogService, ISnackbarMessageQueue snackbarQueue)
     {
         this.dialogService = dialogService
             ?? throw new ArgumentNullException(nameof(dialogService));

@@ -13,6 +13,7 @@ using CyroRex.PrismWpfApp.Core.Extensions;
 using CyroRex.PrismWpfApp.Modules.Appearance.Models;
 using CyroRex.PrismWpfApp.Modules.Appearance.Services;
 using CyroRex.PrismWpfApp.Shared.AppSettings;
+using ThemeMode = CyroRex.PrismWpfApp.Modules.Appearance.Models.ThemeMode;
 
 namespace CyroRex.PrismWpfApp.Modules.Appearance.Configuration.ViewModels;
 

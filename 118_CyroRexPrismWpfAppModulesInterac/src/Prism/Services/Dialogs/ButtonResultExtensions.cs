@@ -9,7 +9,7 @@ namespace Prism.Services.Dialogs
     /// Converts Prism dialog results into the three confirmation choices the dialogs in this module
     /// expose.
     /// </summary>
-    internal static class ButtonResultExtensions
+    static partial class ButtonResultExtensions
     {
         /// <summary>
         /// Maps instances from <see cref="ButtonResult"/> to <see cref="ConfirmationButtons"/>.

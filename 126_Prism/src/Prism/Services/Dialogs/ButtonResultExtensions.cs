@@ -2,7 +2,7 @@ using System;
 
 namespace Prism.Services.Dialogs
 {
-    public static class ButtonResultExtensions
+    public static partial class ButtonResultExtensions
     {
         public static bool IsPositive(this ButtonResult self)
         {

@@ -169,6 +169,9 @@ internal sealed class AppMenuViewModel : ViewModelBase, IAppMenuViewModel, IAppM
         return this;
     }
 
+    public IAppMenuRegistry AddItem<T>() where T : IAppMenuItem
+        => AddItem(containerProvider.Resolve<T>());
+
     public bool RemoveItem(IAppMenuItem item)
     {
         if (item is null)

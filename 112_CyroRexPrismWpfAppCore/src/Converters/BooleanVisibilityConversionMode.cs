@@ -1,0 +1,9 @@
+namespace CyroRex.PrismWpfApp.Core.Converters;
+
+public enum BooleanVisibilityConversionMode
+{
+    VisibleOnTrueCollapsedOnFalse,
+    VisibleOnTrueHiddenOnFalse,
+    VisibleOnFalseCollapsedOnTrue,
+    VisibleOnFalseHiddenOnTrue,
+}

@@ -1,0 +1,11 @@
+using System.Windows.Controls;
+
+namespace CyroRex.PrismWpfApp.Modules.Interactivity.Views;
+
+internal partial class ProgressActivityDialogView : UserControl
+{
+    public ProgressActivityDialogView()
+    {
+        InitializeComponent();
+    }
+}
