@@ -1,6 +1,5 @@
 using FluentValidation;
 using WellaLio.Configuration.DTOs;
-using WellaLio.Types;
 using WellaLio.Validation;
 
 namespace Utilities;

@@ -6,7 +6,6 @@ using Messages;
 using ReceiptMapping;
 using VatRates;
 
-using WellaLio.Diagnostics;
 
 using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;

@@ -9,7 +9,7 @@ namespace WellaLio;
 /// <summary>
 /// Identifikátor. Maximálna dĺžka identifikátora je 40 znakov.
 /// </summary>
-public sealed class Identifier : IEquatable<Identifier>, IComparable<Identifier>, IDeepCloneable<Identifier>, IEnumerable<char>
+public sealed class Identifier : IEquatable<Identifier>, IComparable<Identifier>, IDeepCloneable<Identifier>, ICloneable, IEnumerable<char>
 {
     /// <summary>
     /// Maximálna dĺžka identifikátora je 40 znakov

@@ -8,7 +8,7 @@ namespace WellaLio;
 /// <summary>
 /// Poradové číslo dokladu.
 /// </summary>
-public sealed class InvoiceNumber : IEquatable<InvoiceNumber>, IComparable<InvoiceNumber>, IDeepCloneable<InvoiceNumber>, IEnumerable<char>
+public sealed class InvoiceNumber : IEquatable<InvoiceNumber>, IComparable<InvoiceNumber>, IDeepCloneable<InvoiceNumber>, ICloneable, IEnumerable<char>
 {
     /// <summary>
     /// Comparision and Comparer are both ordinal, so the default Equals and GetHashCode agree.

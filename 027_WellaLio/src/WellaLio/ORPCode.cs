@@ -15,7 +15,7 @@ namespace WellaLio;
 /// <remarks>
 /// The code consists of 16 or 17 digits. Codes starting with <b>888123456</b> are used for integration testing.
 /// </remarks>
-public sealed class ORPCode : IEquatable<ORPCode>, IComparable<ORPCode>, IDeepCloneable<ORPCode>, IEnumerable<char>
+public sealed class ORPCode : IEquatable<ORPCode>, IComparable<ORPCode>, IDeepCloneable<ORPCode>, ICloneable, IEnumerable<char>
 {
     public const int MinLength = 16;
 

@@ -10,7 +10,7 @@ namespace WellaLio;
 /// <summary>
 /// SHA1 odtlačok podpísaných údajov.
 /// </summary>
-public sealed class ReceiptFingerprint : IEquatable<ReceiptFingerprint>, IComparable<ReceiptFingerprint>, IDeepCloneable<ReceiptFingerprint>, IEnumerable<char>
+public sealed class ReceiptFingerprint : IEquatable<ReceiptFingerprint>, IComparable<ReceiptFingerprint>, IDeepCloneable<ReceiptFingerprint>, ICloneable, IEnumerable<char>
 {
     /// <summary>
     /// Fixná dĺžka SHA1 odtlačku.

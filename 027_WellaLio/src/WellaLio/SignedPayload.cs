@@ -14,7 +14,7 @@ namespace WellaLio;
 /// <remarks>
 /// BASE64 kódovaný reťazec s dĺžkou 344 znakov.
 /// </remarks>
-public sealed class SignedPayload : IEquatable<SignedPayload>, IComparable<SignedPayload>, IDeepCloneable<SignedPayload>, IEnumerable<char>
+public sealed class SignedPayload : IEquatable<SignedPayload>, IComparable<SignedPayload>, IDeepCloneable<SignedPayload>, ICloneable, IEnumerable<char>
 {
     /// <summary>
     /// Fixná dĺžka podpísaných údajov.

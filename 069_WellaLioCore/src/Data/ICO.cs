@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using WellaLio.Core.Data.Internal.Validation;
 using WellaLio.Core.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
@@ -11,7 +10,7 @@ namespace WellaLio.Core.Data {
 	/// Represents IČO.
 	/// </summary>
 	/// <seealso href="file:///%24%7BProjectFileDir%7D/Documentation/dataType_ICO.adoc"/>
-	public sealed class ICO : IEquatable<ICO>, IComparable<ICO>, IDeepCloneable<ICO>, IEnumerable<char> {
+	public sealed class ICO : IEquatable<ICO>, IComparable<ICO>, IDeepCloneable<ICO>, ICloneable, IEnumerable<char> {
 		#region Fields
 
 		/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using WellaLio.Core.Data.Internal.Validation;
 using WellaLio.Core.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
@@ -9,7 +8,7 @@ namespace WellaLio.Core.Data {
 	/// <summary>
 	/// Represents primary key.
 	/// </summary>
-	public sealed class ID : IEquatable<ID>, IComparable<ID>, IDeepCloneable<ID>, IEnumerable<char> {
+	public sealed class ID : IEquatable<ID>, IComparable<ID>, IDeepCloneable<ID>, ICloneable, IEnumerable<char> {
 		#region Fields
 
 		/// <summary>

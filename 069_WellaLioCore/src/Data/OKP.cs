@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using Adapters;
-using WellaLio.Core.Data.Internal.Validation;
 using WellaLio.Core.Helpers;
 using System.Diagnostics.CodeAnalysis;
 
@@ -12,7 +11,7 @@ namespace WellaLio.Core.Data {
 	/// Represents OKP Kód.
 	/// </summary>
 	/// <seealso href="file:///%24%7BProjectFileDir%7D/Documentation/dataType_OKP.adoc"/>
-	public sealed class OKP : IEquatable<OKP>, IComparable<OKP>, IDeepCloneable<OKP>, IEnumerable<char> {
+	public sealed class OKP : IEquatable<OKP>, IComparable<OKP>, IDeepCloneable<OKP>, ICloneable, IEnumerable<char> {
 		#region Fields
 
 		private readonly string _value;

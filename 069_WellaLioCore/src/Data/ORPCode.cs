@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using WellaLio.Core.Data.Internal.Validation;
 using System.Diagnostics.CodeAnalysis;
 
 namespace WellaLio.Core.Data {

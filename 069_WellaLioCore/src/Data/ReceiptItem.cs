@@ -1,7 +1,6 @@
 using Adapters;
 using App.Text;
 using WellaLio.Core.Extensions;
-using WellaLio.Core.Utils;
 using WellaLio.Core.Validation;
 using System;
 using System.Diagnostics.CodeAnalysis;

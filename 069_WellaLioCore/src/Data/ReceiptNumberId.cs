@@ -1,5 +1,4 @@
 using App.Text;
-using WellaLio.Core.Utils;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;

@@ -14,7 +14,7 @@ namespace WellaLio.Core.Data
 	/// PKP kód může být vygenerován z pokladního certifikátu.
 	/// </para>
 	/// </summary>
-	public sealed class ReceiptSignature : IEquatable<ReceiptSignature>, IComparable<ReceiptSignature>, IDeepCloneable<ReceiptSignature>, IEnumerable<char>
+	public sealed class ReceiptSignature : IEquatable<ReceiptSignature>, IComparable<ReceiptSignature>, IDeepCloneable<ReceiptSignature>, ICloneable, IEnumerable<char>
 	{
 		/// <summary>
 		/// Always a validated 344-character base64 string once the constructor returns; never

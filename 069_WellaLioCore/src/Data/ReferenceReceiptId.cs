@@ -16,7 +16,7 @@ namespace WellaLio.Core.Data
 	/// - "OKP".<br/>
 	/// </para>
 	/// </summary>
-	public sealed class ReferenceReceiptId : IEquatable<ReferenceReceiptId>, IComparable<ReferenceReceiptId>, IDeepCloneable<ReferenceReceiptId>, IEnumerable<char>
+	public sealed class ReferenceReceiptId : IEquatable<ReferenceReceiptId>, IComparable<ReferenceReceiptId>, IDeepCloneable<ReferenceReceiptId>, ICloneable, IEnumerable<char>
 	{
 		private const byte MinLength = 1;
 		private const byte MaxLength = 44;

@@ -2,11 +2,8 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using WellaLio.Core.Caching;
 using WellaLio.Core.Exceptions;
 using WellaLio.Core.Extensions;
-using WellaLio.Core.Security;
-using WellaLio.Core.Serialization;
 using WellaLio.Core.Services;
 using Registration;
 

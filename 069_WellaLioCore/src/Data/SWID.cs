@@ -15,7 +15,7 @@ namespace WellaLio.Core.Data
 	/// VENDOR NAME | PPE-KK NAME | PPE-KK VERSION | CHDU NAME | CHDU VERSION
 	/// </para>
 	/// </summary>
-	public sealed class SWID : IEquatable<SWID>, IComparable<SWID>, IDeepCloneable<SWID>, IEnumerable<char>
+	public sealed class SWID : IEquatable<SWID>, IComparable<SWID>, IDeepCloneable<SWID>, ICloneable, IEnumerable<char>
 	{
 		/// <summary>
 		/// Popisuje požadovanou délku textu SWID.

@@ -9,7 +9,7 @@ namespace WellaLio.Core.Data
 	/// <summary>
 	/// Jedinečný identifikátor prodejce, má-li jej prodejce přidělený.
 	/// </summary>
-	public sealed class SellerId: IEquatable<SellerId>, IComparable<SellerId>, IDeepCloneable<SellerId>, IEnumerable<char>
+	public sealed class SellerId: IEquatable<SellerId>, IComparable<SellerId>, IDeepCloneable<SellerId>, ICloneable, IEnumerable<char>
 	{
 		public const byte MinLength = 1;
 		public const byte MaxLength = 50;

@@ -8,7 +8,7 @@ namespace WellaLio.Core.Data
     /// <summary>
     /// Tax number of exactly ten digits. It is immutable and compared by value.
     /// </summary>
-    public sealed class TaxNumber : IEquatable<TaxNumber>, IComparable<TaxNumber>, IDeepCloneable<TaxNumber>, IEnumerable<char>
+    public sealed class TaxNumber : IEquatable<TaxNumber>, IComparable<TaxNumber>, IDeepCloneable<TaxNumber>, ICloneable, IEnumerable<char>
     {
         public const byte MinLength = 10;
         public const byte MaxLength = MinLength;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using WellaLio.Core.Data.Internal.Validation;
 using System.Diagnostics.CodeAnalysis;
 
 namespace WellaLio.Core.Data {
@@ -11,7 +10,7 @@ namespace WellaLio.Core.Data {
 	/// Represents IČ DPH.
 	/// </summary>
 	/// <seealso href="file:///%24%7BProjectFileDir%7D/Documentation/dataType_ICDPH.adoc"/>
-	public sealed class VatNumber : IEquatable<VatNumber>, IComparable<VatNumber>, IDeepCloneable<VatNumber>, IEnumerable<char> {
+	public sealed class VatNumber : IEquatable<VatNumber>, IComparable<VatNumber>, IDeepCloneable<VatNumber>, ICloneable, IEnumerable<char> {
 		#region Fields
 
 		/// <summary>

@@ -1,6 +1,5 @@
 using Adapters;
 using WellaLio.Core.Data;
-using WellaLio.Core.Services.Validation;
 using System;
 
 namespace WellaLio.Core.Data.Queries

@@ -1,5 +1,4 @@
 using Adapters;
-using WellaLio.Core.Services.Validation;
 using System;
 
 namespace WellaLio.Core.Data.Queries

@@ -204,7 +204,7 @@ namespace WellaLio.Storage.Indexing.Services
             // Codes come from identities and certificates only; a code present in both is reported
             // once, using the comparer's notion of equality.
             return identityCashRegisterCodes.Concat(certificateCashRegisterCodes)
-                .Distinct(ORPCodeEqualityComparer.Instance)
+                .Distinct(ORPCode.EqualityComparer.Instance)
                 .ToList()
                 .AsReadOnly();
         }

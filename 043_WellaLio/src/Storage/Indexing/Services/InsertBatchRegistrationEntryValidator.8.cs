@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Logging;
-using WellaLio.Core.Diagnostics;
 using WellaLio.Storage.Indexing.Domain;
 using WellaLio.Storage.Indexing.Domain.Entities;
 using System;

@@ -13,14 +13,12 @@ using WellaLio.Core.Exceptions;
 using WellaLio.Infrastructure.Storage.Core;
 using WellaLio.Infrastructure.Storage.Core.Domain;
 using WellaLio.Infrastructure.Storage.Core.Extensions;
-using WellaLio.Storage.Indexing.Data;
 using WellaLio.Storage.Indexing.Domain;
 using WellaLio.Storage.Indexing.Domain.Entities;
 using WellaLio.Storage.Indexing.Domain.Entities.Extensions;
 using WellaLio.Storage.Indexing.Exceptions;
 using WellaLio.Storage.Indexing.Extensions;
 using WellaLio.Storage.Indexing.Helpers;
-using WellaLio.Storage.Indexing.Services.Helpers;
 
 namespace WellaLio.Storage.Indexing.Services
 {

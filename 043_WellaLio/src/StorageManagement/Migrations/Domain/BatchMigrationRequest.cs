@@ -1,4 +1,3 @@
-using WellaLio.Core.DataSource;
 using System.Collections.Generic;
 
 namespace WellaLio.StorageManagement.Migrations.Domain

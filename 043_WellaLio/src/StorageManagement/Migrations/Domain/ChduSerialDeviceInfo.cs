@@ -1,5 +1,4 @@
 using WellaLio.Core.Data;
-using WellaLio.Core.DataSource;
 
 namespace WellaLio.StorageManagement.Migrations.Domain
 {

@@ -1,4 +1,3 @@
-using WellaLio.Properties;
 
 namespace System.Security.Cryptography.X509Certificates;
 

@@ -1,7 +1,5 @@
 using System;
 using App.Printing.Storage;
-using WellaLio.Entries;
-using WellaLio.Entries.Sales;
 using WellaLio.Core.Data;
 
 namespace WellaLio.Storage.Indexing.Entities;

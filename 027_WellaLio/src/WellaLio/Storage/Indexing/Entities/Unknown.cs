@@ -1,6 +1,5 @@
 using System;
 using Exchange;
-using WellaLio.Entries;
 using Storage;
 
 namespace WellaLio.Storage.Indexing.Entities;

@@ -10,7 +10,6 @@ using WellaLio.Storage.Indexing.Domain.Helpers;
 using WellaLio.Storage.Indexing.Extensions;
 using WellaLio.Storage.Indexing.Services;
 using WellaLio.StorageManagement.Migrations.Domain;
-using WellaLio.StorageManagement.Migrations.Domain.Extensions;
 using WellaLio.StorageManagement.Migrations.Helpers;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using WellaLio.Core.Data;
 using WellaLio.Infrastructure.Storage.Core.Domain;
-using WellaLio.Infrastructure.Storage.Core.Indexing.Helpers;
 using WellaLio.StorageManagement.Migrations.Domain;
 using WellaLio.Storage.Indexing.Services;
 using System;
