@@ -6,7 +6,7 @@ using CyroRex.Validation;
 
 namespace CyroRex.mPOS.Core.Models
 {
-    public sealed class PaymentType : VersionableModel<byte>, IPaymentType, IDeepCloneable<PaymentType>
+    public sealed class PaymentType : VersionableModel<byte>, IPaymentType, IDeepCloneable<PaymentType>, IModel<string>
     {
         /// <summary>
         /// One validator instance is shared by all payment types.
