@@ -1,4 +1,6 @@
 using System.Collections.Immutable;
+using CyroRex.Expose.Net.Serialization.Converters;
+using Newtonsoft.Json;
 
 namespace CyroRex.Expose.Net.Tunneling;
 
@@ -26,5 +28,6 @@ public sealed record HttpRequest
 
     public IImmutableList<HttpHeader> Headers { get; init; } = ImmutableList<HttpHeader>.Empty;
 
+    [JsonConverter(typeof(ReadOnlyMemoryByteBase64Converter))]
     public ReadOnlyMemory<byte>? Body { get; init; }
 }

@@ -9,6 +9,7 @@ namespace CyroRex.Expose.Net.Tunneling;
 /// </summary>
 [JsonConverter(typeof(JsonSubtypes), "Name")]
 [JsonSubtypes.KnownSubType(typeof(TunnelEndpointBeginProxyEndpointMessage), "bp")]
+[JsonSubtypes.KnownSubType(typeof(TunnelEndpointBeginProxy2EndpointMessage), "bp2")]
 [JsonSubtypes.KnownSubType(typeof(TunnelEndpointCancelProxyEndpointMessage), "cp")]
 [JsonSubtypes.KnownSubType(typeof(TunnelEndpointServerConnectionClosingMessage), "cc")]
 public abstract class TunnelEndpointMessage
