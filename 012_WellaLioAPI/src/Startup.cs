@@ -141,7 +141,7 @@ namespace WellaLio.API
                 .AddSingleton<IClientConfigurationProvider, ClientConfigurationProvider>()
                 .AddSingleton<ClientProvider>()
                 .AddSingleton<IClientProvider, ClientProvider>()
-                .AddSingleton<IInstanceLifetime<garleLia.Client>>(serviceProvider =>
+                .AddSingleton<IInstanceLifetime<WellaLio.Client>>(serviceProvider =>
                 {
                     // This cast requires IClientProvider to stay registered as ClientProvider;
                     // otherwise resolving the lifetime throws InvalidCastException.
@@ -307,7 +307,7 @@ namespace WellaLio.API
             services.AddSwaggerGenNewtonsoftSupport();
 
             // The client configuration is read through ApiConfigurationManager.
-            services.AddSingleton<IDataSource<garleLia.ClientConfiguration>>(CreateClientConfigurationSource);
+            services.AddSingleton<IDataSource<WellaLio.Configuration.ClientConfiguration>>(CreateClientConfigurationSource);
             services.AddSingleton<IFileDataSource<ApiConfigurationDto>>(CreateApiConfigurationSource);
             services.AddTransient<IApiExtensionsConfigurationDtoValidator, DefaultApiExtensionsConfigurationDtoValidator>();
 
@@ -409,7 +409,7 @@ namespace WellaLio.API
             }
         }
 
-        private static IDataSource<garleLia.ClientConfiguration> CreateClientConfigurationSource(IServiceProvider serviceProvider)
+        private static IDataSource<WellaLio.Configuration.ClientConfiguration> CreateClientConfigurationSource(IServiceProvider serviceProvider)
         {
             var configurationManager = serviceProvider.GetRequiredService<ApiConfigurationManager>();
             var clientConfigurationSource = new ClientConfigurationFileDataSource(configurationManager);

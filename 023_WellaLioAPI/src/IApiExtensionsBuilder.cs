@@ -33,4 +33,9 @@ public interface IApiExtensionsBuilder
     IApiExtensionsBuilder Register<TOptions, TValidator>(string name, Action<OptionsBuilder<TOptions>>? configureOptions = null)
         where TOptions : ApiExtensionOptions, new()
         where TValidator : class, IValidator<TOptions>;
+
+    /// <summary>
+    /// Registers the extension named <paramref name="name"/>, which <paramref name="configure"/> describes.
+    /// </summary>
+    IApiExtensionsBuilder Register(string name, Action<IApiExtensionBuilder> configure);
 }

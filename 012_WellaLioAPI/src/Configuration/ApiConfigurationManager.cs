@@ -19,7 +19,7 @@ public sealed class ApiConfigurationManager
     public event Action<ApiConfiguration>? Loaded;
     public event Action<ApiConfigurationChanged>? Updated;
 
-    public ApiConfigurationManager(IDataSource<ApiConfigurationDto> dataSource, IApiConfigurationToApiConfigurationDtoConverter converter)
+    public ApiConfigurationManager(IFileDataSource<ApiConfigurationDto> dataSource, IApiConfigurationToApiConfigurationDtoConverter converter)
     {
         this.dataSource = dataSource ?? throw new ArgumentNullException(nameof(dataSource));
         this.converter = converter ?? throw new ArgumentNullException(nameof(converter));
@@ -41,7 +41,7 @@ public sealed class ApiConfigurationManager
             {
                 // A missing file gives a default DTO, so Load never returns null.
                 var dto = apiConfigurationDto = dataSource.Load() ?? new ApiConfigurationDto();
-                configuration = apiConfiguration = converter.ConvertBack(dto);
+                configuration = apiConfiguration = converter.ConvertBack(dto, null!);
 
                 // Raised only on the first load, while the lock is still held.
                 Loaded?.Invoke(configuration);
@@ -51,7 +51,7 @@ public sealed class ApiConfigurationManager
         }
     }
 
-    public IDeferredObject<ApiExtensionOptions>? FindExtension(string extensionName)
+    public ApiExtensionOptionsDto? FindExtension(string extensionName)
     {
         lock (dataSource)
         {
@@ -73,7 +73,7 @@ public sealed class ApiConfigurationManager
         {
             // Converted and saved before the cache is updated, so a failed save leaves the cached
             // settings as they were.
-            var dto = converter.Convert(configuration);
+            var dto = converter.Convert(configuration, false);
 
             dataSource.Save(dto);
 

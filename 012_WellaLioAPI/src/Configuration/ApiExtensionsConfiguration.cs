@@ -24,6 +24,8 @@ public sealed class ApiExtensionsConfiguration : Dictionary<string, ApiExtension
     /// Replaces all entries with those of the given configuration; the option objects are shared,
     /// not cloned.
     /// </summary>
+    public TOptions? Find<TOptions>(string name) where TOptions : ApiExtensionOptions => Find(name) as TOptions;
+
     internal void Set(ApiExtensionsConfiguration configuration)
     {
         Guard.IsNotNull(configuration);

@@ -20,24 +20,24 @@ namespace WellaLio.API.Controllers.Examples
                     {
                         // Every entry in this listing has the storage device type, matching the
                         // data type it describes.
-                        Type = garleLia.DeviceType.StorageDevice,
+                        Type = WellaLio.DeviceType.StorageDevice,
                         VendorName = "Silicon Labs",
                         VendorId = 0x10C4,
                         ProductName = "CP2102N USB to UART Bridge Controller",
                         ProductId = 0xEA60,
                         SerialPortName = "COM3",
-                        StorageModel = garleLia.StorageModel.ChduSk,
+                        StorageModel = WellaLio.Configuration.StorageModel.ChduSk,
                     },
 
                     new StorageDeviceDTO
                     {
-                        Type = garleLia.DeviceType.StorageDevice,
+                        Type = WellaLio.DeviceType.StorageDevice,
                         VendorName = "Microsoft",
                         VendorId = 0x483,
                         ProductName = "CHDU Lite VCP",
                         ProductId = 0x5740,
                         SerialPortName = "COM4",
-                        StorageModel = garleLia.StorageModel.ChduLite,
+                        StorageModel = WellaLio.Configuration.StorageModel.ChduLite,
                     },
                 };
             }
