@@ -12,6 +12,7 @@ using CyroRex.mPOS.Core.Services;
 using CyroRex.mPOS.Core.Validators;
 using CyroRex.mPOS.OrderManagement.Helpers;
 using CyroRex.mPOS.OrderManagement.Redirections;
+using CyroRex.NData.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,6 +10,15 @@ namespace CyroRex.Data.Storage
         Create = 1,
         Update,
         Delete,
-        Reset
+        Reset,
+        // The names of the other parts' eras: one action under two names shares its value.
+        Insert = Create,
+        Replace = Update,
+        // Raised with the resource type only, like Reset.
+        Remove = Reset,
+        Truncate,
+        Clear = Truncate,
+        InitializeDataStore,
+        BulkUpdate
     }
 }
