@@ -25,7 +25,7 @@ internal sealed class ExposeSocketRetryPolicy : IRetryPolicy
 
         // The index is capped at the last entry, e.g. with 3 intervals the fifth attempt (count 4)
         // uses index 2.
-        var intervalIndex = (int)Math.Min(_intervals.Length - 1, retryContext.PreviousRetryCount);
+        var intervalIndex = (int)System.Math.Min(_intervals.Length - 1, retryContext.PreviousRetryCount);
         return _intervals[intervalIndex];
     }
 
