@@ -40,14 +40,10 @@ using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
 using CyroRex.Data;
 using CyroRex.Data.MongoDB;
-using CyroRex.mPOS.Core.FiscalManager;
-using CyroRex.mPOS.Core.Orders;
 using CyroRex.mPOS.Data.MongoDB.Repositories;
-using CyroRex.mPOS.Data.MongoDB.Services;
 using CyroRex.Portos.API.Core;
 using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Models.Queries;
-using CyroRex.Portos.API.Core.Services;
 using CyroRex.Portos.API.Infrastructure;
 using CyroRex.Portos.API.Infrastructure.Configuration;
 using CyroRex.Portos.API.ModelBinders;
@@ -59,6 +55,7 @@ using Swashbuckle.AspNetCore.Filters;
 using Swashbuckle.AspNetCore.ReDoc;
 using Swashbuckle.AspNetCore.Swagger;
 using Swashbuckle.AspNetCore.SwaggerGen;
+using Microsoft.OpenApi.Models;
 
 namespace CyroRex.Portos.API
 {
@@ -94,30 +91,30 @@ namespace CyroRex.Portos.API
 
 		private void ConfigureSwaggerGen(SwaggerGenOptions options)
 		{
-			options.SwaggerDoc("v1", new Info
+			options.SwaggerDoc("v1", new OpenApiInfo
 			{
 				Title = "Portos.API",
 				Version = "v1",
 				Description = "REST API rozhranie pre riešenie Portos.",
-				Contact = new Contact
+				Contact = new OpenApiContact
 				{
 					Name = "Example Company, s.r.o.",
 					Email = "info@company.example",
-					Url = "https://www.company.example"
+					Url = new Uri("https://www.company.example")
 				}
 			});
 
-			options.AddSecurityDefinition("Bearer", new ApiKeyScheme
+			options.AddSecurityDefinition("Bearer", new OpenApiSecurityScheme
 			{
-				In = "header",
+				In = ParameterLocation.Header,
 				Description = "Please insert JWT with Bearer into field",
 				Name = "Authorization",
-				Type = "apiKey"
+				Type = SecuritySchemeType.ApiKey
 			});
 			// Every operation is marked as requiring the Bearer scheme, so the documentation UI
 			// sends the Authorization header on all calls.
-			options.AddSecurityRequirement(new Dictionary<string, IEnumerable<string>> {
-				{ "Bearer", Enumerable.Empty<string>() },
+			options.AddSecurityRequirement(new OpenApiSecurityRequirement {
+				{ new OpenApiSecurityScheme { Reference = new OpenApiReference { Type = ReferenceType.SecurityScheme, Id = "Bearer" } }, new List<string>() },
 			});
 
 			// The XML documentation file must sit next to the assembly under the assembly's name;
@@ -125,7 +122,6 @@ namespace CyroRex.Portos.API
 			var xmlFile = $"{Path.Combine(AppContext.BaseDirectory, $"{typeof(Startup).GetTypeInfo().Assembly.GetName().Name}.xml")}";
 			options.IncludeXmlComments(xmlFile);
 			options.ExampleFilters();
-			options.DescribeAllEnumsAsStrings();
 
 			// A document named "v1" trims to "1" and matches only actions whose declaring
 			// controller carries an ApiVersion of 1.0; an action on a controller with no
@@ -174,7 +170,7 @@ namespace CyroRex.Portos.API
 		{
 		}
 
-		private void ConfigureJson(MvcJsonOptions opts)
+		private void ConfigureJson(MvcNewtonsoftJsonOptions opts)
 		{
 			opts.AllowInputFormatterExceptionMessages = true;
 
@@ -211,10 +207,10 @@ namespace CyroRex.Portos.API
 
 		private void ConfigureFluentValidation(FluentValidationMvcConfiguration configuration)
 		{
-			configuration.LocalizationEnabled = true;
+			ValidatorOptions.Global.LanguageManager.Enabled = true;
 			// MVC data-annotation validation still runs after FluentValidation, so a property can
 			// collect errors from both.
-			configuration.RunDefaultMvcValidationAfterFluentValidationExecutes = true;
+			configuration.DisableDataAnnotationsValidation = false;
 			// Child objects are validated only when their own validators are wired in explicitly,
 			// not implicitly.
 			configuration.ImplicitlyValidateChildProperties = false;

@@ -48,11 +48,11 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryResultDto<ArticleCategoryDto>), StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(QueryCountResultDto), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetAll(
-            [FromQuery(Name = "filter"), ModelBinder(BinderType = typeof(JsonModelBinder))] ArticleCategoryQueryFilter queryFilter,
-            [FromQuery(Name = "include"), ModelBinder(BinderType = typeof(JsonModelBinder))] IncludeOptionsDto includeOpts,
-            [FromQuery(Name = "sort"), ModelBinder(BinderType = typeof(JsonModelBinder))] SortOptionsDto sortOpts,
-            [FromQuery(Name = "count"), ModelBinder(BinderType = typeof(JsonModelBinder))] CountOptions countOpts,
-            [FromQuery(Name = "pagination"), ModelBinder(BinderType = typeof(JsonModelBinder))] Pagination pagination,
+            [FromQuery(Name = "filter"), ModelBinder] ArticleCategoryQueryFilter queryFilter,
+            [FromQuery(Name = "include"), ModelBinder] IncludeOptionsDto includeOpts,
+            [FromQuery(Name = "sort"), ModelBinder] SortOptionsDto sortOpts,
+            [FromQuery(Name = "count"), ModelBinder] CountOptions countOpts,
+            [FromQuery(Name = "pagination"), ModelBinder] Pagination pagination,
             CancellationToken cancellationToken)
         {
             // With count requested, only the total matching the filter is returned; include, sort

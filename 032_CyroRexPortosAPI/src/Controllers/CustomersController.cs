@@ -15,7 +15,6 @@ using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
-using CyroRex.Portos.API.Extensions.Linq;
 using CyroRex.Data;
 using CyroRex.Data.Querying;
 using CyroRex.Data.Extensions;
@@ -69,15 +68,15 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), (int)HttpStatusCode.OK)]
         [ProducesResponseType(typeof(QueryResultDto<CustomerDto>), (int)HttpStatusCode.OK)]
         public async Task<IActionResult> GetAll(
-            [FromQuery, ModelBinder(typeof(CustomQueryFilterBinder<CustomerQueryFilter>))] 
+            [FromQuery, ModelBinder] 
             CustomerQueryFilter queryFilter,
-            [FromQuery, ModelBinder(typeof(CustomIncludeOptionsBinder))] 
+            [FromQuery, ModelBinder] 
             IncludeOptionsDto includeOpts,
-            [FromQuery, ModelBinder(typeof(CustomSortOptionsBinder))] 
+            [FromQuery, ModelBinder] 
             SortOptionsDto sortOpts,
-            [FromQuery, ModelBinder(typeof(CustomCountOptionsBinder))] 
+            [FromQuery, ModelBinder] 
             Core.Models.Queries.CountOptions countOpts,
-            [FromQuery, ModelBinder(typeof(CustomPaginationBinder))] 
+            [FromQuery, ModelBinder] 
             Pagination pagination,
             CancellationToken cancellationToken)
         {

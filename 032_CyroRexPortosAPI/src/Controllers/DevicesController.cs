@@ -12,7 +12,6 @@ using CyroRex.Data.Extensions;
 using CyroRex.Data.Querying;
 using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
-using CyroRex.Portos.API.Core.Extensions.AutoMapper;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
 using CyroRex.Validation;
@@ -20,7 +19,6 @@ using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Services;
-using CyroRex.mPOS.Core.Services.Queries;
 
 namespace CyroRex.Portos.API.Controllers
 {
@@ -71,11 +69,11 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [ProducesResponseType(typeof(QueryResultDto<DeviceDto>), 200)]
         public async Task<IActionResult> GetAll(
-            [FromQuery][ModelBinder(typeof(QueryParameterModelBinder))] DeviceQueryFilter queryFilter,
-            [FromQuery][ModelBinder(typeof(QueryParameterModelBinder))] IncludeOptionsDto includeOpts,
-            [FromQuery][ModelBinder(typeof(QueryParameterModelBinder))] SortOptionsDto sortOpts,
-            [FromQuery][ModelBinder(typeof(QueryParameterModelBinder))] CountOptions countOpts,
-            [FromQuery][ModelBinder(typeof(QueryParameterModelBinder))] Pagination pagination,
+            [FromQuery][ModelBinder] DeviceQueryFilter queryFilter,
+            [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
+            [FromQuery][ModelBinder] SortOptionsDto sortOpts,
+            [FromQuery][ModelBinder] CountOptions countOpts,
+            [FromQuery][ModelBinder] Pagination pagination,
             CancellationToken cancellationToken)
         {
             // A count request skips include and sort options entirely; only the filter and the

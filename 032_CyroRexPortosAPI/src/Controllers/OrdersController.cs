@@ -49,11 +49,11 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [ProducesResponseType(typeof(QueryResultDto<OrderDto>), 200)]
         public async Task<IActionResult> GetAll(
-                [FromQuery, ModelBinder(BinderType = typeof(JsonModelBinder))] OrderQueryFilter queryFilter,
-                [FromQuery, ModelBinder(BinderType = typeof(JsonModelBinder))] IncludeOptionsDto includeOpts,
-                [FromQuery, ModelBinder(BinderType = typeof(JsonModelBinder))] SortOptionsDto sortOpts,
-                [FromQuery, ModelBinder(BinderType = typeof(JsonModelBinder))] CountOptions countOpts,
-                [FromQuery, ModelBinder(BinderType = typeof(JsonModelBinder))] Pagination pagination,
+                [FromQuery, ModelBinder] OrderQueryFilter queryFilter,
+                [FromQuery, ModelBinder] IncludeOptionsDto includeOpts,
+                [FromQuery, ModelBinder] SortOptionsDto sortOpts,
+                [FromQuery, ModelBinder] CountOptions countOpts,
+                [FromQuery, ModelBinder] Pagination pagination,
                 CancellationToken cancellationToken)
         {
             // CountOptions is used directly as a condition, so it must convert to bool; when true,

@@ -44,11 +44,11 @@ namespace CyroRex.Portos.API.Controllers
         [HttpGet]
         [ProducesResponseType(typeof(QueryResultDto<PaymentTypeDto>), 200)]
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
-        public async Task<IActionResult> GetAll([FromQuery, ModelBinder(BinderType = typeof(EntityQueryBinder))] PaymentTypeQueryFilter queryFilter
-                                              , [FromQuery, ModelBinder(BinderType = typeof(EntityQueryBinder))] IncludeOptionsDto includeOpts
-                                              , [FromQuery, ModelBinder(BinderType = typeof(EntityQueryBinder))] SortOptionsDto sortOpts
-                                              , [FromQuery, ModelBinder(BinderType = typeof(EntityQueryBinder))] CountOptions countOpts
-                                              , [FromQuery, ModelBinder(BinderType = typeof(EntityQueryBinder))] Pagination pagination
+        public async Task<IActionResult> GetAll([FromQuery, ModelBinder] PaymentTypeQueryFilter queryFilter
+                                              , [FromQuery, ModelBinder] IncludeOptionsDto includeOpts
+                                              , [FromQuery, ModelBinder] SortOptionsDto sortOpts
+                                              , [FromQuery, ModelBinder] CountOptions countOpts
+                                              , [FromQuery, ModelBinder] Pagination pagination
                                               , CancellationToken cancellationToken)
         {
             // Count mode is chosen by the explicit bool conversion of countOpts; when it is true,

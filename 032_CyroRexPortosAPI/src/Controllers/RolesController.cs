@@ -18,6 +18,7 @@ using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Services;
 using CyroRex.Portos.API.Core;
+using CyroRex.Portos.API.ModelBinders;
 
 namespace CyroRex.Portos.API.Controllers
 {
@@ -43,7 +44,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
         public async Task<IActionResult> GetAll(
             [FromQuery]
-            [ModelBinder(typeof(QueryFilterModelBinder))]
+            [ModelBinder]
             RoleQueryFilter queryFilter,
 
             [FromQuery] 

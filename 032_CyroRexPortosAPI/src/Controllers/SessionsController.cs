@@ -15,6 +15,7 @@ using CyroRex.mPOS.API.Infrastructure.DTOs;
 using CyroRex.mPOS.API.Infrastructure.Models;
 using CyroRex.mPOS.API.Infrastructure.Services;
 using CyroRex.Portos.API.Core;
+using CyroRex.Portos.API.ModelBinders;
 
 namespace CyroRex.Portos.API.Controllers
 {
@@ -51,7 +52,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
         public async Task<IActionResult> GetAll(
             [FromQuery] 
-            [ModelBinder(typeof(QueryFilterModelBinder))]
+            [ModelBinder]
             SessionQueryFilter queryFilter, 
 
             [FromQuery] 

@@ -19,10 +19,12 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web.Http;
-using AspNetCore = Microsoft.AspNetCore.Mvc;
+using CyroRex.Portos.API.ModelBinders;
 
 namespace CyroRex.Portos.API.Controllers
 {
+    using AspNetCore = Microsoft.AspNetCore.Mvc;
+
     [Authorize]
     [AspNetCore.ApiVersion("1.0")]
     [AspNetCore.ApiController]
@@ -56,9 +58,9 @@ namespace CyroRex.Portos.API.Controllers
         [AspNetCore.HttpGet]
         [AspNetCore.ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [AspNetCore.ProducesResponseType(typeof(QueryResultDto<TicketDto>), 200)]
-        public async Task<AspNetCore.IActionResult> GetAll([AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(TicketQueryFilterModelBinder))] TicketQueryFilter queryFilter,
-            [AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(IncludeOptionsModelBinder))] IncludeOptionsDto includeOpts,
-            [AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(SortOptionsModelBinder))] SortOptionsDto sortOpts,
+        public async Task<AspNetCore.IActionResult> GetAll([AspNetCore.FromQuery][AspNetCore.ModelBinder] TicketQueryFilter queryFilter,
+            [AspNetCore.FromQuery][AspNetCore.ModelBinder] IncludeOptionsDto includeOpts,
+            [AspNetCore.FromQuery][AspNetCore.ModelBinder] SortOptionsDto sortOpts,
             [AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(CountOptionsModelBinder))] CountOptions countOpts,
             [AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(PaginationModelBinder))] Pagination pagination,
             CancellationToken cancellationToken)

@@ -60,11 +60,11 @@ namespace CyroRex.Portos.API.Controllers
 		[ProducesResponseType(typeof(QueryCountResultDto), 200)]
 		[ProducesResponseType(typeof(QueryResultDto<UserProfileDto>), 200)]
 		public async Task<IActionResult> GetAll(
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<UserProfileQueryFilter>))] UserProfileQueryFilter queryFilter,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<IncludeOptionsDto>))] IncludeOptionsDto includeOpts,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<SortOptionsDto>))] SortOptionsDto sortOpts,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<CountOptions>))] CountOptions countOpts,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<Pagination>))] Pagination pagination,
+			[FromQuery][ModelBinder] UserProfileQueryFilter queryFilter,
+			[FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
+			[FromQuery][ModelBinder] SortOptionsDto sortOpts,
+			[FromQuery][ModelBinder] CountOptions countOpts,
+			[FromQuery][ModelBinder] Pagination pagination,
 			System.Threading.CancellationToken cancellationToken)
 		{
 			// CountOptions is tested as a boolean: when it is set, only the count is returned and

@@ -56,11 +56,11 @@ namespace CyroRex.Portos.API.Controllers
 		[ProducesResponseType(typeof(QueryCountResultDto), 200)]
 		[ProducesResponseType(typeof(QueryResultDto<VatDto>), 200)]
 		public async Task<IActionResult> GetAll(
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<VatQueryFilter>))] VatQueryFilter queryFilter,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<IncludeOptionsDto>))] IncludeOptionsDto includeOpts,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<SortOptionsDto>))] SortOptionsDto sortOpts,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<CountOptions>))] CountOptions countOpts,
-			[FromQuery][ModelBinder(typeof(QueryOptionsBinder<Pagination>))] Pagination pagination,
+			[FromQuery][ModelBinder] VatQueryFilter queryFilter,
+			[FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
+			[FromQuery][ModelBinder] SortOptionsDto sortOpts,
+			[FromQuery][ModelBinder] CountOptions countOpts,
+			[FromQuery][ModelBinder] Pagination pagination,
 			System.Threading.CancellationToken cancellationToken)
 		{
 			// When counting is requested, the filtered count is returned alone, together with the

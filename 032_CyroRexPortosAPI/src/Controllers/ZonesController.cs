@@ -59,11 +59,11 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(200, Type = typeof(QueryResultDto<ZoneDto>))]
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
         public async Task<IActionResult> GetAll(
-            [FromQuery][ModelBinder(BinderType = typeof(QueryFilterModelBinder))] ZoneQueryFilter queryFilter,
-            [FromQuery][ModelBinder(BinderType = typeof(QueryIncludeOptionsModelBinder))] IncludeOptionsDto includeOpts,
-            [FromQuery][ModelBinder(BinderType = typeof(QuerySortOptionsModelBinder))] SortOptionsDto sortOpts,
-            [FromQuery][ModelBinder(BinderType = typeof(QueryCountOptionsModelBinder))] CountOptions countOpts,
-            [FromQuery][ModelBinder(BinderType = typeof(QueryPaginationModelBinder))] Data.Pagination pagination,
+            [FromQuery][ModelBinder] ZoneQueryFilter queryFilter,
+            [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
+            [FromQuery][ModelBinder] SortOptionsDto sortOpts,
+            [FromQuery][ModelBinder] CountOptions countOpts,
+            [FromQuery][ModelBinder] Data.Pagination pagination,
             CancellationToken cancellationToken)
         {
             // A count request short-circuits the query: include and sort options are ignored and

@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Http;
-using Microsoft.AspNetCore.Http.Internal;
 using Microsoft.Extensions.Logging;
 using ServiceStack.Text;
 using System;
@@ -126,7 +125,6 @@ namespace CyroRex.Portos.API.Middlewares
                 // Buffering lets the request body be read here and rewound for model binding or
                 // other readers.
                 request.EnableBuffering();
-                BufferingHelper.EnableRewind(request);
 
                 using (var requestStream = recyclableMemoryStreamManager.GetStream())
                 {

@@ -1,5 +1,5 @@
 using System.Linq;
-using Swashbuckle.AspNetCore.Swagger;
+using Microsoft.OpenApi.Models;
 using Swashbuckle.AspNetCore.SwaggerGen;
 
 namespace CyroRex.Portos.API.Swagger
@@ -10,7 +10,7 @@ namespace CyroRex.Portos.API.Swagger
     /// </summary>
     public class RemoveVersionParameters : IOperationFilter
     {
-        public void Apply(Operation operation, OperationFilterContext context)
+        public void Apply(OpenApiOperation operation, OperationFilterContext context)
         {
             // SingleOrDefault throws if an operation ever lists two parameters named "version".
             var versionParameter = operation.Parameters.SingleOrDefault(p => p.Name == "version");

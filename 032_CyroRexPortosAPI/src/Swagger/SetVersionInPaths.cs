@@ -1,5 +1,4 @@
-using System.Collections.Generic;
-using Swashbuckle.AspNetCore.Swagger;
+using Microsoft.OpenApi.Models;
 using Swashbuckle.AspNetCore.SwaggerGen;
 
 namespace CyroRex.Portos.API.Swagger
@@ -10,9 +9,9 @@ namespace CyroRex.Portos.API.Swagger
     /// </summary>
     public class SetVersionInPaths : IDocumentFilter
     {
-        public void Apply(SwaggerDocument swaggerDoc, DocumentFilterContext context)
+        public void Apply(OpenApiDocument swaggerDoc, DocumentFilterContext context)
         {
-            var untypedPaths = new Dictionary<string, PathItem>();
+            var untypedPaths = new OpenApiPaths();
             foreach (var path in swaggerDoc.Paths)
             {
                 // Add throws if two templates collapse to the same concrete path after the

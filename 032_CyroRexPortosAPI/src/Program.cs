@@ -1,0 +1,40 @@
+using System;
+using System.Linq;
+using Microsoft.AspNetCore;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using CyroRex.Portos.API.Configuration.Json;
+using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.Helpers;
+using Serilog;
+
+namespace CyroRex.Portos.API
+{
+    public class Program
+    {
+        public static void Main(string[] args)
+        {
+            var host = CreateWebHostBuilder(args).Build();
+            if (args.Contains("--service"))
+                host.RunAsService(TimeSpan.FromMinutes(2));
+            else
+                host.Run();
+        }
+
+        public static IWebHostBuilder CreateWebHostBuilder(string[] args)
+        {
+            var pathResolver = new PathResolver(Environment.GetEnvironmentVariable("ASPNETCORE_ENVIRONMENT") ?? EnvironmentName.Production);
+            var settings = new JsonConfigurationSourceEx { Path = pathResolver.ConfigurationFilePath, ReloadOnChange = true };
+            settings.ResolveFileProvider();
+
+            return WebHost.CreateDefaultBuilder(args)
+                .UseConfiguration(new ConfigurationBuilder().AddJsonFile(pathResolver.HostConfigurationFilePath, true).AddCommandLine(args).Build())
+                .UseContentRoot(pathResolver.ContentRootDirectoryPath)
+                .ConfigureAppConfiguration(builder => builder.Add(settings))
+                .UseSerilog((context, logger) => logger.ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()))
+                .ConfigureServices(services => services.AddSingleton(pathResolver))
+                .UseStartup<Startup>();
+        }
+    }
+}
