@@ -181,7 +181,7 @@ public class ExposeClient : IAsyncDisposable
                 if (subdomainError != null)
                 {
                     // Known reasons map to specific problem types; an unknown reason still fails
-                    // the call with ProxyRequestFailed.
+                    // the call with ProxyUnspecified.
                     problemDetails = subdomainError.Reason switch
                     {
                         AuthenticateSubdomainErrorReason.NotFound =>
@@ -208,8 +208,8 @@ public class ExposeClient : IAsyncDisposable
                 }
                 else
                 {                        
-                    // With neither a subdomain error nor a message, the failure is reported as a
-                    // socket error.
+                    // With neither a subdomain error nor a message, the failure is reported as an
+                    // unspecified error.
                     problemDetails = new(null, "Failed to authenticate", null, null, null, ExposeError.Unspecified);
                 }
 
