@@ -58,7 +58,7 @@ using ProblemDetails = CyroRex.RFC7807.ProblemDetails;
 namespace WellaLio.API
 {
     using Resources;
-    using SerialPort;
+    using CyroRex.SerialPort;
 
     /// <summary>
     /// Registers the services and builds the HTTP pipeline of the REST API. The order of the

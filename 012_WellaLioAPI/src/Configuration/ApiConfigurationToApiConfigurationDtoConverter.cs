@@ -1,6 +1,8 @@
 using FluentValidation;
 using FluentValidation.Results;
+using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
+using WellaLio.API.Users;
 
 namespace WellaLio.API.Configuration;
 
@@ -54,7 +56,7 @@ public sealed class ApiConfigurationToApiConfigurationDtoConverter : IApiConfigu
     /// <summary>
     /// Values the DTO leaves out are taken from <paramref name="configuration"/>, the configuration
     /// saved last (the defaults when there is none): the printers' values and the options of
-    /// extensions the DTO does not name.
+    /// extensions the DTO does not name. Plain-text passwords are replaced by their hashes.
     /// </summary>
     public ApiConfiguration ConvertBack(ApiConfigurationDto apiConfigurationDto, ApiConfiguration configuration)
     {
@@ -67,6 +69,15 @@ public sealed class ApiConfigurationToApiConfigurationDtoConverter : IApiConfigu
 
         var authentication = new ApiAuthenticationConfiguration();
         apiConfigurationDto.Authentication.BindTo(authentication);
+
+        // A user given with a plain-text password is kept with the password's hash, the only form
+        // the user store checks.
+        var passwordHasher = serviceProvider.GetRequiredService<PasswordHasher<User>>();
+        authentication.Users = authentication.Users
+            .Select(user => user.PlainTextPassword is null
+                ? user
+                : new ApiUserAuthenticationConfiguration(user.UserName, passwordHasher.HashPassword(new User(user.UserName, null!), user.PlainTextPassword), null!))
+            .ToArray();
 
         var extensions = configuration.Extensions.DeepClone();
         foreach (var (name, optionsDto) in apiConfigurationDto.Extensions)
