@@ -72,6 +72,7 @@ namespace CyroRex.Math
         {
             return new Money(decimal.Zero, currencyLabel);
         }
+        public static Money Create(string currencyLabel) => CreateZero(currencyLabel);
         public static Money Euro(decimal amount)
         {
             return new Money(amount, Currency.EUR);

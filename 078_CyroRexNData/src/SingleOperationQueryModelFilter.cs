@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace CyroRex.NData
 {
@@ -137,6 +138,12 @@ namespace CyroRex.NData
 		public SingleOperationQueryModelFilter() {}
 
 		public SingleOperationQueryModelFilter(TOperation operation) : base(operation) {}
+
+		/// <summary>
+		/// Starts with the first operation of the type that the provider gives for the filter's name.
+		/// </summary>
+		public SingleOperationQueryModelFilter(string filterName, CyroRex.NData.Providers.IQueryModelFilterOperationProvider operationProvider)
+			: base((operationProvider ?? throw new ArgumentNullException(nameof(operationProvider))).GetOperations(filterName).OfType<TOperation>().FirstOrDefault()) {}
 
 		public TArg GetValueOrDefault()
 		{

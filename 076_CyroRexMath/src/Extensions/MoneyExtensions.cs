@@ -82,8 +82,8 @@ namespace CyroRex.Math.Extensions
 
             // A missing operand is created with the other operand's label, so both sides share one
             // currency.
-            var a = self ?? Money.CreateZero(m.Value.CurrencyLabel);
-            var b = m ?? Money.CreateZero(self.Value.CurrencyLabel);
+            var a = self ?? Money.Create(m.Value.CurrencyLabel);
+            var b = m ?? Money.Create(self.Value.CurrencyLabel);
 
             var result = a + b;
             return result;
@@ -94,8 +94,8 @@ namespace CyroRex.Math.Extensions
             if (!self.HasValue && !m.HasValue)
                 return null;
 
-            var a = self ?? Money.CreateZero(m.Value.CurrencyLabel);
-            var b = m ?? Money.CreateZero(self.Value.CurrencyLabel);
+            var a = self ?? Money.Create(m.Value.CurrencyLabel);
+            var b = m ?? Money.Create(self.Value.CurrencyLabel);
 
             var result = a - b;
             return result;
@@ -207,14 +207,14 @@ namespace CyroRex.Math.Extensions
         public static Money SumOrDefault(this IEnumerable<Money> self, string defaultCurrencyLabel)
         {
             var result = self.Sum();
-            var result2 = result ?? Money.CreateZero(defaultCurrencyLabel);
+            var result2 = result ?? Money.Create(defaultCurrencyLabel);
             return result2;
         }
 
         public static Money SumToDomesticOrDefault(this IEnumerable<MoneyInfo> self, string defaultCurrencyLabel)
         {
             var result = self.SumToDomestic();
-            var result2 = result ?? Money.CreateZero(defaultCurrencyLabel);
+            var result2 = result ?? Money.Create(defaultCurrencyLabel);
             return result2;
         }
     }
