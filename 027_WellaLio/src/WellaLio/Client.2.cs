@@ -16,6 +16,7 @@ using WellaLio.Configuration;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Services;
 
 namespace WellaLio;
 

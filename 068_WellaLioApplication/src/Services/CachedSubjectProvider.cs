@@ -52,7 +52,7 @@ namespace WellaLio.Application.Services
         {
             // Subjects are loaded before the cache is cleared, so a failed load leaves the
             // existing entries in place.
-            IReadOnlyCollection<Subject> subjects = await SubjectProvider.GetAllSubjectsAsync(cancellationToken).ConfigureAwait(false);
+            IReadOnlyCollection<Subject> subjects = await SubjectProvider.GetAllAsync(cancellationToken).ConfigureAwait(false);
 
             await Cache.ClearAsync(cancellationToken).ConfigureAwait(false);
 
@@ -62,6 +62,14 @@ namespace WellaLio.Application.Services
 
                 await Cache.SetAsync((string)subject.Identity.OrganizationUnit.CashRegisterCode, subject, cacheEntryOptions).ConfigureAwait(false);
             }
+        }
+
+        /// <summary>
+        /// All subjects, read from the identities and certificates (the cache holds them one by one).
+        /// </summary>
+        public Task<IReadOnlyCollection<Subject>> GetAllAsync(CancellationToken cancellationToken)
+        {
+            return SubjectProvider.GetAllAsync(cancellationToken);
         }
 
         public async Task<Subject> GetAsync(ORPCode cashRegisterCode, CancellationToken cancellationToken)

@@ -132,6 +132,8 @@ namespace WellaLio.Application.Services
             return null;
         }
 
+        public event EventHandler<CertificateAddedEventArgs> CertificateAdded;
+
         public async Task<CertificateInfo> AddCertificateAsync(Certificate certificate, CancellationToken cancellationToken)
         {
             if (certificate == null)
@@ -153,6 +155,8 @@ namespace WellaLio.Application.Services
             cancellationToken.ThrowIfCancellationRequested();
 
             await Repository.InsertAsync(record, cancellationToken).ConfigureAwait(false);
+
+            CertificateAdded?.Invoke(this, new CertificateAddedEventArgs(certificate));
 
             return new CertificateInfo(certificate, now);
         }

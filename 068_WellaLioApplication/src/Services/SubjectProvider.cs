@@ -33,7 +33,7 @@ namespace WellaLio.Application.Services
         /// Returns a subject for each identity whose cash register code matches a latest
         /// certificate. Identities and certificates without a match are left out.
         /// </summary>
-        internal async Task<IReadOnlyCollection<Core.Data.Subject>> GetAllSubjectsAsync(CancellationToken cancellationToken)
+        public async Task<IReadOnlyCollection<Subject>> GetAllAsync(CancellationToken cancellationToken)
         {
             var now = await this.DateTimeProvider
                 .GetNowAsync(cancellationToken)
@@ -72,7 +72,7 @@ namespace WellaLio.Application.Services
         /// Throws when the code is null, when no certificate exists, or when the certificate has
         /// expired at the provider's current time.
         /// </summary>
-        public async Task<Core.Data.Subject> GetAsync(Core.Data.ORPCode cashRegisterCode, CancellationToken cancellationToken)
+        public async Task<Subject> GetAsync(ORPCode cashRegisterCode, CancellationToken cancellationToken)
         {
             if (cashRegisterCode == null)
             {

@@ -195,5 +195,12 @@ namespace WellaLio.Infrastructure
             return await TakeNextAsync(selector, cancellationToken)
                 .ConfigureAwait(false);
         }
+
+        /// <summary>
+        /// Nothing to release: the manager owns no disposable state (the mutex is static and shared).
+        /// </summary>
+        public void Dispose()
+        {
+        }
     }
 }
