@@ -4,7 +4,7 @@ using Prism.Regions;
 
 namespace CyroRex.PrismWpfApp.Modules.PortosLogin;
 
-internal sealed class LoginModule : IModule
+internal sealed partial class LoginModule : IModule
 {
     /// <summary>
     /// Static and mutable, so it must be set before the module initializes for the logo and

@@ -54,7 +54,7 @@ public sealed class SelectFirstCellWhenGotFocusDataGirdBehavior : Behavior<DataG
         }
 
         // Math.Max covers a SelectedIndex still at -1, for example on an empty grid.
-        var index = PreserveSelectedIndex ? Math.Max(dataGrid.SelectedIndex, 0) : 0;
+        var index = PreserveSelectedIndex ? System.Math.Max(dataGrid.SelectedIndex, 0) : 0;
         var itemContainerGenerator = dataGrid.ItemContainerGenerator;
 
         if (itemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)

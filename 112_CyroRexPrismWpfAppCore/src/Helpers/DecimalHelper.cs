@@ -7,6 +7,6 @@ public static class DecimalHelper
     /// </summary>
     public static decimal GetMinimalPositiveValueForScale(int scale)
     {
-        return decimal.One / (decimal)Math.Pow(10, scale);
+        return decimal.One / (decimal)System.Math.Pow(10, scale);
     }
 }

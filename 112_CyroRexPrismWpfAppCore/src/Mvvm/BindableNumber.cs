@@ -7,6 +7,7 @@ using System.Reflection;
 using CyroRex.Reflection.Helpers;
 using CyroRex.PrismWpfApp.Core.Mvvm.Helpers;
 using CyroRex.PrismWpfApp.Core.Validation;
+using FluentValidation;
 
 namespace CyroRex.PrismWpfApp.Core.Mvvm
 {
@@ -403,9 +404,9 @@ namespace CyroRex.PrismWpfApp.Core.Mvvm
                         else if (DecimalProperty.PropertyType == typeof(double))
                             DecimalProperty.SetValue(DecimalPropertyParentObject, (double)NumericValue, null);
                         else if (DecimalProperty.PropertyType == typeof(long))
-                            DecimalProperty.SetValue(DecimalPropertyParentObject, (long)Math.Round(NumericValue), null);
+                            DecimalProperty.SetValue(DecimalPropertyParentObject, (long)System.Math.Round(NumericValue), null);
                         else
-                            DecimalProperty.SetValue(DecimalPropertyParentObject, (int)Math.Round(NumericValue), null);
+                            DecimalProperty.SetValue(DecimalPropertyParentObject, (int)System.Math.Round(NumericValue), null);
                     }
 
                     // Raised only when the stored, rounded value actually changes.

@@ -16,9 +16,11 @@ public abstract class ValidatorBase<T> : AbstractValidator<T>, IValidator
             throw new ArgumentException($"The model must be of type {typeof(T)}.", nameof(model));
         }
 
-        var result = string.IsNullOrEmpty(memberName)
-            ? Validate(typedModel)
-            : Validate(typedModel, options => options.IncludeProperties(memberName));
+        var context = string.IsNullOrEmpty(memberName)
+            ? new ValidationContext<T>(typedModel)
+            : ValidationContext<T>.CreateWithOptions(typedModel, options => options.IncludeProperties(memberName));
+
+        var result = base.Validate(context);
 
         return new ValidationResult(result.Errors
             .Select(i => (IMemberValidationError)new MemberValidationError(i.PropertyName, i.ErrorMessage))

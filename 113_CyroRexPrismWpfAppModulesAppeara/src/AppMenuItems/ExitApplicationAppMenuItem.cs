@@ -20,7 +20,7 @@ internal sealed class ExitApplicationAppMenuItem : AppMenuItem
     public ExitApplicationAppMenuItem()
     {
         Title = "Ukončiť aplikáciu";
-        PackIconKind = PackIconKind.ExitToApp.ToString();
+        PackIconKind = MaterialDesignThemes.Wpf.PackIconKind.ExitToApp.ToString();
         Command = new DelegateCommand(OnApplicationExit);
         // The large sort hint puts this item after the others, assuming they use smaller hints.
         SortHint = 99999;

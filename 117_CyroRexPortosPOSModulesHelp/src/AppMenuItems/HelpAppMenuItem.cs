@@ -25,7 +25,7 @@ namespace CyroRex.Portos.POS.Modules.Help.AppMenuItems
             this.interactionService = interactionService ?? throw new ArgumentNullException(nameof(interactionService));
 
             Title = "Pomoc";
-            PackIconKind = PackIconKind.HelpNetworkOutline.ToString();
+            PackIconKind = MaterialDesignThemes.Wpf.PackIconKind.HelpNetworkOutline.ToString();
             Command = new DelegateCommand(OnOpenHelp);
             // A high sort hint places the entry near the end of the menu.
             SortHint = 99000;

@@ -201,7 +201,7 @@ internal sealed class InteractionService : IInteractionService
             var parameters = new DialogParameters().SetOptions(options);
             var dialogResult = await this.dialogService.ShowDialogAsync("SelectionDialogView", parameters).ConfigureAwait(true);
 
-            return SelectionResult.Create(dialogResult);
+            return SelectionResult.Create<T>(dialogResult);
         }
         finally
         {
@@ -224,7 +224,7 @@ internal sealed class InteractionService : IInteractionService
             var parameters = new DialogParameters().SetOptions(options);
             var dialogResult = await this.dialogService.ShowDialogAsync("MultiSelectionDialogView", parameters).ConfigureAwait(true);
 
-            return MultiSelectionResult.Create(dialogResult);
+            return MultiSelectionResult.Create<T>(dialogResult);
         }
         finally
         {
@@ -240,7 +240,7 @@ internal sealed class InteractionService : IInteractionService
 
         // A null text is passed through as null instead of becoming an empty SecureString, so
         // callers can tell a dismissed prompt from an empty entry.
-        return value != null ? value.ToSecureString() : null;
+        return value != null ? ToSecureString(value) : null;
     }
 
     public Task<string> RaisePromptAsync (PromptOptions options) =>

@@ -1,4 +1,5 @@
 using FluentValidation;
+using CyroRex.Collections.Extensions;
 using CyroRex.PrismWpfApp.Core.Dialogs;
 using CyroRex.PrismWpfApp.Core.Validation;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;

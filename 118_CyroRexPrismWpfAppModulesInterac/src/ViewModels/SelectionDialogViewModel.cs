@@ -1,3 +1,4 @@
+using CyroRex.Collections.Extensions;
 using CyroRex.PrismWpfApp.Core.Dialogs;
 using CyroRex.PrismWpfApp.Core.Validation;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;

@@ -23,11 +23,11 @@ internal static class DecimalExtensions
 
         // For 2 places n is 100, so 1.239 becomes floor(123.9) / 100 = 1.23. Negative values floor
         // away from zero, so -1.231 gives -1.24.
-        var n = (decimal)Math.Pow(10, decimalPlaces);
+        var n = (decimal)System.Math.Pow(10, decimalPlaces);
         try
         {
             // The round trip through double can lose digits for values beyond double precision.
-            return (decimal)Math.Floor((double)(value * n)) / n;
+            return (decimal)System.Math.Floor((double)(value * n)) / n;
         }
         catch (OverflowException)
         {

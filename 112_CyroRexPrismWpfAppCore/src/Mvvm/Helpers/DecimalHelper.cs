@@ -19,7 +19,7 @@ internal static class DecimalHelper
     /// </summary>
     public static decimal SetScale(decimal value, byte scale)
     {
-        var d = DecimalData.Create(decimal.Truncate(value * (decimal)Math.Pow(10, scale)));
+        var d = DecimalData.Create(decimal.Truncate(value * (decimal)System.Math.Pow(10, scale)));
         return new decimal(d.LO, d.MID, d.HI, d.IsNegative, scale);
     }
 

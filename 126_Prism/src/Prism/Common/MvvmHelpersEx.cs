@@ -13,7 +13,7 @@ namespace Prism.Common
         /// <param name="view">The view.</param>
         /// <param name="implementer">The implementer or null.</param>
         /// <returns>True if implementer is not null otherwise false.</returns>
-        public static bool TryGetImplementerFromViewOrViewModel<T>(object? view, [NotNullWhen(true)] out T? implementer)
+        public static bool TryGetImplementerFromViewOrViewModel<T>(this object? view, [NotNullWhen(true)] out T? implementer)
           where T : class
         {
             // A null view yields a null implementer instead of being passed on; the lookup touches

@@ -92,7 +92,7 @@ internal sealed class AppMenuViewModel : ViewModelBase, IAppMenuViewModel, IAppM
         set => SetProperty(
             ref selectedItem,
             value,
-            eventHandler: ItemSelected);
+            changedEventHandler: ItemSelected);
     }
 
     public uint? TotalBadgeNumber
@@ -101,7 +101,7 @@ internal sealed class AppMenuViewModel : ViewModelBase, IAppMenuViewModel, IAppM
         private set => SetProperty(
             ref totalBadgeNumber,
             value,
-            eventHandler: TotalBadgeNumberChanged);
+            changedEventHandler: TotalBadgeNumberChanged);
     }
 
     public event EventHandler<uint?> TotalBadgeNumberChanged;

@@ -37,6 +37,7 @@ internal partial class MainWindow : Window, IDialogHostAware
         Closed -= OnClosed;
 
         IsClosed = true;
+        (DataContext as MainWindowViewModel)?.ApplicationClosedCommand.Execute(e);
         // Closing is cleared once closed, so at most one of the two flags is true after closing
         // completes.
         IsClosing = false;
@@ -51,6 +52,7 @@ internal partial class MainWindow : Window, IDialogHostAware
         Closing -= OnClosing;
 
         IsClosing = true;
+        (DataContext as MainWindowViewModel)?.ApplicationClosingCommand.Execute(e);
     }
 
     public Brush OverlayBackground
