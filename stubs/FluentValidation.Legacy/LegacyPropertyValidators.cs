@@ -153,23 +153,20 @@ namespace FluentValidation.Validators
     }
 }
 
-namespace FluentValidation
+// In the global namespace, as FluentValidation 8 took a legacy validator through a rule's own SetValidator method,
+// so that every rule sees it without a using directive.
+public static class LegacyPropertyValidatorExtensions
 {
-    using FluentValidation.Validators;
-
-    public static class LegacyPropertyValidatorExtensions
+    /// <summary>
+    /// Puts a legacy property validator on the rule. Its custom state provider carries over; a later WithMessage
+    /// or WithState on the rule takes precedence.
+    /// </summary>
+    public static FluentValidation.IRuleBuilderOptions<T, TProperty> SetValidator<T, TProperty>(this FluentValidation.IRuleBuilder<T, TProperty> rule, FluentValidation.Validators.PropertyValidator validator)
     {
-        /// <summary>
-        /// Puts a legacy property validator on the rule. Its custom state provider carries over; a later WithMessage
-        /// or WithState on the rule takes precedence.
-        /// </summary>
-        public static IRuleBuilderOptions<T, TProperty> SetValidator<T, TProperty>(this IRuleBuilder<T, TProperty> rule, PropertyValidator validator)
-        {
-            var options = rule.SetValidator(new LegacyPropertyValidator<T, TProperty>(validator));
-            var customState = validator.Options.CustomStateProvider;
-            return customState == null
-                ? options
-                : options.WithState((instance, value) => customState(new PropertyValidatorContext(instance, null, value)));
-        }
+        var options = rule.SetValidator(new FluentValidation.Validators.LegacyPropertyValidator<T, TProperty>(validator));
+        var customState = validator.Options.CustomStateProvider;
+        return customState == null
+            ? options
+            : FluentValidation.DefaultValidatorOptions.WithState(options, (instance, value) => customState(new FluentValidation.Validators.PropertyValidatorContext(instance, null, value)));
     }
 }

@@ -1,5 +1,4 @@
 using CyroRex.Common.Extensions;
-using CyroRex.Collections.Extensions;
 using CyroRex.mPOS.Core.Extensions;
 using CyroRex.mPOS.Core.Models;
 using System;

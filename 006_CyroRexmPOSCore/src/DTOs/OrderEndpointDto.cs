@@ -1,4 +1,3 @@
-using CyroRex.Collections.Extensions;
 using CyroRex.Common.Extensions;
 using CyroRex.mPOS.Core.Extensions;
 using CyroRex.mPOS.Core.Models;

@@ -107,7 +107,7 @@ namespace CyroRex.mPOS.Core.DTOs
             var orderEndpointNames = OrderEndpointNames.IfNotNull((i) => new OrderEndpointNames(i));
             // An empty Id is turned into null, so an article that has no identifier yet is not
             // stored under an empty key.
-            var id = Id.EmptyString(null);
+            var id = Mask.EmptyString(Id, null);
             var purchaseTypes = PurchaseTypes == null ? null : new PluPurchaseTypes(PurchaseTypes?.Select((i) => i.ToModel()));
 
             var result = new Plu();

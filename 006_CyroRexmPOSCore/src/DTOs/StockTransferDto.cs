@@ -2,7 +2,6 @@ using CyroRex.mPOS.Core.DTOs.Extensions;
 using CyroRex.mPOS.Core.Extensions;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Common.Extensions;
-using CyroRex.Collections.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

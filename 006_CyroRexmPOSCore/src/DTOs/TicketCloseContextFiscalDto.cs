@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CyroRex.Collections.Extensions;
 using CyroRex.Common.Extensions;
 using CyroRex.mPOS.Core.Models;
 

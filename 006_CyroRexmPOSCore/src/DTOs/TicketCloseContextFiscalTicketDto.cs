@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CyroRex.Collections.Extensions;
 using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.Core.DTOs

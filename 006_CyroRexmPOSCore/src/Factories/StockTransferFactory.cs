@@ -9,7 +9,6 @@ namespace CyroRex.mPOS.Core.Factories
     using Interfaces;
     using Interfaces.Repositories;
     using CyroRex.Math;
-    using CyroRex.Math.Extensions;
     using CyroRex.mPOS.Core.Models;
 
     /// <summary>

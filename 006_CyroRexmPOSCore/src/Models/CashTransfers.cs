@@ -18,7 +18,7 @@ namespace CyroRex.mPOS.Core.Models
         /// One comparer serves all lists. It ignores order, so [a, b] equals [b, a].
         /// </summary>
         static readonly CollectionComparer<CashTransfer> cashTransfersComparer =
-            new CollectionComparer<CashTransfer>(CollectionOrderComparision.Ignore);
+            new CollectionComparer<CashTransfer>(CollectionOrderComparision.Irrespective);
 
         public CashTransfers() { }
 

@@ -1,7 +1,6 @@
 using CyroRex.Collections.Extensions;
 using CyroRex.Data;
 using CyroRex.Math;
-using CyroRex.Math.Extensions;
 using System;
 
 namespace CyroRex.mPOS.Core.Models

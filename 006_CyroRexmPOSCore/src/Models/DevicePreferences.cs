@@ -1,6 +1,5 @@
 using CyroRex.Collections;
 using CyroRex.Collections.Comparers;
-using CyroRex.Collections.Extensions;
 using CyroRex.Data;
 using CyroRex.mPOS.Core.Interfaces;
 using System;
@@ -21,7 +20,7 @@ namespace CyroRex.mPOS.Core.Models
         /// SameOrder: the same pairs in a different order are not equal.
         /// </summary>
         private static readonly CollectionComparer<KeyValuePair<String, String>> preferencesComparer
-            = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.SameOrder);
+            = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.Respective);
 
         #endregion Private members
 

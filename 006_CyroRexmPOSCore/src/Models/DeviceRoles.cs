@@ -20,7 +20,7 @@ namespace CyroRex.mPOS.Core.Models
 		/// <summary>
 		/// Shared by all instances; compares contents without regard to item order.
 		/// </summary>
-		private static readonly CollectionComparer<string> rolesComparer = new CollectionComparer<string>(CollectionOrderComparision.Ignore);
+		private static readonly CollectionComparer<string> rolesComparer = new CollectionComparer<string>(CollectionOrderComparision.Irrespective);
 
 		#endregion
 

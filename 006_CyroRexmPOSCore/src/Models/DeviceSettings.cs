@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using CyroRex.Data;
 using CyroRex.mPOS.Core.Interfaces;
-using CyroRex.Collections.Extensions;
 
 namespace CyroRex.mPOS.Core.Models
 {

@@ -93,7 +93,7 @@ namespace CyroRex.mPOS.Core.Models
 												TProperty value,
 												[CallerMemberName]string propertyName = null)
 		{
-			propertyName = propertyName.NullString();
+			propertyName = Mask.NullString(propertyName);
 
 			var propInfo = ReflectionHelper.GetPropertyInfo(propertyExpression);
 			// Cast throws if the property type does not match TProperty.

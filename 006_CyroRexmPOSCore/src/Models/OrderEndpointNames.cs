@@ -15,7 +15,7 @@ namespace CyroRex.mPOS.Core.Models
 	/// </summary>
 	public sealed class OrderEndpointNames : Collection<string>, IDeepCloneable<OrderEndpointNames>
 	{
-		private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.Ignore);
+		private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.Irrespective);
 
 		#region Constructors
 

@@ -96,6 +96,6 @@ namespace CyroRex.mPOS.Core.Models
 
 		#endregion
 
-		private static readonly CollectionComparer<string> barCodesComparer = new CollectionComparer<string>(CollectionOrderComparision.IgnoreOrder);
+		private static readonly CollectionComparer<string> barCodesComparer = new CollectionComparer<string>(CollectionOrderComparision.Irrespective);
 	}
 }

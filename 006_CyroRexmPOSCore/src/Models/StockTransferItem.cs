@@ -1,5 +1,4 @@
 using CyroRex.Math;
-using CyroRex.Math.Extensions;
 
 namespace CyroRex.mPOS.Core.Models
 {

@@ -65,7 +65,7 @@ namespace CyroRex.mPOS.Core.Models
 
                 // Components with no purchase price count as zero, in the currency of their retail
                 // price.
-                var plu = this.Receipt.Sum(
+                var plu = CyroRex.Math.MoneyExtensions.Sum(this.Receipt,
                     i => i.TotalPurchasePrice ?? new Money(decimal.Zero, i.UnitRetailPrice.CurrencyLabel));
 
                 // Per-unit component cost times this PLU's quantity. For example, components
@@ -85,7 +85,7 @@ namespace CyroRex.mPOS.Core.Models
                     return this.PurchasePriceWithoutVat;
                 }
 
-                var plu = this.Receipt.Sum(
+                var plu = CyroRex.Math.MoneyExtensions.Sum(this.Receipt,
                     i => i.TotalPurchasePrice ?? new Money(decimal.Zero, i.UnitRetailPrice.CurrencyLabel));
 
                 // The same sum as TotalPurchasePrice, with VAT taken out at this PLU's rate.
@@ -95,7 +95,7 @@ namespace CyroRex.mPOS.Core.Models
         
         public Money? PurchasePriceWithoutVat => this.PurchasePrice?.SubctractPercentage(this.Vat.Rate);
 
-        public Money? PurchasePriceVat => this.PurchasePrice.Subtract(this.PurchasePriceWithoutVat);
+        public Money? PurchasePriceVat => CyroRex.Math.MoneyExtensions.Subtract(this.PurchasePrice, this.PurchasePriceWithoutVat);
 
         public Money UnitRetailPriceWithoutVat => this.UnitRetailPrice.SubctractPercentage(this.Vat.Rate);
 

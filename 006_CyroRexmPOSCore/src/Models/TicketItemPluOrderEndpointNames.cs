@@ -11,7 +11,7 @@ namespace CyroRex.mPOS.Core.Models
     /// </summary>
     public sealed class TicketItemPluOrderEndpointNames : IReadOnlyCollection<string>
     {
-        private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.OrderAgnostic);
+        private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.Irrespective);
         private readonly IReadOnlyCollection<string> items;
 
         public TicketItemPluOrderEndpointNames()

@@ -17,7 +17,7 @@ namespace CyroRex.mPOS.Core.Models
     /// </summary>
     public sealed class TicketItems : DomainObjectList<TicketItem>, IDeepCloneable<TicketItems>, IEditableObject
     {
-        private static readonly CollectionComparer<TicketItem> ticketItemsComparer = new CollectionComparer<TicketItem>(CollectionOrderComparision.OrderAgnostic);
+        private static readonly CollectionComparer<TicketItem> ticketItemsComparer = new CollectionComparer<TicketItem>(CollectionOrderComparision.Irrespective);
         private bool isEditing;
         private ICollection<TicketItem> backupData;
 

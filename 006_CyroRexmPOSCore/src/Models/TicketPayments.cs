@@ -12,7 +12,7 @@ namespace CyroRex.mPOS.Core.Models
     /// </summary>
     public sealed class TicketPayments : AsyncObservableCollection<TicketPayment>, IDeepCloneable<TicketPayments>, IEditableObject
     {
-        private static readonly CollectionComparer<TicketPayment> ticketPaymentsComparer = new CollectionComparer<TicketPayment>(CollectionOrderComparision.OrderAgnostic);
+        private static readonly CollectionComparer<TicketPayment> ticketPaymentsComparer = new CollectionComparer<TicketPayment>(CollectionOrderComparision.Irrespective);
         private bool isEditing;
         private TicketPayment[] backupData;
 

@@ -14,7 +14,7 @@ namespace CyroRex.mPOS.Core.Models
 	public sealed class UserDeviceList : DomainObjectList<UserDevice>, IDeepCloneable<UserDeviceList>
 	{
 		private static readonly CollectionComparer<UserDevice> userDevicesComparer =
-			new CollectionComparer<UserDevice>(CollectionOrderComparision.Ignored);
+			new CollectionComparer<UserDevice>(CollectionOrderComparision.Irrespective);
 
 		public UserDeviceList()
 		{

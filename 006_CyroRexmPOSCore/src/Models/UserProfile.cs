@@ -81,7 +81,7 @@ namespace CyroRex.mPOS.Core.Models
 			if (ReferenceEquals(this, other)) { return true; }
 
 			// Device arrays are equal when they hold the same devices, in any order.
-			var userDevicesEqualityComparer = new CollectionComparer<UserDevice>(CollectionOrderComparision.Ignored);
+			var userDevicesEqualityComparer = new CollectionComparer<UserDevice>(CollectionOrderComparision.Irrespective);
 			return other is object &&
 				   IsActive == other.IsActive &&
 				   Name == other.Name &&

@@ -12,7 +12,7 @@ namespace CyroRex.mPOS.Core.Models
 	public sealed class VatIncomes : List<VatIncome>, IDeepCloneable<VatIncomes>
 	{
 		private static readonly CollectionComparer<VatIncome> vatIncomesComparer =
-			new CollectionComparer<VatIncome>(CollectionOrderComparision.Ignored);
+			new CollectionComparer<VatIncome>(CollectionOrderComparision.Irrespective);
 
 		public VatIncomes()
 		{

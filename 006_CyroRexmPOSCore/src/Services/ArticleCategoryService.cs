@@ -205,7 +205,7 @@ namespace CyroRex.mPOS.Core.Services
         {
             // Unlike the other methods, no null check on the user is made here. A null user
             // reaches the role check as it stands.
-            if (label.IsNullOrEmpty()) throw new ArgumentException(ValidationMessages.NotEmpty, nameof(label));
+            if (string.IsNullOrEmpty(label)) throw new ArgumentException(ValidationMessages.NotEmpty, nameof(label));
 
             user.RequireRole(Roles.ArticleCategoryDelete);
 

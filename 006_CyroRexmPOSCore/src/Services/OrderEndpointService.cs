@@ -140,7 +140,7 @@ namespace CyroRex.mPOS.Core.Services
 
 				// The role depends on whether the endpoint already exists: Edit for an existing
 				// name, Create otherwise.
-				Roles role = orderEndpointExists ? Roles.OrderEndpointEdit : Roles.OrderEndpointCreate;
+				Roles role = orderEndpointExists ? Roles.OrderEndpointUpdate : Roles.OrderEndpointCreate;
 
 				user.RequireRole(role);
 

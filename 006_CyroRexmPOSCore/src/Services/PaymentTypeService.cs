@@ -124,7 +124,7 @@ namespace CyroRex.mPOS.Core.Services
 			bool paymentTypeExists = await paymentTypes.ExistsByNumber(paymentType.Number, cancellationToken);
 
 			// An existing number needs the Edit role; a new number needs Create.
-			Roles role = paymentTypeExists ? Roles.PaymentTypeEdit : Roles.PaymentTypeCreate;
+			Roles role = paymentTypeExists ? Roles.PaymentTypeUpdate : Roles.PaymentTypeCreate;
 
 			user.RequireRole(role);
 

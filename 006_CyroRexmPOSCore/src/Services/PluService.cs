@@ -103,7 +103,7 @@ namespace CyroRex.mPOS.Core.Services
                 throw new ArgumentNullException(nameof(user));
 
             // Null and empty ids are rejected before the sign-in check.
-            if (id.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(id))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(id));
 
             user.RequireAuthentication();
@@ -223,7 +223,7 @@ namespace CyroRex.mPOS.Core.Services
                 throw new ArgumentNullException(nameof(user));
 
             // An empty id is reported here as a null-argument error, unlike in the get method.
-            if (id.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(id))
                 throw new ArgumentNullException(nameof(id));
 
             Plu deletedPlu = null;

@@ -326,7 +326,7 @@ namespace CyroRex.mPOS.Core.Services
             // Whether a role with this name already exists decides which permission is required:
             // RoleEdit for an existing name, RoleCreate for a new one.
             var roleExists = await roles.ExistsByName(role.Name, cancellationToken);
-            var requiredRole = roleExists ? Roles.RoleEdit : Roles.RoleCreate;
+            var requiredRole = roleExists ? Roles.RoleUpdate : Roles.RoleCreate;
 
             user.RequireRole(requiredRole);
 

@@ -184,7 +184,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // A null or empty name is rejected before the authentication check, so the caller gets
             // an ArgumentException even when unauthenticated.
-            if (stockName.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(stockName))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(stockName));
 
             user.RequireAuthentication();
@@ -285,7 +285,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // An existing stock needs the edit role and a new one the create role. A user holding
             // only one of them can save only that kind of change.
-            var role = stockExists ? Roles.StockEdit : Roles.StockCreate;
+            var role = stockExists ? Roles.StockUpdate : Roles.StockCreate;
 
             user.RequireRole(role);
             
@@ -329,7 +329,7 @@ namespace CyroRex.mPOS.Core.Services
                 throw new ArgumentNullException(nameof(user));
 
             // Empty names fail here, before any role check or data access.
-            if (stockName.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(stockName))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(stockName));
 
             user.RequireRole(Roles.StockDelete);

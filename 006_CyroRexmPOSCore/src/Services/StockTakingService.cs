@@ -397,7 +397,7 @@ namespace CyroRex.mPOS.Core.Services
         {
             // A new stock-taking needs the create role and an existing one the edit role. Closing
             // additionally needs the close role below.
-            var role = stockTakingDelta.IsNew ? Roles.StockTakingCreate : Roles.StockTakingEdit;
+            var role = stockTakingDelta.IsNew ? Roles.StockTakingCreate : Roles.StockTakingUpdate;
             user.RequireRole(role);
 
             if (stockTakingDelta.IsUpdated)

@@ -329,7 +329,7 @@ namespace CyroRex.mPOS.Core.Services
             if (user == null)
                 throw new ArgumentNullException(nameof(user));
 
-            if (id.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(id))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(id));
 
             user.RequireAuthentication();
@@ -554,7 +554,7 @@ namespace CyroRex.mPOS.Core.Services
             if (user == null)
                 throw new ArgumentNullException(nameof(user));
 
-            if (ticketId.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(ticketId))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(ticketId));
 
             user.RequireRole(Roles.TicketDelete);
@@ -607,7 +607,7 @@ namespace CyroRex.mPOS.Core.Services
             if (user == null)
                 throw new ArgumentNullException(nameof(user));
 
-            if (ticketId.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(ticketId))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(ticketId));
 
             if (closeContext == null)
@@ -880,7 +880,7 @@ namespace CyroRex.mPOS.Core.Services
             var orderEndpointName = context.OrderEndpointName;
 
             // A target order endpoint is required to print the preliminary ticket.
-            if (orderEndpointName.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(orderEndpointName))
                 throw new ArgumentException($"Order endpoint name is not specified.", nameof(context));
 
             IOrderEndpointDevice device;
@@ -968,7 +968,7 @@ namespace CyroRex.mPOS.Core.Services
         /// <exception cref="StorageException"/>
         private async Task<Ticket> GetEditableTicketOrDefault(string id, PortosPrincipal user, CancellationToken cancellationToken)
         {
-            if (id.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(id))
                 throw new ArgumentNullException(nameof(id));
 
             var ticket = await tickets.Get(id, cancellationToken);

@@ -110,7 +110,7 @@ namespace CyroRex.mPOS.Core.Services
                 throw new ArgumentNullException("user");
             }
 
-            if (zoneName.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(zoneName))
             {
                 throw new ArgumentException(ValidationMessages.NotEmpty, "zoneName");
             }
@@ -205,7 +205,7 @@ namespace CyroRex.mPOS.Core.Services
         {
             // Here zoneName is checked before user, the reverse of the other methods, so a call
             // with both bad reports zoneName.
-            if (zoneName.IsNullOrEmpty())
+            if (string.IsNullOrEmpty(zoneName))
             {
                 throw new ArgumentException(ValidationMessages.NotEmpty, "zoneName");
             }

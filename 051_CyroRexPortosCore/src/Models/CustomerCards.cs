@@ -58,6 +58,6 @@ namespace CyroRex.Portos.Core.Models
 			return DeepClone();
 		}
 
-		private static readonly CollectionComparer<CustomerCard> comparer = new(CollectionOrderComparision.DataSensitive);
+		private static readonly CollectionComparer<CustomerCard> comparer = new(CollectionOrderComparision.Respective);
 	}
 }

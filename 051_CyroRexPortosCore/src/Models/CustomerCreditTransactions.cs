@@ -51,7 +51,7 @@ namespace CyroRex.Portos.Core.Models
         /// Comparison is order-sensitive, so the same entries in a different order are not equal.
         /// </summary>
         private static readonly CollectionComparer<CustomerCreditTransaction> Comparer =
-            new CollectionComparer<CustomerCreditTransaction>(CollectionOrderComparision.OrderSensitive);
+            new CollectionComparer<CustomerCreditTransaction>(CollectionOrderComparision.Respective);
 
         private readonly List<CustomerCreditTransaction> items;
 

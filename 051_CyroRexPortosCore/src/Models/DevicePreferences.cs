@@ -13,7 +13,7 @@ namespace CyroRex.Portos.Core.Models
         /// Shared comparer that ignores order, so preferences holding a=1, b=2 equal those holding
         /// b=2, a=1.
         /// </summary>
-        private static readonly CollectionComparer<KeyValuePair<string, string>> preferencesComparer = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.IndependentOrder);
+        private static readonly CollectionComparer<KeyValuePair<string, string>> preferencesComparer = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.Irrespective);
 
         public DevicePreferences() { }
 

@@ -6,7 +6,7 @@ namespace CyroRex.Portos.Core.Models;
 
 public sealed class OrderEndpointNames : List<string>, IDeepCloneable<OrderEndpointNames>
 {
-    private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.None);
+    private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.Irrespective);
 
     public OrderEndpointNames()
     : base()

@@ -13,7 +13,7 @@ namespace CyroRex.Portos.Core.Models
         /// comparison.
         /// </summary>
         private static readonly CollectionComparer<string> itemsComparer =
-            new(CollectionOrderComparision.Ignore, StringComparer.Ordinal);
+            new(CollectionOrderComparision.Irrespective, StringComparer.Ordinal);
 
         private readonly IReadOnlyCollection<string> items;
 

@@ -12,7 +12,7 @@ namespace CyroRex.Portos.Core.Models
         /// Order-independent comparison using the features' own equality.
         /// </summary>
         private static readonly CollectionComparer<ProductLicenseFeature> featuresComparer =
-            new(CollectionOrderComparision.Ignore);
+            new(CollectionOrderComparision.Irrespective);
 
         private readonly IReadOnlyCollection<ProductLicenseFeature> features;
 

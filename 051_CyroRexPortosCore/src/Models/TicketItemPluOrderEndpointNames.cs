@@ -16,7 +16,7 @@ namespace CyroRex.Portos.Core.Models
           IReadOnlyCollection<string>,
           IDeepCloneable<TicketItemPluOrderEndpointNames>
     {
-        private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.IndifferentOrder);
+        private static readonly CollectionComparer<string> orderEnpointNamesComparer = new CollectionComparer<string>(CollectionOrderComparision.Irrespective);
 
         private readonly IReadOnlyCollection<string> items;
 

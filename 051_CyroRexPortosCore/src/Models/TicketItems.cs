@@ -22,7 +22,7 @@ namespace CyroRex.Portos.Core.Models
         IEditableObject
     {
         static readonly CollectionComparer<TicketItem> ticketItemsComparer =
-                    new CollectionComparer<TicketItem>(CollectionOrderComparision.IndifferentOrder);
+                    new CollectionComparer<TicketItem>(CollectionOrderComparision.Irrespective);
 
         bool isEditing;
         ICollection<TicketItem> backupData;

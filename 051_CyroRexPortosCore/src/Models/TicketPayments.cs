@@ -17,7 +17,7 @@ namespace CyroRex.Portos.Core.Models
         IEditableObject
     {
         private static readonly CollectionComparer<TicketPayment> ticketPaymentsComparer =
-                            new CollectionComparer<TicketPayment>(CollectionOrderComparision.IndifferentOrder);
+                            new CollectionComparer<TicketPayment>(CollectionOrderComparision.Irrespective);
 
         bool isEditing;
         TicketPayment[] backupData;

@@ -191,6 +191,6 @@ namespace CyroRex.Portos.Core.Models
 
 		public override int GetHashCode() => new HashCodeBuilder(this.ToArray()).Build();
 		object IDeepCloneable.DeepClone() => DeepClone();
-		private static readonly CollectionComparer<UserDevice> userDevicesComparer = new(CollectionOrderComparision.Ignore); 
+		private static readonly CollectionComparer<UserDevice> userDevicesComparer = new(CollectionOrderComparision.Irrespective); 
 	}
 }

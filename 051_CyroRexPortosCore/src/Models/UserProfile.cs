@@ -71,7 +71,7 @@ namespace CyroRex.Portos.Core.Models
 			if(ReferenceEquals(this, other))
 				return true;
 			// Devices are compared ignoring order, as in UserDeviceList.
-			var comparer = new CollectionComparer<UserDevice>(CollectionOrderComparision.Ignore);
+			var comparer = new CollectionComparer<UserDevice>(CollectionOrderComparision.Irrespective);
 			return other != null &&
 			        Id == other.Id &&
 			        IsActive == other.IsActive &&

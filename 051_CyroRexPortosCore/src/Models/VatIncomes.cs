@@ -15,7 +15,7 @@ public sealed class VatIncomes :
     /// <summary>
     /// Ignores order: two collections holding the same incomes in a different order compare equal.
     /// </summary>
-    private static readonly CollectionComparer<VatIncome> vatIncomesComparer = new(CollectionOrderComparision.IgnoreOrder);
+    private static readonly CollectionComparer<VatIncome> vatIncomesComparer = new(CollectionOrderComparision.Irrespective);
 
     public VatIncomes()
     {

@@ -62,8 +62,8 @@ namespace CyroRex.Portos.Core.Models.Deltas
 				var isOwner = originalStockTransfer.CreatedBy.UserName == userInfo.UserName;
 
 				requieredRole = isOwner
-					? Roles.StockTransferWrite
-					: Roles.StockTransferOverwrite;
+					? Roles.StockTransferUpdate
+					: Roles.StockTransferUpdateAny;
 			}
 			else if (this.IsDeleted)
 				requieredRole = Roles.StockTransferDelete;
