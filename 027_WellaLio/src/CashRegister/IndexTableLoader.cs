@@ -10,6 +10,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace CashRegister;
 

@@ -12,6 +12,7 @@ using CollectionExtensions;
 using Messages;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage;
 

@@ -13,6 +13,7 @@ using Utilities;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Records;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage
 {

@@ -15,6 +15,7 @@ using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Records;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage
 {

@@ -10,6 +10,7 @@ using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 #nullable disable
 namespace Storage;

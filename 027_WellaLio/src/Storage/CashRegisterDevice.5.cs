@@ -11,6 +11,7 @@ using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage;
 

@@ -12,6 +12,7 @@ using Replies;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage;
 

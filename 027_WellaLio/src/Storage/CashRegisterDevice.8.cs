@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage
 {

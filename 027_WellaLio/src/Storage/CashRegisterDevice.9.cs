@@ -8,6 +8,7 @@ using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage
 {

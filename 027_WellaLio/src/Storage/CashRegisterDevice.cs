@@ -15,6 +15,7 @@ using DeviceDiscovery;
 using Utilities;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Storage
 {

@@ -20,6 +20,7 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
+using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace App.Printing2
 {
