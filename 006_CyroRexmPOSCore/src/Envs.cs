@@ -9,6 +9,7 @@ namespace CyroRex.mPOS.Core
     [Flags()]
     public enum Envs
     {
+        None = 0,
         Unknown = 1,
         CashRegister = 2,
         PDA = 4,

@@ -29,7 +29,7 @@ namespace CyroRex.mPOS.Core.DTOs
 		{
 			var ticket = this.Ticket?.ToModel();
 			// Null options become an empty Settings, so the model always has settings.
-			var descriptors = this.Options.IfNotNull(s => new Settings(s)) ?? new Settings();
+			var descriptors = this.Options.IfNotNull(s => new Models.Settings(s)) ?? new Models.Settings();
 
 			var fiscal = new TicketCloseContextFiscal(descriptors)
 			{

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
+using CyroRex.NData.Extensions;
 using CyroRex.mPOS.Core.Interfaces;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Queries;
@@ -47,7 +48,7 @@ namespace CyroRex.mPOS.Core.Extensions
                 .SelectMany(i => i.Items)
                 .SelectMany(i => i.Endpoints);
 
-            return items.All(i => i.OrderItemStatus >= OrderItemStatus.Accepted);
+            return items.All(i => i.OrderItemStatus >= OrderStatus.Accepted);
         }
     }
 }

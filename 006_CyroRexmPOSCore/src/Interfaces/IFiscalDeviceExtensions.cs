@@ -14,7 +14,7 @@ namespace CyroRex.mPOS.Core.Interfaces
             // This is a little bit hacky method, but is preventing from overflowing IFiscalDevice and its
             // implementations with obsolete overloads and generic type usage thanks to the extension method.
             var ticketOptions = new FiscalDeviceCloseTicketContextTicket(new PrintTicketFormOptions());
-            var fiscalOptions = new Settings();
+            var fiscalOptions = new Models.Settings();
             var fiscalContext = new FiscalDeviceCloseTicketContext(ticketOptions, fiscalOptions);
             return self.CloseTicketAsync(ticket, fiscalContext, cancellationToken);
         }

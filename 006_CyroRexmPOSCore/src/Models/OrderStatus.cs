@@ -2,22 +2,6 @@ using System;
 
 namespace CyroRex.mPOS.Core.Models
 {
-    /// <summary>
-    /// Unknown is zero, matching a default status change with no history.
-    /// </summary>
-    public enum OrderStatus
-    {
-        Unknown = 0,
-        Created = 1,
-        ProcessSkipped = 100,
-        Sent = 1000,
-        Delivered = 2000,
-        Refused = 3000,
-        Accepted = 4000,
-        Failed = 5000,
-        Processed = 10000
-    }
-
     public static class OrderStatusExtensions
     {
         public static bool IsAllowedTransitionTo(this OrderStatus previousStatus, OrderStatus to)

@@ -639,7 +639,7 @@ namespace CyroRex.mPOS.Core.Services
 
                 ticket.ThrowIfCannotBeClosed();
 
-                Currency domesticCurrency = await currencies.GetDomestic(cancellationToken);
+                Models.Currency domesticCurrency = await currencies.GetDomestic(cancellationToken);
 
                 if (domesticCurrency == null)
                     throw new InvalidOperationException(Resources.Messages.DomesticCurrencyNotFound);
@@ -757,7 +757,7 @@ namespace CyroRex.mPOS.Core.Services
                     {
                         var fiscalTicket = closeContext.Fiscal.Ticket;
                         FiscalDeviceCloseTicketContextTicket contextTicket;
-                        Settings options;
+                        Models.Settings options;
 
                         if (fiscalTicket != null)
                         {
@@ -767,7 +767,7 @@ namespace CyroRex.mPOS.Core.Services
                         else
                         {
                             contextTicket = new FiscalDeviceCloseTicketContextTicket(new PrintTicketFormOptions());
-                            options = new Settings();
+                            options = new Models.Settings();
                         }
 
                         var ticketCloseContext = new FiscalDeviceCloseTicketContext(contextTicket, options);
@@ -1259,7 +1259,7 @@ namespace CyroRex.mPOS.Core.Services
             if (ticket.HasPayments)
             {
                 // Get currencies
-                Currency[] currencies = await this.currencies.GetAll(cancellationToken);
+                Models.Currency[] currencies = await this.currencies.GetAll(cancellationToken);
                 string[] currencyLabels = currencies.Select(c => c.Label).ToArray();
 
                 // Get active payment types

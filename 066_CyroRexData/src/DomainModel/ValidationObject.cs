@@ -28,6 +28,11 @@ namespace CyroRex.Data.DomainModel {
 			this.validator = new Lazy<IValidator>(validatorFactory);
 		}
 
+		/// <summary>
+		/// Validates the whole object on every read.
+		/// </summary>
+		public bool HasErrors => this.Validate(new ValidationContext()).HasErrors;
+
 		public virtual ValidationResult Validate(ValidationContext context) {
 			if (context is null)
 				throw new ArgumentNullException(nameof(context));
