@@ -20,7 +20,7 @@ namespace CyroRex.Portos.ApiClient;
 /// Facade over one IPortosApiClient: it owns sign-in, the default request headers and one lazily
 /// created client per endpoint group, and disposing it disposes the shared Api.
 /// </summary>
-public class PortosClient: IDisposable
+public partial class PortosClient: IPortosClient, IDisposable
 {
     public PortosClient(IOptions<PortosClientOptions> options): this(GetValue(options))
     {

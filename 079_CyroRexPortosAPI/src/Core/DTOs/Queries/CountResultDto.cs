@@ -4,7 +4,7 @@ using CyroRex.Data.Querying;
 
 namespace CyroRex.Portos.API.Core.DTOs.Queries
 {
-    public class CountResultDto
+    public class QueryCountResultDto
     {
         public long Count { get; set; }
 
@@ -13,28 +13,28 @@ namespace CyroRex.Portos.API.Core.DTOs.Queries
         /// <summary>
         /// Copies both values unchanged; a null TotalCount stays null.
         /// </summary>
-        public static CountResultDto Create(ICountResult countResult)
+        public static QueryCountResultDto Create(ICountResult countResult)
         {
             if(countResult is null)
             {
                 throw new ArgumentNullException(nameof(countResult));
             }
 
-            return new CountResultDto()
+            return new QueryCountResultDto()
             {
                 Count = countResult.Count,
                 TotalCount = countResult.TotalCount
             };
         }
 
-        public static CountResultDto Create(IQueryResult queryResult)
+        public static QueryCountResultDto Create(IQueryResult queryResult)
         {
             if(queryResult is null)
             {
                 throw new ArgumentNullException(nameof(queryResult));
             }
 
-            return new CountResultDto()
+            return new QueryCountResultDto()
             {
                 Count = queryResult.Count,
                 TotalCount = queryResult.TotalCount
@@ -44,7 +44,7 @@ namespace CyroRex.Portos.API.Core.DTOs.Queries
         /// <summary>
         /// TotalCount is always set here.
         /// </summary>
-        public static CountResultDto Create(long totalCount, Pagination pagination)
+        public static QueryCountResultDto Create(long totalCount, Pagination pagination)
         {
             uint skip = pagination.Skip ?? 0;
             // A missing Take means no page limit, so the total stands in as the page size.
@@ -53,7 +53,7 @@ namespace CyroRex.Portos.API.Core.DTOs.Queries
             // totalCount 25, Skip 20 and Take 10 this gives 5.
             long count = System.Math.Min(totalCount - skip, take);
 
-            CountResultDto result = new CountResultDto()
+            QueryCountResultDto result = new QueryCountResultDto()
             {
                 Count = count,
                 TotalCount = totalCount,
