@@ -1,0 +1,26 @@
+using CyroRex.Configuration;
+using CyroRex.Configuration.Binding;
+using CyroRex.Configuration.Serializers.Json;
+
+namespace CyroRex.Libraries.Tests;
+
+public class ConfigurationTests
+{
+    [Fact]
+    public void Settings_round_trip_through_json_and_nested_objects_read_as_paths()
+    {
+        var serializer = new MetaJsonSerializer();
+        var meta = serializer.Deserialize(new StringReader("{\"Printer\":{\"Name\":\"POS-1\",\"Copies\":2,\"Cut\":true},\"Lines\":[\"a\",\"b\"]}"));
+
+        Assert.Equal("POS-1", meta.GetString("Printer:Name"));
+        Assert.Equal(2, meta.GetOptionalInt32("Printer:Copies"));
+        Assert.True(meta.GetOptionalBoolean("Printer:Cut"));
+        Assert.Equal(new[] { "a", "b" }, meta.GetList("Lines", s => s.Value!.Value.ToString()));
+        Assert.Null(meta.GetOptionalString("Printer:Missing"));
+
+        var writer = new StringWriter();
+        serializer.Serialize(writer, meta);
+
+        Assert.Equal(meta, serializer.Deserialize(new StringReader(writer.ToString())));
+    }
+}
