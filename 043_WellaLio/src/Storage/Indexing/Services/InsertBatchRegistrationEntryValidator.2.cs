@@ -17,7 +17,6 @@ namespace WellaLio.Storage.Indexing.Services
     internal sealed partial class InsertBatchRegistrationEntryValidator
         : IInsertBatchRegistrationEntryValidator, IInsertBatchEntryValidator<RegistrationEntry>
     {
-        private readonly DatabaseContext context;
 
         /// <summary>
         /// Dispatches on the runtime type of the entry. Only request and response entries are

@@ -15,7 +15,6 @@ namespace WellaLio.Storage.Indexing.Services
 {
     internal sealed partial class InsertBatchRegistrationEntryValidator : IInsertBatchRegistrationEntryValidator, IInsertBatchEntryValidator<RegistrationEntry>
     {
-        private readonly DatabaseContext context;
 
         /// <summary>
         /// Finds batches (OriginUUID) that would end up with more than one response, counting both

@@ -19,7 +19,7 @@ namespace WellaLio.Storage.Indexing.Services
         /// ones, so two entries with send count 3 and the same origin give two pointers.
         /// </summary>
         private async Task<IEnumerable<EntryPointer<RegistrationRequestEntry>>> ValidateOutOfLimitRequestSendingCount(
-            ApplicationDbContext context, RegistrationRequestEntry[] entries)
+            DatabaseContext context, RegistrationRequestEntry[] entries)
         {
             var invalidRequestEntries = new List<EntryPointer<RegistrationRequestEntry>>();
 
@@ -125,7 +125,7 @@ namespace WellaLio.Storage.Indexing.Services
         /// Flags request identifiers that occur more than once, within the batch and in the stored
         /// set of the given type.
         /// </summary>
-        private async Task<IEnumerable<EntryPointer<TEntry>>> ValidateMismatchedOriginUuid<TEntry, TEntryDTO>(ApplicationDbContext context, List<TEntry> entries)
+        private async Task<IEnumerable<EntryPointer<TEntry>>> ValidateMismatchedOriginUuid<TEntry, TEntryDTO>(DatabaseContext context, List<TEntry> entries)
             where TEntry : RegistrationRequestEntry
             where TEntryDTO : Entities.RegistrationRequest
         {
@@ -172,7 +172,7 @@ namespace WellaLio.Storage.Indexing.Services
         /// <summary>
         /// Flags external identifiers reused under a different origin or register code.
         /// </summary>
-        private async Task<IEnumerable<EntryPointer<TEntry>>> ValidateMismatchedExternalId<TEntry, TEntryDTO>(ApplicationDbContext context, List<TEntry> entries)
+        private async Task<IEnumerable<EntryPointer<TEntry>>> ValidateMismatchedExternalId<TEntry, TEntryDTO>(DatabaseContext context, List<TEntry> entries)
             where TEntry : RegistrationRequestEntry
             where TEntryDTO : Entities.RegistrationRequest
         {
@@ -220,7 +220,7 @@ namespace WellaLio.Storage.Indexing.Services
         /// Same rule as for external identifiers, but batch entries are also grouped among
         /// themselves.
         /// </summary>
-        private async Task<IEnumerable<EntryPointer<TEntry>>> ValidateMismatchedInternalId<TEntry, TEntryDTO>(ApplicationDbContext context, List<TEntry> entries)
+        private async Task<IEnumerable<EntryPointer<TEntry>>> ValidateMismatchedInternalId<TEntry, TEntryDTO>(DatabaseContext context, List<TEntry> entries)
             where TEntry : RegistrationRequestEntry
             where TEntryDTO : Entities.RegistrationRequest
         {
