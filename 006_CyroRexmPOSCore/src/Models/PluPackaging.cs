@@ -9,6 +9,10 @@ namespace CyroRex.mPOS.Core.Models
 	/// </summary>
 	public sealed class PluPackaging : DomainObject, IDeepCloneable<PluPackaging>
 	{
+		MeasureQuantity volume;
+		PluId? packagePluId;
+		bool usePackagePluOnSale;
+
 		#region Public properties
 
 		public MeasureQuantity Volume

@@ -526,8 +526,8 @@ namespace CyroRex.mPOS.Core.Models
                 group i by i.Plu.VatInfo.Rate into g
                 let vatRate = (VatRate)g.Key
                 select new VatSummaryItem(
-                    sum: g.SumOrDefault(i => i.GetTotalPriceNetto(ticketDiscountRate), currencyLabel),
-                    vatRate: vatRate))
+                    totalAmount: g.SumOrDefault(i => i.GetTotalPriceNetto(ticketDiscountRate), currencyLabel),
+                    rate: vatRate))
                 .ToList();
 
             return new VatSummary(vatSummaryItems, this.CurrencyLabel);

@@ -185,7 +185,7 @@ namespace CyroRex.mPOS.Core.Services
 
             await NotificationService.RaiseResourceCreatedAsync(
                 user: user,
-                resourcesName: "fiscals",
+                resourceName: "fiscals",
                 resource: fiscal,
                 cancellationToken: cancellationToken);
 
@@ -226,13 +226,13 @@ namespace CyroRex.mPOS.Core.Services
 
             RaiseResourceChangedEvent(
                 user: user,
-                changeAction: changeAction,
+                action: changeAction,
                 resource: fiscal);
 
             await NotificationService.RaiseResourceChangedAsync(
                 user: user,
-                resourcesName: "fiscals",
-                changeAction: changeAction,
+                resourceName: "fiscals",
+                action: changeAction,
                 resource: fiscal,
                 cancellationToken: cancellationToken);
 
@@ -266,7 +266,7 @@ namespace CyroRex.mPOS.Core.Services
 
                 await NotificationService.RaiseResourceDeletedAsync(
                     user: user,
-                    resourcesName: "fiscals",
+                    resourceName: "fiscals",
                     resource: fiscal,
                     cancellationToken: cancellationToken);
             }
@@ -370,9 +370,9 @@ namespace CyroRex.mPOS.Core.Services
             if (!currentDsrExisted)
             {
                 currentDsr = DailySalesReport.Create(
-                    no: currentDsrNo,
+                    number: currentDsrNo,
                     fiscalMemorySerialNumber: currentFiscalMemorySerialNumber,
-                    date: cashTransferResult.RecordCloseDate,
+                    openDate: cashTransferResult.RecordCloseDate,
                     currencyLabel: domesticCurrency.Label,
                     fiscalName: fiscalName);
             }
@@ -396,13 +396,13 @@ namespace CyroRex.mPOS.Core.Services
 
             RaiseResourceChangedEvent(
                 user: user,
-                changeAction: changeAction,
+                action: changeAction,
                 resource: currentDsr);
 
             await NotificationService.RaiseResourceChangedAsync(
                 user: user,
-                resourcesName: "dailySalesReports",
-                changeAction: changeAction,
+                resourceName: "dailySalesReports",
+                action: changeAction,
                 resource: currentDsr,
                 cancellationToken: cancellationToken);
 
@@ -423,7 +423,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // The context is validated before the role check, so malformed input is reported even
             // to users without the role.
-            var validationResult = context.Validate(new RecordCopyContextValidator());
+            var validationResult = new RecordCopyContextValidator().Validate(context);
             if (validationResult.HasErrors)
             {
                 throw new ValidationException(validationResult, context);
@@ -527,7 +527,7 @@ namespace CyroRex.mPOS.Core.Services
             }
 
             // Validation comes before the role check, as in PrintRecordCopy.
-            var validationResult = context.Validate(new IntervalSalesReportContextValidator());
+            var validationResult = new IntervalSalesReportContextValidator().Validate(context);
             if (validationResult.HasErrors)
             {
                 throw new ValidationException(validationResult, context);
@@ -583,7 +583,7 @@ namespace CyroRex.mPOS.Core.Services
                 throw new ArgumentNullException(nameof(context));
             }
 
-            var validationResult = context.Validate(new IntervalSalesReportContextValidator());
+            var validationResult = new IntervalSalesReportContextValidator().Validate(context);
             if (validationResult.HasErrors)
             {
                 throw new ValidationException(validationResult, context);
@@ -641,7 +641,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // Validation comes before the role check, as in the other print methods with a
             // context.
-            var validationResult = context.Validate(new DailySalesReportCopyContextValidator());
+            var validationResult = new DailySalesReportCopyContextValidator().Validate(context);
             if (validationResult.HasErrors)
             {
                 throw new ValidationException(validationResult, context);
@@ -745,9 +745,9 @@ namespace CyroRex.mPOS.Core.Services
             if (!currentDsrExists)
             {
                 currentDsr = DailySalesReport.Create(
-                    no: dailySalesReportResult.DailySalesReportNumber,
+                    number: dailySalesReportResult.DailySalesReportNumber,
                     fiscalMemorySerialNumber: dailySalesReportResult.FiscalMemorySerialNumber,
-                    date: dailySalesReportResult.FiscalInfo.CloseDate,
+                    openDate: dailySalesReportResult.FiscalInfo.CloseDate,
                     currencyLabel: domesticCurrencyLabel,
                     fiscalName: fiscalName);
             }
@@ -767,13 +767,13 @@ namespace CyroRex.mPOS.Core.Services
 
             RaiseResourceChangedEvent(
                 user: user,
-                changeAction: changeAction,
+                action: changeAction,
                 resource: currentDsr);
 
             await NotificationService.RaiseResourceChangedAsync(
                 user: user,
-                resourcesName: "dailySalesReports",
-                changeAction: changeAction,
+                resourceName: "dailySalesReports",
+                action: changeAction,
                 resource: currentDsr,
                 cancellationToken: cancellationToken);
 
@@ -798,7 +798,7 @@ namespace CyroRex.mPOS.Core.Services
             }
 
             // Validation comes before the role check, as in the print methods.
-            var validationResult = nonFiscalRecordContext.Validate(new NonfiscalRecordContextValidator());
+            var validationResult = new NonfiscalRecordContextValidator().Validate(nonFiscalRecordContext);
             if (validationResult.HasErrors)
             {
                 throw new ValidationException(validationResult, nonFiscalRecordContext);

@@ -32,7 +32,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
 
             // Reaches through FiscalInfo, so the report's FiscalInfo is dereferenced whenever this
             // member is evaluated.
-            CloseDate = GetFilterFor(nameof(CloseDate), (d) => d.FiscalInfo.CloseDate);
+            CloseDate = GetFilterFor<DateTime?>(nameof(CloseDate), (d) => d.FiscalInfo.CloseDate);
         }
 
         public IQueryModelMemberFilter<DailySalesReport, string> Id { get; }

@@ -38,8 +38,8 @@ namespace CyroRex.mPOS.Core.Models.Queries
             VatCategory = GetFilterFor(nameof(VatCategory), x => x.VatCategory);
             // Filters given as a path string instead of a lambda address members reached through
             // the receipt, which a plain member expression on the article does not express.
-            ReceiptItemPluStockName = GetFilterFor(nameof(ReceiptItemPluStockName), "Receipt.PluId.StockName");
-            ReceiptItemPluCode = GetFilterFor(nameof(ReceiptItemPluCode), "Receipt.PluId.Code");
+            ReceiptItemPluStockName = GetFilterFor<string>(nameof(ReceiptItemPluStockName), "Receipt.PluId.StockName");
+            ReceiptItemPluCode = GetFilterFor<int>(nameof(ReceiptItemPluCode), "Receipt.PluId.Code");
 
             // This goes through StockQuantity.Value, so it assumes the article has a stock
             // quantity when the expression is evaluated.

@@ -29,8 +29,8 @@ namespace CyroRex.mPOS.Core.Models.Queries
             CurrencyLabel = GetFilterFor(nameof(CurrencyLabel), x => x.CurrencyLabel);
             // Item filters use path strings because they reach through the Items collection to
             // each item's article.
-            ItemPluStockName = GetFilterFor(nameof(ItemPluStockName), "Items.Plu.StockName");
-            ItemPluCode = GetFilterFor(nameof(ItemPluCode), "Items.Plu.Code");
+            ItemPluStockName = GetFilterFor<string>(nameof(ItemPluStockName), "Items.Plu.StockName");
+            ItemPluCode = GetFilterFor<int>(nameof(ItemPluCode), "Items.Plu.Code");
         }
 
         public IQueryModelMemberFilter<StockTaking, string> Id { get; }
