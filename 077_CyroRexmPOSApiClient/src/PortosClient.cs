@@ -8,7 +8,7 @@ using CyroRex.mPOS.ApiClient.Authentication.Providers;
 using CyroRex.mPOS.ApiClient.Models;
 using CyroRex.Portos.Notifications.Client;
 using CyroRex.Portos.Notifications.Client.Transports;
-using CyroRex.Portos.Notifications.Core;
+using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.ApiClient
 {

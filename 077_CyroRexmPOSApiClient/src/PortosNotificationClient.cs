@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CyroRex.Portos.Notifications;
 using CyroRex.Portos.Notifications.Client;
-using CyroRex.Portos.Notifications.Core;
+using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.mPOS.ApiClient
 {

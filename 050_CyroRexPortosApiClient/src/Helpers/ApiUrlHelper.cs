@@ -30,7 +30,7 @@ namespace CyroRex.Portos.ApiClient.Helpers {
         id = resourceId
       });
     }
-    public static string GetResourcesUrl(string urlTemplate, IQueryOptions opts) {
+    public static string GetResourcesUrl(string urlTemplate, NData.IQueryOptions opts) {
       if (opts == null) {
         throw new ArgumentNullException(nameof(opts));
       }

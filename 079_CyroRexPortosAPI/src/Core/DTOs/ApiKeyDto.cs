@@ -5,6 +5,7 @@ using System.Linq;
 using CyroRex.Common.Extensions;
 using CyroRex.Portos.API.Core.Models;
 using CyroRex.Portos.Core.DTOs;
+using CyroRex.Portos.Core.Extensions;
 using CyroRex.Portos.Core.Models;
 
 namespace CyroRex.Portos.API.Core.DTOs

@@ -4,6 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using CyroRex.Portos.API.Core.DTOs;
 using CyroRex.Portos.API.Core.Validators;
+using CyroRex.Portos.Core.Extensions;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Validation;
 
