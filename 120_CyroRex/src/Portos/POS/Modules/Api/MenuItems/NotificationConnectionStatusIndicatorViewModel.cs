@@ -63,7 +63,7 @@ namespace CyroRex.Portos.POS.Modules.Api.MenuItems
             var notification = new NotificationOptions(
                 title: "Spojenie so serverom je prerušené.",
                 message: "Overte stav spojenia so serverom a reštartujte aplikáciu. Funkcie aplikácie môžu byť v tomto stave obmezené.",
-                caption: null);
+                buttonCaption: null);
 
             this.interactionService.RaiseNotificationAsync(notification);
         }

@@ -1,0 +1,20 @@
+using CyroRex.Portos.Core.Models;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Diagnostics.CodeAnalysis;
+using System.Threading.Tasks;
+
+namespace CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions.Models
+{
+    /// <summary>
+    /// The API's items kept up to date by the server's change notifications.
+    /// </summary>
+    public interface IVatNotificationAwareCollection : INotifyCollectionChanged
+    {
+        IReadOnlyCollection<Vat> GetItems();
+
+        INotifyCollectionChanged GetUnderlyingCollection();
+
+        bool TryGetByCategory(VatCategory category, [NotNullWhen(true)] out Vat? vat);
+    }
+}
