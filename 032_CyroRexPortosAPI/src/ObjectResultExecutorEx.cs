@@ -2,6 +2,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Infrastructure;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Options;
 
 namespace CyroRex.Portos.API
 {
@@ -11,7 +12,7 @@ namespace CyroRex.Portos.API
     /// </summary>
     public class ObjectResultExecutorEx : ObjectResultExecutor, IActionResultExecutor<ObjectResult>
     {
-        public ObjectResultExecutorEx(OutputFormatterSelector formatterSelector, IHttpResponseStreamWriterFactory writerFactory, ILoggerFactory loggerFactory) : base(formatterSelector, writerFactory, loggerFactory)
+        public ObjectResultExecutorEx(OutputFormatterSelector formatterSelector, IHttpResponseStreamWriterFactory writerFactory, ILoggerFactory loggerFactory, IOptions<MvcOptions> mvcOptions) : base(formatterSelector, writerFactory, loggerFactory, mvcOptions)
         {
         }
 

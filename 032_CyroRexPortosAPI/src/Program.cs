@@ -4,6 +4,7 @@ using Microsoft.AspNetCore;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using CyroRex.Portos.API.Configuration.Json;
 using CyroRex.Portos.API.Extensions;
 using CyroRex.Portos.API.Helpers;
@@ -32,7 +33,7 @@ namespace CyroRex.Portos.API
                 .UseConfiguration(new ConfigurationBuilder().AddJsonFile(pathResolver.HostConfigurationFilePath, true).AddCommandLine(args).Build())
                 .UseContentRoot(pathResolver.ContentRootDirectoryPath)
                 .ConfigureAppConfiguration(builder => builder.Add(settings))
-                .UseSerilog((context, logger) => logger.ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()))
+                .ConfigureLogging(logging => logging.AddSerilog(new LoggerConfiguration().ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()).CreateLogger(), true))
                 .ConfigureServices(services => services.AddSingleton(pathResolver))
                 .UseStartup<Startup>();
         }

@@ -12,6 +12,7 @@ using Microsoft.AspNetCore.Mvc.Versioning;
 using Microsoft.IdentityModel.Tokens;
 using CyroRex.Data.MongoDB;
 using CyroRex.Math;
+using Currency = CyroRex.mPOS.Core.Models.Currency;
 using CyroRex.mPOS.API.Infrastructure.Models;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.DTOs.Extensions;
@@ -42,7 +43,6 @@ namespace CyroRex.Portos.API
             // With implicit maps switched off, mapping any pair not registered below throws at run
             // time instead of being guessed, so every new model or DTO needs its own CreateMap
             // line in each direction it is used.
-            cfg.CreateMissingTypeMaps = false;
 
             //base types
             cfg.CreateMap<DateTime, DateTimeOffset>().ConstructUsing(x => new DateTimeOffset(x));
@@ -74,26 +74,26 @@ namespace CyroRex.Portos.API
             // The null-conditional keeps a null collection from throwing inside the constructor
             // delegate; an empty collection gives an empty list, not null. The same pattern
             // repeats for every collection-to-list pair below.
-            cfg.CreateMap<CashTransfers, List<CashTransferDto>>().ConstructUsing(x => x?.Select(CashTransferDto.Create).ToList());
+            cfg.CreateMap<CashTransfers, List<CashTransferDto>>().ConstructUsing((x, _) => x?.Select(CashTransferDto.Create).ToList());
             // The reverse direction goes through the collection's own builder extension, so any
             // ordering or duplicate rules of the collection type apply on the way in.
-            cfg.CreateMap<List<CashTransferDto>, CashTransfers>().ConstructUsing(x => x?.ToCashTransfers());
+            cfg.CreateMap<List<CashTransferDto>, CashTransfers>().ConstructUsing((x, _) => x?.ToCashTransfers());
 
             cfg.CreateMap<CompanyAddress, CompanyAddressDto>().ConstructUsing(CompanyAddressDto.Create);
             cfg.CreateMap<CompanyAddressDto, CompanyAddress>().ConstructUsing(x => x.ToModel());
-            cfg.CreateMap<CompanyAddresses, List<CompanyAddressDto>>().ConstructUsing(x => x?.Select(CompanyAddressDto.Create).ToList());
-            cfg.CreateMap<List<CompanyAddressDto>, CompanyAddresses>().ConstructUsing(x => x?.ToCompanyAddresses());
+            cfg.CreateMap<CompanyAddresses, List<CompanyAddressDto>>().ConstructUsing((x, _) => x?.Select(CompanyAddressDto.Create).ToList());
+            cfg.CreateMap<List<CompanyAddressDto>, CompanyAddresses>().ConstructUsing((x, _) => x?.ToCompanyAddresses());
 
             cfg.CreateMap<CompanyContact, CompanyContactDto>().ConstructUsing(CompanyContactDto.Create);
             cfg.CreateMap<CompanyContactDto, CompanyContact>().ConstructUsing(x => x.ToModel());
 
             cfg.CreateMap<CompanyBankAccount, CompanyBankAccountDto>().ConstructUsing(CompanyBankAccountDto.Create);
             cfg.CreateMap<CompanyBankAccountDto, CompanyBankAccount>().ConstructUsing(x => x.ToModel());
-            cfg.CreateMap<CompanyBankAccounts, List<CompanyBankAccountDto>>().ConstructUsing(x => x?.Select(CompanyBankAccountDto.Create).ToList());
-            cfg.CreateMap<List<CompanyBankAccountDto>, CompanyBankAccounts>().ConstructUsing(x => x?.ToCompanyBankAccounts());
+            cfg.CreateMap<CompanyBankAccounts, List<CompanyBankAccountDto>>().ConstructUsing((x, _) => x?.Select(CompanyBankAccountDto.Create).ToList());
+            cfg.CreateMap<List<CompanyBankAccountDto>, CompanyBankAccounts>().ConstructUsing((x, _) => x?.ToCompanyBankAccounts());
 
-            cfg.CreateMap<CompanyContacts, List<CompanyContactDto>>().ConstructUsing(x => x?.Select(CompanyContactDto.Create).ToList());
-            cfg.CreateMap<List<CompanyContactDto>, CompanyContacts>().ConstructUsing(x => x?.ToCompanyContacts());
+            cfg.CreateMap<CompanyContacts, List<CompanyContactDto>>().ConstructUsing((x, _) => x?.Select(CompanyContactDto.Create).ToList());
+            cfg.CreateMap<List<CompanyContactDto>, CompanyContacts>().ConstructUsing((x, _) => x?.ToCompanyContacts());
 
             cfg.CreateMap<Company, CompanyDto>().ConstructUsing(CompanyDto.Create);
             cfg.CreateMap<CompanyDto, Company>().ConstructUsing(x => x.ToModel());
@@ -137,13 +137,13 @@ namespace CyroRex.Portos.API
 
             cfg.CreateMap<OrderItem, OrderItemDto>().ConstructUsing(OrderItemDto.Create);
             cfg.CreateMap<OrderItemDto, OrderItem>().ConstructUsing(x => x.ToModel());
-            cfg.CreateMap<OrderItems, List<OrderItemDto>>().ConstructUsing(x => x?.Select(OrderItemDto.Create).ToList());
-            cfg.CreateMap<List<OrderItemDto>, OrderItems>().ConstructUsing(x => x?.ToOrderItems());
+            cfg.CreateMap<OrderItems, List<OrderItemDto>>().ConstructUsing((x, _) => x?.Select(OrderItemDto.Create).ToList());
+            cfg.CreateMap<List<OrderItemDto>, OrderItems>().ConstructUsing((x, _) => x?.ToOrderItems());
 
             cfg.CreateMap<OrderItemEndpoint, OrderItemEndpointDto>().ConstructUsing(OrderItemEndpointDto.Create);
             cfg.CreateMap<OrderItemEndpointDto, OrderItemEndpoint>().ConstructUsing(x => x.ToModel());
-            cfg.CreateMap<OrderItemEndpoints, List<OrderItemEndpointDto>>().ConstructUsing(x => x?.Select(OrderItemEndpointDto.Create).ToList());
-            cfg.CreateMap<List<OrderItemEndpointDto>, OrderItemEndpoints>().ConstructUsing(x => x?.ToOrderItemEndpoints());
+            cfg.CreateMap<OrderItemEndpoints, List<OrderItemEndpointDto>>().ConstructUsing((x, _) => x?.Select(OrderItemEndpointDto.Create).ToList());
+            cfg.CreateMap<List<OrderItemEndpointDto>, OrderItemEndpoints>().ConstructUsing((x, _) => x?.ToOrderItemEndpoints());
 
             // Status and Date are copied again after Create, so the DTO ends up with the source
             // values even if the factory sets them differently.
@@ -153,8 +153,8 @@ namespace CyroRex.Portos.API
             cfg.CreateMap<OrderItemEndpointStatusChangeDto, OrderItemEndpointStatusChange>().ConstructUsing(x => x.ToModel())
                 .ForMember(x => x.Status, o => o.MapFrom(y => y.Status))
                 .ForMember(x => x.Date, o => o.MapFrom(y => y.Date));
-            cfg.CreateMap<OrderItemEndpointStatusChanges, List<OrderItemEndpointStatusChangeDto>>().ConstructUsing(x => x?.Select(OrderItemEndpointStatusChangeDto.Create).ToList());
-            cfg.CreateMap<List<OrderItemEndpointStatusChangeDto>, OrderItemEndpointStatusChanges>().ConstructUsing(x => x?.ToOrderItemEndpointStatusChanges());
+            cfg.CreateMap<OrderItemEndpointStatusChanges, List<OrderItemEndpointStatusChangeDto>>().ConstructUsing((x, _) => x?.Select(OrderItemEndpointStatusChangeDto.Create).ToList());
+            cfg.CreateMap<List<OrderItemEndpointStatusChangeDto>, OrderItemEndpointStatusChanges>().ConstructUsing((x, _) => x?.ToOrderItemEndpointStatusChanges());
 
             // CourseNumber, StockName, Code and Name are reassigned after construction; a change
             // made to one of them inside Create or ToModel would be silently undone here.
@@ -198,8 +198,8 @@ namespace CyroRex.Portos.API
             // mapping afterwards and the factory result is returned as is. A null source gives a
             // null result in both directions.
             cfg.CreateMap<PluPurchaseType, PluPurchaseTypeDto>().ConvertUsing(x => x != null ? PluPurchaseTypeDto.Create(x) : null);
-            cfg.CreateMap<PluPurchaseTypeDto, PluPurchaseType>().ConvertUsing(x => x?.ToModel());
-            cfg.CreateMap<PluPurchaseTypes, List<PluPurchaseTypeDto>>().ConvertUsing(x => x?.Select(y => PluPurchaseTypeDto.Create(y)).ToList());
+            cfg.CreateMap<PluPurchaseTypeDto, PluPurchaseType>().ConvertUsing((x, _) => x?.ToModel());
+            cfg.CreateMap<PluPurchaseTypes, List<PluPurchaseTypeDto>>().ConvertUsing((x, _) => x?.Select(y => PluPurchaseTypeDto.Create(y)).ToList());
             // A null list gives a null collection rather than an empty one; each element goes
             // through ToModel, so a null element inside the list would throw.
             cfg.CreateMap<List<PluPurchaseTypeDto>, PluPurchaseTypes>().ConvertUsing(x => x != null ? new PluPurchaseTypes(x.Select(i => i.ToModel())) : null);
@@ -218,8 +218,8 @@ namespace CyroRex.Portos.API
                 .ForMember(x => x.PluId, o => o.MapFrom(y => y.PluId));
             // Receipt items are converted one by one with the DTO factory; a null receipt yields
             // null.
-            cfg.CreateMap<PluReceipt, List<PluReceiptItemDto>>().ConstructUsing(x => x?.Select(PluReceiptItemDto.Create).ToList());
-            cfg.CreateMap<List<PluReceiptItemDto>, PluReceipt>().ConstructUsing(x => x?.ToPluReceipt());
+            cfg.CreateMap<PluReceipt, List<PluReceiptItemDto>>().ConstructUsing((x, _) => x?.Select(PluReceiptItemDto.Create).ToList());
+            cfg.CreateMap<List<PluReceiptItemDto>, PluReceipt>().ConstructUsing((x, _) => x?.ToPluReceipt());
 
             // This pair registers PluReceiptItem and its DTO a second time. The later call is the
             // one that ends up in effect, and it has no ForMember for PluId, so PluId is then
@@ -227,7 +227,7 @@ namespace CyroRex.Portos.API
             cfg.CreateMap<PluReceiptItem, PluReceiptItemDto>().ConstructUsing(PluReceiptItemDto.Create);
             // The null-conditional lets a null DTO produce a null model instead of throwing inside
             // ToModel.
-            cfg.CreateMap<PluReceiptItemDto, PluReceiptItem>().ConstructUsing(x => x?.ToModel());
+            cfg.CreateMap<PluReceiptItemDto, PluReceiptItem>().ConstructUsing((x, _) => x?.ToModel());
 
             cfg.CreateMap<PluPriceHistoryItem, PluPriceHistoryItemDto>().ConstructUsing(PluPriceHistoryItemDto.Create)
                 .ForMember(x => x.Date, o => o.MapFrom(y => y.Date))
@@ -235,8 +235,8 @@ namespace CyroRex.Portos.API
             cfg.CreateMap<PluPriceHistoryItemDto, PluPriceHistoryItem>().ConstructUsing(x => x.ToModel())
                 .ForMember(x => x.Date, o => o.MapFrom(y => y.Date))
                 .ForMember(x => x.RetailPrice, o => o.MapFrom(y => y.RetailPrice));
-            cfg.CreateMap<PluPriceHistory, List<PluPriceHistoryItemDto>>().ConstructUsing(x => x?.Select(PluPriceHistoryItemDto.Create).ToList());
-            cfg.CreateMap<List<PluPriceHistoryItemDto>, PluPriceHistory>().ConstructUsing(x => x?.ToPluPriceHistory());
+            cfg.CreateMap<PluPriceHistory, List<PluPriceHistoryItemDto>>().ConstructUsing((x, _) => x?.Select(PluPriceHistoryItemDto.Create).ToList());
+            cfg.CreateMap<List<PluPriceHistoryItemDto>, PluPriceHistory>().ConstructUsing((x, _) => x?.ToPluPriceHistory());
 
             cfg.CreateMap<Role, RoleDto>().ConstructUsing(RoleDto.Create);
             cfg.CreateMap<RoleDto, Role>().ConstructUsing(x => x.ToModel());
@@ -253,8 +253,8 @@ namespace CyroRex.Portos.API
             cfg.CreateMap<StockTakingItemPlu, StockTakingItemPluDto>().ConstructUsing(StockTakingItemPluDto.Create);
             cfg.CreateMap<StockTakingItemPluDto, StockTakingItemPlu>().ConstructUsing(x => x.ToModel());
 
-            cfg.CreateMap<StockTakingItems, List<StockTakingItemDto>>().ConstructUsing(x => x?.Select(StockTakingItemDto.Create).ToList());
-            cfg.CreateMap<List<StockTakingItemDto>, StockTakingItems>().ConstructUsing(x => x?.ToStockTakingItems());
+            cfg.CreateMap<StockTakingItems, List<StockTakingItemDto>>().ConstructUsing((x, _) => x?.Select(StockTakingItemDto.Create).ToList());
+            cfg.CreateMap<List<StockTakingItemDto>, StockTakingItems>().ConstructUsing((x, _) => x?.ToStockTakingItems());
 
             cfg.CreateMap<StockTransferNumbering, StockTransferNumberingDto>().ConstructUsing(StockTransferNumberingDto.Create);
             cfg.CreateMap<StockTransferNumberingDto, StockTransferNumbering>().ConstructUsing(x => x.ToModel());
@@ -287,11 +287,11 @@ namespace CyroRex.Portos.API
             cfg.CreateMap<StockTransfer, StockTransferDto>().ConstructUsing(StockTransferDto.Create);
             cfg.CreateMap<StockTransferDto, StockTransfer>().ConstructUsing(x => x.ToModel());
 
-            cfg.CreateMap<StockTransferItems, List<StockTransferItemDto>>().ConstructUsing(x => x?.Select(StockTransferItemDto.Create).ToList());
-            cfg.CreateMap<List<StockTransferItemDto>, StockTransferItems>().ConstructUsing(x => x?.ToStockTransferItems());
+            cfg.CreateMap<StockTransferItems, List<StockTransferItemDto>>().ConstructUsing((x, _) => x?.Select(StockTransferItemDto.Create).ToList());
+            cfg.CreateMap<List<StockTransferItemDto>, StockTransferItems>().ConstructUsing((x, _) => x?.ToStockTransferItems());
 
-            cfg.CreateMap<StockTransferPayments, List<StockTransferPaymentDto>>().ConstructUsing(x => x?.Select(StockTransferPaymentDto.Create).ToList());
-            cfg.CreateMap<List<StockTransferPaymentDto>, StockTransferPayments>().ConstructUsing(x => x?.ToStockTransferPayments());
+            cfg.CreateMap<StockTransferPayments, List<StockTransferPaymentDto>>().ConstructUsing((x, _) => x?.Select(StockTransferPaymentDto.Create).ToList());
+            cfg.CreateMap<List<StockTransferPaymentDto>, StockTransferPayments>().ConstructUsing((x, _) => x?.ToStockTransferPayments());
 
             // ReverseMap adds a DTO-to-model map at once, and the explicit map that follows
             // registers that same direction again.
@@ -313,8 +313,8 @@ namespace CyroRex.Portos.API
             cfg.CreateMap<TicketItemPlu, TicketItemPluDto>().ConstructUsing(TicketItemPluDto.Create);
             cfg.CreateMap<TicketItemPluDto, TicketItemPlu>().ConstructUsing(x => x.ToModel());
 
-            cfg.CreateMap<TicketItems, List<TicketItemDto>>().ConstructUsing(x => x?.Select(TicketItemDto.Create).ToList());
-            cfg.CreateMap<List<TicketItemDto>, TicketItems>().ConstructUsing(x => x?.ToTicketItems());
+            cfg.CreateMap<TicketItems, List<TicketItemDto>>().ConstructUsing((x, _) => x?.Select(TicketItemDto.Create).ToList());
+            cfg.CreateMap<List<TicketItemDto>, TicketItems>().ConstructUsing((x, _) => x?.ToTicketItems());
 
             // Amount and PaymentType go through the Money and payment-type-info maps registered in
             // this method, so both of those maps must stay registered.
@@ -336,8 +336,8 @@ namespace CyroRex.Portos.API
                 .ForMember(x => x.Description, o => o.MapFrom(y => y.Description))
                 .ForMember(x => x.IsChangeable, o => o.MapFrom(y => y.IsChangeable));
 
-            cfg.CreateMap<TicketPayments, List<TicketPaymentDto>>().ConstructUsing(x => x?.Select(TicketPaymentDto.Create).ToList());
-            cfg.CreateMap<List<TicketPaymentDto>, TicketPayments>().ConstructUsing(x => x?.ToTicketPayments());
+            cfg.CreateMap<TicketPayments, List<TicketPaymentDto>>().ConstructUsing((x, _) => x?.Select(TicketPaymentDto.Create).ToList());
+            cfg.CreateMap<List<TicketPaymentDto>, TicketPayments>().ConstructUsing((x, _) => x?.ToTicketPayments());
 
             cfg.CreateMap<TicketLocation, TicketLocationDto>().ConstructUsing(TicketLocationDto.Create)
                 .ForMember(x => x.TableName, o => o.MapFrom(y => y.TableName))
@@ -365,7 +365,7 @@ namespace CyroRex.Portos.API
             // NotSupportedException. The member maps only take effect when mapping onto an
             // existing User, for example mapper.Map(profile, user), which copies the active flag,
             // user name, name and devices.
-            cfg.CreateMap<UserProfile, User>().ConstructUsing(x => throw new NotSupportedException("Mapping from UserProfile to User is not supported."))
+            cfg.CreateMap<UserProfile, User>().ConstructUsing((x, _) => throw new NotSupportedException("Mapping from UserProfile to User is not supported."))
                 .ForMember(x => x.IsActive, opts => opts.MapFrom(y => y.IsActive))
                 .ForMember(x => x.UserName, opts => opts.MapFrom(y => y.UserName))
                 .ForMember(x => x.Name, opts => opts.MapFrom(y => y.Name))
@@ -394,14 +394,14 @@ namespace CyroRex.Portos.API
                 .ForMember(x => x.Category, o => o.MapFrom(y => y.Category))
                 .ForMember(x => x.Rate, o => o.MapFrom(y => y.Rate));
 
-            cfg.CreateMap<VatIncomes, List<VatIncomeDto>>().ConstructUsing(x => x?.Select(VatIncomeDto.Create).ToList());
-            cfg.CreateMap<List<VatIncomeDto>, VatIncomes>().ConstructUsing(x => x?.ToVatIncomes());
+            cfg.CreateMap<VatIncomes, List<VatIncomeDto>>().ConstructUsing((x, _) => x?.Select(VatIncomeDto.Create).ToList());
+            cfg.CreateMap<List<VatIncomeDto>, VatIncomes>().ConstructUsing((x, _) => x?.ToVatIncomes());
 
             cfg.CreateMap<Zone, ZoneDto>().ConstructUsing(ZoneDto.Create);
             cfg.CreateMap<ZoneDto, Zone>().ConstructUsing(x => x.ToModel());
 
-            cfg.CreateMap<ZoneItems, List<ZoneItemDto>>().ConstructUsing(x => x?.Select(ZoneItemDto.Create).ToList());
-            cfg.CreateMap<List<ZoneItemDto>, ZoneItems>().ConstructUsing(x => x?.ToZoneItems());
+            cfg.CreateMap<ZoneItems, List<ZoneItemDto>>().ConstructUsing((x, _) => x?.Select(ZoneItemDto.Create).ToList());
+            cfg.CreateMap<List<ZoneItemDto>, ZoneItems>().ConstructUsing((x, _) => x?.ToZoneItems());
 
             cfg.CreateMap<VatIncome, VatIncomeDto>().ConstructUsing(VatIncomeDto.Create);
             cfg.CreateMap<VatIncomeDto, VatIncome>().ConstructUsing(x => x.ToModel());

@@ -188,10 +188,9 @@ namespace CyroRex.Portos.API
 		private void ConfigureApiBehavior(ApiBehaviorOptions options)
 		{
 			options.SuppressMapClientErrors = false;
-			// With ValidationProblemDetails turned off, invalid model state goes through the
+			// Invalid model state goes through the
 			// factory below, which returns an HttpError body; in development that body includes
 			// more detail than in other environments.
-			options.SuppressUseValidationProblemDetailsForInvalidModelStateResponses = true;
 
 
 			options.ClientErrorMapping[404].Title = "Záznam sa nenašiel";

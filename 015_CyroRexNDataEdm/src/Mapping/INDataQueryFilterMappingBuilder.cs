@@ -34,9 +34,9 @@ namespace CyroRex.NData.Edm.Mapping {
 
 		INDataQueryModelFilterMappingBuilder Map( string queryKey, string filterName, Type valueType );
 
-		INDataQueryModelFilterMappingBuilder Map( Expression<Func<TQueryFilter, IQueryModelFilter<TModel>>> filterExpression );
+		INDataQueryModelFilterMappingBuilder<TQueryFilter, TModel> Map( Expression<Func<TQueryFilter, IQueryModelFilter<TModel>>> filterExpression );
 
-		INDataQueryModelFilterMappingBuilder Map<TValue>( Expression<Func<TQueryFilter, IQueryModelMemberFilter<TModel, TValue>>> memberFilterExpression );
+		INDataQueryModelFilterMappingBuilder<TQueryFilter, TModel> Map<TValue>( Expression<Func<TQueryFilter, IQueryModelMemberFilter<TModel, TValue>>> memberFilterExpression );
 
 		INDataQueryModelFilterMappingBuilder Map( string filterName, Type valueType );
 
@@ -76,9 +76,9 @@ namespace CyroRex.NData.Edm.Mapping {
 			get { return mappings; }
 		}
 
-		public INDataQueryModelFilterMappingBuilder Map( Expression<Func<TQueryFilter, IQueryModelFilter<TModel>>> memberExpression ) {
+		public INDataQueryModelFilterMappingBuilder<TQueryFilter, TModel> Map( Expression<Func<TQueryFilter, IQueryModelFilter<TModel>>> memberExpression ) {
 			var memberInfo = ReflectionHelper.GetPropertyOrFieldInfo( memberExpression );
-			return Map( memberInfo.Name, memberInfo.Name, memberInfo.GetUnderlyingType() );
+			return (INDataQueryModelFilterMappingBuilder<TQueryFilter, TModel>) Map( memberInfo.Name, memberInfo.Name, memberInfo.GetUnderlyingType() );
 		}
 
 		public INDataQueryModelFilterMappingBuilder Map( string queryKey, Expression<Func<TQueryFilter, IQueryModelFilter<TModel>>> memberExpression ) {
@@ -90,9 +90,9 @@ namespace CyroRex.NData.Edm.Mapping {
 		/// The value type comes from TValue, while the non-generic overloads take the member's
 		/// declared type.
 		/// </summary>
-		public INDataQueryModelFilterMappingBuilder Map<TValue>( Expression<Func<TQueryFilter, IQueryModelMemberFilter<TModel, TValue>>> memberFilterExpression ) {
+		public INDataQueryModelFilterMappingBuilder<TQueryFilter, TModel> Map<TValue>( Expression<Func<TQueryFilter, IQueryModelMemberFilter<TModel, TValue>>> memberFilterExpression ) {
 			var memberInfo = ReflectionHelper.GetPropertyOrFieldInfo( memberFilterExpression );
-			return Map( memberInfo.Name, memberInfo.Name, typeof( TValue ) );
+			return (INDataQueryModelFilterMappingBuilder<TQueryFilter, TModel>) Map( memberInfo.Name, memberInfo.Name, typeof( TValue ) );
 		}
 
 		public INDataQueryModelFilterMappingBuilder Map<TValue>( string queryKey, Expression<Func<TQueryFilter, IQueryModelMemberFilter<TModel, TValue>>> memberFilterExpression ) {
@@ -118,7 +118,7 @@ namespace CyroRex.NData.Edm.Mapping {
 				if( builder == null ) {
 					// The constructor throws on an empty key or name and on a null value type, so
 					// nothing is added in those cases.
-					builder = new NDataQueryModelFilterMappingBuilder( queryKey, filterName, valueType );
+					builder = new NDataQueryModelFilterMappingBuilder<TQueryFilter, TModel>( this, queryKey, filterName, valueType );
 					mappings.Add( builder );
 				}
 				else if( builder.ValueType != valueType ) {

@@ -66,8 +66,8 @@ namespace CyroRex.Portos.API.Controllers
             {
                 // Missing include or sort options fall back to empty ones, so the query always has
                 // non-null sorting and includes.
-                var includes = includeOpts?.ToModel(mapper) ?? new IncludeOptions<PaymentType>();
-                var sorting = sortOpts?.ToModel(mapper) ?? new SortOptions<PaymentType>();
+                var includes = includeOpts?.ToModel<PaymentTypeDto, PaymentType>(mapper) ?? new IncludeOptions<PaymentType>();
+                var sorting = sortOpts?.ToModel<PaymentTypeDto, PaymentType>(mapper) ?? new SortOptions<PaymentType>();
 
                 var query = new PaymentTypeQuery(sorting, includes)
                 {

@@ -211,10 +211,10 @@ namespace CyroRex.Portos.API.Controllers
         [AspNetCore.ProducesResponseType(typeof(TicketDto[]), 200)]
         public async Task<AspNetCore.IActionResult> PatchTickets(List<TicketDto> ticketDtos, CancellationToken cancellationToken, [AspNetCore.FromQuery] string action = null)
         {
-            // A missing or empty action means TicketsUpdateAction.None. Names are matched without
+            // A missing or empty action means TicketsUpdateAction.Default. Names are matched without
             // regard to case. An action that matches no enum name makes Enum.Parse throw, so it is
             // not turned into a 400 here.
-            var updateAction = string.IsNullOrEmpty(action) ? TicketsUpdateAction.None : Enum.Parse<TicketsUpdateAction>(action, ignoreCase: true);
+            var updateAction = string.IsNullOrEmpty(action) ? TicketsUpdateAction.Default : Enum.Parse<TicketsUpdateAction>(action, ignoreCase: true);
             // Every DTO is mapped before any validation runs, so the whole batch is converted
             // first.
             var tickets = ticketDtos.Select(i => i.ToModel()).ToArray();
@@ -374,7 +374,7 @@ namespace CyroRex.Portos.API.Controllers
             if (resource == null)
                 throw new ArgumentNullException(nameof(resource));
 
-            return Url.Action(nameof(Get), new { id = resource.GetId() });
+            return AspNetCore.UrlHelperExtensions.Action(Url, nameof(Get), new { id = resource.GetId() });
         }
     }
 }

@@ -351,6 +351,7 @@ namespace CyroRex.Portos.API.Extensions
     using System.Linq;
     using System.Reflection;
     using AutoMapper;
+    using AutoMapper.Internal;
     using CyroRex.Common.Helpers;
     using CyroRex.Validation;
     using PropertyMap = AutoMapper.PropertyMap;
@@ -446,9 +447,9 @@ namespace CyroRex.Portos.API.Extensions
                 Type destType,
                 string sourcePropertyName)
         {
-            var typeMap = mapper.FindTypeMapFor(sourceType, destType);
-            var propertyMap = typeMap.GetPropertyMaps().First(pm => pm.SourceMember == sourceType.GetProperty(sourcePropertyName));
-            var destPropertyName = propertyMap.DestinationProperty.Name;
+            var typeMap = mapper.Internal().FindTypeMapFor(sourceType, destType);
+            var propertyMap = typeMap.PropertyMaps.First(pm => pm.SourceMember == sourceType.GetProperty(sourcePropertyName));
+            var destPropertyName = propertyMap.DestinationMember.Name;
             return destPropertyName;
         }
 
@@ -481,18 +482,23 @@ namespace CyroRex.Portos.API.Extensions
             var fromPropertyName = paths[0];
 
             var propertyMap = GetTypeMap(fromModelType, toModelType)
-                .GetPropertyMaps()
+                .PropertyMaps
                 .Where(m => !m.Ignored && m.SourceMember.Name == fromPropertyName)
                 .Single();
 
             if (isNestedProperty)
             {
                 var sp = propertyMap.SourceMember;
-                var dp = propertyMap.DestinationProperty;
+                var dp = propertyMap.DestinationMember;
             }
 
             return toPropertyPath;
         }
+
+        /// <summary>
+        /// The static mapper configuration (AutoMapper 8's Mapper.Configuration, which later versions no longer have).
+        /// </summary>
+        internal static IConfigurationProvider MapperConfiguration { get; set; }
 
         /// <summary>
         /// Reads the static Mapper configuration, so AutoMapper must be initialised before this
@@ -500,7 +506,7 @@ namespace CyroRex.Portos.API.Extensions
         /// </summary>
         private static TypeMap GetTypeMap(Type modelType, Type toType)
         {
-            var typeMap = Mapper.Configuration.FindTypeMapFor(modelType, toType);
+            var typeMap = MapperConfiguration?.Internal().FindTypeMapFor(modelType, toType);
             if (typeMap == null)
             {
                 throw new ArgumentException(

@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.WebApiCompatShim;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
@@ -47,7 +48,7 @@ namespace CyroRex.Portos.API.Handlers
 
         protected override async Task<AuthenticateResult> HandleAuthenticateAsync()
         {
-            var httpRequestMessage = Context.ToHttpRequestMessage();
+            var httpRequestMessage = Context.GetHttpRequestMessage();
             var result = await HandleAuthenticateAsync(httpRequestMessage, Context.RequestAborted);
             return result;
         }

@@ -7,6 +7,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc.WebApiCompatShim;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using CyroRex.mPOS.API.Infrastructure.Services;
@@ -44,7 +45,7 @@ namespace CyroRex.Portos.API.Handlers
 
         protected override async Task<AuthenticateResult> HandleAuthenticateAsync()
         {
-            var httpRequestMessage = Context.ToHttpRequestMessage();
+            var httpRequestMessage = Context.GetHttpRequestMessage();
             
             var result = await HandleAuthenticateAsync(httpRequestMessage, Context.RequestAborted);
             

@@ -24,6 +24,16 @@ namespace CyroRex.Portos.API.Services
         private IConfiguration SubjectConfiguration { get; }
         private IDisposable ChangeTokenSubscription { get; }
 
+        public FileSubjectManager(string subjectFilePath)
+        {
+            if (string.IsNullOrEmpty(subjectFilePath)) throw new ArgumentException("Subject file path can not be empty.", nameof(subjectFilePath));
+
+            SubjectFilePath = subjectFilePath;
+            SubjectConfiguration = new ConfigurationBuilder().AddJsonFile(subjectFilePath, optional: true, reloadOnChange: true).Build();
+            subjectCache = new LazyValueCache<Subject>(LoadSubject);
+            ChangeTokenSubscription = ChangeToken.OnChange(SubjectConfiguration.GetReloadToken, OnSubjectConfigurationFileChanged);
+        }
+
         public IChangeToken GetReloadToken()
         {
             ThrowIfDisposed();
