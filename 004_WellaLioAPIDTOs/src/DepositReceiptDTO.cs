@@ -36,7 +36,7 @@ public sealed class DepositReceiptDTO : ReceiptBaseDTO
     /// Lets the shared base type convert any receipt DTO while the validation in ToReceipt still
     /// runs.
     /// </summary>
-    internal override ReceiptBase ToModel()
+    internal override ReceiptBase ToReceiptBase()
     {
         return ToReceipt();
     }

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Options;
 
+using WellaLio.API.Configuration;
 using WellaLio.Validation;
 
 namespace WellaLio.API;

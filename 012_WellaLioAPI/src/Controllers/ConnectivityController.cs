@@ -2,7 +2,7 @@ using CommunityToolkit.Diagnostics;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using WellaLio.API.Configuration;
-using WellaLio.API.Constants;
+using Microsoft.AspNetCore.Http;
 using WellaLio.API.DTOs;
 using WellaLio.API.DTOs.ProblemDetails;
 using Swashbuckle.AspNetCore.Filters;

@@ -3,7 +3,7 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using WellaLio.API.Configuration;
-using WellaLio.API.Constants;
+using Microsoft.AspNetCore.Http;
 using WellaLio.API.DTOs;
 
 namespace WellaLio.API.Controllers;

@@ -1,7 +1,7 @@
 using FluentValidation;
 using Newtonsoft.Json;
 using WellaLio.Core.Data;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 
 namespace WellaLio.API.DTOs
 {

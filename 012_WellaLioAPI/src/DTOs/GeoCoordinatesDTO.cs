@@ -3,7 +3,7 @@ using FluentValidation;
 using Newtonsoft.Json;
 
 using WellaLio.Core.Data;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 
 
 namespace WellaLio.API.DTOs

@@ -2,7 +2,7 @@ using JsonSubTypes;
 using Newtonsoft.Json;
 using WellaLio.Core;
 using WellaLio.Core.Data;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 using WellaLio.API.Validators;
 using System;
 

@@ -1,6 +1,6 @@
 using FluentValidation;
 using Newtonsoft.Json;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 
 namespace WellaLio.API.DTOs
 {

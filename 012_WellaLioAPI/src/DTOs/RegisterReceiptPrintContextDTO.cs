@@ -1,7 +1,7 @@
 using FluentValidation;
 using Newtonsoft.Json;
 using WellaLio.API.Validators;
-using WellaLio.Core.Data.Validation;
+using WellaLio.Validation;
 using WellaLio.Core.Printing;
 
 

@@ -142,7 +142,7 @@ public class AccessTokenAuthenticationHandler : AuthenticationHandler<AccessToke
         return new ClaimsPrincipal(identity);
     }
 
-    protected virtual bool ValidateOriginalHost(
+    private protected virtual bool ValidateOriginalHost(
         IncomingExposeRequestInfo exposeRequestInfo,
         ExposeShareOptions exposeShareOptions,
         [NotNullWhen(false)] out AuthenticateResult? result)

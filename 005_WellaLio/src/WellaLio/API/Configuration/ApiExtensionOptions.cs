@@ -1,7 +1,6 @@
 using System;
 
-// ReSharper disable once CheckNamespace
-namespace WellaLio;
+namespace WellaLio.API.Configuration;
 
 /// <summary>
 /// Base of an API extension's options (Shopify, Expose): whether the extension is on, and the
