@@ -1,6 +1,7 @@
 using App.RegistrationSync;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace Access;
 

@@ -11,7 +11,7 @@ using Microsoft.EntityFrameworkCore;
 using WellaLio;
 using WellaLio.i18n;
 using WellaLio.Storage.Indexing;
-using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
 using Replies;
 using Storage;
 using System;
@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace Access
 {

@@ -1,7 +1,6 @@
 using CollectionExtensions;
 using Microsoft.EntityFrameworkCore;
 using WellaLio;
-using WellaLio.Storage.Indexing.Entities;
 using WellaLio.Core.Data;
 using WellaLio.Storage.Indexing.Domain.Entities;
 using WellaLio.Core.Data.Queries;

@@ -1,7 +1,6 @@
 using Commands;
 using Exchange;
 using Microsoft.EntityFrameworkCore;
-using WellaLio.Storage.Indexing.Entities;
 using WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace ConflictResolution;

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using App.Printing.Storage;
 using WellaLio;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace ConflictResolution;
 

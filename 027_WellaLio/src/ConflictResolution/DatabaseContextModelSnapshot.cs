@@ -3,6 +3,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace ConflictResolution
 {

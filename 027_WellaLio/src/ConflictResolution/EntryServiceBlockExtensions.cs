@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Services;
 
 namespace ConflictResolution;
 

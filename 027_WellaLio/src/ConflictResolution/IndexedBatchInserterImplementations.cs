@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Storage.Indexing.Domain;
+using WellaLio.Storage.Indexing.Services;
 
 namespace ConflictResolution;
 

@@ -8,6 +8,7 @@ using Exchange;
 using WellaLio;
 using WellaLio.Storage.Indexing;
 using Storage;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace ConflictResolution;
 

@@ -11,6 +11,7 @@ using Exchange;
 using WellaLio;
 using WellaLio.Storage.Indexing;
 using Replies;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace ConflictResolution
 {

@@ -4,6 +4,7 @@ using App.RegistrationSync;
 using Commands;
 using WellaLio.Storage.Indexing;
 using Storage;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace ConflictResolution;
 

@@ -4,6 +4,7 @@ using DuplicateResolution;
 using WellaLio.Storage.Indexing;
 
 using System;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace ConflictResolution;
 

@@ -13,6 +13,7 @@ using Messages;
 using WellaLio;
 using WellaLio.Storage.Indexing;
 using Resolution;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace DuplicateResolution;
 

@@ -2,7 +2,7 @@ using Access;
 using Microsoft.EntityFrameworkCore.Diagnostics;
 using WellaLio;
 using WellaLio.Storage.Indexing;
-using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 using System;
 using System.Threading;

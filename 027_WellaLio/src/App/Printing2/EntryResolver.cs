@@ -1,3 +1,4 @@
+using WellaLio.Storage.Indexing.Domain;
 namespace App.Printing2;
 
 using global::WellaLio.Storage.Indexing;

@@ -2,7 +2,7 @@ using CashRegister;
 using Commands;
 using ConflictResolution;
 using Exchange;
-using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
 using Storage;
 
 namespace App.RegistrationSync;

@@ -7,6 +7,7 @@ using ConflictResolution;
 using Exchange;
 using Messages;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync
 {

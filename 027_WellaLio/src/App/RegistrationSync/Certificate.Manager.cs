@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using App.Printing.Storage;
 using Commands;
 using ConflictResolution;
-using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
 using Storage;
 
 namespace App.RegistrationSync

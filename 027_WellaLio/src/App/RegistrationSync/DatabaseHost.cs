@@ -1,6 +1,7 @@
 using Access;
 using CashRegister;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync
 {

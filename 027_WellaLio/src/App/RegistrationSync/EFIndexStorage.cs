@@ -6,6 +6,7 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Design;
 using WellaLio.Storage.Indexing;
 using System.Diagnostics.CodeAnalysis;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync;
 

@@ -3,6 +3,7 @@ using CashRegister;
 using Commands;
 using ConflictResolution;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync;
 

@@ -1,3 +1,4 @@
+using WellaLio.Storage.Indexing.Domain;
 namespace App.RegistrationSync;
 
 using global::WellaLio.Storage.Indexing;

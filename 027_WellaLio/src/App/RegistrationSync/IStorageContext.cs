@@ -2,6 +2,7 @@
 using System;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync
 {

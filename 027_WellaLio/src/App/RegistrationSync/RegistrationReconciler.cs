@@ -11,7 +11,8 @@ using Exchange;
 using Microsoft.EntityFrameworkCore;
 using WellaLio;
 using WellaLio.Storage.Indexing;
-using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync
 {

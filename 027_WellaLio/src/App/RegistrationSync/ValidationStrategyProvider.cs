@@ -4,6 +4,7 @@ using App.Printing.Storage;
 using Commands;
 using ConflictResolution;
 using WellaLio.Storage.Indexing;
+using WellaLio.Storage.Indexing.Domain;
 
 namespace App.RegistrationSync
 {

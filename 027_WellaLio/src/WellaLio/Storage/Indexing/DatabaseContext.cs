@@ -1,21 +1,21 @@
-namespace WellaLio.Storage.Indexing;
+namespace WellaLio.Storage.Indexing.Domain;
 
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
-using WellaLio.Storage.Indexing.Entities;
+using WellaLio.Storage.Indexing.Domain.Entities;
 
 using Microsoft.EntityFrameworkCore;
 
 using InterceptingDbContext = global::ConflictResolution.InterceptingDbContext;
-using DefaultMemoryEntry = global::CashRegister.DefaultMemoryEntry;
-using DailyReportEntry = global::App.Printing.Storage.DailyReportEntry;
-using ShiftReportEntry = global::App.Printing.Storage.ShiftReportEntry;
-using RegistrationBase = global::App.Printing.Storage.RegistrationBase;
-using ResponseBase = global::App.Printing.Storage.ResponseBase;
-using FreeSpaceEntry = global::Storage.FreeSpaceEntry;
+using DefaultMemoryEntry = WellaLio.Storage.Indexing.Domain.BackupEntry;
+using DailyReportEntry = WellaLio.Storage.Indexing.Domain.CertificateEntry;
+using ShiftReportEntry = WellaLio.Storage.Indexing.Domain.IdentityEntry;
+using RegistrationBase = WellaLio.Storage.Indexing.Domain.RegistrationRequestEntry;
+using ResponseBase = WellaLio.Storage.Indexing.Domain.RegistrationResponseEntry;
+using FreeSpaceEntry = WellaLio.Storage.Indexing.Domain.UnknownEntry;
 
 /// <summary>
 /// Index of stored register records: one table per record kind, with requests and responses each

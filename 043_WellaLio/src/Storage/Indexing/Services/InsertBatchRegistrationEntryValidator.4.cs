@@ -66,7 +66,7 @@ namespace WellaLio.Storage.Indexing.Services
 		/// A receipt number is identified by number, month and year together with the cash register
 		/// code, so all of them are loaded for the comparison.
 		/// </summary>
-		private async Task<IEnumerable<RegistrationReceiptNumberEntryContext>> FindReceiptNumberEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: Registration, IRegistrationOriginUuidQueryableModel, IReceiptIdQueryableModel
+		private async Task<IEnumerable<RegistrationReceiptNumberEntryContext>> FindReceiptNumberEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: Domain.Entities.Registration, IRegistrationOriginUuidQueryableModel, IReceiptIdQueryableModel
 		{
 			// Every stored row is read here with no filter, because each one carries a receipt
 			// number; the cost grows with the whole table.

@@ -5,8 +5,6 @@ using WellaLio.Storage.Indexing.Domain;
 using WellaLio.Storage.Indexing.Domain.Entities;
 using WellaLio.Storage.Indexing.Exceptions;
 using WellaLio.Storage.Indexing.Extensions;
-using WellaLio.Storage.Indexing.Options;
-using WellaLio.Storage.Indexing.Specifications;
 
 namespace WellaLio.Storage.Indexing.Services
 {

@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore.Diagnostics;
+using Access;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using WellaLio.Storage.Indexing.Domain;
 using System;
@@ -15,17 +16,17 @@ namespace WellaLio.Storage.Indexing.Services
 
     interface IDbContextInterceptor : IInterceptor
     {
-        void SaveChangesStarting(SaveChangesStartingEventData data);
+        void SaveChangesStarting(SavingChangesEventData data);
 
-        Task SaveChangesStartingAsync(SaveChangesStartingEventData data, CancellationToken cancellationToken = default);
+        Task SaveChangesStartingAsync(SavingChangesEventData data, CancellationToken cancellationToken = default);
 
         void SaveChangesCompleted(SaveChangesCompletedEventData data);
 
         Task SaveChangesCompletedAsync(SaveChangesCompletedEventData data, CancellationToken cancellationToken = default);
 
-        InterceptionResult<Exception> SaveChangesFailed(SaveChangesErrorEventData data, InterceptionResult<Exception> result);
+        InterceptionResult<Exception> SaveChangesFailed(SaveFailedEventData data, InterceptionResult<Exception> result);
 
-        Task<InterceptionResult<Exception>> SaveChangesFailedAsync(SaveChangesErrorEventData data, InterceptionResult<Exception> result, CancellationToken cancellationToken = default);
+        Task<InterceptionResult<Exception>> SaveChangesFailedAsync(SaveFailedEventData data, InterceptionResult<Exception> result, CancellationToken cancellationToken = default);
     }
 
     interface IDuplicateEntryResolverStrategy<TEntry> where TEntry : Entry

@@ -7,7 +7,7 @@ namespace WellaLio.StorageManagement.Migrations.Helpers
 {
     internal static class StorageConfigurationHelper
     {
-        public static StorageConfiguration Load(string configFilePath)
+        public static Domain.StorageConfiguration Load(string configFilePath)
         {
             // The extension is compared case-insensitively without its dot, so "cfg.Yml" selects
             // the YAML reader.
@@ -33,7 +33,7 @@ namespace WellaLio.StorageManagement.Migrations.Helpers
             var config = dataSource.Load();
             var indexTablePath = config.Storage.IndexTableFilePath;
 
-            return new StorageConfiguration()
+            return new Domain.StorageConfiguration()
             {
                 IndexTablePath = indexTablePath,
                 StorageModel = config.Storage.StorageModel,

@@ -1,4 +1,5 @@
 using Microsoft.EntityFrameworkCore.Diagnostics;
+using Access;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,7 +29,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
                 _interceptors = interceptors.ToArray();
             }
 
-            public void SaveChangesStarting(SaveChangesStartingEventData data)
+            public void SaveChangesStarting(SavingChangesEventData data)
             {
                 for (var i = 0; i < _interceptors.Length; i++)
                 {
@@ -40,7 +41,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
             /// Awaits each interceptor in turn, so one finishes before the next starts. An
             /// exception stops the remaining ones.
             /// </summary>
-            public async Task SaveChangesStartingAsync(SaveChangesStartingEventData data, CancellationToken cancellationToken = default)
+            public async Task SaveChangesStartingAsync(SavingChangesEventData data, CancellationToken cancellationToken = default)
             {
                 for (var i = 0; i < _interceptors.Length; i++)
                 {
@@ -69,7 +70,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
             /// returned by the previous one, so a later interceptor can override an earlier
             /// decision about the exception.
             /// </summary>
-            public InterceptionResult<Exception> SaveChangesFailed(SaveChangesErrorEventData data, InterceptionResult<Exception> result)
+            public InterceptionResult<Exception> SaveChangesFailed(SaveFailedEventData data, InterceptionResult<Exception> result)
             {
                 for (var i = 0; i < _interceptors.Length; i++)
                 {
@@ -79,7 +80,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
                 return result;
             }
 
-            public async Task<InterceptionResult<Exception>> SaveChangesFailedAsync(SaveChangesErrorEventData data, InterceptionResult<Exception> result, CancellationToken cancellationToken = default)
+            public async Task<InterceptionResult<Exception>> SaveChangesFailedAsync(SaveFailedEventData data, InterceptionResult<Exception> result, CancellationToken cancellationToken = default)
             {
                 for (var i = 0; i < _interceptors.Length; i++)
                 {
