@@ -5,7 +5,6 @@ namespace CyroRex.Data.MongoDB
 	/// <summary>
 	/// Selects the failure message used when wrapping driver errors.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	internal enum DatabaseOperation
 	{
 		Count,

@@ -9,7 +9,6 @@ namespace CyroRex.Data.MongoDB
 	/// Adds projection of a document query into a model query, so filters written against models
 	/// can run on the collection.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	public interface IQueryableTypePairMappingProvider<TModel, TDtoModel> : ITypePairMappingProvider<TModel, TDtoModel>
 		where TModel : class
 		where TDtoModel : class
@@ -17,7 +16,6 @@ namespace CyroRex.Data.MongoDB
 		IQueryable<TModel> Map(IQueryable<TDtoModel> queryable);
 	}
 
-	[ExcludeFromCodeCoverage]
 	public interface ITypePairMappingProvider
 	{
 		TypePair Types { get; }
@@ -39,7 +37,6 @@ namespace CyroRex.Data.MongoDB
 		object ConvertBack(object document);
 	}
 
-	[ExcludeFromCodeCoverage]
 	public interface ITypePairMappingProvider<TModel, TDtoModel> : ITypePairMappingProvider
 		where TModel : class
 		where TDtoModel : class

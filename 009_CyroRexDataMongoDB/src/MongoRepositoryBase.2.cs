@@ -151,7 +151,7 @@ namespace CyroRex.Data.MongoDB
 		{
 			try
 			{
-                var options = new CountOptions();
+                var options = new global::MongoDB.Driver.CountOptions();
 
                 return Collection.CountAsync(filter, options, cancellationToken);
 			}
@@ -282,7 +282,7 @@ namespace CyroRex.Data.MongoDB
             throw new NotSupportedException();
         }
 
-        protected async Task<ICountResult<TModel>> CountInternalAsync(ICountOptions<TModel> countOptions, CancellationToken cancellationToken)
+        protected async Task<ICountResult<TModel>> CountInternalAsync(CyroRex.NData.ICountOptions<TModel> countOptions, CancellationToken cancellationToken)
         {
             if (countOptions == null) throw new ArgumentNullException(nameof(countOptions));
             cancellationToken.ThrowIfCancellationRequested();
@@ -317,7 +317,7 @@ namespace CyroRex.Data.MongoDB
             }
         }
 
-        protected async Task<IQueryResult<TModel>> FindInternalAsync(IQueryOptions<TModel> queryOptions, CancellationToken cancellationToken)
+        protected async Task<IQueryResult<TModel>> FindInternalAsync(CyroRex.NData.IQueryOptions<TModel> queryOptions, CancellationToken cancellationToken)
         {
             if (queryOptions == null) throw new ArgumentNullException(nameof(queryOptions));
             cancellationToken.ThrowIfCancellationRequested();
@@ -766,7 +766,7 @@ namespace CyroRex.Data.MongoDB
             }
 			catch (MongoException e)
 			{
-				var context = new ExceptionConvertContext(DatabaseOperation.Save, models, dtoModels);
+				var context = new ExceptionConvertContext(DatabaseOperation.UpdateBatch, models, dtoModels);
 				throw ExceptionConverter.Convert(e, context);
 			}
 

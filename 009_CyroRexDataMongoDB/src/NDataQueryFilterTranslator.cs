@@ -7,7 +7,6 @@ namespace CyroRex.Data.MongoDB
 	/// <summary>
 	/// Converts a filter expressed on the model into a driver filter on the stored document type.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	public delegate FilterDefinition<TDtoModel> NDataQueryFilterTranslator<TModel, TDtoModel>(IQueryFilter<TModel> filter)
 		where TModel : class
 		where TDtoModel : class;

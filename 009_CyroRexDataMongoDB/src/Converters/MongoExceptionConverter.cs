@@ -8,6 +8,7 @@ using MongoDB.Driver;
 using CyroRex.Data.Exceptions;
 using CyroRex.Data.MongoDB.Extensions;
 using CyroRex.Data.MongoDB.Helpers;
+using CyroRex.Data.MongoDB.Repositories.Extensions;
 using CyroRex.Data.Storage.Exceptions;
 using CyroRex.Reflection.Extensions;
 
@@ -306,7 +307,7 @@ namespace CyroRex.Data.MongoDB.Converters
 			var result = new List<string>();
 			// Index keys are returned in index definition order, so compound indexes keep their
 			// field order.
-			foreach (var indexKey in indexInfo.Key)
+			foreach (var indexKey in indexInfo["key"].AsBsonDocument)
 			{
 				string mappedKeyElement;
 				if (classMap != null)

@@ -12,7 +12,7 @@ namespace CyroRex.Data.MongoDB.Legacy
     /// duplicate-name handling follow BsonDocument.
     /// </summary>
     [BsonSerializer(typeof(IndexKeysDocument.Serializer))]
-    internal class IndexKeysDocument : BsonDocument, IMongoIndexKeys
+    internal class IndexKeysDocument : BsonDocument
     {
         /// <summary>
         /// Initializes a new instance of the IndexKeysDocument class.

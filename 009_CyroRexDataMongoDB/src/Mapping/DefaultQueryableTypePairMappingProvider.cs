@@ -1,4 +1,5 @@
 using AutoMapper;
+using AutoMapper.Internal;
 using AutoMapper.QueryableExtensions;
 using CyroRex.Data.Mapping;
 using System;
@@ -30,7 +31,7 @@ namespace CyroRex.Data.MongoDB.Mapping
 
             // Fails at construction, not at first use, when AutoMapper has no map from TModel to
             // TDtoModel.
-            var typeMap = mapper.ConfigurationProvider.FindTypeMapFor(typeof(TModel), typeof(TDtoModel));
+            var typeMap = mapper.ConfigurationProvider.Internal().FindTypeMapFor(typeof(TModel), typeof(TDtoModel));
             if (typeMap == null)
             {
                 throw new InvalidOperationException(
@@ -59,7 +60,7 @@ namespace CyroRex.Data.MongoDB.Mapping
         {
             // Queries written against TModel are rewritten to run on the DTO queryable, so the
             // database sees DTO member names.
-            return queryable.UseAsDataSource(this.mapper).For<TModel>();
+            return queryable.ProjectTo<TModel>(this.mapper.ConfigurationProvider);
         }
 
         public System.Collections.Generic.IEnumerable<string> MapMemberName(string memberPath, bool reverse = false)

@@ -1,4 +1,5 @@
 using AutoMapper;
+using AutoMapper.Internal;
 using CyroRex.Data.Mapping;
 using CyroRex.Data.Mapping.AutoMapper;
 using CyroRex.Data.Mapping.AutoMapper.Extensions;
@@ -28,7 +29,7 @@ namespace CyroRex.Data.MongoDB.Mapping
 
             // A missing map is reported at construction as an ArgumentException, so the provider
             // is never built without a type map.
-            var typeMap = mapper.ConfigurationProvider.FindTypeMapFor<TModel, TDtoModel>();
+            var typeMap = mapper.ConfigurationProvider.Internal().FindTypeMapFor<TModel, TDtoModel>();
             if (typeMap == null)
             {
                 throw new ArgumentException(

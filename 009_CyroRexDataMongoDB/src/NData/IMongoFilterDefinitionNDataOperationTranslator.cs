@@ -7,7 +7,6 @@ namespace CyroRex.Data.MongoDB.NData
 	/// Handles one kind of filter operation. Translate is expected to be called only after
 	/// CanTranslate has returned true for the same context.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	public interface IMongoFilterDefinitionNDataOperationTranslator<TDocument>
 	{
 		bool CanTranslate(NDataOperationTranslationContext context);

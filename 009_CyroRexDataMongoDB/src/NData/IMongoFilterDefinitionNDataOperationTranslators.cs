@@ -8,7 +8,6 @@ namespace CyroRex.Data.MongoDB.NData
 	/// An ordered set of operation translators. AddFirst allows a translator to take precedence
 	/// over those already registered.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	public interface IMongoFilterDefinitionNDataOperationTranslators<TDocument> : IEnumerable<IMongoFilterDefinitionNDataOperationTranslator<TDocument>>
 	{
 		/// <summary>

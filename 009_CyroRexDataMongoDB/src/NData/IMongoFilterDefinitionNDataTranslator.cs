@@ -8,7 +8,6 @@ namespace CyroRex.Data.MongoDB.NData
 	/// Turns a model-level query filter into a driver filter on documents, using the registered
 	/// operation translators.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	public interface IMongoFilterDefinitionNDataTranslator<TDocument, TModel>
 		where TDocument : class
 		where TModel : class

@@ -7,6 +7,5 @@ namespace CyroRex.Data.MongoDB.NData
 	/// Try-pattern form of an operation translator. result is meaningful only when the delegate
 	/// returns true.
 	/// </summary>
-	[ExcludeFromCodeCoverage]
 	public delegate bool TryTranslateNDataOperationDelegate<TModel>(NDataOperationTranslationContext context, out FilterDefinition<TModel> result);
 }

@@ -58,7 +58,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         public async Task<long> Count(ArticleCategoryQueryFilter filter, CancellationToken cancellationToken)
         {
             // The base count returns a result object; only its Count is passed back to callers.
-            var result = await this.CountInternalAsync(new CountOptions<ArticleCategory> { Filter = filter }, cancellationToken);
+            var result = await this.CountInternalAsync(new CyroRex.NData.CountOptions<ArticleCategory> { Filter = filter }, cancellationToken);
             return result.Count;
         }
 

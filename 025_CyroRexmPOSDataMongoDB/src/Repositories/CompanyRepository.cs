@@ -68,7 +68,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(CompanyQueryFilter filter, CancellationToken cancellationToken)
         {
-            var result = await this.CountInternalAsync(new CountOptions<Company> { Filter = filter }, cancellationToken);
+            var result = await this.CountInternalAsync(new CyroRex.NData.CountOptions<Company> { Filter = filter }, cancellationToken);
             return result.Count;
         }
 

@@ -50,7 +50,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(CurrencyQueryFilter filter, CancellationToken cancellationToken)
         {
-            var result = await this.CountInternalAsync(new CountOptions<Currency> { Filter = filter }, cancellationToken);
+            var result = await this.CountInternalAsync(new CyroRex.NData.CountOptions<Currency> { Filter = filter }, cancellationToken);
             return result.Count;
         }
 

@@ -52,7 +52,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(CustomerQueryFilter filter, CancellationToken cancellationToken)
         {
-            var result = await this.CountInternalAsync(new CountOptions<Customer> { Filter = filter }, cancellationToken);
+            var result = await this.CountInternalAsync(new CyroRex.NData.CountOptions<Customer> { Filter = filter }, cancellationToken);
             return result.Count;
         }
 

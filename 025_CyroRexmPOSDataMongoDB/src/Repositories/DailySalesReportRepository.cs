@@ -97,7 +97,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(DailySalesReportQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<DailySalesReport>()
+            var options = new CyroRex.NData.CountOptions<DailySalesReport>()
             {
                 Filter = filter
             };

@@ -63,7 +63,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(DeviceQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<Device>()
+            var options = new CyroRex.NData.CountOptions<Device>()
             {
                 Filter = filter
             };

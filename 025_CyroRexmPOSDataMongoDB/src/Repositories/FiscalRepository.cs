@@ -68,7 +68,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(FiscalQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<Fiscal>()
+            var options = new CyroRex.NData.CountOptions<Fiscal>()
             {
                 Filter = filter
             };

@@ -62,7 +62,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(OrderEndpointQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<OrderEndpoint>
+            var options = new CyroRex.NData.CountOptions<OrderEndpoint>
             {
                 Filter = filter
             };

@@ -98,7 +98,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(OrderQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<Order>
+            var options = new CyroRex.NData.CountOptions<Order>
             {
                 Filter = filter
             };

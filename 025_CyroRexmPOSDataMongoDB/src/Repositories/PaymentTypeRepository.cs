@@ -78,7 +78,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(PaymentTypeQueryFilter filter, CancellationToken cancellationToken)
         {
-            CountOptions<PaymentType> countOpts = new CountOptions<PaymentType>
+            CyroRex.NData.CountOptions<PaymentType> countOpts = new CyroRex.NData.CountOptions<PaymentType>
             {
                 Filter = filter
             };

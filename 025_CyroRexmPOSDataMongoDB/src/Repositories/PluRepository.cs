@@ -219,7 +219,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(PluQueryFilter filter, CancellationToken cancellationToken)
         {
-            CountOptions<Plu> countOpts = new CountOptions<Plu>
+            CyroRex.NData.CountOptions<Plu> countOpts = new CyroRex.NData.CountOptions<Plu>
             {
                 Filter = filter
             };

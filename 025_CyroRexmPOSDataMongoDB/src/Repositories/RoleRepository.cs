@@ -73,7 +73,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(RoleQueryFilter filter, CancellationToken cancellationToken)
         {
-            CountOptions<Role> countOpts = new CountOptions<Role>
+            CyroRex.NData.CountOptions<Role> countOpts = new CyroRex.NData.CountOptions<Role>
             {
                 Filter = filter
             };

@@ -130,7 +130,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(StockTransferQueryFilter filter, CancellationToken cancellationToken)
         {
-            var opts = new CountOptions<StockTransfer> {Filter = filter};
+            var opts = new CyroRex.NData.CountOptions<StockTransfer> {Filter = filter};
             var result = await base.CountInternalAsync(opts, cancellationToken);
             return result.Count;
         }

@@ -69,7 +69,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
         public async Task<long> Count(TicketQueryFilter filter, CancellationToken cancellationToken)
         {
-            var opts = new CountOptions<Ticket> {Filter = filter};
+            var opts = new CyroRex.NData.CountOptions<Ticket> {Filter = filter};
             var result = await base.CountInternalAsync(opts, cancellationToken);
             return result.Count;
         }

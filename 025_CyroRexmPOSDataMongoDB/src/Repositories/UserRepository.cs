@@ -66,7 +66,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(UserQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<User> { Filter = filter };
+            var options = new CyroRex.NData.CountOptions<User> { Filter = filter };
             var result = await this.CountInternalAsync(options, cancellationToken);
             return result.Count;
         }

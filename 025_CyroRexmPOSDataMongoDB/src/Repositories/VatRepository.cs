@@ -52,7 +52,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(VatQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<Vat> { Filter = filter };
+            var options = new CyroRex.NData.CountOptions<Vat> { Filter = filter };
             var result = await this.CountInternalAsync(options, cancellationToken);
             return result.Count;
         }

@@ -52,7 +52,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         public async Task<long> Count(ZoneQueryFilter filter, CancellationToken cancellationToken)
         {
-            var options = new CountOptions<Zone> { Filter = filter };
+            var options = new CyroRex.NData.CountOptions<Zone> { Filter = filter };
             var result = await this.CountInternalAsync(options, cancellationToken);
             return result.Count;
         }

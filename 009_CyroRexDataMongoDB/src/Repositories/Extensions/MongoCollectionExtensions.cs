@@ -11,7 +11,7 @@ namespace CyroRex.Data.MongoDB.Repositories.Extensions
         /// Scans every index listed on the collection, batch by batch, and returns the first one
         /// whose name matches exactly, case included.
         /// </summary>
-        public static IndexInfo GetIndexByName<TModel>(
+        public static BsonDocument GetIndexByName<TModel>(
             this IMongoIndexManager<TModel> self,
             string indexName)
         {
@@ -30,9 +30,9 @@ namespace CyroRex.Data.MongoDB.Repositories.Extensions
                 var batch = cursor.Current;
                 foreach (var document in batch)
                 {
-                    var index = new IndexInfo(document);
+                    var index = document;
 
-                    if (index.Name == indexName)
+                    if (index["name"].AsString == indexName)
                     {
                         return index;
                     }
