@@ -17,8 +17,8 @@ using CyroRex.Validation.Extensions;
 namespace CyroRex.Portos.API.Services
 {
     /// <summary>
-    /// Every read requires an authenticated caller; create needs Administrator, update Operator and
-    /// removal SuperAdministrator.
+    /// Every read requires an authenticated caller; create needs ApiKeyCreate, update ApiKeyUpdate and
+    /// removal ApiKeyDelete.
     /// </summary>
     internal sealed class ApiKeyService : ServiceBase, IApiKeyService
     {
@@ -91,7 +91,7 @@ namespace CyroRex.Portos.API.Services
             // without the role.
             context.ValidateAndThrow();
 
-            user.RequireRole(Roles.Administrator);
+            user.RequireRole(Roles.ApiKeyCreate);
 
             // get a unique client-id
             string clientId;
@@ -114,7 +114,7 @@ namespace CyroRex.Portos.API.Services
 
             var apiKeyResourceInfo = ResourceInfo.Create("apiKeys", apiKey);
 
-            await notification.RaiseResourceChangedAsync(user, ResourceChangeAction.Insert, apiKeyResourceInfo, cancellationToken);
+            await notification.RaiseResourceChangedAsync(user, ResourceChangeAction.Created, apiKeyResourceInfo, cancellationToken);
 
             return apiKey;
         }
@@ -132,9 +132,9 @@ namespace CyroRex.Portos.API.Services
 
             if (modelId != null)
             {
-                // Updating needs only Operator, but falling through to Create still requires
-                // Administrator.
-                user.RequireRole(Roles.Operator);
+                // Updating needs ApiKeyUpdate, but falling through to Create still requires
+                // ApiKeyCreate.
+                user.RequireRole(Roles.ApiKeyUpdate);
 
                 modelId.Update(context);
 
@@ -144,7 +144,7 @@ namespace CyroRex.Portos.API.Services
 
                 var serverResourceInfo = ResourceInfo.Create("apiKeys", apiKey);
 
-                await notification.RaiseResourceChangedAsync(user, ResourceChangeAction.Update, serverResourceInfo, cancellationToken);
+                await notification.RaiseResourceChangedAsync(user, ResourceChangeAction.Updated, serverResourceInfo, cancellationToken);
             }
             else
             {
@@ -160,7 +160,7 @@ namespace CyroRex.Portos.API.Services
         {
             if (user is null) throw new ArgumentNullException(nameof(user));
 
-            user.RequireRole(Roles.SuperAdministrator);
+            user.RequireRole(Roles.ApiKeyDelete);
             
             var apiKey = await apiKeyStorage.Remove(id, cancellationToken);
 
@@ -169,7 +169,7 @@ namespace CyroRex.Portos.API.Services
             {
                 var apiKeyResourceInfo = ResourceInfo.Create("apiKeys", apiKey);
 
-                await notification.RaiseResourceChangedAsync(user, ResourceChangeAction.Delete, apiKeyResourceInfo, cancellationToken);
+                await notification.RaiseResourceChangedAsync(user, ResourceChangeAction.Deleted, apiKeyResourceInfo, cancellationToken);
             }
 
             return apiKey;
