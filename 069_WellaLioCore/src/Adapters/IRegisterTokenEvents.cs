@@ -11,13 +11,11 @@ namespace Adapters
     /// </summary>
     internal interface IRegisterTokenEvents : IDisposable
     {
-        void SubscribeError(EventHandler<RegisterRequestStateChange> handler);
-        void UnsubscribeError(EventHandler<RegisterRequestStateChange> handler);
-        void SubscribeError(EventHandler<ErrorEventArgs> handler);
-        void UnsubscribeError(EventHandler<ErrorEventArgs> handler);
-        Exception LastError();
-        RegistrationRequest Request();
-        RegisterRequestState State();
-        RegistrationResult Result();
+        event EventHandler<RegisterRequestStateChange> ChangedState;
+        event EventHandler<ErrorEventArgs> Faulted;
+        Exception LastError { get; }
+        RegistrationRequest Request { get; }
+        RegisterRequestState State { get; }
+        RegistrationResult Result { get; }
     }
 }

@@ -9,6 +9,6 @@ namespace Adapters
     internal interface ITypedRegisterToken<TResult> : IRegisterTokenEvents, IDisposable
         where TResult : RegistrationResult
     {
-        new TResult Result();
+        new TResult Result { get; }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using WellaLio.Core.Data.Queries;
+using WellaLio;
 
 namespace Adapters
 {

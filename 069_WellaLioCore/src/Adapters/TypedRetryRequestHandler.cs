@@ -8,5 +8,5 @@ namespace Adapters
     /// <summary>
     /// Typed form of RetryRequestHandler, for operations with a known result type.
     /// </summary>
-    internal delegate Task<RegistrationOperation<TResult>> TypedRetryRequestHandler<TResult>(RegistrationOperation<TResult> operation, CancellationToken cancellationToken) where TResult : RegistrationResult;
+    internal delegate Task<GenericRegistrationOperation<TResult>> TypedRetryRequestHandler<TResult>(GenericRegistrationOperation<TResult> operation, CancellationToken cancellationToken) where TResult : RegistrationResult;
 }

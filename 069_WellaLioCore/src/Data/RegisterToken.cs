@@ -275,7 +275,7 @@ namespace WellaLio.Core.Data
                 var linkedCancellationToken = linkedCancellationTokenSource.Token;
                 var curWrapper = wrapper;
 
-                if (curWrapper.IsFinished())
+                if (curWrapper.IsFinished)
                 {
                     curWrapper = await RetryAsync(curWrapper, linkedCancellationToken)
                         .ConfigureAwait(false);
@@ -286,7 +286,7 @@ namespace WellaLio.Core.Data
                     linkedCancellationToken.ThrowIfCancellationRequested();
 
                     wrapper = curWrapper;
-                    Request = curWrapper.Request();
+                    Request = curWrapper.Request;
                     RequestContext = CreateRequestContext(Request);
                 }
 
@@ -332,11 +332,11 @@ namespace WellaLio.Core.Data
 
             void OnRequestStateChanged(object sender, RegisterRequestStateChange e)
             {
-                var localCurrentState = wrapper.State();
+                var localCurrentState = wrapper.State;
 
                 if (localCurrentState.IsFinished())
                 {
-                    wrapper.UnsubscribeError(OnRequestStateChanged);
+                    wrapper.ChangedState -= OnRequestStateChanged;
                     CompleteFromState(localCurrentState);
                 }
             }
@@ -346,13 +346,13 @@ namespace WellaLio.Core.Data
                 switch (s)
                 {
                     case RegisterRequestState.Processed:
-                        tcs.TrySetResult(wrapper.GetResult());
+                        tcs.TrySetResult(wrapper.GetResult);
                         break;
                     case RegisterRequestState.Canceled:
                         tcs.TrySetCanceled();
                         break;
                     case RegisterRequestState.Faulted:
-                        tcs.TrySetException(wrapper.LastError());
+                        tcs.TrySetException(wrapper.LastError);
                         break;
                 }
             }
@@ -361,23 +361,23 @@ namespace WellaLio.Core.Data
             {
                 // The handler is subscribed before Initialize so that a finish raised during
                 // Initialize is not lost.
-                wrapper.SubscribeError(OnRequestStateChanged);
+                wrapper.ChangedState += OnRequestStateChanged;
                 wrapper.Initialize(cancellationToken);
 
                 // This covers an operation that had already finished before or during Initialize
                 // and so raised no event. The TrySet calls allow both paths to complete the task
                 // without throwing.
-                if (wrapper.IsFinished())
+                if (wrapper.IsFinished)
                 {
-                    wrapper.UnsubscribeError(OnRequestStateChanged);
-                    CompleteFromState(wrapper.State());
+                    wrapper.ChangedState -= OnRequestStateChanged;
+                    CompleteFromState(wrapper.State);
                 }
             }
             catch
             {
                 // On a synchronous failure the handler is detached so that the operation keeps no
                 // reference to this method's closure.
-                wrapper.UnsubscribeError(OnRequestStateChanged);
+                wrapper.ChangedState -= OnRequestStateChanged;
                 throw;
             }
 
@@ -391,10 +391,10 @@ namespace WellaLio.Core.Data
                 throw new ArgumentNullException(nameof(curWrapper));
             }
 
-            var newRequest = await CreateRetryRequestAsync(curWrapper.Request(), cancellationToken)
+            var newRequest = await CreateRetryRequestAsync(curWrapper.Request, cancellationToken)
                 .ConfigureAwait(false);
 
-            return new RegistrationOperation(newRequest, curWrapper.GetSubmitHandler());
+            return new RegistrationOperation(newRequest, curWrapper.GetSubmitHandler);
         }
 
         private async Task<RegistrationRequest> CreateRetryRequestAsync(RegistrationRequest registrationRequest, CancellationToken cancellationToken)
@@ -480,8 +480,8 @@ namespace WellaLio.Core.Data
 
                     this.wrapper = wrapper;
                     this.OriginalRequest = orignalRequest;
-                    this.Request = wrapper.Request();
-                    this.RequestContext = CreateRequestContext(wrapper.Request());
+                    this.Request = wrapper.Request;
+                    this.RequestContext = CreateRequestContext(wrapper.Request);
                     this.result = default;
                     this.lastError = default;
                     this.Initialized = true;

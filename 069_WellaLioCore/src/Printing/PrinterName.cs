@@ -5,7 +5,7 @@ using WellaLio.Core.Data;
 
 namespace WellaLio.Core.Printing
 {
-    public sealed class PrinterName : Text, IEquatable<PrinterName>, IComparable<PrinterName>, IDeepCloneable<PrinterName>
+    public sealed class PrinterName : Data.Text, IEquatable<PrinterName>, IComparable<PrinterName>, IDeepCloneable<PrinterName>
     {
         /// <summary>
         /// Value must be non-null and pass IsValid, otherwise construction throws.
