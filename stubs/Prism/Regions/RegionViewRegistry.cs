@@ -43,7 +43,15 @@ namespace Prism.Regions
 
         public void RegisterViewWithRegion(string regionName, Type viewType)
         {
-            RegisterViewWithRegion(regionName, () => ContainerAccess.Resolve(viewType));
+            RegisterViewWithRegion(regionName, () => CreateInstance(viewType));
+        }
+
+        /// <summary>A view registered by type is made by the container and gets its view model as Prism 8 gives it.</summary>
+        protected virtual object CreateInstance(Type type)
+        {
+            var view = ContainerAccess.Resolve(type);
+            Common.MvvmHelpers.AutowireViewModel(view);
+            return view;
         }
 
         public void RegisterViewWithRegion(string regionName, Func<object> getContentDelegate)
