@@ -7,7 +7,6 @@ using Prism.Unity;
 using CyroRex.Portos.Link.ViewModels;
 using CyroRex.Portos.Link.Windows;
 using CyroRex.Portos.Link.Modules.Configuration;
-using Microsoft.Practices.ObjectBuilder2;
 using Prism.Events;
 using CyroRex.Portos.Link.Infrastructure.Events;
 using CyroRex.Portos.Link.Configuration;

@@ -13,7 +13,7 @@ namespace CyroRex.Portos.Link.Modules.API.Services {
     public abstract class ServiceBase {
 
         protected async Task<IReadOnlyList<TModel>> GetAllAsync<TQuery, TFilter, TModel>(TFilter filter, string sortPropertyName, int pageSize, IProgress<LoadProgressContext> progress, Func<TQuery, CancellationToken,Task<QueryResult<TModel>>> getDataDelegate, CancellationToken cancellationToken)
-            where TQuery: QueryOptions<TFilter, TModel>, new()
+            where TQuery: NData.QueryOptions<TFilter, TModel>, new()
             where TFilter: QueryFilter<TModel>, IEquatable<TFilter>
             where TModel: class {
 

@@ -2,11 +2,12 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using CyroRex.Data.Models;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Helpers;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Converters;
 using CyroRex.KrosOmegaClient.Models;
+using Stock = CyroRex.KrosOmegaClient.Models.Stock;
+using StockTransfer = CyroRex.KrosOmegaClient.Models.StockTransfer;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Extensions;
 using CyroRex.Common.Extensions;
 

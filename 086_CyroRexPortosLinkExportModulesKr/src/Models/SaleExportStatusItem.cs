@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CyroRex.KrosOmegaClient.Models;
+using StockTransfer = CyroRex.KrosOmegaClient.Models.StockTransfer;
 using CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models

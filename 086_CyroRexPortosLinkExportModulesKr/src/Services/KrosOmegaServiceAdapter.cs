@@ -1,11 +1,9 @@
-using CyroRex.Common.Infrastructure.Contracts.Services;
 using CyroRex.KrosOmegaClient.Models;
 using CyroRex.KrosOmegaClient.Repositories;
 using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Configuration;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Converters;
-using CyroRex.Portos.Link.ExportModules.KrosOmega.Exceptions;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Extensions;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Models;
 using CyroRex.Portos.Link.Infrastructure.Services;

@@ -6,7 +6,6 @@ using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.API.Core.DTOs.Queries;
-using CyroRex.Portos.Link.ExportModules.Plus.Xls.Extensions;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Models;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages;
 using CyroRex.Portos.Link.Infrastructure.Models;

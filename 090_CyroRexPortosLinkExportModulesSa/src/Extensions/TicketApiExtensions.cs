@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Extensions;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.NData.Extensions;
 using CyroRex.Portos.API.Core.Models;

@@ -1,7 +1,6 @@
 using CyroRex.Common.Extensions;
 using CyroRex.mPOS.Core.Helpers;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.Portos.Link.Common.Extensions;
 using CyroRex.Portos.Link.ExportModules.Sale.Models;
 using System;
 using System.Collections.Generic;

@@ -1,20 +1,14 @@
 using CyroRex.mPOS.Core.Models;
 using System;
-using Prism.Navigation;
 using CyroRex.Portos.Link.ExportModules.StockItemStats.Services;
-using CyroRex.Portos.Link.Common.Services.Settings;
 using CyroRex.Portos.Link.Common.ViewModels;
-using CyroRex.PrismCoreExtensions;
-using CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Data;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using Microsoft.Extensions.Logging;
-using Prism.Services.Dialogs;
 using CyroRex.Portos.Link.Infrastructure.ViewModels;
 using System.Windows.Input;
 using CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Export;
 using Prism;
-using CyroRex.Portos.Link.Common.ViewModels.Dialogs;
 
 namespace CyroRex.Portos.Link.ExportModules.StockItemStats.ViewModels
 {

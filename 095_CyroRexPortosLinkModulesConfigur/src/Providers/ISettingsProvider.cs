@@ -2,6 +2,8 @@ using CyroRex.Portos.Link.Modules.Configuration.Models;
 
 namespace CyroRex.Portos.Link.Modules.Configuration.Providers
 {
+    using Settings = CyroRex.Portos.Link.Modules.Configuration.Models.Settings;
+
     /// <summary>
     /// Represents an interface for loading and saving application module's settings.
     /// </summary>

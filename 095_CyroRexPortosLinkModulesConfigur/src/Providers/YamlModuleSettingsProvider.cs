@@ -4,6 +4,8 @@ using CyroRex.Portos.Link.Modules.Configuration.Models;
 
 namespace CyroRex.Portos.Link.Modules.Configuration.Providers
 {
+    using Settings = CyroRex.Portos.Link.Modules.Configuration.Models.Settings;
+
     /// <summary>
     /// Represents an instance of <see cref="ISettingsProvider" /> that
     /// manages <see cref="Settings" /> of module inside <see cref="YamlAppSettings"/> configuration.

@@ -1,5 +1,5 @@
 using MaterialDesignThemes.Wpf;
-using CyroRex.Portos.Link.Common.Helpers;
+using CyroRex.PrismWpfExtensions.Helpers;
 using CyroRex.Portos.Link.Infrastructure.Services;
 using CyroRex.Portos.Link.Modules.InteractionModule.ViewModels;
 using CyroRex.Portos.Link.Modules.InteractionModule.Views;

@@ -2,7 +2,6 @@ using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.ApiClient.Exceptions;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
-using CyroRex.Portos.Link.ExportModules.Plus.Xls.Extensions;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Models;
 using CyroRex.Portos.Link.Infrastructure.Extensions;
 using CyroRex.Portos.Link.Infrastructure.Models;

@@ -1,5 +1,4 @@
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Models;
-using CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.Servers;
 using CyroRex.Portos.Link.Infrastructure.Extensions;
 using CyroRex.Portos.Link.Infrastructure.Models;
 using CyroRex.Portos.Link.Infrastructure.Services;

@@ -16,7 +16,6 @@ using CyroRex.Collections.Extensions;
 using CyroRex.Math.Extensions;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Queries;
-using CyroRex.mPOS.Core.Models.Extensions;
 
 namespace CyroRex.Portos.Link.ExportModules.Sale.Services.CSV
 {

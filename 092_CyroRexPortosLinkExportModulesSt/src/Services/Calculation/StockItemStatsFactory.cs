@@ -1,5 +1,4 @@
 using CyroRex.mPOS.Core.Models;
-using CyroRex.mPOS.Core.Models.Extensions;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.NData.Extensions;
 using CyroRex.Portos.Link.ExportModules.StockItemStats.Models;

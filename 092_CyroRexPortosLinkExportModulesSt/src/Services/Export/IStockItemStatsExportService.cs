@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.ExportModules.StockItemStats.Models;
 using CyroRex.Portos.Link.Infrastructure.Services;
-using CyroRex.Portos.Link.Infrastructure.Services.Export;
 
 namespace CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Export
 {
