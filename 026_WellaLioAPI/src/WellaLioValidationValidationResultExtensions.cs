@@ -9,7 +9,7 @@ public static class WellaLioValidationValidationResultExtensions
     /// <summary>
     /// Prevedie ValidationException na slovník Key = Member, Value = Errors.
     /// </summary>
-    public static IDictionary<string, string[]> ToDictionary(this garleLia.Validation.ValidationException exception, string propertyName = "")
+    public static IDictionary<string, string[]> ToDictionary(this WellaLio.Validation.ValidationException exception, string propertyName = "")
     {
         if (exception == null)
         {

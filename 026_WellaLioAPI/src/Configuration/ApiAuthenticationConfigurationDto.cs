@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using CommunityToolkit.Diagnostics;
 using FluentValidation;
-using WellaLio.Check;
 using WellaLio.Validation;
 namespace WellaLio.API.Configuration;
 

@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using CommunityToolkit.Diagnostics;
-using WellaLio.Check;
 using WellaLio.Configuration;
 using WellaLio.Configuration.DTOs;
 namespace WellaLio.API.Configuration;

@@ -1,5 +1,4 @@
 using System;
-using WellaLio.Package.Login;
 using Newtonsoft.Json;
 
 namespace WellaLio.API.DTOs;

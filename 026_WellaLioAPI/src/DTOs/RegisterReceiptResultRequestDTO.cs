@@ -1,7 +1,5 @@
 using System;
 using Newtonsoft.Json;
-using WellaLio.Package.CashRegister;
-using WellaLio.Package.Interfaces;
 
 namespace WellaLio.API.DTOs;
 

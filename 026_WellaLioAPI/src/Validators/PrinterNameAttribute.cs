@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using WellaLio.Printer;
 namespace WellaLio.API.Validators;
 
 public sealed class PrinterNameAttribute : ValidationAttribute

@@ -558,14 +558,14 @@ namespace WellaLio.API.Controllers.Examples
         /// </summary>
         internal abstract class RegisterLocationResultDTOExampleBase : IExamplesProvider<DTOs.RegisterLocationResultDTO>
         {
-            protected abstract WellaLio.Location GetLocation();
+            protected abstract WellaLio.Core.Data.Location GetLocation();
 
             public DTOs.RegisterLocationResultDTO GetExamples()
             {
                 string cashRegisterCode = "88812345678900001";
                 DateTimeOffset dateTimeOffset = DateTimeOffset.Now;
                 string dic = "1234567890";
-                WellaLio.Location location = GetLocation();
+                WellaLio.Core.Data.Location location = GetLocation();
                 
                 // The DIC and ORPCode casts turn the plain strings into the typed values the
                 // request constructor expects. Whatever checks those conversions perform run when
@@ -599,7 +599,7 @@ namespace WellaLio.API.Controllers.Examples
             /// <summary>
             /// Coordinates are given as decimal literals, so their digits stay exactly as written.
             /// </summary>
-            protected override WellaLio.Location GetLocation()
+            protected override WellaLio.Core.Data.Location GetLocation()
                 => new(new WellaLio.GeoCoordinates(48.142233m, 17.100189m));
 
         }
@@ -609,7 +609,7 @@ namespace WellaLio.API.Controllers.Examples
             /// <summary>
             /// Built through an explicit conversion from the free-text string.
             /// </summary>
-            protected override WellaLio.Location GetLocation()
+            protected override WellaLio.Core.Data.Location GetLocation()
                 => new((WellaLio.CashRegisterOtherLocation)"Taxi BL-123AA");
         }
 
@@ -619,7 +619,7 @@ namespace WellaLio.API.Controllers.Examples
             /// Named arguments keep the string fields from being swapped, since street, city, house
             /// number and postal code are all strings.
             /// </summary>
-            protected override WellaLio.Location GetLocation()
+            protected override WellaLio.Core.Data.Location GetLocation()
                 => new(new WellaLio.PhysicalAddress(
                     street: "Hlavná",
                     city: "Bratislava",
