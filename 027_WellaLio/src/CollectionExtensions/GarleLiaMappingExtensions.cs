@@ -245,7 +245,7 @@ namespace CollectionExtensions
         /// A null Header or Data gives a request with null parts instead of throwing; the
         /// validation code comes from the receipt data, so it is null whenever Data is null.
         /// </summary>
-        public static RegisterReceiptRequest ToRegisterReceiptRequestDto(this ReceiptRegistrationRequest request)
+        public static WellaLioClient.DTOs.RegisterReceiptRequest ToRegisterReceiptRequestDto(this ReceiptRegistrationRequest request)
         {
             if (request == null)
             {
@@ -256,7 +256,7 @@ namespace CollectionExtensions
             var data = request.Data?.ToDTO();
             var validationCode = request.Data?.ToValidationCodeDTO();
 
-            var pkpRequest = new RegisterReceiptRequest()
+            var pkpRequest = new WellaLioClient.DTOs.RegisterReceiptRequest()
             {
                 Header = header,
                 ReceiptData = data,
@@ -344,7 +344,7 @@ namespace CollectionExtensions
 
         #region Location Registration
 
-        public static RegisterLocationRequest ToRegisterLocationRequestDto(this LocationRegistrationRequest request)
+        public static WellaLioClient.DTOs.RegisterLocationRequest ToRegisterLocationRequestDto(this LocationRegistrationRequest request)
         {
             if (request == null)
             {
@@ -354,7 +354,7 @@ namespace CollectionExtensions
             var header = request.Header?.ToDTO();
             var location = request.Data?.ToDTO();
 
-            var pkpRequest = new RegisterLocationRequest()
+            var pkpRequest = new WellaLioClient.DTOs.RegisterLocationRequest()
             {
                 Header = header,
                 LocationData = location

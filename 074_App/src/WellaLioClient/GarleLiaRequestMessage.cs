@@ -1,5 +1,5 @@
 using App.Faults;
-using StringTables;
+using Text;
 using System;
 using System.Diagnostics;
 using System.IO;

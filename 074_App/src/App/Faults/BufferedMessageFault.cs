@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using System.ServiceModel.Channels;
 using System.Runtime.Serialization;
-using StringTables;
+using Text;
 
 namespace App.Faults
 {

@@ -1,5 +1,5 @@
 using WellaLioClient;
-using StringTables;
+using Text;
 using System;
 
 namespace App.Faults

@@ -1,4 +1,4 @@
-using StringTables;
+using Text;
 
 namespace App.Faults
 {

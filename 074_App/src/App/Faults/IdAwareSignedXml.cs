@@ -2,7 +2,7 @@ namespace App.Faults
 {
     using System.Xml;
     using System.Security.Cryptography.Xml;
-    using StringTables;
+    using Text;
 
     /// <summary>
     /// <see cref="SignedXml"/> customizations.

@@ -6,7 +6,7 @@ namespace App.Faults
     using System.Xml;
     using System.Security.Cryptography.X509Certificates;
     using System.Security.Cryptography.Xml;
-    using StringTables;
+    using Text;
 
     /// <summary>
     /// <see cref="XmlDocument"/> wrapper with customizations.

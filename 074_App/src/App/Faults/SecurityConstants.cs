@@ -1,6 +1,6 @@
 namespace App.Faults
 {
-    using StringTables;
+    using Text;
 
     /// <summary>
     /// Constants.

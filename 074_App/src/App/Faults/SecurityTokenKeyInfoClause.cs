@@ -3,7 +3,7 @@ namespace App.Faults
     using System;
     using System.Xml;
     using System.Security.Cryptography.Xml;
-    using StringTables;
+    using Text;
 
     /// <summary>
     /// <see cref="KeyInfoClause"/> for binary security token reference 

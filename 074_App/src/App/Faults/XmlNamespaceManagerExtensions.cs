@@ -1,4 +1,4 @@
-using StringTables;
+using Text;
 using System;
 using System.Xml;
 

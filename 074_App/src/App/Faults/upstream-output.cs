@@ -1,5 +1,5 @@
 namespace App.Faults {
-    using StringTables;
+    using Text;
 
     internal class HttpWebRequestAdapter : IWebRequest {
         private readonly System.Net.HttpWebRequest request;
@@ -514,7 +514,7 @@ namespace App.Faults {
 
 namespace App.Faults {
     using System.Xml;
-    using StringTables;
+    using Text;
 
     internal static class XmlRequestBuilder {
         
@@ -558,7 +558,7 @@ namespace App.Faults {
 }
 
 namespace App.Faults {
-    using StringTables;
+    using Text;
 
     internal static class YearValidator {
         public static void ValidateYear(int year) {
