@@ -36,13 +36,18 @@ namespace CyroRex.RFC7807.AspNetCore
             {
                 await _next(context).ConfigureAwait(false);
             }
-            catch (Exception exception) when (!context.Response.HasStarted && _options.Value.Mapping.TryMap(exception, context, out var problemDetails))
+            catch (Exception exception) when (!context.Response.HasStarted)
             {
+                // Cleared first, so headers a mapping sets (WWW-Authenticate) reach the client.
+                context.Response.Clear();
+
+                if (!_options.Value.Mapping.TryMap(exception, context, out var problemDetails))
+                    throw;
+
                 _logger.LogDebug(exception, "Exception mapped to problem details {ProblemDetailsType}", problemDetails.GetType().Name);
 
                 _options.Value.CustomizeProblemDetailsHandler?.Invoke(context, problemDetails, exception, _logger);
 
-                context.Response.Clear();
                 await context.WriteProblemDetailsAsync(problemDetails, _options.Value).ConfigureAwait(false);
             }
         }
