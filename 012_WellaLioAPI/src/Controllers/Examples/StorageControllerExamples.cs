@@ -26,7 +26,7 @@ namespace WellaLio.API.Controllers.Examples
                         ProductName = "CP2102N USB to UART Bridge Controller",
                         ProductId = 0xEA60,
                         SerialPortName = "COM3",
-                        StorageModel = WellaLio.Configuration.StorageModel.ChduSk,
+                        StorageModel = WellaLio.StorageModel.ChduSk,
                     },
 
                     new StorageDeviceDTO
@@ -37,7 +37,7 @@ namespace WellaLio.API.Controllers.Examples
                         ProductName = "CHDU Lite VCP",
                         ProductId = 0x5740,
                         SerialPortName = "COM4",
-                        StorageModel = WellaLio.Configuration.StorageModel.ChduLite,
+                        StorageModel = WellaLio.StorageModel.ChduLite,
                     },
                 };
             }
