@@ -3,6 +3,7 @@ using System.ServiceModel;
 using WellaLio.Core.Data;
 using WellaLio.Core.Exceptions;
 using WellaLioClient.Exceptions;
+using GarleLiaRegistrationException = WellaLio.Core.Exceptions.GarleLiaRegistrationException;
 
 namespace Mapping
 {

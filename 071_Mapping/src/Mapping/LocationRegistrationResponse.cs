@@ -4,6 +4,7 @@ using System;
 using WellaLio.Core.Data;
 using WellaLio.Core.Exceptions;
 using WellaLioClient;
+using CollectionExtensions;
 
 sealed class LocationRegistrationResponse : RegistrationResponseBase<LocationRegistrationResult>
 {
@@ -22,7 +23,7 @@ sealed class LocationRegistrationResponse : RegistrationResponseBase<LocationReg
 		}
 
 		// Result and error are mapped independently, so either, both or neither may be set.
-		this.result = response.Result is null ? null : RegistrationMapper.MapLocationResponse(response.Result);
+		this.result = response.Result is null ? null : GarleLiaMappingExtensions.ToLocationRegistrationResult(response.Result);
 		this.error = response.Error is null ? null : FaultMapper.ToRegistrationException(response.Error);
 	}
 

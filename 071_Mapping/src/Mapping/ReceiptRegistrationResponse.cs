@@ -5,6 +5,7 @@ using System;
 using WellaLio.Core.Data;
 using WellaLio.Core.Exceptions;
 using WellaLioClient;
+using CollectionExtensions;
 
 sealed class ReceiptRegistrationResponse : RegistrationResponseBase<ReceiptRegistrationResult>
 {
@@ -23,7 +24,7 @@ sealed class ReceiptRegistrationResponse : RegistrationResponseBase<ReceiptRegis
 		}
 
 		// Result and error are mapped independently, so either, both or neither may be set.
-		this.result = response.Result is null ? null : RegistrationMapper.MapReceiptResponse(response.Result);
+		this.result = response.Result is null ? null : GarleLiaMappingExtensions.ToReceiptRegistrationResult(response.Result);
 		this.error = response.Error is null ? null : FaultMapper.ToRegistrationException(response.Error);
 	}
 

@@ -2,6 +2,7 @@ using System;
 using System.ServiceModel;
 using System.Threading;
 using Mapping;
+using CollectionExtensions;
 using WellaLio.Core;
 using WellaLio.Core.Data;
 using WellaLio.Core.Exceptions;
@@ -26,11 +27,11 @@ namespace WellaLio.Infrastructure.Communication
         /// Uses the library's default configuration, which sets the endpoint and timeout exposed
         /// above.
         /// </summary>
-        public GarleLiaClient() : this(Configuration.CreateDefault())
+        public GarleLiaClient() : this(WellaLioClient.Configuration.CreateDefault())
         {
         }
 
-        public GarleLiaClient(Configuration configuration)
+        public GarleLiaClient(WellaLioClient.Configuration configuration)
         {
             _fluentClient = new FluentClient(configuration);
         }
@@ -45,7 +46,7 @@ namespace WellaLio.Infrastructure.Communication
 
             // Mapping runs before the request is created, so mapping errors surface from
             // CreateRequest rather than while sending.
-            Cache.RegisterReceiptRequest clientRequest = receipt.MapRegisterReceiptRequest();
+            Cache.RegisterReceiptRequest clientRequest = receipt.ToRegisterReceiptRequestDto();
 
             return new ReceiptRegistrationClient(_fluentClient.CreateRequest(clientRequest, certificate));
         }
@@ -58,7 +59,7 @@ namespace WellaLio.Infrastructure.Communication
                 throw new ArgumentNullException(nameof(location));
             }
 
-            Cache.RegisterLocationRequest clientRequest = location.MapRegisterLocationRequest();
+            Cache.RegisterLocationRequest clientRequest = location.ToRegisterLocationRequestDto();
 
             return new LocationRegistrationClient(_fluentClient.CreateRequest(clientRequest, certificate));
         }
