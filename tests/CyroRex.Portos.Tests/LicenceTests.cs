@@ -4,7 +4,9 @@ using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Licence;
 using CyroRex.mPOS.Licence.Exceptions;
 using CyroRex.mPOS.Licence.Services;
+using CyroRex.mPOS.Licence.Validators;
 using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.FileProviders;
 using Microsoft.Extensions.Primitives;
 using Xunit;
 
@@ -18,6 +20,7 @@ namespace CyroRex.Portos.Tests
             public uint CertificateId { get; set; }
 
             public IChangeToken GetLicenceChangeToken() => NullChangeToken.Singleton;
+            public IChangeToken GetReloadToken() => NullChangeToken.Singleton;
             public Task<ProductLicence> LoadLicence(CancellationToken cancellationToken) => Task.FromResult(Licence);
             public Task SaveLicence(ProductLicence licence, CancellationToken cancellationToken) { Licence = licence; return Task.CompletedTask; }
             public Task<uint> GetCertificateIdAsync(CancellationToken cancellationToken) => Task.FromResult(CertificateId);
@@ -47,9 +50,11 @@ namespace CyroRex.Portos.Tests
         [Fact]
         public async Task LicenceActivatedInTheFutureIsRefusedAsClockRollback()
         {
-            var store = new StoredLicence { Licence = Licence(DateTime.Now.AddDays(2), DateTime.UtcNow.AddDays(100)) };
+            var validator = new LicenceValidator(new StoredLicence());
 
-            await Assert.ThrowsAsync<LicenceInvalidException>(() => Manager(store).Invalidate(CancellationToken.None));
+            await validator.ValidateAsync(Licence(DateTime.Now.AddDays(-1), DateTime.UtcNow.AddDays(100)), CancellationToken.None);
+            await Assert.ThrowsAsync<LicenceInvalidException>(
+                () => validator.ValidateAsync(Licence(DateTime.Now.AddDays(2), DateTime.UtcNow.AddDays(100)), CancellationToken.None));
         }
 
         [Fact]

@@ -11,7 +11,7 @@ namespace CyroRex.Portos.Tests
         public void DailySalesReportNumbersCashTransfersAndClosesOnce()
         {
             var clock = new SystemCurrentDateProvider();
-            var report = DailySalesReport.CreateEmpty(7, "VF0001", "EUR", DateTime.Now, new VatRates(20, 10, 0));
+            var report = DailySalesReport.CreateEmpty(7, "VF0001", "EUR", DateTime.Now, new VatRates(20, 10, 0, 0, 0));
 
             var first = report.CashTransfer(new Money(50m, "EUR"), clock);
             var second = report.CashTransfer(new Money(-20m, "EUR"), clock);

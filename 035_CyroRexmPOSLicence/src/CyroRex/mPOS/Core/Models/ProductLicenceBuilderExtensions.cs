@@ -9,7 +9,7 @@ namespace CyroRex.mPOS.Core.Models
         public static ProductLicenceBuilder SetExpired(this ProductLicenceBuilder self)
         {
             self.SetActivationDate(DateTime.MinValue);
-            self.SetExpirationDate(DateTime.MaxValue);
+            self.SetExpirationDate(DateTime.MinValue);
 
             return self;
         }
