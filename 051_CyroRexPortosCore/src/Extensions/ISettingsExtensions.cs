@@ -36,12 +36,12 @@ namespace CyroRex.Portos.Core.Extensions
       return ((IReadOnlySettings)self).TryGetAs<T>(key, out var value) ? value : defaultValue;
     }
 
-    public static void Set<T>(this Settings self, T value, [CallerMemberName] string key = null)
+    public static void Set<T>(this Models.Settings self, T value, [CallerMemberName] string key = null)
     {
       self.Set(key, value);
     }
 
-    public static void UnSet(this Settings self, [CallerMemberName] string key = null)
+    public static void UnSet(this Models.Settings self, [CallerMemberName] string key = null)
     {
       self.UnSet(key);
     }

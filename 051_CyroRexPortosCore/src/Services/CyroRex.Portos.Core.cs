@@ -46,18 +46,18 @@ namespace CyroRex.Portos.Core.Services
         /// Locks one model by its key. The overload without millisecondsTimeout leaves waiting to
         /// the implementation, and the cancellation token is the caller's way to stop the wait.
         /// </summary>
-        Task<IDisposable> LockAsync<TKey>(IModel<TKey> resource, CancellationToken cancellationToken);
+        Task<IDisposable> LockAsync<TKey>(Data.IModel<TKey> resource, CancellationToken cancellationToken);
         /// <summary>
         /// Same as the overload above, but with a wait bound in milliseconds. The value is an int,
         /// so the longest wait it can express is int.MaxValue milliseconds.
         /// </summary>
-        Task<IDisposable> LockAsync<TKey>(IModel<TKey> resource, int millisecondsTimeout, CancellationToken cancellationToken);
+        Task<IDisposable> LockAsync<TKey>(Data.IModel<TKey> resource, int millisecondsTimeout, CancellationToken cancellationToken);
         /// <summary>
         /// Takes a whole array and returns one IDisposable for all of it, so every lock in the
         /// array is given up through that single object.
         /// </summary>
-        Task<IDisposable> LockAllAsync<TKey>(IModel<TKey>[] resources, CancellationToken cancellationToken);
-        Task<IDisposable> LockAllAsync<TKey>(IModel<TKey>[] resources, int millisecondsTimeout, CancellationToken cancellationToken);
+        Task<IDisposable> LockAllAsync<TKey>(Data.IModel<TKey>[] resources, CancellationToken cancellationToken);
+        Task<IDisposable> LockAllAsync<TKey>(Data.IModel<TKey>[] resources, int millisecondsTimeout, CancellationToken cancellationToken);
         /// <summary>
         /// The type parameter supplies the model type, and the key is passed as an untyped object.
         /// A key of the wrong type is not caught at compile time.

@@ -3,7 +3,7 @@ using CyroRex.NData;
 
 namespace CyroRex.Portos.Core.Models.Queries;
 
-public class ArticleCategoryQuery : QueryOptions<ArticleCategoryQueryFilter, ArticleCategory>
+public class ArticleCategoryQuery : CyroRex.NData.QueryOptions<ArticleCategoryQueryFilter, ArticleCategory>
 {
     public ArticleCategoryQuery() : this(new SortOptions<ArticleCategory>(), new IncludeOptions<ArticleCategory>())
     {

@@ -3,7 +3,7 @@ using CyroRex.NData;
 
 namespace CyroRex.Portos.Core.Models.Queries;
 
-public class CompanyQuery : QueryOptions<CompanyQueryFilter, Company>
+public class CompanyQuery : CyroRex.NData.QueryOptions<CompanyQueryFilter, Company>
 {
     public CompanyQuery() : this(new SortOptions<Company>(), new IncludeOptions<Company>())
     {

@@ -3,7 +3,7 @@ namespace CyroRex.Portos.Core.Models.Queries
     using CyroRex.Data.Querying;
     using CyroRex.NData;
     
-    public class PluQuery : QueryOptions<PluQueryFilter, Plu>
+    public class PluQuery : CyroRex.NData.QueryOptions<PluQueryFilter, Plu>
     {
         /// <summary>
         /// Chains to the other constructor, so Filter is set even with default sort and include

@@ -3,7 +3,7 @@ namespace CyroRex.Portos.Core.Models.Queries
     using CyroRex.Data.Querying;
     using CyroRex.NData;
 
-    public class RoleQuery : QueryOptions<RoleQueryFilter, Role>
+    public class RoleQuery : CyroRex.NData.QueryOptions<RoleQueryFilter, Role>
     {
         /// <summary>
         /// Chains to the other constructor, so Filter is set even with default sort and include

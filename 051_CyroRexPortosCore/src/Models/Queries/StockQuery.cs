@@ -3,7 +3,7 @@ namespace CyroRex.Portos.Core.Models.Queries
     using CyroRex.Data.Querying;
     using CyroRex.NData;
 
-    public class StockQuery : QueryOptions<StockQueryFilter, Stock>
+    public class StockQuery : CyroRex.NData.QueryOptions<StockQueryFilter, Stock>
     {
         /// <summary>
         /// Chains to the other constructor, so Filter is set even with default sort and include

@@ -3,7 +3,7 @@ namespace CyroRex.Portos.Core.Models.Queries
     using CyroRex.Data.Querying;
     using CyroRex.NData;
     
-    public class StockTakingQuery : QueryOptions<StockTakingQueryFilter, StockTaking>
+    public class StockTakingQuery : CyroRex.NData.QueryOptions<StockTakingQueryFilter, StockTaking>
     {
         /// <summary>
         /// Chains to the other constructor, so Filter is set even with default sort and include

@@ -3,7 +3,7 @@ namespace CyroRex.Portos.Core.Models.Queries
     using CyroRex.Data.Querying;
     using CyroRex.NData;
 
-    public class StockTransferNumberingQuery : QueryOptions<StockTransferNumberingQueryFilter, StockTransferNumbering>
+    public class StockTransferNumberingQuery : CyroRex.NData.QueryOptions<StockTransferNumberingQueryFilter, StockTransferNumbering>
     {
         /// <summary>
         /// Chains to the other constructor, so Filter is set even with default sort and include

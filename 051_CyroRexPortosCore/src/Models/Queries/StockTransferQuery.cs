@@ -4,7 +4,7 @@ using CyroRex.Portos.Core.Models.Queries;
 
 namespace CyroRex.Portos.Core.Models.Queries
 {
-    public class StockTransferQuery : QueryOptions<StockTransferQueryFilter, StockTransfer>
+    public class StockTransferQuery : CyroRex.NData.QueryOptions<StockTransferQueryFilter, StockTransfer>
     {
         /// <summary>
         /// Default sort and include options. The filter is still assigned by the other constructor.

@@ -7,7 +7,7 @@ namespace CyroRex.Portos.Core.Models.Queries
     /// <summary>
     /// Represents a <see cref="Ticket"/> query options.
     /// </summary>
-    public class TicketQuery : QueryOptions<TicketQueryFilter, Ticket>
+    public class TicketQuery : CyroRex.NData.QueryOptions<TicketQueryFilter, Ticket>
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="TicketQuery"/> class.

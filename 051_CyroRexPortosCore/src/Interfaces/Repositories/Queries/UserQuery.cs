@@ -8,7 +8,7 @@ using CyroRex.Portos.Core.Models.Queries;
 
 namespace CyroRex.Portos.Core.Interfaces.Repositories.Queries
 {
-    public class UserQuery : QueryOptions<UserQueryFilter, User>
+    public class UserQuery : CyroRex.NData.QueryOptions<UserQueryFilter, User>
     {
         public UserQuery()
             : this(new SortOptions<User>(), new IncludeOptions<User>())
