@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.Extensions.Diagnostics.HealthChecks;
 using Microsoft.Extensions.Logging;
 using WellaLio.API.DTOs;
-using CyroRex.SwissBitWormApi;
+using CyroRex.SwissbitWormApi;
 
 namespace WellaLio.API.HealthChecks
 {
