@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Net;
 using Microsoft.Extensions.Logging;
 using WellaLio;
-using CyroRex.SwissBitWormApi;
+using CyroRex.SwissbitWormApi;
 using Annotations;
 using App.Transport;
 using App.Device;

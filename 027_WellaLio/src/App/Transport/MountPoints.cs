@@ -1,5 +1,5 @@
 using Messages;
-using CyroRex.SwissBitWormApi;
+using CyroRex.SwissbitWormApi;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

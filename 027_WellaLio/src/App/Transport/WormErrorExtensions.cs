@@ -1,7 +1,7 @@
 namespace App.Transport;
 
 using System.Globalization;
-using CyroRex.SwissBitWormApi;
+using CyroRex.SwissbitWormApi;
 
 /// <summary>
 /// Extension methods for <see cref="WormApiError"/>.

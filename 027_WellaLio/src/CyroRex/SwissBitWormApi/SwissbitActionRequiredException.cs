@@ -1,5 +1,5 @@
 using CyroRex.SwissbitWormApi;
-namespace CyroRex.SwissBitWormApi
+namespace CyroRex.SwissbitWormApi
 {
     /// <summary>
     /// Represents an exception that indicates a required action for Swissbit release.

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace CyroRex.SwissBitWormApi
+namespace CyroRex.SwissbitWormApi
 {
     /// <summary>
     /// Represents an exception that is thrown when trying to retrieve exclusive access to the Swissbit device.

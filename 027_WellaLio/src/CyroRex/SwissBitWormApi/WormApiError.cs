@@ -1,4 +1,4 @@
-namespace CyroRex.SwissBitWormApi;
+namespace CyroRex.SwissbitWormApi;
 
 /// <summary>
 ///   Enumarates the list of possible Wurm API errors.

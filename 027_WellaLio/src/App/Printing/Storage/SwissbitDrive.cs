@@ -5,7 +5,7 @@ using CashRegisterCache;
 using ChduLite.Initialization;
 using Cryptography.Mac.Operations;
 using Messages;
-using CyroRex.SwissBitWormApi;
+using CyroRex.SwissbitWormApi;
 using ReceiptMapping;
 using System;
 using System.Diagnostics;

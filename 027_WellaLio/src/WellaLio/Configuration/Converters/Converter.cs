@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using CyroRex.NData.Edm.Converters;
 using Resources = WellaLio.Configuration.Resources;
 
 namespace WellaLio.Configuration.Converters

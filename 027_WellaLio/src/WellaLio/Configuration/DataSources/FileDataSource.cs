@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using WellaLio.Configuration.Converters;
-using CyroRex.NData.Edm.Converters;
 using Resources = WellaLio.Configuration.Resources;
 
 namespace WellaLio.Configuration.DataSources
