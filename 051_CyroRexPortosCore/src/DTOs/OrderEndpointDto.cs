@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using CyroRex.Common.ComponentModel;
 using CyroRex.Portos.Core.Models;
 
 namespace CyroRex.Portos.Core.DTOs

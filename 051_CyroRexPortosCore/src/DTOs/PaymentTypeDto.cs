@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using CyroRex.Common.ComponentModel;
 using CyroRex.Portos.Core.Models;
 
 namespace CyroRex.Portos.Core.DTOs

@@ -1,4 +1,5 @@
 using CyroRex.Portos.Core.Validation;
+using CyroRex.Calrevo.Core.Validation;
 using CyroRex.Validation;
 
 namespace CyroRex.Portos.Core.Extensions

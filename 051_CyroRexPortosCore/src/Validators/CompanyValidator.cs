@@ -4,7 +4,6 @@ namespace CyroRex.Portos.Core.Validators
     using FluentValidation;
     using Models;
     using Resources;
-    using static Constants.Constraints.Field;
 
     /// <summary>
     /// Validates a company record; nested addresses, bank accounts and contacts are each checked by
