@@ -1,8 +1,8 @@
 // Stand-in for the e-Kasa tax authority server: the SOAP host that part 074's client posts signed
 // RegisterReceiptRequest and RegisterLocationRequest envelopes to. It answers each one with a
 // response computed from the request (the request's UUID, a receipt ID derived from its OKP code,
-// the processing time), signed with WS-Security like the real service, or with an Error element
-// when the request is not one it can register. Start: dotnet run --project stubs/ekasa-server -- --urls http://127.0.0.1:3030
+// the processing time), signed with WS-Security like the real service, or with a SOAP fault (error
+// code -1) when the request is not one it can register. Start: dotnet run --project stubs/ekasa-server -- --urls http://127.0.0.1:3030
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Security.Cryptography.Xml;
@@ -60,7 +60,7 @@ app.MapPost("/{**path}", async (HttpContext context) =>
                 (string.IsNullOrWhiteSpace(okp) ? "ValidationCode/OKP is missing." : null);
             return error is null
                 ? Soap(context, 200, Signed(Response("RegisterReceiptResponse", requestUuid, now, $"<Receipt Id=\"{ReceiptId(okp!, data!)}\"/>")))
-                : Soap(context, 400, Signed(Response("RegisterReceiptResponse", requestUuid, now, ErrorElement(-3, error))));
+                : Soap(context, 500, Fault(error));
         }
         case "RegisterLocationRequest":
         {
@@ -70,7 +70,7 @@ app.MapPost("/{**path}", async (HttpContext context) =>
                 (string.IsNullOrWhiteSpace(location!.GetAttribute("CashRegisterCode")) ? "LocationData/@CashRegisterCode is missing." : null);
             return error is null
                 ? Soap(context, 200, Signed(Response("RegisterLocationResponse", requestUuid, now, string.Empty)))
-                : Soap(context, 400, Signed(Response("RegisterLocationResponse", requestUuid, now, ErrorElement(-3, error))));
+                : Soap(context, 500, Fault(error));
         }
         default:
             return Soap(context, 500, Fault($"Unknown operation {payload.LocalName}."));
@@ -98,9 +98,6 @@ static string? CheckHeader(XmlElement? header)
         return "Header/@RequestDate is not a date and time.";
     return null;
 }
-
-static string ErrorElement(int code, string message) =>
-    $"<Error Code=\"{code}\">{System.Security.SecurityElement.Escape(message)}</Error>";
 
 static string Response(string name, string requestUuid, DateTimeOffset processDate, string content) =>
     $"<soapenv:Envelope xmlns:soapenv=\"{SoapNs}\"><soapenv:Header/><soapenv:Body>" +
