@@ -15,7 +15,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.Configuration
         public const int DefaultVatCategoryFallbackValue = 1;
         public const string DefaultArticleCategoryLabelFallbackValue = "XXX";
         public const string DefaultUnitFallbackValue = "ks";
-        public const PluType DefaultPluTypeFallbackValue = PluType.Article;
+        public const PluType DefaultPluTypeFallbackValue = PluType.StockItem;
 
         public bool? IsActive { get; set; }
         public bool? IsDeleteAllEnabled { get; set; }

@@ -44,12 +44,12 @@ internal sealed class PluDelta : Delta<Plu>
         if (pluManager is null) throw new System.ArgumentNullException(nameof(pluManager));
         switch (this.State)
         {
-            case DeltaState.NotChanged:
+            case DeltaState.None:
                 return Task.CompletedTask;
-            case DeltaState.Created:
-            case DeltaState.Updated:
+            case DeltaState.Creation:
+            case DeltaState.Update:
                 return pluManager.CreateOrUpdateAsync(this.NewInstance, cancellationToken);
-            case DeltaState.Deleted:
+            case DeltaState.Deletion:
                 // Deletion uses the id of the original instance, since a deleted delta has no new
                 // model.
                 return pluManager.DeleteAsync(this.OriginalInstance.Id, cancellationToken);

@@ -49,10 +49,10 @@ internal sealed class PluDeltaSyncComparer : System.Collections.Generic.ICompare
     /// </summary>
     private static int GetDeltaStateSortHint(DeltaState x) => x switch
     {
-        DeltaState.NotChanged => 0,
-        DeltaState.Deleted => 1,
-        DeltaState.Created => 2,
-        DeltaState.Updated => 3,
+        DeltaState.None => 0,
+        DeltaState.Deletion => 1,
+        DeltaState.Creation => 2,
+        DeltaState.Update => 3,
         _ => throw new System.ArgumentOutOfRangeException(nameof(x)),
     };
 }

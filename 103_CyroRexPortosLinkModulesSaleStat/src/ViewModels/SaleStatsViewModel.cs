@@ -12,7 +12,7 @@ using CyroRex.Portos.Link.Modules.SaleStats.Models;
 
 namespace CyroRex.Portos.Link.Modules.SaleStats.ViewModels
 {
-    internal sealed class SaleStatsViewModel : JournalNavigationActiveAwareViewModelBase, ISaleStatsViewModel, ISupportTitle
+    internal sealed partial class SaleStatsViewModel : JournalNavigationActiveAwareViewModelBase, ISaleStatsViewModel, ISupportTitle
     {
         #region Fields
 

@@ -51,7 +51,7 @@ internal sealed class StockItemStatsController : IDisposable
         lock (appSettingsLock)
         {
             var isModuleActive =
-                appSettings.GetModuleSettings<StockItemStatsModuleSettings>()
+                appSettings.GetModuleSettings()
                     .IsActive;
 
             if (isModuleActive && isDashboardMenuItemRegistered == false)

@@ -96,7 +96,7 @@ internal sealed class StockItemStatsViewModel : JournalNavigationActiveAwareView
     {
         var options = new PluSelectDialogOptions()
         {
-            PluType = PluType.Product
+            PluType = PluType.StockItem
         };
 
         // ConfigureAwait(true) keeps the continuation on the UI thread, which the Plu setter and

@@ -12,13 +12,13 @@ namespace CyroRex.Portos.Core.Models
 		{
 			switch (type)
 			{
-				case StockTransferType.Receipt:
+				case StockTransferType.Income:
 					return false;
-				case StockTransferType.DeliveryBill:
+				case StockTransferType.Outcome:
 				case StockTransferType.Invoice:
-				case StockTransferType.SaleBill:
-				case StockTransferType.TransferBill:
-				case StockTransferType.Uncommissioning:
+				case StockTransferType.Sale:
+				case StockTransferType.Transfer:
+				case StockTransferType.Correction:
 					return true;
 
 				default:
@@ -34,14 +34,14 @@ namespace CyroRex.Portos.Core.Models
 		{
 			switch (type)
 			{
-				case StockTransferType.DeliveryBill:
-				case StockTransferType.SaleBill:
+				case StockTransferType.Outcome:
+				case StockTransferType.Sale:
 				case StockTransferType.Invoice:
 					return false;
 
-				case StockTransferType.Receipt:
-				case StockTransferType.TransferBill:
-				case StockTransferType.Uncommissioning:
+				case StockTransferType.Income:
+				case StockTransferType.Transfer:
+				case StockTransferType.Correction:
 					return true;
 
 				default:
@@ -57,17 +57,17 @@ namespace CyroRex.Portos.Core.Models
 		{
 			switch (type)
 			{
-				case StockTransferType.Uncommissioning:
+				case StockTransferType.Correction:
 					return "Korekcia po inventúre";
-				case StockTransferType.Receipt:
+				case StockTransferType.Income:
 					return "Príjemka";
 				case StockTransferType.Invoice:
 					return "Faktúra";
-				case StockTransferType.DeliveryBill:
+				case StockTransferType.Outcome:
 					return "Výdajka";
-				case StockTransferType.SaleBill:
+				case StockTransferType.Sale:
 					return "Predajka";
-				case StockTransferType.TransferBill:
+				case StockTransferType.Transfer:
 					return "Presunka";
 
 				default:

@@ -117,13 +117,13 @@ internal sealed class CustomersXlsService : ICustomersXlsService
                 await delta.ApplyAsync(customerManager, cancellationToken).ConfigureAwait(false);
                 switch (delta.State)
                 {
-                    case Business.Models.Synchronization.DeltaState.Create:
+                    case Business.Models.Synchronization.DeltaState.Creation:
                         resultBuilder.AddCreated();
                         break;
                     case Business.Models.Synchronization.DeltaState.Update:
                         resultBuilder.AddUpdated();
                         break;
-                    case Business.Models.Synchronization.DeltaState.Delete:
+                    case Business.Models.Synchronization.DeltaState.Deletion:
                         resultBuilder.AddDeleted();
                         break;
                     case Business.Models.Synchronization.DeltaState.None:

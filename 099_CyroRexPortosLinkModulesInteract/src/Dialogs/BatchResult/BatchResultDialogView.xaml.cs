@@ -1,4 +1,3 @@
-using CyroRex.Portos.Link.Modules.Interactivity.Dialogs.BatchResult.ViewModels;
 using System.Windows.Controls;
 
 

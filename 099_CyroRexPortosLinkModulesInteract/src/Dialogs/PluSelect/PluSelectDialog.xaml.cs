@@ -1,4 +1,3 @@
-using CyroRex.Portos.Link.Modules.Interactivity.Dialogs.PluSelect.ViewModels;
 using System.Windows.Controls;
 
 namespace CyroRex.Portos.Link.Modules.Interactivity.Dialogs.PluSelect

@@ -8,7 +8,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.Configuration.ViewModels;
 /// </summary>
 internal interface IPlusModuleSettingsViewModel
 {
-	bool IsActive { get; set; }
+	bool IsModuleActive { get; set; }
 
 	IPlusModuleCsvSettingsViewModel Csv { get; }
 

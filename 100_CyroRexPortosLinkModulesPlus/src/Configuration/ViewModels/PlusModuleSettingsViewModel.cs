@@ -50,7 +50,7 @@ internal sealed class PlusModuleSettingsViewModel :
             .ToList();
         this.defaultArticleCategoryLabel = "XXX";
         this.defaultUnit = "ks";
-        this.defaultPluType = PluType.Piece;
+        this.defaultPluType = PluType.StockItem;
         // One option per PluType value, so a new enum member appears in the list without editing
         // this code.
         this.PluTypeOptions = Enum.GetValues(typeof(PluType))

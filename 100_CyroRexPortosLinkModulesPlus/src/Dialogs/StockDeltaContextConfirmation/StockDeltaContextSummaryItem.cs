@@ -44,9 +44,9 @@ namespace CyroRex.Portos.Link.Modules.Plus.Dialogs.StockDeltaContextConfirmation
             }
 
             // The collection is walked three times, once for each state.
-            var toCreateCount = deltaCollection.Count(i => i.State == DeltaState.ToCreate);
-            var toUpdateCount = deltaCollection.Count(i => i.State == DeltaState.ToUpdate);
-            var toDeleteCount = deltaCollection.Count(i => i.State == DeltaState.ToDelete);
+            var toCreateCount = deltaCollection.Count(i => i.State == DeltaState.Creation);
+            var toUpdateCount = deltaCollection.Count(i => i.State == DeltaState.Update);
+            var toDeleteCount = deltaCollection.Count(i => i.State == DeltaState.Deletion);
 
             return new StockDeltaContextSummaryItem(
                 name,

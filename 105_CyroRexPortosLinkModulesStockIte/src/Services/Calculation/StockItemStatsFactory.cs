@@ -59,7 +59,7 @@ internal sealed class StockItemStatsFactory : IStockItemStatsFactory
             Ticket? ticket = null;
             StockTaking? stockTaking = null;
 
-            if (stockTransfer.Type == StockTransferType.Ticket)
+            if (stockTransfer.Type == StockTransferType.Sale)
             {
                 if (stockTransfer.TryGetTicketIdFromMeta(out var ticketId))
                 {
@@ -74,7 +74,7 @@ internal sealed class StockItemStatsFactory : IStockItemStatsFactory
                     }
                 }
             }
-            else if (stockTransfer.Type == StockTransferType.StockTaking)
+            else if (stockTransfer.Type == StockTransferType.Correction)
             {
                 // A stocktaking movement is linked to the stocktaking whose close time is exactly
                 // equal to its own. If several match, the first one wins; if none match, the row

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
 using CyroRex.Portos.Core.Models;
-using CyroRex.Portos.Core.Models.Primitives.Extensions;
 using CyroRex.Portos.Core.Models.Queries;
 using CyroRex.Portos.Link.Business;
 using CyroRex.NData.Extensions;

@@ -1,6 +1,5 @@
 using System.Windows.Input;
 using CyroRex.Portos.Core.Models;
-using CyroRex.Portos.Core.Models.Primitives.Extensions;
 using CyroRex.Portos.Core.Models.Queries;
 using CyroRex.Portos.Link.Business;
 using CyroRex.NData.Extensions;

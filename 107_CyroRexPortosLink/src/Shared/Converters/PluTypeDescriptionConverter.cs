@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Windows.Data;
-using CyroRex.Portos.Core.Converters;
 using CyroRex.Portos.Core.Exceptions;
 using CyroRex.Portos.Core.Models;
 
@@ -36,7 +35,7 @@ namespace CyroRex.Portos.Link.Shared.Converters
         public static string Convert(PluType pluType) =>
             pluType switch
             {
-                PluType.NumberedStockItem => "Skladová karta",
+                PluType.StockItem => "Skladová karta",
                 PluType.Recipe => "Receptúra",
                 PluType.Service => "Služba",
                 _ => throw new NotImplementedException("Unknown plu type.")

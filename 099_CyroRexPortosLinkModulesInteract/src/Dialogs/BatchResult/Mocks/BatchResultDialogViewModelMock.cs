@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using CyroRex.Portos.Link.Business.Models;
-using CyroRex.PrismWpfApp.Shared.Mocks;
+using CyroRex.Portos.Link.Modules.Plus.Dialogs.StockDeltaContextConfirmation.Mocks;
 using Prism.Services.Dialogs;
 
 namespace CyroRex.Portos.Link.Modules.Interactivity.Dialogs.BatchResult.Mocks;

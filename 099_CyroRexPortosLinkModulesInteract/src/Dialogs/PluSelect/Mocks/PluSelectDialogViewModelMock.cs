@@ -3,7 +3,7 @@ using System.Windows.Input;
 using CyroRex.Portos.Core.Models;
 using CyroRex.PrismWpfApp.Core.Controls;
 using CyroRex.PrismWpfApp.Core.Mvvm;
-using CyroRex.PrismWpfApp.Shared.Mocks;
+using CyroRex.Portos.Link.Modules.Plus.Dialogs.StockDeltaContextConfirmation.Mocks;
 using Prism.Services.Dialogs;
 
 namespace CyroRex.Portos.Link.Modules.Interactivity.Dialogs.PluSelect.Mocks;
@@ -50,7 +50,7 @@ internal class PluSelectDialogViewModelMock : DialogAwareMock, IPluSelectDialogV
                 Unit = "fľ.",
                 RetailPrice = new UnitPrice(1.99m, "EUR"),
                 StockName = "S01",
-                Type = PluType.Product,
+                Type = PluType.StockItem,
                 VatCategory = VatCategory.VAT_20
             },
             new()
@@ -61,7 +61,7 @@ internal class PluSelectDialogViewModelMock : DialogAwareMock, IPluSelectDialogV
                 Unit = "fľ.",
                 RetailPrice = new UnitPrice(1.99m, "EUR"),
                 StockName = "S01",
-                Type = PluType.Product,
+                Type = PluType.StockItem,
                 VatCategory = VatCategory.VAT_20
             },
             new()
@@ -72,7 +72,7 @@ internal class PluSelectDialogViewModelMock : DialogAwareMock, IPluSelectDialogV
                 Unit = "fľ.",
                 RetailPrice = new UnitPrice(1.99m, "EUR"),
                 StockName = "S01",
-                Type = PluType.Product,
+                Type = PluType.StockItem,
                 VatCategory = VatCategory.VAT_20
             }
         };

@@ -10,7 +10,7 @@ internal sealed class PlusModuleSettingsViewModelMock : IPlusModuleSettingsViewM
 
     public IPlusModuleXlsSettingsViewModel Xls { get; set; } = new PlusModuleXlsSettingsViewModelMock();
 
-    public bool IsActive { get; set; } = true;
+    public bool IsModuleActive { get; set; } = true;
 
     public bool IsDeleteAllEnabled { get; set; } = true;
 
@@ -29,7 +29,7 @@ internal sealed class PlusModuleSettingsViewModelMock : IPlusModuleSettingsViewM
 
     public string DefaultUnit { get; set; } = "ks";
 
-    public PluType DefaultPluType { get; set; } = PluType.Piece;
+    public PluType DefaultPluType { get; set; } = PluType.StockItem;
 
     public IReadOnlyList<ComboBoxOption<PluType>> PluTypeOptions { get; }
 

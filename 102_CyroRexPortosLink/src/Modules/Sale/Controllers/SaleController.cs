@@ -32,7 +32,7 @@ namespace CyroRex.Portos.Link.Modules.Sale.Controllers
         {
             lock (appSettingsLock)
             {
-                var isSaleModuleActive = appSettings.GetModuleSettings<SaleModuleSettings>().IsActive;
+                var isSaleModuleActive = appSettings.GetModuleSettings().IsActive;
 
                 // The flag turns repeated notifications with an unchanged value into no-ops, so
                 // the item is added or removed only once per switch.

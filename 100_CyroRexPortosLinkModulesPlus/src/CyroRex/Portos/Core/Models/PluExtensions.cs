@@ -23,7 +23,7 @@ internal static class PluExtensions
 		var hadChanges = false;
 
 		// Ensure that stock properties have default values when plu is stock type.
-		if( self.Type == PluType.Stock )
+		if( self.Type == PluType.StockItem )
 		{
 			if( self.StockQuantity is null )
 			{
@@ -60,7 +60,7 @@ internal static class PluExtensions
 		{
 			// Non-stock types other than Sale lose their receipt, while every non-stock type loses
 			// all stock fields below.
-			if( self.Type == PluType.Sale )
+			if( self.Type == PluType.Recipe )
 			{
 				if( self.Receipt is null )
 				{

@@ -9,9 +9,7 @@ namespace CyroRex.Portos.Link.Modules.Sale.Configuration.ViewModels
 	using CyroRex.PrismWpfApp.Core.Validation;
 	using CyroRex.PrismWpfApp.Modules.FileInteractivity.Abstractions;
 	using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions.Authentication;
-	using CyroRex.PrismWpfApp.Modules.PortosApi.Shared.Validation;
 	using CyroRex.PrismWpfApp.Modules.PortosApi.Shared.ViewModels;
-	using CyroRex.PrismWpfApp.Shared.Configuration;
 
 	/// <summary>
 	/// Settings form for the sale module: which export formats are enabled and where the DBF export
