@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CyroRex.Portos.Notifications;
 using CyroRex.Portos.Notifications.Client;
-using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.Notifications.Core;
 
 namespace CyroRex.mPOS.ApiClient
 {
