@@ -1,5 +1,6 @@
 using mPOS.API.Modules.Fiscals.PortosGarlelia.Models;
 using WellaLio.Core;
+using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using CyroRex.Math;

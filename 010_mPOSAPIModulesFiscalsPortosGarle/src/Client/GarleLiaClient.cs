@@ -4,6 +4,7 @@ using mPOS.API.Modules.Fiscals.PortosGarlelia.Models;
 using Microsoft.Extensions.Logging;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
+using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using System;

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio.Core;
+using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 

@@ -3,6 +3,7 @@ using mPOS.API.Modules.Fiscals.PortosGarlelia.Resources;
 
 using CyroRex.Common.Extensions;
 using WellaLio.Core;
+using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;

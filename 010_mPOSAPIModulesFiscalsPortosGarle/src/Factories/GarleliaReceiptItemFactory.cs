@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WellaLio;
 using WellaLio.Core.Data;
 using CyroRex.Math;
 using CyroRex.Math.Extensions;

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using WellaLio;
 using WellaLio.Core.Data;
 using CyroRex.mPOS.Core.Interfaces;
 using CyroRex.mPOS.Core.Models;

@@ -1,3 +1,4 @@
+using WellaLio;
 using WellaLio.Core.Data;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
+using WellaLio;
 using WellaLio.Core.Data;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs

@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using WellaLio;
 using WellaLio.Core.Data;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs

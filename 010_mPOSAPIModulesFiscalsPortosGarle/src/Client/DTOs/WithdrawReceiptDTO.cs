@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json;
+using WellaLio;
 using WellaLio.Core.Data;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs

@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs;
+using WellaLio;
 using WellaLio.Core.Data;
 using System;
 using System.Runtime.Serialization;
