@@ -1,4 +1,4 @@
-using CyroRex.Data;
+using CyroRex.Configuration;
 using CyroRex.Portos.Core.DTOs;
 using CyroRex.Portos.Link.Business.Models.Synchronization;
 using System;

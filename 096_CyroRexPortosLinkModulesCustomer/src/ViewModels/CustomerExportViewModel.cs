@@ -182,7 +182,7 @@ namespace CyroRex.Portos.Link.Modules.Customers.ViewModels
             {
                 var options = new ActivityOptions(
                     "Počkajte prosím, získavam zákaznícke účty.",
-                    cts: cts
+                    cancellationTokenSource: cts
                 );
                 activityToken = await this.interactionService
                     .RaiseActivityAsync(options)
@@ -262,7 +262,7 @@ namespace CyroRex.Portos.Link.Modules.Customers.ViewModels
                 return;
             }
 
-            var progressOptions = new ActivityOptions("Zákaznícke účty sa odstraňujú..", cts: cts);
+            var progressOptions = new ActivityOptions("Zákaznícke účty sa odstraňujú..", cancellationTokenSource: cts);
             var progressToken = await this.interactionService
                 .RaiseProgressActivityAsync(progressOptions)
                 .ConfigureAwait(true);
@@ -386,7 +386,7 @@ namespace CyroRex.Portos.Link.Modules.Customers.ViewModels
 
             using var cts = new CancellationTokenSource();
 
-            var options = new ActivityOptions("Exportujem zákaznícke účty", cts: cts);
+            var options = new ActivityOptions("Exportujem zákaznícke účty", cancellationTokenSource: cts);
             var activityToken = await this.interactionService
                 .RaiseProgressActivityAsync(options)
                 .ConfigureAwait(true);
@@ -504,7 +504,7 @@ namespace CyroRex.Portos.Link.Modules.Customers.ViewModels
 
             using var cts = new CancellationTokenSource();
 
-            var options = new ActivityOptions("Importujem zákaznícke účty", cts: cts);
+            var options = new ActivityOptions("Importujem zákaznícke účty", cancellationTokenSource: cts);
             var activityToken = await this.interactionService
                 .RaiseMultiStageProgressActivityAsync(options)
                 .ConfigureAwait(true);

@@ -18,7 +18,7 @@ internal sealed class DashboardAppMenuItem : AuthRequiredNavigationAppMenuItem
 	public DashboardAppMenuItem(IAuthManager authManager, IRegionManager regionManager) : base(authManager, regionManager)
 	{
 		Title = "Domov";
-		PackIconKind = PackIconKind.FingerprintOff.ToString();
+		PackIconKind = MaterialDesignThemes.Wpf.PackIconKind.FingerprintOff.ToString();
 		// The sort hint sets the item's position among the application menu items.
 		SortHint = 1;
 		Uri = new(ViewNames.DashboardView, UriKind.Relative);

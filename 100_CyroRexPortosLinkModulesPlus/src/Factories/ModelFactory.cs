@@ -1,3 +1,4 @@
+using System;
 using CyroRex.Portos.Link.Business.Models.Synchronization;
 
 namespace CyroRex.Portos.Link.Modules.Plus.Factories
@@ -6,8 +7,14 @@ namespace CyroRex.Portos.Link.Modules.Plus.Factories
     /// New empty models, for the kinds whose import rows set every value themselves.
     /// </summary>
     internal sealed class ModelFactory<T> : IFactory<T>
-        where T : new()
     {
-        public T Create() => new T();
+        private readonly Func<T> create;
+
+        public ModelFactory(Func<T> create)
+        {
+            this.create = create ?? throw new ArgumentNullException(nameof(create));
+        }
+
+        public T Create() => create();
     }
 }

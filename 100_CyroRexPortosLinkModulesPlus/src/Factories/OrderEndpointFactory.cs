@@ -17,7 +17,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.Factories
                 Name = "",
                 Type = "Generic",
                 IsActive = false,
-                Settings = new Settings()
+                Settings = new CyroRex.Portos.Core.Models.Settings()
             };
         }
     }

@@ -143,7 +143,7 @@ internal sealed class PluDeltaCollection : DeltaCollection<PluDelta, Plu, IParti
         var isChanged = base.BindPartialToModel(partial, model);
 
         if (partial.TryGetRetailPriceExcludingVat(vatRateProvider, currencyLabel, out var retailPrice)
-            && model.RetailPrice != retailPrice.Value)
+            && (model.RetailPrice.Amount != retailPrice.Value.Amount || model.RetailPrice.CurrencyLabel != retailPrice.Value.CurrencyLabel))
         {
             model.RetailPrice = retailPrice.Value;
             isChanged = true;

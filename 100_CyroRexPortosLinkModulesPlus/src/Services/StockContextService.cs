@@ -114,7 +114,7 @@ internal sealed class StockContextService :
             throw new ArgumentNullException(nameof(progress));
         }
 
-        var progressAdapter = new ProgressUpdateAdapter(totalProgress: 6, progress);
+        var progressAdapter = new ProgressUpdateAdapter(6, progress);
 
         progressAdapter.Report("Získavanie existujúcich tovarových skupín");
         var articleCategories = await this.articleCategoryManager.GetAllAsync(cancellationToken).ConfigureAwait(false);
@@ -166,7 +166,7 @@ internal sealed class StockContextService :
 
         // The total of 11 counts the stages reported below, nine delta lists and the two stock
         // transfers; adding or removing a stage must keep it in step.
-        var progressAdapter = new MultiStageProgressUpdateAdapter(totalProgress: 11, progress);
+        var progressAdapter = new MultiStageProgressUpdateAdapter(11, progress);
 
         // Deletions are left out here and applied in their own stage near the end.
         var articleCategoriesToCreateOrUpdate = context.ArticleCategories
@@ -313,7 +313,7 @@ internal sealed class StockContextService :
 
         // Order devices are deleted before groups and warehouses, which run after them.
         var orderEndpointsToDelete = context.OrderEndpoints
-            .Where(na => na.State == DeltaState.DeleteRequired)
+            .Where(na => na.State == DeltaState.Deletion)
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem objednávkové zariadenia určené na vymazanie", orderEndpointsToDelete.Count);
@@ -337,7 +337,7 @@ internal sealed class StockContextService :
         }
 
         var articleCategoriesToDelete = context.ArticleCategories
-            .Where(nb => nb.State == DeltaState.DeleteRequired)
+            .Where(nb => nb.State == DeltaState.Deletion)
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem tovarové skupiny určené na vymazanie", articleCategoriesToDelete.Count);
@@ -361,7 +361,7 @@ internal sealed class StockContextService :
         }
 
         var stocksToDelete = context.Stocks
-            .Where(nd => nd.State == DeltaState.DeleteRequired)
+            .Where(nd => nd.State == DeltaState.Deletion)
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem sklady určené na vymazanie", stocksToDelete.Count);

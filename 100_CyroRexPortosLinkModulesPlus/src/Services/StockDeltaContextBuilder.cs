@@ -69,10 +69,10 @@ internal sealed class StockDeltaContextBuilder : IStockDeltaContextBuilder
         var vatDeltas = new VatDeltaCollection(stockContext.Vats, new VatFactory(new VatFactoryOptions(settings.DefaultVatCategory, default)));
         vatDeltas.AddRange(vats);
 
-        var articleCategoryDeltas = new ArticleCategoryDeltaCollection(stockContext.ArticleCategories, new ModelFactory<ArticleCategory>());
+        var articleCategoryDeltas = new ArticleCategoryDeltaCollection(stockContext.ArticleCategories, new ModelFactory<ArticleCategory>(() => new ArticleCategory("", "")));
         articleCategoryDeltas.AddRange(articleCategories);
 
-        var companyDeltas = new CompanyDeltaCollection(stockContext.Companies, new ModelFactory<Company>());
+        var companyDeltas = new CompanyDeltaCollection(stockContext.Companies, new ModelFactory<Company>(() => new Company()));
         companyDeltas.AddRange(companies);
 
         var orderEndpointDeltas = new OrderEndpointDeltaCollection(stockContext.OrderEndpoints, new OrderEndpointFactory());

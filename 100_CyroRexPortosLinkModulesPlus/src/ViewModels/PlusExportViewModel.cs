@@ -207,7 +207,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
             // Two stages, loading the stock and then writing the file. ReportNextStage below moves
             // the bar to the second one.
             var progressAdapter = new MultiStageProgressUpdateAdapter(
-                stageCount: 2,
+                stagesCount: 2,
                 progress: progressActivityToken.Progress);
 
             try
@@ -254,7 +254,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
 
                 var requestOpts = new NotificationOptions(
                     title: requestTitle,
-                    message: e!,
+                    exception: e!,
                     buttonCaption: default);
 
                 interactionService.RaiseNotificationAsync(requestOpts);
@@ -352,10 +352,10 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
                 }
 
                 var dialogOpts = new StockDeltaContextConfirmationDialogOptions(
-                    message: "Naozaj si prajete spustiť hromadnú úpravu skladu?",
-                    supportingMessage: "Táto operácia je nevratná.",
+                    title: "Naozaj si prajete spustiť hromadnú úpravu skladu?",
+                    description: "Táto operácia je nevratná.",
                     stockDeltaContext: stockDeltaContext,
-                    buttonCaption: "Áno, viem čo robím, pokračovať");
+                    positiveActionName: "Áno, viem čo robím, pokračovať");
 
                 // If the user declines, the method returns before any synchronization, so the
                 // stock is left untouched.
@@ -402,7 +402,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
 
                 var requestOpts = new NotificationOptions(
                     title: requestTitle,
-                    message: e!,
+                    exception: e!,
                     buttonCaption: default);
 
                 interactionService.RaiseNotificationAsync(requestOpts);
@@ -462,7 +462,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
 
                 var requestOpts = new NotificationOptions(
                     title: requestTitle,
-                    message: e!,
+                    exception: e!,
                     buttonCaption: "Potvrdiť");
 
                 interactionService.RaiseNotificationAsync(requestOpts);
@@ -485,10 +485,10 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
             }
 
             var dialogOpts = new StockDeltaContextConfirmationDialogOptions(
-                message: "Naozaj si prajete spustiť hromadné vymazanie skladu?",
-                supportingMessage: "Táto operácia je nevratná.",
+                title: "Naozaj si prajete spustiť hromadné vymazanie skladu?",
+                description: "Táto operácia je nevratná.",
                 stockDeltaContext: stockDeltaContext,
-                buttonCaption: "Áno, viem čo robím, pokračovať");
+                positiveActionName: "Áno, viem čo robím, pokračovať");
 
             if (!await dialogService
                 .ShowStockDeltaContextConfirmationAsync(dialogOpts)
@@ -534,7 +534,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
 
                 var requestOpts = new NotificationOptions(
                     title: requestTitle,
-                    message: e!,
+                    exception: e!,
                     buttonCaption: default);
 
                 interactionService.RaiseNotificationAsync(requestOpts);

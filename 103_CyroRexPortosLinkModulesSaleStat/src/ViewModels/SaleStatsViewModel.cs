@@ -89,7 +89,7 @@ namespace CyroRex.Portos.Link.Modules.SaleStats.ViewModels
             var cancellationToken = cts.Token;
             // The activity gets the source itself, so its cancel action can cancel the token
             // passed to both steps.
-            var activityOpts = new ActivityOptions("Štatistiky predaja sa exportujú", cancellationToken: cts);
+            var activityOpts = new ActivityOptions("Štatistiky predaja sa exportujú", cancellationTokenSource: cts);
 
             // ConfigureAwait(true) keeps the continuation on the UI thread, which the snackbar and
             // notification calls below rely on.

@@ -147,7 +147,7 @@ internal sealed class StockItemStatsViewModel : JournalNavigationActiveAwareView
 
             // The progress activity owns the cancellation source, so cancelling from its UI trips
             // the token passed to both steps.
-            var activityOptions = new ActivityOptions("Štatistiky pohybov skladovej karty sa exportujú", null, activityCancellationSource);
+            var activityOptions = new ActivityOptions("Štatistiky pohybov skladovej karty sa exportujú", activityCancellationSource);
             var activityToken = await this.interactionService.RaiseProgressActivityAsync(activityOptions).ConfigureAwait(true);
 
             try

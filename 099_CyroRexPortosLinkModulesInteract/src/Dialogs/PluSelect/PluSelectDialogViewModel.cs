@@ -4,6 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Reactive.Linq;
 using System.Windows.Input;
 using Nito.AsyncEx;
+using CyroRex.Collections.Extensions;
+using CyroRex.Common.Extensions;
 using CyroRex.Data;
 using CyroRex.Data.Querying;
 using CyroRex.Portos.Core.Models;
@@ -193,13 +195,13 @@ internal sealed class PluSelectDialogViewModel : DialogViewModelBase, IPluSelect
         // to the constants.
         parameters.TryGetPluSelectDialogOptions(out var options);
 
-        Title = options?.Title.AsNullIfNullOrWhiteSpace()
+        Title = options?.Title.AsNullIfWhiteSpace()
                 ?? TitleFallbackValue;
 
-        ConfirmationActionName = options?.ConfirmationActionName.AsNullIfNullOrWhiteSpace()
+        ConfirmationActionName = options?.ConfirmationActionName.AsNullIfWhiteSpace()
                                  ?? ConfirmationActionNameFallbackValue;
 
-        CancelActionName = options?.CancelActionName.AsNullIfNullOrWhiteSpace()
+        CancelActionName = options?.CancelActionName.AsNullIfWhiteSpace()
                            ?? CancelActionNameFallbackValue;
 
         Filter.Type = options?.PluType;

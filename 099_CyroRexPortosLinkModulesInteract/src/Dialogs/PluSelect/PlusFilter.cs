@@ -2,7 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Core.Models.Queries;
-using static CyroRex.NData.IQueryModelFilterExtensions;
+using static CyroRex.NData.Extensions.QueryModelFilterOperationExtensions;
 using BindableBase = Prism.Mvvm.BindableBase;
 
 namespace CyroRex.Portos.Link.Modules.Interactivity.Dialogs.PluSelect;

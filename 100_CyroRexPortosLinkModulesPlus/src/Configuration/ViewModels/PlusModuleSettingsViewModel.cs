@@ -42,7 +42,7 @@ internal sealed class PlusModuleSettingsViewModel :
         this.isDeleteAllEnabled = true;
         this.defaultStockName = "S01";
         this.matchByNameWhenPluCodeMissing = true;
-        this.defaultVatCategory = VatCategory.One;
+        this.defaultVatCategory = (VatCategory)1;
         // Offers VAT categories 1 to 5, each labelled with its number, e.g. category 3 shows as
         // "3".
         this.VatCategoryOptions = Enumerable.Range(1, 5)

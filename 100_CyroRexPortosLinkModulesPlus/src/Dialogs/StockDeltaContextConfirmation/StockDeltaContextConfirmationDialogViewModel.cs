@@ -1,4 +1,5 @@
 using System.Collections.ObjectModel;
+using CyroRex.Collections.Extensions;
 using CyroRex.PrismWpfApp.Core.Dialogs;
 using CyroRex.PrismWpfApp.Core.Validation;
 using CyroRex.Portos.Link.Modules.Plus.Dialogs.StockDeltaContextConfirmation;

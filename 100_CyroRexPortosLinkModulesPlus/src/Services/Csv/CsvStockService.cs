@@ -1,3 +1,4 @@
+using System.IO;
 using CsvHelper;
 using CsvHelper.Configuration;
 using CyroRex.Portos.Link.Modules.Plus.Models;

@@ -1,3 +1,4 @@
+using System.IO;
 using Ganss.Excel;
 using CyroRex.Portos.Link.Modules.Plus.Configuration;
 using CyroRex.Portos.Link.Modules.Plus.Services.Xls.Models;

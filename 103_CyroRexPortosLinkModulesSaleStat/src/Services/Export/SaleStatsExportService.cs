@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.IO;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Link.Modules.SaleStats.Models;
 using CyroRex.SpreadsheetLightExtensions;

@@ -3,6 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
+using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Link.Modules.StockItemStats.Models;
 using CyroRex.SpreadsheetLightExtensions;
 using SpreadsheetLight;

@@ -91,7 +91,7 @@ internal sealed class DailySalesReportsSelector : BindableBaseEx, IDailySalesRep
     /// </summary>
     public Task EnsureDataLoaded()
     {
-        return loadDataTask.RefreshAsync(force: false);
+        return loadDataTask.RefreshAsync(false);
     }
 
     private async Task LoadDataAsync(CancellationToken cancellationToken)

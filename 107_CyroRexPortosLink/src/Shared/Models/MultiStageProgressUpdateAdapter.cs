@@ -16,6 +16,23 @@ public sealed class MultiStageProgressUpdateAdapter
     private readonly int stagesCount;
     private readonly IProgress<MultiStageProgressUpdate> progress;
 
+    /// <summary>
+    /// Reports the stages as one overall percentage with the current stage's name.
+    /// </summary>
+    public MultiStageProgressUpdateAdapter(int stagesCount, IProgress<ProgressUpdate> progress)
+        : this(stagesCount, new OverallProgress(progress ?? throw new ArgumentNullException(nameof(progress))))
+    {
+    }
+
+    private sealed class OverallProgress : IProgress<MultiStageProgressUpdate>
+    {
+        private readonly IProgress<ProgressUpdate> progress;
+
+        public OverallProgress(IProgress<ProgressUpdate> progress) => this.progress = progress;
+
+        public void Report(MultiStageProgressUpdate value) => progress.Report(new ProgressUpdate(value.Percentage, value.Message));
+    }
+
     public MultiStageProgressUpdateAdapter(int stagesCount, IProgress<MultiStageProgressUpdate> progress)
     {
         if (stagesCount < 1)

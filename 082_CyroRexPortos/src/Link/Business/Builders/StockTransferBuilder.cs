@@ -57,7 +57,7 @@ namespace CyroRex.Portos.Link.Business.Builders
 			this.documentDate = zero;
 			this.items = new List<StockTransferItem>();
 			this.deliveryType = StockTransferDeliveryType.None;
-			this.paymentType = StockTransferPaymentType.None;
+			this.paymentType = StockTransferPaymentType.Unknown;
 		}
 
 		/// <summary>

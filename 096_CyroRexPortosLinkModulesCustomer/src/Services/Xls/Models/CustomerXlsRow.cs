@@ -157,7 +157,7 @@ internal class CustomerXlsRow : IPartialCustomer
                     Processor = "P",
                     IsActive = true,
                     ActivationTime = DateTime.Now,
-                    Status = CustomerCardState.Activated,
+                    Status = CustomerCardState.Valid,
                     StatusTime = DateTime.Now,
                     Meta = new(),
                 };

@@ -51,7 +51,7 @@ internal class PluSelectDialogViewModelMock : DialogAwareMock, IPluSelectDialogV
                 RetailPrice = new UnitPrice(1.99m, "EUR"),
                 StockName = "S01",
                 Type = PluType.StockItem,
-                VatCategory = VatCategory.VAT_20
+                VatCategory = (VatCategory)1
             },
             new()
             {
@@ -62,7 +62,7 @@ internal class PluSelectDialogViewModelMock : DialogAwareMock, IPluSelectDialogV
                 RetailPrice = new UnitPrice(1.99m, "EUR"),
                 StockName = "S01",
                 Type = PluType.StockItem,
-                VatCategory = VatCategory.VAT_20
+                VatCategory = (VatCategory)1
             },
             new()
             {
@@ -73,7 +73,7 @@ internal class PluSelectDialogViewModelMock : DialogAwareMock, IPluSelectDialogV
                 RetailPrice = new UnitPrice(1.99m, "EUR"),
                 StockName = "S01",
                 Type = PluType.StockItem,
-                VatCategory = VatCategory.VAT_20
+                VatCategory = (VatCategory)1
             }
         };
 

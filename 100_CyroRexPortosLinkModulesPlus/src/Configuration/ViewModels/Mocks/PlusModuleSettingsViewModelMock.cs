@@ -18,7 +18,7 @@ internal sealed class PlusModuleSettingsViewModelMock : IPlusModuleSettingsViewM
 
     public bool MatchByNameWhenPluCodeMissing { get; set; } = true;
 
-    public VatCategory DefaultVatCategory { get; set; } = VatCategory.One;
+    public VatCategory DefaultVatCategory { get; set; } = (VatCategory)1;
 
     /// <summary>
     /// Left null here, so anything binding to the option lists gets nothing from this mock.

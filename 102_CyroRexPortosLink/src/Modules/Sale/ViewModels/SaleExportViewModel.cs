@@ -200,7 +200,7 @@ internal sealed class SaleExportViewModel : JournalNavigationActiveAwareViewMode
 			activityToken.TerminateActivity();
 			_ = this.interactionService.RaiseSnackbarAsync(
 				SnackbarOptions.WithFileOpenAction(
-					$"Údaje z {tickets.Count.ToPluralizedString("1 účtu", null, "{0} účtov")} boli úspešne exportované",
+					$"Údaje z {tickets.Count.ToPluralizedString("1 účtu", null, "{0} účtov", null)} boli úspešne exportované",
 					filePath,
 					"Otvoriť"));
 		}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
+using CyroRex.Collections.Extensions;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Link.Shared.Controls;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using CyroRex.Collections.Extensions;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Link.Shared.Controls;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;

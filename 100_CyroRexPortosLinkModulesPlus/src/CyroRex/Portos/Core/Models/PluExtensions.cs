@@ -27,7 +27,7 @@ internal static class PluExtensions
 		{
 			if( self.StockQuantity is null )
 			{
-				self.StockQuantity = new CyroRex.Math.Quantity( self.Unit );
+				self.StockQuantity = new CyroRex.Math.Quantity( 0m, self.Unit );
 				hadChanges = true;
 			}
 
