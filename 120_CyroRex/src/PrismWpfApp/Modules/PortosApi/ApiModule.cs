@@ -7,7 +7,6 @@ using CyroRex.Portos.POS.Modules.Api.Services;
 using CyroRex.Portos.POS.Modules.Api.Services.Interceptors;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Services;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Services.Notifications;
-using CyroRex.PrismWpfApp.Modules.PortosApi.ViewModels;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;

@@ -38,7 +38,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
 
         protected delegate Task<TModel> DeleteByIdAsyncDelegate(TKey key, CancellationToken cancellationToken);
 
-        protected delegate Task<QueryResult<TModel>> GetAllAsyncDelegate<TQuery>(TQuery query, CancellationToken cancellationToken) where TQuery : IQueryOptions<TModel>;
+        protected delegate Task<QueryResult<TModel>> GetAllAsyncDelegate<TQuery>(TQuery query, CancellationToken cancellationToken) where TQuery : CyroRex.NData.IQueryOptions<TModel>;
 
         protected delegate Task<TModel> GetByIdAsyncDelegate(TKey key, CancellationToken cancellationToken);
 
@@ -47,7 +47,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
         protected delegate Task<TModel> UpdateOrCreateAsyncDelegate<TContext>(TContext context, CancellationToken cancellationToken) where TContext : class, IModel<TKey>;
 
         protected async Task<IQueryResult<TModel>> GetAllAsync<TQuery>(TQuery query, GetAllAsyncDelegate<TQuery> getAllDelegate, CancellationToken cancellationToken)
-            where TQuery : IQueryOptions<TModel>
+            where TQuery : CyroRex.NData.IQueryOptions<TModel>
         {
             if (getAllDelegate == null)
             {
