@@ -1,5 +1,8 @@
 using Autofac;
 using AutoMapper;
+using AutoMapper.Internal;
+using System.Reflection;
+using System.Linq.Expressions;
 using FluentValidation.AspNetCore;
 using Microsoft.AspNetCore.Authentication.JwtBearer;
 using Microsoft.AspNetCore.Authorization;
@@ -43,6 +46,13 @@ namespace CyroRex.Portos.API
             // With implicit maps switched off, mapping any pair not registered below throws at run
             // time instead of being guessed, so every new model or DTO needs its own CreateMap
             // line in each direction it is used.
+            // Indexers and read-only members are not mapped after construction (AutoMapper 8 left them out; later
+            // versions map them and refuse the read-only collections of the models).
+            cfg.ShouldMapProperty = p => p.GetMethod?.IsPublic == true && p.GetIndexParameters().Length == 0;
+            cfg.Internal().ForAllPropertyMaps(map => map.DestinationMember is PropertyInfo { SetMethod: null }, (map, options) => options.Ignore());
+            // The factories construct in memory only, as AutoMapper 8's ConstructUsing did; queries are projected by members.
+            cfg.Internal().ForAllMaps((typeMap, map) => { if (typeMap.CustomCtorFunction is { Parameters.Count: 1 } ctor) typeMap.CustomCtorFunction = Expression.Lambda(ctor.Body, ctor.Parameters[0], Expression.Parameter(typeof(ResolutionContext))); });
+            cfg.Internal().ForAllPropertyMaps(map => (Nullable.GetUnderlyingType(map.DestinationType) ?? map.DestinationType) is { IsPrimitive: false, IsEnum: false } t && t.Namespace != "System", (map, options) => options.ExplicitExpansion());
 
             //base types
             cfg.CreateMap<DateTime, DateTimeOffset>().ConstructUsing(x => new DateTimeOffset(x));

@@ -87,6 +87,7 @@ namespace CyroRex.Portos.API
 
 		private void AddSwaggerExamples(IServiceCollection services)
 		{
+			services.AddSwaggerExamples();
 		}
 
 		private void ConfigureSwaggerGen(SwaggerGenOptions options)

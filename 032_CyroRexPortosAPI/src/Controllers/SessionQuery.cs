@@ -6,7 +6,7 @@ using CyroRex.NData;
 
 namespace CyroRex.Portos.API.Controllers
 {
-    public class SessionQuery : QueryOptions<SessionQueryFilter, Session>
+    public class SessionQuery : NData.QueryOptions<SessionQueryFilter, Session>
     {
         public SessionQuery()
             : this(new SortOptions<Session>())

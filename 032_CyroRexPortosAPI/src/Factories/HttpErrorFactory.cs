@@ -18,7 +18,7 @@ namespace CyroRex.Portos.API.Factories
     {
         public static HttpError Create(Exception ex, bool includeErrorDetail)
         {
-            return Create(ErrorCodes.None, ex, includeErrorDetail);
+            return Create(ErrorCodes.Unspecified, ex, includeErrorDetail);
         }
 
         public static HttpError Create(ErrorCodes errorCode, Exception ex, bool includeErrorDetail)
@@ -94,21 +94,21 @@ namespace CyroRex.Portos.API.Factories
         }
 
         /// <summary>
-        /// Not-found errors carry ErrorCodes.None; no dedicated code is used.
+        /// Not-found errors carry ErrorCodes.Unspecified; no dedicated code is used.
         /// </summary>
         public static HttpError CreateNotFound(string message)
         {
-            return Create(ErrorCodes.None, message);
+            return Create(ErrorCodes.Unspecified, message);
         }
 
         public static HttpError CreateLicenceHasExpired()
         {
-            return Create(ErrorCodes.LicenceInvalid, ApiErrorMessages.ExpiredLicence);
+            return Create(ErrorCodes.LicenceExpired, ApiErrorMessages.ExpiredLicence);
         }
 
         public static HttpError CreateLicenceIsInvalid()
         {
-            return Create(ErrorCodes.LicenceInvalid, ApiErrorMessages.LicenceInvalid);
+            return Create(ErrorCodes.LicenceExpired, ApiErrorMessages.LicenceInvalid);
         }
 
         /// <summary>

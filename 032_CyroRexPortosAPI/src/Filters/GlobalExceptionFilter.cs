@@ -93,7 +93,7 @@ namespace CyroRex.Portos.API.Filters
                 }
 
                 // Exceptions not matched above, or cases that produced no error, get a generic
-                // error with status 500 and ErrorCodes.None.
+                // error with status 500 and ErrorCodes.Unspecified.
                 if (httpError == null)
                 {
                     httpError = HttpErrorFactory.Create(context.Exception, includeErrorDetail);
