@@ -17,7 +17,7 @@ internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, gl
 
 	private readonly global::Microsoft.Extensions.Logging.ILogger<ConnectionStateMonitor> logger;
 
-	private global::WellaLio.RecordRepositoryConnectionState state;
+	private global::WellaLio.Core.Data.RecordRepositoryConnectionState state;
 
 	private global::System.Exception? lastError;
 
@@ -25,7 +25,7 @@ internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, gl
 
 	private global::System.EventHandler<global::WellaLio.RecordRepositoryConnectionStateChange>? stateChangedHandlers;
 
-	public global::WellaLio.RecordRepositoryConnectionState State
+	public global::WellaLio.Core.Data.RecordRepositoryConnectionState State
 	{
 		get
 		{

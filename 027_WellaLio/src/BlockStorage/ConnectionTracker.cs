@@ -11,11 +11,11 @@ namespace BlockStorage;
 /// </summary>
 internal sealed class ConnectionTracker : IConnectionMonitor
 {
-    private WellaLio.RecordRepositoryConnectionState state;
+    private WellaLio.Core.Data.RecordRepositoryConnectionState state;
     private Exception lastError;
     private EventHandler<ErrorEventArgs> errorOccurred;
     private EventHandler<RecordRepositoryConnectionStateChange> stateChanged;
-    public WellaLio.RecordRepositoryConnectionState State
+    public WellaLio.Core.Data.RecordRepositoryConnectionState State
     {
         get
         {

@@ -18,7 +18,7 @@ internal sealed class PrinterStatusReader : global::Utilities.IPrinterStatusProv
 		this.session = session ?? throw new ArgumentNullException(global::ExpressionNames.Strings.Do());
 	}
 
-	public async Task<global::WellaLio.PrinterStatus> GetPrinterStatus(global::WellaLio.DrawerPin drawerPin, CancellationToken cancellationToken)
+	public async Task<global::WellaLio.Core.Data.PrinterStatus> GetPrinterStatus(global::WellaLio.Core.Data.DrawerPin drawerPin, CancellationToken cancellationToken)
 	{
 		global::Protocol.PinCommand command = global::CollectionExtensions.DrawerPinExtensions.ToDrawerPinChannel(drawerPin);
 		// Status is read before the pin command is sent, so the returned status reflects the state

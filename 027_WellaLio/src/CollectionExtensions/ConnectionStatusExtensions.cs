@@ -10,7 +10,7 @@ internal static class ConnectionStatusExtensions
 	/// Only the two connection states A and a are mapped; any other value throws with the status in
 	/// the message.
 	/// </summary>
-	public static global::WellaLio.RecordRepositoryConnectionState ToRecordConnectionState(this ConnectionStatus status)
+	public static global::WellaLio.Core.Data.RecordRepositoryConnectionState ToRecordConnectionState(this ConnectionStatus status)
 	{
 		if (status == ConnectionStatus.A)
 		{

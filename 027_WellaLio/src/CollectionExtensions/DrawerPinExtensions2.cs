@@ -9,7 +9,7 @@ namespace CollectionExtensions
         /// <summary>
         /// Only Pin2 and Pin5 are mapped; any other pin throws.
         /// </summary>
-        public static FailureReason ToDrawerPinType(this global::WellaLio.DrawerPin pin)
+        public static FailureReason ToDrawerPinType(this global::WellaLio.Core.Data.DrawerPin pin)
         {
             return pin switch
             {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using WellaLio;
-using WellaLio.Identity;
+using WellaLio.Core.Data.Identity;
 using WellaLio.Core.Data;
 using WellaLio.Factories;
 

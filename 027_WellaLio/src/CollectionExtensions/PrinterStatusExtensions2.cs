@@ -20,7 +20,7 @@ internal static class PrinterStatusExtensions2
 		return new global::WellaLio.PrinterStatusInfo(status, paperStatus);
 	}
 
-	public static global::WellaLio.PrinterStatus GetPrinterStatus(this CommandResponse response)
+	public static global::WellaLio.Core.Data.PrinterStatus GetPrinterStatus(this CommandResponse response)
 	{
 		if (response == null)
 		{

@@ -72,7 +72,7 @@ namespace ConflictResolution
             return entry;
         }
 
-        internal static TEntry WithExternalId<TEntry>(this TEntry entry, WellaLio.ID value) where TEntry : App.Printing.Storage.RegistrationBase
+        internal static TEntry WithExternalId<TEntry>(this TEntry entry, WellaLio.Core.Data.ID value) where TEntry : App.Printing.Storage.RegistrationBase
         {
             // A null ID leaves ExternalId null rather than throwing.
             entry.ExternalId = value?.ToString();
@@ -98,7 +98,7 @@ namespace ConflictResolution
             return entry;
         }
 
-        internal static Replies.ReceiptRequestEntry WithReceiptNumber(this Replies.ReceiptRequestEntry value, WellaLio.ReceiptNumberId id)
+        internal static Replies.ReceiptRequestEntry WithReceiptNumber(this Replies.ReceiptRequestEntry value, WellaLio.Core.Data.ReceiptNumberId id)
         {
             // The receipt number is split into number, year and month fields. Each part is
             // narrowed to its field's width.

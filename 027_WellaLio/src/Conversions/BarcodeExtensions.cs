@@ -49,7 +49,7 @@ static class BarcodeExtensions
     /// Only the five linear formats listed are mapped; any other type throws rather than falling
     /// back to a default.
     /// </summary>
-    static BarcodeFormat ToBarcodeFormat(this WellaLio.BarcodeType type) => type switch
+    static BarcodeFormat ToBarcodeFormat(this WellaLio.Core.Printing.Models.BarcodeType type) => type switch
     {
         WellaLio.BarcodeType.EAN8 => ZXing.BarcodeFormat.EAN_8,
         WellaLio.BarcodeType.EAN13 => ZXing.BarcodeFormat.EAN_13,

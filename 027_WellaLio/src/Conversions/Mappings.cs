@@ -7,9 +7,9 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Bmp;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;
-using BarcodeElementWidth = WellaLio.BarcodeElementWidth;
-using BarcodeType = WellaLio.BarcodeType;
-using TextAlignment = WellaLio.TextAlignment;
+using BarcodeElementWidth = WellaLio.Core.Printing.Models.BarcodeElementWidth;
+using BarcodeType = WellaLio.Core.Printing.Models.BarcodeType;
+using TextAlignment = WellaLio.Core.Printing.TextAlignment;
 
 namespace Conversions;
 

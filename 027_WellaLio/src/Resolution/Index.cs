@@ -7,7 +7,7 @@ using WellaLio;
 
 namespace Resolution
 {
-    using IndexTableRestorationMode = WellaLio.IndexTableRestorationMode;
+    using IndexTableRestorationMode = WellaLio.Core.Data.IndexTableRestorationMode;
 
     /// <summary>
     /// Base for restorers that rebuild the index table from entries read out of protected memory.
@@ -73,7 +73,7 @@ namespace Resolution
 
 namespace Storage
 {
-    using IIndexTableRestorationStatus = WellaLio.IIndexTableRestorationStatus;
+    using IIndexTableRestorationStatus = WellaLio.Core.Data.IIndexTableRestorationStatus;
 
     /// <summary>
     /// Rebuilds the whole index by walking every stored entry from the end of the index table to

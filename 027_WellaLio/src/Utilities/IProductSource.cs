@@ -5,6 +5,6 @@ namespace Utilities;
 /// </summary>
 internal interface IProductSource {
   /// <param name="cancellationToken">The cancellation token.</param>
-  global::System.Threading.Tasks.Task<global::WellaLio.SWID> GetSwidAsync(
+  global::System.Threading.Tasks.Task<global::WellaLio.Core.Data.SWID> GetSwidAsync(
     global::System.Threading.CancellationToken @cancellationToken);
 }

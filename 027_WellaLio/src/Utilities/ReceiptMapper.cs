@@ -8,7 +8,7 @@ internal static class ReceiptMapper
 	/// Sets the total including rounding for every receipt type, but fills the VAT breakdown only
 	/// for cash register, paragon and invalid receipts.
 	/// </summary>
-	public static void ApplyVatRates(this WellaLio.ReceiptRegistrationRequestReceiptData receipt, WellaLio.VatRatesTaxSummary taxItems, WellaLio.RoundingAmount roundingAmount)
+	public static void ApplyVatRates(this WellaLio.ReceiptRegistrationRequestReceiptData receipt, WellaLio.Core.Data.VatRatesTaxSummary taxItems, WellaLio.Core.Data.RoundingAmount roundingAmount)
 	{
 		if (receipt == null)
 		{
@@ -86,7 +86,7 @@ internal static class ReceiptMapper
 	/// Copies DIČ, cash register code, IČO and IČ DPH from the identity; the identity must have an
 	/// organization unit.
 	/// </summary>
-	public static void ApplyIdentity(this WellaLio.ReceiptRegistrationRequestReceiptData receipt, WellaLio.Identity actorOrganizationUnit)
+	public static void ApplyIdentity(this WellaLio.ReceiptRegistrationRequestReceiptData receipt, WellaLio.Core.Data.Identity actorOrganizationUnit)
 	{
 		if (receipt == null)
 		{

@@ -3,7 +3,7 @@ using Conversions;
 using WellaLio;
 using CyroRex.EscPos;
 using WellaLio.Core.Printing;
-using TextAlignment = WellaLio.TextAlignment;
+using TextAlignment = WellaLio.Core.Printing.TextAlignment;
 
 namespace App.Printing;
 

@@ -16,7 +16,7 @@ namespace App.ValidationRules
 
         private readonly Guid id;
 
-        private readonly WellaLio.ID externalId;
+        private readonly WellaLio.Core.Data.ID externalId;
 
         private readonly Guid uuid;
 
@@ -87,7 +87,7 @@ namespace App.ValidationRules
             }
         }
 
-        public WellaLio.ID ExternalId
+        public WellaLio.Core.Data.ID ExternalId
         {
             get
             {

@@ -23,7 +23,7 @@ internal sealed class PrinterStorageRepository : global::CashRegister.IndexTable
 	/// Accepts only a product whose name and version both match fixed values; a null product id
 	/// throws rather than returning false.
 	/// </summary>
-	protected override bool CanHandleProduct(global::WellaLio.ProductId productId)
+	protected override bool CanHandleProduct(global::WellaLio.Core.Data.ProductId productId)
 	{
 		if (productId is null)
 		{

@@ -1,0 +1,114 @@
+// Stand-in for a hidden string table that isn't in the repository: the code reads its strings through these
+// accessors, but the table's data and decoder are not shipped. Each accessor throws NotSupportedException.
+using System;
+
+namespace ExpressionNames
+{
+	internal static class Strings
+	{
+		private static string NotShipped(string name) => throw new NotSupportedException("The hidden string table ExpressionNames.Strings is not shipped with this repository (" + name + ").");
+
+		internal static string Cb() => NotShipped(nameof(Cb));
+		internal static string Dc() => NotShipped(nameof(Dc));
+		internal static string Do() => NotShipped(nameof(Do));
+		internal static string GF() => NotShipped(nameof(GF));
+		internal static string GG() => NotShipped(nameof(GG));
+		internal static string GH() => NotShipped(nameof(GH));
+		internal static string GI() => NotShipped(nameof(GI));
+		internal static string GJ() => NotShipped(nameof(GJ));
+		internal static string GK() => NotShipped(nameof(GK));
+		internal static string GL() => NotShipped(nameof(GL));
+		internal static string GM() => NotShipped(nameof(GM));
+		internal static string GN() => NotShipped(nameof(GN));
+		internal static string GO() => NotShipped(nameof(GO));
+		internal static string GP() => NotShipped(nameof(GP));
+		internal static string GQ() => NotShipped(nameof(GQ));
+		internal static string GR() => NotShipped(nameof(GR));
+		internal static string GS() => NotShipped(nameof(GS));
+		internal static string GT() => NotShipped(nameof(GT));
+		internal static string GU() => NotShipped(nameof(GU));
+		internal static string GV() => NotShipped(nameof(GV));
+		internal static string GW() => NotShipped(nameof(GW));
+		internal static string GX() => NotShipped(nameof(GX));
+		internal static string GY() => NotShipped(nameof(GY));
+		internal static string GZ() => NotShipped(nameof(GZ));
+		internal static string GetTableString2666() => NotShipped(nameof(GetTableString2666));
+		internal static string GetTableString2670() => NotShipped(nameof(GetTableString2670));
+		internal static string GetTableString2676() => NotShipped(nameof(GetTableString2676));
+		internal static string GetTableString2677() => NotShipped(nameof(GetTableString2677));
+		internal static string GetTableString2678() => NotShipped(nameof(GetTableString2678));
+		internal static string Gf() => NotShipped(nameof(Gf));
+		internal static string Gg() => NotShipped(nameof(Gg));
+		internal static string Gh() => NotShipped(nameof(Gh));
+		internal static string Gi() => NotShipped(nameof(Gi));
+		internal static string Gj() => NotShipped(nameof(Gj));
+		internal static string Gk() => NotShipped(nameof(Gk));
+		internal static string Gl() => NotShipped(nameof(Gl));
+		internal static string Gm() => NotShipped(nameof(Gm));
+		internal static string Gn() => NotShipped(nameof(Gn));
+		internal static string Go() => NotShipped(nameof(Go));
+		internal static string Gp() => NotShipped(nameof(Gp));
+		internal static string Gq() => NotShipped(nameof(Gq));
+		internal static string Gr() => NotShipped(nameof(Gr));
+		internal static string Gs() => NotShipped(nameof(Gs));
+		internal static string Gt() => NotShipped(nameof(Gt));
+		internal static string Gu() => NotShipped(nameof(Gu));
+		internal static string Gv() => NotShipped(nameof(Gv));
+		internal static string Gw() => NotShipped(nameof(Gw));
+		internal static string Gx() => NotShipped(nameof(Gx));
+		internal static string Gy() => NotShipped(nameof(Gy));
+		internal static string Gz() => NotShipped(nameof(Gz));
+		internal static string HB() => NotShipped(nameof(HB));
+		internal static string OI() => NotShipped(nameof(OI));
+		internal static string OJ() => NotShipped(nameof(OJ));
+		internal static string Oi() => NotShipped(nameof(Oi));
+		internal static string VK() => NotShipped(nameof(VK));
+		internal static string Vj() => NotShipped(nameof(Vj));
+		internal static string Y() => NotShipped(nameof(Y));
+		internal static string ax() => NotShipped(nameof(ax));
+		internal static string cp() => NotShipped(nameof(cp));
+		internal static string dd() => NotShipped(nameof(dd));
+		internal static string dp() => NotShipped(nameof(dp));
+		internal static string fx() => NotShipped(nameof(fx));
+		internal static string gA() => NotShipped(nameof(gA));
+		internal static string gB() => NotShipped(nameof(gB));
+		internal static string gC() => NotShipped(nameof(gC));
+		internal static string gD() => NotShipped(nameof(gD));
+		internal static string gE() => NotShipped(nameof(gE));
+		internal static string gF() => NotShipped(nameof(gF));
+		internal static string gG() => NotShipped(nameof(gG));
+		internal static string gH() => NotShipped(nameof(gH));
+		internal static string gI() => NotShipped(nameof(gI));
+		internal static string gJ() => NotShipped(nameof(gJ));
+		internal static string gK() => NotShipped(nameof(gK));
+		internal static string gL() => NotShipped(nameof(gL));
+		internal static string gM() => NotShipped(nameof(gM));
+		internal static string gN() => NotShipped(nameof(gN));
+		internal static string gO() => NotShipped(nameof(gO));
+		internal static string gP() => NotShipped(nameof(gP));
+		internal static string gQ() => NotShipped(nameof(gQ));
+		internal static string gR() => NotShipped(nameof(gR));
+		internal static string ga() => NotShipped(nameof(ga));
+		internal static string gb() => NotShipped(nameof(gb));
+		internal static string gc() => NotShipped(nameof(gc));
+		internal static string gd() => NotShipped(nameof(gd));
+		internal static string ge() => NotShipped(nameof(ge));
+		internal static string gf() => NotShipped(nameof(gf));
+		internal static string gg() => NotShipped(nameof(gg));
+		internal static string gh() => NotShipped(nameof(gh));
+		internal static string gi() => NotShipped(nameof(gi));
+		internal static string gj() => NotShipped(nameof(gj));
+		internal static string gk() => NotShipped(nameof(gk));
+		internal static string gl() => NotShipped(nameof(gl));
+		internal static string gm() => NotShipped(nameof(gm));
+		internal static string gn() => NotShipped(nameof(gn));
+		internal static string go() => NotShipped(nameof(go));
+		internal static string gp() => NotShipped(nameof(gp));
+		internal static string gq() => NotShipped(nameof(gq));
+		internal static string gr() => NotShipped(nameof(gr));
+		internal static string oI() => NotShipped(nameof(oI));
+		internal static string uS() => NotShipped(nameof(uS));
+		internal static string us() => NotShipped(nameof(us));
+		internal static string x() => NotShipped(nameof(x));
+	}
+}
