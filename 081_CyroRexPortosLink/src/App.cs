@@ -22,6 +22,9 @@ namespace CyroRex.Portos.Link
 		{
 			base.OnStartup(e);
 
+			// The KROS Omega export files are written in windows-1250.
+			System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+
 #if DEBUG
 			var pathResolver = new PathResolver(isDebug: true);
 #else

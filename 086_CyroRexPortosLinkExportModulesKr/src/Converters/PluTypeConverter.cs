@@ -13,12 +13,12 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Converters
         {
             switch (type)
             {
-                case StockItemType.ServiceAndSpendables:
-                    return PluType.NonStocked;
+                case StockItemType.Service:
+                    return PluType.Service;
 
-                case StockItemType.Goods:
+                case StockItemType.Product:
                 default:
-                    return PluType.Stocked;
+                    return PluType.StockItem;
             }
         }
 
@@ -29,12 +29,12 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Converters
         {
             switch (pluType)
             {
-                case PluType.NonStocked:
-                    return StockItemType.ServiceAndSpendables;
+                case PluType.Service:
+                    return StockItemType.Service;
 
-                case PluType.Stocked:
+                case PluType.StockItem:
                 default:
-                    return StockItemType.Goods;
+                    return StockItemType.Product;
             }
         }
     }

@@ -24,14 +24,14 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Converters
         {
             switch (vatRate)
             {
-                case VATRate.Tier2:
+                case VATRate.Higher:
                     return higherVATRateCategory;
 
-                case VATRate.Tier1:
+                case VATRate.Lower:
                     return lowerVATRateCategory;
 
-                case VATRate.Tier3:
-                case VATRate.ZeroTier:
+                case VATRate.WithoutVAT:
+                case VATRate.Zero:
                 default:
                     return zeroVATRateCategory;
             }
@@ -47,15 +47,15 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Converters
 
             if (vatCategory == zeroVATRateCategory)
             {
-                vatRate = VATRate.ZeroTier;
+                vatRate = VATRate.Zero;
             }
             else if (vatCategory == lowerVATRateCategory)
             {
-                vatRate = VATRate.Tier1;
+                vatRate = VATRate.Lower;
             }
             else if (vatCategory == higherVATRateCategory)
             {
-                vatRate = VATRate.Tier2;
+                vatRate = VATRate.Higher;
             }
             else
             {

@@ -8,6 +8,8 @@ using CyroRex.Portos.Link.ExportModules.KrosOmega.Converters;
 using CyroRex.KrosOmegaClient.Models;
 using Stock = CyroRex.KrosOmegaClient.Models.Stock;
 using StockTransfer = CyroRex.KrosOmegaClient.Models.StockTransfer;
+using StockTransferType = CyroRex.KrosOmegaClient.Models.StockTransferType;
+using StockTransferItem = CyroRex.KrosOmegaClient.Models.StockTransferItem;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Extensions;
 using CyroRex.Common.Extensions;
 
@@ -68,7 +70,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             var toll = 1;
 
             // VAT calculation related
-            var calculationBase = (int)StockItemRetailPriceCalculationType.MarginFromPurchasePrice;
+            var calculationBase = (int)StockItemRetailPriceCalculationType.AverageWithMargin;
             // Negative rounding here is passed through to the price level as-is; its meaning is
             // defined by the import format.
             var digitRounding = (-2);
@@ -77,8 +79,8 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             {
                 Name = krosStockName,
                 Code = krosStockCode,
-                PricingScheme = StockPricingScheme.Standard,
-                VATRate = VATRate.Rate20,
+                PricingScheme = StockPricingScheme.Averaged,
+                VATRate = VATRate.Higher,
                 ImportSurchage = 0m,
                 Toll = 0m
             };
@@ -162,7 +164,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                             VariableExchangeRateID = 0, 
                             ExchangeRate = 0,
                             RetailPriceWithVAT = retailPriceWithVATAmount,
-                            RetailPriceType = StockItemRetailPriceType.RefactorOfAveragePricesByBasicPriceWithVAT,
+                            RetailPriceType = StockItemRetailPriceType.WithVAT,
                         }
                     },
                 };
@@ -179,7 +181,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             var transfer = new StockTransfer()
             {
                 Type = StockTransferType.Income,
-                SubType = StockTransferSubType.OtherStockIncome,
+                SubType = StockTransferSubType.OtherIncome,
 
                 DateOfIssue = DateTime.Now,
                 StoreName = this.krosStockName,

@@ -190,8 +190,8 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                 {
                     StoreName = krosStockName,
                     DeliveryNoteNumber = dsrDeliveryNote,
-                    Type = StockTransferType.Odberatel,
-                    SubType = StockTransferSubType.Ostatni,
+                    Type = StockTransferType.Outcome,
+                    SubType = StockTransferSubType.OtherOutcome,
                     DateOfIssue = DateTime.Now
                 };
                 exportedDsrDeliveryNote.Items.AddRange(saleItems);
@@ -211,8 +211,8 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                 {
                     StoreName = krosStockName,
                     DeliveryNoteNumber = refundDeliveryNote,
-                    Type = StockTransferType.Dodavatel,
-                    SubType = StockTransferSubType.VratkaOdberatele,
+                    Type = StockTransferType.Income,
+                    SubType = StockTransferSubType.IncomeFromRefund,
                     DateOfIssue = DateTime.Now
                 };
                 exportedRefundDeliveryNote.Items.AddRange(refundItems);

@@ -7,7 +7,6 @@ using CyroRex.Portos.Link.ExportModules.SaleStats.Models;
 using CyroRex.Portos.Link.Infrastructure.Models;
 using CyroRex.Portos.Link.Infrastructure.Services;
 using CyroRex.Portos.Link.Infrastructure.Services.API;
-using CyroRex.PrismCoreExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
