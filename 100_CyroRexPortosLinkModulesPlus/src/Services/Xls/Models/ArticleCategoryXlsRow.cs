@@ -32,9 +32,11 @@ internal sealed class ArticleCategoryXlsRow : IPartialArticleCategory
             result = true;
         }
 
-        if (!string.IsNullOrEmpty(Description) && model.Description != Description)
+        // A category with no description of its own takes its label.
+        var description = string.IsNullOrEmpty(Description) && string.IsNullOrEmpty(model.Description) ? Label : Description;
+        if (!string.IsNullOrEmpty(description) && model.Description != description)
         {
-            model.Description = Description;
+            model.Description = description;
             result = true;
         }
 

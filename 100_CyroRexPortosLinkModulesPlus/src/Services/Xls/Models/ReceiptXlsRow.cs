@@ -57,7 +57,7 @@ internal static class XlsRowExtensions
             .Where(i => !string.IsNullOrWhiteSpace(i))
             .Distinct()
             .Where(label => !articleCategoryRows.Any(i => i.Label == label))
-            .Select(label => new ArticleCategoryXlsRow { Label = label!, Description = label })
+            .Select(label => new ArticleCategoryXlsRow { Label = label! })
             .ToList();
 
     /// <summary>

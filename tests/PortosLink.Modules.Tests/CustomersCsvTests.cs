@@ -1,0 +1,58 @@
+using CyroRex.Portos.Core.DTOs;
+using CyroRex.Portos.Core.Models;
+using CyroRex.Portos.Link.Modules.Customers.Services.Csv;
+using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
+using Xunit;
+
+namespace PortosLink.Modules.Tests;
+
+public sealed class CustomersCsvTests : IDisposable
+{
+    private readonly string filePath = Path.Combine(Path.GetTempPath(), $"zakaznici-{Guid.NewGuid():N}.csv");
+
+    public void Dispose() => File.Delete(filePath);
+
+    private static Customer CreateCustomer(string id, string fullName, string cardSerialNumber, decimal credit)
+        => new CustomerDto
+        {
+            Id = id,
+            FullName = fullName,
+            Email = $"{id}@example.com",
+            IsActive = true,
+            DiscountRate = 5m,
+            Credit = new PriceDto { Amount = credit, CurrencyLabel = "EUR" },
+            Cards = new() { new CustomerPhysicalCardDto { SerialNumber = cardSerialNumber, Processor = "P", IsActive = true, Status = CustomerCardState.Valid, Meta = new() } },
+            CreditTransactions = new(),
+            Meta = new(),
+        }.ToModel();
+
+    [Fact]
+    public async Task Customers_exported_to_csv_are_created_by_an_import_into_an_empty_server()
+    {
+        var source = new InMemoryCustomerManager(CreateCustomer("1", "Ján Novák", "C001", 12.5m), CreateCustomer("2", "Eva Malá", "C002", 0m));
+        await new CustomersCsvService(new EuroCurrencyManager(), source).ExportAsync(filePath, new NoProgress<ProgressUpdate>());
+
+        var target = new InMemoryCustomerManager();
+        var result = await new CustomersCsvService(new EuroCurrencyManager(), target)
+            .ImportAsync(filePath, new NoProgress<MultiStageProgressUpdate>());
+
+        Assert.Equal(2, result.CreatedCount);
+        Assert.Empty(result.Warnings);
+        Assert.Equal(new[] { ("Ján Novák", "C001", 12.5m, "1@example.com"), ("Eva Malá", "C002", 0m, "2@example.com") },
+            target.Customers.Select(i => (i.FullName, i.Cards.Single().SerialNumber, i.Credit.Amount, i.Email)));
+    }
+
+    [Fact]
+    public async Task A_row_updates_the_customer_holding_its_card()
+    {
+        var customers = new InMemoryCustomerManager(CreateCustomer("1", "Ján Novák", "C001", 12.5m));
+        var service = new CustomersCsvService(new EuroCurrencyManager(), customers);
+        await service.ExportAsync(filePath, new NoProgress<ProgressUpdate>());
+        File.WriteAllText(filePath, File.ReadAllText(filePath).Replace("Ján Novák", "Ján Nový"));
+
+        var result = await service.ImportAsync(filePath, new NoProgress<MultiStageProgressUpdate>());
+
+        Assert.Equal((0, 1), (result.CreatedCount, result.UpdatedCount));
+        Assert.Equal(("1", "Ján Nový"), (customers.Customers.Single().Id, customers.Customers.Single().FullName));
+    }
+}
