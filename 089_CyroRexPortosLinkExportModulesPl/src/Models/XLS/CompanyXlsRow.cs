@@ -1,0 +1,109 @@
+using System.Linq;
+using CyroRex.Common.Extensions;
+using CyroRex.DBF.Attributes;
+using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.Link.ExportModules.Plus.Xls.Converters;
+
+namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
+{
+    /// <summary>
+    /// One row of the business partners sheet, with the partner's official address and default
+    /// contact.
+    /// </summary>
+    internal class CompanyXlsRow
+    {
+        [CharColumn("TYP")]
+        public string Type { get; set; }
+
+        [StringColumn("NAZOV", 255)]
+        public string Name { get; set; }
+
+        [StringColumn("ICO", 20)]
+        public string Crn { get; set; }
+
+        [StringColumn("DIC", 20, false)]
+        public string TaxId { get; set; }
+
+        [StringColumn("IC_DPH", 20, false)]
+        public string VatId { get; set; }
+
+        [StringColumn("ULICA", 255, false)]
+        public string AddressStreet { get; set; }
+
+        [StringColumn("MESTO", 255, false)]
+        public string AddressCity { get; set; }
+
+        [StringColumn("PSC", 10, false)]
+        public string AddressZipCode { get; set; }
+
+        [StringColumn("STAT", 255, false)]
+        public string AddressCountry { get; set; }
+
+        [StringColumn("TELEFON", 255, false)]
+        public string Phone { get; set; }
+
+        [StringColumn("EMAIL", 255, false)]
+        public string Email { get; set; }
+
+        public Company AsCompany()
+        {
+            var company = new Company()
+            {
+                Addresses = new CompanyAddresses(),
+                BankAccounts = new CompanyBankAccounts(),
+                Contacts = new CompanyContacts(),
+                CRN = Crn,
+                IsActive = true,
+                IsDefault = false,
+                IsTaxPayer = VatId.IsNotNullNorEmpty(),
+                Name = Name,
+                TaxId = TaxId,
+                Type = CompanyTypeConverter.Convert(Type[0]),
+                VatId = VatId ?? string.Empty
+            };
+
+            var address = new CompanyAddress()
+            {
+                City = AddressCity?.AsNullIfWhiteSpace(),
+                Country = AddressCountry?.AsNullIfWhiteSpace(),
+                Street = AddressStreet?.AsNullIfWhiteSpace(),
+                Type = CompanyAddressType.Official,
+                ZipCode = AddressZipCode?.AsNullIfWhiteSpace()
+            };
+            if (address.City.IsNotNullNorEmpty() || address.Country.IsNotNullNorEmpty() || address.Street.IsNotNullNorEmpty() || address.ZipCode.IsNotNullNorEmpty())
+                company.Addresses.Add(address);
+
+            var contact = new CompanyContact()
+            {
+                Email = Email?.AsNullIfWhiteSpace(),
+                IsDefault = true,
+                Phone = Phone?.AsNullIfWhiteSpace(),
+            };
+            if (contact.Email.IsNotNullNorEmpty() || contact.Phone.IsNotNullNorEmpty())
+                company.Contacts.Add(contact);
+
+            return company;
+        }
+
+        public static CompanyXlsRow FromCompany(Company company)
+        {
+            var address = company.Addresses?.FirstOrDefault();
+            var contact = company.Contacts?.FirstOrDefault();
+
+            return new CompanyXlsRow
+            {
+                Type = CompanyTypeConverter.Convert(company.Type).ToString(),
+                Name = company.Name,
+                Crn = company.CRN,
+                TaxId = company.TaxId,
+                VatId = company.VatId,
+                AddressStreet = address?.Street,
+                AddressCity = address?.City,
+                AddressZipCode = address?.ZipCode,
+                AddressCountry = address?.Country,
+                Phone = contact?.Phone,
+                Email = contact?.Email,
+            };
+        }
+    }
+}
