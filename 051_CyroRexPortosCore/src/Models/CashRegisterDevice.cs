@@ -9,7 +9,7 @@ namespace CyroRex.Portos.Core.Models
     /// A cash-register device; Settings is exposed as one object through the IDevice, ISaleDevice
     /// and ICashRegisterDevice views.
     /// </summary>
-    public sealed class CashRegisterDevice : DeviceBase, ICashRegisterDevice, IDeepCloneable<CashRegisterDevice>
+    public sealed class CashRegisterDevice : DeviceBase, ICashRegisterDevice, ISaleDevice, IDeepCloneable<CashRegisterDevice>
     {
         public CashRegisterDevice() : base()
         {

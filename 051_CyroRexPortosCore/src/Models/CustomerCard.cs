@@ -10,7 +10,7 @@ namespace CyroRex.Portos.Core.Models
 	/// Valid and Expired, re-derived from the activation and expiration times. No status change can
 	/// leave Disposed.
 	/// </summary>
-	public abstract class CustomerCard : IEquatable<CustomerCard>, IDeepCloneable<CustomerCard>
+	public abstract class CustomerCard : IEquatable<CustomerCard>, IDeepCloneable<CustomerCard>, ICloneable
 	{
 		/// <summary>
 		/// externalId may be null but not empty or whitespace; serialNumber and processor must be

@@ -19,7 +19,7 @@ using CyroRex.Validation;
 using CyroRex.Validation.Extensions;
 using static System.Threading.Tasks.Task;
 using static CyroRex.Common.Extensions.StringExtensions;
-using static CyroRex.NData.Extensions.IQueryModelFilterExtensions;
+using static CyroRex.NData.IQueryModelFilterExtensions;
 
 namespace CyroRex.Portos.Core.Services
 {

@@ -2,7 +2,6 @@ using FluentValidation;
 using CyroRex.Collections.Extensions;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Core.Resources;
-using CyroRex.Validation.FluentValidation;
 
 namespace CyroRex.Portos.Core.Validators;
 
