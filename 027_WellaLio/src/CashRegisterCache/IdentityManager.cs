@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Utilities;
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Data;
 
 namespace CashRegisterCache
 {

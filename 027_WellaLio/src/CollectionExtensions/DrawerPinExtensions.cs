@@ -5,6 +5,7 @@ using Messages;
 using WellaLio;
 
 using Protocol;
+using WellaLio.Core.Data;
 
 namespace CollectionExtensions
 {

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using WellaLio;
 using WellaLioClient;
 using WellaLioClient.DTOs;
+using WellaLio.Core.Exceptions;
 
 namespace CollectionExtensions
 {

@@ -7,6 +7,8 @@ using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Bmp;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;
+using WellaLio.Core.Data;
+using WellaLio.Configuration;
 using BarcodeElementWidth = WellaLio.Core.Printing.Models.BarcodeElementWidth;
 using BarcodeType = WellaLio.Core.Printing.Models.BarcodeType;
 using TextAlignment = WellaLio.Core.Printing.TextAlignment;
@@ -21,10 +23,10 @@ internal static class BarcodeExtensions2
 	/// Barcode content is encoded with the printer encoding before it is wrapped in the typed
 	/// barcode.
 	/// </summary>
-	public static CyroRex.EscPos.Barcode ToBarcode(this Barcode2 source, Encoding encoding)
+	public static CyroRex.EscPos.Models.Barcode ToBarcode(this Barcode2 source, Encoding encoding)
 	{
 		var content = encoding.GetBytes(source.Content);
-		CyroRex.EscPos.Barcode barcode;
+		CyroRex.EscPos.Models.Barcode barcode;
 		switch (source.Type)
 		{
 			case BarcodeType.EAN8:

@@ -1,6 +1,7 @@
 using System;
 using WellaLio;
 using PdfSharpCore;
+using WellaLio.Configuration;
 
 namespace Conversions;
 

@@ -2,6 +2,7 @@ using System;
 using WellaLio;
 using PdfSharpCore;
 using PdfSharpCore.Drawing;
+using WellaLio.Configuration;
 
 namespace Conversions;
 

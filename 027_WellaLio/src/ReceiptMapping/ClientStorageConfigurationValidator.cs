@@ -2,6 +2,7 @@ using FluentValidation;
 using WellaLio;
 using WellaLio.Configuration.DTOs;
 using WellaLio.Validation;
+using WellaLio.Configuration;
 
 namespace ReceiptMapping {
     internal sealed class ClientStorageConfigurationValidator : FluentValidator<ClientStorageConfigurationDTO> {

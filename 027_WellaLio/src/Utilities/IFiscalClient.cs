@@ -3,6 +3,7 @@ using GarleLia.Results;
 using WellaLio;
 using VatRates;
 using WellaLio.Core.Data;
+using WellaLio.Configuration;
 
 namespace Utilities
 {

@@ -4,6 +4,7 @@ using CollectionExtensions;
 using GarleLia.Results;
 using WellaLio;
 using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 
 namespace VatRates 
 {

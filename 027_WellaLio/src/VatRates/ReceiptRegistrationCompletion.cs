@@ -4,6 +4,7 @@ using ChduLite.Initialization;
 using CollectionExtensions;
 using GarleLia.Results;
 using WellaLio;
+using WellaLio.Core.Exceptions;
 
 namespace VatRates {
     internal sealed class ReceiptRegistrationCompletion : RegistrationResultBase<ReceiptRegistrationResult> {

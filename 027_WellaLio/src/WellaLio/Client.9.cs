@@ -115,6 +115,8 @@ namespace WellaLio {
 
 namespace Assertions {
     using WellaLio;
+using WellaLio.Core.Data;
+using WellaLio.Configuration;
 
     internal static class EnvironmentExtensions {
         public static EndpointKind ToKind(

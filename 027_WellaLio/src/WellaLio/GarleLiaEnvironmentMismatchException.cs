@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using Assertions;
 
 using static Messages.Strings;
+using WellaLio.Configuration;
 
 namespace WellaLio
 {

@@ -1,4 +1,5 @@
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 /// <summary>

@@ -1,3 +1,4 @@
+using WellaLio.Core.Data;
 namespace WellaLio
 {
     /// <summary>

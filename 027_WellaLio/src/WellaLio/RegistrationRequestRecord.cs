@@ -1,5 +1,6 @@
 using System;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

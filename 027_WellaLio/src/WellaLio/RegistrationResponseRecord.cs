@@ -1,6 +1,7 @@
 using System;
 using WellaLio.Core.Data.Records;
 using NotNullAttribute = System.Diagnostics.CodeAnalysis.NotNullAttribute;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

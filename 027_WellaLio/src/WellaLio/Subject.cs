@@ -1,5 +1,6 @@
 using System;
 using Messages;
+using WellaLio.Core.Data;
 
 namespace WellaLio;
 

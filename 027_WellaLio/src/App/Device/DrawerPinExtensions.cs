@@ -1,6 +1,7 @@
 using WellaLio;
 using CyroRex.EscPos;
 using System;
+using WellaLio.Core.Data;
 
 namespace App.Device
 {

@@ -1,3 +1,4 @@
+using Messages;
 using System;
 using App.Printing.Storage;
 using App.Transport;

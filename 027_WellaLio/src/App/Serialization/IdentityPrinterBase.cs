@@ -2,6 +2,7 @@
 using App.Printing;
 using Conversions;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace App.Serialization;
 

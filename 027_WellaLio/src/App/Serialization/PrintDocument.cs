@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace App.Serialization;
 

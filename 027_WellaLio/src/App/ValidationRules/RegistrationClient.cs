@@ -11,6 +11,7 @@ using LoggerFactoryExtensions = Microsoft.Extensions.Logging.LoggerFactoryExtens
 using Utilities;
 using VatRates;
 using WellaLio.Core.Data;
+using WellaLio.Configuration;
 
 namespace App.ValidationRules
 {

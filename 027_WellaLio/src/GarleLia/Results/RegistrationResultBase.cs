@@ -5,6 +5,7 @@ using ChduLite.Initialization;
 using WellaLio;
 using Utilities;
 using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 
 namespace GarleLia.Results
 {

@@ -1,6 +1,7 @@
 using System;
 using WellaLio.Validation;
 using Utilities;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Configuration.DTOs;
 

@@ -1,6 +1,7 @@
 #nullable enable
 
 using System;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Storage.DTOs;
 

@@ -1,4 +1,5 @@
 using System;
+using WellaLio.Core.Data;
 
 namespace WellaLio.Storage.DTOs
 {

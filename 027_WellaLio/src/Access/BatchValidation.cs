@@ -1,0 +1,5 @@
+namespace Access;
+
+internal sealed class BatchValidation
+{
+}

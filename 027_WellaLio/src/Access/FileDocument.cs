@@ -1,0 +1,5 @@
+namespace Access;
+
+internal readonly struct FileDocument
+{
+}

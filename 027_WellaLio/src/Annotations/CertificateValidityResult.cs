@@ -1,0 +1,5 @@
+namespace Annotations;
+
+internal sealed class CertificateValidityResult
+{
+}

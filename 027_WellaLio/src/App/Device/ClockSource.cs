@@ -1,0 +1,5 @@
+namespace App.Device;
+
+internal abstract class ClockSource
+{
+}

@@ -1,0 +1,5 @@
+namespace App.Device;
+
+internal sealed class LicenseSynchronizationAlertDto
+{
+}

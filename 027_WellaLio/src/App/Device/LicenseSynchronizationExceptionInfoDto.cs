@@ -1,0 +1,5 @@
+namespace App.Device;
+
+internal readonly struct LicenseSynchronizationExceptionInfoDto
+{
+}

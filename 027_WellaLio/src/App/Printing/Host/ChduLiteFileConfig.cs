@@ -1,0 +1,5 @@
+namespace App.Printing.Host;
+
+internal sealed class ChduLiteFileConfig
+{
+}

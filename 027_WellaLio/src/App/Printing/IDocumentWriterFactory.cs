@@ -1,0 +1,5 @@
+namespace App.Printing;
+
+internal interface IDocumentWriterFactory<T>
+{
+}

@@ -1,0 +1,5 @@
+namespace App.Printing;
+
+internal sealed class PrintLayoutResolver
+{
+}

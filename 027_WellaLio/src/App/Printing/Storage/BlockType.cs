@@ -1,0 +1,8 @@
+namespace App.Printing.Storage;
+
+internal enum BlockType
+{
+    Raw,
+    Structured,
+    Unstructured,
+}

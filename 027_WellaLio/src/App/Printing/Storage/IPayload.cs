@@ -1,0 +1,5 @@
+namespace App.Printing.Storage;
+
+internal interface IPayload
+{
+}

@@ -1,0 +1,5 @@
+namespace App.Printing2;
+
+internal sealed class ProcessRequest
+{
+}

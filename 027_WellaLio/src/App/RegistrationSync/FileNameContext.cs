@@ -1,0 +1,5 @@
+namespace App.RegistrationSync;
+
+internal sealed class FileNameContext
+{
+}

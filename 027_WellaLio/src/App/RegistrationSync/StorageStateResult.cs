@@ -1,0 +1,6 @@
+namespace App.RegistrationSync;
+
+internal enum StorageStateResult
+{
+    Offline,
+}

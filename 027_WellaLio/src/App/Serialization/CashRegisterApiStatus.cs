@@ -1,0 +1,5 @@
+namespace App.Serialization;
+
+internal sealed class CashRegisterApiStatus
+{
+}

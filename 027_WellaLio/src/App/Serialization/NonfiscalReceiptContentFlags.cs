@@ -1,0 +1,6 @@
+namespace App.Serialization;
+
+internal enum NonfiscalReceiptContentFlags
+{
+    PriceInformation,
+}

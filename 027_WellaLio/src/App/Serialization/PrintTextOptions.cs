@@ -1,0 +1,8 @@
+namespace App.Serialization;
+
+internal enum PrintTextOptions
+{
+    DisablePageBreakToken,
+    DisablePageBreakTokenOrQrCodeToken,
+    None,
+}

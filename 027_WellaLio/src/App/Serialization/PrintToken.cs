@@ -1,0 +1,5 @@
+namespace App.Serialization;
+
+internal readonly struct PrintToken
+{
+}

@@ -1,0 +1,8 @@
+namespace App.Transport;
+
+internal enum ConnectionStatus
+{
+    A,
+    Connected,
+    Disconnected,
+}

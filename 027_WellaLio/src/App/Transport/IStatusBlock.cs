@@ -1,0 +1,5 @@
+namespace App.Transport;
+
+internal interface IStatusBlock
+{
+}

@@ -1,0 +1,5 @@
+namespace App.ValidationRules;
+
+internal sealed class TimeZoneHolder
+{
+}

@@ -1,0 +1,8 @@
+namespace Assertions;
+
+internal enum EndpointKind
+{
+    Playground2,
+    Production,
+    Production2,
+}

@@ -1,0 +1,5 @@
+namespace Assertions;
+
+internal readonly struct HttpResponse
+{
+}

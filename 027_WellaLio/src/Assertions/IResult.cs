@@ -1,0 +1,5 @@
+namespace Assertions;
+
+internal interface IResult<T>
+{
+}

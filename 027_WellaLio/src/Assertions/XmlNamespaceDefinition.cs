@@ -1,0 +1,5 @@
+namespace Assertions;
+
+internal sealed class XmlNamespaceDefinition
+{
+}

@@ -1,0 +1,5 @@
+namespace BlockStorage;
+
+internal abstract class ReceiptRecordBase
+{
+}

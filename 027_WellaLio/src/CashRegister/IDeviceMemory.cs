@@ -1,0 +1,5 @@
+namespace CashRegister;
+
+internal interface IDeviceMemory
+{
+}

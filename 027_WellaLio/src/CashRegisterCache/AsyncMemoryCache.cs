@@ -1,0 +1,5 @@
+namespace CashRegisterCache;
+
+internal sealed class AsyncMemoryCache
+{
+}

@@ -1,0 +1,5 @@
+namespace CashRegisterCache;
+
+internal interface IRegisterChangeTokenSource
+{
+}

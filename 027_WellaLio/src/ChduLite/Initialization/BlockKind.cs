@@ -1,0 +1,6 @@
+namespace ChduLite.Initialization;
+
+internal enum BlockKind
+{
+    Structured,
+}

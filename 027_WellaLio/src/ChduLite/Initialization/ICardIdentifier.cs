@@ -1,0 +1,5 @@
+namespace ChduLite.Initialization;
+
+internal interface ICardIdentifier
+{
+}

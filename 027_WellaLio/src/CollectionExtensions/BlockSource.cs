@@ -1,0 +1,5 @@
+namespace CollectionExtensions;
+
+internal abstract class BlockSource
+{
+}

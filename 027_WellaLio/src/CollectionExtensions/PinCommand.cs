@@ -1,0 +1,7 @@
+namespace CollectionExtensions;
+
+internal enum PinCommand
+{
+    Pin2,
+    Pin5,
+}

@@ -1,0 +1,11 @@
+namespace Commands;
+
+internal enum AvailabilityState
+{
+    Available,
+    Down,
+    Unavailable,
+    Undefined,
+    Unknown,
+    Up,
+}

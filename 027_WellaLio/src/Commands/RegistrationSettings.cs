@@ -1,0 +1,5 @@
+namespace Commands;
+
+internal sealed class RegistrationSettings
+{
+}

@@ -1,0 +1,7 @@
+namespace ConflictResolution;
+
+internal enum RestoreResult
+{
+    Empty,
+    From,
+}

@@ -1,0 +1,5 @@
+namespace ConflictResolution;
+
+internal readonly struct SaveChangesInterceptor
+{
+}

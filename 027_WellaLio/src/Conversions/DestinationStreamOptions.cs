@@ -1,0 +1,5 @@
+namespace Conversions;
+
+internal sealed class DestinationStreamOptions
+{
+}

@@ -1,0 +1,5 @@
+namespace Cryptography.Mac.Operations;
+
+internal sealed class ConnectionScope
+{
+}

@@ -1,0 +1,8 @@
+namespace Cryptography.Mac.Operations;
+
+internal enum PaddingMode
+{
+    Enabled,
+    Forever,
+    None,
+}

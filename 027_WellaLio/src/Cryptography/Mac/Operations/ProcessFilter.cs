@@ -1,0 +1,5 @@
+namespace Cryptography.Mac.Operations;
+
+internal abstract class ProcessFilter
+{
+}

@@ -1,0 +1,5 @@
+namespace Cryptography.Mac.Operations;
+
+internal readonly struct QueueWorkerSession
+{
+}

@@ -1,0 +1,5 @@
+namespace CyroRex.SwissbitWormApi;
+
+internal abstract class SwissbitCommandFailedException
+{
+}

@@ -1,0 +1,5 @@
+namespace CyroRex.SwissbitWormApi;
+
+internal sealed class SwissbitRequiredAction
+{
+}

@@ -1,0 +1,5 @@
+namespace DeviceDiscovery;
+
+internal interface ICashPaymentProvider
+{
+}

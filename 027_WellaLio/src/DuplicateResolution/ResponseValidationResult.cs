@@ -1,0 +1,5 @@
+namespace DuplicateResolution;
+
+internal sealed class ResponseValidationResult
+{
+}

@@ -1,0 +1,5 @@
+namespace Exchange;
+
+internal interface EntryGroup<T>
+{
+}

@@ -1,0 +1,5 @@
+namespace Exchange;
+
+internal abstract class EntrySegmentResultsBase
+{
+}

@@ -1,0 +1,5 @@
+namespace Folders;
+
+internal interface IRegisterRequestHandle
+{
+}

@@ -1,0 +1,5 @@
+namespace Folders;
+
+internal abstract class PrintFormat
+{
+}

@@ -1,0 +1,5 @@
+namespace Folders;
+
+internal sealed class SubmitHandler<T1, T2>
+{
+}

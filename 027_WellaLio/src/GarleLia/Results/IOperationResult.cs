@@ -1,0 +1,5 @@
+namespace GarleLia.Results;
+
+internal interface IOperationResult
+{
+}

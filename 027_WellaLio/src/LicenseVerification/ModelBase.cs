@@ -1,0 +1,5 @@
+namespace LicenseVerification;
+
+internal abstract class ModelBase
+{
+}

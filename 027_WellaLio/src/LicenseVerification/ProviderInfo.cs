@@ -1,0 +1,5 @@
+namespace LicenseVerification;
+
+internal sealed class ProviderInfo
+{
+}

@@ -1,0 +1,6 @@
+namespace LicenseVerification;
+
+internal enum SectorAddress
+{
+    Zero,
+}

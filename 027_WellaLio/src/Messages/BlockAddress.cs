@@ -1,0 +1,5 @@
+namespace Messages;
+
+internal readonly struct BlockAddress
+{
+}

@@ -1,0 +1,5 @@
+namespace Messages;
+
+internal abstract class BlockBytes
+{
+}

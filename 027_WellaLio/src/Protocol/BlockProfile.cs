@@ -1,0 +1,11 @@
+namespace Protocol;
+
+internal enum BlockProfile
+{
+    A,
+    Extended,
+    Print,
+    Standard,
+    Storage,
+    Structured,
+}

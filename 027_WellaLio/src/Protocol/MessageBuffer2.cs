@@ -1,0 +1,5 @@
+namespace Protocol;
+
+internal readonly struct MessageBuffer2
+{
+}

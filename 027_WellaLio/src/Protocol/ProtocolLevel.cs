@@ -1,0 +1,5 @@
+namespace Protocol;
+
+internal sealed class ProtocolLevel
+{
+}

@@ -1,0 +1,5 @@
+namespace Replies;
+
+internal readonly struct ReceiptRequestEntry
+{
+}

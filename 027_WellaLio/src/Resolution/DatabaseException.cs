@@ -1,0 +1,5 @@
+namespace Resolution;
+
+internal abstract class DatabaseException
+{
+}

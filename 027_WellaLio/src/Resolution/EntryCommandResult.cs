@@ -1,0 +1,5 @@
+namespace Resolution;
+
+internal sealed class EntryCommandResult
+{
+}

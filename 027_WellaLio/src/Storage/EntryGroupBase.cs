@@ -1,0 +1,5 @@
+namespace Storage;
+
+internal abstract class EntryGroupBase
+{
+}

@@ -1,0 +1,5 @@
+namespace Utilities;
+
+internal interface IConnectionMonitor
+{
+}

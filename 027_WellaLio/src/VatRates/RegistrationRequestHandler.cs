@@ -1,0 +1,5 @@
+namespace VatRates;
+
+internal sealed class RegistrationRequestHandler<T1, T2>
+{
+}

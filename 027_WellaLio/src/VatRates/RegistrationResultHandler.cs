@@ -1,0 +1,5 @@
+namespace VatRates;
+
+internal sealed class RegistrationResultHandler
+{
+}

@@ -1,0 +1,7 @@
+namespace VatRates;
+
+internal enum ServiceEnvironment
+{
+    Integration,
+    Production,
+}

@@ -1,0 +1,7 @@
+namespace WellaLio.Configuration.DTOs;
+
+internal enum QrPaymentEnvironment
+{
+    Integration,
+    Production,
+}

@@ -1,0 +1,8 @@
+namespace WellaLio;
+
+internal enum LicenseVerificationResultAlertType
+{
+    Error,
+    Info,
+    Warning,
+}

@@ -1,0 +1,7 @@
+namespace WellaLio;
+
+internal enum PrinterTextLayout
+{
+    Monospace,
+    Undefined,
+}

@@ -1,0 +1,5 @@
+namespace WellaLio;
+
+internal sealed class QrPaymentCurrencyCode
+{
+}

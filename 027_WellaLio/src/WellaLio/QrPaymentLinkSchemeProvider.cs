@@ -1,0 +1,6 @@
+namespace WellaLio;
+
+internal enum QrPaymentLinkSchemeProvider
+{
+    Payme,
+}

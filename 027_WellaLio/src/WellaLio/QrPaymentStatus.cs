@@ -1,0 +1,12 @@
+namespace WellaLio;
+
+internal enum QrPaymentStatus
+{
+    Completed,
+    Error,
+    Expired,
+    Overpaid,
+    Paid,
+    PartiallyPaid,
+    Pending,
+}

@@ -1,0 +1,5 @@
+namespace App.Receipts.Printing;
+
+internal abstract class PrintDocumentBase<T>
+{
+}

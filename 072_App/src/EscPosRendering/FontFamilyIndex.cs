@@ -1,0 +1,5 @@
+namespace EscPosRendering;
+
+internal sealed class FontFamilyIndex
+{
+}

@@ -1,0 +1,5 @@
+namespace Printing;
+
+internal abstract class ChduStorageBase
+{
+}

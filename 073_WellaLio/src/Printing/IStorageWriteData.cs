@@ -1,0 +1,5 @@
+namespace WellaLio.Core.Data;
+
+internal interface IStorageWriteData
+{
+}

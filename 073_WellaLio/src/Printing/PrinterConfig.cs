@@ -1,0 +1,5 @@
+namespace Printing;
+
+internal sealed class PrinterConfig
+{
+}

@@ -1,0 +1,5 @@
+namespace WellaLio.Infrastructure.Storage.Data;
+
+internal sealed class MemoryStorage
+{
+}

@@ -1,0 +1,5 @@
+namespace WellaLio.Infrastructure.Storage;
+
+internal sealed class GardaVioStream
+{
+}
