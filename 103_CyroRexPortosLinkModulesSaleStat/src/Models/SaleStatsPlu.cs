@@ -1,4 +1,5 @@
 using CyroRex.Math;
+using CyroRex.Math.Extensions;
 using CyroRex.Portos.Core;
 using CyroRex.Portos.Core.Models;
 
@@ -82,8 +83,8 @@ internal sealed class SaleStatsPlu : IReadOnlySaleStatsPlu, IProfitCalculable
         // Only amounts are added, so quantity units and price currencies of later items are never
         // checked.
         TotalQuantity += plu.Quantity.Amount;
-        TotalRevenueWithVat += plu.GetRetailPriceAfterDiscountIncludingVat(stockTransferDiscountRate).Amount;
-        TotalRevenueWithoutVat += plu.GetRetailPriceAfterDiscount(stockTransferDiscountRate).Amount;
+        TotalRevenueWithVat += plu.GetRetailPriceNetto(stockTransferDiscountRate).Amount;
+        TotalRevenueWithoutVat += plu.GetRetailPriceNetto(stockTransferDiscountRate).SubctractPercentage(plu.Vat.Rate).Amount;
 
         if (plu.Receipt is not null)
         {
@@ -96,9 +97,9 @@ internal sealed class SaleStatsPlu : IReadOnlySaleStatsPlu, IProfitCalculable
                 AddReceiptItem(receiptPlu, pluQuantity);
             }
         }
-        else if (plu.PurchasePrice is not null)
+        else if (plu.PurchasePriceWithoutVat is not null)
         {
-            CostsWithoutVat += plu.PurchasePrice.Value;
+            CostsWithoutVat += (Price)plu.PurchasePriceWithoutVat.Value;
         }
     }
 

@@ -20,7 +20,7 @@ internal sealed class SaleStatsPluReceiptItem : IReadOnlySaleStatsPluReceiptItem
         TotalQuantity = new Quantity(0, plu.Quantity.Unit);
         // The zero cost takes the retail price currency, since purchase amounts are added without
         // a currency.
-        TotalPurchasePriceWithoutVat = new Price(0, plu.RetailPrice.CurrencyLabel);
+        TotalPurchasePriceWithoutVat = new Price(0, plu.UnitRetailPrice.CurrencyLabel);
 
         Add(plu, quantityFactor);
     }
