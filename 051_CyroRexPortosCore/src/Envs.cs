@@ -8,6 +8,7 @@ namespace CyroRex.Portos.Core
     [Flags]
     public enum Envs
     {
+        None = 0,
         System = 1,
         CashRegister = 2,
         PDA = 4,

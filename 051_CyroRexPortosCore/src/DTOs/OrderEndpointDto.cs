@@ -29,7 +29,7 @@ namespace CyroRex.Portos.Core.DTOs
         /// </summary>
         public OrderEndpoint ToModel()
         {
-            var settings = Settings is null ? new Settings() : new Settings(Settings);
+            var settings = Settings is null ? new Models.Settings() : new Models.Settings(Settings);
 
             var orderEndpoint = new OrderEndpoint
             {

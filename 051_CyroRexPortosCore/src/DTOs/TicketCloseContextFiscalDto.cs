@@ -21,7 +21,7 @@ namespace CyroRex.Portos.Core.DTOs
             var ticket = Ticket?.ToModel();
 
             // Missing options become an empty Settings object, so the model never receives null.
-            var options = Options is null ? new Settings() : new Settings(Options);
+            var options = Options is null ? new Models.Settings() : new Models.Settings(Options);
 
             var fiscal = new TicketCloseContextFiscal(Name, options);
             // The ticket is only set when one was supplied, leaving the model's own default

@@ -1,4 +1,3 @@
-using CyroRex.Portos.Core.Validation;
 using CyroRex.Calrevo.Core.Validation;
 using CyroRex.Validation;
 

@@ -1,7 +1,7 @@
 using CyroRex.Common.Extensions;
 using CyroRex.Data.Storage.Exceptions;
 using CyroRex.Portos.Core.Resources;
-using CyroRex.Portos.Core.Validation;
+using CyroRex.Calrevo.Core.Validation;
 using CyroRex.Validation;
 using System;
 using System.Linq;

@@ -1,5 +1,4 @@
 using FluentValidation;
-using CyroRex.Portos.Core.Validation;
 using CyroRex.Calrevo.Core.Validation;
 
 namespace FluentValidation;

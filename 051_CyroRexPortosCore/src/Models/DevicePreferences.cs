@@ -1,5 +1,4 @@
 using CyroRex.Collections.Comparers;
-using CyroRex.Collections.Extensions;
 using CyroRex.Data;
 using System;
 using System.Collections.Generic;

@@ -13,7 +13,7 @@ namespace CyroRex.Portos.Core.Models
         /// Copies the version from model onto self, for example to carry a stored version into an
         /// updated object.
         /// </summary>
-        public static void SetVersionFrom(this IVersionableObject self, IVersionedObject model)
+        public static T SetVersionFrom<T>(this T self, IVersionedObject model) where T : IVersionableObject
         {
             if (model is null)
             {
@@ -23,6 +23,7 @@ namespace CyroRex.Portos.Core.Models
             var value = model.GetVersion();
 
             self.SetVersion(value);
+            return self;
         }
 
 

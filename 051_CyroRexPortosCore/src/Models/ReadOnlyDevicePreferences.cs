@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using CyroRex.Collections.Extensions;
 using CyroRex.Data;
 
 namespace CyroRex.Portos.Core.Models

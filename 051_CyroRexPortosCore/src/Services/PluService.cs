@@ -351,7 +351,7 @@ namespace CyroRex.Portos.Core.Services
                 var isPluInUse = await this.IsPluInUse(plu, cancellationToken);
 
                 if (isPluInUse)
-                    throw new InvalidOperationException(Messages.PluUsedInOpenTicketFormat.FormatWith(plu.Name));
+                    throw new InvalidOperationException(Messages.PluUsedInOpenedTicketFormat.FormatWith(plu.Name));
             }
         }
 

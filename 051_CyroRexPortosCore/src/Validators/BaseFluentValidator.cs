@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using FluentValidation;
 using FluentValidation.Internal;
-using CyroRex.Portos.Core.Validation;
+using CyroRex.Calrevo.Core.Validation;
 using CyroRex.Validation;
 using ValidationResult = CyroRex.Validation.ValidationResult;
 

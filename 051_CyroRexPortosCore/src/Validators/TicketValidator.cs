@@ -7,7 +7,7 @@ namespace CyroRex.Portos.Core.Validators
 	using CyroRex.Collections.Extensions;
 	using CyroRex.Portos.Core.Models;
 	using CyroRex.Portos.Core.Resources;
-	using CyroRex.Portos.Core.Validation;
+	using CyroRex.Calrevo.Core.Validation;
 
 	/// <summary>
 	/// Validates a ticket as a whole; a ticket may pass or fail as a receipt, an invoice or an
