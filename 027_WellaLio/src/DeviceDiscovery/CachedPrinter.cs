@@ -7,6 +7,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IPrinter = App.Serialization.IPrinter;
 
 namespace DeviceDiscovery;
 
@@ -71,26 +72,26 @@ internal sealed class CachedPrinter : IPrinter {
         return status;
     }
 
-    public async Task VerifyAsync(CancellationToken cancellationToken) {
+    public async Task InitializeAsync(CancellationToken cancellationToken) {
         IPrinter printer = await ResolvePrinterAsync(cancellationToken).ConfigureAwait(false);
-        await printer.VerifyAsync(cancellationToken).ConfigureAwait(false);
+        await printer.InitializeAsync(cancellationToken).ConfigureAwait(false);
     }
 
-    public async Task<PrintResult> PrintAsync(PrintDocument document, PrintingOptions options, CancellationToken cancellationToken) {
+    public async Task<PrintResult> PrintReceiptAsync(PrintDocument document, PrintingOptions options, CancellationToken cancellationToken) {
         IPrinter printer = await ResolvePrinterAsync(cancellationToken).ConfigureAwait(false);
-        PrintResult result = await printer.PrintAsync(document, options, cancellationToken).ConfigureAwait(false);
+        PrintResult result = await printer.PrintReceiptAsync(document, options, cancellationToken).ConfigureAwait(false);
         return result;
     }
 
-    public async Task<PrintResult> PrintDocumentAsync(PrintDocument document, PrintingOptions options, CancellationToken cancellationToken) {
+    public async Task<PrintResult> PrintReceiptWithFallbackAsync(PrintDocument document, PrintingOptions options, CancellationToken cancellationToken) {
         IPrinter printer = await ResolvePrinterAsync(cancellationToken).ConfigureAwait(false);
-        PrintResult result = await printer.PrintDocumentAsync(document, options, cancellationToken).ConfigureAwait(false);
+        PrintResult result = await printer.PrintReceiptWithFallbackAsync(document, options, cancellationToken).ConfigureAwait(false);
         return result;
     }
 
-    public async Task<PrintResult> PrintReceiptAsync(NonfiscalReceipt receipt, PrintingOptions options, CancellationToken cancellationToken) {
+    public async Task<PrintResult> PrintDefaultReceiptAsync(NonfiscalReceipt receipt, PrintingOptions options, CancellationToken cancellationToken) {
         IPrinter printer = await ResolvePrinterAsync(cancellationToken).ConfigureAwait(false);
-        PrintResult result = await printer.PrintReceiptAsync(receipt, options, cancellationToken).ConfigureAwait(false);
+        PrintResult result = await printer.PrintDefaultReceiptAsync(receipt, options, cancellationToken).ConfigureAwait(false);
         return result;
     }
 

@@ -8,6 +8,7 @@ using App.Serialization;
 using Messages;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IPrinter = App.Serialization.IPrinter;
 
 namespace DeviceDiscovery
 {
@@ -71,22 +72,22 @@ namespace DeviceDiscovery
             await printer.InitializeAsync(ct).ConfigureAwait(false);
         }
 
-        public async Task<PrintResult> PrintAsync(PrintDocument document, PrintingOptions options, CancellationToken ct)
+        public async Task<PrintResult> PrintReceiptAsync(PrintDocument document, PrintingOptions options, CancellationToken ct)
         {
             var printer = await GetPrinterAsync(ct).ConfigureAwait(false);
-            return await printer.PrintAsync(document, options, ct).ConfigureAwait(false);
+            return await printer.PrintReceiptAsync(document, options, ct).ConfigureAwait(false);
         }
 
-        public async Task<PrintResult> PrintAsync2(PrintDocument document, PrintingOptions options, CancellationToken ct)
+        public async Task<PrintResult> PrintReceiptWithFallbackAsync(PrintDocument document, PrintingOptions options, CancellationToken ct)
         {
             var printer = await GetPrinterAsync(ct).ConfigureAwait(false);
-            return await printer.PrintAsync2(document, options, ct).ConfigureAwait(false);
+            return await printer.PrintReceiptWithFallbackAsync(document, options, ct).ConfigureAwait(false);
         }
 
-        public async Task<PrintResult> PrintAsync(NonfiscalReceipt receipt, PrintingOptions options, CancellationToken ct)
+        public async Task<PrintResult> PrintDefaultReceiptAsync(NonfiscalReceipt receipt, PrintingOptions options, CancellationToken ct)
         {
             var printer = await GetPrinterAsync(ct).ConfigureAwait(false);
-            return await printer.PrintAsync(receipt, options, ct).ConfigureAwait(false);
+            return await printer.PrintDefaultReceiptAsync(receipt, options, ct).ConfigureAwait(false);
         }
 
         public async Task<OpenDrawerResult> OpenDrawerAsync(DrawerPin? pin, CancellationToken ct)

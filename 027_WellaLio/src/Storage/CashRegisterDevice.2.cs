@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace Storage;
 
-internal abstract partial class CashRegisterDevice : global::WellaLio.Core.Services.IRecordRepository, global::Utilities.IIdentityRecordStore, global::Utilities.ICertificateStore, global::Utilities.IConnectionProvider, global::Utilities.IPrinterStatusProvider, global::Utilities.IPrinterStatusRepository, IDisposable
+internal abstract partial class CashRegisterDevice : global::App.ValidationRules.IRecordRepository, global::Utilities.IIdentityRecordStore, global::Utilities.ICertificateStore, global::Utilities.IConnectionProvider, global::Utilities.IPrinterStatusProvider, global::Utilities.IPrinterStatusRepository, IDisposable
 {
     private async Task<global::BlockStorage.RecordSummary> CollectBlocks(DeviceSession session, uint? revision)
     {

@@ -920,7 +920,7 @@ public sealed partial class Client : IDisposable
         return new Client.StorageClient(isDeviceFound, storageModel, location);
     }
 
-    internal static global::GarleLia.Results.ProductInfoProvider CreateQueueProcessor(global::WellaLio.Core.Services.IRecordRepository repository) => new(repository);
+    internal static global::GarleLia.Results.ProductInfoProvider CreateQueueProcessor(global::App.ValidationRules.IRecordRepository repository) => new(repository);
 
     internal static global::App.ValidationRules.RegistrationClient CreateRepository(ILogger logger, GarleLiaClientConfiguration configuration, ILoggerFactory loggerFactory)
     {

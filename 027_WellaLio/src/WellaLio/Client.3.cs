@@ -21,8 +21,8 @@ using VatRates;
 using GarleLia.Results;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
-using ConversionsPrinter = WellaLio.Core.Printing.IPrinter;
-using SerializationPrinter = WellaLio.Core.Printing.IPrinter;
+using ConversionsPrinter = Conversions.IPrinter;
+using SerializationPrinter = App.Serialization.IPrinter;
 using DevicePosPrinter = App.Printing.PosPrinter;
 using NetworkPosPrinter = Cryptography.Mac.Operations.PosPrinter;
 

@@ -5,6 +5,7 @@ using ReceiptMapping;
 using VatRates;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IPrinter = App.Serialization.IPrinter;
 
 namespace WellaLio;
 

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using App.Serialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IPrinter = Conversions.IPrinter;
 
 namespace App.Printing
 {

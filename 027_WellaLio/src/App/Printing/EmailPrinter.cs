@@ -14,6 +14,7 @@ using WellaLio;
 using App.Serialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IPrinter = Conversions.IPrinter;
 
 namespace App.Printing
 {
@@ -171,7 +172,7 @@ namespace App.Printing
 			}
 		}
 
-		public async Task<PrinterStatusInfo> GetStatusAsync(CancellationToken cancellationToken)
+		public async Task<PrinterStatusInfo> GetPrinterStatusAsync(CancellationToken cancellationToken)
 		{
 			using SmtpClient client = Create();
 			try

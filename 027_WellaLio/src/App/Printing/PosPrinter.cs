@@ -12,11 +12,11 @@ using WellaLio.Core.Printing;
 namespace App.Printing
 {
     /// <summary>Abstraction of physical printer connection device.</summary>
-    internal class PosPrinter : global::WellaLio.Core.Printing.IPrinter
+    internal class PosPrinter : global::App.Serialization.IPrinter
     {
         private readonly DocumentWriterFactoryProvider _docSequencer;
         private readonly PrintLayoutResolver _surface;
-        private readonly global::WellaLio.Core.Printing.IPrinter _visitor;
+        private readonly global::Conversions.IPrinter _visitor;
         private readonly PosPrinterConnection? _connectionInfo;
         private readonly ILogger _logger;
         private readonly PrinterName _name;
@@ -25,10 +25,10 @@ namespace App.Printing
         /// <param name="name">Friendly name of the printer.</param>
         /// <param name="docSequencer">Instance of <see cref="DocumentWriterFactoryProvider"/>.</param>
         /// <param name="surface">Instance of <see cref="PrintLayoutResolver"/>.</param>
-        /// <param name="visitor">Instance of <see cref="global::WellaLio.Core.Printing.IPrinter"/>.</param>
+        /// <param name="visitor">Instance of <see cref="global::Conversions.IPrinter"/>.</param>
         /// <param name="connectionInfo">Information about port to print to.</param>
         /// <param name="loggerFactory">The logger provider.</param>
-        public PosPrinter(PrinterName name, DocumentWriterFactoryProvider docSequencer, PrintLayoutResolver surface, global::WellaLio.Core.Printing.IPrinter visitor, PosPrinterConnection? connectionInfo, ILoggerFactory loggerFactory)
+        public PosPrinter(PrinterName name, DocumentWriterFactoryProvider docSequencer, PrintLayoutResolver surface, global::Conversions.IPrinter visitor, PosPrinterConnection? connectionInfo, ILoggerFactory loggerFactory)
         {
             // The logger factory is checked first because the logger is created from it at the end
             // of the constructor.

@@ -11,11 +11,11 @@ internal sealed class SerialRecordRepository : global::Storage.ForwardingReposit
 
 	private readonly global::App.Printing.Storage.StorageDevice storageDevice;
 
-	private readonly global::WellaLio.Core.Services.IRecordRepository repository;
+	private readonly global::App.ValidationRules.IRecordRepository repository;
 
 	private bool disposed;
 
-	protected override global::WellaLio.Core.Services.IRecordRepository Repository => repository;
+	protected override global::App.ValidationRules.IRecordRepository Repository => repository;
 
 	/// <summary>
 	/// Opens a resilient serial transport at 115200 baud and builds the storage device, both
