@@ -41,7 +41,7 @@ public static class UnitPriceExtensions
     /// </summary>
     public static UnitPrice IncludeDiscount(this UnitPrice self, decimal discountRate)
     {
-        var discountAmount = DecimalHelper.GetAmountOfPercentageDecrease(self.Amount, discountRate);
+        var discountAmount = CyroRex.Math.Helpers.DecimalHelper.GetAmountOfPercentageDecrease(self.Amount, discountRate);
 
         return new UnitPrice(discountAmount, self.CurrencyLabel);
     }

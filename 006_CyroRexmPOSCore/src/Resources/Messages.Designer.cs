@@ -511,5 +511,14 @@ namespace CyroRex.mPOS.Core.Resources {
                 return ResourceManager.GetString("ZoneDoesNotExistFormat", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The licence has expired.
+        /// </summary>
+        internal static string LicenseExpired {
+            get {
+                return ResourceManager.GetString("LicenseExpired", resourceCulture);
+            }
+        }
     }
 }

@@ -589,5 +589,68 @@ namespace CyroRex.mPOS.Core.Resources {
                 return ResourceManager.GetString("ZoneContainsTableWithDuplicitNames", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A credit, discount or voucher item requires an anonymous service PLU.
+        /// </summary>
+        public static string CreditDiscountOrVoucherTicketItemTypeRequiresAnonymousServiceTypePlu {
+            get {
+                return ResourceManager.GetString("CreditDiscountOrVoucherTicketItemTypeRequiresAnonymousServiceTypePlu", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Must be between {0} and {1}, inclusive, with at most {2} decimal places.
+        /// </summary>
+        public static string InvalidDiscountRateFormat {
+            get {
+                return ResourceManager.GetString("InvalidDiscountRateFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid VAT category: {0}.
+        /// </summary>
+        public static string InvalidVatCategoryFormat {
+            get {
+                return ResourceManager.GetString("InvalidVatCategoryFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Invalid VAT rate: {0}.
+        /// </summary>
+        public static string InvalidVatRateFormat {
+            get {
+                return ResourceManager.GetString("InvalidVatRateFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Must be null or zero
+        /// </summary>
+        public static string MustBeNullOrZero {
+            get {
+                return ResourceManager.GetString("MustBeNullOrZero", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Must be a valid negative number or zero
+        /// </summary>
+        public static string NegativeOrZeroNumber {
+            get {
+                return ResourceManager.GetString("NegativeOrZeroNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Must be a valid positive number or zero
+        /// </summary>
+        public static string PositiveOrZeroNumber {
+            get {
+                return ResourceManager.GetString("PositiveOrZeroNumber", resourceCulture);
+            }
+        }
     }
 }

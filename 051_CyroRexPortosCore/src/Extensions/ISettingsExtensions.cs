@@ -27,7 +27,7 @@ namespace CyroRex.Portos.Core.Extensions
     /// </summary>
     public static T GetAsOrDefault<T>(this ISettings self, [CallerMemberName] string key = null)
     {
-      return self.GetAsOrDefault(default, key);
+      return self.GetAsOrDefault(default(T), key);
     }
 
     public static T GetAsOrDefault<T>(this ISettings self, T defaultValue, [CallerMemberName] string key = null)

@@ -707,7 +707,7 @@ public sealed class Customer : VersionableResource, IEquatable<Customer>, IDeepC
       sequenceNumber: sequenceNumber,
       amount: createTransaction.Amount,
       type: createTransaction.Type,
-      endingCreditBalanceAmount: endingCreditBalance,
+      endingCreditAmount: endingCreditBalance,
       creationTime: createTransaction.CreationTime,
       note: createTransaction.Note,
       meta: createTransaction.Meta

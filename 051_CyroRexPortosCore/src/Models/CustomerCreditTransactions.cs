@@ -82,7 +82,7 @@ namespace CyroRex.Portos.Core.Models
 
             if (transactions.All(i => i.SequenceNumber == 0))
             {
-                transactions.ForEach((index, item) => { item.WithSequenceNumber(index + 1); });
+                transactions.ForEach<CustomerCreditTransaction>((index, item) => { item.WithSequenceNumber(index + 1); });
             }
 
             // Each entry goes through Add, so the initial list is subject to the same duplicate,

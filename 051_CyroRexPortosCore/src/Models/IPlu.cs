@@ -103,9 +103,6 @@ namespace CyroRex.Portos.Core.Models
 
         IReadOnlyCollection<IPluImage> Images { get; }
 
-        /// <summary>
-        /// Source data for AveragePurchasePrice; when it is empty the average is null.
-        /// </summary>
         IReadOnlyCollection<PluOrderingItem> Ordering { get; }
 
         IPluPurchaseTypes PurchaseTypes { get; }
@@ -128,18 +125,12 @@ namespace CyroRex.Portos.Core.Models
         /// Whether stock quantity allows taking one piece of item from stock.
         /// </summary>
         bool? IsStockQuantitySufficient =>
-            StockQuantity is null ? null : StockQuantity.Value >= 1;
+            StockQuantity is null ? null : StockQuantity.Value.Amount >= 1;
 
         /// <summary>
-        /// Calculates average purchase price by weighting last purchase prices by quantities.
+        /// Average purchase price of the stock.
         /// </summary>
-        UnitPrice? AveragePurchasePrice =>
-            Ordering.Count == 0 ? null :
-                new UnitPrice(BasePlu.FixStockValue(
-                    Ordering.GroupBy(i => i.UnitPrice)
-                        .Sum(g => g.Key * g.Sum(i => i.Quantity))
-                        .AmountRoundToCent(), BasePlu.Vat.Id) /
-                    Ordering.Sum(i => i.Quantity).AmountRoundToCent(), BasePlu.Vat.Id);
+        UnitPrice? AveragePurchasePrice { get; }
 
         #endregion
     }

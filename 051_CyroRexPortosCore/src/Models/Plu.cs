@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using CyroRex.Common.Extensions;
 using CyroRex.Data;
 using CyroRex.Math;
-using CyroRex.Collections.Extensions;
 using CyroRex.Portos.Core.Validators;
 
 namespace CyroRex.Portos.Core.Models
@@ -118,40 +116,13 @@ namespace CyroRex.Portos.Core.Models
 
 		#region Properties
 
-		public bool HasOrderEndpoint
-		{
-			get { return !OrderEndpointNames.IsNullOrEmpty(); }
-		}
+		public bool HasOrderEndpoint => ((IPlu)this).HasOrderEndpoint;
 
-		public bool HasCourseNumber
-		{
-			get { return CourseNumber.HasValue; }
-		}
+		public bool HasCourseNumber => ((IPlu)this).HasCourseNumber;
 
-		public bool HasColor
-		{
-			get { return Color.IsNotNullNorEmpty(); }
-		}
+		public bool HasColor => ((IPlu)this).HasColor;
 
-		/// <summary>
-		/// Null when stock is not tracked, true when there is no minimum, otherwise compares stock
-		/// against the minimum.
-		/// </summary>
-		public bool? IsStockQuantitySufficient
-		{
-			get
-			{
-				var stockQuantity = StockQuantity;
-				var minStockQuantity = MinStockQuantity;
-				if (!stockQuantity.HasValue)
-					return null;
-
-				if (!minStockQuantity.HasValue)
-					return true;
-
-				return stockQuantity >= minStockQuantity;
-			}
-		}
+		public bool? IsStockQuantitySufficient => ((IPlu)this).IsStockQuantitySufficient;
 
 		/// <summary>
 		/// Stock value divided by stock quantity, only when both are present and positive.

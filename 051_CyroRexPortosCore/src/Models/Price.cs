@@ -810,7 +810,7 @@ namespace CyroRex.Portos.Core.Models
         /// </returns>
         public static Price CreateEuro(decimal amount)
         {
-            return new Price(amount, Currency.Eur);
+            return new Price(amount, CyroRex.Math.Currency.EUR.ToString());
         }
 
         public static Boolean IsInCurrency(String currencyLabel, params Price[] prices)

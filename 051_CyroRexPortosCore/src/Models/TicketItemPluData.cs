@@ -42,7 +42,7 @@ namespace CyroRex.Portos.Core.Models
         /// <summary>
         /// Gets or sets a VAT info.
         /// </summary>
-        public VatInfo? VatInfo { get; set; }
+        public VatInfo VatInfo { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether the discount is allowed.

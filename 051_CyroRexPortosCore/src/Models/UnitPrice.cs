@@ -711,7 +711,7 @@ namespace CyroRex.Portos.Core.Models
         /// </returns>
         public static UnitPrice CreateEuro(decimal amount)
         {
-            return new UnitPrice(amount, Currency.Eur);
+            return new UnitPrice(amount, CyroRex.Math.Currency.EUR.ToString());
         }
 
         /// <summary>

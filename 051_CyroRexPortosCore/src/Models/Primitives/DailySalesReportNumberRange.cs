@@ -51,14 +51,14 @@ namespace CyroRex.Portos.Core.Models.Primitives
 		{
 			// The factory lets the base class build the result as this derived type rather than as
 			// a plain Range.
-			return Union(left, right, (from, to) => new DailySalesReportNumberRange(from, to));
+			return Union<DailySalesReportNumberRange, DailySalesReportNumber>(left, right, (from, to) => new DailySalesReportNumberRange(from, to));
 		}
 
 		public DailySalesReportNumberRange Intersection(DailySalesReportNumberRange other) => Intersection(this, other);
 
 		public static DailySalesReportNumberRange Intersection(DailySalesReportNumberRange left, DailySalesReportNumberRange right)
 		{
-			return Intersection(left, right, (from, to) => new DailySalesReportNumberRange(from, to));
+			return Intersection<DailySalesReportNumberRange, DailySalesReportNumber>(left, right, (from, to) => new DailySalesReportNumberRange(from, to));
 		}
 
 		public bool HasIntersection(DailySalesReportNumberRange other) => HasIntersection(this, other);
