@@ -154,7 +154,7 @@ namespace CyroRex.Portos.Core.Models
             var days = this.ExpirationTime.ToUniversalTime().Date - now.ToUniversalTime().Date;
 
             // A past expiry gives a negative span, which is clamped to 0.
-            return Math.Max(days.Days, 0);
+            return System.Math.Max(days.Days, 0);
         }
 
 

@@ -118,7 +118,7 @@ namespace CyroRex.Portos.Core.Models
         {
             var envs = new List<string>();
 
-            var rights = RoleHelper.GetRoleNames(Roles.Admin);
+            var rights = RoleHelper.GetRoleNames(new[] { Roles.Admin });
 
             var context = new RoleCreateContext()
             {

@@ -23,7 +23,7 @@ namespace CyroRex.Portos.Core.Models
                         public static readonly SettingsComparer Instance = new SettingsComparer();
 
                         private readonly CollectionComparer<KeyValuePair<string, string>> collectionComparer 
-                                                                                      = new CollectionComparer<KeyValuePair<string, string>>(itemComparer: ItemComparer.Instance);
+                                                                                      = new CollectionComparer<KeyValuePair<string, string>>(equalityComparer: ItemComparer.Instance);
 
                         public bool Equals( Settings x, Settings y ) 
                         { 

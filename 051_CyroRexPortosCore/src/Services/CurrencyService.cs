@@ -280,7 +280,7 @@ public sealed class CurrencyService : NotificationServiceBase, ICurrencyService
         // An unknown label returns null with no authorisation check and no event.
         if (currency is not null)
         {
-            var currencyDelta = new CurrencyDelta(updatedInstance: null, originalInstance: currency);
+            var currencyDelta = new CurrencyDelta(instance: null, originalInstance: currency);
 
             AuthorizeCurrencyDelta(currencyDelta, user);
 

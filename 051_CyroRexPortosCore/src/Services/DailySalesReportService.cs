@@ -154,7 +154,7 @@ namespace CyroRex.Portos.Core.Services
             // Updating needs the modify role and creating needs the create role, chosen by whether
             // a stored report was found.
             var requiredRole = dsrExists
-                ? Roles.DailySalesReportModify
+                ? Roles.DailySalesReportUpdate
                 : Roles.DailySalesReportCreate;
             user.RequireRole(requiredRole);
 

@@ -236,8 +236,8 @@ public class DeviceService : NotificationServiceBase, IDeviceService
     }
 
     // The change action comes from the lookup before the write, not from the repository result, so
-    // listeners see Update only when a device with this name already existed at that moment.
-    var changeAction = deviceExists ? ResourceChangeAction.Update : ResourceChangeAction.Create;
+    // listeners see Updated only when a device with this name already existed at that moment.
+    var changeAction = deviceExists ? ResourceChangeAction.Updated : ResourceChangeAction.Created;
 
     // The in-process event is raised before the notification listeners are awaited; if
     // notification fails, the device is already stored and the event already raised.

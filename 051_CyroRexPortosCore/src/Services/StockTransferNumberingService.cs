@@ -177,7 +177,7 @@ namespace CyroRex.Portos.Core.Services
 				&& await stockTransferNumberings.Exists(stockTransferNumbering.Id, cancellationToken);
 			// The role depends on whether the numbering already exists: replacing needs the modify
 			// role, adding needs the create role.
-			user.RequireRole(stockTransferNumberingExists ? Roles.StockTransferNumberingModify : Roles.StockTransferNumberingCreate);
+			user.RequireRole(stockTransferNumberingExists ? Roles.StockTransferNumberingUpdate : Roles.StockTransferNumberingCreate);
 			try
 			{
 				stockTransferNumbering = await stockTransferNumberings.UpdateOrCreate(stockTransferNumbering, cancellationToken);
@@ -189,7 +189,7 @@ namespace CyroRex.Portos.Core.Services
 
 			// The action is taken from the existence check made before the save, so it reflects
 			// the state the role was checked against.
-			ResourceChangeAction action = stockTransferNumberingExists ? ResourceChangeAction.Replaced : ResourceChangeAction.Added;
+			ResourceChangeAction action = stockTransferNumberingExists ? ResourceChangeAction.Updated : ResourceChangeAction.Created;
 			RaiseResourceChangedEvent(user, action, stockTransferNumbering);
 			await NotificationService.RaiseResourceChangedAsync(user, action, stockTransferNumbering, cancellationToken);
 			return stockTransferNumbering;

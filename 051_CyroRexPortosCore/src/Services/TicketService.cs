@@ -813,7 +813,7 @@ namespace CyroRex.Portos.Core.Services
                                 if (!purchaseAmount.IsZero)
                                 {
                                     var creditTransactionType = purchaseAmount.IsPositive ?
-                                        CustomerCreditTransactionType.Charge : CustomerCreditTransactionType.Debit;
+                                        CustomerCreditTransactionType.Deposit : CustomerCreditTransactionType.Withdrawal;
 
                                     var chargeTransaction = new CreateCustomerCreditTransaction
                                     {
@@ -1013,9 +1013,9 @@ namespace CyroRex.Portos.Core.Services
                             this.logger.LogInformation(customerCreditLogMessage);
                         }
 
-                        // Stock is booked only for Normal tickets, and an empty transfer is not
+                        // Stock is booked only for cash register tickets, and an empty transfer is not
                         // stored.
-                        if (ticket.Type == TicketType.Normal)
+                        if (ticket.Type == TicketType.CashRegister)
                         {
                             var vats = await this.vats.GetAll(CancellationToken.None);
                             try

@@ -101,7 +101,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return users.Count(filter, cancellationToken);
+            return users.Count((UserQueryFilter)filter, cancellationToken);
         }
 
 

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using FluentValidation;
 using CyroRex.Data.Querying;
 using CyroRex.Data.Storage.Exceptions;
+using CyroRex.NData.Extensions;
 using CyroRex.Portos.Core.Events;
 using CyroRex.Portos.Core.Extensions;
 using CyroRex.Portos.Core.Interfaces;
