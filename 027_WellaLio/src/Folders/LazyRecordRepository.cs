@@ -21,7 +21,7 @@ using Messages;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
-using WellaLio.Configuration;
+using StorageConfiguration = WellaLio.Configuration.StorageConfiguration;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 
 namespace Folders;

@@ -8,7 +8,7 @@ internal static class ResultChecker
 	/// Rethrows the error carried by the response, so callers get an exception instead of checking
 	/// Error.
 	/// </summary>
-	public static void ThrowIfError(this global::App.ValidationRules.OperationResult response)
+	public static void ThrowIfError(this global::GarleLia.Results.IOperationResult response)
 	{
 		if (response == null)
 		{

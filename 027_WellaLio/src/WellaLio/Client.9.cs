@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using Messages;
 using Microsoft.Extensions.Logging;
 using Utilities;
+using WellaLio.Core.Data;
+using WellaLio.Configuration;
 
 namespace WellaLio {
     /// <summary>
@@ -115,8 +117,6 @@ namespace WellaLio {
 
 namespace Assertions {
     using WellaLio;
-using WellaLio.Core.Data;
-using WellaLio.Configuration;
 
     internal static class EnvironmentExtensions {
         public static EndpointKind ToKind(

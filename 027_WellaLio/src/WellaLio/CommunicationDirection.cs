@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal sealed class CommunicationDirection
+public sealed class CommunicationDirection
 {
 }

@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal readonly struct DIC
+public readonly struct DIC
 {
 }

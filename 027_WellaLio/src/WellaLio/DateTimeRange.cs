@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal readonly struct DateTimeRange
+public readonly struct DateTimeRange
 {
 }

@@ -1,6 +1,6 @@
 namespace WellaLio;
 
-internal enum DeviceType
+public enum DeviceType
 {
     SdCard,
     SerialPort,

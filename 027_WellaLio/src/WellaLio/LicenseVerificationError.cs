@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal sealed class LicenseVerificationError
+public sealed class LicenseVerificationError
 {
 }

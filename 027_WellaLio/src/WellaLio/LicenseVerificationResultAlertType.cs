@@ -1,6 +1,6 @@
 namespace WellaLio;
 
-internal enum LicenseVerificationResultAlertType
+public enum LicenseVerificationResultAlertType
 {
     Error,
     Info,

@@ -1,6 +1,6 @@
 namespace WellaLio;
 
-internal enum PosPrinterConnection
+public enum PosPrinterConnection
 {
     Internal,
     Usb,

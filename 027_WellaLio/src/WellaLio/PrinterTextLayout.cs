@@ -1,6 +1,6 @@
 namespace WellaLio;
 
-internal enum PrinterTextLayout
+public enum PrinterTextLayout
 {
     Monospace,
     Undefined,

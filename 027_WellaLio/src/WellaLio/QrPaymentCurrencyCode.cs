@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal sealed class QrPaymentCurrencyCode
+public sealed class QrPaymentCurrencyCode
 {
 }

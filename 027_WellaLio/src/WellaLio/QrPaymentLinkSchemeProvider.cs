@@ -1,6 +1,6 @@
 namespace WellaLio;
 
-internal enum QrPaymentLinkSchemeProvider
+public enum QrPaymentLinkSchemeProvider
 {
     Payme,
 }

@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal readonly struct QrPaymentMerchantName
+public readonly struct QrPaymentMerchantName
 {
 }

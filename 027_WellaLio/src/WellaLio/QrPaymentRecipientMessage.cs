@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal readonly struct QrPaymentRecipientMessage
+public readonly struct QrPaymentRecipientMessage
 {
 }

@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal sealed class QrPaymentRendererName
+public sealed class QrPaymentRendererName
 {
 }

@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal sealed class QrPaymentRequest
+public sealed class QrPaymentRequest
 {
 }

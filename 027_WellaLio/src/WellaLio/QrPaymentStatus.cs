@@ -1,6 +1,6 @@
 namespace WellaLio;
 
-internal enum QrPaymentStatus
+public enum QrPaymentStatus
 {
     Completed,
     Error,

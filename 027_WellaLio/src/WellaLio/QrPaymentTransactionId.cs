@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal readonly struct QrPaymentTransactionId
+public readonly struct QrPaymentTransactionId
 {
 }

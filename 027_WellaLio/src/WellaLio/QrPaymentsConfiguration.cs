@@ -1,5 +1,5 @@
 namespace WellaLio;
 
-internal sealed class QrPaymentsConfiguration
+public sealed class QrPaymentsConfiguration
 {
 }

@@ -1,5 +1,5 @@
 namespace CyroRex.SwissbitWormApi;
 
-internal abstract class SwissbitCommandFailedException
+public abstract class SwissbitCommandFailedException
 {
 }

@@ -1,5 +1,5 @@
 namespace CyroRex.SwissbitWormApi;
 
-internal sealed class SwissbitRequiredAction
+public sealed class SwissbitRequiredAction
 {
 }

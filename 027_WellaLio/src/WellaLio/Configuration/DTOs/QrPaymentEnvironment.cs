@@ -1,6 +1,6 @@
 namespace WellaLio.Configuration.DTOs;
 
-internal enum QrPaymentEnvironment
+public enum QrPaymentEnvironment
 {
     Integration,
     Production,

@@ -1,5 +1,5 @@
 namespace WellaLio.Infrastructure.Storage;
 
-internal abstract class StorageEnumerator
+public abstract class StorageEnumerator
 {
 }
