@@ -25,7 +25,7 @@ namespace CyroRex.Portos.Link.Modules.API.Services {
 
             var query = new TQuery();
             // A fixed sort is needed so successive offset pages do not overlap or skip rows.
-            query.Sort.Add(new SortOption(typeof(TModel), sortPropertyName));
+            query.Sort.Add(new SortOption(typeof(TModel), sortPropertyName, SortOrder.Ascending));
             query.Filter = filter;
 
             int loadedCount = 0;

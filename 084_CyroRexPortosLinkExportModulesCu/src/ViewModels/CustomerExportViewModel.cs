@@ -222,7 +222,7 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.ViewModels
             {
                 Title = "Upozornenie",
                 Message = activationMessage,
-                Buttons = ConfirmationButtons.YesCancel,
+                Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
                 PositiveActionName = "Áno, vymazať",
                 CancelActionName = "Zrušiť"
             };
@@ -616,7 +616,7 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.ViewModels
 
             IList<Customer> customers = await repository.GetAll(domesticCurrency, cancellationToken);
 
-            var validItems = customers.Where(c => c.IsValid).ToList();
+            var validItems = customers.Where(c => !c.HasErrors).ToList();
 
             // Duplicate card numbers are checked across all read rows, not only the valid ones,
             // and the first duplicate stops the import before any account is sent to the service.

@@ -134,7 +134,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             var unit = rawPlu.MeasurementUnit?.Trim().Crop(3).AsNullIfEmpty() ?? DefaultUnit;
             var vatCategory = this.vatCategoryConverter.Convert(rawPlu.VATRate.Value);
             var stockValue = rawPlu.StockQuantity ?? 0.0m;
-            var stockQuantity = plutType == PluType.SimplePlu ? new Quantity(stockValue, unit) : default(Quantity?);
+            var stockQuantity = plutType == PluType.StockItem ? new Quantity(stockValue, unit) : default(Quantity?);
 
             var retailPrice = rawPlu.GetFirstRetailPriceWithVATOrDefault() ?? 0m;
             var retailPriceMoney = new Money(retailPrice, currencyLabel);

@@ -60,8 +60,8 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
         /// Counts the same items that IsSynchronizationPending tests, so both stay consistent with
         /// the NoUpdateRequired state.
         /// </summary>
-        public long SynchronizationPendingCount => items.LongCount(i => i.State != PluDelta.PluDeltaState.NoUpdateRequired);
-        public bool IsSynchronizationPending => items.Any(i => i.State != PluDelta.PluDeltaState.NoUpdateRequired);
+        public long SynchronizationPendingCount => items.LongCount(i => i.State != PluDelta.PluDeltaState.None);
+        public bool IsSynchronizationPending => items.Any(i => i.State != PluDelta.PluDeltaState.None);
 
         public async Task<long> Synchronize(PluApiClient pluApi, ArticleCategoryApiClient articleCategories, IProgress<ProgressValue> progress, CancellationToken cancellationToken)
         {

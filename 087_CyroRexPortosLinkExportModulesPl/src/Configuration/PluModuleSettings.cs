@@ -143,9 +143,9 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Configuration
 
         mPOS.Core.Models.PluType ICsvImportSettings.DefaultPluType
         {
-            // Default value is the enum's Default member; a stored value must parse as a PluType
+            // Default value is the enum's Unknown member; a stored value must parse as a PluType
             // member name or number.
-            get { return moduleSettings.GetAsOrDefault("DefaultPluType", mPOS.Core.Models.PluType.Default); }
+            get { return moduleSettings.GetAsOrDefault("DefaultPluType", mPOS.Core.Models.PluType.Unknown); }
         }
     }
 

@@ -285,7 +285,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 Message = msg,
                 PositiveActionName = "Áno, viem čo robím, vymazať",
                 CancelActionName = "Zrušiť",
-                Buttons = ConfirmationButtons.Positive | ConfirmationButtons.Cancel,
+                Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
             };
 
             var res = await this.interactionService.RaiseConfirmationAsync(cont);
@@ -373,7 +373,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 Message = $"Sklad bude exportovaný do adresáru '{exportDir}'.",
                 PositiveActionName = "Exportovať",
                 CancelActionName = "Zrušiť",
-                Buttons = ConfirmationButtons.Positive | ConfirmationButtons.Cancel,
+                Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
             };
 
             var res = await this.interactionService.RaiseConfirmationAsync(cont);
@@ -405,7 +405,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             var positive = new FileExtensionFilter(FilterTitle, FilterEx);
             // Returns without action when the user cancels the save dialog. Otherwise filePath
             // holds the chosen file.
-            if (!this.fileInteractionService.RaiseSaveFileDialog(ref filePath, title, "tovary.xls", positive))
+            if (!this.fileInteractionService.RaiseSaveFileDialog(out filePath, title, "tovary.xls", positive))
             {
                 return;
             }
@@ -511,7 +511,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 Message = $"Sklad bude importovaný z adresáru '{exportDir}'.",
                 PositiveActionName = "Importovať",
                 CancelActionName = "Zrušiť",
-                Buttons = ConfirmationButtons.Positive | ConfirmationButtons.Cancel,
+                Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
             };
 
             var res = await this.interactionService.RaiseConfirmationAsync(cont);
@@ -540,7 +540,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             var title = "Zvoľte Excel súbor pre import skladu";
 
             var positive = new FileExtensionFilter(FilterTitle, FilterEx);
-            if (!this.fileInteractionService.RaiseOpenFileDialog(ref filePath, title, positive))
+            if (!this.fileInteractionService.RaiseOpenFileDialog(out filePath, title, positive))
             {
                 return;
             }

@@ -1,3 +1,4 @@
+using CyroRex.Validation.Extensions;
 using CyroRex.Data.DomainModel;
 using CyroRex.Math;
 using CyroRex.Validation;
@@ -95,11 +96,11 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Models
 
 			// Only simple products keep stock fields; they are created empty when missing so later
 			// stock movements have a value to adjust.
-			if (model.Type == PluType.Simple)
+			if (model.Type == PluType.StockItem)
 			{
 				if (!model.StockQuantity.HasValue)
 				{
-					model.StockQuantity = new Quantity (model.Unit)
+					model.StockQuantity = new Quantity (0m, model.Unit)
 					{
 					};
 				}
@@ -130,7 +131,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Models
 				model.StockQuantity = null;
 				model.StockValue = null;
 				model.LastPurchasePrice = null;
-				model.Receipt = (model.Type == PluType.Composed) ? new PluReceipt (): null;
+				model.Receipt = (model.Type == PluType.Recipe) ? new PluReceipt (): null;
 			}
 
 			var validationResult = model.Validate ();

@@ -7,6 +7,7 @@ using CyroRex.Portos.Link.Infrastructure;
 using CyroRex.Portos.Link.Infrastructure.Extensions;
 using CyroRex.Portos.Link.Infrastructure.Models.Synchronization;
 using CyroRex.Portos.Link.Infrastructure.Services;
+using CyroRex.Collections.Extensions;
 using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.ApiClient.Exceptions;
 using CyroRex.Portos.Link.Infrastructure.Services.API;
@@ -253,13 +254,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Services
             // issue counts are zero when the document was not created.
             return new CsvImportResult
             {
-                CreatedArticleCategoriesCount = (uint)articleCategoryDeltaCollection.Count(i => i.State == DeltaState.Create),
+                CreatedArticleCategoriesCount = (uint)articleCategoryDeltaCollection.Count(i => i.State == DeltaState.Creation),
                 UpdatedArticleCategoriesCount = (uint)articleCategoryDeltaCollection.Count(i => i.State == DeltaState.Update),
-                CreatedOrderEndpointsCount = (uint)orderEndpointDeltaCollection.Count(i => i.State == DeltaState.Create),
+                CreatedOrderEndpointsCount = (uint)orderEndpointDeltaCollection.Count(i => i.State == DeltaState.Creation),
                 UpdatedOrderEndpointsCount = (uint)orderEndpointDeltaCollection.Count(i => i.State == DeltaState.Update),
-                CreatedPlusCount = (uint)deltaCollection.Count(i => i.State == DeltaState.Create),
+                CreatedPlusCount = (uint)deltaCollection.Count(i => i.State == DeltaState.Creation),
                 UpdatedPlusCount = (uint)deltaCollection.Count(i => i.State == DeltaState.Update),
-                CreatedStocksCount = (uint)stockDeltaCollection.Count(i => i.State == DeltaState.Create),
+                CreatedStocksCount = (uint)stockDeltaCollection.Count(i => i.State == DeltaState.Creation),
                 UpdatedStocksCount = (uint)stockDeltaCollection.Count(i => i.State == DeltaState.Update),
                 IncomePlusCount = (uint)(stockTransferIncome?.Items.Count ?? 0),
                 OutcomePlusCount = (uint)(stockTransferOutcome?.Items.Count ?? 0)

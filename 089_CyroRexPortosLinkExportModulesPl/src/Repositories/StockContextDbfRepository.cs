@@ -430,7 +430,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
                     var plu_matching_list = plus.Where(i =>
                         i.StockName == pluStockName &&
                         i.Code == pluCode &&
-                        i.Type == PluType.Product);
+                        i.Type == PluType.Recipe);
 
                     var receiptItemPluStockName = mapping.ReceiptItemPluStockName;
                     var receiptItemPluId = new PluId(pricelistItemPluCode, receiptItemPluStockName);

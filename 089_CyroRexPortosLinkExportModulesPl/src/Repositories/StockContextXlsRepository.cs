@@ -193,7 +193,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
                 // A receipt row attaches only to products of type Products in the named warehouse.
                 // If no product matches, the row has no effect.
                 var itemsToAddTo = plus.Where(i => i.StockName == receiptXlsRow.PluStockName && i.Code == pluCode &&
-                                                   i.Type == PluType.Products);
+                                                   i.Type == PluType.Recipe);
                 // The ingredient must exist as a product, because its unit gives the quantity's
                 // unit. For example, an ingredient in kg with 0.25 in the row becomes 0.25 kg.
                 var receiptItemPlu = plus.FirstOrDefault(new PluId(receiptItemPluCode, receiptXlsRow.ReceiptItemPluStockName));

@@ -67,7 +67,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services
             var orderEndpoints = await orderEndpointService.GetAll(cancellationToken);
             var stocks = await stockService.GetAll(cancellationToken);
             var vats = await vatService.GetAll(cancellationToken);
-            var partners = await companyService.GetAllPartners(cancellationToken);
+            var partners = await companyService.GetAll(cancellationToken);
             
             var articleCategoriesArray = articleCategories.Items.OrderBy(i => i.Label).Select(i => i.ToModel()).ToArray();
             var partnerCompaniesArray = partners.Items.Where(i => !i.IsDefault).OrderBy(i => i.Name).Select(i => i.ToModel()).ToArray();

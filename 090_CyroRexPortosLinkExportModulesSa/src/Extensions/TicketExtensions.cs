@@ -1,5 +1,6 @@
 using CyroRex.Common.Extensions;
 using CyroRex.mPOS.Core.Helpers;
+using CyroRex.Portos.Link.Common.Extensions;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.ExportModules.Sale.Models;
 using System;
@@ -90,11 +91,11 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Extensions
                 // Plu types not listed map to the null character.
                 var encodedVatType = ticketItemPlu.Type switch
                 {
-                    PluType.Standard => 'R',
-                    PluType.Food => 'K',
-                    PluType.Pawned => 'C',
-                    PluType.Deposit => 'D',
-                    PluType.ServiceFee => 'S',
+                    PluType.Recipe => 'R',
+                    PluType.StockItem => 'K',
+                    PluType.Credit => 'C',
+                    PluType.Discount => 'D',
+                    PluType.Service => 'S',
                     _ => '\0'
                 };
 

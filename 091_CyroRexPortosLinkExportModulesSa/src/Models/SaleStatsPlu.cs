@@ -1,3 +1,4 @@
+using CyroRex.Collections.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -156,7 +156,7 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services
             }
 
             // nie su zaskrtnute doklady alebo ti niesu doklady
-            if ((options.Types?.Count > 0) && (!options.Types.Contains(StockTransferType.Tickets)))
+            if ((options.Types?.Count > 0) && (!options.Types.Contains(StockTransferType.Sale)))
             {                
                 return Task.FromResult<IReadOnlyList<Ticket>>(new List<mPOS.Core.Models.Ticket>(0));
             }

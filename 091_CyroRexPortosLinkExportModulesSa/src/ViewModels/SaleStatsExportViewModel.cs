@@ -1,3 +1,4 @@
+using CyroRex.Collections.Extensions;
 using Microsoft.Extensions.Logging;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.Common.ViewModels;
@@ -71,8 +72,8 @@ internal class SaleStatsExportViewModel : ViewModelBase, ISaleStatsExportViewMod
         StockTransferTypeOptions = new List<StockTransferTypeOption>()
         {
             new StockTransferTypeOption(StockTransferType.Sale),
-            new StockTransferTypeOption(StockTransferType.Advance),
-            new StockTransferTypeOption(StockTransferType.Withdrawal),
+            new StockTransferTypeOption(StockTransferType.Invoice),
+            new StockTransferTypeOption(StockTransferType.Outcome),
         };
         SelectedStockTransferTypeOptions = new ObservableCollection<StockTransferTypeOption>();
 
@@ -198,7 +199,7 @@ internal class SaleStatsExportViewModel : ViewModelBase, ISaleStatsExportViewMod
 
         string filePath = null;
         var ok = fileInteractionService.RaiseSaveFileDialog(
-            ref filePath,
+            out filePath,
             "Zvoľte Excel súbor pre export štatistík predaja",
             $"statistiky-predaja-{opts.DateFrom?.ToString("yyMMddHHmmss")}-{opts.DateTo?.ToString("yyMMddHHmmss")}.xlsx",
             new[] { new FileExtensionFilter("Súbory Microsoft Excel (.xlsx)", "XLSX") });

@@ -1,3 +1,4 @@
+using CyroRex.Collections.Extensions;
 using Microsoft.Extensions.Logging;
 using CyroRex.Math;
 using CyroRex.mPOS.Core.Models;
@@ -65,12 +66,12 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.ViewModels
 
             this.StockTransferTypeOptions = new List<StockTransferTypeOption>
             {
-                new StockTransferTypeOption(StockTransferType.GoodsAdmission),
-                new StockTransferTypeOption(StockTransferType.GoodsIssue),
-                new StockTransferTypeOption(StockTransferType.Movement),
-                new StockTransferTypeOption(StockTransferType.Inventory),
-                new StockTransferTypeOption(StockTransferType.Sales),
-                new StockTransferTypeOption(StockTransferType.GoodsAdmissionInternal)
+                new StockTransferTypeOption(StockTransferType.Income),
+                new StockTransferTypeOption(StockTransferType.Outcome),
+                new StockTransferTypeOption(StockTransferType.Transfer),
+                new StockTransferTypeOption(StockTransferType.Correction),
+                new StockTransferTypeOption(StockTransferType.Sale),
+                new StockTransferTypeOption(StockTransferType.Invoice)
             };
             this.SelectedStockTransferTypeOptions = new ObservableCollection<StockTransferTypeOption>();
             this.StockOptions = new ObservableCollection<StockOption>();
@@ -211,7 +212,7 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.ViewModels
 
             // Only products have stock movements, so any other PLU type found under this warehouse
             // and code is rejected.
-            if (plu.Type != PluType.Product)
+            if (plu.Type != PluType.StockItem)
             {
                 throw new InvalidOperationException($"Zvolený tovar '{plu.Name}' nie je skladová karta. Upravte sklad a číslo skladovej karty.");
             }
@@ -278,7 +279,7 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.ViewModels
             PluId pluId = opts.GetPluId();
             string filePath = null;
             if (!this.fileInteractionService.RaiseSaveFileDialog(
-                ref filePath,
+                out filePath,
                 "Zvoľte Excel súbor pre export pohybov skladovej karty",
                 string.Format(
                     "pohyby-skladovej-karty-{0}-{1}-{2}-{3}.xlsx",

@@ -5,7 +5,7 @@ namespace CyroRex.Portos.Link.Infrastructure.Services
         /// <summary>
         /// Returns false when the dialog is dismissed; filePath is then not meaningful.
         /// </summary>
-        bool RaiseSaveFileDialog(out string filePath, string title, string fileName, params FileExtensionFilter[] filters);
+        bool RaiseSaveFileDialog(out string filePath, string title, string fileName, params FileExtensionFilter[] fileExtensionFilters);
 
         bool RaiseOpenFileDialog(out string filePath, string title, params FileExtensionFilter[] filters);
 

@@ -55,7 +55,7 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Providers
                 // across the later parsing.
                 using (var reader = new StringReader(File.ReadAllText(configFilePath)))
                 {
-                    var parser = new EventReader(new Parser(reader));
+                    var parser = new Parser(reader);
                     // Consumes the document end after the mapping; only one YAML document per file
                     // is expected.
                     parser.Allow<DocumentEnd>();

@@ -75,12 +75,12 @@ namespace CyroRex.Portos.Link.Modules.InteractionModule.ViewModels
         /// </summary>
         public bool IsPositiveActionEnabled
         {
-            get { return Buttons.HasFlag(ConfirmationButtons.PositiveAction); }
+            get { return Buttons.HasFlag(ConfirmationButtons.Yes); }
         }
 
         public bool IsNegativeActionEnabled
         {
-            get { return Buttons.HasFlag(ConfirmationButtons.NegativeAction); }
+            get { return Buttons.HasFlag(ConfirmationButtons.No); }
         }
 
         public bool IsCancelActionEnabled

@@ -158,7 +158,7 @@ namespace CyroRex.Portos.Link.Modules.PresentationLogic.ViewModels
                 // The call runs on a thread-pool thread; ConfigureAwait(true) brings the
                 // continuation back to the UI thread, where the bound properties and navigation
                 // are updated.
-                var response = await Task.Run(() => authService.AuthenticateAsync(userName, password)).ConfigureAwait(true); /// Authenticate the user
+                var response = await Task.Run(() => authService.AuthenticateAsync(userName, password, CancellationToken.None)).ConfigureAwait(true); /// Authenticate the user
                 User = response;
                 // Clearing Name also makes CanLogin false until the user types again.
                 Name = string.Empty; /// Clear the name field and update IsAuthenticated. This is a one way operation.
@@ -195,7 +195,7 @@ namespace CyroRex.Portos.Link.Modules.PresentationLogic.ViewModels
             {
                 // User is cleared only after the server logout succeeds; on failure the session
                 // stays authenticated and the error is shown.
-                await authService.LogoutAsync().ConfigureAwait(true);
+                await authService.LogoutAsync(CancellationToken.None).ConfigureAwait(true);
                 User = null; /// Clear the user object.
                 regionManager.RequestNavigate(Infrastructure.RegionNames.ContentRegion, "LoginView");
             }

@@ -1,4 +1,5 @@
 using CyroRex.KrosOmegaClient.Models;
+using StockTransfer = CyroRex.KrosOmegaClient.Models.StockTransfer;
 using CyroRex.Math;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.ExportModules.KrosOmega.Extensions;
@@ -49,10 +50,10 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
             // synchronization done on either side.
             var item = new SaleExportStatusItem(
                 DailySalesReportMock,
-                krosStockTransfer: krosTransfer,
-                localStockTransfer: localTransfer,
-                isKrosSynchronized: false,
-                isLocalSynchronized: false,
+                saleStockTransfer: krosTransfer,
+                refundStockTransfer: localTransfer,
+                isSaleExportPending: false,
+                isRefundExportPending: false,
                 localTotalWithoutVat,
                 localTotalWithVat
                 );
@@ -86,10 +87,10 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
 
             var item = new SaleExportStatusItem(
                 DailySalesReportMock,
-                krosStockTransfer: krosTransfer,
-                localStockTransfer: localTransfer,
-                isKrosSynchronized: false,
-                isLocalSynchronized: false,
+                saleStockTransfer: krosTransfer,
+                refundStockTransfer: localTransfer,
+                isSaleExportPending: false,
+                isRefundExportPending: false,
                 localTotalWithoutVat,
                 localTotalWithVat
                 );
@@ -111,10 +112,10 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
 
             var item = new SaleExportStatusItem(
                 DailySalesReportMock,
-                krosStockTransfer: krosTransfer,
-                localStockTransfer: localTransfer,
-                isKrosSynchronized: true,
-                isLocalSynchronized: true,
+                saleStockTransfer: krosTransfer,
+                refundStockTransfer: localTransfer,
+                isSaleExportPending: true,
+                isRefundExportPending: true,
                 localTotalWithoutVat,
                 localTotalWithVat
                 );

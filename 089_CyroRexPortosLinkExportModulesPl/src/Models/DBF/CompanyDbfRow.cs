@@ -166,7 +166,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.DBF
                 City = AddressCity?.AsNullIfWhiteSpace(),
                 Country = AddressCountry?.AsNullIfWhiteSpace(),
                 Street = AddressStreet?.AsNullIfWhiteSpace(),
-                Type = CompanyAddressType.Official,
+                Type = CompanyAddressType.Office,
                 ZipCode = AddressZipCode?.AsNullIfWhiteSpace()
             };
             // An address is only added when any of its parts holds text, so a row with blank

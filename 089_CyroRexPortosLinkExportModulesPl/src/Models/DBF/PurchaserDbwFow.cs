@@ -37,7 +37,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.DBF
             set;
         }
 
-        protected override CompanyType CompanyType => CompanyType.Customer;
+        protected override CompanyType CompanyType => CompanyType.Purchaser;
 
 
         public override Company AsCompany()

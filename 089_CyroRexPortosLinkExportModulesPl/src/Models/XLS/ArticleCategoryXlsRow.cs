@@ -8,7 +8,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
     /// </summary>
     internal class ArticleCategoryXlsRow
     {
-        [StringColumn("NAZOV", 255)]
+        [StringColumn("SKUPINA", 255)]
         public string Label { get; set; }
 
         [StringColumn("POPIS", 255, false)]

@@ -24,7 +24,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [StringColumn("DIC", 20, false)]
         public string TaxId { get; set; }
 
-        [StringColumn("IC_DPH", 20, false)]
+        [StringColumn("ICDPH", 20, false)]
         public string VatId { get; set; }
 
         [StringColumn("ULICA", 255, false)]
@@ -67,7 +67,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
                 City = AddressCity?.AsNullIfWhiteSpace(),
                 Country = AddressCountry?.AsNullIfWhiteSpace(),
                 Street = AddressStreet?.AsNullIfWhiteSpace(),
-                Type = CompanyAddressType.Official,
+                Type = CompanyAddressType.Office,
                 ZipCode = AddressZipCode?.AsNullIfWhiteSpace()
             };
             if (address.City.IsNotNullNorEmpty() || address.Country.IsNotNullNorEmpty() || address.Street.IsNotNullNorEmpty() || address.ZipCode.IsNotNullNorEmpty())

@@ -17,7 +17,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [StringColumn("ADRESA", 255, false)]
         public string Address { get; set; }
 
-        [LogicalColumn("AKTIVNE", false)]
+        [LogicalColumn("AKTIVNY", false)]
         public bool? IsActive { get; set; }
 
         public OrderEndpoint AsOrderEndpoint()

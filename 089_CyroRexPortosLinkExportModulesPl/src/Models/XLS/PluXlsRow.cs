@@ -12,7 +12,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
     /// </summary>
     internal class PluXlsRow
     {
-        [IntegerColumn("KOD", 10)]
+        [IntegerColumn("CISLO", 10)]
         public int Code { get; set; }
 
         [StringColumn("SKLAD", 255)]
@@ -27,10 +27,10 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [CharColumn("TYP")]
         public string Type { get; set; }
 
-        [StringColumn("TOVAROVA_SKUPINA", 255, false)]
+        [StringColumn("SKUPINA", 255, false)]
         public string ArticleCategoryLabel { get; set; }
 
-        [StringColumn("MJ", 20)]
+        [StringColumn("JEDNOTKA", 20)]
         public string Unit { get; set; }
 
         [NumericColumn("CENA", 15, 4)]
@@ -39,7 +39,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [IntegerColumn("DPH", 3)]
         public int VatCategory { get; set; }
 
-        [NumericColumn("MNOZSTVO", 15, 4, false)]
+        [NumericColumn("ZASOBA", 15, 4, false)]
         public decimal? StockQuantity { get; set; }
 
         [NumericColumn("MIN_MNOZSTVO", 15, 4, false)]
@@ -51,7 +51,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [StringColumn("CIAROVE_KODY", 255, false)]
         public string Codes { get; set; }
 
-        [StringColumn("OBJEDNAVKOVE_ZARIADENIA", 255, false)]
+        [StringColumn("TLACIARNE", 255, false)]
         public string OrderEndpointNames { get; set; }
 
         [LogicalColumn("AKTIVNY", false)]

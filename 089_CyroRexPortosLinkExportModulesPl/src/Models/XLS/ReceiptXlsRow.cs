@@ -11,16 +11,16 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
     /// </summary>
     internal class ReceiptXlsRow
     {
-        [StringColumn("KOD", 20)]
+        [StringColumn("CISLO", 20)]
         public string PluCode { get; set; }
 
         [StringColumn("SKLAD", 255)]
         public string PluStockName { get; set; }
 
-        [StringColumn("KOD_POLOZKY", 20)]
+        [StringColumn("SUROVINA_CISLO", 20)]
         public string ReceiptItemPluCode { get; set; }
 
-        [StringColumn("SKLAD_POLOZKY", 255)]
+        [StringColumn("SUROVINA_SKLAD", 255)]
         public string ReceiptItemPluStockName { get; set; }
 
         [NumericColumn("MNOZSTVO", 15, 4, false)]

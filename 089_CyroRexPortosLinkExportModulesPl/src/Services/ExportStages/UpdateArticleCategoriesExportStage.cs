@@ -1,3 +1,4 @@
+using CyroRex.Validation.Extensions;
 using System;
 using System.Linq;
 using System.Threading;

@@ -1,3 +1,4 @@
+using CyroRex.Validation.Extensions;
 using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.ApiClient.Exceptions;
 using CyroRex.mPOS.Core.DTOs;
@@ -115,7 +116,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                 throw new ArgumentNullException(nameof(context));
             }
 
-            var remoteCompanies = (await companiesApi.GetAllPartners(cancellationToken))
+            var remoteCompanies = (await companiesApi.GetAll(cancellationToken))
                 .Items
                 .Select(i => i.ToModel())
                 .ToArray();

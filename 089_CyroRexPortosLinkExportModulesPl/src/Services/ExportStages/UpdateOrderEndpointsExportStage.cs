@@ -1,3 +1,4 @@
+using CyroRex.Validation.Extensions;
 using CyroRex.mPOS.ApiClient;
 using CyroRex.mPOS.ApiClient.Exceptions;
 using CyroRex.mPOS.Core.DTOs;

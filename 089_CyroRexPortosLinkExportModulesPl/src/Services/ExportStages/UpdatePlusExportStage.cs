@@ -1,3 +1,4 @@
+using CyroRex.Validation.Extensions;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Models;
 using CyroRex.Portos.Link.Infrastructure.Extensions;
 using CyroRex.Portos.Link.Infrastructure.Models;
@@ -212,7 +213,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                     var stockQuantity = pluType != PluType.Service ? null : (Quantity?)new Quantity(newPlu.StockQuantity?.Amount ?? decimal.Zero, unit);
                     // Only vouchers keep a component list, and a voucher without one gets an empty
                     // list rather than null.
-                    var receipt = pluType != PluType.Voucher ? null : newPlu.Receipt ?? new PluReceipt();
+                    var receipt = pluType != PluType.Recipe ? null : newPlu.Receipt ?? new PluReceipt();
                     var pluToUpdate = new Plu
                     {
                         ArticleCategoryLabel = newPlu.ArticleCategoryLabel,

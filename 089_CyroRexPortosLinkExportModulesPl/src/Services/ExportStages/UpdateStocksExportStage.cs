@@ -1,3 +1,4 @@
+using CyroRex.Validation.Extensions;
 using CyroRex.mPOS.ApiClient;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Models;
 using CyroRex.Portos.Link.Infrastructure.Extensions;

@@ -416,7 +416,7 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services.Export
 
 						// Product cost is written only for this PLU type. Otherwise the cell stays
 						// blank, and cost appears on the ingredient rows below instead.
-						if (plu.PluType == mPOS.Core.Models.PluType.Surovina)
+						if (plu.PluType == mPOS.Core.Models.PluType.StockItem)
 						{
 							doc.SetNumericCellValue(factory.GetNextCell(), plu.GetCostWithoutVat().Amount, "#,##0.00");
 						}

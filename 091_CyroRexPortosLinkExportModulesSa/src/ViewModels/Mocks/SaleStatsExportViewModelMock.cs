@@ -21,9 +21,9 @@ internal class SaleStatsExportViewModelMock : ISaleStatsExportViewModel
         // Order differs from the real view model, which lists Sale first.
         StockTransferTypeOptions = new List<StockTransferTypeOption>()
         {
-            new StockTransferTypeOption(StockTransferType.Advance),
+            new StockTransferTypeOption(StockTransferType.Invoice),
             new StockTransferTypeOption(StockTransferType.Sale),
-            new StockTransferTypeOption(StockTransferType.Withdrawal),
+            new StockTransferTypeOption(StockTransferType.Outcome),
         };
     }
 

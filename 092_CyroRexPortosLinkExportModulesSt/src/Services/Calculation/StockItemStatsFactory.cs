@@ -66,7 +66,7 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Calculation
                 Ticket ticket = null;
                 StockTaking stockTaking = null;
 
-                if (stockTransferDocumentNumber == StockTransferType.CancelTicket
+                if (stockTransferDocumentNumber == StockTransferType.Sale
                     && stockTransfer.TryGetTicketIdFromMeta(out var ticketId))
                 {
                     // Ticket lookup is best effort: a failed load leaves the ticket null and the
@@ -77,7 +77,7 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Calculation
                         // Účtenku sa nepodarilo načítať, pohyb sa spracuje bez nej.
                     }
                 }
-                else if (stockTransferDocumentNumber == StockTransferType.StockTaking)
+                else if (stockTransferDocumentNumber == StockTransferType.Correction)
                 {
                     // A stocktaking movement is paired with a stocktaking by equal close time. An
                     // open stocktaking (null close time) is never matched, and when several share

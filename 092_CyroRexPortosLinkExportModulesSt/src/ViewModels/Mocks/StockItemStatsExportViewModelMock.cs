@@ -31,12 +31,12 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.ViewModels.Mocks
         {
             this.StockTransferTypeOptions = new List<StockTransferTypeOption>
             {
-                new StockTransferTypeOption(StockTransferType.GoodsAdmission),
-                new StockTransferTypeOption(StockTransferType.GoodsIssue),
-                new StockTransferTypeOption(StockTransferType.Movement),
-                new StockTransferTypeOption(StockTransferType.Inventory),
-                new StockTransferTypeOption(StockTransferType.Sales),
-                new StockTransferTypeOption(StockTransferType.GoodsAdmissionInternal),
+                new StockTransferTypeOption(StockTransferType.Income),
+                new StockTransferTypeOption(StockTransferType.Outcome),
+                new StockTransferTypeOption(StockTransferType.Transfer),
+                new StockTransferTypeOption(StockTransferType.Correction),
+                new StockTransferTypeOption(StockTransferType.Sale),
+                new StockTransferTypeOption(StockTransferType.Invoice),
             };
 
             this.StockOptions = new ObservableCollection<StockOption>

@@ -26,12 +26,12 @@ namespace CyroRex.mPOS.Core.Models
         {
             return type switch
             {
-                StockTransferType.InventoryRestock => "Korekcia po inventúre",
-                StockTransferType.StockIn          => "Príjemka",
-                StockTransferType.SupplierInvoice  => "Faktúra",
-                StockTransferType.StockOut         => "Výdajka",
+                StockTransferType.Correction => "Korekcia po inventúre",
+                StockTransferType.Income          => "Príjemka",
+                StockTransferType.Invoice  => "Faktúra",
+                StockTransferType.Outcome         => "Výdajka",
                 StockTransferType.Sale             => "Predajka",
-                StockTransferType.StockMove        => "Presunka",
+                StockTransferType.Transfer        => "Presunka",
                 _                                   => type.ToString(),
             };
         }

@@ -31,6 +31,14 @@ namespace CyroRex.Portos.Link.Common.ViewModels
             OnPropertyChanged(this, propertyName);
         }
 
+        /// <summary>
+        /// Tells the bindings that every property may have changed.
+        /// </summary>
+        protected void RaiseAllPropertiesChanged()
+        {
+            OnPropertyChanged(this, string.Empty);
+        }
+
         protected virtual void OnPropertyChanged(object sender, string propertyName)
         {
             PropertyChanged?.Invoke(sender, new PropertyChangedEventArgs(propertyName));
