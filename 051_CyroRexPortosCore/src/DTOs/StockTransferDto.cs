@@ -4,7 +4,6 @@ namespace CyroRex.Portos.Core.DTOs
     using System.Collections.Generic;
     using System.ComponentModel.DataAnnotations;
     using System.Linq;
-    using CyroRex.Collections.Extensions;
     using CyroRex.Common.Extensions;
     using CyroRex.Portos.Core.DTOs.Extensions;
     using CyroRex.Portos.Core.Models;
