@@ -15,7 +15,7 @@ internal static class PrinterStatusExtensions2
 		{
 			throw new ArgumentNullException(Messages.Strings.Y());
 		}
-		global::WellaLio.PrinterStatus status = PrinterStatusExtensions2.GetPrinterStatus(response);
+		global::WellaLio.Core.Data.PrinterStatus status = PrinterStatusExtensions2.GetPrinterStatus(response);
 		global::System.Nullable<global::WellaLio.PrinterPaperStatus> paperStatus = PrinterStatusExtensions2.GetPaperStatus(response);
 		return new global::WellaLio.PrinterStatusInfo(status, paperStatus);
 	}
@@ -30,9 +30,9 @@ internal static class PrinterStatusExtensions2
 		// marks the printer as Error.
 		if (!response.IsPrinterReady || response.IsPrinterInitializationInvalid == true || response.IsPrinterInErrorState == true)
 		{
-			return global::WellaLio.PrinterStatus.Error;
+			return global::WellaLio.Core.Data.PrinterStatus.Error;
 		}
-		return global::WellaLio.PrinterStatus.Ready;
+		return global::WellaLio.Core.Data.PrinterStatus.Ready;
 	}
 
 	public static global::System.Nullable<global::WellaLio.PrinterPaperStatus> GetPaperStatus(this CommandResponse response)

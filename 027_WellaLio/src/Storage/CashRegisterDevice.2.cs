@@ -82,7 +82,7 @@ internal abstract partial class CashRegisterDevice : global::App.ValidationRules
         global::App.Device.LicenseVerificationOutcome outcome = await this.LoadStorageDic(session).ConfigureAwait(false);
         // An outcome that did not complete is not treated as a failure; only a completed result
         // that fails its check throws.
-        if (outcome.Completed && !outcome.Result.A())
+        if (outcome.Completed && !outcome.Result.IsValid())
             throw LicenseInvalidException.A(new LicenseVerificationResult(outcome.Result));
     }
 }

@@ -74,7 +74,7 @@ internal abstract partial class CashRegisterDevice:
 				// The check stops at ShutdownTimeout or when the session is aborted, whichever
 				// comes first.
 				cancellation.CancelAfter(ShutdownTimeout);
-				LicenseVerificationOutcome outcome = await this.LicenseVerificationService.A(dic, info, false, cancellation.Token).ConfigureAwait(false);
+				LicenseVerificationOutcome outcome = await this.LicenseVerificationService.VerifyStorageAsync(dic, info, false, cancellation.Token).ConfigureAwait(false);
 				// Network errors and cancellations are not rethrown. The outcome is returned with
 				// its Error set, so an unreachable licence service does not block the device. Any
 				// other error is rethrown.

@@ -107,7 +107,7 @@ namespace Storage
                 catch (Exception exception)
                 {
                     Logger.LogWarning(exception, Strings.GetTableString2603());
-                    return PrinterStatusInfo.B;
+                    return PrinterStatusInfo.NotAvailable;
                 }
             }
         }

@@ -87,7 +87,7 @@ namespace WellaLio {
                 .ConfigureAwait(false);
             var identity = await Repository.d(cancellationToken)
                 .ConfigureAwait(false);
-            var outcome = await LicenseVerificationService.A(identity, storageInfo, forceRefresh, cancellationToken)
+            var outcome = await LicenseVerificationService.VerifyStorageAsync(identity, storageInfo, forceRefresh, cancellationToken)
                 .ConfigureAwait(false);
 
             // An outcome that did not complete is turned into a LicenseException that wraps its

@@ -1,5 +1,12 @@
 namespace WellaLio;
 
-internal readonly struct PrinterPaperStatus
+/// <summary>
+/// The state of a printer's paper, as far as the printer reports it.
+/// </summary>
+public enum PrinterPaperStatus
 {
+    Ready,
+    NearEnd,
+    Empty,
+    CoverOpen,
 }

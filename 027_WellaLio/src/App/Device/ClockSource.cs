@@ -1,5 +1,17 @@
+using System.Threading;
+using System.Threading.Tasks;
+using WellaLio;
+using WellaLio.Core.Data;
+
 namespace App.Device;
 
-internal abstract class ClockSource
+/// <summary>
+/// The licence verification service: verifies the licence of a storage device with the licence
+/// server (or returns the last outcome while it is still valid).
+/// </summary>
+internal interface ClockSource
 {
+    LicenseVerificationOutcome? LastVerification { get; }
+
+    Task<LicenseVerificationOutcome> VerifyStorageAsync(DistinguishedNameParts? storageDic, StorageInfo storageInfo, bool forceRefresh, CancellationToken token = default);
 }

@@ -61,7 +61,7 @@ namespace App.Printing
 
 		public Task<PrinterStatusInfo> GetPrinterStatusAsync(CancellationToken cancellationToken)
 		{
-			return Task.FromResult(PrinterStatusInfo.dhw);
+			return Task.FromResult(PrinterStatusInfo.Online);
 		}
 
 		public Task<OpenDrawerResult> OpenDrawerAsync(DrawerPin? pin, CancellationToken cancellationToken)

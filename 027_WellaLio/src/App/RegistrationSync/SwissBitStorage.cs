@@ -322,7 +322,7 @@ internal sealed class SwissBitStorage : IDisposable
             // limit cancels the licence request.
             linked.CancelAfter(LicenseRenewalTimeout);
             
-            var result = await paymeDeviceFactory.AcquireAsync(storageState.DIC, storage, false, linked.Token).ConfigureAwait(false);
+            var result = await paymeDeviceFactory.VerifyStorageAsync(storageState.DIC, storage, false, linked.Token).ConfigureAwait(false);
             // Network failures (WebException, HttpRequestException) and cancellation, including
             // the two-second timeout, are not rethrown, so the session can still open without
             // reaching the licence service. Any other error carried in the result is thrown.

@@ -862,7 +862,7 @@ namespace GarleLia.Results
         Task<PrinterStatusInfo> IPrinterStatusRepository.GetPrinterStatusInfoAsync(CancellationToken cancellationToken)
         {
             // Reports a zeroed status, which matches IsPrinterReadinessRequired being false.
-            return Task.FromResult(PrinterStatusInfo.Zero);
+            return Task.FromResult(PrinterStatusInfo.NotAvailable);
         }
 
         /// <inheritdoc />

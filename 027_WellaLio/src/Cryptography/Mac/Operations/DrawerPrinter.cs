@@ -100,7 +100,7 @@ namespace Cryptography.Mac.Operations
             try
             {
                 if (connection == null)
-                    return PrinterStatusInfo.Unavailable;
+                    return PrinterStatusInfo.NotAvailable;
 
                 return await PrinterStatusReader.ReadStatusAsync(connection, cancellationToken).ConfigureAwait(false);
             }

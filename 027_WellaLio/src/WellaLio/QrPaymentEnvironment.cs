@@ -1,4 +1,4 @@
-namespace WellaLio.Configuration.DTOs;
+namespace WellaLio;
 
 public enum QrPaymentEnvironment
 {
