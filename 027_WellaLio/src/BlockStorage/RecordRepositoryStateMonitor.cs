@@ -40,7 +40,7 @@ internal class RecordRepositoryStateMonitor : IConnectionMonitor, IDisposable
   /// </summary>
   public Exception? LastError { get; private set; }
 
-  public event EventHandler<ErrorEventArgs>? ErrorOccurred;
+  public event EventHandler<ErrorEventArgs>? Error;
 
   public event EventHandler<RecordRepositoryConnectionStateChange>? StateChanged;
 
@@ -71,7 +71,7 @@ internal class RecordRepositoryStateMonitor : IConnectionMonitor, IDisposable
 
     LastError = exception;
 
-    ErrorOccurred?.Invoke(this, e);
+    Error?.Invoke(this, e);
   }
 
   /// <inheritdoc/>

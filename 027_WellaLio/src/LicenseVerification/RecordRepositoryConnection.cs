@@ -13,7 +13,7 @@ namespace LicenseVerification
 
         private Exception? _lastError;
 
-        public event EventHandler<ErrorEventArgs>? ErrorOccurred;
+        public event EventHandler<ErrorEventArgs>? Error;
 
         public event EventHandler<RecordRepositoryConnectionStateChange>? StateChanged;
 
@@ -40,11 +40,11 @@ namespace LicenseVerification
             get => _lastError;
             private set
             {
-                // Null is stored but raises no ErrorOccurred, so clearing an error is silent.
+                // Null is stored but raises no Error, so clearing an error is silent.
                 _lastError = value;
                 if (value != null)
                 {
-                    ErrorOccurred?.Invoke(this, new ErrorEventArgs(value));
+                    Error?.Invoke(this, new ErrorEventArgs(value));
                 }
             }
         }

@@ -101,7 +101,7 @@ namespace Storage
             {
                 try
                 {
-                    return await printerOptions.B(cancellationToken)
+                    return await printerOptions.GetPrinterStatusInfoAsync(cancellationToken)
                         .ConfigureAwait(continueOnCapturedContext: false);
                 }
                 catch (Exception exception)

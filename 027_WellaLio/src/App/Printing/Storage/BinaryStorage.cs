@@ -374,7 +374,7 @@ namespace App.Printing.Storage
             {
             }
 
-            public event EventHandler<ErrorEventArgs> StatusChanged;
+            public event EventHandler<ErrorEventArgs> Error;
             public event EventHandler<RecordRepositoryConnectionStateChange> StateChanged;
 
             public RecordRepositoryConnectionState State => state;

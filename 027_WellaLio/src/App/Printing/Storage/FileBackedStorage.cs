@@ -213,9 +213,9 @@ namespace App.Printing.Storage
         /// </summary>
         private class ConnectionMonitor : IConnectionMonitor
         {
-            public event EventHandler<ErrorEventArgs> ErrorOccurred;
+            public event EventHandler<ErrorEventArgs> Error;
 
-            public event EventHandler<RecordRepositoryConnectionStateChange> ConnectionStateChanged;
+            public event EventHandler<RecordRepositoryConnectionStateChange> StateChanged;
 
             public RecordRepositoryConnectionState State { get; }
 

@@ -48,7 +48,7 @@ namespace Cryptography.Mac.Operations
 
 		public override Task<PrinterStatusInfo> GetPrinterStatusAsync(CancellationToken cancellationToken)
 		{
-			return ((IPrinterStatusRepository)repository).B(cancellationToken);
+			return ((IPrinterStatusRepository)repository).GetPrinterStatusInfoAsync(cancellationToken);
 		}
 
 		public override async Task CloseAsync(CancellationToken cancellationToken)
