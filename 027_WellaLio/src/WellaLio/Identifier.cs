@@ -124,7 +124,7 @@ public sealed class Identifier : IEquatable<Identifier>, IComparable<Identifier>
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString() => _value;
 
     [JetBrains.Annotations.Pure]

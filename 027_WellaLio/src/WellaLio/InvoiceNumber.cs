@@ -173,7 +173,7 @@ public sealed class InvoiceNumber : IEquatable<InvoiceNumber>, IComparable<Invoi
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString() => _value;
 
 

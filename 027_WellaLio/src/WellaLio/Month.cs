@@ -71,7 +71,7 @@ public readonly struct Month : IComparable, IComparable<Month>, IEquatable<Month
     /// <summary>
     /// Operator implicitnej konverzie z typu int do <see cref="Month"/>.
     /// </summary>
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     [JetBrains.Annotations.Pure]
     public static implicit operator Month(int value)
     {
@@ -83,7 +83,7 @@ public readonly struct Month : IComparable, IComparable<Month>, IEquatable<Month
     /// <summary>
     /// Operator implicitnej konverzie z <see cref="Month"/> na typu <c>int</c>.
     /// </summary>
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     [JetBrains.Annotations.Pure]
     public static implicit operator int(Month month)
     {
@@ -188,7 +188,7 @@ public readonly struct Month : IComparable, IComparable<Month>, IEquatable<Month
     /// Vráti reťazec použitím formátu.
     /// </summary>
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public string ToString(string format)
     {
         // Invariant culture keeps the output independent of the thread culture.
@@ -199,7 +199,7 @@ public readonly struct Month : IComparable, IComparable<Month>, IEquatable<Month
     /// Vráti reťazec použitím formátu a lokalizácie.
     /// </summary>
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public string ToString(string format, IFormatProvider provider)
     {
         return _value.ToString(format, provider);
@@ -209,7 +209,7 @@ public readonly struct Month : IComparable, IComparable<Month>, IEquatable<Month
     /// Vráti reťazec.
     /// </summary>
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString()
     {
         return InvariantFormatExtensions.ToInvariantString(_value);

@@ -178,7 +178,7 @@ public sealed class ORPCode : IEquatable<ORPCode>, IComparable<ORPCode>, IDeepCl
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString() => _value;
 
     [JetBrains.Annotations.Pure]

@@ -90,7 +90,7 @@ public readonly struct ParagonNumber : IEquatable<ParagonNumber>, IComparable<Pa
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public string ToString(string format)
     {
         // This overload and the parameterless ToString use invariant culture; the provider
@@ -99,7 +99,7 @@ public readonly struct ParagonNumber : IEquatable<ParagonNumber>, IComparable<Pa
     }
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public string ToString(string format, IFormatProvider provider)
     {
         return _value.ToString(format, provider);
@@ -107,7 +107,7 @@ public readonly struct ParagonNumber : IEquatable<ParagonNumber>, IComparable<Pa
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString()
     {
         return InvariantFormatExtensions.ToInvariantString(_value);

@@ -136,11 +136,11 @@ public sealed class ReceiptFingerprint : IEquatable<ReceiptFingerprint>, ICompar
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString() => _value;
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public static ReceiptFingerprint Create(SignedPayload pkp)
     {
         // SHA-1 of the decoded payload bytes is 20 bytes, 40 hex characters, grouped into 44. The
@@ -150,7 +150,7 @@ public sealed class ReceiptFingerprint : IEquatable<ReceiptFingerprint>, ICompar
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     private static string FormatAsFingerprint(string s)
     {
         if (s == null) throw new ArgumentNullException(nameof(s));

@@ -149,7 +149,7 @@ public sealed class SignedPayload : IEquatable<SignedPayload>, IComparable<Signe
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public override string ToString() => _value;
 
     [JetBrains.Annotations.Pure]
@@ -170,7 +170,7 @@ public sealed class SignedPayload : IEquatable<SignedPayload>, IComparable<Signe
 
 
     [JetBrains.Annotations.Pure]
-    [return: JetBrains.Annotations.NotNull]
+    [return: System.Diagnostics.CodeAnalysis.NotNull]
     public static SignedPayload Create(GeneratePKPContext context, Certificate certificate)
     {
         if (context == null) throw new ArgumentNullException(nameof(context));
