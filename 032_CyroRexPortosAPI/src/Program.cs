@@ -32,6 +32,8 @@ namespace CyroRex.Portos.API
             return WebHost.CreateDefaultBuilder(args)
                 .UseConfiguration(new ConfigurationBuilder().AddJsonFile(pathResolver.HostConfigurationFilePath, true).AddCommandLine(args).Build())
                 .UseContentRoot(pathResolver.ContentRootDirectoryPath)
+                // The Web API shim's formatters write synchronously, as ASP.NET Core 2.2 allowed by default.
+                .ConfigureKestrel(options => options.AllowSynchronousIO = true)
                 .ConfigureAppConfiguration(builder => builder.Add(settings))
                 .ConfigureLogging(logging => logging.AddSerilog(new LoggerConfiguration().ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()).CreateLogger(), true))
                 .ConfigureServices(services => services.AddSingleton(pathResolver))

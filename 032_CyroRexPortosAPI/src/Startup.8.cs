@@ -30,7 +30,8 @@ namespace CyroRex.Portos.API
                 .AddScheme<NWS4AuthenticationOptions, NWS4AuthenticationHandler>(NWS4AuthenticationDefaults.AuthenticationScheme, ConfigureNWS4Authentication);
             services.AddAuthorization(ConfigureAuthorization);
 
-            services.AddMvc(options => { ConfigureMvc(options); options.EnableEndpointRouting = false; })
+            services.AddMvc(options => { ConfigureMvc(options); options.EnableEndpointRouting = false; options.SuppressImplicitRequiredAttributeForNonNullableReferenceTypes = true; })
+                .AddWebApiConventions()
                 .AddNewtonsoftJson(ConfigureJson)
                 .AddFluentValidation(ConfigureFluentValidation);
             services.Configure<ApiBehaviorOptions>(ConfigureApiBehavior);

@@ -132,6 +132,12 @@ function applyUpdate(doc, update, filter, arrayFilters, inserting) {
     const { $setOnInsert, ...rest } = update;
     modifier = rest;
     if (inserting && $setOnInsert) modifier = { ...rest, $set: { ...(rest.$set || {}), ...$setOnInsert } };
+    // As MongoDB does, $set may name _id with the value the document has (or gets on insert); only a change is refused.
+    if (modifier.$set && '_id' in modifier.$set) {
+      const { _id, ...others } = modifier.$set;
+      if (doc._id === undefined) doc = { _id, ...doc };
+      if (EJSON.stringify(_id, { relaxed: true }) === EJSON.stringify(doc._id, { relaxed: true })) modifier = { ...modifier, $set: others };
+    }
     if (Object.keys(modifier).length === 0) return doc;
   }
   const docs = [clone(doc)];
