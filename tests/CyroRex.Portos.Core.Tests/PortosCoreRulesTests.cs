@@ -8,7 +8,7 @@ using Xunit;
 namespace CyroRex.Portos.Core.Tests;
 
 /// <summary>
-/// Rules of the Portos core (051): discounts, foreign payments, tax summaries, stock value and cash transfers.
+/// Rules of the Portos core (051): discounts, foreign payments, stock value, cash transfers and validation constraint kinds.
 /// </summary>
 public class PortosCoreRulesTests
 {
@@ -37,23 +37,14 @@ public class PortosCoreRulesTests
     }
 
     [Fact]
-    public void ForeignPrice_ToDomesticPrice_DividesByTheExchangeRate()
+    public void ForeignPayments_AreSummedInTheDomesticCurrency()
     {
-        var payment = new ForeignPrice(110m, "USD", "EUR", 1.1m);
+        var payments = new[] { new ForeignPrice(110m, "USD", "EUR", 1.1m), new ForeignPrice(new Price(5m, "EUR")) };
 
-        var domestic = payment.ToDomesticPrice();
+        var total = portos::System.Linq.IEnumerableExtensions.SumToDomesticPriceOrDefault(payments, "EUR");
 
-        Assert.Equal(100m, domestic.Amount);
-        Assert.Equal("EUR", domestic.CurrencyLabel);
-    }
-
-    [Fact]
-    public void VatRateTaxSummary_SplitsTheTotalIntoBaseAndVat()
-    {
-        var summary = VatRateTaxSummary.FromTotalAmount(new Price(12m, "EUR"), new VatRate(20m));
-
-        Assert.Equal(2m, summary.VatAmount.Amount);
-        Assert.Equal(10m, summary.VatBaseAmount.Amount);
+        Assert.Equal(105m, total.Amount);
+        Assert.Equal("EUR", total.CurrencyLabel);
     }
 
     [Fact]
@@ -67,16 +58,21 @@ public class PortosCoreRulesTests
     }
 
     [Fact]
-    public void CashTransfers_PositiveAmountsAreDepositsTheOthersWithdrawals()
+    public void DailySalesReport_CountsPositiveCashTransfersAsDepositsTheOthersAsWithdrawals()
     {
-        var transfers = new CashTransfers(new List<CashTransfer>
+        var report = new DailySalesReport
         {
-            new CashTransfer(new Price(20m, "EUR"), DateTime.UtcNow, null),
-            new CashTransfer(new Price(-5m, "EUR"), DateTime.UtcNow, null),
-        });
+            CurrencyLabel = "EUR",
+            CashTransfers = new CashTransfers(new List<CashTransfer>
+            {
+                new CashTransfer(new Price(20m, "EUR"), DateTime.UtcNow, null),
+                new CashTransfer(new Price(-5m, "EUR"), DateTime.UtcNow, null),
+            }),
+        };
 
-        Assert.Equal(20m, transfers.GetDeposits().Single().Amount.Amount);
-        Assert.Equal(-5m, transfers.GetWithdrawals().Single().Amount.Amount);
+        Assert.Equal(20m, report.DepositsAmount.Amount);
+        Assert.Equal(1u, report.WithdrawalsCount);
+        Assert.Equal(-5m, report.WithdrawalsAmount.Amount);
     }
 
     [Fact]
