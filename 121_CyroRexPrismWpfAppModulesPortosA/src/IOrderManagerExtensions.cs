@@ -54,7 +54,7 @@ namespace CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions
             {
                 var order = processableOrders[i];
 
-                affectedOrders[i] = await self.SetOrderStatusAsync(order.Id, OrderStatus.Skipped, cancellationToken).ConfigureAwait(false);
+                affectedOrders[i] = await self.SetOrderStatusAsync(order.Id, OrderStatus.ProcessSkipped, cancellationToken).ConfigureAwait(false);
             }
 
             return affectedOrders;

@@ -11,7 +11,7 @@ internal sealed class LoginViewModelMock : ViewModelBase, ILoginViewModel
     /// Both commands share one no-op instance, so executing either does nothing.
     /// </summary>
     public LoginViewModelMock() : base(null) =>
-        LoginCommand = LogoutCommand = new DelegateCommand(execute: delegate { });
+        LoginCommand = LogoutCommand = new DelegateCommand(executeMethod: delegate { });
 
     /// <summary>
     /// Fixed sample values show the logged-in state at design time.

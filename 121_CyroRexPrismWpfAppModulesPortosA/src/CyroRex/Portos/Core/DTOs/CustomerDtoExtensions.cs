@@ -15,7 +15,7 @@ namespace CyroRex.Portos.Core.DTOs
                 throw new ArgumentNullException(nameof(dto));
             }
 
-            Customer model = new Customer(new() 
+            Customer model = new Customer(new Customer.CreateCustomer() 
             { 
                 ActivationTime = dto.ActivationTime,
                 Address = dto.Address?.ToCreateUpdateCustomerAddress(),
@@ -112,7 +112,7 @@ namespace CyroRex.Portos.Core.DTOs
             }
             switch (dto.Processor)
             {
-                case "G": return new CustomerGeneralCard(new() 
+                case "G": return new CustomerGeneralCard(new CreateCustomerGeneralCard() 
                 {
                     ActivationTime = dto.ActivationTime,
                     ExpirationTime = dto.ExpirationTime,
@@ -127,7 +127,7 @@ namespace CyroRex.Portos.Core.DTOs
                     StatusReason = dto.StatusReason,
                     StatusTime = dto.StatusTime
                 });
-                case "P": return new CustomerPhysicalCard(new() 
+                case "P": return new CustomerPhysicalCard(new CreateCustomerPhysicalCard() 
                 {
                     ActivationTime = dto.ActivationTime,
                     ExpirationTime = dto.ExpirationTime,
