@@ -156,6 +156,9 @@ internal sealed class PluDeltaCollection : DeltaCollection<PluDelta, Plu, IParti
             isChanged = true;
         }
 
+        // Stock PLUs get their stock fields, the other types lose them.
+        isChanged |= model.FixupTypeBasedProperties();
+
         return isChanged;
     }
 

@@ -68,6 +68,11 @@ internal sealed class StockDeltaContextBuilder : IStockDeltaContextBuilder
     {
         var vatDeltas = new VatDeltaCollection(stockContext.Vats, new VatFactory(new VatFactoryOptions(settings.DefaultVatCategory, default)));
         vatDeltas.AddRange(vats);
+        // The server's VATs the import leaves out stay as they are; the stock transfers take their rates.
+        vatDeltas.AddRange(stockContext.Vats
+            .Where(i => !vats.Any(v => v.Category == i.Category))
+            .Select(i => (IPartialVat)new UnchangedVat(i.Category))
+            .ToList());
 
         var articleCategoryDeltas = new ArticleCategoryDeltaCollection(stockContext.ArticleCategories, new ModelFactory<ArticleCategory>(() => new ArticleCategory("", "")));
         articleCategoryDeltas.AddRange(articleCategories);
@@ -101,8 +106,21 @@ internal sealed class StockDeltaContextBuilder : IStockDeltaContextBuilder
         var pluDeltas = new PluDeltaCollection(stockContext.Plus, pluFactory, pluCodeProviderBuilder.Build(), vatDeltas, currencyLabel, settings.MatchByNameWhenPluCodeMissing);
         pluDeltas.AddRange(plus);
 
-        return new StockDeltaContext(articleCategoryDeltas, companyDeltas, orderEndpointDeltas, pluDeltas, stockDeltas, vatDeltas);
+        var isEmpty = articleCategories.Count + companies.Count + orderEndpoints.Count + plus.Count + stocks.Count + vats.Count == 0;
+        return new StockDeltaContext(articleCategoryDeltas, companyDeltas, orderEndpointDeltas, pluDeltas, stockDeltas, vatDeltas, isEmpty);
     }
+}
+
+/// <summary>
+/// A VAT the import leaves as it is.
+/// </summary>
+internal sealed class UnchangedVat : IPartialVat
+{
+    public UnchangedVat(VatCategory category) => Category = category;
+
+    public VatCategory Category { get; }
+
+    public bool BindTo(VatModel model) => false;
 }
 
 /// <summary>
@@ -110,14 +128,18 @@ internal sealed class StockDeltaContextBuilder : IStockDeltaContextBuilder
 /// </summary>
 internal sealed class StockDeltaContext : IStockDeltaContext
 {
+    private readonly bool isEmpty;
+
     public StockDeltaContext(
         ArticleCategoryDeltaCollection articleCategories,
         CompanyDeltaCollection companies,
         OrderEndpointDeltaCollection orderEndpoints,
         PluDeltaCollection plus,
         StockDeltaCollection stocks,
-        VatDeltaCollection vats)
+        VatDeltaCollection vats,
+        bool isEmpty)
     {
+        this.isEmpty = isEmpty;
         ArticleCategories = articleCategories;
         Companies = companies;
         OrderEndpoints = orderEndpoints;
@@ -156,7 +178,8 @@ internal sealed class StockDeltaContext : IStockDeltaContext
             || (options.HasFlag(StockContextMaskOptions.Stocks) && Stocks.ContainsPendingItem())
             || (options.HasFlag(StockContextMaskOptions.Vats) && Vats.ContainsPendingItem());
 
-    public bool IsEmpty()
-        => ArticleCategories.Count == 0 && Companies.Count == 0 && OrderEndpoints.Count == 0
-            && Plus.Count == 0 && Stocks.Count == 0 && Vats.Count == 0;
+    /// <summary>
+    /// True when the import held no rows at all.
+    /// </summary>
+    public bool IsEmpty() => isEmpty;
 }
