@@ -12,8 +12,7 @@ namespace CyroRex.Portos.Notifications.Client.Transports
 
     /// <summary>
     /// Builds a <see cref="SignalrNotificationTransport"/> to the main hub of the API server, with
-    /// the JSON protocol set up as the server sets up its own (notification, subscription request
-    /// and resource payload converters).
+    /// the JSON protocol's subscription request converter as the server sets it up.
     /// </summary>
     public sealed class SignalrNotificationTransportBuilder
     {
@@ -60,18 +59,12 @@ namespace CyroRex.Portos.Notifications.Client.Transports
         {
             if (this.serverUrl is null) throw new InvalidOperationException("Server URL is not set.");
 
-            var payloadConverter = new ResourceChangedNotificationPayloadConverter(
-                new ResourceTypeMappingProvider(this.ResourceTypeMappings),
-                this.resourceSerializer);
-
             var builder = new HubConnectionBuilder()
                 .WithUrl(this.serverUrl.TrimEnd('/') + "/" + MainHubPath, options => this.configureHttpConnection?.Invoke(options))
                 .AddNewtonsoftJsonProtocol(options =>
                 {
                     options.PayloadSerializerSettings.ContractResolver = new DefaultContractResolver();
-                    options.PayloadSerializerSettings.Converters.Add(NotificationJsonConverter.Instance);
                     options.PayloadSerializerSettings.Converters.Add(NotificationEventSubscriptionRequestBaseJsonConverter.Instance);
-                    options.PayloadSerializerSettings.Converters.Add(payloadConverter);
                 });
 
             if (this.loggerFactory != null)
