@@ -35,7 +35,7 @@ namespace CyroRex.Portos.API
                 // The Web API shim's formatters write synchronously, as ASP.NET Core 2.2 allowed by default.
                 .ConfigureKestrel(options => options.AllowSynchronousIO = true)
                 .ConfigureAppConfiguration(builder => builder.Add(settings))
-                .ConfigureLogging(logging => logging.AddSerilog(new LoggerConfiguration().ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()).CreateLogger(), true))
+                .ConfigureLogging(logging => logging.ClearProviders().AddSerilog(new LoggerConfiguration().ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()).CreateLogger(), true))
                 .ConfigureServices(services => services.AddSingleton(pathResolver))
                 .UseStartup<Startup>();
         }
