@@ -1,3 +1,4 @@
+using ClientOptions = Commands.ClientOptions;
 using WellaLio;
 using WellaLio.Core.Services;
 using Annotations;

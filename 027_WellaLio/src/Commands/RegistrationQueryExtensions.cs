@@ -4,6 +4,8 @@ using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Storage.Indexing.Domain.Entities;
 using WellaLio.Core.Data.Queries;
+using RegistrationRequest = WellaLio.Storage.Indexing.Domain.Entities.RegistrationRequest;
+using Identity = WellaLio.Storage.Indexing.Domain.Entities.Identity;
 
 #pragma warning disable CA1002
 

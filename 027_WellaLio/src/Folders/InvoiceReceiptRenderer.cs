@@ -3,6 +3,7 @@ using App.Printing;
 using App.Serialization;
 using WellaLio;
 using WellaLio.Core.Data;
+using InvoiceReceiptBase = App.Printing.InvoiceReceiptBase;
 
 namespace Folders;
 

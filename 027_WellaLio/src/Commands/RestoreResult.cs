@@ -1,4 +1,4 @@
-namespace ConflictResolution;
+namespace Commands;
 
 internal enum RestoreResult
 {

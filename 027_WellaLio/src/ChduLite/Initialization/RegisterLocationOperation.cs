@@ -1,4 +1,4 @@
-namespace Assertions;
+namespace ChduLite.Initialization;
 
 internal sealed class RegisterLocationOperation
 {

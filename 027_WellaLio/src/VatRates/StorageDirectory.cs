@@ -1,4 +1,4 @@
-namespace DeviceDiscovery;
+namespace VatRates;
 
 internal abstract class StorageDirectory
 {

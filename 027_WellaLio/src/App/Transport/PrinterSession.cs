@@ -1,4 +1,4 @@
-namespace App.Printing.Storage;
+namespace App.Transport;
 
 internal sealed class PrinterSession
 {

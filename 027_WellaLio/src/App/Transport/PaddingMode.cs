@@ -1,4 +1,4 @@
-namespace Cryptography.Mac.Operations;
+namespace App.Transport;
 
 internal enum PaddingMode
 {

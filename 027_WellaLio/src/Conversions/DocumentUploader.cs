@@ -1,0 +1,5 @@
+namespace Conversions;
+
+internal abstract class DocumentUploader
+{
+}
