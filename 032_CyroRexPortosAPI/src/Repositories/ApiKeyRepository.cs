@@ -66,7 +66,7 @@ namespace CyroRex.Portos.API.Repositories
 
 		public async Task<long> Count(ApiKeyQueryFilter filter, CancellationToken cancellationToken)
 		{
-			var countOpts = new CountOptions<ApiKey>() { Filter = filter };
+			var countOpts = new NData.CountOptions<ApiKey>() { Filter = filter };
 
 			var result = await CountInternalAsync(countOpts, cancellationToken);
 			return result.Count;
