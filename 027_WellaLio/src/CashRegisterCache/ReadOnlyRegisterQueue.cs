@@ -7,6 +7,7 @@ using Cryptography.Mac.Operations;
 using Messages;
 using WellaLio;
 using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace CashRegisterCache
 {

@@ -1,6 +1,7 @@
 using System;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Services;
 
 namespace WellaLio
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
+using WellaLio.Core.Services;
 
 namespace WellaLio
 {
