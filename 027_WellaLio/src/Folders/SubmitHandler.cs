@@ -1,5 +1,17 @@
+using System.Threading;
+using System.Threading.Tasks;
+using WellaLio.Core.Data;
+
 namespace Folders;
 
-internal sealed class SubmitHandler<T1, T2>
-{
-}
+/// <summary>
+/// Sends a registration request and gives its result.
+/// </summary>
+internal delegate Task<RegistrationResult> SubmitHandler(RegistrationRequest request, CancellationToken cancellationToken);
+
+/// <summary>
+/// Sends a registration request of a known type and gives its typed result.
+/// </summary>
+internal delegate Task<TResult> SubmitHandler<in TRequest, TResult>(TRequest request, CancellationToken cancellationToken)
+    where TRequest : RegistrationRequest
+    where TResult : RegistrationResult;
