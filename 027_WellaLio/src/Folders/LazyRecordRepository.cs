@@ -23,6 +23,7 @@ using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
 using StorageConfiguration = WellaLio.Configuration.StorageConfiguration;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Folders;
 

@@ -13,6 +13,7 @@ using Messages;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Storage;
 
