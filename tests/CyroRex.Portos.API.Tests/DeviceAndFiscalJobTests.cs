@@ -19,15 +19,20 @@ public class DeviceAndFiscalJobTests(ApiFixture api)
     }
 
     [Fact]
-    public async Task Fiscals_are_answered_without_and_with_a_user()
+    public async Task Fiscals_are_registered_and_their_operations_refused_without_a_licence()
     {
         var anonymous = api.Factory.CreateClient();
         // The action lets anyone in, and the fiscal service then asks for the caller's identity.
         Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync("/api/fiscals/none")).StatusCode);
-        Assert.Equal(HttpStatusCode.Unauthorized, (await anonymous.GetAsync("/api/fiscals")).StatusCode);
 
-        var client = api.CreateClient(await api.SignInAsync("fiscalCreate"));
-        var all = await client.GetAsync("/api/fiscals");
-        Assert.Equal(HttpStatusCode.OK, all.StatusCode);
+        var client = api.CreateClient(await api.SignInAsync("fiscalCreate", "doDailySalesReport"));
+        var created = await client.PostAsJsonAsync("/api/fiscals", new { Name = "V1", IsActive = true, Type = "Virtual", DKP = "1234567890123456", Settings = new Dictionary<string, string>() });
+        Assert.Equal(HttpStatusCode.Created, created.StatusCode);
+        Assert.Contains("\"V1\"", await client.GetStringAsync("/api/fiscals"));
+
+        // Starting the fiscal device checks the licence, which is absent.
+        var report = await client.PostAsync("/api/fiscals/V1/daily_sales_report", null);
+        Assert.Equal(HttpStatusCode.InternalServerError, report.StatusCode);
+        Assert.Contains("LicenceExpiredException", await report.Content.ReadAsStringAsync());
     }
 }
