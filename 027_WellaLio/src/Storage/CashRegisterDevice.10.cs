@@ -20,7 +20,7 @@ namespace Storage;
 #region CashRegisterDevice
 internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentityRecordStore, ICertificateStore, IConnectionProvider, IPrinterStatusProvider, IPrinterStatusRepository, IDisposable
 {
-	public async Task SubmitLocationRegistrationRequestAsync(LocationRegistrationRequestRecord registrationRequest, CancellationToken cancellationToken)
+	public async Task SubmitLocationRegistrationAsync(LocationRegistrationRequestRecord registrationRequest, CancellationToken cancellationToken)
 	{
 		using (var @lock = await Lock.LockAsync(cancellationToken).ConfigureAwait(false))
 		using (var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false))
@@ -31,7 +31,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 		// Raised only after the lock and session are disposed, so handlers run outside the lock
 		// and may call back into this device without waiting on it. It is skipped if the store
 		// call throws.
-		RegistrationRequestRecordChanged?.Invoke(this, registrationRequest);
+		RegistrationRequestChanged?.Invoke(this, registrationRequest);
 	}
 
 	public async Task SubmitLocationRegistrationResponseAsync(LocationRegistrationResponseRecord registrationResponse, CancellationToken cancellationToken)
@@ -54,7 +54,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 		IdentityRecordChanged?.Invoke(this, identityRecord);
 	}
 
-	public async Task<PrintResult> PrintRecordAsync(PrintRecord printRecord, CancellationToken cancellationToken)
+	public async Task<PrintResult> PrintAsync(PrintRecord printRecord, CancellationToken cancellationToken)
 	{
 		if (printRecord is null)
 			throw new ArgumentNullException(nameof(printRecord));

@@ -34,7 +34,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         return entry is null ? null : await RecordAsyncExtensions.IdentityRecordAsync(entry, (CertificateMemory)Memory, Serializer, Abort).ConfigureAwait(false);
     }
 
-    public async Task<LocationRegistrationRecordExchange?> FindLatestLocationRegistrationAsync(ORPCode Target, CancellationToken Abort)
+    public async Task<LocationRegistrationRecordExchange?> GetLocationRegistrationAsync(ORPCode Target, CancellationToken Abort)
     {
         using IDisposable lockHandle = await Lock.A(Abort).ConfigureAwait(false);
         using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
@@ -59,17 +59,6 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
             await store.FindLatestLocationRegistrations(filter, Abort).ConfigureAwait(false);
 
         return await RecordAsyncExtensions.LocationRecordExchangeListAsync(entries, (CertificateMemory)Memory, Serializer, Abort).ConfigureAwait(false);
-    }
-
-    public async Task<ReceiptRegistrationRecordExchange?> GetReceiptRegistrationAsync(ReceiptId Id, CancellationToken Abort)
-    {
-        using IDisposable lockHandle = await Lock.A(Abort).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
-
-        ReceiptRequestEntry? entry = await store.FindReceiptRegistration(Id, Abort).ConfigureAwait(false);
-
-        return entry is null ? null : await RecordAsyncExtensions.ReceiptRecordExchangeAsync(entry, (CertificateMemory)Memory, Serializer, Abort).ConfigureAwait(false);
     }
 
     /// <summary>

@@ -140,7 +140,7 @@ namespace Storage
             return dic;
         }
 
-        public async Task<DistinguishedNameParts> GetDeviceIdentityAsync(CancellationToken cancellationToken)
+        public async Task<DistinguishedNameParts> GetDeviceInfoAsync(CancellationToken cancellationToken)
         {
             using (await Lock.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
             {

@@ -16,7 +16,7 @@ namespace Storage
     : IRecordRepository, IIdentityRecordStore, ICertificateStore, IConnectionProvider,
       IPrinterStatusProvider, IPrinterStatusRepository, IDisposable
   {
-    private async Task<StorageInfo> LoadDeviceInfoAsync(CancellationToken token)
+    public async Task<StorageInfo> GetStorageInfoAsync(CancellationToken token)
     {
       // Reads are serialized with writes through the shared lock, so callers never see storage
       // mid-update.
@@ -35,7 +35,7 @@ namespace Storage
       }
     }
     
-    private async Task<ProductId> GetDeviceIdentityAsync(CancellationToken token)
+    public async Task<ProductId> GetProductIdAsync(CancellationToken token)
     {
       using var locker = await Lock.WaitAsync(token).ConfigureAwait(false);
 
@@ -66,7 +66,7 @@ namespace Storage
       return tracker.GetFingerprint();
     }
     
-    private async Task InitializeStorageAsync(CancellationToken token)
+    public async Task InitializeAsync(CancellationToken token)
     {
       using var locker = await Lock.WaitAsync(token).ConfigureAwait(false);
 
@@ -86,7 +86,7 @@ namespace Storage
       }
     }
     
-    public async Task SubmitReceiptRegistrationRequestAsync(ReceiptRegistrationRequestRecord record, CancellationToken token)
+    public async Task SubmitReceiptRegistrationAsync(ReceiptRegistrationRequestRecord record, CancellationToken token)
     {
       using (await Lock.WaitAsync(token).ConfigureAwait(false))
       using (var session = await CreateSessionAsync(token).ConfigureAwait(false))
@@ -96,7 +96,7 @@ namespace Storage
 
       // The event is raised only after the lock and session are released, so handlers never run
       // inside the lock; if storing throws, no event is raised.
-      RegistrationRequestRecordChanged?.Invoke(this, record);
+      RegistrationRequestChanged?.Invoke(this, record);
     }
     
     public async Task SubmitReceiptRegistrationResponseAsync(ReceiptRegistrationResponseRecord record, CancellationToken token)

@@ -29,7 +29,7 @@ namespace Storage
 
         public event EventHandler<IdentityRecord>? IdentityRecordChanged;
         public event EventHandler<CertificateRecord>? CertificateRecordChanged;
-        public event EventHandler<RegistrationRequestRecord>? RegistrationRequestRecordChanged;
+        public event EventHandler<RegistrationRequestRecord>? RegistrationRequestChanged;
 
         readonly IPrinterStatusRepository printerOptions;
         readonly IPrinterStatusProvider connectionOptions;

@@ -73,7 +73,7 @@ namespace GarleLia.Results
         }
 
         /// <inheritdoc />
-        public event EventHandler<RegistrationRequestRecord> RegistrationRequestRecordAdded
+        public event EventHandler<RegistrationRequestRecord> RegistrationRequestChanged
         {
             add => this.registrationRequestRecordAdded += value;
             remove => this.registrationRequestRecordAdded -= value;
@@ -695,7 +695,7 @@ namespace GarleLia.Results
             return Task.CompletedTask;
         }
 
-        Task<DistinguishedNameParts> IRecordRepository.GetDeviceIdentityAsync(CancellationToken cancellationToken)
+        Task<DistinguishedNameParts> IRecordRepository.GetDeviceInfoAsync(CancellationToken cancellationToken)
         {
             // Can return a null result while no identity or certificate has been stored.
             return Task.FromResult(this.DIC);
@@ -809,7 +809,7 @@ namespace GarleLia.Results
             return Task.Run(() => this.QueryReceiptExchanges(query), cancellationToken);
         }
 
-        Task<PrintResult> IRecordRepository.PrintRecordAsync(PrintRecord record, CancellationToken cancellationToken)
+        Task<PrintResult> IRecordRepository.PrintAsync(PrintRecord record, CancellationToken cancellationToken)
         {
             return Task.Run(() => this.StorePrint(record), cancellationToken);
         }
@@ -826,13 +826,13 @@ namespace GarleLia.Results
             return Task.Run(() => this.StoreLocationResponse(record), cancellationToken);
         }
 
-        Task IRecordRepository.SubmitLocationRegistrationRequestAsync(LocationRegistrationRequestRecord record,
+        Task IRecordRepository.SubmitLocationRegistrationAsync(LocationRegistrationRequestRecord record,
             CancellationToken cancellationToken)
         {
             return Task.Run(() => this.StoreLocationRequest(record), cancellationToken);
         }
 
-        Task IRecordRepository.SubmitReceiptRegistrationRequestAsync(ReceiptRegistrationRequestRecord record,
+        Task IRecordRepository.SubmitReceiptRegistrationAsync(ReceiptRegistrationRequestRecord record,
             CancellationToken cancellationToken)
         {
             return Task.Run(() => this.StoreReceiptRequest(record), cancellationToken);
@@ -883,7 +883,7 @@ namespace GarleLia.Results
             => Task.FromResult<IIndexTableStatus>(new EmptyIndexTableStatus());
 
         /// <inheritdoc />
-        public Task<RegistrationExchangeCursorResult> GetExchangeCursorAsync(CancellationToken cancellationToken)
+        public Task<RegistrationExchangeCursorResult> GetRegistrationCursorAsync(CancellationToken cancellationToken)
             => Task.Run(() => this.GetRegistrationCursorResult(new RegistrationQuery
             {
                 Filter = { ProcessStatus = RegistrationRecordProcessStatus.Unprocessed },
