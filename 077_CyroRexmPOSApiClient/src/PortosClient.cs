@@ -8,7 +8,6 @@ using CyroRex.mPOS.ApiClient.Authentication.Providers;
 using CyroRex.mPOS.ApiClient.Models;
 using CyroRex.Portos.Notifications.Client;
 using CyroRex.Portos.Notifications.Client.Transports;
-using CyroRex.Portos.Notifications.Core;
 
 namespace CyroRex.mPOS.ApiClient
 {

@@ -3,7 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CyroRex.Portos.Notifications;
 using CyroRex.Portos.Notifications.Client;
-using CyroRex.Portos.Notifications.Core;
+using CyroRex.Portos.Core.Models;
 
 namespace CyroRex.mPOS.ApiClient
 {
@@ -151,13 +151,13 @@ namespace CyroRex.mPOS.ApiClient
         }
 
 
-        public Task<INotificationEventSubscriptionToken> SubscribeLicenceActivatedAsync(Action<LicenceActivatedNotification> handler, CancellationToken cancellationToken)
+        public Task<INotificationEventSubscriptionToken> SubscribeLicenseActivatedAsync(Action<LicenseActivatedNotification> handler, CancellationToken cancellationToken)
         {
-            return this.notificationClient.SubscribeLicenceActivatedAsync(handler, cancellationToken);
+            return this.notificationClient.SubscribeLicenseActivatedAsync(handler, cancellationToken);
         }
 
         public Task<INotificationEventSubscriptionToken> SubscribeResourceChangedAsync<TModel>(ResourceChangedNotificationEventSubscriptionRequest request, Action<ResourceChangedNotification<TModel>> handler, CancellationToken cancellationToken)
-            where TModel : class, CyroRex.Data.IModel<string>
+            where TModel : class, IResource
         {
             return this.notificationClient.SubscribeResourceChangedAsync(request, handler, cancellationToken);
         }

@@ -157,7 +157,7 @@ namespace CyroRex.mPOS.ApiClient
         /// The enum name, not its number, goes into the query string; a value with no name gives a
         /// null name to the template.
         /// </summary>
-        static string GetTicketsUpdateUrl(TicketsUpdateAction action = TicketsUpdateAction.Undefined)
+        static string GetTicketsUpdateUrl(TicketsUpdateAction action = default)
         {
             // Uses UriHelper instead of ApiUrlHelper because the template has a query parameter,
             // not a path id.

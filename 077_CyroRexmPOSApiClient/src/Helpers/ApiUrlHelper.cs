@@ -32,7 +32,7 @@ namespace CyroRex.mPOS.ApiClient.Helpers {
 		/// Unlike the other overloads this does not check urlTemplate; a null template fails later
 		/// inside UriTemplate.
 		/// </summary>
-		public static string GetResourcesUrl(string urlTemplate, IQueryOptions opts) {
+		public static string GetResourcesUrl(string urlTemplate, NData.IQueryOptions opts) {
 			if (opts == null) {
 				throw new ArgumentNullException(nameof(opts));
 			}
