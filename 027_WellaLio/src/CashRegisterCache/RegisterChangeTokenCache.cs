@@ -165,8 +165,8 @@ internal sealed class RegisterChangeTokenCache : IRegisterChangeTokenSource, IDi
         this.recordRepository = recordRepository ?? throw new ArgumentNullException(nameof(recordRepository));
         this.sources = new Dictionary<NullableObject<ORPCode>, RegisterChangeToken>();
 
-        ((ICertificateStore)this.recordRepository).AddIdentityChanged(new EventHandler<CertificateRecord>(this.RecordRepository_CertificateChanged));
-        ((IIdentityRecordStore)this.recordRepository).AddIdentityChanged(new EventHandler<IdentityRecord>(this.RecordRepository_IdentityChanged));
+        ((ICertificateStore)this.recordRepository).CertificateChanged += new EventHandler<CertificateRecord>(this.RecordRepository_CertificateChanged);
+        ((IIdentityRecordStore)this.recordRepository).IdentityChanged += new EventHandler<IdentityRecord>(this.RecordRepository_IdentityChanged);
         this.recordRepository.Connection.Changed += this.RecordRepository_ConnectionStateChanged;
     }
 
@@ -277,8 +277,8 @@ internal sealed class RegisterChangeTokenCache : IRegisterChangeTokenSource, IDi
 
         if (disposing)
         {
-            ((ICertificateStore)this.recordRepository).RemoveIdentityChanged(new EventHandler<CertificateRecord>(this.RecordRepository_CertificateChanged));
-            ((IIdentityRecordStore)this.recordRepository).RemoveIdentityChanged(new EventHandler<IdentityRecord>(this.RecordRepository_IdentityChanged));
+            ((ICertificateStore)this.recordRepository).CertificateChanged -= new EventHandler<CertificateRecord>(this.RecordRepository_CertificateChanged);
+            ((IIdentityRecordStore)this.recordRepository).IdentityChanged -= new EventHandler<IdentityRecord>(this.RecordRepository_IdentityChanged);
             this.recordRepository.Connection.Changed -= this.RecordRepository_ConnectionStateChanged;
         }
 

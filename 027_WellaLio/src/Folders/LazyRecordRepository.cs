@@ -83,7 +83,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
                 // Connection see the backend's state even if it never raises a change event.
                 connection.State = result.Connection.State;
 
-                result.Connection.ConnectionStateChanged += OnConnectionStateChanged;
+                result.Connection.StateChanged += OnConnectionStateChanged;
 
                 // The last error is copied the same way, so an error the backend recorded before
                 // the subscription is not lost.
@@ -92,10 +92,10 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
                 // Every subscription made here has a matching unsubscription in ReleaseRepository.
                 // Keep the two lists in step, or a released backend will keep raising events into
                 // this instance.
-                result.Connection.ConnectionErrorRaised += OnConnectionErrorRaised;
-                result.RegistrationRequestCreated += OnRegistrationRequestCreated;
-                ((ICertificateStore)result).CertificateCreated += OnCertificateCreated;
-                ((IIdentityRecordStore)result).IdentityCreated += OnIdentityCreated;
+                result.Connection.Error += OnConnectionErrorRaised;
+                result.RegistrationRequestChanged += OnRegistrationRequestCreated;
+                ((ICertificateStore)result).CertificateChanged += OnCertificateCreated;
+                ((IIdentityRecordStore)result).IdentityChanged += OnIdentityCreated;
             }
 
             return result;
@@ -118,9 +118,9 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     public bool IsPrinterReadinessRequired => Repository.IsPrinterReadinessRequired;
 
     #region Events
-    public event EventHandler<RegistrationRequestRecord>? RegistrationRequestCreated;
-    public event EventHandler<IdentityRecord>? IdentityCreated;
-    public event EventHandler<CertificateRecord>? CertificateCreated;
+    public event EventHandler<RegistrationRequestRecord>? RegistrationRequestChanged;
+    public event EventHandler<IdentityRecord>? IdentityChanged;
+    public event EventHandler<CertificateRecord>? CertificateChanged;
     #endregion
 
     #region IIdentityRecordStore Members
@@ -431,11 +431,11 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
         {
             // Handlers are detached before Dispose, so events the backend raises while shutting
             // down never reach this instance's subscribers.
-            repository.Connection.ConnectionStateChanged -= OnConnectionStateChanged;
-            repository.Connection.ConnectionErrorRaised -= OnConnectionErrorRaised;
-            repository.RegistrationRequestCreated -= OnRegistrationRequestCreated;
-            ((ICertificateStore)repository).CertificateCreated -= OnCertificateCreated;
-            ((IIdentityRecordStore)repository).IdentityCreated -= OnIdentityCreated;
+            repository.Connection.StateChanged -= OnConnectionStateChanged;
+            repository.Connection.Error -= OnConnectionErrorRaised;
+            repository.RegistrationRequestChanged -= OnRegistrationRequestCreated;
+            ((ICertificateStore)repository).CertificateChanged -= OnCertificateCreated;
+            ((IIdentityRecordStore)repository).IdentityChanged -= OnIdentityCreated;
 
             // A failure while disposing is logged and swallowed. This lets the connection reset
             // still run, and keeps the exception from escaping into the event handler that
@@ -462,7 +462,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="sender">Event sender</param>
     /// <param name="record">Identity record</param>
     private void OnIdentityCreated(object? sender, IdentityRecord record)
-        => IdentityCreated?.Invoke(this, record);
+        => IdentityChanged?.Invoke(this, record);
 
     /// <summary>
     /// Event handler raising a certificate created event
@@ -470,7 +470,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="sender">Event sender</param>
     /// <param name="record">Certificate record</param>
     private void OnCertificateCreated(object? sender, CertificateRecord record)
-        => CertificateCreated?.Invoke(this, record);
+        => CertificateChanged?.Invoke(this, record);
 
     /// <summary>
     /// Event handler raising a registration request event
@@ -478,7 +478,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="sender">Event sender</param>
     /// <param name="record">Registration request record</param>
     private void OnRegistrationRequestCreated(object? sender, RegistrationRequestRecord record)
-        => RegistrationRequestCreated?.Invoke(this, record);
+        => RegistrationRequestChanged?.Invoke(this, record);
 
     /// <summary>
     /// Event handler reporting change of connection state
@@ -758,9 +758,9 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
             internal set => lastError = value;
         }
 
-        public event EventHandler<RecordRepositoryConnectionStateChange>? ConnectionStateChanged;
+        public event EventHandler<RecordRepositoryConnectionStateChange>? StateChanged;
 
-        public event EventHandler<ErrorEventArgs>? ConnectionErrorRaised;
+        public event EventHandler<ErrorEventArgs>? Error;
         #endregion
 
         #region Internal Interface
@@ -771,7 +771,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
         /// <param name="change">Connection state change</param>
         public void RaiseConnectionStateChanged(object? sender, RecordRepositoryConnectionStateChange change)
         {
-            ConnectionStateChanged?.Invoke(sender, change);
+            StateChanged?.Invoke(sender, change);
         }
 
         /// <summary>
@@ -781,7 +781,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
         /// <param name="e">Error information</param>
         public void RaiseError(object? sender, ErrorEventArgs e)
         {
-            ConnectionErrorRaised?.Invoke(this, e);
+            Error?.Invoke(this, e);
         }
 
         /// <summary>

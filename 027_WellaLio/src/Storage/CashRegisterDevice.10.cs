@@ -51,7 +51,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 		}
 
 		// Raised after the lock is released; an exception from the store skips the notice.
-		IdentityRecordChanged?.Invoke(this, identityRecord);
+		IdentityChanged?.Invoke(this, identityRecord);
 	}
 
 	public async Task<PrintResult> PrintAsync(PrintRecord printRecord, CancellationToken cancellationToken)

@@ -31,7 +31,7 @@ namespace Storage
 
 			// Raised after the lock and session are released, so handlers can call back into this
 			// device without blocking on Lock.
-			CertificateRecordChanged?.Invoke(this, record);
+			CertificateChanged?.Invoke(this, record);
 		}
 
 		private async Task ProcessSessionAsync(

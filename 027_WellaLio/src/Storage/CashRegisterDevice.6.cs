@@ -23,7 +23,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     /// the entry into a record, so the session and the memory are not shared with a concurrent
     /// operation.
     /// </summary>
-    public async Task<IdentityRecord?> FindLatestIdentityAsync(ORPCode Target, CancellationToken Abort)
+    public async Task<IdentityRecord?> FindIdentity(ORPCode Target, CancellationToken Abort)
     {
         using IDisposable lockHandle = await Lock.A(Abort).ConfigureAwait(false);
         using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);

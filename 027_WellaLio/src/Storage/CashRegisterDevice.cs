@@ -27,8 +27,8 @@ namespace Storage
         const uint ConnectionTimeoutMs = 3000;
         const uint RetryDelayMs = 50;
 
-        public event EventHandler<IdentityRecord>? IdentityRecordChanged;
-        public event EventHandler<CertificateRecord>? CertificateRecordChanged;
+        public event EventHandler<IdentityRecord>? IdentityChanged;
+        public event EventHandler<CertificateRecord>? CertificateChanged;
         public event EventHandler<RegistrationRequestRecord>? RegistrationRequestChanged;
 
         readonly IPrinterStatusRepository printerOptions;

@@ -14,8 +14,7 @@ namespace Utilities
 	/// </summary>
 	internal interface ICertificateStore
 	{
-		void AddIdentityChanged(EventHandler<CertificateRecord> handler);
-		void RemoveIdentityChanged(EventHandler<CertificateRecord> handler);
+		event EventHandler<CertificateRecord> CertificateChanged;
 		Task<IReadOnlyList<CertificateRecord>> FindCertificates(CertificateRecordFilter filter, CancellationToken cancellationToken);
 		Task<IReadOnlyList<CertificateRecord>> GetCertificates(CancellationToken cancellationToken);
 		/// <summary>

@@ -14,8 +14,7 @@ namespace Utilities
 	/// </summary>
 	internal interface IIdentityRecordStore
 	{
-		void AddIdentityChanged(EventHandler<IdentityRecord> handler);
-		void RemoveIdentityChanged(EventHandler<IdentityRecord> handler);
+		event EventHandler<IdentityRecord> IdentityChanged;
 		Task<IReadOnlyList<IdentityRecord>> FindIdentities(IdentityRecordFilter filter, CancellationToken cancellationToken);
 		Task<IReadOnlyList<IdentityRecord>> GetIdentities(CancellationToken cancellationToken);
 		/// <summary>

@@ -66,7 +66,7 @@ namespace GarleLia.Results
         }
 
         /// <inheritdoc />
-        event EventHandler<CertificateRecord> ICertificateStore.IdentityChanged
+        event EventHandler<CertificateRecord> ICertificateStore.CertificateChanged
         {
             add => this.certificateChanged += value;
             remove => this.certificateChanged -= value;
