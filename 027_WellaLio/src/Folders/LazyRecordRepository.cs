@@ -243,32 +243,32 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>A task representing asynchronous operation</returns>
-    public Task SynchronizeAsync(CancellationToken cancellationToken)
-        => Repository.SynchronizeAsync(cancellationToken);
+    public Task InitializeAsync(CancellationToken cancellationToken)
+        => Repository.InitializeAsync(cancellationToken);
 
     /// <summary>
     /// Gets a DIC
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains DIC or null</returns>
-    public Task<DistinguishedNameParts?> GetDicNumber(CancellationToken cancellationToken)
-        => Repository.GetDicNumber(cancellationToken);
+    public Task<DistinguishedNameParts?> GetDeviceInfoAsync(CancellationToken cancellationToken)
+        => Repository.GetDeviceInfoAsync(cancellationToken);
 
     /// <summary>
     /// Gets a product identification
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="ProductId"/></returns>
-    public Task<ProductId> GetProductId(CancellationToken cancellationToken)
-        => Repository.GetProductId(cancellationToken);
+    public Task<ProductId> GetProductIdAsync(CancellationToken cancellationToken)
+        => Repository.GetProductIdAsync(cancellationToken);
 
     /// <summary>
     /// Gets a storage information
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="StorageInfo"/></returns>
-    public Task<StorageInfo> GetStorageInfo(CancellationToken cancellationToken)
-        => Repository.GetStorageInfo(cancellationToken);
+    public Task<StorageInfo> GetStorageInfoAsync(CancellationToken cancellationToken)
+        => Repository.GetStorageInfoAsync(cancellationToken);
 
     /// <summary>
     /// Gets receipt identifier for given ORPCode
@@ -276,8 +276,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="orp">ORPCode</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="ReceiptId"/> or null</returns>
-    public Task<ReceiptId?> CreateReceiptId(ORPCode orp, CancellationToken cancellationToken)
-        => Repository.CreateReceiptId(orp, cancellationToken);
+    public Task<ReceiptId?> GetReceiptIdAsync(ORPCode orp, CancellationToken cancellationToken)
+        => Repository.GetReceiptIdAsync(orp, cancellationToken);
 
     /// <summary>
     /// Finds location registration for given <paramref name="orp"/> ORPCode
@@ -285,16 +285,16 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="orp">ORPCode</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains found location registration or null</returns>
-    public Task<LocationRegistrationRecordExchange?> GetLocationRegistrationByOrp(ORPCode orp, CancellationToken cancellationToken)
-        => Repository.GetLocationRegistrationByOrp(orp, cancellationToken);
+    public Task<LocationRegistrationRecordExchange?> GetLocationRegistrationAsync(ORPCode orp, CancellationToken cancellationToken)
+        => Repository.GetLocationRegistrationAsync(orp, cancellationToken);
 
     /// <summary>
     /// Fetches a list of all location registrations
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains a list of <see cref="LocationRegistrationRecordExchange"/></returns>
-    public Task<IReadOnlyList<LocationRegistrationRecordExchange>> ListLocationRegistrations(CancellationToken cancellationToken)
-        => Repository.ListLocationRegistrations(cancellationToken);
+    public Task<IReadOnlyList<LocationRegistrationRecordExchange>> GetAllLocationRegistrationsAsync(CancellationToken cancellationToken)
+        => Repository.GetAllLocationRegistrationsAsync(cancellationToken);
 
     /// <summary>
     /// Finds receipt registration for given receipt id
@@ -302,8 +302,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="receiptId">Receipt id</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains found receipt registration or null</returns>
-    public Task<ReceiptRegistrationRecordExchange?> GetReceiptRegistration(ReceiptId receiptId, CancellationToken cancellationToken)
-        => Repository.GetReceiptRegistration(receiptId, cancellationToken);
+    public Task<ReceiptRegistrationRecordExchange?> GetReceiptRegistrationAsync(ReceiptId receiptId, CancellationToken cancellationToken)
+        => Repository.GetReceiptRegistrationAsync(receiptId, cancellationToken);
 
     /// <summary>
     /// Counts records according given parameters
@@ -311,16 +311,16 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="query">Requested query</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains a number of queried records</returns>
-    public Task<QueryCountResult> CountRegistrations(RegistrationQuery query, CancellationToken cancellationToken)
-        => Repository.CountRegistrations(query, cancellationToken);
+    public Task<QueryCountResult> CountRegistrationsAsync(RegistrationQuery query, CancellationToken cancellationToken)
+        => Repository.CountRegistrationsAsync(query, cancellationToken);
 
     /// <summary>
     /// Fetches records in registration sort order
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains a list of <see cref="RegistrationRecordExchange"/></returns>
-    public Task<IReadOnlyList<RegistrationRecordExchange>> ListRegistrations(CancellationToken cancellationToken)
-        => Repository.ListRegistrations(cancellationToken);
+    public Task<IReadOnlyList<RegistrationRecordExchange>> GetAllRegistrationsAsync(CancellationToken cancellationToken)
+        => Repository.GetAllRegistrationsAsync(cancellationToken);
 
     /// <summary>
     /// Queries records according given parameters
@@ -328,16 +328,16 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="query">Requested query</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains queried records</returns>
-    public Task<QueryResult<RegistrationRecordExchange>> QueryRegistrations(RegistrationQuery query, CancellationToken cancellationToken)
-        => Repository.QueryRegistrations(query, cancellationToken);
+    public Task<QueryResult<RegistrationRecordExchange>> QueryRegistrationsAsync(RegistrationQuery query, CancellationToken cancellationToken)
+        => Repository.QueryRegistrationsAsync(query, cancellationToken);
 
     /// <summary>
     /// Opens a cursor over registration exchange records
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="RegistrationExchangeCursorResult"/></returns>
-    public Task<RegistrationExchangeCursorResult> OpenRegistrationCursor(CancellationToken cancellationToken)
-        => Repository.OpenRegistrationCursor(cancellationToken);
+    public Task<RegistrationExchangeCursorResult> GetRegistrationCursorAsync(CancellationToken cancellationToken)
+        => Repository.GetRegistrationCursorAsync(cancellationToken);
 
     /// <summary>
     /// Saves or update the <see cref="ReceiptRegistrationRequestRecord"/> record
@@ -345,8 +345,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="record">Record to save</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>A task representing asynchronous operation</returns>
-    public Task SaveReceiptRegistrationRequest(ReceiptRegistrationRequestRecord record, CancellationToken cancellationToken)
-        => Repository.SaveReceiptRegistrationRequest(record, cancellationToken);
+    public Task SubmitReceiptRegistrationAsync(ReceiptRegistrationRequestRecord record, CancellationToken cancellationToken)
+        => Repository.SubmitReceiptRegistrationAsync(record, cancellationToken);
 
     /// <summary>
     /// Saves or update the <see cref="ReceiptRegistrationResponseRecord"/> record
@@ -354,8 +354,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="record">Record to save</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>A task representing asynchronous operation</returns>
-    public Task SaveReceiptRegistrationResponse(ReceiptRegistrationResponseRecord record, CancellationToken cancellationToken)
-        => Repository.SaveReceiptRegistrationResponse(record, cancellationToken);
+    public Task SubmitReceiptRegistrationResponseAsync(ReceiptRegistrationResponseRecord record, CancellationToken cancellationToken)
+        => Repository.SubmitReceiptRegistrationResponseAsync(record, cancellationToken);
 
     /// <summary>
     /// Saves or replaces existing <see cref="LocationRegistrationRequestRecord"/> record
@@ -363,8 +363,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="record">Record to save</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>A task representing asynchronous operation</returns>
-    public Task SaveLocationRegistrationRequest(LocationRegistrationRequestRecord record, CancellationToken cancellationToken)
-        => Repository.SaveLocationRegistrationRequest(record, cancellationToken);
+    public Task SubmitLocationRegistrationAsync(LocationRegistrationRequestRecord record, CancellationToken cancellationToken)
+        => Repository.SubmitLocationRegistrationAsync(record, cancellationToken);
 
     /// <summary>
     /// Saves or replaces existing <see cref="LocationRegistrationResponseRecord"/> record
@@ -372,8 +372,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="record">Record to save</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>A task representing asynchronous operation</returns>
-    public Task SaveLocationRegistrationResponse(LocationRegistrationResponseRecord record, CancellationToken cancellationToken)
-        => Repository.SaveLocationRegistrationResponse(record, cancellationToken);
+    public Task SubmitLocationRegistrationResponseAsync(LocationRegistrationResponseRecord record, CancellationToken cancellationToken)
+        => Repository.SubmitLocationRegistrationResponseAsync(record, cancellationToken);
 
     /// <summary>
     /// Saves or replaces existing <see cref="PrintRecord"/> record
@@ -381,8 +381,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="record">Record to save</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="PrintResult"/> result of save operation</returns>
-    public Task<PrintResult> SubmitPrintRecord(PrintRecord record, CancellationToken cancellationToken)
-        => Repository.SubmitPrintRecord(record, cancellationToken);
+    public Task<PrintResult> PrintAsync(PrintRecord record, CancellationToken cancellationToken)
+        => Repository.PrintAsync(record, cancellationToken);
 
     /// <summary>
     /// Saves or replaces existing <see cref="ExternalCommunicationRecord"/> record
@@ -390,17 +390,17 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="record">Record to save</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>A task representing asynchronous operation</returns>
-    public Task SaveExternalCommunication(ExternalCommunicationRecord record, CancellationToken cancellationToken)
-        => Repository.SaveExternalCommunication(record, cancellationToken);
+    public Task SendExternalCommunicationAsync(ExternalCommunicationRecord record, CancellationToken cancellationToken)
+        => Repository.SendExternalCommunicationAsync(record, cancellationToken);
 
     /// <summary>
     /// Like every forwarding member, this call creates the backend if none is held.
     /// </summary>
-    public Task RestoreAsync(IndexTableRestorationMode mode, IProgress<IIndexTableRestorationStatus>? progress, CancellationToken cancellationToken)
-        => Repository.RestoreAsync(mode, progress, cancellationToken);
+    public Task RestoreIndexTableAsync(IndexTableRestorationMode mode, IProgress<IIndexTableRestorationStatus>? progress, CancellationToken cancellationToken)
+        => Repository.RestoreIndexTableAsync(mode, progress, cancellationToken);
 
-    public Task<IIndexTableStatus> GetIndexTableStatus(CancellationToken cancellationToken)
-        => Repository.GetIndexTableStatus(cancellationToken);
+    public Task<IIndexTableStatus> GetIndexTableStatusAsync(CancellationToken cancellationToken)
+        => Repository.GetIndexTableStatusAsync(cancellationToken);
     #endregion
 
     #region IDisposable Members

@@ -36,7 +36,7 @@ namespace App.Printing2
         private readonly ILogger logger;
         private bool disposed;
 
-        public event EventHandler<RegistrationRequestRecord>? RegistrationRequested;
+        public event EventHandler<RegistrationRequestRecord>? RegistrationRequestChanged;
         public event EventHandler<IdentityRecord>? IdentityChanged;
         public event EventHandler<CertificateRecord>? CertificateChanged;
 
@@ -85,7 +85,7 @@ namespace App.Printing2
                     null;
             }, cancellationToken);
 
-        public Task<IReadOnlyList<LocationRegistrationRecordExchange>> GetLocationRegistrationsAsync(CancellationToken cancellationToken) =>
+        public Task<IReadOnlyList<LocationRegistrationRecordExchange>> GetAllLocationRegistrationsAsync(CancellationToken cancellationToken) =>
             this.efMemoryStorage.ExecuteAsync<IReadOnlyList<LocationRegistrationRecordExchange>>(req =>
             {
                 return req.StorageState.Subjects
@@ -149,7 +149,7 @@ namespace App.Printing2
                     null;
             }, cancellationToken);
 
-        public Task<IReadOnlyList<RegistrationRecordExchange>> GetRegistrationsAsync(CancellationToken cancellationToken) =>
+        public Task<IReadOnlyList<RegistrationRecordExchange>> GetAllRegistrationsAsync(CancellationToken cancellationToken) =>
             this.efMemoryStorage.ExecuteAsync<IReadOnlyList<RegistrationRecordExchange>>(req =>
             {
                 // This returns every registration of every subject. GetRegistrationCursorAsync
@@ -404,7 +404,7 @@ namespace App.Printing2
             }, cancellationToken);
         }
 
-        public async Task RegisterReceiptRequestAsync(ReceiptRegistrationRequestRecord record, CancellationToken cancellationToken)
+        public async Task SubmitReceiptRegistrationAsync(ReceiptRegistrationRequestRecord record, CancellationToken cancellationToken)
         {
             await this.efMemoryStorage.ExecuteAsync(async (StorageWriteSession req) =>
             {
@@ -434,10 +434,10 @@ namespace App.Printing2
 
             // This event fires only after the session write has completed. If the write throws, no
             // subscriber is told.
-            this.RegistrationRequested?.Invoke(this, record);
+            this.RegistrationRequestChanged?.Invoke(this, record);
         }
 
-        public Task RegisterReceiptResponseAsync(ReceiptRegistrationResponseRecord record, CancellationToken cancellationToken) =>
+        public Task SubmitReceiptRegistrationResponseAsync(ReceiptRegistrationResponseRecord record, CancellationToken cancellationToken) =>
             this.efMemoryStorage.ExecuteAsync(async (StorageWriteSession req) =>
             {
                 var nextWriteAddress = req.SwissBitStatus.NextWriteAddress;
@@ -454,7 +454,7 @@ namespace App.Printing2
                 return storageState;
             }, cancellationToken);
 
-        public async Task RegisterLocationRequestAsync(LocationRegistrationRequestRecord record, CancellationToken cancellationToken)
+        public async Task SubmitLocationRegistrationAsync(LocationRegistrationRequestRecord record, CancellationToken cancellationToken)
         {
             await this.efMemoryStorage.ExecuteAsync(async (StorageWriteSession req) =>
             {
@@ -474,10 +474,10 @@ namespace App.Printing2
 
             // This fires under the same rule as the receipt request: only after a completed write.
             // Response records raise no event.
-            this.RegistrationRequested?.Invoke(this, record);
+            this.RegistrationRequestChanged?.Invoke(this, record);
         }
 
-        public Task RegisterLocationResponseAsync(LocationRegistrationResponseRecord record, CancellationToken cancellationToken) =>
+        public Task SubmitLocationRegistrationResponseAsync(LocationRegistrationResponseRecord record, CancellationToken cancellationToken) =>
             this.efMemoryStorage.ExecuteAsync(async (StorageWriteSession req) =>
             {
                 var nextWriteAddress = req.SwissBitStatus.NextWriteAddress;
@@ -565,7 +565,7 @@ namespace App.Printing2
             return new PrintResult(null);
         }
 
-        public Task CommunicateExternalAsync(ExternalCommunicationRecord record, CancellationToken cancellationToken)
+        public Task SendExternalCommunicationAsync(ExternalCommunicationRecord record, CancellationToken cancellationToken)
         {
             if (record == null) throw new ArgumentNullException(nameof(record));
 
