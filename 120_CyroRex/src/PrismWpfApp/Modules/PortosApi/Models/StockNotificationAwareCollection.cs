@@ -1,3 +1,4 @@
+using CyroRex.Collections.Extensions;
 using CyroRex.Portos.Core.Models;
 using CyroRex.PrismWpfApp.Core.Mvvm;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions;

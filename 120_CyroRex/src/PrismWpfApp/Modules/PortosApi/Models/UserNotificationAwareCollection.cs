@@ -1,3 +1,4 @@
+using CyroRex.Collections.Extensions;
 using CyroRex.Portos.Core.Models;
 using CyroRex.PrismWpfApp.Core.Mvvm;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions;
@@ -73,7 +74,7 @@ internal sealed class UserNotificationAwareCollection : IUserNotificationAwareCo
 
     public Task EnsureDataLoaded()
     {
-      return LoadDataTask.RefreshAsync(forceExecution: false);
+      return LoadDataTask.RefreshAsync(runOnCompleted: false);
     }
 
     private void Dispose(bool disposing)

@@ -34,7 +34,7 @@ internal static class HealthReportDtoExtensions
 		{
 			if (i.Value is LicenseHealthReportEntryDto liel)
 			{
-				return ToLicenseHealthReportEntry(liel);
+				return (PrismWpfApp.Modules.PortosApi.Abstractions.Models.HealthReportEntry)ToLicenseHealthReportEntry(liel);
 			}
 			else if (i.Value is OrderEndpointsHealthReportEntryDto ordEndDto)
 			{

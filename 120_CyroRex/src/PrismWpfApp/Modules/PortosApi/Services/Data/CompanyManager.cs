@@ -43,7 +43,7 @@ internal sealed class CompanyManager : ManagerBase<Company>, ICompanyManager
     /// </summary>
     private static NotificationDataStoreOptions CreateNotificationDataStoreOptions()
     {
-        return new NotificationDataStoreOptions(resourceType: "companies");
+        return new NotificationDataStoreOptions(resourceName: "companies");
     }
 
     public Task<IQueryResult<Company>> GetAllAsync(CompanyQuery query, CancellationToken cancellationToken)

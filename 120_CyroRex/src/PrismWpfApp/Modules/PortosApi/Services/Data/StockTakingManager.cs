@@ -41,7 +41,7 @@ internal sealed class StockTakingManager : ManagerBase<StockTaking>, IStockTakin
     /// </summary>
     private static NotificationDataStoreOptions CreateNotificationDataStoreOptions()
     {
-        return new NotificationDataStoreOptions(resourceType: "companies");
+        return new NotificationDataStoreOptions(resourceName: "stockTakings");
     }
 
     public Task<IQueryResult<StockTaking>> GetAllAsync(StockTakingQuery query, CancellationToken cancellationToken)

@@ -20,7 +20,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
     /// without touching cached state.
     /// </summary>
     internal abstract class ManagerBase<TModel, TKey> : NotificationDataStoreBase<TModel, TKey>
-        where TModel : class, IModel<TKey>, IResource, IDeepCloneable<TModel>
+        where TModel : class, CyroRex.Data.IModel<TKey>, IResource, IDeepCloneable<TModel>
     {
         /// <summary>
         /// Serializes cache lookups and fetches across all read methods, so two concurrent reads of
@@ -34,7 +34,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
             this.getResourceLocker = new AsyncLock();
         }
 
-        protected delegate Task<TModel> CreateAsyncDelegate<TContext>(TContext context, CancellationToken cancellationToken) where TContext : class, IModel<TKey>;
+        protected delegate Task<TModel> CreateAsyncDelegate<TContext>(TContext context, CancellationToken cancellationToken) where TContext : class, CyroRex.Data.IModel<TKey>;
 
         protected delegate Task<TModel> DeleteByIdAsyncDelegate(TKey key, CancellationToken cancellationToken);
 
@@ -44,7 +44,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
 
         protected delegate Task<TModel> GetByIdOrNullAsyncDelegate(TKey key, CancellationToken cancellationToken);
 
-        protected delegate Task<TModel> UpdateOrCreateAsyncDelegate<TContext>(TContext context, CancellationToken cancellationToken) where TContext : class, IModel<TKey>;
+        protected delegate Task<TModel> UpdateOrCreateAsyncDelegate<TContext>(TContext context, CancellationToken cancellationToken) where TContext : class, CyroRex.Data.IModel<TKey>;
 
         protected async Task<IQueryResult<TModel>> GetAllAsync<TQuery>(TQuery query, GetAllAsyncDelegate<TQuery> getAllDelegate, CancellationToken cancellationToken)
             where TQuery : CyroRex.NData.IQueryOptions<TModel>
@@ -139,7 +139,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
             }
         }
 
-        protected async Task<TModel> CreateAsync<TContext>(TContext context, CreateAsyncDelegate<TContext> createDelegate, CancellationToken cancellationToken) where TContext : class, IModel<TKey>
+        protected async Task<TModel> CreateAsync<TContext>(TContext context, CreateAsyncDelegate<TContext> createDelegate, CancellationToken cancellationToken) where TContext : class, CyroRex.Data.IModel<TKey>
         {
             if (context == null)
             {
@@ -170,7 +170,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
             return createdModelClone;
         }
 
-        protected async Task<TModel> UpdateOrCreateAsync<TContext>(TContext context, UpdateOrCreateAsyncDelegate<TContext> updateOrCreateDelegate, CancellationToken cancellationToken) where TContext : class, IModel<TKey>
+        protected async Task<TModel> UpdateOrCreateAsync<TContext>(TContext context, UpdateOrCreateAsyncDelegate<TContext> updateOrCreateDelegate, CancellationToken cancellationToken) where TContext : class, CyroRex.Data.IModel<TKey>
         {
             if (context == null)
             {

@@ -11,7 +11,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
 	/// Fixes the key type to string for models keyed by text, such as categories keyed by label.
 	/// </summary>
 	internal abstract class ManagerBase<TModel> : ManagerBase<TModel, string>
-		where TModel : class, IModel<string>, IResource, IDeepCloneable<TModel>
+		where TModel : class, CyroRex.Data.IModel<string>, IResource, IDeepCloneable<TModel>
 	{
 		public ManagerBase(NotificationDataStoreOptions options,
 			IResourceNotificationClient notificationClient, IAuthManager authManager,

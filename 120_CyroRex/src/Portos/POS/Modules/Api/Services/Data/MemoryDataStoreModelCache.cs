@@ -8,7 +8,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data;
 /// Stores models under their id turned into a string and keeps only the newest version of each.
 /// </summary>
 internal class MemoryDataStoreModelCache<TKey, TModel> : IDataStoreModelCache<TKey, TModel>
-    where TModel : class, IModel<TKey>
+    where TModel : class, CyroRex.Data.IModel<TKey>
 {
     private readonly MemoryCache<string, TModel> cache;
     private readonly IModelIdToStringConverter<TKey> modelIdConverter;

@@ -25,7 +25,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
     /// <summary>Notification data store uses the API and incoming notifications to keep store by using its own cache.</summary>
     /// <typeparam name="TModel">Type of the resource data store holds.</typeparam>
     internal abstract class NotificationDataStoreBase<TModel, TKey> : Disposable
-         where TModel : class, IModel, IModel<TKey>, IResource
+         where TModel : class, IModel, CyroRex.Data.IModel<TKey>, IResource
     {
         /// <summary>
         /// Also used when a change is published, to compare the sender's device with the local one.

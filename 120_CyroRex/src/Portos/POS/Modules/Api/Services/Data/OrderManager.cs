@@ -83,7 +83,7 @@ internal class OrderManager : ManagerBase<Order>, IOrderManager
         {
             // Raised locally so the UI updates at once rather than waiting for the server
             // notification.
-            OnDataChanged(ResourceChangeAction.Modified, models);
+            OnDataChanged(ResourceChangeAction.Updated, models);
         }
 
         return models;
@@ -108,7 +108,7 @@ internal class OrderManager : ManagerBase<Order>, IOrderManager
         var model = result.ToModel();
 
         // Reported as Modified straight after the server confirms the new status.
-        OnDataChanged(ResourceChangeAction.Modified, model);
+        OnDataChanged(ResourceChangeAction.Updated, model);
 
         return model;
     }

@@ -115,7 +115,7 @@ internal class PluManager : ManagerBase<Plu>, IPluManager
         // Raises an invalidation for the fetched item, so that the cache and, through
         // ApplyPatchToCache, the code-to-id index can pick it up and the next lookup by the same
         // code and warehouse is served locally.
-        OnDataChanged(ResourceChangeAction.Invalidated, plu);
+        OnDataChanged(ResourceChangeAction.Updated, plu);
 
         return plu.DeepClone();
     }

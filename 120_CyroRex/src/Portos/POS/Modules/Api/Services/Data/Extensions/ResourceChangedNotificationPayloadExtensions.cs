@@ -28,7 +28,7 @@ internal static class ResourceChangedNotificationPayloadExtensions
         {
             Portos.Core.Events.ResourceChangeAction.Created => new CollectionPatch<TModel>(modelCollection, null, null),
             Portos.Core.Events.ResourceChangeAction.Updated => new CollectionPatch<TModel>(null, modelCollection, null),
-            Portos.Core.Events.ResourceChangeAction.Removed => new CollectionPatch<TModel>(null, null, modelCollection),
+            Portos.Core.Events.ResourceChangeAction.Deleted => new CollectionPatch<TModel>(null, null, modelCollection),
             _ => throw new NotImplementedException("Unknown resource change action."),
         };
     }
