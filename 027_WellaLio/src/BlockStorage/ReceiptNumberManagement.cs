@@ -15,6 +15,7 @@ using Utilities;
 using VatRates;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace BlockStorage
 {

@@ -12,6 +12,7 @@ using Utilities;
 using Microsoft.Extensions.Primitives;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Records;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace CashRegisterCache;
 

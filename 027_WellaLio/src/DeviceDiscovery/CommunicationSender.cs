@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using App.Serialization;
 using App.ValidationRules;
 using WellaLio.Core.Services;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace DeviceDiscovery
 {

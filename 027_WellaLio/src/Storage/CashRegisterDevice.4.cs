@@ -11,6 +11,7 @@ using WellaLio.Core.Services;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 #nullable disable
 namespace Storage;

@@ -12,6 +12,7 @@ using WellaLio.Core.Services;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Storage;
 

@@ -9,6 +9,7 @@ using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Storage
 {

@@ -16,6 +16,7 @@ using Utilities;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Storage
 {

@@ -20,7 +20,7 @@ internal sealed class LocationRegistrationOperation : AsyncRegistrationBase<Loca
     /// Uses the same error mapping as receipt registration, except the thrown exception carries a
     /// fixed message. The server message survives only in the GarleLiaError and the inner exception.
     /// </summary>
-    public override async Task<OperationResult<LocationRegistrationResult>> ExecuteAsync(CancellationToken cancellationToken)
+    public override async Task<GarleLia.Results.OperationResult<LocationRegistrationResult>> ExecuteAsync(CancellationToken cancellationToken)
     {
         RegisterLocationResult2 response;
         try

@@ -20,7 +20,7 @@ internal sealed class ReceiptRegistrationOperation : AsyncRegistrationBase<Recei
     /// its message as an GarleLiaError and as the inner exception. A WebException becomes a
     /// NetworkException, and any other exception passes through unchanged.
     /// </summary>
-    public override async Task<OperationResult<ReceiptRegistrationResult>> ExecuteAsync(CancellationToken cancellationToken)
+    public override async Task<GarleLia.Results.OperationResult<ReceiptRegistrationResult>> ExecuteAsync(CancellationToken cancellationToken)
     {
         RegisterReceiptResult2 response;
         try

@@ -528,7 +528,7 @@ public sealed partial class Client : IDisposable
         }
     }
 
-    private static ReceiptRegistrationResponseRecord CreateLocationResponseRecord(DateTimeOffset finishedOnUtc, Guid originUUID, OperationResult<ReceiptRegistrationResult> provider)
+    private static ReceiptRegistrationResponseRecord CreateLocationResponseRecord(DateTimeOffset finishedOnUtc, Guid originUUID, GarleLia.Results.OperationResult<ReceiptRegistrationResult> provider)
     {
         if (provider is null)
         {
@@ -595,7 +595,7 @@ public sealed partial class Client : IDisposable
         }
     }
 
-    private static LocationRegistrationResponseRecord CreateLocationResponseRecord(DateTimeOffset finishedOnUtc, Guid originUUID, OperationResult<LocationRegistrationResult> provider)
+    private static LocationRegistrationResponseRecord CreateLocationResponseRecord(DateTimeOffset finishedOnUtc, Guid originUUID, GarleLia.Results.OperationResult<LocationRegistrationResult> provider)
     {
         if (provider is null)
         {

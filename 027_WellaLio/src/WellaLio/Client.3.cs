@@ -25,6 +25,7 @@ using ConversionsPrinter = Conversions.IPrinter;
 using SerializationPrinter = App.Serialization.IPrinter;
 using DevicePosPrinter = App.Printing.PosPrinter;
 using NetworkPosPrinter = Cryptography.Mac.Operations.PosPrinter;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace WellaLio;
 

@@ -25,6 +25,7 @@ using VatRates;
 using GarleLia.Results;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace WellaLio;
 

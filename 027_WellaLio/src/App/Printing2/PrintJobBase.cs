@@ -12,6 +12,7 @@ using Conversions;
 using App.Serialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace App.Printing2;
 

@@ -10,6 +10,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio.Core.Services;
 using Protocol;
 using Storage;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace App.Printing.Host;
 

@@ -12,6 +12,7 @@ using Microsoft.Extensions.Logging;
 using WellaLio.Core.Services;
 
 using Storage;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace App.Printing.Host
 {

@@ -5,6 +5,7 @@ using CollectionExtensions;
 using Microsoft.Extensions.Logging;
 using WellaLio.Core.Services;
 using Storage;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace App.Printing.Repositories
 {

@@ -16,6 +16,7 @@ using System.Threading.Tasks;
 using App.Serialization;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Cryptography.Mac.Operations
 {

@@ -13,6 +13,7 @@ using Utilities;
 using App.Serialization;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
+using IRecordRepository = App.ValidationRules.IRecordRepository;
 
 namespace Cryptography.Mac.Operations
 {
