@@ -199,9 +199,9 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="progress">Progress record handler</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="IMemoryStreamingStatus"/></returns>
-    public Task<IMemoryStreamingStatus> StreamToMemory(Stream source, IProgress<IMemoryStreamingStatus> progress,
+    public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream source, IProgress<IMemoryStreamingStatus> progress,
         CancellationToken cancellationToken)
-        => ((IConnectionProvider)Repository).StreamToMemory(source, progress, cancellationToken);
+        => ((IConnectionProvider)Repository).UploadMemoryStreamAsync(source, progress, cancellationToken);
 
     /// <summary>
     /// Copy the stream to memory
@@ -211,9 +211,9 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// <param name="progress">Progress record handler</param>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="IMemoryStreamingStatus"/></returns>
-    public Task<IMemoryStreamingStatus> StreamToMemoryWithBufferSize(Stream source, uint bufferSize, IProgress<IMemoryStreamingStatus> progress,
+    public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream source, uint bufferSize, IProgress<IMemoryStreamingStatus> progress,
         CancellationToken cancellationToken)
-        => ((IConnectionProvider)Repository).StreamToMemoryWithBufferSize(source, bufferSize, progress, cancellationToken);
+        => ((IConnectionProvider)Repository).UploadMemoryStreamPartAsync(source, bufferSize, progress, cancellationToken);
     #endregion
 
     #region IPrinterStatusProvider Members

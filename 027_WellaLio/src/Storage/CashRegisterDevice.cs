@@ -105,11 +105,11 @@ namespace Storage
         /// Memory is cast to IConnectionProvider, so streaming works only when the concrete memory
         /// also implements that interface; otherwise the cast throws InvalidCastException.
         /// </summary>
-        public Task<IMemoryStreamingStatus> StreamMemoryAsync(Stream stream, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
-            => ((IConnectionProvider)Memory).StreamMemoryAsync(stream, progress, cancellationToken);
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream stream, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
+            => ((IConnectionProvider)Memory).UploadMemoryStreamAsync(stream, progress, cancellationToken);
 
-        public Task<IMemoryStreamingStatus> StreamMemoryChunkedAsync(Stream stream, uint chunkSize, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
-            => ((IConnectionProvider)Memory).StreamMemoryChunkedAsync(stream, chunkSize, progress, cancellationToken);
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream stream, uint chunkSize, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
+            => ((IConnectionProvider)Memory).UploadMemoryStreamPartAsync(stream, chunkSize, progress, cancellationToken);
 
         /// <summary>
         /// The session is passed through unchanged; the record is written only within the given

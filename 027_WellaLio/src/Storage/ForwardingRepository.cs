@@ -150,15 +150,15 @@ abstract class ForwardingRepository : IRecordRepository, IIdentityRecordStore,
     /// The certificate stream is passed through as is; its position and lifetime stay with the
     /// caller.
     /// </summary>
-    public Task<IMemoryStreamingStatus> StreamMemoryAsync(Stream applicationCertificateStream,
+    public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream applicationCertificateStream,
         IProgress<IMemoryStreamingStatus> progress, CancellationToken token) =>
         ((IConnectionProvider)Repository)
-            .StreamMemoryAsync(applicationCertificateStream, progress, token);
+            .UploadMemoryStreamAsync(applicationCertificateStream, progress, token);
 
-    public Task<IMemoryStreamingStatus> StreamMemoryChunkAsync(Stream applicationCertificateStream, uint chunk,
+    public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream applicationCertificateStream, uint chunk,
         IProgress<IMemoryStreamingStatus> progress, CancellationToken token) =>
         ((IConnectionProvider)Repository)
-            .StreamMemoryChunkAsync(applicationCertificateStream, chunk, progress, token);
+            .UploadMemoryStreamPartAsync(applicationCertificateStream, chunk, progress, token);
 
     /// <summary>
     /// Only marks the object as disposed; the inner repository is never disposed here. Derived

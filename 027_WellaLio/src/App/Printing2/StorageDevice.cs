@@ -240,12 +240,12 @@ namespace App.Printing2
         public Task<ProductId> GetProductIdAsync(CancellationToken cancellationToken) =>
             this.efMemoryStorage.ExecuteAsync<ProductId>(req => CardStatusExtensions.ToProductId(req.SwissBitStatus), cancellationToken);
 
-        public Task<IMemoryStreamingStatus> StreamMemoryAsync(Stream output, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream output, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
         {
-            return StreamMemoryChunkedAsync(output, 0, progress, cancellationToken);
+            return UploadMemoryStreamPartAsync(output, 0, progress, cancellationToken);
         }
 
-        public Task<IMemoryStreamingStatus> StreamMemoryChunkedAsync(Stream output, uint startSourceAddress, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream output, uint startSourceAddress, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
         {
             return this.efMemoryStorage.ExecuteAsync<IMemoryStreamingStatus>(req =>
             {

@@ -677,14 +677,14 @@ namespace GarleLia.Results
         }
 
         /// <inheritdoc />
-        public Task<IMemoryStreamingStatus> ImportStreamAsync(Stream source, IProgress<IMemoryStreamingStatus> progress,
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream source, IProgress<IMemoryStreamingStatus> progress,
             CancellationToken cancellationToken)
         {
             throw new NotSupportedException();
         }
 
         /// <inheritdoc />
-        public Task<IMemoryStreamingStatus> ImportStreamChunkedAsync(Stream destination, uint bufferSize,
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream destination, uint bufferSize,
             IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
         {
             throw new NotSupportedException();

@@ -242,12 +242,12 @@ namespace App.Printing.Storage
             }
         }
 
-        public Task<IMemoryStreamingStatus> WriteStreamAsync(Stream stream, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream stream, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
         {
             throw new NotSupportedException("Memory streaming is not supported.");
         }
 
-        public Task<IMemoryStreamingStatus> WriteStreamAsync(Stream stream, uint chunkSize, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream stream, uint chunkSize, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
         {
             throw new NotSupportedException("Memory streaming is not supported.");
         }

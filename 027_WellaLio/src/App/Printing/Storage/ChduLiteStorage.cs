@@ -209,12 +209,12 @@ internal sealed class ChduLiteStorage : BlockReader2, IDeviceMemory, IPrintableM
         return new BlockRange(firstAddress, blocksCount);
     }
 
-    public Task<IMemoryStreamingStatus> WriteStreamAsync(Stream dataStream, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
+    public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream dataStream, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
     {
-        return WriteStreamAsync(dataStream, 0u, progress, cancellationToken);
+        return UploadMemoryStreamPartAsync(dataStream, 0u, progress, cancellationToken);
     }
 
-    public async Task<IMemoryStreamingStatus> WriteStreamAsync(Stream dataStream, uint dataStreamOffset, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
+    public async Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream dataStream, uint dataStreamOffset, IProgress<IMemoryStreamingStatus>? progress, CancellationToken cancellationToken)
     {
         if (dataStream == null)
         {

@@ -156,12 +156,12 @@ namespace App.Printing.Storage
             return (profile == BlockProfile.Extended ? 503 : 505) - 4;
         }
 
-        public Task<IMemoryStreamingStatus> WriteStreamAsync(Stream stream, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(Stream stream, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
         {
             throw new NotSupportedException(Strings.YJ());
         }
 
-        public Task<IMemoryStreamingStatus> WriteStreamRangeAsync(Stream stream, uint offset, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
+        public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream stream, uint offset, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
         {
             throw new NotSupportedException(Strings.YJ());
         }

@@ -260,16 +260,16 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
         return BlockPayload.GetBlockCount(bytesCount);
     }
 
-    public Task<IMemoryStreamingStatus> WriteToStorageAsync(
+    public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(
         Stream destination,
         IProgress<IMemoryStreamingStatus>? progress,
         CancellationToken cancellationToken
     )
     {
-        return WriteToStorageAsync(destination, 0, progress, cancellationToken);
+        return UploadMemoryStreamPartAsync(destination, 0, progress, cancellationToken);
     }
 
-    public async Task<IMemoryStreamingStatus> WriteToStorageAsync(
+    public async Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(
         Stream destination,
         uint skipBytes,
         IProgress<IMemoryStreamingStatus>? progress,
