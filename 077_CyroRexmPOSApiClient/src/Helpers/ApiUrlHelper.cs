@@ -22,9 +22,9 @@ namespace CyroRex.mPOS.ApiClient.Helpers {
 				throw new ArgumentNullException(nameof(resourceId));
 			}
 
-			// The template must expose an {Id} variable; the anonymous property name supplies it.
+			// The template must expose an {id} variable; the anonymous property name supplies it.
 			return UriHelper.CreateUri(urlTemplate, new {
-				Id = resourceId,
+				id = resourceId,
 			});
 		}
 

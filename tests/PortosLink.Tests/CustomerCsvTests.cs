@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using CyroRex.mPOS.ApiClient;
+using CyroRex.Portos.Link.ExportModules.Customers.Csv.Services;
+using CyroRex.Portos.Link.Infrastructure.Services;
+using CyroRex.Portos.Link.Infrastructure.Services.API;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace CyroRex.Portos.Link.Tests
+{
+    /// <summary>
+    /// Customers in CSV through the customer CSV service and the mPOS API client, against a local HTTP listener that
+    /// knows one customer (card 100).
+    /// </summary>
+    public class CustomerCsvTests : IDisposable
+    {
+        private const string KnownCustomer =
+            "{\"CardId\":\"100\",\"Name\":\"Ján Novák\",\"IsActive\":false,\"DiscountRate\":5,\"CreditRate\":1," +
+            "\"Credit\":{\"Amount\":12.5,\"CurrencyLabel\":\"EUR\"}," +
+            "\"Address\":{\"Street\":\"Hlavná 1\",\"City\":\"Košice\",\"ZipCode\":\"04001\",\"Country\":\"SK\"}," +
+            "\"Contact\":{\"Phone\":\"0900\",\"Mobile\":\"\",\"Fax\":\"\",\"Email\":\"jan@example.sk\"}}";
+
+        private readonly HttpListener listener = new HttpListener();
+        private readonly List<(string Method, string Path, JObject Body)> requests = new List<(string, string, JObject)>();
+        private readonly string directory = Directory.CreateTempSubdirectory("link-customers").FullName;
+        private readonly CustomerCsvService service;
+
+        public CustomerCsvTests()
+        {
+            var port = FreePort();
+            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Start();
+            _ = Task.Run(Serve);
+
+            var client = new PortosClient(new PortosClientOptions { Api = { ServerUrl = $"http://127.0.0.1:{port}/" } });
+            client.SetAuthenticationProvider(new TokenProvider());
+            service = new CustomerCsvService(client, new EuroCurrency());
+        }
+
+        [Fact]
+        public async Task Import_updates_the_customer_whose_card_the_server_knows_and_creates_the_others()
+        {
+            var file = Path.Combine(directory, "zakaznici.csv");
+            File.WriteAllText(file,
+                "CardId;Name;DiscountRate;Credit;IsBlocked\n" +
+                "100;Ján Novák;10;20.5;false\n" +
+                " 200 ;;0;;true\n", Encoding.UTF8);
+
+            var result = await service.ImportFromCsvAsync(file, ';', new Progress<ProgressValue>(), CancellationToken.None);
+
+            Assert.Equal(1u, result.UpdatedCustomersCount);
+            Assert.Equal(1u, result.CreatedCustomersCount);
+            var update = Assert.Single(requests, r => r.Method == "PUT");
+            Assert.Equal("/api/v1/customers/100", update.Path);
+            Assert.Equal(10m, update.Body.Value<decimal>("DiscountRate"));
+            Assert.Equal("EUR", update.Body["Credit"].Value<string>("CurrencyLabel"));
+            var create = Assert.Single(requests, r => r.Method == "POST");
+            Assert.Equal("200", create.Body.Value<string>("CardId"));     // trimmed
+            Assert.Equal(" 200 ", create.Body.Value<string>("Name"));     // no name: the card number as written
+            Assert.False(create.Body.Value<bool>("IsActive"));            // blocked
+        }
+
+        [Fact]
+        public async Task Import_refuses_a_file_that_names_one_card_twice_before_writing_anything()
+        {
+            var file = Path.Combine(directory, "dvakrat.csv");
+            File.WriteAllText(file, "CardId;Name\n300;A\n300;B\n", Encoding.UTF8);
+
+            await Assert.ThrowsAsync<InvalidOperationException>(
+                () => service.ImportFromCsvAsync(file, ';', new Progress<ProgressValue>(), CancellationToken.None));
+            Assert.DoesNotContain(requests, r => r.Method != "GET");
+        }
+
+        [Fact]
+        public async Task Export_writes_the_server_customers_as_rows_that_import_reads_back()
+        {
+            var file = Path.Combine(directory, "export.csv");
+
+            await service.ExportToCsvAsync(file, ';', new Progress<ProgressValue>(), CancellationToken.None);
+
+            var lines = File.ReadAllLines(file, Encoding.UTF8);
+            Assert.Equal(2, lines.Length);
+            var row = lines[0].Split(';').Zip(lines[1].Split(';')).ToDictionary(p => p.First, p => p.Second);
+            Assert.Equal("100", row["CardId"]);
+            Assert.Equal("Ján Novák", row["Name"]);
+            Assert.Equal("12.5", row["Credit"]);
+            Assert.Equal("Košice", row["City"]);
+            Assert.Equal("jan@example.sk", row["Email"]);
+            Assert.Equal("True", row["IsBlocked"]);
+        }
+
+        private async Task Serve()
+        {
+            while (listener.IsListening)
+            {
+                HttpListenerContext context;
+                try { context = await listener.GetContextAsync(); }
+                catch (Exception) { return; }
+
+                var body = new StreamReader(context.Request.InputStream).ReadToEnd();
+                lock (requests)
+                {
+                    requests.Add((context.Request.HttpMethod, context.Request.Url.AbsolutePath, body.Length > 0 ? JObject.Parse(body) : null));
+                }
+
+                var answer = context.Request.HttpMethod == "GET" ? "{\"Count\":1,\"Items\":[" + KnownCustomer + "]}" : body;
+                var bytes = Encoding.UTF8.GetBytes(answer);
+                context.Response.ContentType = "application/json; charset=utf-8";
+                context.Response.OutputStream.Write(bytes);
+                context.Response.Close();
+            }
+        }
+
+        private static int FreePort()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            return port;
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+            Directory.Delete(directory, true);
+        }
+
+        private sealed class TokenProvider : IAuthenticationProvider
+        {
+            public void Authenticate(HttpRequestMessage request) => request.Headers.Add("X-Access-Token", "token");
+        }
+
+        private sealed class EuroCurrency : ICurrencyService
+        {
+            public Task<string> GetDomesticCurrencyLabel(CancellationToken cancellationToken) => Task.FromResult("EUR");
+        }
+    }
+}
