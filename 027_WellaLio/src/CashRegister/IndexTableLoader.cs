@@ -55,7 +55,7 @@ internal abstract class IndexTableLoader : CashRegisterDevice
         LoggerExtensions.LogDebug(Logger, Messages.Strings.GetTableString2671());
         // The serial number comes from device memory, so the file name can only be resolved after
         // this read.
-        StorageInfo storageInfo = await Memory.h(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        StorageInfo storageInfo = await Memory.GetStorageInfoAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
         FileNameContext context = new FileNameContext(Memory.Model, storageInfo.Product.SerialNumber);
         string path = ResolveIndexTablePath(IndexTablePath, context);
         LoggerExtensions.LogDebug(Logger, Messages.Strings.mf(), path);

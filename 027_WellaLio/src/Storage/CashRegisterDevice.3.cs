@@ -40,7 +40,7 @@ internal abstract partial class CashRegisterDevice:
 	IDisposable
 	{
 	private async Task<LicenseVerificationOutcome> VerifyStorageAsync(DeviceSession session) {
-		StorageInfo info = await this.Memory.h(session.AbortToken).ConfigureAwait(false);
+		StorageInfo info = await this.Memory.GetStorageInfoAsync(session.AbortToken).ConfigureAwait(false);
 		if (!this.CanHandleProduct((ProductId)info.Product))
 		{
 			string message = $"{Strings.mb()}{Strings.GetTableString2592()}{info.Product.Name}{Strings.GetTableString2593()}{info.Product.Version}{Strings.cg()}{Strings.mc()}";

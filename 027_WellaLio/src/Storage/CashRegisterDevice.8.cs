@@ -58,7 +58,7 @@ namespace Storage
 
                 // On a cache miss, the next write offset serves as the block count. For example,
                 // an offset of 120 reports 120 blocks and is stored for later calls.
-                uint nextWriteBlockOffset = (await Memory.C(session.AbortToken)
+                uint nextWriteBlockOffset = (await Memory.GetCapacityAsync(session.AbortToken)
                     .ConfigureAwait(continueOnCapturedContext: false)).NextWriteBlockOffset;
                 session.Storage.SetMemoryBlocksCount(nextWriteBlockOffset);
                 return nextWriteBlockOffset;

@@ -75,7 +75,7 @@ namespace App.Printing.Storage
             cancellationToken.ThrowIfCancellationRequested();
 
             // General info
-            SpaceInfo addressSpace = await GetSpaceAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+            SpaceInfo addressSpace = await GetCapacityAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
             StorageProductInfo productInfo = new StorageProductInfo(manufacturerName: "Example Vendor", productId.Name, productId.Version, serialNumber: this.productName);
             // Despite its name this is the occupied size: the number of whole blocks already in
             // the file times 512.
@@ -94,7 +94,7 @@ namespace App.Printing.Storage
             return Task.FromResult(this.productName);
         }
 
-        public Task<SpaceInfo> GetSpaceAsync(CancellationToken cancellationToken)
+        public Task<SpaceInfo> GetCapacityAsync(CancellationToken cancellationToken)
         {
             // The reported space is derived from the current file length on every call, so it
             // always reflects writes already made.
@@ -132,7 +132,7 @@ namespace App.Printing.Storage
         /// <summary>
         /// Unstructured data carries no entry, so GetSource on the returned result throws.
         /// </summary>
-        public async Task<MemoryBlock> WriteStatusAsync(byte[] data, CancellationToken cancellationToken)
+        public async Task<MemoryBlock> SaveRecordAsync(byte[] data, CancellationToken cancellationToken)
         {
             BlockRange w = await AppendBlocksAsync(data, BlockType.Unstructured).ConfigureAwait(continueOnCapturedContext: false);
             return new WriteStatus(new StoredBlock(w, BlockType.Unstructured, data, null));
@@ -154,7 +154,7 @@ namespace App.Printing.Storage
             ushort numberOfBlocks = CalculateBlockCount(length);
 
             // Check available space 
-            SpaceInfo addressSpace = await GetSpaceAsync(CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
+            SpaceInfo addressSpace = await GetCapacityAsync(CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
             // Whole free blocks only; any remainder below 512 bytes is not usable.
             ulong availableSpaceInBlocks = addressSpace.AvailableFreeSpaceInBytes / 512;
             if (availableSpaceInBlocks < numberOfBlocks)

@@ -96,7 +96,7 @@ internal sealed class ChduLiteStorage : BlockReader2, IDeviceMemory, IPrintableM
         return new BlockReader2.StructuredSegment((uint)blockRange.Address, blockRange.BlocksCount, writeData, entry);
     }
 
-    public async Task<MemoryBlock> PrintAsync(byte[] data, CancellationToken cancellationToken)
+    public async Task<MemoryBlock> SaveRecordAsync(byte[] data, CancellationToken cancellationToken)
     {
         // Printer status is read before the blocks are written, so the result reflects the state
         // at the start of the job.

@@ -118,7 +118,7 @@ namespace App.Printing.Storage
             throw new NotSupportedException();
         }
 
-        public Task<MemoryBlock> WriteBytesAsync(byte[] data, CancellationToken cancellationToken)
+        public Task<MemoryBlock> SaveRecordAsync(byte[] data, CancellationToken cancellationToken)
         {
             throw new NotSupportedException();
         }

@@ -93,7 +93,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
         return snResult.SerialNumber.ToString(InvariantCulture);
     }
 
-    public async Task<SpaceInfo> GetDiskSpaceAsync(CancellationToken cancellationToken)
+    public async Task<SpaceInfo> GetCapacityAsync(CancellationToken cancellationToken)
     {
         cancellationToken.ThrowIfCancellationRequested();
 
@@ -118,7 +118,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
         return new StructuredDataResult(done.Address, done.BlocksCount, src, source);
     }
 
-    public async Task<MemoryBlock> WriteBufferAsync(byte[] data, CancellationToken cancellationToken)
+    public async Task<MemoryBlock> SaveRecordAsync(byte[] data, CancellationToken cancellationToken)
     {
         // The baud rate is set once per instance before the first raw write; later calls find
         // fsOpened set and skip it.
@@ -297,7 +297,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
             throw new ArgumentException($"{Strings.GetTableString2692()}{skipBlocks}{Strings.GetTableString2693()}{TotalBlocks})", Strings.GetTableString2585());
         }
 
-        SpaceInfo status = await GetDiskSpaceAsync(cancellationToken).ConfigureAwait(false);
+        SpaceInfo status = await GetCapacityAsync(cancellationToken).ConfigureAwait(false);
         uint lastAddress = status.NextWriteBlockOffset;
         // The progress total counts only the blocks this call will copy, not the whole device.
         uint restOfBlocks = skipBlocks < lastAddress ? lastAddress - skipBlocks : 0;
