@@ -13,6 +13,18 @@ namespace BlockStorage;
 /// </summary>
 internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, global::System.IDisposable
 {
+	event global::System.EventHandler<global::System.IO.ErrorEventArgs> global::WellaLio.Core.Services.IRecordRepositoryConnection.Error
+	{
+		add => AddErrorHandler(value);
+		remove => RemoveErrorHandler(value);
+	}
+
+	event global::System.EventHandler<global::WellaLio.RecordRepositoryConnectionStateChange> global::WellaLio.Core.Services.IRecordRepositoryConnection.StateChanged
+	{
+		add => AddErrorHandler(value);
+		remove => RemoveErrorHandler(value);
+	}
+
 	private readonly global::App.Transport.ConnectionEventSource source;
 
 	private readonly global::Microsoft.Extensions.Logging.ILogger<ConnectionStateMonitor> logger;

@@ -11,6 +11,18 @@ namespace BlockStorage;
 /// </summary>
 internal sealed class ConnectionTracker : IConnectionMonitor
 {
+    event EventHandler<ErrorEventArgs> WellaLio.Core.Services.IRecordRepositoryConnection.Error
+    {
+        add => AddErrorOccurred(value);
+        remove => RemoveErrorOccurred(value);
+    }
+
+    event EventHandler<RecordRepositoryConnectionStateChange> WellaLio.Core.Services.IRecordRepositoryConnection.StateChanged
+    {
+        add => AddStateChanged(value);
+        remove => RemoveStateChanged(value);
+    }
+
     private WellaLio.Core.Data.RecordRepositoryConnectionState state;
     private Exception lastError;
     private EventHandler<ErrorEventArgs> errorOccurred;
