@@ -42,7 +42,7 @@ namespace Storage
             }
         }
 
-        private async Task<uint> CountRecords(DeviceSession session)
+        private async Task<uint> CountPendingRequests(DeviceSession session)
         {
             // The block lock serializes the cache read and the fill, so two callers never both
             // read the memory layout and write the count.

@@ -110,12 +110,5 @@ namespace Storage
 
         public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream stream, uint chunkSize, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
             => ((IConnectionProvider)Memory).UploadMemoryStreamPartAsync(stream, chunkSize, progress, cancellationToken);
-
-        /// <summary>
-        /// The session is passed through unchanged; the record is written only within the given
-        /// open device session.
-        /// </summary>
-        Task SaveCashRegisterRecordAsync(DeviceSession session, CashRegisterRecord record)
-            => WriteCashRegisterRecordAsync(session, record);
     }
 }
