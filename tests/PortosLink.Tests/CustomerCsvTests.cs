@@ -1,18 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using CyroRex.mPOS.ApiClient;
 using CyroRex.Portos.Link.ExportModules.Customers.Csv.Services;
 using CyroRex.Portos.Link.Infrastructure.Services;
 using CyroRex.Portos.Link.Infrastructure.Services.API;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace CyroRex.Portos.Link.Tests
@@ -29,21 +23,14 @@ namespace CyroRex.Portos.Link.Tests
             "\"Address\":{\"Street\":\"Hlavná 1\",\"City\":\"Košice\",\"ZipCode\":\"04001\",\"Country\":\"SK\"}," +
             "\"Contact\":{\"Phone\":\"0900\",\"Mobile\":\"\",\"Fax\":\"\",\"Email\":\"jan@example.sk\"}}";
 
-        private readonly HttpListener listener = new HttpListener();
-        private readonly List<(string Method, string Path, JObject Body)> requests = new List<(string, string, JObject)>();
+        private readonly LocalApi api = new LocalApi();
         private readonly string directory = Directory.CreateTempSubdirectory("link-customers").FullName;
         private readonly CustomerCsvService service;
 
         public CustomerCsvTests()
         {
-            var port = FreePort();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-            listener.Start();
-            _ = Task.Run(Serve);
-
-            var client = new PortosClient(new PortosClientOptions { Api = { ServerUrl = $"http://127.0.0.1:{port}/" } });
-            client.SetAuthenticationProvider(new TokenProvider());
-            service = new CustomerCsvService(client, new EuroCurrency());
+            api.Lists["/api/v1/customers"] = KnownCustomer;
+            service = new CustomerCsvService(api.Client, new EuroCurrency());
         }
 
         [Fact]
@@ -59,11 +46,11 @@ namespace CyroRex.Portos.Link.Tests
 
             Assert.Equal(1u, result.UpdatedCustomersCount);
             Assert.Equal(1u, result.CreatedCustomersCount);
-            var update = Assert.Single(requests, r => r.Method == "PUT");
+            var update = Assert.Single(api.Requests, r => r.Method == "PUT");
             Assert.Equal("/api/v1/customers/100", update.Path);
             Assert.Equal(10m, update.Body.Value<decimal>("DiscountRate"));
             Assert.Equal("EUR", update.Body["Credit"].Value<string>("CurrencyLabel"));
-            var create = Assert.Single(requests, r => r.Method == "POST");
+            var create = Assert.Single(api.Requests, r => r.Method == "POST");
             Assert.Equal("200", create.Body.Value<string>("CardId"));     // trimmed
             Assert.Equal(" 200 ", create.Body.Value<string>("Name"));     // no name: the card number as written
             Assert.False(create.Body.Value<bool>("IsActive"));            // blocked
@@ -77,7 +64,7 @@ namespace CyroRex.Portos.Link.Tests
 
             await Assert.ThrowsAsync<InvalidOperationException>(
                 () => service.ImportFromCsvAsync(file, ';', new Progress<ProgressValue>(), CancellationToken.None));
-            Assert.DoesNotContain(requests, r => r.Method != "GET");
+            Assert.DoesNotContain(api.Requests, r => r.Method != "GET");
         }
 
         [Fact]
@@ -98,46 +85,10 @@ namespace CyroRex.Portos.Link.Tests
             Assert.Equal("True", row["IsBlocked"]);
         }
 
-        private async Task Serve()
-        {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try { context = await listener.GetContextAsync(); }
-                catch (Exception) { return; }
-
-                var body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                lock (requests)
-                {
-                    requests.Add((context.Request.HttpMethod, context.Request.Url.AbsolutePath, body.Length > 0 ? JObject.Parse(body) : null));
-                }
-
-                var answer = context.Request.HttpMethod == "GET" ? "{\"Count\":1,\"Items\":[" + KnownCustomer + "]}" : body;
-                var bytes = Encoding.UTF8.GetBytes(answer);
-                context.Response.ContentType = "application/json; charset=utf-8";
-                context.Response.OutputStream.Write(bytes);
-                context.Response.Close();
-            }
-        }
-
-        private static int FreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
         public void Dispose()
         {
-            listener.Close();
+            api.Dispose();
             Directory.Delete(directory, true);
-        }
-
-        private sealed class TokenProvider : IAuthenticationProvider
-        {
-            public void Authenticate(HttpRequestMessage request) => request.Headers.Add("X-Access-Token", "token");
         }
 
         private sealed class EuroCurrency : ICurrencyService
