@@ -1,12 +1,13 @@
 using CyroRex.Portos.Core.DTOs;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Link.Modules.Customers.Services.Csv;
+using CyroRex.Portos.Link.Modules.Customers.Services.Xls;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using Xunit;
 
 namespace PortosLink.Modules.Tests;
 
-public sealed class CustomersCsvTests : IDisposable
+public sealed class CustomersSyncTests : IDisposable
 {
     private readonly string filePath = Path.Combine(Path.GetTempPath(), $"zakaznici-{Guid.NewGuid():N}.csv");
 
@@ -21,7 +22,7 @@ public sealed class CustomersCsvTests : IDisposable
             IsActive = true,
             DiscountRate = 5m,
             Credit = new PriceDto { Amount = credit, CurrencyLabel = "EUR" },
-            Cards = new() { new CustomerPhysicalCardDto { SerialNumber = cardSerialNumber, Processor = "P", IsActive = true, Status = CustomerCardState.Valid, Meta = new() } },
+            Cards = new() { new CustomerPhysicalCardDto { SerialNumber = cardSerialNumber, Processor = "P", IsActive = true, ActivationTime = new DateTime(2024, 1, 15, 10, 0, 0), Status = CustomerCardState.Valid, Meta = new() } },
             CreditTransactions = new(),
             Meta = new(),
         }.ToModel();
@@ -40,6 +41,28 @@ public sealed class CustomersCsvTests : IDisposable
         Assert.Empty(result.Warnings);
         Assert.Equal(new[] { ("Ján Novák", "C001", 12.5m, "1@example.com"), ("Eva Malá", "C002", 0m, "2@example.com") },
             target.Customers.Select(i => (i.FullName, i.Cards.Single().SerialNumber, i.Credit.Amount, i.Email)));
+    }
+
+    [Fact]
+    public async Task Customers_exported_to_xlsx_are_created_by_an_import_into_an_empty_server()
+    {
+        var xlsxFilePath = Path.ChangeExtension(filePath, ".xlsx");
+        try
+        {
+            var source = new InMemoryCustomerManager(CreateCustomer("1", "Ján Novák", "C001", 12.5m));
+            await new CustomersXlsService(new EuroCurrencyManager(), source).ExportAsync(xlsxFilePath, new NoProgress<ProgressUpdate>());
+
+            var target = new InMemoryCustomerManager();
+            var result = await new CustomersXlsService(new EuroCurrencyManager(), target)
+                .ImportAsync(xlsxFilePath, new NoProgress<MultiStageProgressUpdate>());
+
+            Assert.Equal(1, result.CreatedCount);
+            Assert.Equal(("Ján Novák", "C001", 12.5m), (target.Customers.Single().FullName, target.Customers.Single().Cards.Single().SerialNumber, target.Customers.Single().Credit.Amount));
+        }
+        finally
+        {
+            File.Delete(xlsxFilePath);
+        }
     }
 
     [Fact]
