@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using WellaLio;
-using WellaLio.Core.Data.Identity;
 using WellaLio.Core.Data;
 using WellaLio.Factories;
 

@@ -1,5 +1,5 @@
 namespace ConflictResolution;
 
-internal readonly struct RecordApplier
+internal abstract class RecordApplier
 {
 }

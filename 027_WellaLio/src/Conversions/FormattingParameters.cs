@@ -1,5 +1,5 @@
 namespace Conversions;
 
-internal sealed class FormattingParameters
+internal abstract class FormattingParameters
 {
 }

@@ -12,7 +12,7 @@ namespace Conversions;
 /// </summary>
 internal interface IPrinter
 {
-    Task<PrintResult> PrintAsync(App.Serialization.PrintDocument document, PrintingOptions options, CancellationToken cancellationToken = default);
+    Task<PrintResult> PrintAsync(PrintDocument document, PrintingOptions options, CancellationToken cancellationToken = default);
 
     Task<PrinterStatusInfo> GetPrinterStatusAsync(CancellationToken cancellationToken);
 

@@ -1,5 +1,5 @@
 namespace Folders;
 
-internal abstract class PrintFormat
+internal abstract record PrintFormat
 {
 }

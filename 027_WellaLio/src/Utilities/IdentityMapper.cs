@@ -8,7 +8,7 @@ namespace Utilities;
 /// </summary>
 internal static class IdentityMapper
 {
-	internal static WellaLio.Core.Data.Identity ToIdentity(this WellaLio.Core.Data.Identity.IdentityData identityData, bool isElectronicOrganizationUnit)
+	internal static WellaLio.Core.Data.Identity ToIdentity(this WellaLio.Factories.IdentityData identityData, bool isElectronicOrganizationUnit)
 	{
 		if (identityData == null)
 		{

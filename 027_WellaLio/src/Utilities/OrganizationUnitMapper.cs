@@ -8,7 +8,7 @@ namespace Utilities;
 /// </summary>
 internal static class OrganizationUnitMapper
 {
-	internal static WellaLio.Core.Data.IdentityOrganizationUnit ToOrganizationUnit(this WellaLio.Core.Data.Identity.OrganizationUnitCType organizationUnit, bool isElectronicOrganizationUnit)
+	internal static WellaLio.Core.Data.IdentityOrganizationUnit ToOrganizationUnit(this WellaLio.Factories.OrganizationUnitCType organizationUnit, bool isElectronicOrganizationUnit)
 	{
 		WellaLio.ORPCode oRPCode = new WellaLio.ORPCode(organizationUnit.CashRegisterCode);
 		// Only STANDARD and PORTABLE are mapped; any other register type throws, so new authority
@@ -25,7 +25,7 @@ internal static class OrganizationUnitMapper
 		return new WellaLio.IdentityOrganizationUnit(oRPCode, cashRegisterType, isElectronicOrganizationUnit, identityOrganizationUnitName, physicalAddress2);
 	}
 
-	private static WellaLio.Core.Data.CashRegisterType ToCashRegisterType(WellaLio.Core.Data.Identity.CashRegisterTypeType source)
+	private static WellaLio.Core.Data.CashRegisterType ToCashRegisterType(WellaLio.Factories.CashRegisterTypeType source)
 	{
 		return source switch
 		{

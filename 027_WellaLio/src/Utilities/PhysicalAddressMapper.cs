@@ -5,7 +5,7 @@ namespace Utilities;
 /// </summary>
 internal static class PhysicalAddressMapper
 {
-	internal static WellaLio.Core.Data.IdentityPhysicalAddress ToPhysicalAddress(this WellaLio.Core.Data.Identity.PhysicalAddressCType physicalAddress)
+	internal static WellaLio.Core.Data.IdentityPhysicalAddress ToPhysicalAddress(this WellaLio.Factories.PhysicalAddressCType physicalAddress)
 	{
 		WellaLio.Identity.DeliveryAddressCType deliveryAddress = physicalAddress.DeliveryAddress;
 		// Delivery address conversion lives in a different helper class than the other address

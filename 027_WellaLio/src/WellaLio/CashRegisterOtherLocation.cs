@@ -7,7 +7,7 @@ namespace WellaLio;
 /// <summary>
 /// Represents address of the cash register location in the format as it is written in the final receipt.
 /// </summary>
-public sealed class CashRegisterOtherLocation : Text
+public sealed class CashRegisterOtherLocation : WellaLio.Core.Data.Text
 {
     /// <summary>
     /// Minimum length in characters of a text.

@@ -4,7 +4,7 @@ using WellaLio.Resources;
 namespace WellaLio;
 
 /// <summary>A name of UCP certificate.</summary>
-public sealed class CertificateAlias : Text
+public sealed class CertificateAlias : WellaLio.Core.Data.Text
 {
     /// <summary>
     /// Minimum length in characters of a text.

@@ -4,7 +4,7 @@ using WellaLio.Resources;
 namespace WellaLio;
 
 /// <summary>Represents legal name of a corporate body.</summary>
-public sealed class CorporateBodyFullName : Text
+public sealed class CorporateBodyFullName : WellaLio.Core.Data.Text
 {
     /// <summary>
     /// Minimum length in characters of a text.

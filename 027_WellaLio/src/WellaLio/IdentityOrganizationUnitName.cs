@@ -6,7 +6,7 @@ namespace WellaLio;
 /// <summary>
 /// Názov organizačnej zložky prevádzky
 /// </summary>
-public sealed class IdentityOrganizationUnitName : Text
+public sealed class IdentityOrganizationUnitName : WellaLio.Core.Data.Text
 {
     /// <summary>
     /// Minimálny povolený počet znakov textu.

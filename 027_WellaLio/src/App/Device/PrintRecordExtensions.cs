@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using WellaLio;
 using Conversions;
 using App.Serialization;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Device;
 

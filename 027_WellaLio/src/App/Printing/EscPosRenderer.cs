@@ -4,6 +4,7 @@ using WellaLio;
 using CyroRex.EscPos;
 using WellaLio.Core.Printing;
 using TextAlignment = WellaLio.Core.Printing.TextAlignment;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing;
 

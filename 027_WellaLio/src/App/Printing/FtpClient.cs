@@ -90,7 +90,7 @@ sealed class FtpClient : Conversions.DocumentUploader
     }
 
     /// <inheritdoc/>
-    public async Task<Uri> UploadAsync(App.Serialization.PrintDocument dataStreamFactory, CancellationToken cancellationToken)
+    public async Task<Uri> UploadAsync(Conversions.PrintDocument dataStreamFactory, CancellationToken cancellationToken)
     {
         if (dataStreamFactory is null)
             throw new ArgumentNullException(Strings.DocumentParameter());

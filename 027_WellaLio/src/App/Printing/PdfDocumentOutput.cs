@@ -5,6 +5,7 @@ using Messages;
 using PdfSharpCore.Pdf;
 using Conversions;
 using App.Serialization;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing;
 
@@ -32,7 +33,7 @@ internal class PdfDocumentOutput : PrintDocument, IDisposable
     public string? SuggestedFileName => suggestedFileName;
     public string MediaType => Strings.Kr();
 
-    public Task SaveToStreamAsync(System.IO.Stream stream, CancellationToken cancellationToken)
+    public Task WriteToAsync(System.IO.Stream stream, CancellationToken cancellationToken)
     {
         if (stream == null)
         {

@@ -11,6 +11,7 @@ using App.Serialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using IPrinter = Conversions.IPrinter;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing
 {

@@ -1,5 +1,5 @@
 namespace App.Printing;
 
-internal abstract class PrinterOptionsBase
+internal abstract record PrinterOptionsBase
 {
 }

@@ -4,6 +4,7 @@ using Conversions;
 using Folders;
 using WellaLio;
 using WellaLio.Core.Data;
+using PrintDocument = App.Serialization.PrintDocument;
 
 namespace App.Printing;
 

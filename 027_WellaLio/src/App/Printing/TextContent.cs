@@ -1,6 +1,7 @@
 using App.Serialization;
 using Conversions;
 using WellaLio;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing;
 

@@ -1,6 +1,7 @@
 using Conversions;
 using System.Text;
 using App.Serialization;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing;
 

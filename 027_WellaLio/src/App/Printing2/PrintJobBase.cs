@@ -13,6 +13,7 @@ using App.Serialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing2;
 

@@ -1,5 +1,5 @@
 namespace App.Serialization;
 
-internal sealed class TextBuilder<T>
+internal abstract class TextBuilder<T>
 {
 }

@@ -1,5 +1,5 @@
 namespace App.ValidationRules;
 
-internal sealed class TimeZoneHolder
+internal abstract class TimeZoneHolder
 {
 }

@@ -17,6 +17,7 @@ using App.Serialization;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
+using PrintDocument = Conversions.PrintDocument;
 
 namespace Cryptography.Mac.Operations
 {
