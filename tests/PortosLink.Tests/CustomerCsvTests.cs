@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using CyroRex.Portos.Link.ExportModules.Customers.Csv.Services;
 using CyroRex.Portos.Link.Infrastructure.Services;
-using CyroRex.Portos.Link.Infrastructure.Services.API;
 using Xunit;
 
 namespace CyroRex.Portos.Link.Tests
@@ -89,11 +88,6 @@ namespace CyroRex.Portos.Link.Tests
         {
             api.Dispose();
             Directory.Delete(directory, true);
-        }
-
-        private sealed class EuroCurrency : ICurrencyService
-        {
-            public Task<string> GetDomesticCurrencyLabel(CancellationToken cancellationToken) => Task.FromResult("EUR");
         }
     }
 }

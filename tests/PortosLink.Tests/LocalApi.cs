@@ -5,8 +5,10 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using CyroRex.mPOS.ApiClient;
+using CyroRex.Portos.Link.Infrastructure.Services.API;
 using Newtonsoft.Json.Linq;
 
 namespace CyroRex.Portos.Link.Tests
@@ -72,5 +74,11 @@ namespace CyroRex.Portos.Link.Tests
         {
             public void Authenticate(HttpRequestMessage request) => request.Headers.Add("X-Access-Token", "token");
         }
+    }
+
+    /// <summary>The server's domestic currency, euro.</summary>
+    sealed class EuroCurrency : ICurrencyService
+    {
+        public Task<string> GetDomesticCurrencyLabel(CancellationToken cancellationToken) => Task.FromResult("EUR");
     }
 }

@@ -10,7 +10,6 @@ using CyroRex.Portos.Link.ExportModules.Plus.Csv.Configuration;
 using CyroRex.Portos.Link.ExportModules.Plus.Csv.Services;
 using CyroRex.Portos.Link.Infrastructure;
 using CyroRex.Portos.Link.Infrastructure.Services;
-using CyroRex.Portos.Link.Infrastructure.Services.API;
 using Xunit;
 
 namespace CyroRex.Portos.Link.Tests
@@ -119,11 +118,6 @@ namespace CyroRex.Portos.Link.Tests
             public ISettings GetOrCreateSection(string sectionName) => throw new NotSupportedException();
             public bool RemoveSection(string sectionName) => throw new NotSupportedException();
             public IReadOnlyDictionary<string, ISettings> GetModules() => throw new NotSupportedException();
-        }
-
-        private sealed class EuroCurrency : ICurrencyService
-        {
-            public Task<string> GetDomesticCurrencyLabel(CancellationToken cancellationToken) => Task.FromResult("EUR");
         }
     }
 }
