@@ -68,7 +68,7 @@ namespace ChduLite.Initialization
             // The padding byte is left as zero by the array allocation; only the data bytes are
             // written into the result.
             byte[] result = new byte[length + (hasNullTerminator ? 1 : 0)];
-            this.A(result, 0, length);
+            this.CopyTo(result, 0, length);
 
             return result;
         }

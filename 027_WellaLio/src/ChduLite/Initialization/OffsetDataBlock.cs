@@ -98,7 +98,7 @@ namespace ChduLite.Initialization
             // BitConverter uses the machine byte order, so this prefix is little endian only on
             // little-endian hosts; FromBytes reads it back the same way.
             Array.Copy(BitConverter.GetBytes(this.Offset), 0, result, 0, OffsetLength);
-            this.A(result, OffsetLength, length);
+            this.CopyTo(result, OffsetLength, length);
 
             return result;
         }
