@@ -1,0 +1,54 @@
+using CyroRex.PrismWpfApp.Abstractions.Configuration;
+using CyroRex.PrismWpfApp.Abstractions.Configuration.Forms;
+using CyroRex.PrismWpfApp.Modules.Configuration.Events;
+using CyroRex.PrismWpfApp.Modules.Configuration.Models;
+using CyroRex.PrismWpfApp.Modules.Localization.Configuration.ViewModels;
+using CyroRex.PrismWpfApp.Modules.PortosLogin;
+using CyroRex.PrismWpfApp.Modules.PortosLogin.Configuration.ViewModels;
+using CyroRex.PrismWpfApp.Shell.Configuration;
+using Prism.Events;
+using Xunit;
+
+namespace PortosPOS.Tests;
+
+public sealed class SettingsFormsTests : IDisposable
+{
+    private readonly string directory = Path.Combine(Path.GetTempPath(), "portospos-tests-" + Guid.NewGuid().ToString("N"));
+
+    public void Dispose()
+    {
+        if (Directory.Exists(directory))
+        {
+            Directory.Delete(directory, recursive: true);
+        }
+    }
+
+    [Fact]
+    public void Edited_module_forms_are_saved_into_the_settings_and_reset_to_factory_values()
+    {
+        using var settings = AppSettings.Load(Path.Combine(directory, "appsettings.json"));
+        var eventAggregator = new EventAggregator();
+        var forms = new AppSettingsSectionFormCollection(settings, eventAggregator);
+        var login = new LoginModuleSettingsViewModel();
+        var localization = new LocalizationModuleSettingsViewModel();
+        eventAggregator.GetEvent<AppSettingsFormsChangedEvent>()
+            .Publish(new AppSettingsFormsChangedEventArgs(new IAppSettingsSectionForm[] { login, localization }, Array.Empty<IAppSettingsSectionForm>()));
+        foreach (var form in forms.Items)
+        {
+            form.PrefillAndMarkAsPristine(settings);
+        }
+
+        Assert.False(forms.IsDirty);
+        login.IsNumericKeyboardVisible = true;
+        Assert.True(forms.IsDirty);
+
+        forms.SaveEditableForms();
+
+        var saved = settings.GetModuleSettings<LoginModuleSettingsDto>("Login");
+        Assert.True(saved.IsNumericKeyboardVisible);
+        Assert.Equal("sk-SK", ((IReadOnlyAppSettings)settings).Culture);
+
+        login.ResetToFactorySettings();
+        Assert.False(login.IsNumericKeyboardVisible);
+    }
+}
