@@ -1,4 +1,3 @@
-using Replies;
 
 namespace CollectionExtensions;
 

@@ -1,7 +1,6 @@
 using App.Printing.Storage;
 using ExpressionNames;
 using WellaLio;
-using Replies;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,3 @@
-using Exchange;
 using Messages;
 using System;
 using System.Threading;

@@ -25,11 +25,11 @@ internal partial class InterceptingDbContext : DbContext
 
         try
         {
-            interceptor?.SavingChanges(new SavingChangesEventData(this, entities, acceptAllChangesOnSuccess));
+            interceptor?.SaveChangesStarting(new SavingChangesEventData(this, entities, acceptAllChangesOnSuccess));
 
             var result = base.SaveChanges(acceptAllChangesOnSuccess);
 
-            interceptor?.SavedChanges(new SavedChangesEventData(this, entities, acceptAllChangesOnSuccess, result));
+            interceptor?.SaveChangesCompleted(new SavedChangesEventData(this, entities, acceptAllChangesOnSuccess, result));
 
             return result;
         }
@@ -75,13 +75,13 @@ internal partial class InterceptingDbContext : DbContext
         {
             // Without an interceptor the whole call is null and nothing is awaited; each returned
             // ValueTask is awaited exactly once.
-            var synchronization = interceptor?.SavingChangesAsync(new SavingChangesEventData(this, entities, acceptAllChangesOnSuccess), cancellationToken);
+            var synchronization = interceptor?.SaveChangesStartingAsync(new SavingChangesEventData(this, entities, acceptAllChangesOnSuccess), cancellationToken);
             if (synchronization is not null)
                 await synchronization.ConfigureAwait(false);
 
             var result = base.SaveChanges(acceptAllChangesOnSuccess);
 
-            synchronization = interceptor?.SavedChangesAsync(new SavedChangesEventData(this, entities, acceptAllChangesOnSuccess, result), cancellationToken);
+            synchronization = interceptor?.SaveChangesCompletedAsync(new SavedChangesEventData(this, entities, acceptAllChangesOnSuccess, result), cancellationToken);
             if (synchronization is not null)
                 await synchronization.ConfigureAwait(false);
 

@@ -1,12 +1,13 @@
 using Annotations;
 using Microsoft.EntityFrameworkCore;
+using WellaLio.Storage.Indexing.Services;
 
 // ReSharper disable once CheckNamespace
 namespace ConflictResolution;
 
 internal partial class InterceptingDbContext : DbContext
 {
-    private SaveChangesInterceptor? m_saveChangesInterceptor;
+    private IDbContextInterceptor? m_saveChangesInterceptor;
 
     public InterceptingDbContext()
     { }
@@ -14,7 +15,7 @@ internal partial class InterceptingDbContext : DbContext
     public InterceptingDbContext(DbContextOptions options) : base(options)
     { }
 
-    private SaveChangesInterceptor? Interceptor
+    private IDbContextInterceptor? Interceptor
     {
         get
         {
@@ -22,7 +23,7 @@ internal partial class InterceptingDbContext : DbContext
             // resolution repeats on every access.
             return m_saveChangesInterceptor ??=
                    this.CreateService<InterceptorResolver>()
-                       .Resolve<SaveChangesInterceptor>();
+                       .Resolve<IDbContextInterceptor>();
         }
     }
 }

@@ -57,4 +57,14 @@ internal sealed class InterceptorResolver
                                     .FirstOrDefault();
         }
     }
+
+    public TInterceptor? Resolve<TInterceptor>()
+        where TInterceptor : class, IInterceptor
+    {
+        // Several registered interceptors of one type are merged by that type's aggregator.
+        if (m_aggregators.TryGetValue(typeof(TInterceptor), out var aggregator))
+            return (TInterceptor?)aggregator.AggregateInterceptors(RegisteredInterceptors);
+
+        return RegisteredInterceptors.OfType<TInterceptor>().FirstOrDefault();
+    }
 }

@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using App.RegistrationSync;
 using App.ValidationRules;
 using Commands;
-using Exchange;
 using Messages;
 using Utilities;
 using WellaLio.Core.Data;

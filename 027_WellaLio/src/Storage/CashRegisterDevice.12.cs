@@ -8,7 +8,6 @@ using App.ValidationRules;
 using BlockStorage;
 using CollectionExtensions;
 using Commands;
-using Exchange;
 using Messages;
 using Microsoft.Extensions.Logging;
 using WellaLio;

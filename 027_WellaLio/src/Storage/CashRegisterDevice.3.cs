@@ -25,9 +25,7 @@ using BlockStorage;
 using CollectionExtensions;
 using Commands;
 using ConflictResolution;
-using Exchange;
 using Messages;
-using Resolution;
 using Utilities;
 
 internal abstract partial class CashRegisterDevice:

@@ -8,7 +8,6 @@ using App.ValidationRules;
 using BlockStorage;
 using CollectionExtensions;
 using WellaLio;
-using Replies;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;

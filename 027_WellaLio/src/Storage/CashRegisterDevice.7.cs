@@ -6,7 +6,6 @@ using App.RegistrationSync;
 using App.ValidationRules;
 using CollectionExtensions;
 using WellaLio;
-using Replies;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using App.RegistrationSync;
 using BlockStorage;
-using Exchange;
 using WellaLio;
 
 namespace Storage;

@@ -5,7 +5,6 @@ using App.Transport;
 using LicenseVerification;
 using WellaLio;
 using ReceiptMapping;
-using Replies;
 using ChduLite.Initialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;

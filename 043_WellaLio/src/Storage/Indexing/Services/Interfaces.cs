@@ -20,9 +20,9 @@ namespace WellaLio.Storage.Indexing.Services
 
         Task SaveChangesStartingAsync(SavingChangesEventData data, CancellationToken cancellationToken = default);
 
-        void SaveChangesCompleted(SaveChangesCompletedEventData data);
+        void SaveChangesCompleted(SavedChangesEventData data);
 
-        Task SaveChangesCompletedAsync(SaveChangesCompletedEventData data, CancellationToken cancellationToken = default);
+        Task SaveChangesCompletedAsync(SavedChangesEventData data, CancellationToken cancellationToken = default);
 
         InterceptionResult<Exception> SaveChangesFailed(SaveFailedEventData data, InterceptionResult<Exception> result);
 

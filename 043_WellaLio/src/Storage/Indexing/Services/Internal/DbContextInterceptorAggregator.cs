@@ -49,7 +49,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
                 }
             }
 
-            public void SaveChangesCompleted(SaveChangesCompletedEventData data)
+            public void SaveChangesCompleted(SavedChangesEventData data)
             {
                 for (var i = 0; i < _interceptors.Length; i++)
                 {
@@ -57,7 +57,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
                 }
             }
 
-            public async Task SaveChangesCompletedAsync(SaveChangesCompletedEventData data, CancellationToken cancellationToken = default)
+            public async Task SaveChangesCompletedAsync(SavedChangesEventData data, CancellationToken cancellationToken = default)
             {
                 for (var i = 0; i < _interceptors.Length; i++)
                 {

@@ -1,5 +1,0 @@
-namespace Replies;
-
-internal readonly struct ReceiptRequestEntry
-{
-}
