@@ -6,7 +6,6 @@ using App.Printing.Storage;
 using CashRegister;
 using CollectionExtensions;
 using ConflictResolution;
-using Exchange;
 using ExpressionNames;
 using Storage;
 

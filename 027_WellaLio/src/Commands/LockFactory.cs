@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using App.Printing.Storage;
 using BlockStorage;
-using Exchange;
 using CyroRex.EET.Base.Properties;
 
 namespace Commands

@@ -21,7 +21,7 @@ internal abstract partial class CashRegisterDevice : global::App.ValidationRules
         return new global::BlockStorage.RecordSummary(await this.dateTimeProvider.GetNowAsync(session.AbortToken).ConfigureAwait(false), revision, entries);
     }
 
-    private static async Task<global::CollectionExtensions.IndexEntry2> ResolveOrpCode(global::App.RegistrationSync.EntryStore indexTable, ORPCode code, CancellationToken cancellationToken)
+    private static async Task<global::CollectionExtensions.IndexEntry2> ResolveOrpCode(EntryStore indexTable, ORPCode code, CancellationToken cancellationToken)
     {
         uint? certificateAddress = await indexTable.FindLastCertificateAddress(code, cancellationToken).ConfigureAwait(false);
         uint? identityAddress = await indexTable.FindLastIdentityAddress(code, cancellationToken).ConfigureAwait(false);

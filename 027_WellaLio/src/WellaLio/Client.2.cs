@@ -44,6 +44,7 @@ public sealed partial class Client : IDisposable
         return await PrintRegistrationRecordAsync(recordExchange.RequestRecord, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
 
+#if CLIENT_SECOND_COPY // PrintRegistrationRecordAsync is built once, from its fuller copy in Client.6.cs.
     private async Task<PrintResult> PrintRegistrationRecordAsync(ReceiptRegistrationRequestRecord requestRecord, CancellationToken cancellationToken)
     {
         if (requestRecord is null)
@@ -59,6 +60,7 @@ public sealed partial class Client : IDisposable
 
         return await printer.PrintAsync(requestRecord, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
+#endif
 
     #endregion
 
@@ -185,6 +187,7 @@ public sealed partial class Client : IDisposable
 
     #region Record exchange lookup
 
+#if CLIENT_SECOND_COPY // GetReceiptRecordExchangeAsync is built once, from its fuller copy in Client.4.cs.
     private async Task<ReceiptRegistrationRecordExchange> GetReceiptRecordExchangeAsync(SingleReceiptRegistrationFilter filter, CancellationToken cancellationToken)
     {
         if (filter is null)
@@ -198,6 +201,7 @@ public sealed partial class Client : IDisposable
 
         return await this.Repository.TryGetReceiptRegistrationRecordAsync(filter, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
+#endif
 
     private async Task<ReceiptRegistrationRecordExchange> FetchReceiptRecordExchangeAsync(SingleReceiptRegistrationFilter filter, CancellationToken cancellationToken)
     {
@@ -213,6 +217,7 @@ public sealed partial class Client : IDisposable
         return recordExchange;
     }
 
+#if CLIENT_SECOND_COPY // GetRegisterResultAsync is built once, from its fuller copy in Client.4.cs.
     private async Task<RegisterResult> GetRegisterResultAsync(RegistrationFilter filter, CancellationToken cancellationToken)
     {
         this.ThrowIfDisposed();
@@ -224,6 +229,7 @@ public sealed partial class Client : IDisposable
         // Returns null when no record matches the filter.
         return recordExchange is null ? null : RegisterResult.Create(recordExchange);
     }
+#endif
 
     #endregion
 
@@ -390,6 +396,7 @@ public sealed partial class Client : IDisposable
         await this.SetProcessingStateAsync(false, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
 
+#if CLIENT_SECOND_COPY // SetProcessingStateAsync is built once, from its fuller copy in Client.5.cs.
     /// <summary>
     /// Loads the stored pointers that are still in the processing queue and wraps each in a token.
     /// An empty list adds nothing and starts no processing.
@@ -406,6 +413,7 @@ public sealed partial class Client : IDisposable
             this.AddRegisterToken(token, initializing);
         }
     }
+#endif
 
     #endregion
 
@@ -438,12 +446,14 @@ public sealed partial class Client : IDisposable
         await this.Repository.CancelPendingRequestsAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
 
+#if CLIENT_SECOND_COPY // GetRecordExchangePointersAsync is built once, from its fuller copy in Client.4.cs.
     private async Task<IReadOnlyList<IRegistrationRecordExchangePointer>> GetRecordExchangePointersAsync(CancellationToken cancellationToken)
     {
         using IDisposable link = this.LinkCancellation(out cancellationToken, cancellationToken);
 
         return await this.Repository.GetRegistrationRecordExchangePointersAsync(processingQueueState: true, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
+#endif
 
     #region CreateRegisterToken
 
@@ -456,6 +466,7 @@ public sealed partial class Client : IDisposable
 
     #region RegisterAsync
 
+#if CLIENT_SECOND_COPY // RegisterAsync is built once, from its fuller copy in Client.6.cs.
     private async Task<RegistrationResult> RegisterAsync(RegistrationRequest request, CancellationToken cancellationToken)
     {
         this.ThrowIfDisposed();
@@ -471,6 +482,7 @@ public sealed partial class Client : IDisposable
             _ => throw new NotSupportedException(request?.GetType().FullName)
         };
     }
+#endif
 
     #endregion
 
@@ -578,6 +590,7 @@ public sealed partial class Client : IDisposable
         AddRegisterToken(token, initializing: false);
     }
 
+#if CLIENT_SECOND_COPY // ExecuteLocationRegistrationAsync is built once, from its fuller copy in Client.7.cs.
     private async Task<LocationRegistrationResult> ExecuteLocationRegistrationAsync(LocationRegistrationRequest request, CancellationToken cancellationToken)
     {
         this.ThrowIfDisposed();
@@ -594,6 +607,7 @@ public sealed partial class Client : IDisposable
             throw;
         }
     }
+#endif
 
     private static LocationRegistrationResponseRecord CreateLocationResponseRecord(DateTimeOffset finishedOnUtc, Guid originUUID, GarleLia.Results.OperationResult<LocationRegistrationResult> provider)
     {

@@ -109,11 +109,13 @@ public sealed partial class Client : IDisposable
         return result ?? throw new FileNotFoundException();
     }
 
+#if CLIENT_SECOND_COPY // GetPrinterStatusAsync is built once, from its fuller copy in Client.2.cs.
     private async Task<PrinterStatus> GetPrinterStatusAsync(CancellationToken cancellationToken)
     {
         var status = await GetPrinterStatusInfoAsync(cancellationToken).ConfigureAwait(false);
         return status.State;
     }
+#endif
 
     private async Task SetProcessingStateAsync(bool isRepeating, CancellationToken cancellationToken)
     {

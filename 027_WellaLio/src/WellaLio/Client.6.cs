@@ -11,6 +11,7 @@ namespace WellaLio;
 
 public sealed partial class Client : IDisposable
 {
+#if CLIENT_SECOND_COPY // OnRepositoryConnectionStateChanged is built once, from its fuller copy in Client.2.cs.
   private async void OnRepositoryConnectionStateChanged(object sender, RecordRepositoryConnectionStateChange e)
   {
     // Only a change to the default state resets the queue state; any other new state returns
@@ -36,6 +37,7 @@ public sealed partial class Client : IDisposable
     {
     }
   }
+#endif
 
   /// <summary>
   /// Asynchronously prints the receipt belonging to the specified <see cref="ReceiptId"/>.

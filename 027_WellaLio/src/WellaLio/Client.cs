@@ -638,6 +638,7 @@ public sealed partial class Client : IDisposable {
             throw new ValidationException(Resources.RegisterReceiptRequestValidationFailed, result, request);
     }
 
+#if CLIENT_SECOND_COPY // RegisterLocationAsync is built once, from its fuller copy in Client.7.cs.
     /// <summary>
     /// Registers a location of the cash register.
     /// </summary>
@@ -651,6 +652,7 @@ public sealed partial class Client : IDisposable {
         using (await queueWatcher.AcquireAsync(cancellationToken))
             return await Repository.RegisterLocationAsync(request, cancellationToken);
     }
+#endif
 
     /// <summary>
     /// Gets the latest known locations.
@@ -675,6 +677,7 @@ public sealed partial class Client : IDisposable {
             return await Repository.GetLastKnownLocationAsync(cashRegisterCode, cancellationToken);
     }
 
+#if CLIENT_SECOND_COPY // FindReceiptAsync is built once, from its fuller copy in Client.4.cs.
     /// <summary>
     /// Searches the receipt for up to single receipt in the repository corresponding to the specific criteria.
     /// </summary>
@@ -686,6 +689,7 @@ public sealed partial class Client : IDisposable {
         using (await queueWatcher.AcquireAsync(cancellationToken))
             return await Repository.FindReceiptAsync(filter, cancellationToken);
     }
+#endif
 
     /// <summary>
     /// Finds the registration for up to single one registration in the repository or null if no registration is found.

@@ -597,7 +597,7 @@ namespace App.Printing2
         private static async Task AccessStorageTransactionAsync(
             StorageWriteSession req,
             MacInput storageInfo,
-            Exchange.StorageEntry indexTableEntry,
+            StorageEntry indexTableEntry,
             CancellationToken cancellationToken)
         {
             var indexTable = req.IndexTable;
@@ -633,7 +633,7 @@ namespace App.Printing2
         /// This builds the index entry for a record at a given card address. The block count
         /// arrives as int from the parser and is stored as uint.
         /// </summary>
-        private Exchange.StorageEntry ToIdentifableRecord(Record record, uint address, int blocksCount)
+        private StorageEntry ToIdentifableRecord(Record record, uint address, int blocksCount)
         {
             var value = RecordMapper.MapEntry(record);
             value.Address = address;
