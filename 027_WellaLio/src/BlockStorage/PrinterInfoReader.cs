@@ -21,7 +21,7 @@ internal sealed class PrinterInfoReader : global::Utilities.IPrinterStatusReposi
 		this.session = session ?? throw new ArgumentNullException(global::ExpressionNames.Strings.Do());
 	}
 
-	public async Task<global::WellaLio.PrinterStatusInfo> GetInfoAsync(CancellationToken cancellationToken)
+	public async Task<global::WellaLio.PrinterStatusInfo> GetPrinterStatusInfoAsync(CancellationToken cancellationToken)
 	{
 		// The session call is awaited without capturing the context, so the continuation can run
 		// on any thread.

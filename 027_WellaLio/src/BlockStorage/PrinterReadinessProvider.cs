@@ -28,7 +28,7 @@ namespace BlockStorage
         /// </summary>
         public bool IsPrinterReadinessRequired => true;
 
-        public async Task<PrinterStatusInfo> GetStatusInfoAsync(CancellationToken cancellationToken)
+        public async Task<PrinterStatusInfo> GetPrinterStatusInfoAsync(CancellationToken cancellationToken)
         {
             // One status request per call; its reply is turned into status info without any
             // caching.

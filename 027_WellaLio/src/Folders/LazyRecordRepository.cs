@@ -233,7 +233,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     /// </summary>
     /// <param name="cancellationToken">Cancellation token</param>
     /// <returns>Asynchronous operation which result contains <see cref="PrinterStatusInfo"/></returns>
-    public Task<PrinterStatusInfo> GetPrinterStatusInfo(CancellationToken cancellationToken)
+    public Task<PrinterStatusInfo> GetPrinterStatusInfoAsync(CancellationToken cancellationToken)
         => ((IPrinterStatusRepository)Repository).GetPrinterStatusInfoAsync(cancellationToken);
     #endregion
 

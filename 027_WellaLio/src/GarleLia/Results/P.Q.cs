@@ -84,6 +84,8 @@ namespace GarleLia.Results
             return info.SWID;
         }
 
+        Task<SWID> ISwIdProvider.GetSwIdAsync(CancellationToken cancellationToken) => this.GetSwidAsync(cancellationToken);
+
         private void Dispose(bool disposing)
         {
             if (!this.disposed)
