@@ -13,12 +13,12 @@ namespace CyroRex.Portos.Notifications.Client
             Notification notification)
         {
             // Matching is ordinal and case-sensitive, so only the exact event name
-            // "portos.resources.changed" qualifies. A null notification gives false rather than
+            // "portos.licence.activated" qualifies. A null notification gives false rather than
             // throwing.
             return notification is not null &&
                 string.Equals(
                     notification.EventName,
-                    "portos.resources.changed");
+                    "portos.licence.activated");
         }
 
         public override LicenceActivatedNotification Convert(

@@ -7,13 +7,9 @@ public class LicenseActivatedNotificationConverter : NotificationConverter<Licen
 {
     public static LicenseActivatedNotificationConverter Instance { get; } = new LicenseActivatedNotificationConverter();
 
-    /// <summary>
-    /// Compares against the same event name string as the resource converter, so whichever of the
-    /// two is found first by the provider handles these events.
-    /// </summary>
     public override bool CanConvert(Notification notification) =>
         notification is not null &&
-        string.Equals(notification.EventName, "portos.resources.changed");
+        string.Equals(notification.EventName, "portos.licence.activated");
 
     public override LicenseActivatedNotification Convert(Notification notification)
     {

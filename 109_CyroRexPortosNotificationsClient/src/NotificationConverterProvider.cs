@@ -61,8 +61,6 @@ public class NotificationConverterProvider : INotificationConverterProvider
     private static NotificationConverterProvider CreateDefault()
     {
         var provider = new NotificationConverterProvider();
-        // The resource converter is added before the license converter, so when both accept the
-        // same event name, the resource converter wins.
         provider.Add(ResourceChangedNotificationConverter.Instance);
         provider.Add(LicenseActivatedNotificationConverter.Instance);
         return provider;

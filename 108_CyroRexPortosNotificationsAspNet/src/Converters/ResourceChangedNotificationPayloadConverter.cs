@@ -1,7 +1,11 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CyroRex.mPOS.Core.Interfaces;
-using CyroRex.Data;
+#if PORTOS_CORE
+using CyroRex.Portos.Core.Models;
+#else
+using IResource = CyroRex.Data.IModel<string>;
+#endif
 using CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs;
 using System;
 
@@ -37,7 +41,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Converters
             // A null Resources list skips the element converter, so nothing is looked up or
             // converted per item and the model takes the parameterless ToModel path.
             ResourceChangedNotificationPayload model = resourceNotificationPayload.Resources != null
-                 ? resourceNotificationPayload.ToModel(jToken => (IModel<string>)resourceTypeMapping.Converter.ConvertBack(((JToken)jToken).ToObject(resourceTypeMapping.DestinationType, resourceSerializer)))
+                 ? resourceNotificationPayload.ToModel(jToken => (IResource)resourceTypeMapping.Converter.ConvertBack(((JToken)jToken).ToObject(resourceTypeMapping.DestinationType, resourceSerializer)))
                  : resourceNotificationPayload.ToModel();
 
             // For a generic target the result is rebuilt through the static Create of the closed

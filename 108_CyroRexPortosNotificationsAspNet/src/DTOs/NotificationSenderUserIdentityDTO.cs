@@ -43,6 +43,10 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         /// Creates <see cref="Core.Models.Security.UserIdentity"/>.
         /// </summary>
         /// <returns>User identity.</returns>
+#if PORTOS_CORE
+        public CyroRex.mPOS.Core.Models.Security.UserIdentity ToUserIdentity() => new CyroRex.mPOS.Core.Models.Security.UserIdentity(this.UserName!, this.FeatureName, this.DeviceName!);
+#else
         public CyroRex.mPOS.Core.Models.Security.UserIdentity ToUserIdentity() => new CyroRex.mPOS.Core.Models.Security.UserIdentity(this.UserName!, this.DeviceName!);
+#endif
     }
 }

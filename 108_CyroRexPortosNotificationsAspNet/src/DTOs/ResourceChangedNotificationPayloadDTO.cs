@@ -2,6 +2,11 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using CyroRex.mPOS.Core.Events;
 using CyroRex.mPOS.Core.Interfaces;
+#if PORTOS_CORE
+using CyroRex.Portos.Core.Models;
+#else
+using IResource = CyroRex.Data.IModel<string>;
+#endif
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +50,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             return ToModel(token => null);
         }
 
-        public ResourceChangedNotificationPayload ToModel(Func<JObject, CyroRex.Data.IModel<string>?> converter)
+        public ResourceChangedNotificationPayload ToModel(Func<JObject, IResource?> converter)
         {
             if (converter is null)
                 throw new ArgumentNullException(nameof(converter));
@@ -55,7 +60,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             List<ResourceInfo>? infoList = this.ResourceInfo?.Select(i => i.ToResourceInfo()).ToList();
             // The converter may return null for an element; those nulls go into the array
             // unchanged.
-            CyroRex.Data.IModel<string>[]? resources = this.Resources?.Select(converter).ToArray()!;
+            IResource[]? resources = this.Resources?.Select(converter).ToArray()!;
 
             return new ResourceChangedNotificationPayload(user, this.ResourceName!, action, infoList, resources!);
         }
@@ -63,7 +68,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         /// <summary>
         /// The converter is not checked for null; it is called only when the payload has resources.
         /// </summary>
-        public static ResourceChangedNotificationPayloadDTO Create(ResourceChangedNotificationPayload payload, Func<CyroRex.Data.IModel<string>, JObject> converter)
+        public static ResourceChangedNotificationPayloadDTO Create(ResourceChangedNotificationPayload payload, Func<IResource, JObject> converter)
         {
             if (payload is null)
                 throw new ArgumentNullException(nameof(payload));

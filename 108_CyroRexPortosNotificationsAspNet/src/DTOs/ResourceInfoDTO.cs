@@ -1,5 +1,9 @@
 using Newtonsoft.Json;
+#if PORTOS_CORE
+using CyroRex.Portos.Core.Models;
+#else
 using CyroRex.mPOS.Core.Interfaces;
+#endif
 
 namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
 {
@@ -19,7 +23,11 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         [JsonProperty(PropertyName = "v")]
         public int? Version { get; set; }
 
+#if PORTOS_CORE
+        public ResourceInfo ToResourceInfo() => new ResourceInfo(this.Name!, this.Id, this.Version);
+#else
         public ResourceInfo ToResourceInfo() => new ResourceInfo(this.Id!, this.Name!, (uint?)this.Version);
+#endif
         
         /// <summary>
         /// The info is not checked for null; a null element in the list throws here.
@@ -28,7 +36,11 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         {
             Id = info.Id,
             Name = info.Name,
+#if PORTOS_CORE
+            Version = info.Version
+#else
             Version = (int?)info.Version
+#endif
         };
     }
 }

@@ -29,7 +29,11 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
         /// <summary>
         /// Creates <see cref="UserIdentity"/>.
         /// </summary>
+#if PORTOS_CORE
+        internal UserIdentity ToUserIdentity() => new UserIdentity(this.UserName!, this.FeatureName!, this.DeviceName!);
+#else
         internal UserIdentity ToUserIdentity() => new UserIdentity(this.UserName!, this.DeviceName!);
+#endif
         /// <summary>
         /// Creates <see cref="UserIdentityDTO"/>
         /// </summary>
@@ -44,6 +48,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             return new UserIdentityDTO
             {
                 UserName = identity.UserName,
+#if PORTOS_CORE
+                FeatureName = identity.FeatureName,
+#endif
                 DeviceName = identity.DeviceName
             };
         }

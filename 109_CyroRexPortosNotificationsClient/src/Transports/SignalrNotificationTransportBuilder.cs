@@ -12,7 +12,7 @@ namespace CyroRex.Portos.Notifications.Client.Transports
 
     /// <summary>
     /// Builds a <see cref="SignalrNotificationTransport"/> to the main hub of the API server, with
-    /// the JSON protocol's subscription request converter as the server sets it up.
+    /// the JSON protocol's notification, subscription request and resource payload converters as the server sets them up.
     /// </summary>
     public sealed class SignalrNotificationTransportBuilder
     {
@@ -65,6 +65,8 @@ namespace CyroRex.Portos.Notifications.Client.Transports
                 {
                     options.PayloadSerializerSettings.ContractResolver = new DefaultContractResolver();
                     options.PayloadSerializerSettings.Converters.Add(NotificationEventSubscriptionRequestBaseJsonConverter.Instance);
+                    options.PayloadSerializerSettings.Converters.Add(NotificationJsonConverter.Instance);
+                    options.PayloadSerializerSettings.Converters.Add(new ResourceChangedNotificationPayloadConverter(new ResourceTypeMappingProvider(this.ResourceTypeMappings), this.resourceSerializer));
                 });
 
             if (this.loggerFactory != null)
