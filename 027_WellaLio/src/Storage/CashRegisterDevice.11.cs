@@ -55,7 +55,7 @@ namespace Storage
 				// Times only the insert; the elapsed time is logged only on success.
 				Stopwatch stopwatch = Stopwatch.StartNew();
 
-				await dic.Insert(record, options, cancellationToken).ConfigureAwait(false);
+				await dic.InsertAsync(record, options, cancellationToken).ConfigureAwait(false);
 
 				stopwatch.Stop();
 

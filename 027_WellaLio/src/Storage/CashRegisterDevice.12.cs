@@ -50,7 +50,7 @@ namespace Storage
                         // last memory pointer counts as address 0, giving a threshold of 3000.
                         if (maxUsedBlocksCountBeforeBackup == null)
                         {
-                                lastMemoryEntry = await session.IndexTable.FindLastMemoryPointer(session.AbortToken).ConfigureAwait(false);
+                                lastMemoryEntry = await session.IndexTable.FindLastBackupMemoryPointerAsync(session.AbortToken).ConfigureAwait(false);
                                 // Example: a last entry whose next address is 1200 gives a
                                 // threshold of 4200 blocks.
                                 maxUsedBlocksCountBeforeBackup = (uint)(lastMemoryEntry?.NextEntryAddress ?? 0) + 3000u;
@@ -65,7 +65,7 @@ namespace Storage
                         {
                                 // Reuses the pointer found above when the threshold was just
                                 // computed, avoiding a second index lookup.
-                                lastMemoryEntry ??= await session.IndexTable.FindLastMemoryPointer(session.AbortToken).ConfigureAwait(false);
+                                lastMemoryEntry ??= await session.IndexTable.FindLastBackupMemoryPointerAsync(session.AbortToken).ConfigureAwait(false);
 
                                 var entry = await this.QueryBlocks(session, lastMemoryEntry?.Address).ConfigureAwait(false);
                                 // The new threshold is measured from the end of the backup record

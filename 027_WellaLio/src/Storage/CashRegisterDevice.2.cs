@@ -16,20 +16,20 @@ internal abstract partial class CashRegisterDevice : global::App.ValidationRules
         var entries = new List<global::CollectionExtensions.IndexEntry2>();
         // One entry per registered code, in the order the index table returns them; with no codes
         // the summary holds an empty list.
-        foreach (var code in await session.IndexTable.GetAllCashRegisterCodes(session.AbortToken).ConfigureAwait(false))
+        foreach (var code in await session.IndexTable.GetCashRegisterCodesAsync(session.AbortToken).ConfigureAwait(false))
             entries.Add(await ResolveOrpCode(session.IndexTable, code, session.AbortToken).ConfigureAwait(false));
         return new global::BlockStorage.RecordSummary(await this.dateTimeProvider.GetNowAsync(session.AbortToken).ConfigureAwait(false), revision, entries);
     }
 
     private static async Task<global::CollectionExtensions.IndexEntry2> ResolveOrpCode(EntryStore indexTable, ORPCode code, CancellationToken cancellationToken)
     {
-        uint? certificateAddress = await indexTable.FindLastCertificateAddress(code, cancellationToken).ConfigureAwait(false);
-        uint? identityAddress = await indexTable.FindLastIdentityAddress(code, cancellationToken).ConfigureAwait(false);
-        uint? receiptRequestAddress = await indexTable.FindLastReceiptRequestAddress(code, cancellationToken).ConfigureAwait(false);
-        uint? receiptResponseAddress = await indexTable.FindLastReceiptResponseAddress(code, cancellationToken).ConfigureAwait(false);
-        uint? locationRequestAddress = await indexTable.FindLastLocationRequestAddress(code, cancellationToken).ConfigureAwait(false);
-        uint? locationResponseAddress = await indexTable.FindLastLocationResponseAddress(code, cancellationToken).ConfigureAwait(false);
-        uint? unprocessedAddress = await indexTable.FindFirstUnprocessedRequestAddress(code, cancellationToken).ConfigureAwait(false);
+        uint? certificateAddress = await indexTable.FindLastCertificateAddressAsync(code, cancellationToken).ConfigureAwait(false);
+        uint? identityAddress = await indexTable.FindLastIdentityAddressAsync(code, cancellationToken).ConfigureAwait(false);
+        uint? receiptRequestAddress = await indexTable.FindLastReceiptRequestAddressAsync(code, cancellationToken).ConfigureAwait(false);
+        uint? receiptResponseAddress = await indexTable.FindLastReceiptResponseAddressAsync(code, cancellationToken).ConfigureAwait(false);
+        uint? locationRequestAddress = await indexTable.FindLastLocationRequestAddressAsync(code, cancellationToken).ConfigureAwait(false);
+        uint? locationResponseAddress = await indexTable.FindLastLocationResponseAddressAsync(code, cancellationToken).ConfigureAwait(false);
+        uint? unprocessedAddress = await indexTable.FindFirstUnprocessedRegistrationRequestAddressAsync(code, cancellationToken).ConfigureAwait(false);
         return new global::CollectionExtensions.IndexEntry2(code, certificateAddress, identityAddress, receiptRequestAddress, receiptResponseAddress, locationRequestAddress, locationResponseAddress, unprocessedAddress);
     }
 

@@ -148,13 +148,13 @@ internal abstract partial class CashRegisterDevice:
 		using (DeviceSession session = await this.CreateSessionAsync(cancellationToken).ConfigureAwait(false))
 		{
 			EntryStore indexTable = await this.OpenIndexTable(session).ConfigureAwait(false);
-			IReadOnlyList<DailyReportEntry> entries = await indexTable.FindCertificates(filter, cancellationToken).ConfigureAwait(false);
+			IReadOnlyList<DailyReportEntry> entries = await indexTable.FindCertificatesAsync(filter, cancellationToken).ConfigureAwait(false);
 			return await RecordAsyncExtensions.CertificateRecordListAsync(entries, (CertificateMemory)this.Memory, this.Serializer, cancellationToken).ConfigureAwait(false);
 		}
 	}
 
 	private async Task<CertificateRecord> LoadCertificateRecord(DeviceSession session) {
-		DailyReportEntry entry = await session.IndexTable.FindFirstCertificate(session.AbortToken).ConfigureAwait(false);
+		DailyReportEntry entry = await session.IndexTable.FindFirstCertificateAsync(session.AbortToken).ConfigureAwait(false);
 		// Null means the index holds no certificate entry.
 		if (entry == null)
 		{

@@ -22,7 +22,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     {
         // Returns null when the index table holds no identity entry; only a found entry is
         // converted, using the current session's abort token rather than a caller token.
-        return (await session.IndexTable.FindFirstIdentity(session.AbortToken).ConfigureAwait(false)) is { } record
+        return (await session.IndexTable.FindFirstIdentityAsync(session.AbortToken).ConfigureAwait(false)) is { } record
             ? await RecordAsyncExtensions.IdentityRecordAsync(
                 record,
                 (CertificateMemory)this.Memory,

@@ -28,7 +28,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         using IDisposable disposable = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
         using DeviceSession session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
         EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
-        IReadOnlyList<DailyReportEntry> entries = await store.FindLatestCertificates(new CertificateRecordFilter(), cancellationToken).ConfigureAwait(false);
+        IReadOnlyList<DailyReportEntry> entries = await store.FindLatestCertificatesAsync(new CertificateRecordFilter(), cancellationToken).ConfigureAwait(false);
         // The conversion still runs inside the lock and session scope because it reads from
         // Memory, which must be a CertificateMemory or the cast throws InvalidCastException.
         return await RecordAsyncExtensions.CertificateRecordListAsync((IReadOnlyCollection<DailyReportEntry>)entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
@@ -41,7 +41,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
         // Identities are stored as ShiftReportEntry items but are converted by the same
         // CertificateRecordListAsync call used for certificates.
-        IReadOnlyList<ShiftReportEntry> entries = await store.FindLatestIdentities(new IdentityRecordFilter(), cancellationToken).ConfigureAwait(false);
+        IReadOnlyList<ShiftReportEntry> entries = await store.FindLatestIdentitiesAsync(new IdentityRecordFilter(), cancellationToken).ConfigureAwait(false);
         return await RecordAsyncExtensions.CertificateRecordListAsync((IReadOnlyCollection<ShiftReportEntry>)entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
     }
 
@@ -51,7 +51,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         using DeviceSession session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
         EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
         // Only failed registrations are returned here, despite the method name.
-        IReadOnlyList<RegistrationBase> entries = await store.FindLatestFailedRegistrations(cancellationToken).ConfigureAwait(false);
+        IReadOnlyList<RegistrationBase> entries = await store.FindLatestFailedRegistrationsAsync(cancellationToken).ConfigureAwait(false);
         return await RecordAsyncExtensions.LocationRecordExchangeListAsync(entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
     }
 }

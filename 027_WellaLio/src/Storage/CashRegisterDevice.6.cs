@@ -29,7 +29,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
         EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
 
-        ShiftReportEntry? entry = await store.FindLatestIdentity(Target, Abort).ConfigureAwait(false);
+        ShiftReportEntry? entry = await store.FindLatestIdentityAsync(Target, Abort).ConfigureAwait(false);
 
         return entry is null ? null : await RecordAsyncExtensions.IdentityRecordAsync(entry, (CertificateMemory)Memory, Serializer, Abort).ConfigureAwait(false);
     }
@@ -40,7 +40,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
         EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
 
-        LocationRegistration? entry = await store.FindLatestLocationRegistration(Target, Abort).ConfigureAwait(false);
+        LocationRegistration? entry = await store.FindLatestLocationRegistrationAsync(Target, Abort).ConfigureAwait(false);
 
         return entry is null ? null : await RecordAsyncExtensions.LocationRecordExchangeAsync(entry, (CertificateMemory)Memory, Serializer, Abort).ConfigureAwait(false);
     }
@@ -56,7 +56,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
         LocationRegistrationFilter filter = new();
 
         IReadOnlyList<LocationRegistration> entries =
-            await store.FindLatestLocationRegistrations(filter, Abort).ConfigureAwait(false);
+            await store.FindLatestLocationRegistrationsAsync(filter, Abort).ConfigureAwait(false);
 
         return await RecordAsyncExtensions.LocationRecordExchangeListAsync(entries, (CertificateMemory)Memory, Serializer, Abort).ConfigureAwait(false);
     }

@@ -28,7 +28,7 @@ namespace Storage
 				{
 					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
 
-					var indexEntry = await indexTable.FindReceiptRegistration(id, abortToken).ConfigureAwait(false);
+					var indexEntry = await indexTable.FindReceiptRegistrationAsync(id, abortToken).ConfigureAwait(false);
 
 					if (indexEntry is not null)
 					{
@@ -54,11 +54,24 @@ namespace Storage
 				{
 					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
 
-					var matches = await indexTable.FindRegistrations(query, abortToken).ConfigureAwait(false);
+					var matches = await indexTable.FindRegistrationsAsync(query, abortToken).ConfigureAwait(false);
 
 					var result = await RecordAsyncExtensions.RegistrationQueryResultAsync(matches, (CertificateMemory)Memory, Serializer, abortToken).ConfigureAwait(false);
 
 					return result;
+				}
+			}
+		}
+
+		public async Task<QueryCountResult> CountRegistrationsAsync(RegistrationQuery query, CancellationToken abortToken)
+		{
+			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			{
+				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				{
+					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+
+					return await indexTable.CountRegistrationsAsync(query, abortToken).ConfigureAwait(false);
 				}
 			}
 		}
@@ -102,7 +115,7 @@ namespace Storage
 					return storedCount.Value;
 				}
 
-				var count = await session.IndexTable.FindNextEntryAddress(session.AbortToken).ConfigureAwait(false);
+				var count = await session.IndexTable.GetBlocksCountAsync(session.AbortToken).ConfigureAwait(false);
 
 				// Stores the scanned count so the scan is not repeated for this session.
 				session.Storage.SetIndexTableBlocksCount(count);

@@ -99,7 +99,7 @@ namespace Storage
         /// Explicit implementation: the readiness flag is reachable only through
         /// IPrinterStatusRepository and always reflects printerOptions at the time of the read.
         /// </summary>
-        bool IPrinterStatusRepository.IsPrinterReadinessRequired => printerOptions.IsPrinterReadinessRequired;
+        public bool IsPrinterReadinessRequired => printerOptions.IsPrinterReadinessRequired;
 
         /// <summary>
         /// Memory is cast to IConnectionProvider, so streaming works only when the concrete memory
@@ -110,5 +110,16 @@ namespace Storage
 
         public Task<IMemoryStreamingStatus> UploadMemoryStreamPartAsync(Stream stream, uint chunkSize, IProgress<IMemoryStreamingStatus> progress, CancellationToken cancellationToken)
             => ((IConnectionProvider)Memory).UploadMemoryStreamPartAsync(stream, chunkSize, progress, cancellationToken);
+
+        public void Dispose()
+        {
+            if (disposed)
+                return;
+
+            Connection.StateChange -= OnConnectionStateChanged;
+            activeScope?.Dispose();
+            activeScope = null;
+            disposed = true;
+        }
     }
 }

@@ -172,7 +172,7 @@ namespace App.Printing2
             }, cancellationToken);
 
         public Task<QueryCountResult> CountRegistrationsAsync(RegistrationQuery query, CancellationToken cancellationToken) =>
-            this.efMemoryStorage.ExecuteAsync<QueryCountResult>(req => req.IndexTable.CountRegistrations(query, cancellationToken), cancellationToken);
+            this.efMemoryStorage.ExecuteAsync<QueryCountResult>(req => req.IndexTable.CountRegistrationsAsync(query, cancellationToken), cancellationToken);
 
         public Task<IReadOnlyList<CertificateRecord>> FindCertificates(CertificateRecordFilter filter, CancellationToken cancellationToken) =>
             this.efMemoryStorage.ExecuteAsync<IReadOnlyList<CertificateRecord>>(async req =>
@@ -180,7 +180,7 @@ namespace App.Printing2
                 var swissBit = req.SwissBit;
                 var swissBitStatus = req.SwissBitStatus;
 
-                var results = await req.IndexTable.FindCertificates(filter, cancellationToken).ConfigureAwait(false);
+                var results = await req.IndexTable.FindCertificatesAsync(filter, cancellationToken).ConfigureAwait(false);
 
                 var certificates = results
                     .Select(x => RecordExchangeExtensions.ToCertificate(x, swissBit, swissBitStatus))
@@ -196,7 +196,7 @@ namespace App.Printing2
                 var swissBit = req.SwissBit;
                 var swissBitStatus = req.SwissBitStatus;
 
-                var results = await req.IndexTable.FindIdentities(filter, cancellationToken).ConfigureAwait(false);
+                var results = await req.IndexTable.FindIdentitiesAsync(filter, cancellationToken).ConfigureAwait(false);
 
                 var identities = results
                     .Select(x => RecordExchangeExtensions.ToIdentity(x, swissBit, swissBitStatus))
@@ -212,7 +212,7 @@ namespace App.Printing2
                 var swissBit = req.SwissBit;
                 var swissBitStatus = req.SwissBitStatus;
 
-                var registration = await req.IndexTable.FindReceiptRegistration(receiptId, cancellationToken).ConfigureAwait(false);
+                var registration = await req.IndexTable.FindReceiptRegistrationAsync(receiptId, cancellationToken).ConfigureAwait(false);
 
                 return (registration is not null) ? RecordExchangeExtensions.ToReceiptExchange(registration, swissBit, swissBitStatus) : null;
             }, cancellationToken);
@@ -223,7 +223,7 @@ namespace App.Printing2
                 var swissBit = req.SwissBit;
                 var swissBitStatus = req.SwissBitStatus;
 
-                var queryResult = await req.IndexTable.FindRegistrations(query, cancellationToken).ConfigureAwait(false);
+                var queryResult = await req.IndexTable.FindRegistrationsAsync(query, cancellationToken).ConfigureAwait(false);
 
                 return queryResult.Project(i => RecordExchangeExtensions.ToExchange(i, swissBit, swissBitStatus));
             }, cancellationToken);
@@ -281,7 +281,7 @@ namespace App.Printing2
                 var nextWriteAddress = req.SwissBitStatus.NextWriteAddress;
                 // The index table itself reports how many entries it holds. This count can differ
                 // from the card's own counters, and RestoreIndexTableAsync uses that difference.
-                var usedBlocksCount = await req.IndexTable.FindNextEntryAddress(cancellationToken).ConfigureAwait(false);
+                var usedBlocksCount = await req.IndexTable.GetBlocksCountAsync(cancellationToken).ConfigureAwait(false);
                 return new IndexTableStatus(usedBlocksCount, (uint)nextWriteAddress);
             }, cancellationToken);
 
@@ -299,7 +299,7 @@ namespace App.Printing2
                 var swissBitStatus = req.SwissBitStatus;
                 var storageState = req.StorageState;
                 var currentUsedBlocksCount = (uint)swissBitStatus.UsedBlocksCount;
-                var usedBlocksCount = await req.IndexTable.FindNextEntryAddress(cancellationToken).ConfigureAwait(false);
+                var usedBlocksCount = await req.IndexTable.GetBlocksCountAsync(cancellationToken).ConfigureAwait(false);
                 // When the index already holds as many entries as the card reports as used,
                 // nothing is rebuilt and no transaction is started.
                 if (usedBlocksCount == currentUsedBlocksCount)
@@ -382,7 +382,7 @@ namespace App.Printing2
                         .WithoutProgress()
                         .Build();
 
-                    var editTransactionResult = await indexTable.InsertAll(indexTableEntries, editTransactionIndex, cancellationToken).ConfigureAwait(false);
+                    var editTransactionResult = await indexTable.InsertAsync(indexTableEntries, editTransactionIndex, cancellationToken).ConfigureAwait(false);
 
                     // The commit ignores the caller's token. Once every insert has succeeded,
                     // cancellation must not leave the transaction half-finished.
@@ -610,7 +610,7 @@ namespace App.Printing2
 
                 // The index row goes in first, inside the transaction. It becomes visible only if
                 // the card update below also succeeds.
-                await indexTable.Insert(indexTableEntry, options, cancellationToken).ConfigureAwait(false);
+                await indexTable.InsertAsync(indexTableEntry, options, cancellationToken).ConfigureAwait(false);
 
                 req.Update(storageInfo);
 
