@@ -63,9 +63,8 @@ public sealed class PinLoginTests : IDisposable
         Assert.StartsWith("POST /api/v2/auth ", request);
         Assert.Contains("\"1234\"", request);
         Assert.Contains("\"P07\"", request);
-        // The principal carries the signed-in user; whether it counts as authenticated rests on the Portos core's
-        // claim types (its identity is made with one claim namespace and read with another).
-        Assert.Equal("1234", principal!.Identity.UserName);
+        Assert.True(principal!.Identity.IsAuthenticated);
+        Assert.Equal("1234", principal.Identity.UserName);
         Assert.Same(principal, authManager.User);
         Assert.Same(principal, changedTo);
     }

@@ -7,11 +7,11 @@ namespace CyroRex.Portos.Core.Models.Security
 
     public static class ClaimsIdentityExtensions
     {
-        private const string FullNameClaimType = "http://www.schemas.example/ws/2019/09/identity/claims/fullnameclaim";
-        private const string DeviceNameClaimType = "http://www.schemas.example/ws/2019/09/identity/claims/devicenameclaim";
-        private const string FeatureNameClaimType = "http://www.schemas.example/ws/2021/12/identity/claims/featurenameclaim";
-        private const string DeviceEnvironmentNameClaimType = "http://www.schemas.example/ws/2019/09/identity/claims/deviceenvironmentnameclaim";
-        private const string DeviceDescriptionClaimType = "http://www.schemas.example/ws/2019/09/identity/claims/devicedescriptionclaim";
+        private const string FullNameClaimType = PortosClaimTypes.FullName;
+        private const string DeviceNameClaimType = PortosClaimTypes.DeviceName;
+        private const string FeatureNameClaimType = PortosClaimTypes.FeatureName;
+        private const string DeviceEnvironmentNameClaimType = PortosClaimTypes.DeviceEnvironmentName;
+        private const string DeviceDescriptionClaimType = PortosClaimTypes.DeviceDescription;
 
         /// <summary>
         /// True only when every listed type is present and its first claim is non-empty; an empty
