@@ -56,7 +56,7 @@ namespace Assertions
                 Timeout = Timeout,
             };
 
-        public global::ChduLite.Initialization.RegisterLocationOperation CreateRegisterLocationCall(RegisterLocationRequest request, global::VatRates.SigningCertificate certificate)
+        public global::ChduLite.Initialization.RegisterLocationOperation CreateRegisterLocationCall(WellaLioClient.DTOs.RegisterLocationRequest request, global::VatRates.SigningCertificate certificate)
             => new global::ChduLite.Initialization.RegisterLocationOperation(GetEndpointUri(request.LocationData.CashRegisterCode), request, certificate)
             {
                 Timeout = Timeout,
