@@ -29,7 +29,7 @@ namespace CyroRex.PrismWpfApp.Modules.PortosApi.Shared.ViewModels
         /// <summary>
         /// Whether the form may be edited by the given user (anonymous when nobody is signed in).
         /// </summary>
-        protected abstract bool GetIsEnabled(IPortosPrincipal user);
+        protected virtual bool GetIsEnabled(IPortosPrincipal user) => user.Identity.IsAuthenticated;
 
         private void OnUserChanged(IPortosPrincipal? user)
         {
