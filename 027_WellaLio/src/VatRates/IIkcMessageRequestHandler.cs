@@ -2,7 +2,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using WellaLio;
-using p;
 using WellaLio.Core.Data;
 
 namespace VatRates

@@ -2,7 +2,6 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 namespace WellaLio;
 
-using ExceptionContracts;
 
 /// <summary>
 /// Stores register certificates and finds the latest one per register, optionally only when it has
