@@ -1,0 +1,12 @@
+namespace WellaLio;
+
+/// <summary>
+/// The platforms the client reports (see <see cref="OperatingSystemInfo"/>).
+/// </summary>
+public enum OperatingSystem
+{
+	Windows,
+	MacOS,
+	Linux,
+	Android,
+}
