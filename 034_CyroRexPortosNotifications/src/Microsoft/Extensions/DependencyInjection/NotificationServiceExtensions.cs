@@ -61,7 +61,7 @@ namespace Microsoft.Extensions.DependencyInjection
 
         public static IApplicationBuilder UseNotifications(this IApplicationBuilder app)
         {
-            app.UseRouting().UseEndpoints(builder =>
+            app.UseRouting().UseAuthorization().UseEndpoints(builder =>
             {
                 // Clients must connect to this exact path; changing it breaks every existing
                 // client.
