@@ -49,6 +49,7 @@ internal sealed partial class ApiModule
 		containerRegistry.RegisterSingleton<IRoleManager, RoleManager>();
 		containerRegistry.RegisterSingleton<IStockManager, StockManager>();
 		containerRegistry.RegisterSingleton<IStockTakingManager, StockTakingManager>();
+		containerRegistry.RegisterSingleton<IStockTransferManager, StockTransferManager>();
 		containerRegistry.RegisterSingleton<ITicketManager, TicketManager>();
 		containerRegistry.RegisterSingleton<IUserManager, UserManager>();
 		containerRegistry.RegisterSingleton<IVatManager, VatManager>();

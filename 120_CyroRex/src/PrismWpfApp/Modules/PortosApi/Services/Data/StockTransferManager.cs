@@ -38,7 +38,7 @@ namespace CyroRex.PrismWpfApp.Modules.PortosApi.Services.Data
 
 
       private static NotificationDataStoreOptions CreateNotificationDataStoreOptions() =>
-          new("companies");
+          new("stockTransfers");
 
 
       #region Get
