@@ -1,5 +1,8 @@
+using App.Transport;
+
 namespace App.RegistrationSync;
 
 internal interface ISwissBitHolder
 {
+    IReleaseNotifier SwissBit { get; }
 }

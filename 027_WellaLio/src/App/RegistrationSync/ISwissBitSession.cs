@@ -1,5 +1,9 @@
+using App.Transport;
+using CashRegisterCache;
+
 namespace App.RegistrationSync;
 
 internal interface ISwissBitSession
 {
+    MacResult ComputeMac(MacInput input);
 }

@@ -93,7 +93,7 @@ namespace CashRegisterCache
             return WriteReadAsync(data, null, cancellation);
         }
 
-        public Task<byte[]> ExchangeAsync(byte[] data, long readLength, CancellationToken cancellation)
+        public Task<byte[]> WriteAndReadAsync(byte[] data, long readLength, CancellationToken cancellation)
         {
             return WriteReadAsync(data, readLength, cancellation);
         }

@@ -2,4 +2,5 @@ namespace ChduLite.Initialization;
 
 internal interface IAsyncOperation<T>
 {
+    Task<Assertions.IResult<T>> ExecuteAsync(CancellationToken cancellationToken);
 }
