@@ -129,9 +129,9 @@ namespace BlockStorage
 			}
 		}
 
-		public async Task<ReceiptId> GetLastNumberAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
+		public async Task<ReceiptId> FindReceiptIdAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
 		{
-			var token = await AcquireTokenAsync(selector, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+			var token = await FindReceiptNumberTokenAsync(selector, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
 			// Releasing without commit leaves the tracker untouched, so this only reads the
 			// current number while still honouring the single-token lock.
@@ -139,7 +139,7 @@ namespace BlockStorage
 			return token.Id;
 		}
 
-		public async Task<IReceiptNumberToken> AcquireTokenAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
+		public async Task<IReceiptNumberToken> FindReceiptNumberTokenAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
         {
             var context = new ReceiptLockContext();
             context.service = this;
@@ -211,7 +211,7 @@ namespace BlockStorage
                     service.tracker.TryAdvance(next);
                 }
 
-                // The token lock taken in AcquireTokenAsync is freed here when the token
+                // The token lock taken in FindReceiptNumberTokenAsync is freed here when the token
                 // completes, whether committed or not.
                 lockHandle.Dispose();
             }

@@ -178,7 +178,7 @@ public sealed partial class Client : IDisposable
         var selector = new ReceiptNumberSelector(cashRegisterCode, utcNow);
 
         var result =
-            await ReceiptNumberProvider.GetNextAsync(selector, cancellationToken)
+            await ReceiptNumberProvider.FindReceiptIdAsync(selector, cancellationToken)
                 .ConfigureAwait(false);
 
         return result;

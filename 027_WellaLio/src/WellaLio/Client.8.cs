@@ -106,7 +106,7 @@ namespace WellaLio
                 // two registers never share a number sequence.
                 var receiptNumberSelector = new ReceiptNumberSelector(request.Data.CashRegisterCode, registrationTime);
 
-                IReceiptNumberToken token = await this.ReceiptNumberProvider.GetAsync(receiptNumberSelector, cancellationToken).ConfigureAwait(false);
+                IReceiptNumberToken token = await this.ReceiptNumberProvider.FindReceiptNumberTokenAsync(receiptNumberSelector, cancellationToken).ConfigureAwait(false);
                 receiptNumberStopwatch.Stop();
                 this.Logger.LogInformation(Strings.ReceiptNumber, token.Id, receiptNumberStopwatch.ElapsedMilliseconds);
 
