@@ -15,9 +15,9 @@ internal sealed class EscPosStreamWriter : EscPosRenderer
 		parameters = s ?? throw new ArgumentNullException(nameof(s));
 	}
 
-	protected override EscPosCommandWriter CreateWriter(Stream s)
+	protected override EscPosWriter CreateWriter(Stream s)
 	{
-		var printer = new EscPosCommandWriter(s, parameters.Encoding, "PlainText");
+		var printer = new EscPosWriter(s, parameters.Encoding, "PlainText");
 		// Initialization comes first because it resets the printer state, which would undo any
 		// mode or code page set before it.
 		printer.Write(InitPrinter);
