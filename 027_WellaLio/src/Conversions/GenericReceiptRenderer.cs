@@ -6,9 +6,9 @@ namespace Conversions;
 /// <summary>
 /// Renderer that needs only the base formatting parameters.
 /// </summary>
-internal abstract class GenericReceiptRenderer<TReceipt> : ReceiptRendererBase<FormattingParameters, TReceipt>
+internal abstract class GenericReceiptRenderer<TReceipt> : ReceiptRendererBase<LineFormat, TReceipt>
 {
-    public GenericReceiptRenderer(FormattingParameters formattingParameters) : base(formattingParameters)
+    public GenericReceiptRenderer(LineFormat formattingParameters) : base(formattingParameters)
     {
     }
 }

@@ -18,7 +18,7 @@ namespace Conversions;
 /// <summary>
 /// Represents an abstract printer for formatting receipts.
 /// </summary>
-abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, PrintDocument>
+abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, App.Serialization.PrintDocument>
 {
     /// <summary>
     /// This is read from the resources once per instance. Subclasses change the title by overriding
@@ -43,20 +43,20 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// Determines whether the specified receipt type is supported by this printer.
     /// </summary>
     /// <param name="type">The type of receipt.</param>
-    protected abstract bool IsSupported(ReceiptType type);
+    protected abstract bool CheckReceiptType(ReceiptType type);
 
     /// <summary>
     /// Creates a document that can be used to prepare the printing data.
     /// </summary>
     /// <returns>
-    /// A new <see cref="ReceiptDocument"/> instance.
+    /// A new <see cref="PrintingBuffer"/> instance.
     /// </returns>
-    protected virtual ReceiptDocument CreateDocument()
+    protected virtual PrintingBuffer CreateHeader()
     {
         // PrintItems and PrintVatSummary read their width from the document created here, while
-        // AppendReceiptData reads ConfigInfo directly. An override that passes another width makes
+        // AppendReceiptData reads Options directly. An override that passes another width makes
         // the two disagree.
-        return new(ConfigInfo.CharactersPerLine);
+        return new(Options.CharactersPerLine);
     }
 
     /// <summary>
@@ -116,14 +116,14 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     }
 
     /// <inheritdoc />
-    public override PrintResult2 Print(PrintDocument data)
+    public override PrintingOutput Render(App.Serialization.PrintDocument data)
     {
-        ReceiptDocument formatter = CreateDocument();
+        PrintingBuffer formatter = CreateHeader();
         // The type is checked before anything is written, so a printer created for another type
         // fails with no partial output.
         ReceiptType receiptType = data.Request.Data.ReceiptType;
 
-        if (!IsSupported(receiptType))
+        if (!CheckReceiptType(receiptType))
         {
             throw new InvalidOperationException($"Invalid receipt type '{receiptType}'.");
         }
@@ -137,6 +137,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
         AddStatusHeader(formatter, data);
         PrintIdentity(formatter, identity);
         AppendReceiptData(formatter, request);
+        PrintInvoiceNumber(formatter, request);
 
         //
         // Optional header text.
@@ -172,14 +173,8 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
 
         // Rounding is printed ahead of the total. The rounding symbol is appended only when VAT
         // letters are printed.
-        PrintRoundingAmount(formatter, request, printVatRateSymbols);
-        PrintTotalAmount(formatter, request);
-
-        IReadOnlyList<ReceiptPayment>? payments = request.Payments;
-        if (payments is not null && payments.Count > 0)
-        {
-            PrintPayments(formatter, payments);
-        }
+        PrintTotals(formatter, request, printVatRateSymbols);
+        PrintBody(formatter, data);
 
         VatRatesTaxSummary taxSummary;
 
@@ -196,12 +191,62 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
         PrintReceiptId(formatter, data);
         // The OKP prints for registered and unregistered receipts alike, after the identifier and
         // ID lines.
-        PrintOkp(formatter, data.Request.Data.OKP);
+        PrintOperator(formatter, data.Request.Data.OKP);
 
-        //
-        // Optional footer text.
-        //
-        ReceiptText footerText = request.FooterText;
+        PrintFooter(formatter, data);
+
+        ReceiptRecord record = ReceiptRecord.FromRegistration(data);
+
+        // The record's properties and a title with the receipt number go with the print data. The
+        // document part (the verification barcode) closes it, after the footer.
+        return BuildDocument(formatter
+            .AddProperties(record.ToDictionary())
+            .SetTitle($"{ReceiptFormatter_OnlineVerification}: {request.ReceiptNumber}"), data)
+            .CreatePrintData();
+    }
+
+    /// <summary>
+    /// Adds the closing document part: the verification URL as a barcode.
+    /// </summary>
+    protected virtual PrintingBuffer BuildDocument(PrintingBuffer formatter, App.Serialization.PrintDocument data)
+    {
+        return formatter.AddBarcode(GenerateVerificationUrl(data), false);
+    }
+
+    /// <summary>
+    /// Prints the invoice number section; the base receipt has none.
+    /// </summary>
+    protected virtual void PrintInvoiceNumber(PrintingBuffer formatter, ReceiptRegistrationRequestReceipt request)
+    {
+    }
+
+    /// <summary>
+    /// Prints the rounding ahead of the total amount.
+    /// </summary>
+    protected virtual void PrintTotals(PrintingBuffer formatter, ReceiptRegistrationRequestReceipt request, bool printVatRateSymbols)
+    {
+        PrintRoundingAmount(formatter, request, printVatRateSymbols);
+        PrintTotalAmount(formatter, request);
+    }
+
+    /// <summary>
+    /// Prints the receipt body: the payments.
+    /// </summary>
+    protected virtual void PrintBody(PrintingBuffer formatter, App.Serialization.PrintDocument data)
+    {
+        IReadOnlyList<ReceiptPayment>? payments = data.Request.Data.Payments;
+        if (payments is not null && payments.Count > 0)
+        {
+            PrintPayments(formatter, payments);
+        }
+    }
+
+    /// <summary>
+    /// Prints the optional footer text.
+    /// </summary>
+    protected virtual void PrintFooter(PrintingBuffer formatter, App.Serialization.PrintDocument data)
+    {
+        ReceiptText footerText = data.Request.Data.FooterText;
         if (!string.IsNullOrEmpty(footerText))
         {
             //
@@ -211,24 +256,21 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
 
             formatter.PrintText(footerText, TextStyle.Footer);
         }
+    }
 
-        ReceiptRecord record = ReceiptRecord.FromRegistration(data);
-        string verificationUrl = GenerateVerificationUrl(data);
-
-        // The record's properties and a title with the receipt number go with the print data. The
-        // verification URL becomes the closing barcode, after the footer.
-        return formatter
-            .AddProperties(record.ToDictionary())
-            .SetTitle($"{ReceiptFormatter_OnlineVerification}: {request.ReceiptNumber}")
-            .AddBarcode(verificationUrl, false)
-            .CreatePrintData();
+    /// <summary>
+    /// Formats the total amount of the receipt.
+    /// </summary>
+    protected virtual string FormatTotal(App.Serialization.PrintDocument data)
+    {
+        return data.Request.Data.Amount.ToString(Options.FormatProvider) + $" {ReceiptFormatter_AmountSuffix}";
     }
 
     /// <summary>
     /// Generates the verification URL of the receipt.
     /// </summary>
     /// <param name="data">The document to be printed.</param>
-    protected virtual string GenerateVerificationUrl(PrintDocument data)
+    protected virtual string GenerateVerificationUrl(App.Serialization.PrintDocument data)
     {
         // App.Serialization and VatRates are both imported and each has a ReceiptIdExtensions
         // type, so the calls are fully qualified to avoid an ambiguous reference. The request is
@@ -240,9 +282,9 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Adds the offline and simulated receipt notices to the specified document.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to which the notices will be added.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to which the notices will be added.</param>
     /// <param name="data">The document to be printed.</param>
-    protected virtual ReceiptDocument AddStatusHeader(ReceiptDocument formatter, PrintDocument data)
+    protected virtual PrintingBuffer AddStatusHeader(PrintingBuffer formatter, App.Serialization.PrintDocument data)
     {
         if (data is null)
         {
@@ -275,9 +317,9 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// The identification section includes the receipt number and receipt issued date.
     /// </para>
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to which the identification information will be added.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to which the identification information will be added.</param>
     /// <param name="request">The <see cref="ReceiptRegistrationRequestReceipt"/> that contains the identification information.</param>
-    void AppendReceiptData(ReceiptDocument formatter, ReceiptRegistrationRequestReceipt request)
+    void AppendReceiptData(PrintingBuffer formatter, ReceiptRegistrationRequestReceipt request)
     {
         if (request is null)
         {
@@ -289,9 +331,9 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
             throw new ArgumentNullException(nameof(formatter));
         }
 
-        IFormatProvider culture = ConfigInfo.FormatProvider;
+        IFormatProvider culture = Options.FormatProvider;
 
-        int charactersPerLine = ConfigInfo.CharactersPerLine;
+        int charactersPerLine = Options.CharactersPerLine;
         ReceiptNumber receiptNumber = request.ReceiptNumber;
         DateTimeOffset createDateTimeOffset = request.CreateDate;
 
@@ -340,11 +382,11 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the receipt items section.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> used to format the receipt items.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> used to format the receipt items.</param>
     /// <param name="items">The <see cref="IReadOnlyList{ReceiptItem}"/> containing the receipt items.</param>
     /// <param name="printVatRateSymbols">Indicates whether to print VAT rate symbols.</param>
     /// <param name="vatRateSymbolMap">The <see cref="VatRateLetters"/> containing VAT rate symbols.</param>
-    protected virtual void PrintItems(ReceiptDocument formatter, IReadOnlyList<ReceiptItem> items, bool printVatRateSymbols, VatRateLetters? vatRateSymbolMap)
+    protected virtual void PrintItems(PrintingBuffer formatter, IReadOnlyList<ReceiptItem> items, bool printVatRateSymbols, VatRateLetters? vatRateSymbolMap)
     {
         if (formatter is null)
         {
@@ -391,7 +433,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints a receipt item.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> used to format the receipt item.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> used to format the receipt item.</param>
     /// <param name="item">The <see cref="ReceiptItem"/> to be formated.</param>
     /// <param name="printVatRateSymbols">Indicates whether to print vat rate symbols.</param>
     /// <param name="vatRateSymbolMap">The <see cref="VatRateLetters"/> used to retrieve vat rate symbol.</param>
@@ -402,7 +444,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <item><paramref name="formatter"/> is <see langword="null"/></item>
     /// </list>
     /// </exception>
-    protected virtual void PrintItem(ReceiptDocument formatter, ReceiptItem item, bool printVatRateSymbols, VatRateLetters? vatRateSymbolMap)
+    protected virtual void PrintItem(PrintingBuffer formatter, ReceiptItem item, bool printVatRateSymbols, VatRateLetters? vatRateSymbolMap)
     {
         if (formatter is null)
         {
@@ -419,7 +461,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
             throw new ArgumentNullException(nameof(vatRateSymbolMap), "'vatRateSymbolMap' must not be NULL if 'printVatRateSymbols' is TRUE.");
         }
 
-        IFormatProvider culture = ConfigInfo.FormatProvider;
+        IFormatProvider culture = Options.FormatProvider;
 
         ReceiptItemName name = item.Name;
         Quantity quantity = item.Quantity;
@@ -507,15 +549,15 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     }
 
     /// <summary>
-    /// Prints the total amount of the receipt to the given <see cref="ReceiptDocument"/>.
+    /// Prints the total amount of the receipt to the given <see cref="PrintingBuffer"/>.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to print the total amount to.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to print the total amount to.</param>
     /// <param name="data">The <see cref="ReceiptRegistrationRequestReceipt"/> containing the receipt data.</param>
     /// <exception cref="ArgumentNullException">
     /// <paramref name="formatter"/> is <see langword="null"/>; or
     /// <paramref name="data"/> is <see langword="null"/>
     /// </exception>
-    protected virtual void PrintTotalAmount(ReceiptDocument formatter, ReceiptRegistrationRequestReceipt data)
+    protected virtual void PrintTotalAmount(PrintingBuffer formatter, ReceiptRegistrationRequestReceipt data)
     {
         if (formatter is null)
         {
@@ -530,7 +572,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
         // The label comes from the overridable TotalAmountTitle, so subclasses can change the
         // wording without overriding this method.
         string labelText = TotalAmountTitle + ReceiptFormatter_ColonSymbol;
-        string text = data.Amount.ToString(ConfigInfo.FormatProvider) + $" {ReceiptFormatter_AmountSuffix}";
+        string text = data.Amount.ToString(Options.FormatProvider) + $" {ReceiptFormatter_AmountSuffix}";
         const TextFormats format = TextFormats.Bold | TextFormats.DoubleWidth | TextFormats.DoubleHeight | TextFormats.Inverted;
 
         formatter.AddText(labelText, text, format);
@@ -539,14 +581,14 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the rounding of the amount to be paid.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> used to format the amount to be paid.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> used to format the amount to be paid.</param>
     /// <param name="data">The <see cref="ReceiptRegistrationRequestReceipt"/> containing the receipt data.</param>
     /// <param name="includeRoundingSymbol">Indicates whether to include the rounding symbol in the formatted amount to be paid.</param>
     /// <exception cref="ArgumentNullException">
     /// <paramref name="formatter"/> is <see langword="null"/>; or
     /// <paramref name="data"/> is <see langword="null"/>
     /// </exception>
-    protected virtual void PrintRoundingAmount(ReceiptDocument formatter, ReceiptRegistrationRequestReceipt data, bool includeRoundingSymbol = false)
+    protected virtual void PrintRoundingAmount(PrintingBuffer formatter, ReceiptRegistrationRequestReceipt data, bool includeRoundingSymbol = false)
     {
         if (formatter is null)
         {
@@ -567,7 +609,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
             return;
         }
 
-        string text = roundingAmount.ToString($"{ReceiptFormatter_FormatZeroDecimals} {ReceiptFormatter_AmountSuffix}", ConfigInfo.FormatProvider);
+        string text = roundingAmount.ToString($"{ReceiptFormatter_FormatZeroDecimals} {ReceiptFormatter_AmountSuffix}", Options.FormatProvider);
 
         if (includeRoundingSymbol)
         {
@@ -581,7 +623,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the VAT rates tax summary statement.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> used to format the VAT rates tax summary statement.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> used to format the VAT rates tax summary statement.</param>
     /// <param name="items">The <see cref="IReadOnlyList{ReceiptItem}"/> containing the receipt items.</param>
     /// <param name="taxSummary">The <see cref="VatRatesTaxSummary"/> containing the VAT rates tax summary.</param>
     /// <param name="vatRateSymbolMap">The <see cref="VatRateLetters"/> containing VAT rate symbols.</param>
@@ -593,7 +635,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <item><paramref name="vatRateSymbolMap"/> is <see langword="null"/></item>
     /// </list>
     /// </exception>
-    protected virtual void PrintVatSummary(ReceiptDocument formatter, IReadOnlyList<ReceiptItem> items, VatRatesTaxSummary taxSummary, VatRateLetters vatRateSymbolMap)
+    protected virtual void PrintVatSummary(PrintingBuffer formatter, IReadOnlyList<ReceiptItem> items, VatRatesTaxSummary taxSummary, VatRateLetters vatRateSymbolMap)
     {
         if (formatter is null)
         {
@@ -630,7 +672,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
             .OrderBy(x => x.Symbol)
             .ToArray();
 
-        IFormatProvider culture = ConfigInfo.FormatProvider;
+        IFormatProvider culture = Options.FormatProvider;
 
         // When no taxable rate is used, the whole rate table, including its total row, is left
         // out. The non-taxable section below can still print.
@@ -756,15 +798,15 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     }
 
     /// <summary>
-    /// Prints the receipt payments to the specified <see cref="ReceiptDocument"/>.
+    /// Prints the receipt payments to the specified <see cref="PrintingBuffer"/>.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to print the payments to.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to print the payments to.</param>
     /// <param name="payments">The <see cref="IReadOnlyList{ReceiptPayment}"/> containing the receipt payments.</param>
     /// <exception cref="ArgumentNullException">
     /// <paramref name="formatter"/> is <see langword="null"/>; or
     /// <paramref name="payments"/> is <see langword="null"/>
     /// </exception>
-    protected virtual void PrintPayments(ReceiptDocument formatter, IReadOnlyList<ReceiptPayment> payments)
+    protected virtual void PrintPayments(PrintingBuffer formatter, IReadOnlyList<ReceiptPayment> payments)
     {
         if (formatter is null)
         {
@@ -790,13 +832,13 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the information of a <see cref="ReceiptPayment"/>.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> used to format the receipt payment.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> used to format the receipt payment.</param>
     /// <param name="payment">The <see cref="ReceiptPayment"/> to be formatted.</param>
     /// <exception cref="ArgumentNullException">
     /// <paramref name="formatter"/> is <see langword="null"/>; or
     /// <paramref name="payment"/> is <see langword="null"/>
     /// </exception>
-    protected virtual void PrintPayment(ReceiptDocument formatter, ReceiptPayment payment)
+    protected virtual void PrintPayment(PrintingBuffer formatter, ReceiptPayment payment)
     {
         if (formatter is null)
         {
@@ -810,7 +852,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
 
         // Payment amounts always show two decimals with the configured culture's separator. For
         // example, 12.5 prints as 12.50 or 12,50.
-        string text = string.Format(ConfigInfo.FormatProvider, "{0:0.00}", payment.Amount);
+        string text = string.Format(Options.FormatProvider, "{0:0.00}", payment.Amount);
         
         formatter.AddText(payment.Name, text, TextFormats.None);
     }
@@ -818,9 +860,9 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the receipt identifier code and, if configured, the receipt ID barcode.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to print to.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to print to.</param>
     /// <param name="data">The document to be printed.</param>
-    protected virtual void PrintReceiptIdentifier(ReceiptDocument formatter, PrintDocument data)
+    protected virtual void PrintReceiptIdentifier(PrintingBuffer formatter, App.Serialization.PrintDocument data)
     {
         if (formatter is null)
         {
@@ -844,7 +886,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
 
         // ITF-14 encodes digits only. It is used for the ID of a registered receipt, while the OKP
         // of an unregistered receipt goes through Code 128.
-        if (ConfigInfo.PrintReceiptIdBarcode)
+        if (Options.PrintReceiptIdBarcode)
         {
             string barcodeContent = data.IsRegistered
                                      ? data.Result.ReceiptData.Id.ToString()
@@ -867,9 +909,9 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the receipt ID of a registered receipt, or the signature of an unregistered one.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to print to.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to print to.</param>
     /// <param name="data">The document to be printed.</param>
-    protected virtual void PrintReceiptId(ReceiptDocument formatter, PrintDocument data)
+    protected virtual void PrintReceiptId(PrintingBuffer formatter, App.Serialization.PrintDocument data)
     {
         if (formatter is null)
         {
@@ -896,9 +938,9 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, Print
     /// <summary>
     /// Prints the fingerprint of the receipt.
     /// </summary>
-    /// <param name="formatter">The <see cref="ReceiptDocument"/> to print to.</param>
+    /// <param name="formatter">The <see cref="PrintingBuffer"/> to print to.</param>
     /// <param name="okp">The fingerprint of the receipt.</param>
-    protected virtual void PrintOkp(ReceiptDocument formatter, ReceiptFingerprint okp)
+    protected virtual void PrintOperator(PrintingBuffer formatter, OKP okp)
     {
         if (formatter is null)
         {

@@ -9,9 +9,9 @@ namespace Conversions;
 /// Renders non-fiscal and price-information slips: optional identity block, then a non-fiscal title
 /// and the receipt text.
 /// </summary>
-internal sealed class StandardReceiptRenderer : IdentityPrinterBase<FormattingParameters, NonfiscalReceipt>
+internal sealed class StandardReceiptRenderer : IdentityPrinterBase<LineFormat, NonfiscalReceipt>
 {
-    public StandardReceiptRenderer(FormattingParameters formattingParameters) : base(formattingParameters)
+    public StandardReceiptRenderer(LineFormat formattingParameters) : base(formattingParameters)
     {
     }
 

@@ -5,7 +5,7 @@ namespace Folders;
 /// <summary>
 /// Adds the barcode switch to the base format's provider and line width; fixed once constructed.
 /// </summary>
-internal record ReceiptPrintFormat : PrintFormat
+internal record ReceiptPrintFormat : LineFormat
 {
 	private readonly bool _printReceiptIdBarcode;
 

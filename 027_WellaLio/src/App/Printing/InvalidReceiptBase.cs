@@ -11,7 +11,7 @@ namespace App.Printing;
 /// <summary>
 /// Invalid receipt type; its header buffer carries a watermark and the body is left out.
 /// </summary>
-internal class InvalidReceiptBase : StandardPrintingReceiptTemplate
+internal class InvalidReceiptBase : ReceiptPrinterBase
 {
     public InvalidReceiptBase(ReceiptPrintFormat formattingParameters) : base(formattingParameters)
     {

@@ -10,7 +10,7 @@ namespace App.Printing;
 /// <summary>
 /// Accepts both invoice and invoice-paragon types; item lines and the VAT summary are left out.
 /// </summary>
-internal class InvoiceReceiptBase : StandardPrintingReceiptTemplate
+internal class InvoiceReceiptBase : ReceiptPrinterBase
 {
     public InvoiceReceiptBase(ReceiptPrintFormat formattingParameters) : base(formattingParameters)
     {

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Text;
 using App.Serialization;
 
-internal class LineFormat : FormatContext, IEquatable<LineFormat>
+internal record LineFormat : FormatContext, IEquatable<LineFormat>
 {
     private readonly int charactersPerLine;
 
@@ -40,33 +40,21 @@ internal class LineFormat : FormatContext, IEquatable<LineFormat>
         StringBuilder builder = new StringBuilder();
         builder.Append(Messages.Strings.Tk());
         builder.Append(Messages.Strings.R());
-        if (this.AppendFields(builder))
+        if (this.PrintMembers(builder))
             builder.Append(' ');
         builder.Append('}');
         return builder.ToString();
     }
 
-    protected override bool AppendFields(StringBuilder builder)
+    protected override bool PrintMembers(StringBuilder builder)
     {
         // The separator is written only if the base wrote fields, so the text never starts with
         // one.
-        if (base.AppendFields(builder))
+        if (base.PrintMembers(builder))
             builder.Append(Messages.Strings.cf());
         builder.Append(Messages.Strings.TL());
         builder.Append(this.CharactersPerLine.ToString());
         return true;
-    }
-
-    public static bool operator !=(LineFormat? left, LineFormat? right)
-    {
-        return !(left == right);
-    }
-
-    public static bool operator ==(LineFormat? left, LineFormat? right)
-    {
-        // The reference check first makes two nulls equal; Equals is only called on a non-null
-        // left side.
-        return (object?)left == (object?)right || (object?)left != null && left.Equals(right);
     }
 
     public override int GetHashCode()
@@ -74,28 +62,10 @@ internal class LineFormat : FormatContext, IEquatable<LineFormat>
         return base.GetHashCode() * -1521134295 + EqualityComparer<int>.Default.GetHashCode(this.charactersPerLine);
     }
 
-    public override bool Equals(object? obj)
-    {
-        return this.Equals(obj as LineFormat);
-    }
-
-    /// <summary>
-    /// Sealed so that comparing through the base type still goes through the LineFormat check.
-    /// </summary>
-    public sealed override bool Equals(FormatContext? other)
-    {
-        return ((object)this).Equals((object?)other);
-    }
-
     public virtual bool Equals(LineFormat? other)
     {
         // Equal only when both the inherited settings and the width match.
         return (object)this == (object?)other || base.Equals((FormatContext?)other) && EqualityComparer<int>.Default.Equals(this.charactersPerLine, other!.charactersPerLine);
-    }
-
-    public override LineFormat Clone()
-    {
-        return new LineFormat(this);
     }
 
     /// <summary>

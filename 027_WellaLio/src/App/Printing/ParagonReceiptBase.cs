@@ -9,7 +9,7 @@ namespace App.Printing;
 /// <summary>
 /// Accepts both cash-register and paragon receipt types.
 /// </summary>
-internal class ParagonReceiptBase : StandardPrintingReceiptTemplate
+internal class ParagonReceiptBase : ReceiptPrinterBase
 {
     public ParagonReceiptBase(ReceiptPrintFormat formattingParameters) : base(formattingParameters)
     {

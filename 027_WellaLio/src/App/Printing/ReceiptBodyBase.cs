@@ -12,7 +12,7 @@ namespace App.Printing;
 /// Base for cash movement slips: items, VAT summary, totals and body are all left out, so only the
 /// rest of the template prints.
 /// </summary>
-internal abstract class ReceiptBodyBase : StandardPrintingReceiptTemplate
+internal abstract class ReceiptBodyBase : ReceiptPrinterBase
 {
     public ReceiptBodyBase(ReceiptPrintFormat formattingParameters) : base(formattingParameters)
     {

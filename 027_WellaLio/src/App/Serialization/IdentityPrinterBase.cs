@@ -10,7 +10,7 @@ namespace App.Serialization;
 /// Writes the seller's identity block into a buffer; derived renderers call it before their own
 /// content.
 /// </summary>
-internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendererBase<TOptions, TReceipt> where TOptions : FormattingParameters
+internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendererBase<TOptions, TReceipt> where TOptions : LineFormat
 {
     public IdentityPrinterBase(TOptions formattingParameters) : base(formattingParameters)
     {

@@ -1,5 +1,0 @@
-namespace Folders;
-
-internal abstract record PrintFormat
-{
-}
