@@ -19,7 +19,7 @@ namespace DeviceDiscovery
         {
         }
 
-        public void SaveReceipt(ReceiptRecord receipt)
+        public void SaveReceipt(ReceiptRegistrationRequestResponseRecord receipt)
         {
             if (receipt == null)
             {

@@ -44,7 +44,7 @@ namespace DeviceDiscovery
         /// Unlike the other handlers, this one has no null check. A null receipt throws
         /// NullReferenceException here, before SaveReceipt's own argument check can run.
         /// </summary>
-        internal void HandleReceipt(VatRates.ReceiptRecord receipt)
+        internal void HandleReceipt(ReceiptRegistrationRequestResponseRecord receipt)
         {
             ReceiptStore store;
             // Processed receipts go under "Processed" and all others under "Unprocessed". The same
