@@ -2,4 +2,7 @@ namespace Conversions;
 
 internal interface IDocumentInfo
 {
+    string? Title { get; }
+
+    IReadOnlyDictionary<string, string> Custom { get; }
 }

@@ -9,9 +9,9 @@ namespace App.ValidationRules;
 /// </summary>
 internal sealed class AllRuleSetsValidator : ReceiptRegistrationRequestValidator
 {
-    private protected override void ConfigureRules(ValidationStrategy<ReceiptRegistrationRequestReceiptData> strategy)
+    protected override void ConfigureValidationStrategy(ValidationStrategy<ReceiptRegistrationRequestReceiptData> strategy)
     {
-        base.ConfigureRules(strategy);
+        base.ConfigureValidationStrategy(strategy);
         strategy.IncludeAllRuleSets();
     }
 
