@@ -1,3 +1,5 @@
+using EscPosRendering;
+
 namespace Conversions;
 
 internal static class FontLookupExtensions

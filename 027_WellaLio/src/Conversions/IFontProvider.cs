@@ -1,5 +1,8 @@
+using App.Printing;
+
 namespace Conversions;
 
 internal interface IFontProvider
 {
+    FontFamily? FindFamily(string name);
 }

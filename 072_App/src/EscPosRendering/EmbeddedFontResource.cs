@@ -1,5 +1,5 @@
 using System;
-using System.Drawing;
+using FontStyle = SixLabors.Fonts.FontStyle;
 using System.IO;
 using System.Reflection;
 using App.Resources;

@@ -61,7 +61,7 @@ internal class EmbeddedFontProvider : IFontProvider
 				// assembly and resource name are kept.
 				using var stream = OpenStream(assembly, name);
 				var description = SixLabors.Fonts.FontDescription.LoadDescription(stream);
-				var font = new EmbeddedFont(description.Style, assembly, name);
+				var font = new EscPosRendering.EmbeddedFontResource(description.Style, assembly, name);
 				return (description, font);
 			})
 			.GroupBy(x => x.description.FontFamilyInvariantCulture, x => x.font)
