@@ -1,6 +1,5 @@
 using App.Serialization;
 using Keys;
-using WellaLio.Printing.DocumentRendering.Pdf;
 using PdfSharpCore.Drawing;
 
 namespace Conversions;

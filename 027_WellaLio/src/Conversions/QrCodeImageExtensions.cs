@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using Messages;
-using WellaLio.Printing.DocumentRendering.Pdf;
 using Net.Codecrete.QrCodeGenerator;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.PixelFormats;
