@@ -107,7 +107,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
         }
     }
 
-    public BlockRange ReadBlocks(BlockAddress address, int blockCount)
+    public BlockData ReadBlocks(BlockAddress address, int blockCount)
     {
         ThrowIfDisposed();
 
@@ -128,11 +128,11 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
             _stream.Seek(offset, SeekOrigin.Begin);
             _stream.ReadExact(memory, 0, length);
 
-            return new BlockRange(memory);
+            return new BlockData(memory);
         }
     }
 
-    public WriteResult Compute(IPayload data, IMacKey? cbcMacKey = null)
+    public MacResult Compute(MacInput data, SymmetricKey? cbcMacKey = null)
     {
         ThrowIfDisposed();
 
@@ -153,7 +153,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
             // digest is returned.
             _stream.Flush();
 
-            return new WriteResult(digest, lastDigest);
+            return new MacResult(digest, lastDigest);
         }
     }
 
@@ -200,7 +200,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
     }
 
     private static byte[] BuildRecord(
-        IPayload data,
+        MacInput data,
         TrailerDigest? lastDigest,
         out TrailerDigest digest
     )
@@ -254,7 +254,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
     {
     }
 
-    void IMacSession.Finish(IMacKey key, App.Transport.PaddingMode padding, bool last)
+    void IMacSession.Finish(SymmetricKey key, App.Transport.PaddingMode padding, bool last)
     {
     }
 
