@@ -382,7 +382,7 @@ namespace App.Receipts.Printing
         private void PrintQrCode(ReceiptRegistrationRequest receiptRequest)
         {
             if (receiptRequest is null) throw new ArgumentNullException(StringTable.GetString166());
-            BitmapSource qrCode = QrCodeFactory.Create(receiptRequest);
+            ReceiptId qrCode = QrCodeFactory.Create(receiptRequest);
             Printer.Write(qrCode);
         }
 

@@ -18,9 +18,9 @@ internal interface ITextPrinter
 
     void Write(string text, TextFormat? format = null, TextAlignment? alignment = null);
 
-    void Write(BitmapSource image);
+    void Write(ReceiptId image);
 
-    void Write(BarcodeCommand barcode);
+    void Write(BarcodeOptions barcode);
 
     void Flush();
     void Close();

@@ -156,7 +156,7 @@ namespace App.Receipts.Printing
       yOffset += newLineMargin;
     }
 
-    public void Write(BitmapSource image)
+    public void Write(ReceiptId image)
     {
       if (image == null)
         throw new ArgumentNullException(nameof(image));
@@ -180,7 +180,7 @@ namespace App.Receipts.Printing
       yOffset += imageSize;
     }
 
-    public void Write(BarcodeCommand barCodeData)
+    public void Write(BarcodeOptions barCodeData)
     {
       if (barCodeData == null)
         throw new ArgumentNullException(nameof(barCodeData));

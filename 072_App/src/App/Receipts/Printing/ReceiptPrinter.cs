@@ -434,7 +434,7 @@ namespace App.Receipts.Printing
 					? context.Result.ReceiptData.Id.ToString()
 					: OkpFormatter.Format(context.Request.Data.OKP);
 				var barcodeType = context.IsRegistered ? BarcodeType.Code128 : BarcodeType.Code39;
-				var barcode = new BarcodeCommand(data, barcodeType, BarcodeHriPosition.None, 60, BarcodeElementWidth.Thin);
+				var barcode = new BarcodeOptions(data, barcodeType, BarcodeHriPosition.None, 60, BarcodeElementWidth.Thin);
 				printer.Write(barcode);
 				printer.Feed();
 			}

@@ -326,7 +326,7 @@ namespace App.Receipts.Printing {
             buffer.WriteByte((byte) 10);
         }
 
-        public void Write(BitmapSource qrCode)
+        public void Write(ReceiptId qrCode)
         {
             if (qrCode == null)
                 throw new ArgumentNullException(StringTable.GetString12());
@@ -355,7 +355,7 @@ namespace App.Receipts.Printing {
             Feed();
         }
 
-        private byte[] EncodeQrCode(BitmapSource qrCode)
+        private byte[] EncodeQrCode(ReceiptId qrCode)
         {
             if (qrCode == null)
                 throw new ArgumentNullException(StringTable.GetString12());
@@ -365,14 +365,14 @@ namespace App.Receipts.Printing {
             return CyroRex.EscPos.EscPosPrinter.PrintQrCode(TextEncoding.GetBytes((string) qrCode), CyroRex.EscPos.Models.QrCodeModel.Model2, CyroRex.EscPos.Models.QrCodeModuleSize.Size6, CyroRex.EscPos.Models.QrCodeErrorCorrectionLevel.Q);
         }
 
-        private byte[] RenderQrCodeBitmap(BitmapSource qrCode)
+        private byte[] RenderQrCodeBitmap(ReceiptId qrCode)
         {
             if (qrCode == null)
                 throw new ArgumentNullException(StringTable.GetString12());
             return CyroRex.EscPos.EscPosPrinter.PrintRasterBitImage(new CyroRex.EscPos.Models.EscPosImage(BitmapConverter.io(qrCode)), CyroRex.EscPos.NVImageMode.Normal);
         }
 
-        public void Write(BarcodeCommand barcode)
+        public void Write(BarcodeOptions barcode)
         {
             if (barcode == null)
                 throw new ArgumentNullException(StringTable.GetString61());

@@ -1,5 +1,0 @@
-namespace App.Receipts.Printing;
-
-internal sealed class BarcodeCommand
-{
-}
