@@ -24,7 +24,7 @@ internal interface ITextPrinter
 
     void Flush();
     void Close();
-    PrintResult Finish();
+    PrintDocument Finish();
 }
 
 /// <summary>

@@ -119,7 +119,7 @@ namespace App.Receipts.Printing
 		/// items, total, tax breakdown, payments, customer, error or QR code, Id, OKP, footer.
 		/// Begin and Finish close the document last.
 		/// </summary>
-		public PrintDocument Render() {
+		public PrintDocument PrintRequests() {
 			var context = GetContext();
 			var receipt = context.Request.Data;
 			var systemInfo = context.Identity;

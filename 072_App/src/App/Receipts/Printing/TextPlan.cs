@@ -31,7 +31,7 @@ namespace App.Receipts.Printing
         private NonfiscalReceiptPrintContext PrintContext => printContext;
 
         // Methods
-        public PrintDocument Print()
+        public PrintDocument PrintRequests()
         {
             NonfiscalReceiptPrintContext print = PrintContext;
             ITextPrinter engine = Printer;

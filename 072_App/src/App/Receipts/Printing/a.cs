@@ -205,7 +205,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
             ITextPrinter formatter = CreateFormatter(options);
             PrintJob2<ReceiptPrintContext> job = new PrintJob2<ReceiptPrintContext>(printContext, Settings, formatter);
             // Overload resolution on the job's context type picks the receipt plan.
-            PrintResult result = CreateReceiptCopyPlan(job).PrintRequests();
+            PrintDocument result = CreateReceiptCopyPlan(job).PrintRequests();
             return ExecuteAsync(result, cancellationToken);
         }
 
@@ -219,7 +219,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
                 throw new ArgumentNullException(StringTable.GetString9());
             ITextPrinter formatter = CreateFormatter(options);
             PrintJob2<ReceiptCopyPrintContext> job = new PrintJob2<ReceiptCopyPrintContext>(printContext, Settings, formatter);
-            PrintResult result = CreateReceiptCopyPlan(job).PrintRequests();
+            PrintDocument result = CreateReceiptCopyPlan(job).PrintRequests();
             return ExecuteAsync(result, cancellationToken);
         }
 
@@ -233,7 +233,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
                 throw new ArgumentNullException(StringTable.GetString9());
             ITextPrinter formatter = CreateFormatter(options);
             PrintJob2<RequestsPrintContext> job = new PrintJob2<RequestsPrintContext>(printContext, Settings, formatter);
-            PrintResult result = CreateReceiptCopyPlan(job).PrintRequests();
+            PrintDocument result = CreateReceiptCopyPlan(job).PrintRequests();
             return ExecuteAsync(result, cancellationToken);
         }
 
@@ -270,7 +270,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
                 throw new ArgumentNullException(StringTable.GetString9());
             ITextPrinter formatter = CreateFormatter(options);
             PrintJob2<NonfiscalReceiptPrintContext> job = new PrintJob2<NonfiscalReceiptPrintContext>(printContext, Settings, formatter);
-            PrintResult result = CreateReceiptCopyPlan(job).PrintRequests();
+            PrintDocument result = CreateReceiptCopyPlan(job).PrintRequests();
             return ExecuteAsync(result, cancellationToken);
         }
 
@@ -286,7 +286,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
 
         internal abstract ITextPrinter CreateFormatter(PrintingOptions options);
 
-        internal abstract Task ExecuteAsync(PrintResult result, CancellationToken cancellationToken);
+        internal abstract Task ExecuteAsync(PrintDocument result, CancellationToken cancellationToken);
     }
 }
 
@@ -499,7 +499,7 @@ namespace App.Receipts.Printing {
         /// The sink wraps the same buffer stream without copying it, so anything written after
         /// Finish still shows up in the copied output.
         /// </summary>
-        public PrintResult Finish() => (PrintResult) new EscPosReceiptWriter.OneShotStreamSink(buffer);
+        public PrintDocument Finish() => (PrintDocument) new EscPosReceiptWriter.OneShotStreamSink(buffer);
 
         protected void WriteBytes(byte[] data)
         {
@@ -514,7 +514,7 @@ namespace App.Receipts.Printing {
             WriteBytes(CyroRex.EscPos.EscPosPrinter.PaperCut(CyroRex.EscPos.PaperCutMode.Partial));
         }
 
-        private class OneShotStreamSink : PrintResult
+        private class OneShotStreamSink : PrintDocument
         {
             private bool consumed;
             private readonly Stream source;
@@ -526,7 +526,7 @@ namespace App.Receipts.Printing {
                 syncRoot = new object();
             }
 
-            public void CopyBufferedTo(System.IO.Stream target)
+            public void Write(System.IO.Stream target)
             {
                 if (target == null)
                     throw new ArgumentNullException(StringTable.GetString175());

@@ -13,6 +13,7 @@ using WellaLio.Core.Validation.Extensions;
 using WellaLio.Infrastructure.Printing.Configuration;
 using App.Serialization;
 using PrintingOptions = WellaLio.Core.Printing.PrintingOptions;
+using PrintDocument = App.Receipts.Printing.PrintDocument;
 
 namespace WellaLio.Infrastructure.Printing.Printers.Pos
 {
