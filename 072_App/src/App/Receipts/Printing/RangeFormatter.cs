@@ -1,5 +1,6 @@
 using System;
 using WellaLio.Core.Data.Queries;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {
