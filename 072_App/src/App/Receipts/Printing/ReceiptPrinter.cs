@@ -17,7 +17,7 @@ namespace App.Receipts.Printing
 	/// Lays out one receipt onto the shared printer buffer. Subclasses override the individual
 	/// sections, while Render fixes their order.
 	/// </summary>
-	internal abstract class ReceiptPrinter : PrintJobBase, PrintJob
+	internal abstract class ReceiptPrinter : IdentityPrinterBase, PrintJob
 	{
 		readonly ReceiptPrintContext printContext;
 		readonly PrinterSettings settings;
