@@ -7,6 +7,7 @@ using CyroRex.Portos.Link.Business.Models;
 using CyroRex.Portos.Link.Business.Models.Synchronization;
 using CyroRex.Portos.Link.Modules.Customers.Factories;
 using CyroRex.Portos.Link.Modules.Customers.Models;
+using CyroRex.Portos.Link.Modules.Customers.Services.Xls;
 using CyroRex.Portos.Link.Modules.Customers.Services.Xls.Models;
 using CyroRex.Portos.Link.Shared;
 using CyroRex.Portos.Link.Shared.Helpers;
@@ -50,62 +51,14 @@ internal sealed class CustomersCsvService : ICustomersCsvService
     {
         if (string.IsNullOrWhiteSpace(filePath))
         { throw new ArgumentException($"'{nameof(filePath)}' cannot be null or whitespace.", nameof(filePath)); }
-        if (progress is null)
-        { throw new ArgumentNullException(nameof(progress)); }
-
-        var resultBuilder = new BatchResultBuilder();
-        var progressAdapter = new MultiStageProgressUpdateAdapter(5, progress);
-        progressAdapter.ReportNextStage("Spracovanie obsahu súboru");
-        var partialCustomers = await Task.Run(() =>
+        // The rows go through the same analysis and synchronisation as the Excel import.
+        return await new CustomersXlsService(currencyManager, customerManager).ImportAsync(() =>
         {
             using var reader = new StreamReader(filePath, Encoding.UTF8);
             using var csvReader = new CsvReader(reader, CreateConfiguration(filePath));
             csvReader.Context.RegisterClassMap<ExcelColumnClassMap<CustomerXlsRow>>();
             return csvReader.GetRecords<CustomerXlsRow>().ToList();
-        }).ConfigureAwait(false);
-        progressAdapter.ReportNextStage("Získavanie existujúcich zákazníckych účtov");
-        var existingCustomersResult = await customerManager.GetAllAsync(new CustomerQuery(), cancellationToken).ConfigureAwait(false);
-        var existingCustomers = existingCustomersResult.Items.Select(i => i.ToDto()).ToList();
-        progressAdapter.ReportNextStage("Získavanie domácej meny");
-        var domesticCurrency = await currencyManager.GetDomesticAsync(cancellationToken).ConfigureAwait(false);
-        progressAdapter.ReportNextStage("Analýza súboru");
-        var customerDeltaCollection = new CustomerDeltaCollection(new CustomerFactory(domesticCurrency.Label), existingCustomers);
-        cancellationToken.ThrowIfCancellationRequested();
-        customerDeltaCollection.AddRange(partialCustomers);
-        var customerDeltasCount = customerDeltaCollection.Count;
-        progressAdapter.ReportNextStage("Synchronizácia zákazníckych účtov so serverom", customerDeltasCount);
-        for (int i = 0; i < customerDeltasCount; i++)
-        {
-            var delta = customerDeltaCollection[i];
-            try
-            {
-                await delta.ApplyAsync(customerManager, cancellationToken).ConfigureAwait(false);
-                switch (delta.State)
-                {
-                    case DeltaState.Creation:
-                        resultBuilder.AddCreated();
-                        break;
-                    case DeltaState.Update:
-                        resultBuilder.AddUpdated();
-                        break;
-                    case DeltaState.Deletion:
-                        resultBuilder.AddDeleted();
-                        break;
-                }
-            }
-            catch (Exception exc)
-            {
-                resultBuilder.AddWarning(new BatchResultWarning(
-                    $"Synchronizovanie položky číslo {i + 1} z {customerDeltasCount} so serverom zlyhalo: {exc.FlattenErrorMessageFromInnerExceptions()}")
-                {
-                    RowNumber = i + 1,
-                    StageName = "Synchronizácia zákazníckych účtov",
-                });
-            }
-            progressAdapter.ReportStageProgress();
-        }
-
-        return resultBuilder.Build();
+        }, progress, cancellationToken).ConfigureAwait(false);
     }
 
     public async Task ExportAsync(string filePath, IProgress<ProgressUpdate> progress, CancellationToken cancellationToken = default)

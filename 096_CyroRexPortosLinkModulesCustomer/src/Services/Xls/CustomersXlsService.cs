@@ -14,6 +14,7 @@ using CyroRex.Portos.Link.Shared.Models;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Linq;
@@ -55,6 +56,25 @@ internal sealed class CustomersXlsService : ICustomersXlsService
     {
         if (string.IsNullOrWhiteSpace(excelFilePath))
         { throw new ArgumentException($"'{nameof(excelFilePath)}' cannot be null or whitespace.", nameof(excelFilePath)); }
+
+        return await ImportAsync(() =>
+        {
+            var excelMapper = new ExcelMapper(excelFilePath);
+            var partialCustomers = excelMapper.Fetch<CustomerXlsRow>().ToList();
+
+            return partialCustomers;
+
+        }, progress, cancellationToken).ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Imports the customer rows that <paramref name="readRows"/> reads from a file.
+    /// </summary>
+    internal async Task<IBatchResult> ImportAsync(
+        Func<List<CustomerXlsRow>> readRows,
+        IProgress<MultiStageProgressUpdate> progress,
+        CancellationToken cancellationToken = default)
+    {
         if (progress is null)
         { throw new ArgumentNullException(nameof(progress)); }
 
@@ -65,14 +85,7 @@ internal sealed class CustomersXlsService : ICustomersXlsService
         progressAdapter.ReportNextStage("Spracovanie obsahu súboru");
         // The file is read and mapped on a worker thread so the blocking spreadsheet I/O does not
         // run on the caller's context.
-        var partialCustomers = await Task.Run(() =>
-        {
-            var excelMapper = new ExcelMapper(excelFilePath);
-            var partialCustomers = excelMapper.Fetch<CustomerXlsRow>().ToList();
-
-            return partialCustomers;
-
-        }).ConfigureAwait(false);
+        var partialCustomers = await Task.Run(readRows).ConfigureAwait(false);
         progressAdapter.ReportNextStage("Získavanie existujúcich zákazníckych účtov");
         var existingCustomersResult = await customerManager.GetAllAsync(new CustomerQuery(), cancellationToken).ConfigureAwait(false);
         var existingCustomers = existingCustomersResult.Items.Select(
