@@ -1,4 +1,6 @@
 using System;
+using System.Threading;
+using System.Threading.Tasks;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Services;
@@ -14,5 +16,12 @@ namespace WellaLio.Infrastructure
 
         // vrati true ak sa zmenil stav
         Boolean SetNextReceiptIdIfNewer(ReceiptId receiptId);
+
+        /// <summary>The stored number for the selector, or null when none is stored.</summary>
+        Task<ReceiptNumber?> FindAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken);
+
+        Task UpdateAsync(ReceiptNumberSelector selector, ReceiptNumber number, CancellationToken cancellationToken);
+
+        Task<Boolean> DeleteAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken);
     }
 }

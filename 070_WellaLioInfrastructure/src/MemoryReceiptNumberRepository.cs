@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Services;
@@ -46,6 +48,37 @@ namespace WellaLio.Infrastructure
                     return true;
                 }
                 return false;
+            }
+        }
+
+        public Task<ReceiptNumber?> FindAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
+        {
+            if (selector is null)
+                throw new ArgumentNullException(nameof(selector));
+
+            lock (data)
+            {
+                return Task.FromResult(data.TryGetValue(selector, out var number) ? number : (ReceiptNumber?)null);
+            }
+        }
+
+        public Task UpdateAsync(ReceiptNumberSelector selector, ReceiptNumber number, CancellationToken cancellationToken)
+        {
+            lock (data)
+            {
+                UpdateInternal(selector, number);
+            }
+            return Task.CompletedTask;
+        }
+
+        public Task<Boolean> DeleteAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
+        {
+            if (selector is null)
+                throw new ArgumentNullException(nameof(selector));
+
+            lock (data)
+            {
+                return Task.FromResult(data.Remove(selector));
             }
         }
 

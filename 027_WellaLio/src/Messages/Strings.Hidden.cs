@@ -13,6 +13,9 @@ namespace Messages
 
 		private static string NotShipped(string name) => throw new NotSupportedException("The hidden string table Messages.Strings is not shipped with this repository (" + name + ").");
 
+		internal static string AmbiguousStorageCountPrefix() => NotShipped(nameof(AmbiguousStorageCountPrefix));
+		internal static string AmbiguousStorageCountSuffix() => NotShipped(nameof(AmbiguousStorageCountSuffix));
+		internal static string AmbiguousStorageMessage() => NotShipped(nameof(AmbiguousStorageMessage));
 		internal static string AmountMismatchMessage() => NotShipped(nameof(AmountMismatchMessage));
 		internal static string ApplyOptionsNotSupported() => NotShipped(nameof(ApplyOptionsNotSupported));
 		internal static string ArgumentOutOfRangeMessage() => NotShipped(nameof(ArgumentOutOfRangeMessage));
@@ -79,6 +82,9 @@ namespace Messages
 		internal static string EB() => NotShipped(nameof(EB));
 		internal static string EI() => NotShipped(nameof(EI));
 		internal static string EntityTypeArgumentName() => NotShipped(nameof(EntityTypeArgumentName));
+		internal static string EnvironmentMismatchActualSeparator() => NotShipped(nameof(EnvironmentMismatchActualSeparator));
+		internal static string EnvironmentMismatchMessage() => NotShipped(nameof(EnvironmentMismatchMessage));
+		internal static string EnvironmentMismatchRequiredPrefix() => NotShipped(nameof(EnvironmentMismatchRequiredPrefix));
 		internal static string EnvironmentQuote() => NotShipped(nameof(EnvironmentQuote));
 		internal static string ErrorUnableToCreateChdu => NotShipped(nameof(ErrorUnableToCreateChdu));
 		internal static string ErrorUnableToCreateImageDueToUnrecognizedStorageModelSpecified => NotShipped(nameof(ErrorUnableToCreateImageDueToUnrecognizedStorageModelSpecified));
@@ -161,6 +167,7 @@ namespace Messages
 		internal static string MarkOutFileExtension => NotShipped(nameof(MarkOutFileExtension));
 		internal static string MemoryImageExtension => NotShipped(nameof(MemoryImageExtension));
 		internal static string MerchantNotConfiguredMessage() => NotShipped(nameof(MerchantNotConfiguredMessage));
+		internal static string MessageEnd() => NotShipped(nameof(MessageEnd));
 		internal static string MustBeGreaterThanZero() => NotShipped(nameof(MustBeGreaterThanZero));
 		internal static string NA() => NotShipped(nameof(NA));
 		internal static string ND() => NotShipped(nameof(ND));

@@ -56,7 +56,7 @@ public sealed class CashRegisterOtherLocation : WellaLio.Core.Data.Text
     /// <see langword="true"/> when specified value is valid, otherwise <see langword="false"/>.
     /// </returns>
     public static bool IsValid(string? value)
-        => value is { Length: >= MinLength and <= MaxLength } && !StringExtensions.HasControlCharacters(value);
+        => value is { Length: >= MinLength and <= MaxLength } && !Utilities.StringExtensions.HasControlCharacters(value);
 
     /// <summary>
     /// Validates the specified string.

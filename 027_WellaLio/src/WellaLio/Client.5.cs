@@ -51,7 +51,7 @@ public sealed partial class Client : IDisposable
         // A null lookup result is reported as ReceiptNotFoundException, never returned.
         if (result == null)
         {
-            throw new ReceiptNotFoundException(N.GarleliaResources.Exception_ReceiptNotFound);
+            throw new ReceiptNotFoundException(Resources.ResourceStrings.Exception_ReceiptNotFound);
         }
 
         return result;

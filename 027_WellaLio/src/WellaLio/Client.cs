@@ -340,7 +340,7 @@ public sealed partial class Client : IDisposable {
         // NotSupported, dated with today's local date.
         return StorageDeviceManager.Instance.Model switch {
             StorageModel.ChduLite => await ChduLiteLicenseManager.VerifyAsync(cancellationToken),
-            _ => throw new NotSupportedException(Resources.NotSupported)
+            _ => throw new NotSupportedException(Resources.ResourceStrings.NotSupported)
         } ?? new LicenseVerificationResult(ProductState.NotSupported, DateOnly.FromDateTime(DateTime.Now), null);
     }
     
@@ -635,7 +635,7 @@ public sealed partial class Client : IDisposable {
         ValidationResult result = validator.Validate(request);
 
         if (result.HasErrors)
-            throw new ValidationException(Resources.RegisterReceiptRequestValidationFailed, result, request);
+            throw new ValidationException(Resources.ResourceStrings.RegisterReceiptRequestValidationFailed, result, request);
     }
 
 #if CLIENT_SECOND_COPY // RegisterLocationAsync is built once, from its fuller copy in Client.7.cs.
@@ -894,7 +894,7 @@ public sealed partial class Client : IDisposable {
             return new BlockRecordEnumerator(stream);
 
         // Any model not matched above is rejected here, including values added to the enum later.
-        throw new NotImplementedException(Resources.NotImplemented);
+        throw new NotImplementedException(Resources.ResourceStrings.NotImplemented);
     }
 
     /// <summary>

@@ -90,7 +90,7 @@ namespace WellaLio
             // filled in, so the bounds are 1 to 50 unless the resource changes them. Because the
             // format is applied on every call, a bound placeholder missing from the resource would
             // silently drop that bound.
-            return value != null && Regex.IsMatch(value, String.Format(Resources.CustomerIdRegex, MinLength, MaxLength));
+            return value != null && Regex.IsMatch(value, String.Format(Resources.ResourceStrings.CustomerIdRegex, MinLength, MaxLength));
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace WellaLio
         /// <seealso cref="CustomerId(string)"/>
         private static void Validate(string value)
         {
-            if (!IsValid(value)) throw new ArgumentException(Resources.Argument_Invalid_Value, "value");
+            if (!IsValid(value)) throw new ArgumentException(Resources.ResourceStrings.Argument_Invalid_Value, "value");
         }
 
         /// <summary>

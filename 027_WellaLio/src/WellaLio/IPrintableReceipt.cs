@@ -2,5 +2,4 @@ namespace WellaLio;
 
 internal interface IPrintableReceipt
 {
-    DateTimeOffset IssueDate { get; }
 }

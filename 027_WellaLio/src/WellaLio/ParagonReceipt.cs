@@ -66,8 +66,8 @@ public sealed class ParagonReceipt : CashRegisterReceiptBase, IPrintableReceipt
 
         return ReceiptType == other.ReceiptType
             && CashRegisterCode == other.CashRegisterCode
-            && (Text)FooterText == (Text)other.FooterText
-            && (Text)HeaderText == (Text)other.HeaderText
+            && (Core.Data.Text)FooterText == (Core.Data.Text)other.FooterText
+            && (Core.Data.Text)HeaderText == (Core.Data.Text)other.HeaderText
             && IssueDate == other.IssueDate
             && ParagonNumber == other.ParagonNumber
             && ReceiptItems.Equals(Items, other.Items)

@@ -155,7 +155,7 @@ public sealed class PhysicalAddress : IDeepCloneable<PhysicalAddress>, IDeepClon
     public static bool IsStreetNameValid(string? value)
         => value is not null
            && value.Length is >= StreetNameMinLength and <= StreetNameMaxLength
-           && !StringExtensions.HasControlCharacters(value);
+           && !Utilities.StringExtensions.HasControlCharacters(value);
 
     /// <summary>Validates municipality.</summary>
     /// <param name="value">Municipality to validate.</param>
@@ -163,7 +163,7 @@ public sealed class PhysicalAddress : IDeepCloneable<PhysicalAddress>, IDeepClon
     public static bool IsMunicipalityValid(string? value)
         => value is not null
            && value.Length is >= MunicipalityMinLength and <= MunicipalityMaxLength
-           && !StringExtensions.HasControlCharacters(value);
+           && !Utilities.StringExtensions.HasControlCharacters(value);
 
     /// <summary>Validates building number.</summary>
     /// <param name="value">Building number to validate.</param>
@@ -171,7 +171,7 @@ public sealed class PhysicalAddress : IDeepCloneable<PhysicalAddress>, IDeepClon
     public static bool IsBuildingNumberValid(string? value)
         => value is not null
            && value.Length is >= BuildingNumberMinLength and <= BuildingNumberMaxLength
-           && !StringExtensions.HasControlCharacters(value);
+           && !Utilities.StringExtensions.HasControlCharacters(value);
 
     /// <summary>Validates postal code.</summary>
     /// <param name="value">Postal code to validate.</param>

@@ -67,8 +67,8 @@ namespace WellaLio
                 IssueDate = issueDate,
                 CreateDate = createDate,
                 ReceiptNumber = receiptNumber,
-                HeaderText = HeaderText?.Copy(),
-                FooterText = FooterText?.Copy(),
+                HeaderText = HeaderText?.Duplicate(),
+                FooterText = FooterText?.Duplicate(),
                 CashRegisterCode = CashRegisterCode,
                 ReceiptType = ReceiptType,
             };

@@ -79,8 +79,8 @@ public sealed class ReceiptRegistrationRequestReceiptData : ValidatableObject
         // a new ReceiptPayments.
         Payments = data.Payments is null ? default : new ReceiptPayments(data.Payments);
         // Header and footer texts use Copy rather than DeepClone. Null stays null.
-        HeaderText = data.HeaderText?.Copy();
-        FooterText = data.FooterText?.Copy();
+        HeaderText = data.HeaderText?.Duplicate();
+        FooterText = data.FooterText?.Duplicate();
     }
 
     #endregion

@@ -26,7 +26,7 @@ namespace WellaLio.Services
 
             if (String.IsNullOrEmpty(filePath))
             {
-                throw new ArgumentException(Messages.FilePathCanNotBeEmpty, nameof(filePath));
+                throw new ArgumentException(Resources.Messages.FilePathCanNotBeEmpty, nameof(filePath));
             }
 
             this.filePath = filePath;

@@ -82,6 +82,33 @@ namespace WellaLio.Services
 
         #region IReceiptNumberRepository implementation
 
+        ReceiptId IReceiptNumberRepository.GetNextReceiptId(ReceiptNumberSelector selector)
+        {
+            // No stored number: numbering starts at 1.
+            return new ReceiptId(selector.CashRegisterCode, selector.Year, selector.Month, Find(selector) ?? ReceiptNumber.One);
+        }
+
+        bool IReceiptNumberRepository.SetNextReceiptIdIfNewer(ReceiptId receiptId)
+        {
+            if (receiptId == null)
+            {
+                throw new ArgumentNullException(nameof(receiptId));
+            }
+
+            var selector = new ReceiptNumberSelector(receiptId.CashRegisterCode, receiptId.Year, receiptId.Month);
+            lock (clientDataProvider)
+            {
+                // The counter only moves forward.
+                if (Find(selector) is ReceiptNumber saved && receiptId.Number.CompareTo(saved) <= 0)
+                {
+                    return false;
+                }
+
+                Update(selector, receiptId.Number);
+                return true;
+            }
+        }
+
         Task<ReceiptNumber?> IReceiptNumberRepository.FindAsync(ReceiptNumberSelector selector, CancellationToken cancellationToken)
         {
             // The token only stops the work from starting. Once Find runs, cancellation is not
