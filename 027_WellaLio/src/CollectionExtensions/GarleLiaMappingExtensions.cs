@@ -107,7 +107,7 @@ namespace CollectionExtensions
                 Quantity = item.Quantity,
                 Name = item.Name,
                 ReferenceReceiptId = item.ReferenceReceiptId,
-                VatRate = item.VatRate ?? 0m,
+                VatRate = item.VatRate.ToDecimal() ?? 0m,
                 ItemType = type,
                 SellerId = item.Seller?.Id,
                 SellerIdType = sellerType ?? default,

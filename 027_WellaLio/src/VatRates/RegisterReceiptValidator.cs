@@ -6,6 +6,7 @@ using Messages;
 using WellaLio;
 using WellaLio.Validation;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 
 namespace VatRates;
 

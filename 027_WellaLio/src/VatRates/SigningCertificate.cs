@@ -7,6 +7,7 @@ using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using CommunityToolkit.Diagnostics;
 using WellaLio;
+using WellaLio.Core.Exceptions;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.X509;
 using Org.BouncyCastle.Crypto;
@@ -30,7 +31,7 @@ namespace VatRates
         /// Shared by every instance; holds the RFC 2253 symbol table plus an entry for
         /// OrganizationIdentifier, so the Subject and Issuer strings show that attribute by name.
         /// </summary>
-        private static readonly Hashtable Symbols = CreateSymbols();
+        private static readonly System.Collections.Generic.Dictionary<DerObjectIdentifier, string> Symbols = CreateSymbols();
 
         private readonly CertificateFormat _kind;
         private readonly string? _alias;
@@ -412,10 +413,10 @@ namespace VatRates
         public DateTime NotAfter => _certificate.NotAfter;
 
         /// <summary>
-        /// Hashtable's copy constructor is used so that the extra entry does not change
-        /// BouncyCastle's shared RFC2253Symbols table.
+        /// The table is copied so that the extra entry does not change BouncyCastle's shared
+        /// RFC2253Symbols table.
         /// </summary>
-        private static System.Collections.Hashtable CreateSymbols() => new(Org.BouncyCastle.Asn1.X509.X509Name.RFC2253Symbols)
+        private static System.Collections.Generic.Dictionary<DerObjectIdentifier, string> CreateSymbols() => new(Org.BouncyCastle.Asn1.X509.X509Name.RFC2253Symbols)
         {
             { Org.BouncyCastle.Asn1.X509.X509Name.OrganizationIdentifier, Resources.OIDValue }
         };

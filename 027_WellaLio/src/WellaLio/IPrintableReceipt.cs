@@ -2,4 +2,5 @@ namespace WellaLio;
 
 internal interface IPrintableReceipt
 {
+    DateTimeOffset IssueDate { get; }
 }

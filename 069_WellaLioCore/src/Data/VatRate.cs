@@ -27,6 +27,8 @@ namespace WellaLio.Core.Data
 
         private readonly decimal _value;
 
+        private readonly bool _none;
+
         /// <summary>
         /// Initializes a new instance of the <see cref="VatRate"/> struct.
         /// </summary>
@@ -42,6 +44,25 @@ namespace WellaLio.Core.Data
             // decimals.
             _value = DecimalDigits.WithScale(value, 2);
         }
+
+        private VatRate(bool none)
+        {
+            _value = decimal.Zero;
+            _none = none;
+        }
+
+        /// <summary>
+        /// Gets the absence of a VAT rate (a non-taxable item). It differs from every rate, sorts
+        /// before them and prints "--"; default(VatRate) stays the 0% rate.
+        /// </summary>
+        public static VatRate None => new VatRate(true);
+
+        public bool IsNone => _none;
+
+        /// <summary>
+        /// The rate as a decimal, or null for <see cref="None"/>.
+        /// </summary>
+        public decimal? ToDecimal() => _none ? null : _value;
 
         public static bool IsValid(decimal value)
         {
@@ -93,7 +114,7 @@ namespace WellaLio.Core.Data
 
         public override int GetHashCode()
         {
-            return _value.GetHashCode();
+            return _none ? -1 : _value.GetHashCode();
         }
 
         public override bool Equals(object obj)
@@ -108,7 +129,7 @@ namespace WellaLio.Core.Data
 
         public static bool Equals(VatRate x, VatRate y)
         {
-            return x._value == y._value;
+            return x._none == y._none && x._value == y._value;
         }
 
         public static bool operator ==(VatRate x, VatRate y)
@@ -123,17 +144,17 @@ namespace WellaLio.Core.Data
 
         public int CompareTo(VatRate other)
         {
-            return _value.CompareTo(other._value);
+            return _none || other._none ? other._none.CompareTo(_none) : _value.CompareTo(other._value);
         }
 
         public string ToString(string format, IFormatProvider provider)
         {
-            return _value.ToString(format, provider);
+            return _none ? "--" : _value.ToString(format, provider);
         }
 
         public string ToString(IFormatProvider provider)
         {
-            return _value.ToString(provider);
+            return _none ? "--" : _value.ToString(provider);
         }
 
         public override string ToString()
@@ -141,6 +162,11 @@ namespace WellaLio.Core.Data
             // Always prints two decimals with a dot, whatever the culture. For example, 10 prints
             // as "10.00".
             var format = "F" + Scale;
+
+            if (_none)
+            {
+                return "--";
+            }
 
             return _value.ToString(format, CultureInfo.InvariantCulture);
         }
