@@ -177,8 +177,8 @@ namespace WellaLio.Application.Domain
             case NotifyQueueChangedAction.Dequeue:
                 this.RaiseQueueChanged(new NotifyQueueChangedEventArgs(NotifyQueueChangedAction.Dequeue, items));
                 break;
-            case NotifyQueueChangedAction.Clear:
-                this.RaiseQueueChanged(new NotifyQueueChangedEventArgs(NotifyQueueChangedAction.Clear));
+            case NotifyQueueChangedAction.Reset:
+                this.RaiseQueueChanged(new NotifyQueueChangedEventArgs(NotifyQueueChangedAction.Reset));
                 break;
             }
         }

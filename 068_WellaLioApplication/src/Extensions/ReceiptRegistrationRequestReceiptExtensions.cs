@@ -18,7 +18,7 @@ namespace WellaLio.Application.Extensions
 
             switch (self.ReceiptType)
             {
-            case ReceiptType.CashRegisterReceipt:
+            case ReceiptType.CashRegister:
                 return new CashRegisterReceipt(self.CashRegisterCode, self.Items?.ToReceiptItems())
                 {
                     Customer = self.Customer,
@@ -27,24 +27,23 @@ namespace WellaLio.Application.Extensions
                     Payments = self.Payments?.ToReceiptPayments(),
                 };
             // Invalid receipts carry no customer.
-            case ReceiptType.InvalidReceipt:
+            case ReceiptType.Invalid:
                 return new InvalidReceipt(self.CashRegisterCode, self.Items?.ToReceiptItems())
                 {
                     HeaderText = self.HeaderText,
                     FooterText = self.FooterText,
                     Payments = self.Payments?.ToReceiptPayments(),
                 };
-            case ReceiptType.ParagonReceipt:
+            case ReceiptType.Paragon:
                 // Paragon receipts need ParagonNumber to be set, because reading Value throws when
                 // it is empty.
                 return new ParagonReceipt(self.CashRegisterCode, self.IssueDate, self.ParagonNumber.Value, self.Items?.ToReceiptItems())
                 {
-                    Customer = self.Customer,
                     HeaderText = self.HeaderText,
                     FooterText = self.FooterText,
                     Payments = self.Payments?.ToReceiptPayments(),
                 };
-            case ReceiptType.InvoiceReceipt:
+            case ReceiptType.Invoice:
                 // Invoice receipts take a number and an amount instead of items.
                 return new InvoiceReceipt(self.CashRegisterCode, self.InvoiceNumber, self.Amount)
                 {
@@ -53,7 +52,7 @@ namespace WellaLio.Application.Extensions
                     FooterText = self.FooterText,
                     Payments = self.Payments?.ToReceiptPayments(),
                 };
-            case ReceiptType.InvoiceParagonReceipt:
+            case ReceiptType.InvoiceParagon:
                 return new InvoiceParagonReceipt(self.CashRegisterCode, self.IssueDate, self.InvoiceNumber, self.ParagonNumber.Value, self.Amount)
                 {
                     Customer = self.Customer,
@@ -63,13 +62,13 @@ namespace WellaLio.Application.Extensions
                 };
             // Deposits and withdrawals carry only an amount plus header and footer texts. They
             // have no items, customer or payments.
-            case ReceiptType.DepositReceipt:
+            case ReceiptType.Deposit:
                 return new DepositReceipt(self.CashRegisterCode, self.Amount)
                 {
                     HeaderText = self.HeaderText,
                     FooterText = self.FooterText,
                 };
-            case ReceiptType.WithdrawReceipt:
+            case ReceiptType.Withdraw:
                 return new WithdrawReceipt(self.CashRegisterCode, self.Amount)
                 {
                     HeaderText = self.HeaderText,

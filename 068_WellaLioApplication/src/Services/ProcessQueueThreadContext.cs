@@ -1,6 +1,6 @@
 using System;
 using System.Threading;
-using WellaLio.Application.Domain;
+using Cryptography.Mac.Operations;
 
 namespace WellaLio.Application.Services
 {
@@ -15,7 +15,7 @@ namespace WellaLio.Application.Services
 
         #region Constructors
 
-        public ProcessQueueThreadContext(RegisterTokenPriorityQueue queue)
+        public ProcessQueueThreadContext(RegisterTokenQueue queue)
         {
             abortCancellationTokenSource = new CancellationTokenSource();
             Queue = queue ?? throw new ArgumentNullException(nameof(queue));
@@ -43,7 +43,7 @@ namespace WellaLio.Application.Services
 
         public bool IsAbortRequested => abortCancellationTokenSource.IsCancellationRequested;
 
-        public RegisterTokenPriorityQueue Queue { get; }
+        public RegisterTokenQueue Queue { get; }
 
         #endregion
 

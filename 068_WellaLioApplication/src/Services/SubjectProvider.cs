@@ -46,7 +46,7 @@ namespace WellaLio.Application.Services
 
             var validCertificates = certificates.Where(c => c.IsValid(now)).ToArray();
 
-            var subjects = new List<Core.Data.Subject>();
+            var subjects = new List<Subject>();
             // With no certificates the join could yield nothing, so identities are not fetched and
             // the result is empty.
             if (certificates.Count > 0)
@@ -61,7 +61,7 @@ namespace WellaLio.Application.Services
                         certificates,
                         i => i.OrganizationUnit.CashRegisterCode,
                         i => i.CashRegisterCode,
-                        (i, c) => new Core.Data.Subject(i, c))
+                        (i, c) => new Subject(i, c))
                     .ToList();
             }
 
@@ -102,7 +102,7 @@ namespace WellaLio.Application.Services
                 .GetLatestIdentityAsync(cashRegisterCode, cancellationToken)
                 .ConfigureAwait(false);
 
-            return new Core.Data.Subject(identity, certificate);
+            return new Subject(identity, certificate);
         }
     }
 }

@@ -1,5 +1,3 @@
 namespace Cryptography.Mac.Operations;
 
-internal sealed class PriorityEvaluator<T>
-{
-}
+internal delegate int PriorityEvaluator<T>(T item);

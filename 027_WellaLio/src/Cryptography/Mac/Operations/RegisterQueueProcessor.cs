@@ -15,6 +15,9 @@ namespace Cryptography.Mac.Operations
     using System.Threading;
     using Utilities;
     using VatRates;
+    using WellaLio.Core.Data;
+    using WellaLio.Core.Exceptions;
+    using QueueWorkerSession = WellaLio.Application.Services.ProcessQueueThreadContext;
 
     internal sealed class RegisterQueueProcessor : ProcessFilter, IRegisterTokenQueueProcessorMonitor, IDisposable
     {

@@ -1,5 +1,0 @@
-namespace Cryptography.Mac.Operations;
-
-internal readonly struct QueueWorkerSession
-{
-}
