@@ -19,7 +19,7 @@ namespace Assertions
             }
         }
 
-        private static readonly Lazy<Uri> playgroundUri = new Lazy<Uri>(() => new Uri(Qe()));
-        private static readonly Lazy<Uri> productionUri = new Lazy<Uri>(() => new Uri(QF()));
+        private static readonly Lazy<Uri> playgroundUri = new Lazy<Uri>(() => App.Faults.EnvironmentUris.ToEndpointUri(WellaLioClient.GarleLiaEnvironment.Playground));
+        private static readonly Lazy<Uri> productionUri = new Lazy<Uri>(() => App.Faults.EnvironmentUris.ToEndpointUri(WellaLioClient.GarleLiaEnvironment.Production));
 	}
 }

@@ -1,5 +1,6 @@
 using System.ServiceModel.Channels;
 using WellaLio;
+using WellaLio.Configuration;
 using WellaLioClient.DTOs;
 using static Messages.Strings;
 
@@ -33,7 +34,7 @@ namespace Assertions
 
             set
             {
-                PortValidator.ValidatePort(value);
+                App.Faults.YearValidator.ValidateYear(value);
                 timeout = value;
             }
         }
@@ -50,14 +51,14 @@ namespace Assertions
             return kind.GetEnvironmentUri();
         }
 
-        public global::ChduLite.Initialization.RegisterReceiptOperation CreateRegisterReceiptCall(RegisterReceiptRequest request, global::VatRates.SigningCertificate certificate)
-            => new global::ChduLite.Initialization.RegisterReceiptOperation(GetEndpointUri(request.ReceiptData.CashRegisterCode), request, certificate)
+        public WellaLioClient.GarleLiaRegisterReceiptRequest CreateRegisterReceiptCall(RegisterReceiptRequest request, global::VatRates.SigningCertificate certificate)
+            => new WellaLioClient.GarleLiaRegisterReceiptRequest(GetEndpointUri(request.ReceiptData.CashRegisterCode), request, certificate.ToX509Certificate2())
             {
                 Timeout = Timeout,
             };
 
-        public global::ChduLite.Initialization.RegisterLocationOperation CreateRegisterLocationCall(WellaLioClient.DTOs.RegisterLocationRequest request, global::VatRates.SigningCertificate certificate)
-            => new global::ChduLite.Initialization.RegisterLocationOperation(GetEndpointUri(request.LocationData.CashRegisterCode), request, certificate)
+        public WellaLioClient.GarleLiaRegisterLocationRequest CreateRegisterLocationCall(WellaLioClient.DTOs.RegisterLocationRequest request, global::VatRates.SigningCertificate certificate)
+            => new WellaLioClient.GarleLiaRegisterLocationRequest(GetEndpointUri(request.LocationData.CashRegisterCode), request, certificate.ToX509Certificate2())
             {
                 Timeout = Timeout,
             };

@@ -15,7 +15,7 @@ namespace VatRates
         /// The base receives the envelope before the null check runs, so a null context reaches the
         /// base as a null envelope first and only then throws ArgumentNullException.
         /// </summary>
-        public LocationRegistrationCompletion(RegisterLocationResult2? context): base(context?.GetEnvelope()!) {
+        public LocationRegistrationCompletion(WellaLioClient.GarleLiaRegisterLocationResponse? context): base(context?.GetResponseMessage()!) {
             if (context is null) {
                 throw new ArgumentNullException(nameof(context));
             }

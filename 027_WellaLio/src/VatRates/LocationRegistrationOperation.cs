@@ -9,9 +9,9 @@ namespace VatRates;
 
 internal sealed class LocationRegistrationOperation : AsyncRegistrationBase<LocationRegistrationResult>
 {
-    private readonly RegisterLocationOperation _request;
+    private readonly WellaLioClient.GarleLiaRegisterLocationRequest _request;
 
-    public LocationRegistrationOperation(RegisterLocationOperation aRequest) : base(aRequest)
+    public LocationRegistrationOperation(WellaLioClient.GarleLiaRegisterLocationRequest aRequest) : base(aRequest)
     {
         _request = aRequest ?? throw new ArgumentNullException(nameof(aRequest));
     }
@@ -22,20 +22,19 @@ internal sealed class LocationRegistrationOperation : AsyncRegistrationBase<Loca
     /// </summary>
     public override async Task<GarleLia.Results.OperationResult<LocationRegistrationResult>> ExecuteAsync(CancellationToken cancellationToken)
     {
-        RegisterLocationResult2 response;
+        WellaLioClient.GarleLiaRegisterLocationResponse response;
         try
         {
-            // Unlike receipt registration, this calls ExecuteRawAsync.
-            response = await _request.ExecuteRawAsync(cancellationToken).ConfigureAwait(false);
+            response = await _request.GetResponseAsync(cancellationToken).ConfigureAwait(false);
         }
-        catch (WellaLioClient.GarleLiaRegistrationException registerEx)
+        catch (WellaLioClient.Exceptions.GarleLiaRegistrationException registerEx)
         {
-            var serverError = new GarleLiaError(registerEx.Message);
-            throw new WellaLio.GarleLiaRegistrationException("Cannot do location registration.", serverError, registerEx);
+            var serverError = new GarleLiaError(registerEx.Message, default(int?));
+            throw new WellaLio.Core.Exceptions.GarleLiaRegistrationException("Cannot do location registration.", serverError, registerEx);
         }
         catch (WebException networkEx)
         {
-            throw new NetworkException("todo", networkEx);
+            throw new WellaLio.Core.Exceptions.NetworkException("todo", networkEx);
         }
 
         OperationResult<LocationRegistrationResult> aResult = new LocationRegistrationCompletion(response);

@@ -14,7 +14,7 @@ namespace VatRates {
         /// The base receives the envelope before the null check runs, so a null context reaches the
         /// base as a null envelope first and only then throws ArgumentNullException.
         /// </summary>
-        public ReceiptRegistrationCompletion(RegisterReceiptResult2? context): base(context?.GetEnvelope()!) {
+        public ReceiptRegistrationCompletion(WellaLioClient.GarleLiaRegisterReceiptResponse? context): base(context?.GetResponseMessage()!) {
             if (context is null) {
                 throw new ArgumentNullException(nameof(context));
             }
@@ -28,7 +28,7 @@ namespace VatRates {
         /// gets the envelope as given and nothing here checks for null.
         /// </summary>
         internal ReceiptRegistrationCompletion(
-            ResponseEnvelope data,
+            WellaLioClient.GarleLiaResponseMessage data,
             ReceiptRegistrationResult result,
             GarleLiaRegistrationException error): base(data) {
             this._result = result;

@@ -3,14 +3,15 @@ using ChduLite.Initialization;
 using GarleLia.Results;
 using WellaLio;
 using System.Net;
+using WellaLio.Core.Data;
 
 namespace VatRates;
 
 internal sealed class ReceiptRegistrationOperation : AsyncRegistrationBase<ReceiptRegistrationResult>
 {
-    private readonly RegisterReceiptOperation _request;
+    private readonly WellaLioClient.GarleLiaRegisterReceiptRequest _request;
 
-    public ReceiptRegistrationOperation(RegisterReceiptOperation aRequest) : base(aRequest)
+    public ReceiptRegistrationOperation(WellaLioClient.GarleLiaRegisterReceiptRequest aRequest) : base(aRequest)
     {
         _request = aRequest ?? throw new ArgumentNullException(nameof(aRequest));
     }
@@ -22,19 +23,19 @@ internal sealed class ReceiptRegistrationOperation : AsyncRegistrationBase<Recei
     /// </summary>
     public override async Task<GarleLia.Results.OperationResult<ReceiptRegistrationResult>> ExecuteAsync(CancellationToken cancellationToken)
     {
-        RegisterReceiptResult2 response;
+        WellaLioClient.GarleLiaRegisterReceiptResponse response;
         try
         {
-            response = await _request.ExecuteAsync(cancellationToken).ConfigureAwait(false);
+            response = await _request.GetResponseAsync(cancellationToken).ConfigureAwait(false);
         }
-        catch (WellaLioClient.GarleLiaRegistrationException registerEx)
+        catch (WellaLioClient.Exceptions.GarleLiaRegistrationException registerEx)
         {
-            var garleLiaError = new GarleLiaError(registerEx.Message);
-            throw new WellaLio.GarleLiaRegistrationException(registerEx.Message, garleLiaError, registerEx);
+            var garleLiaError = new GarleLiaError(registerEx.Message, default(int?));
+            throw new WellaLio.Core.Exceptions.GarleLiaRegistrationException(registerEx.Message, garleLiaError, registerEx);
         }
         catch (WebException networkEx)
         {
-            throw new NetworkException("todo", networkEx);
+            throw new WellaLio.Core.Exceptions.NetworkException("todo", networkEx);
         }
 
         OperationResult<ReceiptRegistrationResult> aResult = new ReceiptRegistrationCompletion(response);

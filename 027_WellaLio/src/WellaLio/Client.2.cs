@@ -962,7 +962,7 @@ public sealed partial class Client : IDisposable
                 : Strings.ClientStorageInitializerGarleLiaEnvironmentAllEnvironments()
         );
 
-        return new global::App.ValidationRules.RegistrationClient(new RegistrationClientOptions(endpointKind) { Timeout = configuration.Timeout }, loggerFactory);
+        return new global::App.ValidationRules.RegistrationClient(new ReceiptClientOptions(endpointKind) { Timeout = configuration.Timeout }, loggerFactory);
     }
 
     #endregion

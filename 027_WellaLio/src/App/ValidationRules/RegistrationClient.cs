@@ -62,7 +62,7 @@ namespace App.ValidationRules
                 throw new ArgumentNullException(Strings.Ds());
             }
 
-            RegisterReceiptRequest v = GarleLiaMappingExtensions .ToRegisterReceiptRequestDto(s);
+            WellaLioClient.DTOs.RegisterReceiptRequest v = GarleLiaMappingExtensions .ToRegisterReceiptRequestDto(s);
             return new
                 ReceiptRegistrationOperation(client .CreateRegisterReceiptCall(v,
                            u));
@@ -79,7 +79,7 @@ namespace App.ValidationRules
                 throw new ArgumentNullException(Strings.qx());
             }
 
-            RegisterLocationRequest v = GarleLiaMappingExtensions .ToRegisterLocationRequestDto(s);
+            WellaLioClient.DTOs.RegisterLocationRequest v = GarleLiaMappingExtensions .ToRegisterLocationRequestDto(s);
             return new LocationRegistrationOperation(client .CreateRegisterLocationCall(v,
                                   u));
         }

@@ -17,20 +17,19 @@ namespace GarleLia.Results
     internal abstract class AsyncRegistrationBase<T> : IOperation<T>, IOperation, IVersionProvider
         where T: RegistrationResult
     {
-        private readonly ServiceRequest _request;
+        private readonly WellaLioClient.GarleLiaRequest _request;
 
         public abstract Task<OperationResult<T>> ExecuteAsync(CancellationToken token);
 
-        public AsyncRegistrationBase(ServiceRequest request)
+        public AsyncRegistrationBase(WellaLioClient.GarleLiaRequest request)
         {
             _request = request ?? throw new ArgumentNullException(nameof(request));
         }
 
         public string GetVersion()
         {
-            // This cast assumes the request's response is a SoapEnvelopeReader and throws
-            // InvalidCastException otherwise; the raw XML is returned unformatted.
-            return ((SoapEnvelopeReader)_request.GetResponse()).ToFormattedString(false, SaveOptions.DisableFormatting);
+            // The signed request message's raw XML, returned unformatted.
+            return _request.GetRequestMessage().ToString(false, SaveOptions.DisableFormatting);
         }
 
         async Task<IOperationResult> IOperation.ExecuteAsync(CancellationToken token)

@@ -16,7 +16,7 @@ namespace GarleLia.Results
     internal abstract class RegistrationResultBase<T> : OperationResult<T>, IOperationResult, IVersionProvider
         where T : RegistrationResult
     {
-        private readonly ResponseEnvelope? _xResponse;
+        private readonly WellaLioClient.GarleLiaResponseMessage? _xResponse;
 
         /// <summary>
         /// Results built with this constructor have no response, so GetVersion and ToString throw.
@@ -25,7 +25,7 @@ namespace GarleLia.Results
         {
         }
 
-        protected RegistrationResultBase(ResponseEnvelope xResponse)
+        protected RegistrationResultBase(WellaLioClient.GarleLiaResponseMessage xResponse)
         {
             _xResponse = xResponse ?? throw new ArgumentNullException(nameof(xResponse));
         }
@@ -42,7 +42,7 @@ namespace GarleLia.Results
                 throw new InvalidOperationException("Response is not availible.");
             }
 
-            return _xResponse.ToFormattedString(false, SaveOptions.DisableFormatting);
+            return _xResponse.ToString(false, SaveOptions.DisableFormatting);
         }
 
         /// <summary>
