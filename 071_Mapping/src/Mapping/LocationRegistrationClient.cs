@@ -37,7 +37,7 @@ sealed class LocationRegistrationClient : ClientRequestBase<LocationRegistration
 		{
 			// The library message is kept in the error object while the thrown exception carries
 			// the generic registration text.
-			var error = new GarleLiaError(ex.Message);
+			var error = new GarleLiaError(ex.Message, default(int?));
 			throw new WellaLio.Core.Exceptions.GarleLiaRegistrationException(Resources.REGISTRATION_ERROR, error, ex);
 		}
 		catch (WebException ex)

@@ -36,7 +36,7 @@ sealed class ReceiptRegistrationClient : ClientRequestBase<ReceiptRegistrationRe
 		}
 		catch (WellaLioClient.Exceptions.GarleLiaRegistrationException ex)
 		{
-			var error = new GarleLiaError(ex.Message);
+			var error = new GarleLiaError(ex.Message, default(int?));
 			// Unlike the location client, the exception message is the library message rather than
 			// the generic registration text.
 			throw new WellaLio.Core.Exceptions.GarleLiaRegistrationException(ex.Message, error, ex);
