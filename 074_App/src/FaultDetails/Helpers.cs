@@ -260,8 +260,8 @@ namespace FaultDetails
             XmlElement tokenElement;
             using (RSACryptoServiceProvider rsaProvider = new RSACryptoServiceProvider(cspParameters))
             {
-                var privateKeyXml = RSACryptoServiceProviderExtensions.ToXmlString(certificate.GetRSAPrivateKey(), true);
-                RSACryptoServiceProviderExtensions.FromXmlString(rsaProvider, privateKeyXml);
+                var privateKeyXml = certificate.GetRSAPrivateKey().ToXmlString(true);
+                rsaProvider.FromXmlString(privateKeyXml);
                 signedXml.SigningKey = rsaProvider;
                 signedXml.SignedInfo.CanonicalizationMethod = Text.StringTable.GetString73();
                 ((XmlDsigExcC14NTransform)signedXml.SignedInfo.CanonicalizationMethodObject).InclusiveNamespacesPrefixList = soapPrefix;

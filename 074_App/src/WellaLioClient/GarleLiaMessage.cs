@@ -30,7 +30,7 @@ namespace WellaLioClient
 		protected const int MaxBufferSize = 2147483647;
 		protected const int MaxSizeOfHeaders = 16384;
 
-		private static readonly MessageVersion version = SoapVersionProvider.GetVersion();
+		private static readonly MessageVersion version = SoapVersionProvider.GetMessageVersion();
 
 		private readonly Message message;
 		/// <summary>

@@ -189,7 +189,7 @@ namespace WellaLioClient
                                 {
                                     // Only a fault with error code -1 becomes an
                                     // GarleLiaFaultException; any other 500 stays unmapped.
-                                    if (response.GetBody().GetErrorCode() == -1)
+                                    if (response.GetBody().Index == -1)
                                     {
                                         exceptions::GarleLiaFaultException exception2 = response.CreateFaultException();
                                         returnResult = new RequestOutcome(exception2);

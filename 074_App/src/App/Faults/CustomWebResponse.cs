@@ -130,6 +130,23 @@ namespace App.Faults
         }
 
         /// <summary>
+        /// Gets the value of a header this response holds, or null when it holds none of that name.
+        /// </summary>
+        /// <param name="headerName">The header name.</param>
+        public string GetHeaderValue(string headerName)
+        {
+            switch (headerName?.ToLowerInvariant())
+            {
+                case "content-type": return this.ContentType;
+                case "content-length": return this.ContentLength.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                case "content-encoding": return this.ContentEncoding;
+                case "location": return this.Location;
+                case "server": return this.Server;
+                default: return null;
+            }
+        }
+
+        /// <summary>
         /// Sets the response stream.
         /// </summary>
         /// <param name="responseStream">The response stream.</param>

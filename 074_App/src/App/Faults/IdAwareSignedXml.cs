@@ -2,7 +2,7 @@ namespace App.Faults
 {
     using System.Xml;
     using System.Security.Cryptography.Xml;
-    using Text;
+    using global::Text;
 
     /// <summary>
     /// <see cref="SignedXml"/> customizations.

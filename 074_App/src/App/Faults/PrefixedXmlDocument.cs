@@ -6,7 +6,7 @@ namespace App.Faults
     using System.Xml;
     using System.Security.Cryptography.X509Certificates;
     using System.Security.Cryptography.Xml;
-    using Text;
+    using global::Text;
 
     /// <summary>
     /// <see cref="XmlDocument"/> wrapper with customizations.

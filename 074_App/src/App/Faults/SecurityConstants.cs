@@ -1,6 +1,6 @@
 namespace App.Faults
 {
-    using Text;
+    using global::Text;
 
     /// <summary>
     /// Constants.

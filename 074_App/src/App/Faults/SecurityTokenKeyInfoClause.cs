@@ -3,7 +3,7 @@ namespace App.Faults
     using System;
     using System.Xml;
     using System.Security.Cryptography.Xml;
-    using Text;
+    using global::Text;
 
     /// <summary>
     /// <see cref="KeyInfoClause"/> for binary security token reference 

@@ -5,7 +5,7 @@ namespace App.Faults
     using System.Security.Cryptography;
     using System.Security.Cryptography.X509Certificates;
     using System.Security.Cryptography.Xml;
-    using Text;
+    using global::Text;
 
     /// <summary>
     /// SOAP message signing helpers.

@@ -1,5 +1,5 @@
 namespace App.Faults {
-    using Text;
+    using global::Text;
 
     internal class HttpWebRequestAdapter : IWebRequest {
         private readonly System.Net.HttpWebRequest request;
@@ -469,15 +469,15 @@ namespace App.Faults {
         private static readonly System.TimeZoneInfo timeZone = GetTimeZone();
         
         public static string FormatDate(System.DateTimeOffset value) {
-            return DateTimeOffsetExtensions.ConvertToZone(value, timeZone).ToString(StringTables.StringTable.GetString90(), System.Globalization.CultureInfo.InvariantCulture);
+            return DateTimeOffsetExtensions.ConvertToZone(value, timeZone).ToString(global::Text.StringTable.GetString90(), System.Globalization.CultureInfo.InvariantCulture);
         }
         
         public static System.DateTimeOffset ParseDate(string value) {
-            return DateTimeOffsetExtensions.ConvertToZone(System.DateTimeOffset.ParseExact(value, StringTables.StringTable.GetString90(), System.Globalization.CultureInfo.InvariantCulture), timeZone);
+            return DateTimeOffsetExtensions.ConvertToZone(System.DateTimeOffset.ParseExact(value, global::Text.StringTable.GetString90(), System.Globalization.CultureInfo.InvariantCulture), timeZone);
         }
         
         private static System.TimeZoneInfo GetTimeZone() {
-            return System.TimeZoneInfo.FindSystemTimeZoneById((System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows) ? StringTables.StringTable.GetString92() : StringTables.StringTable.GetString91()));
+            return System.TimeZoneInfo.FindSystemTimeZoneById((System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows) ? global::Text.StringTable.GetString92() : global::Text.StringTable.GetString91()));
         }
     }
 }
@@ -514,7 +514,7 @@ namespace App.Faults {
 
 namespace App.Faults {
     using System.Xml;
-    using Text;
+    using global::Text;
 
     internal static class XmlRequestBuilder {
         
@@ -558,7 +558,7 @@ namespace App.Faults {
 }
 
 namespace App.Faults {
-    using Text;
+    using global::Text;
 
     internal static class YearValidator {
         public static void ValidateYear(int year) {
@@ -589,7 +589,7 @@ namespace App.Faults {
         private readonly System.Text.Encoding encoding;
         
         public EncodedStringWriter(System.Text.Encoding encoding) {
-            this.encoding = encoding ?? throw new System.ArgumentNullException(StringTables.StringTable.GetString103());
+            this.encoding = encoding ?? throw new System.ArgumentNullException(global::Text.StringTable.GetString103());
         }
         
         public override sealed System.Text.Encoding Encoding {
@@ -677,7 +677,7 @@ namespace WellaLioClient.Exceptions
             {
                 throw new ArgumentNullException(nameof(fault));
             }
-            ErrorCode = fault.Index();
+            ErrorCode = fault.Index;
         }
 
         public GarleLiaFaultException(int errorCode, FaultReason reason, FaultCode code, string action) :
