@@ -19,7 +19,7 @@ namespace App.Receipts.Printing
             // Narrower than the base check: CreditForPrepayment passes the base but is rejected
             // here.
             ReceiptType type = print.Request.Data.ReceiptType;
-            if (type != ReceiptType.AdvancePayment)
+            if (type != ReceiptType.Deposit)
             {
                 throw new  ArgumentException(StringTable.GetString189(), StringTable.GetString74());
             }

@@ -20,19 +20,19 @@ namespace App.Receipts.Printing
             // Runs after the ReceiptPrinter constructor. Subclasses may narrow the accepted types
             // further.
             ReceiptType type = context.Context.Request.Data.ReceiptType;
-            if (type != ReceiptType.AdvancePayment && type != ReceiptType.CreditForPrepayment)
+            if (type != ReceiptType.Deposit && type != ReceiptType.Withdraw)
             {
                 throw new System.ArgumentException(StringTable.GetString182(), StringTable.GetString74());
             }
         }
 
         // Methods
-        protected override void PrintItems2(IReadOnlyList<ReceiptItem> list, bool totals)
+        protected override void PrintItems(IReadOnlyList<ReceiptItem> list, bool totals)
         {
             // NOTE Intentionally empty
         }
 
-        protected override void PrintTaxSummary(IReadOnlyList<ReceiptItem> list, VatRatesTaxSummary details)
+        protected override void PrintVatSummary(IReadOnlyList<ReceiptItem> list, VatRatesTaxSummary details)
         {
             // NOTE Intentionally empty
         }

@@ -13,7 +13,7 @@ namespace App.Receipts.Printing
             : base(Decorate(context))
         {
             ReceiptType type = context.Context.Request.Data.ReceiptType;
-            if (type != ReceiptType.Copy)
+            if (type != ReceiptType.Invalid)
             {
                 throw new ArgumentException(StringTable.GetString183(), StringTable.GetString74());
             }

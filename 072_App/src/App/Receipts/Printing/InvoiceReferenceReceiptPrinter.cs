@@ -17,19 +17,19 @@ namespace App.Receipts.Printing
             // Only Advance and AdvanceForPrepayment are accepted. Item lines and the tax summary
             // are suppressed below.
             ReceiptType type = context.Context.Request.Data.ReceiptType;
-            if (type != ReceiptType.Advance && type != ReceiptType.AdvanceForPrepayment)
+            if (type != ReceiptType.Invoice && type != ReceiptType.InvoiceParagon)
             {
                 throw new ArgumentException(StringTable.GetString185(), StringTable.GetString74());
             }
         }
 
         // Methods
-        protected override void PrintItems3(IReadOnlyList<ReceiptItem> list, bool totals)
+        protected override void PrintItems(IReadOnlyList<ReceiptItem> list, bool totals)
         {
             // NOTE Intentionally empty
         }
         
-        protected override void PrintAmount(Amount total)
+        protected override void PrintTotal(Amount total)
         {
             ReceiptPrintContext print = GetContext();
             InvoiceNumber number = print.Request.Data.InvoiceNumber;
@@ -43,7 +43,7 @@ namespace App.Receipts.Printing
             base.PrintTotal(total);
         }
 
-        protected override void PrintTaxSummary(IReadOnlyList<ReceiptItem> list, VatRatesTaxSummary details)
+        protected override void PrintVatSummary(IReadOnlyList<ReceiptItem> list, VatRatesTaxSummary details)
         {
             // NOTE Intentionally empty
         }

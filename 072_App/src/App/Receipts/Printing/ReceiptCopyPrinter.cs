@@ -15,20 +15,20 @@ namespace App.Receipts.Printing
         /// the base type check applies to copies too.
         /// </summary>
         public ReceiptCopyPrinter(PrintJob2<ReceiptCopyPrintContext> job)
-            : base(ContextFactory.ToReceiptContext(job))
+            : base(PrintContextExtensions.ToPrintJob(job))
         {
         }
 
-        protected override void PrintCopyHeader(ReceiptPrintContext context)
+        protected override void PrintHeader(ReceiptPrintContext context)
         {
-            PrintHelper.Write(Printer, StringTable.GetString188(), null, TextAlignment.Center);
+            Printer.WriteLine(StringTable.GetString188(), null, TextAlignment.Center);
         }
 
-        protected override void PrintCopyBody(ReceiptPrintContext context)
+        protected override void PrintFooter(ReceiptPrintContext context)
         {
         }
 
-        protected override void PrintCopyFooter(OKP okp)
+        protected override void PrintOkp2(OKP okp)
         {
         }
     }

@@ -27,12 +27,12 @@ namespace App.Receipts.Printing
 		/// The formatter is read with a null-conditional so the base constructor runs first. The
 		/// null argument is then rejected here.
 		/// </summary>
-		public ReceiptPrinter(PrintJob2<ReceiptPrintContext> p) : base(p?.Formatter()) {
+		public ReceiptPrinter(PrintJob2<ReceiptPrintContext> p) : base(p?.Formatter) {
 			if (p == null)
 				throw new ArgumentNullException(StringTable.GetString74());
 
-			printContext = p.Context();
-			settings = p.Settings();
+			printContext = p.Context;
+			settings = p.Settings;
 			title = StringTable.GetString106();
 		}
 
@@ -56,24 +56,24 @@ namespace App.Receipts.Printing
 			if (p == null)
 				throw new ArgumentNullException(StringTable.GetString74());
 
-			var receiptType = p.Context().Request.Data.ReceiptType;
+			var receiptType = p.Context.Request.Data.ReceiptType;
 			switch (receiptType) {
-				case ReceiptType.SaleReceipt:
-				case ReceiptType.InvoicingReceipt:
-					return new SalesReceiptPrinter(p);
+				case ReceiptType.CashRegister:
+				case ReceiptType.Paragon:
+					return new StandardReceiptPrinter(p);
 
-				case ReceiptType.ProformaInvoicingReceipt:
-					return new AdvanceReceiptPrinter(p);
+				case ReceiptType.Deposit:
+					return new CreditReceiptPrinter(p);
 
-				case ReceiptType.LotteryReceipt:
+				case ReceiptType.Withdraw:
 					return new TypedReceiptPrinter(p);
 
-				case ReceiptType.CreditInvoicingReceipt:
-				case ReceiptType.ProformaCreditInvoicingReceipt:
-					return new CorrectionReceiptPrinter(p);
+				case ReceiptType.Invoice:
+				case ReceiptType.InvoiceParagon:
+					return new InvoiceReferenceReceiptPrinter(p);
 
-				case ReceiptType.ReturnSaleReceipt:
-					return new ReturnReceiptPrinter(p);
+				case ReceiptType.Invalid:
+					return new DecoratedReceiptPrinter(p);
 			}
 
 			throw new NotSupportedException(StringTable.GetString107());
@@ -87,24 +87,24 @@ namespace App.Receipts.Printing
 			if (p == null)
 				throw new ArgumentNullException(StringTable.GetString74());
 
-			var receiptType = p.Context().Request.Data.ReceiptType;
+			var receiptType = p.Context.Request.Data.ReceiptType;
 			switch (receiptType) {
-				case ReceiptType.SaleReceipt:
-				case ReceiptType.InvoicingReceipt:
-					return new CopySalesReceiptPrinter(p);
+				case ReceiptType.CashRegister:
+				case ReceiptType.Paragon:
+					return new ReceiptCopyPrinter2(p);
 
-				case ReceiptType.ProformaInvoicingReceipt:
-					return new CopyAdvanceReceiptPrinter(p);
+				case ReceiptType.Deposit:
+					return new CreditCopyPrinter(p);
 
-				case ReceiptType.LotteryReceipt:
+				case ReceiptType.Withdraw:
 					return new ReceiptCopyPrinter(p);
 
-				case ReceiptType.CreditInvoicingReceipt:
-				case ReceiptType.ProformaCreditInvoicingReceipt:
-					return new CopyCorrectionReceiptPrinter(p);
+				case ReceiptType.Invoice:
+				case ReceiptType.InvoiceParagon:
+					return new InvoiceReferenceCopyPrinter(p);
 
-				case ReceiptType.ReturnSaleReceipt:
-					return new CopyReturnReceiptPrinter(p);
+				case ReceiptType.Invalid:
+					return new DecoratedCopyPrinter(p);
 			}
 
 			throw new NotSupportedException(StringTable.GetString107());
@@ -128,7 +128,7 @@ namespace App.Receipts.Printing
 			var printer = PrinterCenter;
 			printer.Initialize();
 
-			PrintStatus(context);
+			PrintHeader(context);
 			PrintSystemInfo(systemInfo);
 			PrintReceiptInfo(receipt);
 
@@ -163,8 +163,8 @@ namespace App.Receipts.Printing
 			else
 				PrintBarcode(context);
 
-			PrintReceiptId(context);
-			PrintOkp(context.Request.Data.OKP);
+			PrintFooter(context);
+			PrintOkp2(context.Request.Data.OKP);
 
 			var footerText = receipt.FooterText;
 			if (!String.IsNullOrEmpty(footerText)) {
@@ -180,7 +180,7 @@ namespace App.Receipts.Printing
 
 		#region Header
 
-		protected virtual void PrintStatus(ReceiptPrintContext context) {
+		protected virtual void PrintHeader(ReceiptPrintContext context) {
 			if (context == null)
 				throw new ArgumentNullException(StringTable.GetString74());
 
@@ -469,7 +469,7 @@ namespace App.Receipts.Printing
 
 		#region garleLiaReceiptFullId
 
-		protected virtual void PrintReceiptId(ReceiptPrintContext context) {
+		protected virtual void PrintFooter(ReceiptPrintContext context) {
 			if (context == null)
 				throw new ArgumentNullException(StringTable.GetString74());
 
@@ -493,7 +493,7 @@ namespace App.Receipts.Printing
 		/// <summary>
 		/// OKP is required for every receipt, and a null value throws.
 		/// </summary>
-		protected virtual void PrintOkp(OKP OKP) {
+		protected virtual void PrintOkp2(OKP OKP) {
 			if (OKP == null)
 				throw new ArgumentNullException(StringTable.GetString29());
 

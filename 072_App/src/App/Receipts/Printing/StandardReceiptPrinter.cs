@@ -15,7 +15,7 @@ namespace App.Receipts.Printing
             // Checked after the base constructor has run. Only Standard and Credit receipts are
             // accepted.
             ReceiptType type = context.Context.Request.Data.ReceiptType;
-            if (type != ReceiptType.Standard && type != ReceiptType.Credit)
+            if (type != ReceiptType.CashRegister && type != ReceiptType.Paragon)
             {
                 throw new ArgumentException(StringTable.GetString181(), StringTable.GetString74());
             }

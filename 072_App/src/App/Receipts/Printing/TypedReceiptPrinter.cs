@@ -8,7 +8,7 @@ namespace App.Receipts.Printing
     /// <summary>
     /// Accepts only withdraw receipts; the title is fixed to the withdraw caption.
     /// </summary>
-    internal class TypedReceiptPrinter : PrintJobBase2
+    internal class TypedReceiptPrinter : CreditReceiptPrinterBase
     {
         private readonly string _title;
 
@@ -24,6 +24,6 @@ namespace App.Receipts.Printing
             _title = StringTable.GetString164();
         }
 
-        protected override string Title => _title;
+        protected override string GetTitle() => _title;
     }
 }

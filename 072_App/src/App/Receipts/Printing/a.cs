@@ -196,7 +196,18 @@ namespace WellaLio.Infrastructure.Printing.Printers
 
         protected PrinterSettings Settings => settings;
 
-        public Task PrintReceiptAsync(ReceiptPrintContext printContext, PrintingOptions options, CancellationToken cancellationToken)
+        public abstract PrinterName Name { get; }
+
+        /// <summary>
+        /// A printer whose status is not Ready fails here, before any output starts.
+        /// </summary>
+        public async Task ThrowOnErrorAsync(CancellationToken cancellationToken)
+        {
+            if (await GetStatusAsync(cancellationToken).ConfigureAwait(false) != WellaLio.Core.Data.PrinterStatus.Ready)
+                throw new PrinterNotReadyException(Name);
+        }
+
+        public Task<PrintResult> PrintReceiptAsync(ReceiptPrintContext printContext, PrintingOptions options, CancellationToken cancellationToken)
         {
             if (printContext == null)
                 throw new ArgumentNullException(StringTable.GetString2());
@@ -211,7 +222,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
 
         internal virtual PrintJob CreateReceiptCopyPlan(PrintJob2<ReceiptPrintContext> job) => ReceiptPrinter.CreateCopyPrinter(job);
 
-        public Task PrintReceiptCopyAsync(ReceiptCopyPrintContext printContext, PrintingOptions options, CancellationToken cancellationToken)
+        public Task<PrintResult> PrintReceiptCopyAsync(ReceiptCopyPrintContext printContext, PrintingOptions options, CancellationToken cancellationToken)
         {
             if (printContext == null)
                 throw new ArgumentNullException(StringTable.GetString2());
@@ -225,7 +236,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
 
         internal virtual PrintJob CreateReceiptCopyPlan(PrintJob2<ReceiptCopyPrintContext> job) => ReceiptPrinter.CreateCopyPrinter(job);
 
-        public Task PrintRequestsAsync(RequestsPrintContext printContext, PrintingOptions options, CancellationToken cancellationToken)
+        public Task<PrintResult> PrintRequestsAsync(RequestsPrintContext printContext, PrintingOptions options, CancellationToken cancellationToken)
         {
             if (printContext == null)
                 throw new ArgumentNullException(StringTable.GetString2());
@@ -259,7 +270,7 @@ namespace WellaLio.Infrastructure.Printing.Printers
             return new HeaderRequestPrinter(job);
         }
 
-        public Task PrintTextAsync(
+        public Task<PrintResult> PrintTextAsync(
           NonfiscalReceiptPrintContext printContext,
           PrintingOptions options,
           CancellationToken cancellationToken)
@@ -282,11 +293,11 @@ namespace WellaLio.Infrastructure.Printing.Printers
 
         public abstract Task<WellaLio.Core.Data.PrinterStatus> GetStatusAsync(CancellationToken cancellationToken);
 
-        public abstract Task OpenDrawerAsync(WellaLio.Core.Data.DrawerPin? pin, CancellationToken cancellationToken);
+        public abstract Task<OpenDrawerResult> OpenDrawerAsync(WellaLio.Core.Data.DrawerPin? pin, CancellationToken cancellationToken);
 
         internal abstract ITextPrinter CreateFormatter(PrintingOptions options);
 
-        internal abstract Task ExecuteAsync(PrintDocument result, CancellationToken cancellationToken);
+        internal abstract Task<PrintResult> ExecuteAsync(PrintDocument result, CancellationToken cancellationToken);
     }
 }
 

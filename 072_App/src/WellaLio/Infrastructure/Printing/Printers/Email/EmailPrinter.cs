@@ -47,7 +47,7 @@ namespace WellaLio.Infrastructure.Printing.Printers.Email
 
 		public Task<PrinterStatus> GetStatusAsync(CancellationToken cancellationToken)
 		{
-			return Task.FromResult(PrinterStatus.Online);
+			return Task.FromResult(PrinterStatus.Ready);
 		}
 
 		public Task<OpenDrawerResult> OpenDrawerAsync(DrawerPin? pin, CancellationToken cancellationToken)

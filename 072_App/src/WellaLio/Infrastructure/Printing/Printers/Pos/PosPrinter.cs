@@ -42,12 +42,15 @@ namespace WellaLio.Infrastructure.Printing.Printers.Pos
       pdfPrintingOptions = EscPosOptions.FromSettings(settings);
     }
 
-    public override Task OpenDrawerAsync(DrawerPin? pin, CancellationToken cancellationToken)
+    public override PrinterName Name => PrinterName.Pos;
+
+    public override async Task<OpenDrawerResult> OpenDrawerAsync(DrawerPin? pin, CancellationToken cancellationToken)
     {
       // A null pin falls back to the drawer pin configured in settings.
       DrawerPin drawerPin = pin ?? settings.Drawer.Pin;
 
-      return recordRepository.OpenDrawerAsync(drawerPin, cancellationToken);
+      // The drawer counts as opened only when the storage reports the printer ready.
+      return new OpenDrawerResult(await recordRepository.OpenDrawerAsync(drawerPin, cancellationToken).ConfigureAwait(false) == PrinterStatus.Ready);
     }
 
     public override Task<PrinterStatus> GetStatusAsync(CancellationToken cancellationToken)
@@ -66,7 +69,7 @@ namespace WellaLio.Infrastructure.Printing.Printers.Pos
       }
       else
       {
-        PosPrintingOptions resolvedOptions = PosPrintingOptions.CreteFrom(options);
+        PosPrintingOptions resolvedOptions = PosPrintingOptions.CreateFrom(options);
         // Clone first so ApplyOverrides changes only this print's copy.
         printingOptions = pdfPrintingOptions.DeepClone();
         printingOptions.ApplyOverrides(resolvedOptions);
@@ -75,7 +78,7 @@ namespace WellaLio.Infrastructure.Printing.Printers.Pos
       return new EscPosReceiptWriter(cultureInfo, printingOptions);
     }
 
-    internal override async Task ExecuteAsync(PrintDocument printingDocument,
+    internal override async Task<PrintResult> ExecuteAsync(PrintDocument printingDocument,
       CancellationToken cancellationToken)
     {
       if (printingDocument == null)
@@ -98,6 +101,8 @@ namespace WellaLio.Infrastructure.Printing.Printers.Pos
       }
 
       await recordRepository.InsertAsync(printRecord, cancellationToken);
+
+      return new PrintResult(true);
     }
   }
 }

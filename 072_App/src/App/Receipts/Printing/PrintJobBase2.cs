@@ -1,5 +1,0 @@
-namespace App.Receipts.Printing;
-
-internal abstract class PrintJobBase2
-{
-}
