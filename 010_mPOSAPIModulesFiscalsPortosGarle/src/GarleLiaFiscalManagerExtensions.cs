@@ -9,6 +9,9 @@ using System;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia
 {
+	using ICurrencyRepository = CyroRex.mPOS.Core.Interfaces.Repositories.ICurrencyRepository;
+	using IDailySalesReportRepository = CyroRex.mPOS.Core.Interfaces.Repositories.IDailySalesReportRepository;
+	using ITicketRepository = CyroRex.mPOS.Core.Interfaces.Repositories.ITicketRepository;
     public static class GarleLiaFiscalManagerExtensions
     {
         /// <summary>

@@ -21,6 +21,9 @@ using System.Threading;
 using System.Threading.Tasks;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia {
+	using DailySalesReport = mPOS.API.Modules.Fiscals.PortosGarlelia.Models.DailySalesReport;
+	using IEKasaClient = mPOS.API.Modules.Fiscals.PortosGarlelia.Client.IEKasaClient;
+	using VatRates = mPOS.API.Modules.Fiscals.PortosGarlelia.Models.VatRates;
 	internal class PortosGarleliaFiscalDevice : IFiscalDevice, IDisposable {
 		private readonly IEKasaClient client;
 		private readonly GarleliaReceiptFactory receiptFactory;

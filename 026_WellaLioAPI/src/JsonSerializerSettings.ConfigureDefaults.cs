@@ -47,7 +47,7 @@ public static class WellaLioApiApplicationJsonSerializerSettingsExtensions
             .Build());
         self.Converters.Add(JsonSubtypesConverterBuilder
             .Of(typeof(LocationDTO), "$type")
-            .RegisterSubtype(typeof(GeoCoordinatesDTO), LocationType.GeographicCoordinates)
+            .RegisterSubtype(typeof(GeoCoordinatesDTO), LocationType.GPS)
             .RegisterSubtype(typeof(PhysicalAddressDTO), LocationType.Address)
             .RegisterSubtype(typeof(OtherLocationDTO), LocationType.Other)
             .SerializeDiscriminatorProperty()
@@ -56,11 +56,11 @@ public static class WellaLioApiApplicationJsonSerializerSettingsExtensions
         // receipt DTO needs a registration here.
         self.Converters.Add(JsonSubtypesConverterBuilder
             .Of(typeof(ReceiptBaseDTO), "ReceiptType")
-            .RegisterSubtype(typeof(CashRegisterReceiptDTO), ReceiptType.Cash)
+            .RegisterSubtype(typeof(CashRegisterReceiptDTO), ReceiptType.CashRegister)
             .RegisterSubtype(typeof(InvalidReceiptDTO), ReceiptType.Invalid)
             .RegisterSubtype(typeof(ParagonReceiptDTO), ReceiptType.Paragon)
-            .RegisterSubtype(typeof(InvoiceReceiptDTO), ReceiptType.OrdinaryInvoice)
-            .RegisterSubtype(typeof(InvoiceParagonReceiptDTO), ReceiptType.ParagonInvoice)
+            .RegisterSubtype(typeof(InvoiceReceiptDTO), ReceiptType.Invoice)
+            .RegisterSubtype(typeof(InvoiceParagonReceiptDTO), ReceiptType.InvoiceParagon)
             .RegisterSubtype(typeof(DepositReceiptDTO), ReceiptType.Deposit)
             .RegisterSubtype(typeof(WithdrawReceiptDTO), ReceiptType.Withdraw)
             .SerializeDiscriminatorProperty()

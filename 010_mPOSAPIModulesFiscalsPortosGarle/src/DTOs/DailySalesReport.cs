@@ -6,6 +6,7 @@ using mPOS.API.Modules.Fiscals.PortosGarlelia.Models;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.DTOs
 {
+	using VatRates = mPOS.API.Modules.Fiscals.PortosGarlelia.Models.VatRates;
     /// <summary>
     /// Serializable snapshot of a daily sales report; amounts are plain decimals all in
     /// CurrencyLabel.

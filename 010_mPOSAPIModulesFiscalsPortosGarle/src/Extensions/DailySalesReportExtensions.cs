@@ -1,13 +1,13 @@
 using System;
 using System.Linq;
 using CyroRex.Math;
-using CyroRex.Math.Extensions;
 using CyroRex.mPOS.Core.Models;
 using mPOS.API.Modules.Fiscals.PortosGarlelia.Models;
 using DailySalesReport = CyroRex.mPOS.Core.Models.DailySalesReport;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Extensions
 {
+	using VatRates = mPOS.API.Modules.Fiscals.PortosGarlelia.Models.VatRates;
     internal static class DailySalesReportExtensions
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Extensions
         {
             switch (self)
             {
-                case TicketForm.Pos:
+                case TicketForm.Print:
                     return PrinterName.Pos;
 
                 case TicketForm.Email:

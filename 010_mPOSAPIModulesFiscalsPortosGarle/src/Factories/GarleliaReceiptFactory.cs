@@ -7,7 +7,6 @@ using WellaLio;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;
-using CyroRex.mPOS.API.Infrastructure.Common;
 using CyroRex.mPOS.Core.Models;
 
 using System;

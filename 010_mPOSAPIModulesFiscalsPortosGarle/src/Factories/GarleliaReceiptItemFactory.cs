@@ -86,8 +86,8 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
 
             switch (item.IncomeType)
             {
-                case TicketItemIncomeType.Sale:
-                    fiscalReceiptItemType = ReceiptItemType.PositiveItemSale;
+                case TicketItemIncomeType.Positive:
+                    fiscalReceiptItemType = ReceiptItemType.Positive;
 
                     // A non-negative sale keeps its gross unit price and gets a separate discount
                     // line; a negative price or negative discount rate folds the discount into the
@@ -107,13 +107,13 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
 
                     break;
 
-                case TicketItemIncomeType.Return:
-                    fiscalReceiptItemType = ReceiptItemType.ReturnItemSale;
+                case TicketItemIncomeType.Repayment:
+                    fiscalReceiptItemType = ReceiptItemType.Returned;
                     fiscalUnitPriceAmount2 = item.GetUnitPriceNetto(ticketDiscountRate).Amount;
                     break;
 
-                case TicketItemIncomeType.Voucher:
-                    fiscalReceiptItemType = ReceiptItemType.NegativeItemSale;
+                case TicketItemIncomeType.Negative:
+                    fiscalReceiptItemType = ReceiptItemType.Voucher;
                     // Vouchers negate the net unit price, so a 5.00 voucher is sent as -5.00.
                     fiscalUnitPriceAmount2 = item.GetUnitPriceNetto(ticketDiscountRate).Amount * decimal.MinusOne;
                     break;
@@ -129,11 +129,11 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
                 unitPrice: fiscalUnitPriceAmount2,
                 quantity: fiscalQuantity,
                 vatRate: fiscalVatRate,
-                taxFreeReason: default(TaxFreeReason?),
+                specialRegulation: default(TaxFreeReason?),
                 referenceReceiptId: default(ReferenceReceiptId),
                 seller: default(Seller),
-                voucher: default(VoucherNumber),
-                text: fiscalComment);
+                voucherNumber: default(VoucherNumber),
+                description: fiscalComment);
 
             items.Add(receiptItem);
 
@@ -148,15 +148,15 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
                     var discountItemRate = DiscountRateHelper.GetCombinedDiscountRate(item.DiscountRate, ticketDiscountRate);
 
                     var fiscalDiscountItem = new ReceiptItem(
-                        type: ReceiptItemType.ItemDiscount,
+                        type: ReceiptItemType.Discount,
                         name: new ReceiptItemName($" - zľava na položku {discountItemRate:0.##}%"),
                         unitPrice: ticketItemDiscountAmountValue.Amount * decimal.MinusOne,
                         quantity: (decimal)1m,
                         vatRate: fiscalVatRate,
-                        taxFreeReason: default(TaxFreeReason?),
+                        specialRegulation: default(TaxFreeReason?),
                         referenceReceiptId: default(ReferenceReceiptId),
                         seller: default(Seller),
-                        voucher: default(VoucherNumber));
+                        voucherNumber: default(VoucherNumber));
 
                     items.Add(fiscalDiscountItem);
                 }

@@ -106,14 +106,14 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
             var printService = new PrintService(garleliaClient, orpCode, currentDateProvider);
 
             var fiscalDevice = new PortosGarleliaFiscalDevice(
-                name: fiscal.Name,
+                fiscalName: fiscal.Name,
                 settings: settings,
-                garleliaClient: garleliaClient,
+                client: garleliaClient,
                 receiptFactory: receiptFactory,
                 ticketRepository: ticketRepository,
                 currencyRepository: currencyRepository,
                 currentDsrRepository: currentDsrRepository,
-                dsrRepository: dsrRepository,
+                dailySalesReportRepository: dsrRepository,
                 vatRateRepository: vatRateRepository,
                 currentDateProvider: currentDateProvider,
                 printService: printService);

@@ -1,4 +1,3 @@
-using CyroRex.mPOS.API.Infrastructure.Common;
 using System;
 
 using Money = CyroRex.Math.Money;

@@ -1,4 +1,3 @@
-using CyroRex.mPOS.API.Infrastructure.Location;
 
 using System;
 

@@ -4,6 +4,7 @@ using CyroRex.mPOS.Core.DTOs;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Repositories
 {
+	using DailySalesReportDto = mPOS.API.Modules.Fiscals.PortosGarlelia.DTOs.DailySalesReportDto;
     /// <summary>
     /// One stored document per register and fiscal memory, holding that register's still-open daily
     /// sales report.

@@ -8,6 +8,7 @@ using CyroRex.mPOS.Core.Models;
 
 namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Repositories
 {
+	using VatRates = mPOS.API.Modules.Fiscals.PortosGarlelia.Models.VatRates;
     internal sealed class VatRateRepository : IVatRateRepository
     {
         private readonly CyroRex.mPOS.Core.Interfaces.Repositories.IVatRepository vats;

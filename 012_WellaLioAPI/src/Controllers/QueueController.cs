@@ -59,7 +59,7 @@ namespace WellaLio.API.Controllers
             var filterTemp = filter.ToRegisterTokenFilter();
             // The caller's state filter is always overwritten, so this endpoint can never return
             // completed items whatever the query asks for.
-            filterTemp.State = RegisterTokenFilterState.AllExceptCompleted; // vynútenie filtra nie-spracované
+            filterTemp.State = RegisterTokenFilterState.Unprocessed; // vynútenie filtra nie-spracované
             var query = new RegisterTokenQuery(filterTemp, paginationOrDefault);
 
             // The queue must be initialized before it is read; Filter runs against _client.Queue

@@ -13,7 +13,7 @@ public sealed class CashRegisterReceiptDTO : ReceiptBaseDTO
     /// </summary>
     public CashRegisterReceiptDTO()
     {
-        ReceiptType = ReceiptType.Regular;
+        ReceiptType = ReceiptType.CashRegister;
     }
 
     public CashRegisterReceiptDTO(CashRegisterReceipt receipt) : base(receipt)

@@ -40,8 +40,8 @@ public sealed class LocationRegistrationDataDTO : RegistrationDataDTO
 		// the location.
 		return location.Type switch
 		{
-			LocationType.GeoCoordinates => new GeoCoordinatesDTO(location.GetGeoCoordinates()),
-			LocationType.PhysicalAddress => new PhysicalAddressDTO(location.GetPhysicalAddress()),
+			LocationType.GPS => new GeoCoordinatesDTO(location.GetGeoCoordinates()),
+			LocationType.Address => new PhysicalAddressDTO(location.GetPhysicalAddress()),
 			LocationType.Other => new OtherLocationDTO(location.GetOther()),
 			_ => throw new ArgumentOutOfRangeException(nameof(location))
 		};

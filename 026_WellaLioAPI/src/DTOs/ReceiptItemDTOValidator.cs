@@ -46,7 +46,7 @@ public sealed class ReceiptItemDTOValidator : FluentValidator<ReceiptItemDTO>
         // leave the reference empty.
         RuleFor(model => model.ReferenceReceiptId)
             .Null()
-            .When(model => model.Type is ReceiptItemType.Standard
+            .When(model => model.Type is ReceiptItemType.Positive
                                      or ReceiptItemType.ReturnedContainer
                                      or ReceiptItemType.Discount
                                      or ReceiptItemType.Advance
@@ -56,7 +56,7 @@ public sealed class ReceiptItemDTOValidator : FluentValidator<ReceiptItemDTO>
             .Cascade(CascadeMode.Stop)
             .NotNull()
             .Must(ReferenceReceiptId.IsValid)
-            .When(x => x.Type is ReceiptItemType.CorrectionSale or ReceiptItemType.CorrectionReturnRefund)
+            .When(x => x.Type is ReceiptItemType.Correction or ReceiptItemType.Returned)
             .WithMessage(ValidationMessages.InvalidReferenceReceiptIdFormat);
 
         RuleFor(model => model.VatRate)

@@ -28,7 +28,7 @@ namespace WellaLio.API.DTOs
 			// switch keeps each accessor paired with its type.
 			CashRegisterLocationDTO data = request.Data.Location.Type switch
 			{
-				LocationType.Gps => new CashRegisterGpsLocationDTO
+				LocationType.GPS => new CashRegisterGpsLocationDTO
 				{
 					CashRegisterCode = request.Data.CashRegisterCode,
 					Location = new GeoCoordinatesDTO
@@ -36,7 +36,7 @@ namespace WellaLio.API.DTOs
 						request.Data.Location.GetGeoCoordinates()
 					)
 				},
-				LocationType.PhysicalAddress => new CashRegisterPhysicalAddressLocationDTO
+				LocationType.Address => new CashRegisterPhysicalAddressLocationDTO
 				{
 					CashRegisterCode = request.Data.CashRegisterCode,
 					Location = new PhysicalAddressDTO

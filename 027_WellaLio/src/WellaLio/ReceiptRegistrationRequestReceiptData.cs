@@ -62,6 +62,7 @@ public sealed class ReceiptRegistrationRequestReceiptData : ValidatableObject
         DIC = data.DIC.DeepClone();
         ICDPH = data.ICDPH?.DeepClone();
         ICO = data.ICO?.DeepClone();
+        Customer = data.Customer?.Clone();
         CashRegisterCode = data.CashRegisterCode.DeepClone();
         BasicVatAmount = data.BasicVatAmount;
         ReducedVatAmount = data.ReducedVatAmount;
@@ -191,6 +192,8 @@ public sealed class ReceiptRegistrationRequestReceiptData : ValidatableObject
     /// </value>
     /// <seealso cref="ICO"/>
     public ICO? ICO { get; set; }
+
+    public Customer? Customer { get; set; }
 
     /// <summary>
     /// Gets or sets Obchodné prevádzkové registračné číslo (ORP).

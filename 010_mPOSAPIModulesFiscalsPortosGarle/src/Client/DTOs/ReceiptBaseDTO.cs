@@ -12,7 +12,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
         /// The base constructor runs first and already throws on a null argument. The check here
         /// applies only if that order changes.
         /// </summary>
-        public ReceiptBaseDTO(WellaLio.Core.Data.ReceiptBase receipt) : base(receipt)
+        public ReceiptBaseDTO(WellaLio.ReceiptBase receipt) : base(receipt)
         {
             if(receipt is null)
                 throw new ArgumentNullException(nameof(receipt));

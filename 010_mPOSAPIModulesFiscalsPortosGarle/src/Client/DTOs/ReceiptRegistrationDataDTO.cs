@@ -84,7 +84,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
             var payments = this.Payments?.Select(i => i.ToModel()).ProjectTo(i => new WellaLio.Core.Data.ReceiptPayments(i));
             var customer = this.Customer?.ToModel();
 
-            var data = new WellaLio.Core.Data.ReceiptRegistrationRequestReceiptData
+            var data = new WellaLio.ReceiptRegistrationRequestReceiptData
             {
                 CashRegisterCode = this.CashRegisterCode,
                 CreateDate = this.CreateDate,

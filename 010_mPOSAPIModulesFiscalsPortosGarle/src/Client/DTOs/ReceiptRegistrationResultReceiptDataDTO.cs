@@ -14,9 +14,9 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
         public string Id { get; set; }
 
 
-        public WellaLio.Core.Data.ReceiptRegistrationResultReceiptData ToModel()
+        public WellaLio.ReceiptRegistrationResultReceiptData ToModel()
         {
-            return new WellaLio.Core.Data.ReceiptRegistrationResultReceiptData(this.Id);
+            return new WellaLio.ReceiptRegistrationResultReceiptData(this.Id);
         }
     }
 }

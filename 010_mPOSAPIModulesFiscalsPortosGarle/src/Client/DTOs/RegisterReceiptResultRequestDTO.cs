@@ -16,11 +16,11 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
         /// Data is converted only when present. Id, ExternalId, Date and SendingCount come from the
         /// base class.
         /// </summary>
-        internal WellaLio.Core.Data.RegisterReceiptResultRequest ToModel()
+        internal WellaLio.RegisterReceiptResultRequest ToModel()
         {
             var data = this.Data?.ToModel();
 
-            return new WellaLio.Core.Data.RegisterReceiptResultRequest(
+            return new WellaLio.RegisterReceiptResultRequest(
                 this.Id, this.ExternalId, this.Date, this.SendingCount, data);
         }
     }

@@ -15,10 +15,10 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
         /// Pairs the processing time from the base class with the returned receipt id. Data may be
         /// null.
         /// </summary>
-        public WellaLio.Core.Data.RegisterReceiptResultResponse ToModel()
+        public WellaLio.RegisterReceiptResultResponse ToModel()
         {
             var data = this.Data?.ToModel();
-            return new WellaLio.Core.Data.RegisterReceiptResultResponse(this.ProcessDate, data);
+            return new WellaLio.RegisterReceiptResultResponse(this.ProcessDate, data);
         }
     }
 }

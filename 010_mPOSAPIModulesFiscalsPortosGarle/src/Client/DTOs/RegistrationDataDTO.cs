@@ -11,7 +11,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
         /// <summary>
         /// Rejects null data. Only the cash register code is taken at this level.
         /// </summary>
-        public RegistrationDataDTO(WellaLio.Core.Data.RegistrationData data)
+        public RegistrationDataDTO(WellaLio.RegistrationData data)
         {
             if(data is null)
                 throw new ArgumentNullException(nameof(data));

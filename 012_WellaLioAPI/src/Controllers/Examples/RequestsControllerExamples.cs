@@ -107,7 +107,7 @@ namespace WellaLio.API.Controllers.Examples
 
                 var request = new DTOs.ReceiptRegistrationDataDTO()
                 {
-                    ReceiptType = WellaLio.ReceiptType.Cash,
+                    ReceiptType = WellaLio.ReceiptType.CashRegister,
                     Items = new()
                     {
                         new()
@@ -115,7 +115,7 @@ namespace WellaLio.API.Controllers.Examples
                             // Item, payment and date fields match the request-context examples
                             // below, so the result samples echo a request a client could actually
                             // send.
-                            Type = WellaLio.ReceiptItemType.Sale,
+                            Type = WellaLio.ReceiptItemType.Positive,
                             Name = "Coca Cola 0.25l",
                             Price = 2.58m,
                             UnitPrice = 1.29m,
@@ -277,7 +277,7 @@ namespace WellaLio.API.Controllers.Examples
                 var item = new DTOs.ReceiptItemDTO
                 {
                     Name = "Coca Cola 0.25l",
-                    Type = WellaLio.ReceiptItemType.Sale,
+                    Type = WellaLio.ReceiptItemType.Positive,
                     UnitPrice = 1.29m,
                     Quantity = new()
                     {
@@ -297,7 +297,7 @@ namespace WellaLio.API.Controllers.Examples
 
                 var receipt = new DTOs.CashRegisterReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.Cash,
+                    ReceiptType = WellaLio.ReceiptType.CashRegister,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     Items = items,
@@ -334,7 +334,7 @@ namespace WellaLio.API.Controllers.Examples
                 var item = new DTOs.ReceiptItemDTO
                 {
                     Name = "Coca Cola 0.25l",
-                    Type = WellaLio.ReceiptItemType.Sale,
+                    Type = WellaLio.ReceiptItemType.Positive,
                     UnitPrice = 1.29m,
                     Quantity = new()
                     {
@@ -391,7 +391,7 @@ namespace WellaLio.API.Controllers.Examples
                 var item = new DTOs.ReceiptItemDTO
                 {
                     Name = "Coca Cola 0.25l",
-                    Type = WellaLio.ReceiptItemType.Sale,
+                    Type = WellaLio.ReceiptItemType.Positive,
                     UnitPrice = 1.29m,
                     Quantity = new()
                     {

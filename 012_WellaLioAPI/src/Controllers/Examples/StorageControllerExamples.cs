@@ -20,7 +20,7 @@ namespace WellaLio.API.Controllers.Examples
                     {
                         // Every entry in this listing has the storage device type, matching the
                         // data type it describes.
-                        Type = WellaLio.DeviceType.StorageDevice,
+                        Type = WellaLio.DeviceType.SdCard,
                         VendorName = "Silicon Labs",
                         VendorId = 0x10C4,
                         ProductName = "CP2102N USB to UART Bridge Controller",
@@ -31,7 +31,7 @@ namespace WellaLio.API.Controllers.Examples
 
                     new StorageDeviceDTO
                     {
-                        Type = WellaLio.DeviceType.StorageDevice,
+                        Type = WellaLio.DeviceType.SdCard,
                         VendorName = "Microsoft",
                         VendorId = 0x483,
                         ProductName = "CHDU Lite VCP",

@@ -37,11 +37,11 @@ namespace WellaLio.API.DTOs.Queries
             // registration type rejects them.
             RuleFor(m => m.ReceiptNumberFrom)
                 .Null()
-                .When(m => m.Type is not null and not RegistrationType.R);
+                .When(m => m.Type is not null and not RegistrationType.Receipt);
 
             RuleFor(m => m.ReceiptNumberTo)
                 .Null()
-                .When(m => m.Type is not null and not RegistrationType.R);
+                .When(m => m.Type is not null and not RegistrationType.Receipt);
         }
 
         public static readonly RegisterTokenFilterDTOValidator Instance = new();

@@ -92,11 +92,11 @@ namespace WellaLio.API.DTOs.Queries
             // Receipt-number bounds are allowed only when Type is unset or R.
             RuleFor(m => m.ReceiptNumberFrom)
                 .Null()
-                .When(m => m.Type is not null and not RegistrationType.R);
+                .When(m => m.Type is not null and not RegistrationType.Receipt);
 
             RuleFor(m => m.ReceiptNumberTo)
                 .Null()
-                .When(m => m.Type is not null and not RegistrationType.R);
+                .When(m => m.Type is not null and not RegistrationType.Receipt);
         }
 
         public static readonly RegistrationFilterDTOValidator Instance = new();

@@ -94,10 +94,10 @@ public sealed class UnprocessedRegistrationFilterDTOValidator : FluentValidator<
         // Receipt number bounds are allowed only when no type is given or the type is Standard.
         RuleFor(m => m.ReceiptNumberFrom)
             .Null()
-            .When(m => m.Type != null && m.Type != RegistrationType.Standard);
+            .When(m => m.Type != null && m.Type != RegistrationType.Receipt);
 
         RuleFor(m => m.ReceiptNumberTo)
             .Null()
-            .When(m => m.Type != null && m.Type != RegistrationType.Standard);
+            .When(m => m.Type != null && m.Type != RegistrationType.Receipt);
     }
 }

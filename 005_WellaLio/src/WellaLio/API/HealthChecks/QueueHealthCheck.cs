@@ -39,7 +39,7 @@ namespace WellaLio.API.HealthChecks
 
             // Only tokens still waiting for initialization count as unsent messages;
             // Pagination.All keeps every one of them in the count.
-            var queueQuery = new RegisterTokenQuery(new RegisterTokenFilter { State = RegisterTokenFilterState.InitializationRequested }, Pagination.All);
+            var queueQuery = new RegisterTokenQuery(new RegisterTokenFilter { State = RegisterTokenFilterState.Unprocessed }, Pagination.All);
             var queueResult = client.Queue.Filter(queueQuery);
             // An empty queue returns early, so identities and time are never loaded for it.
             if (queueResult.TotalCount is 0)

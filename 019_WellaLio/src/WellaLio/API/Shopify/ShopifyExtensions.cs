@@ -50,7 +50,7 @@ namespace WellaLio.API.Shopify
                 // tax lines.
                 if (item.Taxable is false)
                 {
-                    vatRate = VatRate.None;
+                    vatRate = VatRate.Free;
                 }
                 else
                 {
@@ -74,7 +74,7 @@ namespace WellaLio.API.Shopify
                     ReferenceReceiptId = referenceReceiptId,
                     Seller = null,
                     SpecialRegulation = null,
-                    Type = ReceiptItemType.Return,
+                    Type = ReceiptItemType.Returned,
                     VatRate = vatRate,
                     VoucherNumber = null,
                 };
@@ -171,7 +171,7 @@ namespace WellaLio.API.Shopify
             VatRate? vatRate;
             if (item.Taxable is false)
             {
-                vatRate = VatRate.None;
+                vatRate = VatRate.Free;
             }
             else
             {
@@ -190,7 +190,7 @@ namespace WellaLio.API.Shopify
                 ReferenceReceiptId = null,
                 Seller = null,
                 SpecialRegulation = null,
-                Type = ReceiptItemType.Sale,
+                Type = ReceiptItemType.Positive,
                 VatRate = vatRate,
                 VoucherNumber = null,
             };

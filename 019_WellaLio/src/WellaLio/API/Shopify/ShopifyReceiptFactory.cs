@@ -116,7 +116,7 @@ internal class ShopifyReceiptFactory : IShopifyReceiptFactory
         // null leaves OpenDrawer unset. Any mode without a case here throws instead of printing.
         bool? openDrawer = options.OpenDrawerMode switch
         {
-            null or Microsoft.Extensions.DependencyInjection.OpenDrawerMode.None => null,
+            null or Microsoft.Extensions.DependencyInjection.OpenDrawerMode.Inherit => null,
             Microsoft.Extensions.DependencyInjection.OpenDrawerMode.OpenForCashPaymentsOnly => containsPaymentInCash,
             _ => throw new NotImplementedException($"Unknown open drawer mode '{options.OpenDrawerMode}'."),
         };
