@@ -19,4 +19,7 @@ internal interface IPrinter
     Task<OpenDrawerResult> OpenDrawerAsync(DrawerPin? pin, CancellationToken cancellationToken);
 
     Task CloseAsync(CancellationToken cancellationToken);
+
+    /// <summary>Drivers that hold no connection to open have nothing to initialize.</summary>
+    Task InitializeAsync(CancellationToken cancellationToken) => Task.CompletedTask;
 }

@@ -8,7 +8,7 @@ namespace Conversions;
 /// Holds the formatting options shared by every renderer; derived types produce a printable output
 /// from one receipt.
 /// </summary>
-internal abstract class ReceiptRendererBase<TOptions, TReceipt> : ReceiptRenderer<TReceipt> where TOptions : LineFormat
+internal abstract class ReceiptRendererBase<TOptions, TReceipt> : IDocumentWriterFactory<TReceipt> where TOptions : LineFormat
 {
     protected readonly TOptions Options;
 

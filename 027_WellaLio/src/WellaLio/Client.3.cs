@@ -222,7 +222,7 @@ public sealed partial class Client : IDisposable
                 var usbPrinter = CreatePosPrinter(license, printers, recordRepository, dateTimeProvider, state.LoggerFactory);
                 var usbAdapter = usbPrinter.Item1;
                 var usbDrawerPrinter = usbPrinter.Item2;
-                DevicePosPrinter devicePrinter = new(PrinterName.Pos, new PrinterNameFilter(printers), usbAdapter, usbDrawerPrinter, PosPrinterConnection.Usb, state.LoggerFactory);
+                DevicePosPrinter devicePrinter = new(PrinterName.Pos, new DocumentWriterFactoryProvider(printers), usbAdapter, usbDrawerPrinter, PosPrinterConnection.Usb, state.LoggerFactory);
                 source = new PrinterSelector(license, devicePrinter, source, state.LoggerFactory);
             }
         }

@@ -1,5 +1,6 @@
+using App.Serialization;
+
 namespace App.Printing;
 
-internal sealed class BarcodeReceiptDocumentBlock
-{
-}
+/// <summary>A barcode, printed centered.</summary>
+internal sealed record BarcodeReceiptDocumentBlock(Barcode2 Barcode) : IReceiptDocumentBlock;

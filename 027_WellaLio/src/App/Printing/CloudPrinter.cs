@@ -49,14 +49,14 @@ namespace App.Printing
 			try
 			{
 				// The returned Uri is only logged; the result does not carry it.
-				Uri value = await documentUploader.A(document, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+				Uri value = await documentUploader.UploadAsync(document, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 				logger.LogDebug(Strings.wS(), value);
-				return new PrintResult(success: true);
+				return new PrintResult(true);
 			}
 			catch (Exception exception)
 			{
 				logger.LogError(exception, Strings.ws());
-				return new PrintResult(success: false);
+				return new PrintResult(false);
 			}
 		}
 

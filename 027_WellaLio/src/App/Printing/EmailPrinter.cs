@@ -14,6 +14,8 @@ using WellaLio;
 using App.Serialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
+using WellaLio.Core.Exceptions;
+using TextFormat = MimeKit.Text.TextFormat;
 using IPrinter = Conversions.IPrinter;
 using PrintDocument = Conversions.PrintDocument;
 
@@ -73,7 +75,7 @@ namespace App.Printing
 			{
 				return;
 			}
-			WellaLio.Credentials credentials = settings.Credentials;
+			WellaLio.Core.Data.Credentials credentials = settings.Credentials;
 			if (credentials == null)
 			{
 				return;
@@ -107,7 +109,7 @@ namespace App.Printing
 			Uri mailOrder;
 			try
 			{
-				mailOrder = await documentConverter.ConvertAsync(data, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+				mailOrder = await documentConverter.UploadAsync(data, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 				await SendEmailAsync(data, emailOptions, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			}
 			catch (Exception exception)
@@ -117,7 +119,7 @@ namespace App.Printing
 			}
 			try
 			{
-				await documentConverter.DeleteAsync(mailOrder, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+				await documentConverter.DownloadAsync(mailOrder, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			}
 			catch (Exception exception2)
 			{
@@ -136,7 +138,7 @@ namespace App.Printing
 			using SmtpClient client = Create();
 			await Connect(client, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			using MemoryStream memoryStream = new MemoryStream();
-			await data.WriteAsync(memoryStream, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+			await data.WriteToAsync(memoryStream, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			memoryStream.Position = 0L;
 			MimeMessage message = new MimeMessage
 			{

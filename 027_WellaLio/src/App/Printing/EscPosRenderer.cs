@@ -1,6 +1,8 @@
+using System.Text;
 using App.Serialization;
 using Conversions;
 using WellaLio;
+using WellaLio.Configuration;
 using CyroRex.EscPos;
 using WellaLio.Core.Printing;
 using TextAlignment = WellaLio.Core.Printing.TextAlignment;
@@ -12,7 +14,7 @@ namespace App.Printing;
 /// Renders a receipt as a raw ESC/POS command stream; subclasses supply the writer for a given
 /// printer dialect.
 /// </summary>
-internal abstract class EscPosRenderer : DocumentRenderer
+internal abstract class EscPosRenderer : PrinterAdapter
 {
 	#region Fields
 
@@ -34,7 +36,7 @@ internal abstract class EscPosRenderer : DocumentRenderer
 		// Only FontB maps to a font style bit; FontA and FontC leave the default style, and FontC
 		// is selected by a separate command.
 		if (config.Font == EscPosFont.FontB)
-			fontStyle = FontStyle.FontB;
+			fontStyle = FontStyle.CharacterFontB;
 		font = config.Font.ToCharacterFont();
 	}
 
@@ -42,7 +44,7 @@ internal abstract class EscPosRenderer : DocumentRenderer
 
 	#region Properties - Metadata (1)
 
-	public PrinterTextInfo? Text => new PrinterTextInfo(PrinterTextLayout.Monospace, (uint)config.CharactersPerLine);
+	public override PrinterTextInfo? Text => new PrinterTextInfo(PrinterTextLayout.Monospace, (uint)config.CharactersPerLine);
 
 	#endregion Properties
 
@@ -52,7 +54,7 @@ internal abstract class EscPosRenderer : DocumentRenderer
 	/// Output order is header, logo, blocks, then footer, so every document ends with a feed and a
 	/// partial cut even after an explicit paper cut block.
 	/// </summary>
-	public PrintDocument Render(ReceiptDocumentFragment document)
+	public override PrintDocument Render(ReceiptDocumentFragment document)
 	{
 		var stream = new MemoryStream(512);
 		using (EscPosWriter printer = CreateWriter(stream))
@@ -299,7 +301,7 @@ internal abstract class EscPosRenderer : DocumentRenderer
 		// feed 8.
 		var feedLines = (QrFeedLines + config.FeedLinesAfterDocument).ToByte();
 		printer.SendCommand(EscPosPrinter.FeedLines(feedLines));
-		printer.SendCommand(EscPosPrinter.PaperCut(PaperCutMode.Partial));
+		printer.SendCommand(EscPosPrinter.PaperCut(PaperCutMode.PartialCut));
 	}
 
 	#endregion Methods

@@ -16,11 +16,11 @@ namespace App.Printing;
 /// </summary>
 sealed class FtpClient : Conversions.DocumentUploader
 {
-    readonly Conversions.DestinationStreamOptions options;
+    readonly Conversions.FtpConnectionOptions options;
 
     readonly ILogger logger;
 
-    public FtpClient(Conversions.DestinationStreamOptions destinationStreamOptions, ILoggerFactory loggerFactory)
+    public FtpClient(Conversions.FtpConnectionOptions destinationStreamOptions, ILoggerFactory loggerFactory)
     {
         if (loggerFactory is null)
             throw new ArgumentNullException(Strings.LoggerFactoryParameter());

@@ -15,7 +15,7 @@ namespace App.Printing
     internal class PosPrinter : global::App.Serialization.IPrinter
     {
         private readonly DocumentWriterFactoryProvider _docSequencer;
-        private readonly PrintLayoutResolver _surface;
+        private readonly PrinterAdapter _surface;
         private readonly global::Conversions.IPrinter _visitor;
         private readonly PosPrinterConnection? _connectionInfo;
         private readonly ILogger _logger;
@@ -24,11 +24,11 @@ namespace App.Printing
         /// <summary>Instantiate <see cref="PosPrinter"/>.</summary>
         /// <param name="name">Friendly name of the printer.</param>
         /// <param name="docSequencer">Instance of <see cref="DocumentWriterFactoryProvider"/>.</param>
-        /// <param name="surface">Instance of <see cref="PrintLayoutResolver"/>.</param>
+        /// <param name="surface">Instance of <see cref="PrinterAdapter"/>.</param>
         /// <param name="visitor">Instance of <see cref="global::Conversions.IPrinter"/>.</param>
         /// <param name="connectionInfo">Information about port to print to.</param>
         /// <param name="loggerFactory">The logger provider.</param>
-        public PosPrinter(PrinterName name, DocumentWriterFactoryProvider docSequencer, PrintLayoutResolver surface, global::Conversions.IPrinter visitor, PosPrinterConnection? connectionInfo, ILoggerFactory loggerFactory)
+        public PosPrinter(PrinterName name, DocumentWriterFactoryProvider docSequencer, PrinterAdapter surface, global::Conversions.IPrinter visitor, PosPrinterConnection? connectionInfo, ILoggerFactory loggerFactory)
         {
             // The logger factory is checked first because the logger is created from it at the end
             // of the constructor.
@@ -60,7 +60,7 @@ namespace App.Printing
         /// <inheritdoc />
         public Task<PrinterStatusInfo> GetStatusAsync(CancellationToken cancellationToken)
         {
-            return this._visitor.GetStatusAsync(cancellationToken);
+            return this._visitor.GetPrinterStatusAsync(cancellationToken);
         }
 
         public Task InitializeAsync(CancellationToken cancellationToken)
@@ -125,14 +125,14 @@ namespace App.Printing
             // disabled.
             Stopwatch? debugStopwatch = this._logger.IsEnabled(LogLevel.Debug) ? Stopwatch.StartNew() : null;
 
-            var writer = writerFactory.Create(payload) ?? throw new InvalidOperationException("Unable to resolve document writer.");
+            var writer = writerFactory.Render(payload) ?? throw new InvalidOperationException("Unable to resolve document writer.");
             debugStopwatch?.Stop();
             this._logger.LogDebug("Document writer resolved in {Elapsed} msec.", debugStopwatch?.ElapsedMilliseconds);
             // Restarting resets the count, so each log line reports only its own step rather than
             // a running total.
             debugStopwatch?.Restart();
 
-            var surface = this._surface.Resolve(writer) ?? throw new InvalidOperationException("Unable to resolve layout.");
+            var surface = this._surface.Render(writer) ?? throw new InvalidOperationException("Unable to resolve layout.");
 
             debugStopwatch?.Stop();
             this._logger.LogDebug("Document layout resolved as {SurfaceType} - surface. Elapsed {Elapsed} msec.", surface.MediaType, debugStopwatch?.ElapsedMilliseconds);

@@ -53,8 +53,8 @@ internal record PrinterOptions : PrinterOptionsBase
 	/// </summary>
 	public PrinterOptions() : base()
 	{
-		Encoding = Encoding.GetEncoding(EncodingConstants.GdKMS);
-		CodePage = CharacterCodeTables.SaneiFiscalKanji;
+		Encoding = Encoding.GetEncoding(PosPrinterConfiguration.DefaultCodePageName);
+		CodePage = (CharacterCodeTables)PosPrinterConfiguration.DefaultCodePageTableNumber;
 		CancelKanjiCharacterMode = true;
 	}
 }

@@ -1,5 +1,7 @@
+using Keys;
+using WellaLio.Core.Printing;
+
 namespace App.Printing;
 
-internal sealed class ReceiptDocumentQrCode
-{
-}
+/// <summary>A QR code of the given content.</summary>
+internal sealed record ReceiptDocumentQrCode(NonEmptyString Content, TextAlignment Alignment) : IReceiptDocumentBlock;

@@ -5,11 +5,11 @@ using PrintDocument = Conversions.PrintDocument;
 
 namespace App.Printing;
 
-internal sealed class TextContent : DocumentBase
+internal sealed class TextContent : PrinterAdapter
 {
-	public PrinterTextInfo? Text => null;
+	public override PrinterTextInfo? Text => null;
 
-	public PrintDocument CreateContent(IncrementalRequest receipt)
+	public override PrintDocument Render(ReceiptDocumentFragment receipt)
 	{
 		// Fixed test text; the receipt is not used.
 		const string data = "POKUS";

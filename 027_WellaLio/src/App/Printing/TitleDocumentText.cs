@@ -1,5 +1,4 @@
 namespace App.Printing;
 
-internal sealed class TitleDocumentText
-{
-}
+/// <summary>A section title, printed in brackets and padded with dashes to the line width.</summary>
+internal sealed record TitleDocumentText(string Title) : IReceiptDocumentBlock;

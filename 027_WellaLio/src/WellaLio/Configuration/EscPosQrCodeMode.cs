@@ -5,6 +5,6 @@ namespace WellaLio.Configuration
     /// </summary>
     public enum EscPosQrCodeMode
     {
-        EscPos, Bitmap
+        EscPos, Bitmap, Sanei, Masung
     }
 }

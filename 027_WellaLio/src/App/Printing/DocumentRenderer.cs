@@ -1,5 +1,0 @@
-namespace App.Printing;
-
-internal abstract class DocumentRenderer
-{
-}

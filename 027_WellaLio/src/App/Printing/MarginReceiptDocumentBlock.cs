@@ -1,0 +1,6 @@
+namespace App.Printing;
+
+/// <summary>An empty line.</summary>
+internal sealed class MarginReceiptDocumentBlock : IReceiptDocumentBlock
+{
+}

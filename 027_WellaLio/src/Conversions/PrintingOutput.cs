@@ -1,5 +1,0 @@
-namespace Conversions;
-
-internal sealed class PrintingOutput
-{
-}

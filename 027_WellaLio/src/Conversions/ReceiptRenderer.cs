@@ -1,5 +1,0 @@
-namespace Conversions;
-
-internal abstract class ReceiptRenderer<T>
-{
-}
