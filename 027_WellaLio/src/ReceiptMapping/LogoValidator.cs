@@ -14,7 +14,7 @@ namespace ReceiptMapping
                 .GreaterThan((byte)0)
                 .When(static configuration => configuration.MemoryAddress.HasValue);
 
-            // Mode must be a defined LogoSize member.
+            // Mode must be a defined EscPosLogoMode member.
             RuleFor(static configuration => configuration.Mode)
                 .IsInEnum()
                 .When(static configuration => configuration.Mode.HasValue);

@@ -9,17 +9,17 @@ namespace WellaLio.Configuration
     /// This class holds the SMTP settings for e-mailing receipts. It is copied onto
     /// EmailPrinterSettings by BindTo.
     /// </summary>
-    public sealed class EmailPrinterConfiguration
+    public sealed record EmailPrinterConfiguration
     {
-        private const bool DefaultAuthenticate = false;
-        private const string DefaultHost = "smtp.example.com";
-        private const int DefaultPort = 25;
-        private const bool DefaultEnableSsl = false;
-        private const bool DefaultValidateServerCertificate = true;
-        private const bool DefaultCheckCertificateRevocation = true;
-        private const int DefaultTimeout = 5000;
+        public const bool DefaultAuthenticate = false;
+        public const string DefaultHost = "smtp.example.com";
+        public const int DefaultPort = 25;
+        public const bool DefaultEnableSsl = false;
+        public const bool DefaultValidateServerCertificate = true;
+        public const bool DefaultCheckCertificateRevocation = true;
+        public const int DefaultTimeout = 5000;
 
-        private const string DefaultAddressFrom = "mail@example.com";
+        public const string DefaultAddressFrom = "mail@example.com";
 
         private string host;
         private int port;
@@ -40,6 +40,25 @@ namespace WellaLio.Configuration
             CheckCertificateRevocation = DefaultCheckCertificateRevocation;
             Timeout = DefaultTimeout;
             AddressFrom = DefaultAddressFrom;
+        }
+
+        public EmailPrinterConfiguration(EmailPrinterConfiguration configuration)
+        {
+            if (configuration is null)
+                throw new ArgumentNullException(nameof(configuration));
+
+            Credentials = configuration.Credentials?.DeepClone();
+            Authenticate = configuration.Authenticate;
+            Host = configuration.Host;
+            Port = configuration.Port;
+            EnableSsl = configuration.EnableSsl;
+            ValidateServerCertificate = configuration.ValidateServerCertificate;
+            CheckCertificateRevocation = configuration.CheckCertificateRevocation;
+            Timeout = configuration.Timeout;
+            AddressFrom = configuration.AddressFrom;
+            DisplayName = configuration.DisplayName;
+            Subject = configuration.Subject;
+            Body = configuration.Body;
         }
 
         /// <summary>

@@ -3,9 +3,9 @@ using WellaLio.Core.Helpers;
 
 namespace WellaLio.Configuration
 {
-    public sealed class GarleLiaClientConfiguration
+    public sealed record GarleLiaClientConfiguration
     {
-        private const int DefaultTimeout = 10_000;
+        public const int DefaultTimeout = 10_000;
 
         private int timeout;
 
@@ -14,7 +14,19 @@ namespace WellaLio.Configuration
             Timeout = DefaultTimeout;
         }
 
-        public GarleLiaEnvironment Environment { get; set; }
+        public GarleLiaClientConfiguration(GarleLiaClientConfiguration configuration)
+        {
+            if (configuration is null)
+                throw new ArgumentNullException(nameof(configuration));
+
+            Environment = configuration.Environment;
+            Timeout = configuration.Timeout;
+        }
+
+        /// <summary>
+        /// Null allows every environment.
+        /// </summary>
+        public GarleLiaEnvironment? Environment { get; set; }
 
         public int Timeout
         {

@@ -3,13 +3,13 @@ using WellaLio.Core.Helpers;
 
 namespace WellaLio.Configuration
 {
-    public sealed class InternetConnectivityMonitorConfiguration
+    public sealed record InternetConnectivityMonitorConfiguration
     {
         /// <summary>
         /// 15_000 ms is 15 s.
         /// </summary>
-        private const int DefaultRetryTimeoutMilliseconds = 15_000;
-        private const int DefaultRequestTimeoutMilliseconds = 5000;
+        public const int DefaultRetryTimeoutMilliseconds = 15_000;
+        public const int DefaultRequestTimeoutMilliseconds = 5000;
 
         private int retryTimeout;
         private int requestTimeout;
@@ -18,6 +18,15 @@ namespace WellaLio.Configuration
         {
             RetryTimeoutMilliseconds = DefaultRetryTimeoutMilliseconds;
             RequestTimeoutMilliseconds = DefaultRequestTimeoutMilliseconds;
+        }
+
+        public InternetConnectivityMonitorConfiguration(InternetConnectivityMonitorConfiguration configuration)
+        {
+            if (configuration is null)
+                throw new ArgumentNullException(nameof(configuration));
+
+            RetryTimeoutMilliseconds = configuration.RetryTimeoutMilliseconds;
+            RequestTimeoutMilliseconds = configuration.RequestTimeoutMilliseconds;
         }
 
         public int RetryTimeoutMilliseconds

@@ -4,23 +4,46 @@ using WellaLio.Infrastructure.Printing.Configuration;
 
 namespace WellaLio.Configuration
 {
-    public sealed class PdfPrinterConfiguration
+    public sealed record PdfPrinterConfiguration
     {
-        private const string DefaultOutputDirectory = "receipts";
+        public const string DefaultOutputDirectory = "receipts";
+        public const PdfPageSize DefaultPageSize = PdfPageSize.A5;
+        public const PdfPageOrientation DefaultPageOrientation = PdfPageOrientation.Portrait;
+
+        /// <summary>
+        /// Null: receipts are kept.
+        /// </summary>
+        public static double? DefaultRetentionDays => null;
 
         private string outputDirectory;
 
         /// <summary>
         /// The default is A5. PageOrientation has no initializer and keeps the enum default.
         /// </summary>
-        public PdfPageSize PageSize { get; set; } = PdfPageSize.A5;
+        public PdfPageSize PageSize { get; set; } = DefaultPageSize;
 
         public PdfPrinterConfiguration()
         {
             OutputDirectory = DefaultOutputDirectory;
         }
 
+        public PdfPrinterConfiguration(PdfPrinterConfiguration configuration)
+        {
+            if (configuration is null)
+                throw new ArgumentNullException(nameof(configuration));
+
+            PageSize = configuration.PageSize;
+            PageOrientation = configuration.PageOrientation;
+            OutputDirectory = configuration.OutputDirectory;
+            RetentionDays = configuration.RetentionDays;
+        }
+
         public PdfPageOrientation PageOrientation { get; set; }
+
+        /// <summary>
+        /// How many days the receipt files are kept; null keeps them.
+        /// </summary>
+        public double? RetentionDays { get; set; }
 
         public string OutputDirectory
         {

@@ -10,11 +10,15 @@ namespace WellaLio.Configuration
     /// Receipt printer options. The logo, QR code and drawer objects are created once here and
     /// edited in place, because their properties are get-only.
     /// </summary>
-    public sealed class PosPrinterConfiguration
+    public sealed record PosPrinterConfiguration
     {
-        private const string DefaultCodePageName = "ibm852";
-        private const uint DefaultCharactersPerLine = 42;
-        private const byte DefaultCodePageTableNumber = 18;
+        public const string DefaultCodePageName = "ibm852";
+        public const uint DefaultCharactersPerLine = 42;
+        public const byte DefaultCodePageTableNumber = 18;
+        public const int DefaultFeedLineCount = 0;
+        public const EscPosFont DefaultFont = EscPosFont.FontA;
+        public const bool DefaultAllowInversion = true;
+        public const PosPrinterConnection DefaultConnection = PosPrinterConnection.Internal;
 
         private uint charactersPerLine;
         private string codePageName;
@@ -28,10 +32,35 @@ namespace WellaLio.Configuration
             CodePageName = DefaultCodePageName;
             CodePageTableNumber = DefaultCodePageTableNumber;
             CharactersPerLine = DefaultCharactersPerLine;
+            Connection = DefaultConnection;
+            FeedLinesCount = DefaultFeedLineCount;
+            Font = DefaultFont;
+            AllowInversion = DefaultAllowInversion;
             Logo = new PosPrinterLogoConfiguration();
             QrCode = new PosPrinterQrCodeConfiguration();
             Drawer = new PosPrinterDrawerConfiguration();
         }
+
+        public PosPrinterConfiguration(PosPrinterConfiguration configuration)
+        {
+            if (configuration is null)
+            {
+                throw new ArgumentNullException(nameof(configuration));
+            }
+
+            Connection = configuration.Connection;
+            CodePageName = configuration.CodePageName;
+            CodePageTableNumber = configuration.CodePageTableNumber;
+            CharactersPerLine = configuration.CharactersPerLine;
+            FeedLinesCount = configuration.FeedLinesCount;
+            Font = configuration.Font;
+            AllowInversion = configuration.AllowInversion;
+            Logo = configuration.Logo with { };
+            QrCode = configuration.QrCode with { };
+            Drawer = configuration.Drawer with { };
+        }
+
+        public PosPrinterConnection Connection { get; set; }
 
         public string CodePageName
         {
@@ -67,15 +96,17 @@ namespace WellaLio.Configuration
         }
 
         /// <summary>
-        /// Unlike CharactersPerLine, zero is accepted here.
+        /// Unlike CharactersPerLine, zero is accepted here, and so are negative counts.
         /// </summary>
-        public uint FeedLinesCount { get; set; }
+        public int FeedLinesCount { get; set; }
 
-        public bool UseCondensedFont { get; set; }
+        public EscPosFont Font { get; set; }
 
-        public PosPrinterLogoConfiguration Logo { get; }
-        public PosPrinterQrCodeConfiguration QrCode { get; }
-        public PosPrinterDrawerConfiguration Drawer { get; }
+        public bool AllowInversion { get; set; }
+
+        public PosPrinterLogoConfiguration Logo { get; set; }
+        public PosPrinterQrCodeConfiguration QrCode { get; set; }
+        public PosPrinterDrawerConfiguration Drawer { get; set; }
 
         /// <summary>
         /// Copies plain values, then binds into the nested settings objects that settings already
@@ -91,8 +122,9 @@ namespace WellaLio.Configuration
             settings.CharactersPerLine = CharactersPerLine;
             settings.CodePageName = CodePageName;
             settings.CodePageTableNumber = CodePageTableNumber;
-            settings.FeedLinesCount = FeedLinesCount;
-            settings.UseCondensedFont = UseCondensedFont;
+            settings.FeedLinesCount = (uint)Math.Max(FeedLinesCount, 0);
+            settings.Font = Font.ToPrintingEscPosFont();
+            settings.AllowInversion = AllowInversion;
 
             Logo.BindTo(settings.Logo);
             QrCode.BindTo(settings.QrCode);

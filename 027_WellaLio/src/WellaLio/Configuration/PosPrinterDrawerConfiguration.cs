@@ -4,13 +4,16 @@ using PrintingSettings = WellaLio.Infrastructure.Printing.Configuration;
 
 namespace WellaLio.Configuration
 {
-    public sealed class PosPrinterDrawerConfiguration
+    public sealed record PosPrinterDrawerConfiguration
     {
+        public const bool DefaultEnabled = true;
+        public const DrawerPin DefaultPin = DrawerPin.Pin2;
+
         /// <summary>
         /// Enabled by default; Pin starts at the default value of DrawerPin.
         /// </summary>
-        public bool Enabled { get; set; } = true;
-        public DrawerPin Pin { get; set; }
+        public bool Enabled { get; set; } = DefaultEnabled;
+        public DrawerPin Pin { get; set; } = DefaultPin;
 
         internal void BindTo(PrintingSettings.PosPrinterDrawerSettings settings)
         {

@@ -5,9 +5,11 @@ using PrintingSettings = WellaLio.Infrastructure.Printing.Configuration;
 
 namespace WellaLio.Configuration
 {
-    public sealed class PosPrinterLogoConfiguration
+    public sealed record PosPrinterLogoConfiguration
     {
-        private const byte DefaultMemoryAddress = 1;
+        public const byte DefaultMemoryAddress = 1;
+        public const bool DefaultEnabled = false;
+        public const EscPosLogoMode DefaultMode = EscPosLogoMode.Normal;
 
         private byte memoryAddress;
 

@@ -5,8 +5,11 @@ using PrintingSettings = WellaLio.Infrastructure.Printing.Configuration;
 
 namespace WellaLio.Configuration
 {
-    public sealed class PosPrinterQrCodeConfiguration
+    public sealed record PosPrinterQrCodeConfiguration
     {
+        public const EscPosQrCodeMode DefaultMode = EscPosQrCodeMode.EscPos;
+        public const bool DefaultEnableMargin = false;
+
         /// <summary>
         /// Defaults to EscPos, the first member of EscPosQrCodeMode.
         /// </summary>

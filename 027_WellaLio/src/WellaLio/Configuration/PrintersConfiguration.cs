@@ -7,7 +7,7 @@ namespace WellaLio.Configuration
     /// <summary>
     /// Holds one configuration per printer kind plus the options shared by all of them.
     /// </summary>
-    public sealed class PrintersConfiguration
+    public sealed record PrintersConfiguration
     {
         public PrintersConfiguration()
         {
@@ -16,9 +16,22 @@ namespace WellaLio.Configuration
             Email = new EmailPrinterConfiguration();
         }
 
-        public PosPrinterConfiguration Pos { get; }
-        public PdfPrinterConfiguration Pdf { get; }
-        public EmailPrinterConfiguration Email { get; }
+        public PrintersConfiguration(PrintersConfiguration configuration)
+        {
+            if (configuration is null)
+            {
+                throw new ArgumentNullException(nameof(configuration));
+            }
+
+            Pos = new PosPrinterConfiguration(configuration.Pos);
+            Pdf = new PdfPrinterConfiguration(configuration.Pdf);
+            Email = new EmailPrinterConfiguration(configuration.Email);
+            PrintReceiptIdBarcode = configuration.PrintReceiptIdBarcode;
+        }
+
+        public PosPrinterConfiguration Pos { get; set; }
+        public PdfPrinterConfiguration Pdf { get; set; }
+        public EmailPrinterConfiguration Email { get; set; }
         public bool PrintReceiptIdBarcode { get; set; }
 
         /// <summary>

@@ -2,15 +2,25 @@ using System;
 
 namespace WellaLio.Configuration
 {
-    public sealed class QueueProcessorConfiguration
+    public sealed record QueueProcessorConfiguration
     {
-        private const int DefaultMaxRetryCount = 3;
+        public const int DefaultMaxRetryCount = 3;
 
         private int maxRetryCount;
 
         public QueueProcessorConfiguration()
         {
             MaxRetryCount = DefaultMaxRetryCount;
+        }
+
+        public QueueProcessorConfiguration(QueueProcessorConfiguration configuration)
+        {
+            if (configuration is null)
+            {
+                throw new ArgumentNullException(nameof(configuration));
+            }
+
+            MaxRetryCount = configuration.MaxRetryCount;
         }
 
         /// <summary>

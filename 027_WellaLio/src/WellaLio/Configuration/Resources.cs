@@ -15,5 +15,7 @@ internal static class Resources
 
     internal static string FileNameCannotBeNullOrEmpty() => "The file name cannot be null or empty.";
 
+    internal static string WorkingDirectory_Must_Be_Rooted => "The working directory must be a rooted path.";
+
     internal static string FileCouldNotBeWatched() => "The file could not be watched: its path has no parent directory.";
 }

@@ -2,12 +2,12 @@ using System;
 
 namespace WellaLio.Configuration
 {
-    public sealed class StorageConfiguration
+    public sealed record StorageConfiguration
     {
-        private const string DefaultChduSerialPortName = "COM3";
-        private const StorageModel DefaultStorageModel = StorageModel.ChduSk;
-        private const int DefaultChduResponseTimeoutMilliseconds = 1200;
-        private const int DefaultChduPrinterBaudRate = 19200;
+        public const string DefaultChduSerialPortName = "COM3";
+        private static readonly StorageModel DefaultStorageModel = StorageModel.ChduSk;
+        public const int DefaultChduResponseTimeoutMilliseconds = 1200;
+        public const int DefaultChduPrinterBaudRate = 19200;
 
         private string chduSerialPortName;
         private int chduResponseTimeoutMilliseconds;
@@ -20,10 +20,30 @@ namespace WellaLio.Configuration
         public StorageConfiguration()
         {
             StorageModel = DefaultStorageModel;
-            ChduSerialPortName = DefaultChduSerialPortName;
+            Location = DefaultChduSerialPortName;
             ChduResponseTimeoutMilliseconds = DefaultChduResponseTimeoutMilliseconds;
             ChduPrinterBaudRate = DefaultChduPrinterBaudRate;
         }
+
+        public StorageConfiguration(StorageConfiguration configuration)
+        {
+            if (configuration is null)
+            {
+                throw new ArgumentNullException(nameof(configuration));
+            }
+
+            SerialNumber = configuration.SerialNumber;
+            StorageModel = configuration.StorageModel;
+            IndexTableFilePath = configuration.IndexTableFilePath;
+            Location = configuration.Location;
+            ChduResponseTimeoutMilliseconds = configuration.ChduResponseTimeoutMilliseconds;
+            ChduPrinterBaudRate = configuration.ChduPrinterBaudRate;
+        }
+
+        /// <summary>
+        /// The serial number of the storage device; null when not configured.
+        /// </summary>
+        public string SerialNumber { get; set; }
 
         public StorageModel StorageModel { get; set; }
 
@@ -36,7 +56,7 @@ namespace WellaLio.Configuration
         /// Null, empty or whitespace-only names throw. The name is not checked against ports that
         /// actually exist.
         /// </summary>
-        public string ChduSerialPortName
+        public string Location
         {
             get => chduSerialPortName;
             set

@@ -19,6 +19,14 @@ namespace WellaLio.Validation
         }
 
         /// <summary>
+        /// For copy constructors: the copy validates through the validator of the original.
+        /// </summary>
+        protected ValidatableObject(ValidatableObject original)
+            : this((original ?? throw new ArgumentNullException(nameof(original))).validator)
+        {
+        }
+
+        /// <summary>
         /// Runs full validation on every call; nothing is cached, so changes to the object are
         /// always seen.
         /// </summary>

@@ -161,7 +161,7 @@ public class ClientConfigurationDTO : ValidatableObject {
         // Printers receives the printers of originalConfiguration; every other section is built
         // from this DTO alone, so passing an original configuration affects nothing else.
         return new ClientConfiguration {
-            CultureInfo = this.CultureName.NullOrEmpty(CultureInfo.GetCultureInfo, ClientConfiguration.DefaultCultureInfo),
+            CultureInfo = Mask.NullOrEmpty(this.CultureName, CultureInfo.GetCultureInfo, ClientConfiguration.DefaultCultureInfo),
             Storage = Storage?.ToStorageConfiguration() ?? new StorageConfiguration(),
             GarleLiaClient = this.GarleLiaClient?.ToConfiguration() ?? new GarleLiaClientConfiguration(),
             QueueProcessor = this.QueueProcessor?.ToConfiguration() ?? new QueueProcessorConfiguration(),

@@ -47,7 +47,7 @@ public sealed class ClientPrintersPosPrinterDrawerConfigurationDTO : Validatable
     /// Validation runs before mapping, so an undefined pin throws here and no entity is built.
     /// Unset values take the entity defaults, so an empty DTO yields a default drawer.
     /// </summary>
-    internal PosPrinterDrawerConfiguration ToEntity()
+    internal PosPrinterDrawerConfiguration ToConfiguration()
     {
         EnsureValidity();
 

@@ -48,13 +48,13 @@ public sealed class ClientPrintersPosPrinterLogoConfigurationDTO : ValidatableOb
     /// </summary>
     public byte? MemoryAddress { get; set; }
 
-    public LogoSize? Mode { get; set; }
+    public EscPosLogoMode? Mode { get; set; }
 
     /// <summary>
     /// Validation runs first, so a zero memory address or an undefined mode throws here. Each unset
     /// value falls back to its own PosPrinterLogoConfiguration default.
     /// </summary>
-    internal PosPrinterLogoConfiguration ToEntity()
+    internal PosPrinterLogoConfiguration ToConfiguration()
     {
         EnsureValidity();
 

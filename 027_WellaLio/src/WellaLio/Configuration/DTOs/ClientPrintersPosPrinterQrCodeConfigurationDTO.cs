@@ -49,7 +49,7 @@ public sealed class ClientPrintersPosPrinterQrCodeConfigurationDTO : Validatable
     /// Validation runs first, so an undefined mode throws before mapping. Unset values take the
     /// PosPrinterQrCodeConfiguration defaults.
     /// </summary>
-    internal PosPrinterQrCodeConfiguration ToEntity()
+    internal PosPrinterQrCodeConfiguration ToConfiguration()
     {
         EnsureValidity();
 

@@ -65,7 +65,7 @@ namespace WellaLio.Configuration.DTOs {
                 SerialNumber = SerialNumber!,
                 StorageModel = StorageModel,
                 IndexTableFilePath = IndexTableFilePath,
-                Location = ChduSerialPortName,
+                Location = ChduSerialPortName ?? StorageConfiguration.DefaultChduSerialPortName,
                 ChduResponseTimeoutMilliseconds =
                     ChduResponseTimeoutMilliseconds ?? StorageConfiguration.DefaultChduResponseTimeoutMilliseconds,
                 ChduPrinterBaudRate = ChduPrinterBaudRate ?? StorageConfiguration.DefaultChduPrinterBaudRate

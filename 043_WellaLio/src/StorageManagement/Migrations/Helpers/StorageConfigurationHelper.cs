@@ -37,7 +37,7 @@ namespace WellaLio.StorageManagement.Migrations.Helpers
             {
                 IndexTablePath = indexTablePath,
                 StorageModel = config.Storage.StorageModel,
-                SerialPortName = config.Storage.ChduSerialPortName
+                SerialPortName = config.Storage.Location
             };
         }
     }

@@ -1,0 +1,40 @@
+using System.Globalization;
+using FluentValidation;
+
+namespace WellaLio.Validation;
+
+/// <summary>
+/// Rules of the configuration validators that FluentValidation does not have.
+/// </summary>
+public static class RuleBuilderExtensions
+{
+    /// <summary>
+    /// The value must name a culture that CultureInfo.GetCultureInfo accepts.
+    /// </summary>
+    public static IRuleBuilderOptions<T, string?> IsCultureInfoName<T>(this IRuleBuilder<T, string?> ruleBuilder) =>
+        ruleBuilder.Must(static name => name is not null && IsCultureName(name))
+            .WithMessage("'{PropertyName}' is not a known culture name.");
+
+    /// <summary>
+    /// The value must name a serial port the storage is reached at, such as "COM3" on Windows or
+    /// "/dev/ttyUSB0" on Linux.
+    /// </summary>
+    public static IRuleBuilderOptions<T, string?> IsStorageLocation<T>(this IRuleBuilder<T, string?> ruleBuilder) =>
+        ruleBuilder.Must(static name => name is not null
+                && (System.Text.RegularExpressions.Regex.IsMatch(name, "^COM[1-9][0-9]*$", System.Text.RegularExpressions.RegexOptions.IgnoreCase)
+                    || name.StartsWith("/dev/", StringComparison.Ordinal) && name.Length > "/dev/".Length))
+            .WithMessage("'{PropertyName}' is not a serial port name.");
+
+    private static bool IsCultureName(string name)
+    {
+        try
+        {
+            CultureInfo.GetCultureInfo(name);
+            return true;
+        }
+        catch (CultureNotFoundException)
+        {
+            return false;
+        }
+    }
+}
