@@ -7,18 +7,18 @@ namespace CollectionExtensions;
 internal static class ConnectionStatusExtensions
 {
 	/// <summary>
-	/// Only the two connection states A and a are mapped; any other value throws with the status in
+	/// Only the two plain connection states are mapped; any other value throws with the status in
 	/// the message.
 	/// </summary>
 	public static global::WellaLio.Core.Data.RecordRepositoryConnectionState ToRecordConnectionState(this ConnectionStatus status)
 	{
-		if (status == ConnectionStatus.A)
+		if (status == ConnectionStatus.Disconnected)
 		{
-			return global::WellaLio.RecordRepositoryConnectionState.Disconnected;
+			return global::WellaLio.Core.Data.RecordRepositoryConnectionState.Disconnected;
 		}
-		if (status == ConnectionStatus.a)
+		if (status == ConnectionStatus.Connected)
 		{
-			return global::WellaLio.RecordRepositoryConnectionState.Connected;
+			return global::WellaLio.Core.Data.RecordRepositoryConnectionState.Connected;
 		}
 		throw new global::System.NotImplementedException(global::Messages.Strings.Ot() + status + global::Messages.Strings.p());
 	}

@@ -13,8 +13,8 @@ namespace CollectionExtensions
         {
             return pin switch
             {
-                global::WellaLio.DrawerPin.Pin2 => FailureReason.Timeout,
-                global::WellaLio.DrawerPin.Pin5 => FailureReason.Cancelled,
+                global::WellaLio.Core.Data.DrawerPin.Pin2 => FailureReason.Timeout,
+                global::WellaLio.Core.Data.DrawerPin.Pin5 => FailureReason.Cancelled,
                 _ => throw new NotImplementedException(Strings.LH()),
             };
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using App.Transport;
 using BlockStorage;
 
 namespace CollectionExtensions

@@ -412,8 +412,8 @@ namespace CollectionExtensions
             {
                 LocationType.GPS => new GpsCType()
                 {
-                    AxisX = ((WellaLio.GeoCoordinates) location.Value).Longitude,
-                    AxisY = ((WellaLio.GeoCoordinates) location.Value).Latitude
+                    AxisX = ((WellaLio.Core.Data.GeoCoordinates) location.Value).Longitude,
+                    AxisY = ((WellaLio.Core.Data.GeoCoordinates) location.Value).Latitude
                 },
                 LocationType.Address => new PhysicalAddressSRCType()
                 {

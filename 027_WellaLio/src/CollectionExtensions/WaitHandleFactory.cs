@@ -24,7 +24,7 @@ namespace CollectionExtensions
             // Starts unsignalled and is set only once a reported change satisfies the predicate.
             ManualSignal signal = new ManualSignal(false);
 
-            EventDispatcher.AddHandler(new EntryChangedHandler(OnItemReceived));
+            EventDispatcher.Subscribe(new EntryChangedHandler(OnItemReceived));
 
             signal.AddCompletedHandler(new EventHandler(OnCompleted));
 
@@ -36,7 +36,7 @@ namespace CollectionExtensions
                 {
                     // Unsubscribes on the first match so later changes neither set the handle
                     // again nor keep it alive.
-                    EventDispatcher.RemoveHandler(new EntryChangedHandler(OnItemReceived));
+                    EventDispatcher.Unsubscribe(new EntryChangedHandler(OnItemReceived));
 
                     // The handle may already have been disposed by OnCompleted, so Set is skipped
                     // once its native handle is closed.
@@ -51,7 +51,7 @@ namespace CollectionExtensions
             {
                 // Detaches both handlers before disposing so no further change reaches a disposed
                 // signal.
-                EventDispatcher.RemoveHandler(new EntryChangedHandler(OnItemReceived));
+                EventDispatcher.Unsubscribe(new EntryChangedHandler(OnItemReceived));
                 signal.RemoveCompletedHandler(new EventHandler(OnCompleted));
                 signal.Dispose();
             }

@@ -24,7 +24,7 @@ static class BarcodeExtensions
 
         // Writes an 8-bit grayscale-with-alpha image, which ToPdfImage then reduces to pure black
         // and white.
-        var writer = new BarcodeWriter<La32>
+        var writer = new ZXing.ImageSharp.BarcodeWriter<La32>
         {
             Format = format,
             Options = new EncodingOptions
@@ -51,11 +51,11 @@ static class BarcodeExtensions
     /// </summary>
     static BarcodeFormat ToBarcodeFormat(this WellaLio.Core.Printing.Models.BarcodeType type) => type switch
     {
-        WellaLio.BarcodeType.EAN8 => ZXing.BarcodeFormat.EAN_8,
-        WellaLio.BarcodeType.EAN13 => ZXing.BarcodeFormat.EAN_13,
-        WellaLio.BarcodeType.Code39 => ZXing.BarcodeFormat.CODE_39,
-        WellaLio.BarcodeType.Code93 => ZXing.BarcodeFormat.CODE_93,
-        WellaLio.BarcodeType.Code128 => ZXing.BarcodeFormat.CODE_128,
+        WellaLio.Core.Printing.Models.BarcodeType.EAN8 => ZXing.BarcodeFormat.EAN_8,
+        WellaLio.Core.Printing.Models.BarcodeType.EAN13 => ZXing.BarcodeFormat.EAN_13,
+        WellaLio.Core.Printing.Models.BarcodeType.Code39 => ZXing.BarcodeFormat.CODE_39,
+        WellaLio.Core.Printing.Models.BarcodeType.Code93 => ZXing.BarcodeFormat.CODE_93,
+        WellaLio.Core.Printing.Models.BarcodeType.Code128 => ZXing.BarcodeFormat.CODE_128,
         _ => throw new NotImplementedException(Messages.Strings.UnsupportedBarcodeTypePrefix() + type + Messages.Strings.UnsupportedBarcodeTypeSuffix()),
     };
 }

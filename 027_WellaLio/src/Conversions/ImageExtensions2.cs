@@ -13,7 +13,7 @@ internal static class ImageExtensions2
     public static XImage ToXImage(this NonEmptyString value)
     {
         XImage result;
-        using (SixLabors.ImageSharp.Image image = QrCodeExtensions.ToQrImage(value, 6, 4))
+        using (SixLabors.ImageSharp.Image image = App.Serialization.QrCodeExtensions.ToQrImage(value, 6, 4))
         {
             result = BitmapExtensions.ToPdfImage(image);
         }

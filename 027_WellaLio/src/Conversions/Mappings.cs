@@ -3,6 +3,7 @@ using App.Serialization;
 using Keys;
 using WellaLio;
 using CyroRex.EscPos;
+using CyroRex.EscPos.Models;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Bmp;
 using WellaLio.Core.Printing;
@@ -39,7 +40,7 @@ internal static class BarcodeExtensions2
 
 			case BarcodeType.Code128:
 				// Code128 always uses character set A.
-				barcode = new Code128Barcode(content, Code128BarcodeCharacterSet.A);
+				barcode = new Code128Barcode(content, CyroRex.EscPos.Code128BarcodeCharacterSet.CodeA);
 				break;
 
 			case BarcodeType.Code39:
@@ -130,11 +131,11 @@ internal static class DrawerPinExtensions
 		switch (pin)
 		{
 			case DrawerPin.Pin2:
-				connector = DrawerConnector.Pin2;
+				connector = DrawerConnector.ConnectorPin2;
 				break;
 
 			case DrawerPin.Pin5:
-				connector = DrawerConnector.Pin5;
+				connector = DrawerConnector.ConnectorPin5;
 				break;
 
 			default:
@@ -233,8 +234,8 @@ internal static class QrCodeExtensions
 		// Standard ESC/POS QR: model 2, module size 6, error correction M.
 		var printCommand = EscPosPrinter.PrintQrCode(encoding.GetBytes((string)content),
 			QrCodeModel.Model2,
-			QrCodeModuleSize.M6,
-			QrCodeErrorCorrectionLevel.M
+			QrCodeModuleSize.Size6,
+			QrCodeErrorCorrectionLevel.LevelM
 		);
 		return printCommand;
 	}
@@ -334,7 +335,7 @@ internal static class TextFormatExtensions2
 	{
 		CyroRex.EscPos.FontStyle style = default;
 		if (formats.HasFlag(TextFormats.Bold))
-			style |= CyroRex.EscPos.FontStyle.Bold;
+			style |= CyroRex.EscPos.FontStyle.Emphasized;
 
 		if (formats.HasFlag(TextFormats.DoubleHeight))
 			style |= CyroRex.EscPos.FontStyle.DoubleHeight;

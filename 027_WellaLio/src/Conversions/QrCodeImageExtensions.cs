@@ -58,4 +58,13 @@ internal static class QrCodeImageExtensions
     {
         return ToImage(qrCode, scale, border, Color.Black, Color.White);
     }
+
+    /// <summary>
+    /// Paints the rectangle in one colour.
+    /// </summary>
+    private static IImageProcessingContext FillRectangleCore(this IImageProcessingContext context, Color color, Rectangle rectangle)
+    {
+        System.Numerics.Vector4 value = color.ToPixel<RgbaVector>().ToVector4();
+        return context.ProcessPixelRowsAsVector4(row => row.Fill(value), rectangle);
+    }
 }

@@ -1,5 +1,6 @@
 using App.Serialization;
 using WellaLio;
+using WellaLio.Core.Data;
 
 namespace Conversions
 {

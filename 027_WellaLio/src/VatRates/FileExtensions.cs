@@ -11,6 +11,13 @@ namespace VatRates
     internal static class FileExtensions
     {
         /// <summary>
+        /// File name extensions (without the dot) of the document media types.
+        /// </summary>
+        public const string Html = "html";
+        public const string Txt = "txt";
+        public const string Jpeg = "jpeg";
+
+        /// <summary>
         /// Appends UTF-8 text; a missing file is created because the overload opens it in Append
         /// mode.
         /// </summary>

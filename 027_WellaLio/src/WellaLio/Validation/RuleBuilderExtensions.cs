@@ -25,6 +25,18 @@ public static class RuleBuilderExtensions
                     || name.StartsWith("/dev/", StringComparison.Ordinal) && name.Length > "/dev/".Length))
             .WithMessage("'{PropertyName}' is not a serial port name.");
 
+    public static IRuleBuilderOptions<T, int?> IsTimeout<T>(this IRuleBuilder<T, int?> ruleBuilder) =>
+        ruleBuilder.Must(static value => value is null || WellaLio.Core.Helpers.TimeoutHelper.IsTimeout(value.Value))
+            .WithMessage("'{PropertyName}' is not a timeout in milliseconds.");
+
+    public static IRuleBuilderOptions<T, int?> IsPort<T>(this IRuleBuilder<T, int?> ruleBuilder) =>
+        ruleBuilder.Must(static value => value is null || WellaLio.Core.Helpers.ValidationHelper.IsPort(value.Value))
+            .WithMessage("'{PropertyName}' is not a port number.");
+
+    public static IRuleBuilderOptions<T, string?> IsHostName<T>(this IRuleBuilder<T, string?> ruleBuilder) =>
+        ruleBuilder.Must(static name => WellaLio.Core.Helpers.ValidationHelper.IsHostName(name!))
+            .WithMessage("'{PropertyName}' is not a host name.");
+
     private static bool IsCultureName(string name)
     {
         try
