@@ -8,6 +8,10 @@ namespace Adapters
         Pending = 0,
         Running = 1,
         Paused = 2,
-        Completed = 3
+        Completed = 3,
+        GarleLiaReceiptId,
+        OKP,
+        ReceiptNumber,
+        CashRegisterCode
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using App.Text;
+using VatRates;
 
 namespace WellaLio.Core.Data
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
+using VatRates;
 
 namespace WellaLio.Core.Data
 {

@@ -11,5 +11,9 @@ namespace WellaLio.Core.Extensions
         public static Boolean IsFinished(this RegisterRequestState self) => self == RegisterRequestState.Processed ||
                                                                             self == RegisterRequestState.Canceled ||
                                                                             self == RegisterRequestState.Faulted;
+
+        public static Boolean IsFinished(this RegisterState self) => self == RegisterState.Processed ||
+                                                                     self == RegisterState.Canceled ||
+                                                                     self == RegisterState.Faulted;
     }
 }

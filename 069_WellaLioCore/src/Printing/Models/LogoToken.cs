@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using VatRates;
  using WellaLio.Core;
 
 namespace WellaLio.Core.Printing.Models

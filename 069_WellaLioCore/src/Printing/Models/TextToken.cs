@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using VatRates;
  using WellaLio.Core.Data;
 
 namespace WellaLio.Core.Printing.Models

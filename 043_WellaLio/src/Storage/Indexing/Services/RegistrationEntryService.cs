@@ -18,6 +18,8 @@ using WellaLio.Storage.Indexing.Domain.Entities;
 using WellaLio.Storage.Indexing.Domain.Entities.Extensions;
 using WellaLio.Storage.Indexing.Exceptions;
 using WellaLio.Storage.Indexing.Extensions;
+using RegistrationRequest = WellaLio.Storage.Indexing.Domain.Entities.RegistrationRequest;
+using RegistrationResponse = WellaLio.Storage.Indexing.Domain.Entities.RegistrationResponse;
 using WellaLio.Storage.Indexing.Helpers;
 
 namespace WellaLio.Storage.Indexing.Services

@@ -43,6 +43,13 @@ namespace WellaLio.StorageManagement.Migrations.Domain
 
     partial struct IndexTableVersion
     {
+        public static readonly IndexTableVersion Version1 = new IndexTableVersion(1);
+
+        public static readonly IndexTableVersion Version2 = new IndexTableVersion(2);
+    }
+
+    partial struct IndexTableVersion
+    {
         public static bool TryParse(string s, out IndexTableVersion indexTableVersion)
         {
             // IsValid is checked before construction, so parsing "0" or "-3" returns false instead

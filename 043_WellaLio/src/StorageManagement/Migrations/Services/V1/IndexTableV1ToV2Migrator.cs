@@ -20,6 +20,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using CoreEntryType = WellaLio.Infrastructure.Storage.Core.Memory.Domain.MemoryEntryType;
 using IndexEntry = WellaLio.Storage.Indexing.Domain.Entry;
+using VatRates;
 
 namespace WellaLio.StorageManagement.Migrations.Services.V1
 {

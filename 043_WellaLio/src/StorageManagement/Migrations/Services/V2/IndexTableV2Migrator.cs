@@ -34,12 +34,12 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
             string fileName = Path.GetFileName(filePath);
             if (IndexTableFileHelper.IsDefaultFileName(fileName))
             {
-                var candidate = IndexTableFileNameCandidateInfo.CreateDefault(filePath, IndexTableVersion.V2);
+                var candidate = IndexTableFileNameCandidateInfo.CreateDefault(filePath, IndexTableVersion.Version2);
                 candidates.Add(candidate);
             }
             else if (string.Equals(Path.GetExtension(fileName).ToUpperInvariant(), ".dat".ToUpperInvariant(), StringComparison.OrdinalIgnoreCase))
             {
-                var candidate = IndexTableFileNameCandidateInfo.CreateCandidate(filePath, IndexTableVersion.V2);
+                var candidate = IndexTableFileNameCandidateInfo.CreateCandidate(filePath, IndexTableVersion.Version2);
                 candidates.Add(candidate);
             }
             return candidates.AsReadOnly();
@@ -49,7 +49,7 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
         public string GetIndexTableDefaultFileName(StorageId storageId, IndexTableVersion version)
         {
             // Only V2 file names are produced here.
-            if (version != IndexTableVersion.V2)
+            if (version != IndexTableVersion.Version2)
             {
                 throw new ArgumentOutOfRangeException(nameof(version));
             }
@@ -62,7 +62,7 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
         {
             var options = MigrationOptions.Create
             (
-                new IndexTableVersionMigrationVector(from: IndexTableVersion.V2, to: IndexTableVersion.V2)
+                new IndexTableVersionMigrationVector(from: IndexTableVersion.Version2, to: IndexTableVersion.Version2)
             );
             return options;
         }
@@ -79,11 +79,11 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
 
             // Only a V2 table gets the V2 to V2 vector. Tables of any other version get options
             // without vectors.
-            if (indexTableInfo.Version == IndexTableVersion.V2)
+            if (indexTableInfo.Version == IndexTableVersion.Version2)
             {
                 List<IndexTableVersionMigrationVector> versions = new()
                 {
-                    new IndexTableVersionMigrationVector(from: IndexTableVersion.V2, to: IndexTableVersion.V2),
+                    new IndexTableVersionMigrationVector(from: IndexTableVersion.Version2, to: IndexTableVersion.Version2),
                 };
                 result = new IndexTableMigrationOptions(indexTableInfo, versions);
             }
@@ -112,7 +112,7 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
             string storageSerialNumber = context.MemorySerialNumber;
             // An explicit version other than V2 fails at once. No version means the file is still
             // tried.
-            if (context.Version.HasValue && (context.Version != IndexTableVersion.V2))
+            if (context.Version.HasValue && (context.Version != IndexTableVersion.Version2))
             {
                 return result;
             }
@@ -163,9 +163,9 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
                 throw new ArgumentNullException(nameof(context));
             }
             // Only updates from a V2 table are accepted.
-            if (!context.IsUpdate() || (context.FromIndexTable.Version != IndexTableVersion.V2))
+            if (!context.IsUpdate() || (context.FromIndexTable.Version != IndexTableVersion.Version2))
             {
-                throw new NotSupportedException($"Migrátor nepodporuje migrovanie z inej verzie ako {(int)IndexTableVersion.V2}.");
+                throw new NotSupportedException($"Migrátor nepodporuje migrovanie z inej verzie ako {(int)IndexTableVersion.Version2}.");
             }
 
             // For a separate target, the source is copied first. File.Copy without overwrite
@@ -196,7 +196,7 @@ namespace WellaLio.StorageManagement.Migrations.Services.V2
             var storageServiceBuilder = new IndexTableStorageServiceBuilder(connectionStringBuilder, NullLoggerFactory.Instance);
             using var storageService = storageServiceBuilder.Build();
             uint blocksCount = await storageService.GetBlocksCountAsync(cancellationToken).ConfigureAwait(false);
-            var result = new IndexTableInfo(dataSource, IndexTableVersion.V2, storageId, blocksCount);
+            var result = new IndexTableInfo(dataSource, IndexTableVersion.Version2, storageId, blocksCount);
             return result;
         }
     }
