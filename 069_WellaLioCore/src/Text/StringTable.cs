@@ -168,4 +168,16 @@ internal static class StringTable
 	internal static string GetString314() => NotShipped(nameof(GetString314));
 	internal static string GetString315() => NotShipped(nameof(GetString315));
 	internal static string GetString316() => NotShipped(nameof(GetString316));
+	internal static string GetString10() => NotShipped(nameof(GetString10));
+	internal static string GetString15() => NotShipped(nameof(GetString15));
+	internal static string GetString23() => NotShipped(nameof(GetString23));
+	internal static string GetString28() => NotShipped(nameof(GetString28));
+	internal static string GetString29() => NotShipped(nameof(GetString29));
+	internal static string GetString37() => NotShipped(nameof(GetString37));
+	internal static string GetString38() => NotShipped(nameof(GetString38));
+	internal static string GetString51() => NotShipped(nameof(GetString51));
+	internal static string GetString52() => NotShipped(nameof(GetString52));
+	internal static string GetString53() => NotShipped(nameof(GetString53));
+	internal static string GetString54() => NotShipped(nameof(GetString54));
+	internal static string GetString57() => NotShipped(nameof(GetString57));
 }

@@ -62,20 +62,20 @@ namespace EscPosRendering
 
             switch (barcodeData.HriPosition)
             {
-                case BarcodeHriPosition.NotPrinted:
-                    hri = CyroRex.EscPos.BarcodeHRIPostion.NotPrinted;
+                case BarcodeHriPosition.None:
+                    hri = CyroRex.EscPos.BarcodeHRIPostion.None;
                     break;
 
-                case BarcodeHriPosition.AfterBarcode:
-                    hri = CyroRex.EscPos.BarcodeHRIPostion.AfterBarcode;
+                case BarcodeHriPosition.Below:
+                    hri = CyroRex.EscPos.BarcodeHRIPostion.Below;
                     break;
 
-                case BarcodeHriPosition.BeforeBarcode:
-                    hri = CyroRex.EscPos.BarcodeHRIPostion.BeforeBarcode;
+                case BarcodeHriPosition.Above:
+                    hri = CyroRex.EscPos.BarcodeHRIPostion.Above;
                     break;
 
-                case BarcodeHriPosition.BeforeAndAfterBarcode:
-                    hri = CyroRex.EscPos.BarcodeHRIPostion.BeforeAndAfterBarcode;
+                case BarcodeHriPosition.Both:
+                    hri = CyroRex.EscPos.BarcodeHRIPostion.Both;
                     break;
 
                 default:
@@ -86,28 +86,28 @@ namespace EscPosRendering
 
             switch (barcodeData.ElementWidth)
             {
-                case BarcodeElementWidth.Narrow:
-                    width = CyroRex.EscPos.BarcodeElementWidth.Narrow;
+                case BarcodeElementWidth.Thin:
+                    width = CyroRex.EscPos.BarcodeElementWidth.Thin;
                     break;
 
-                case BarcodeElementWidth.Default:
-                    width = CyroRex.EscPos.BarcodeElementWidth.Default;
+                case BarcodeElementWidth.Normal:
+                    width = CyroRex.EscPos.BarcodeElementWidth.Normal;
                     break;
 
-                case BarcodeElementWidth.Wide:
-                    width = CyroRex.EscPos.BarcodeElementWidth.Wide;
+                case BarcodeElementWidth.Semithick:
+                    width = CyroRex.EscPos.BarcodeElementWidth.Semithick;
                     break;
 
-                case BarcodeElementWidth.VeryNarrow:
-                    width = CyroRex.EscPos.BarcodeElementWidth.VeryNarrow;
+                case BarcodeElementWidth.UltraThin:
+                    width = CyroRex.EscPos.BarcodeElementWidth.UltraThin;
                     break;
 
-                case BarcodeElementWidth.Medium:
-                    width = CyroRex.EscPos.BarcodeElementWidth.Medium;
+                case BarcodeElementWidth.Semithin:
+                    width = CyroRex.EscPos.BarcodeElementWidth.Semithin;
                     break;
 
-                case BarcodeElementWidth.VeryWide:
-                    width = CyroRex.EscPos.BarcodeElementWidth.VeryWide;
+                case BarcodeElementWidth.Thick:
+                    width = CyroRex.EscPos.BarcodeElementWidth.Thick;
                     break;
 
                 default:

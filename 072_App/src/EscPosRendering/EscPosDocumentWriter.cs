@@ -39,7 +39,7 @@ namespace EscPosRendering
 			// value.
 			if (profile.Font == EscPosFont.FontB)
 			{
-				_fontStyle = FontStyle.FontB;
+				_fontStyle = FontStyle.CharacterFontB;
 			}
 
 			_characterFont = EscPosFontMapper.ToCharacterFont(profile.Font);
@@ -112,7 +112,7 @@ namespace EscPosRendering
 			}
 
 			return EscPosPrinter.PrintQrCode(Encoding.GetBytes((string)qrCode), QrCodeModel.Model2, QrCodeModuleSize.Size6,
-				QrCodeErrorCorrectionLevel.Percent25);
+				QrCodeErrorCorrectionLevel.LevelQ);
 		}
 
 		private byte[] GetBitmapQrCodeBytes(NonEmptyText qrCode)
@@ -122,7 +122,7 @@ namespace EscPosRendering
 				throw new ArgumentNullException(StringTable.GetString8());
 			}
 
-			return EscPosPrinter.PrintRasterBitImage(new EscPosImage(QrCodeImageExtensions.ToBitmap(qrCode)), NVImageMode.Normal);
+			return EscPosPrinter.PrintRasterBitImage(new EscPosImage(QrCodeImageExtensions.ToBmpStream(qrCode).ToArray()), NVImageMode.Normal);
 		}
 
 		private byte[] GetSaneiQrCodeBytes(NonEmptyText qrCode)
@@ -132,7 +132,7 @@ namespace EscPosRendering
 				throw new ArgumentNullException(StringTable.GetString8());
 			}
 
-			return SaneiPrinter.PrintQrCode(Encoding.GetBytes((string)qrCode), 10, SaneiQrCodeCorrectionLevel.High);
+			return SaneiPrinter.PrintQrCode(Encoding.GetBytes((string)qrCode), 10, SaneiQrCodeCorrectionLevel.H);
 		}
 
 		public void WriteBlock(BarcodeData barcode)
@@ -335,7 +335,7 @@ namespace EscPosRendering
 		public void Flush()
 		{
 			WriteBytes(EscPosPrinter.FeedLines(5));
-			WriteBytes(EscPosPrinter.PaperCut(PaperCutMode.Partial));
+			WriteBytes(EscPosPrinter.PaperCut(PaperCutMode.PartialCut));
 		}
 
 		IStreamWriter IReceiptPrinter.BeginDocument()

@@ -21,9 +21,9 @@ namespace EscPosRendering
             switch (pin)
             {
                 case DrawerPin.Pin2:
-                    return CyroRex.EscPos.DrawerConnector.Pin2;
+                    return CyroRex.EscPos.DrawerConnector.ConnectorPin2;
                 case DrawerPin.Pin5:
-                    return CyroRex.EscPos.DrawerConnector.Pin5;
+                    return CyroRex.EscPos.DrawerConnector.ConnectorPin5;
 
                 default:
                     throw new NotImplementedException(string.Format(StringTable.GetString68(), pin));
@@ -270,7 +270,7 @@ namespace EscPosRendering
         /// <summary>
         /// Double height is tested through the combined DoubleHeightAndWidth flag.
         /// </summary>
-        public static bool IsDoubleHeight(this TextFormats format) => format.HasFlag(TextFormats.DoubleHeightAndWidth);
+        public static bool IsDoubleHeight(this TextFormats format) => format.HasFlag(TextFormats.DoubleHeight);
 
         /// <summary>
         /// Combines every set flag into one ESC/POS style. Unset flags leave the default.
@@ -280,15 +280,15 @@ namespace EscPosRendering
             CyroRex.EscPos.FontStyle result = default;
 
             if (format.HasFlag(TextFormats.Bold))
-                result |= CyroRex.EscPos.FontStyle.Bold;
+                result |= CyroRex.EscPos.FontStyle.Emphasized;
 
-            if (format.HasFlag(TextFormats.DoubleHeightAndWidth))
+            if (format.HasFlag(TextFormats.DoubleHeight))
                 result |= CyroRex.EscPos.FontStyle.DoubleHeight;
 
             if (format.HasFlag(TextFormats.DoubleWidth))
                 result |= CyroRex.EscPos.FontStyle.DoubleWidth;
 
-            if (format.HasFlag(TextFormats.Underline))
+            if (format.HasFlag(TextFormats.Underlined))
                 result |= CyroRex.EscPos.FontStyle.Underline;
 
             return result;
@@ -303,7 +303,7 @@ namespace EscPosRendering
             var style = PdfSharpCore.Drawing.XFontStyle.Regular;
             if (format.HasFlag(TextFormats.Bold))
                 style |= PdfSharpCore.Drawing.XFontStyle.Bold;
-            if (format.HasFlag(TextFormats.Underline))
+            if (format.HasFlag(TextFormats.Underlined))
                 style |= PdfSharpCore.Drawing.XFontStyle.Underline;
             return style;
         }

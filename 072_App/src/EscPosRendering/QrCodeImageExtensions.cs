@@ -34,7 +34,7 @@ namespace EscPosRendering
             return XImage.FromStream(() => text.ToBmpStream());
         }
 
-        private static MemoryStream ToBmpStream(this NonEmptyText text) {
+        internal static MemoryStream ToBmpStream(this NonEmptyText text) {
             if (text == null)
                 throw new ArgumentNullException(StringTable.GetString48());
 

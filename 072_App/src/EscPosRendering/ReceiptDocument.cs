@@ -126,7 +126,7 @@ sealed class ReceiptDocument: IDocumentPrinter<PdfOutputFile>, IReceiptPrinter, 
 		// Whitespace-only text draws nothing but still advances one line.
 		var isEmptyText = string.IsNullOrWhiteSpace(text);
 
-		var isUnderline = textFormat.HasFlag(TextFormats.Underline);
+		var isUnderline = textFormat.HasFlag(TextFormats.Underlined);
 
 		if (!isEmptyText)
 		{

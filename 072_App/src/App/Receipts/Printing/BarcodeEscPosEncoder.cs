@@ -65,23 +65,23 @@ namespace App.Receipts.Printing
       {
         case BarcodeHriPosition.None:
 
-          barcodeHRIPostion = EscPos.BarcodeHRIPostion.NotPrinted;
+          barcodeHRIPostion = EscPos.BarcodeHRIPostion.None;
 
           break;
 
         case BarcodeHriPosition.Below:
 
-          barcodeHRIPostion = EscPos.BarcodeHRIPostion.BelowBarcode;
+          barcodeHRIPostion = EscPos.BarcodeHRIPostion.Below;
 
           break;
 
         case BarcodeHriPosition.Above:
 
-          barcodeHRIPostion = EscPos.BarcodeHRIPostion.AboveBarcode;
+          barcodeHRIPostion = EscPos.BarcodeHRIPostion.Above;
 
           break;
 
-        case BarcodeHriPosition.AboveAndBelow:
+        case BarcodeHriPosition.Both:
 
           barcodeHRIPostion = EscPos.BarcodeHRIPostion.Both;
 
@@ -96,39 +96,39 @@ namespace App.Receipts.Printing
 
       switch (options.GetElementWidth())
       {
-        case BarcodeElementWidth.One:
+        case BarcodeElementWidth.UltraThin:
 
-          barcodeElementWidth = EscPos.BarcodeElementWidth.One;
-
-          break;
-
-        case BarcodeElementWidth.Two:
-
-          barcodeElementWidth = EscPos.BarcodeElementWidth.Two;
+          barcodeElementWidth = EscPos.BarcodeElementWidth.UltraThin;
 
           break;
 
-        case BarcodeElementWidth.Three:
+        case BarcodeElementWidth.Thin:
 
-          barcodeElementWidth = EscPos.BarcodeElementWidth.Three;
-
-          break;
-
-        case BarcodeElementWidth.Four:
-
-          barcodeElementWidth = EscPos.BarcodeElementWidth.Four;
+          barcodeElementWidth = EscPos.BarcodeElementWidth.Thin;
 
           break;
 
-        case BarcodeElementWidth.Five:
+        case BarcodeElementWidth.Semithin:
 
-          barcodeElementWidth = EscPos.BarcodeElementWidth.Five;
+          barcodeElementWidth = EscPos.BarcodeElementWidth.Semithin;
 
           break;
 
-        case BarcodeElementWidth.Six:
+        case BarcodeElementWidth.Normal:
 
-          barcodeElementWidth = EscPos.BarcodeElementWidth.Six;
+          barcodeElementWidth = EscPos.BarcodeElementWidth.Normal;
+
+          break;
+
+        case BarcodeElementWidth.Semithick:
+
+          barcodeElementWidth = EscPos.BarcodeElementWidth.Semithick;
+
+          break;
+
+        case BarcodeElementWidth.Thick:
+
+          barcodeElementWidth = EscPos.BarcodeElementWidth.Thick;
 
           break;
 

@@ -30,7 +30,7 @@ namespace App.Receipts.Printing
             }
 
             // Missing values take defaults: the HRI enum's default value, height 60 and element
-            // width _3.
+            // width Semithin (3).
             BarcodeHriPosition hriPosition = token.HriPosition ?? default;
             byte height = token.Height ?? 60;
             // Only an explicit height of 0 gets here, because a missing height is already 60.
@@ -39,7 +39,7 @@ namespace App.Receipts.Printing
                 return false;
             }
 
-            BarcodeElementWidth elementWidth = token.ElementWidth ?? BarcodeElementWidth._3;
+            BarcodeElementWidth elementWidth = token.ElementWidth ?? BarcodeElementWidth.Semithin;
             builder = new BarcodeOptions(content, type.Value, hriPosition, height, elementWidth);
             return true;
         }

@@ -8,6 +8,7 @@ using WellaLio.Core.Extensions;
 using WellaLio.Core.Printing;
 using App.Serialization;
 using EscPosRendering;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {
@@ -44,9 +45,9 @@ namespace App.Receipts.Printing
             RequestsPrintContext               context      = Context;
             LocationRegistrationRequest?       lastLocation = context.LastLocation;
             IReadOnlyList<RegistrationRequest> requests     = context.Requests;
-            // Reset runs before anything is written, so output from an earlier use of the same
-            // printer does not leak into this report.
-            printer.Reset();
+            // Initializing runs before anything is written, so output from an earlier use of the
+            // same printer does not leak into this report.
+            printer.InitializePrinter();
             PrintHeader();
             PrintCashRegisterIdentifiers();
             PrintFilter(context.Filter);
@@ -67,7 +68,7 @@ namespace App.Receipts.Printing
             else
             {
                 printer.Feed();
-                printer.Write(StringTable.GetString150(), TextFormat.Normal, TextAlignment.Center);
+                printer.Write(StringTable.GetString150(), TextFormat.None, TextAlignment.Center);
             }
             // Begin and Finish run after all content is written; Finish returns the document that
             // the caller receives.
@@ -102,8 +103,8 @@ namespace App.Receipts.Printing
             string       dateTimeFormat = StringTable.GetString153();
             string       dateFormat     = StringTable.GetString154();
             string       separator      = StringTable.GetString38();
-            string?      date           = OptionalFormatter.Format<DateTimeOffset>(filter.Date, value => value.ToString(StringTable.GetString172()), dateTimeFormat, dateFormat, separator);
-            string?      receiptNum     = OptionalFormatter.Format<ReceiptNumber>(filter.ReceiptNumber, value => value.ToString(), dateTimeFormat, dateFormat, separator);
+            string?      date           = RangeFormatter.FormatRange<DateTimeOffset>(filter.Date, value => value.ToString(StringTable.GetString172()), dateTimeFormat, dateFormat, separator);
+            string?      receiptNum     = RangeFormatter.FormatRange<ReceiptNumber>(filter.ReceiptNumber, value => value.ToString(), dateTimeFormat, dateFormat, separator);
             string       text           = StringTable.GetString37();
             if (!string.IsNullOrEmpty(date))
             {
@@ -144,7 +145,7 @@ namespace App.Receipts.Printing
                     var physialAddress = location.GetValueAsPhysicalAddress();
                     place = physialAddress.StreetName + StringTable.GetString38() + physialAddress.BuildingNumber + StringTable.GetString158() + physialAddress.Municipality;
                     break;
-                case LocationType.GeoCoordinates:
+                case LocationType.GPS:
                     // Value is read without a check, so geo-coordinate locations are expected to
                     // always carry coordinates.
                     var geoCoordinates = location.GetValueAsGeoCoordinates().Value;
@@ -188,9 +189,9 @@ namespace App.Receipts.Printing
                         case ReceiptType.Paragon:
                             PrintParagonReceipt(receiptRequest);
                             return;
-                        // Invoice and invalid invoice share one layout.
+                        // Invoice and invoice paragon share one layout.
                         case ReceiptType.Invoice:
-                        case ReceiptType.InvalidInvoice:
+                        case ReceiptType.InvoiceParagon:
                             PrintInvoiceReceipt(receiptRequest);
                             return;
                         case ReceiptType.Invalid:
@@ -382,7 +383,7 @@ namespace App.Receipts.Printing
         private void PrintQrCode(ReceiptRegistrationRequest receiptRequest)
         {
             if (receiptRequest is null) throw new ArgumentNullException(StringTable.GetString166());
-            ReceiptId qrCode = QrCodeFactory.Create(receiptRequest);
+            ReceiptId qrCode = ReceiptIdFactory.FromRegistrationRequest(receiptRequest);
             Printer.Write(qrCode);
         }
 

@@ -16,11 +16,11 @@ namespace App.Receipts.Printing
       {
         case DrawerPin.Pin2:
 
-          return EscPos.DrawerConnector.Pin2;
+          return EscPos.DrawerConnector.ConnectorPin2;
 
         case DrawerPin.Pin5:
 
-          return EscPos.DrawerConnector.Pin5;
+          return EscPos.DrawerConnector.ConnectorPin5;
 
         default:
 

@@ -18,7 +18,7 @@ namespace App.Receipts.Printing
             FontStyle f = 0;
             if (format.HasFlag(TextFormat.Bold))
             {
-                f |= FontStyle.Bold;
+                f |= FontStyle.Emphasized;
             }
 
             if (format.HasFlag(TextFormat.DoubleHeight))
@@ -31,7 +31,7 @@ namespace App.Receipts.Printing
                 f |= FontStyle.DoubleWidth;
             }
 
-            if (format.HasFlag(TextFormat.Underline))
+            if (format.HasFlag(TextFormat.Underlined))
             {
                 f |= FontStyle.Underline;
             }
@@ -61,7 +61,7 @@ namespace App.Receipts.Printing
                 f |= XFontStyle.Bold;
             }
 
-            if (format.HasFlag(TextFormat.Underline))
+            if (format.HasFlag(TextFormat.Underlined))
             {
                 f |= XFontStyle.Underline;
             }

@@ -10,6 +10,11 @@ internal interface ITextPrinter
     uint LineWidth { get; }
 
     /// <summary>
+    /// Puts the printer into its starting state before anything is written.
+    /// </summary>
+    void InitializePrinter();
+
+    /// <summary>
     /// Call Begin before writing; Finish returns the print result after Flush and Close.
     /// </summary>
     void Begin();
@@ -28,12 +33,12 @@ internal interface ITextPrinter
 }
 
 /// <summary>
-/// Flags combine bitwise, so First | Second selects both; None means neither.
+/// Flags combine bitwise, so DontWritePageBreakTokens | DontWriteQrCodeTokens selects both; None means neither.
 /// </summary>
 [Flags]
 internal enum PrintOptionFlags
 {
     None = 0x0,
-    First = 0x1,
-    Second = 0x2
+    DontWritePageBreakTokens = 0x1,
+    DontWriteQrCodeTokens = 0x2
 }

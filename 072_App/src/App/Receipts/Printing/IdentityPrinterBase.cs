@@ -39,7 +39,7 @@ namespace App.Receipts.Printing
             
             engine.WrapLines(identity.CorporateBodyFullName);
 
-            string addressLine = identity.PhysicalAddress.ToString(IdentityPhysicalAddressStringOptions.OneLine);
+            string addressLine = identity.PhysicalAddress.ToString(IdentityPhysicalAddressStringOptions.HideDomesicCountry);
             engine.WrapLines(addressLine);
             
             // The unit address is printed only when its text differs from the seller's address
@@ -47,7 +47,7 @@ namespace App.Receipts.Printing
             IdentityPhysicalAddress unitAddress = unit.PhysicalAddress;
             if (unitAddress != null)
             {
-                string unitAddressLine = unitAddress.ToString(IdentityPhysicalAddressStringOptions.Normal);
+                string unitAddressLine = unitAddress.ToString(IdentityPhysicalAddressStringOptions.HideCountry);
                 if (unitAddressLine != addressLine)
                 {
                     engine.WrapLines(StringTable.GetString52() + unitAddressLine);

@@ -41,9 +41,9 @@ namespace App.Receipts.Printing
       get { return subject.LineWidth; }
     }
 
-    public void CutPaper()
+    public void InitializePrinter()
     {
-      subject.CutPaper();
+      subject.InitializePrinter();
     }
 
     public void Begin()

@@ -18,13 +18,13 @@ namespace App.Receipts.Printing
           return CyroRex.EscPos.NVImageMode.Normal;
 
         case EscPosLogoMode.DoubleWidth:
-          return CyroRex.EscPos.NVImageMode.MultipliedHorizontally;
+          return CyroRex.EscPos.NVImageMode.DoubleWidth;
 
         case EscPosLogoMode.DoubleHeight:
-          return CyroRex.EscPos.NVImageMode.MultipliedVertically;
+          return CyroRex.EscPos.NVImageMode.DoubleHeight;
 
         case EscPosLogoMode.Quadruple:
-          return CyroRex.EscPos.NVImageMode.MultipliedHorizontallyAndVertically;
+          return CyroRex.EscPos.NVImageMode.Quadruple;
 
         default:
           throw new NotImplementedException(string.Format("Logo mode {0} is not implemented.", mode));

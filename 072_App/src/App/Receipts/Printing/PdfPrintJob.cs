@@ -68,8 +68,8 @@ namespace App.Receipts.Printing
 
       bool isEmptyOrSpace = string.IsNullOrWhiteSpace(text);
 
-      // LowLine text is framed by a rule line above and below it.
-      bool renderNewLine = format.HasFlag(TextFormat.LowLine);
+      // Underlined text is framed by a rule line above and below it.
+      bool renderNewLine = format.HasFlag(TextFormat.Underlined);
 
       if (isEmptyOrSpace is false)
       {
@@ -103,7 +103,7 @@ namespace App.Receipts.Printing
 
     private double GetYPrintSize(TextFormat textFormat)
     {
-      if (FontStyleMapper.IsDoubleHeight(textFormat) is false)
+      if (FontStyleExtensions.IsDoubleHeight(textFormat) is false)
       {
         return newLineMargin;
       }
@@ -126,7 +126,7 @@ namespace App.Receipts.Printing
         ? normalTextSize * doubleHeightSize
         : normalTextSize;
 
-      XFontStyle xFontStyle = FontStyleMapper.ToXFontStyle(textFormat);
+      XFontStyle xFontStyle = FontStyleExtensions.ToXFontStyle(textFormat);
 
       return new XFont(StringTable.GetString66(), size, xFontStyle);
     }
@@ -161,13 +161,14 @@ namespace App.Receipts.Printing
       if (image == null)
         throw new ArgumentNullException(nameof(image));
 
-      Bitmap bitmap = BitmapConverter.ToBitmap(image);
+      Bitmap bitmap = QrCodeExtensions.ToQrBitmap(image);
 
       // The bitmap is passed through a BMP stream because XImage is created from a stream here.
       var memoryStream = new MemoryStream();
       bitmap.Save(memoryStream, ImageFormat.Bmp);
 
-      XImage xImage = XImage.FromStream(memoryStream);
+      memoryStream.Position = 0;
+      XImage xImage = XImage.FromStream(() => memoryStream);
 
       // Images are drawn as an 80 by 80 square at x = 70 and advance the cursor by 80.
       var imageSize = 80; //px
@@ -201,7 +202,7 @@ namespace App.Receipts.Printing
       pdfDocument.Info.Title = printTitle ?? throw new ArgumentNullException(nameof(printTitle));
     }
 
-    public void Flush2()
+    public void InitializePrinter()
     {
     }
 

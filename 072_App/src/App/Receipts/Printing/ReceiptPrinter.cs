@@ -125,16 +125,16 @@ namespace App.Receipts.Printing
 			var systemInfo = context.Identity;
 			bool isTaxPayer = systemInfo.IsTaxPayer;
 
-			var printer = PrinterCenter;
-			printer.Initialize();
+			var printer = Printer;
+			printer.InitializePrinter();
 
 			PrintHeader(context);
-			PrintSystemInfo(systemInfo);
+			PrintIdentity(systemInfo);
 			PrintReceiptInfo(receipt);
 
 			var headerText = receipt.HeaderText;
 			if (!String.IsNullOrEmpty(headerText))
-				PrintText(headerText, PrintOptionFlags.WordWrap);
+				PrintText(headerText, PrintOptionFlags.DontWritePageBreakTokens | PrintOptionFlags.DontWriteQrCodeTokens);
 
 			var items = receipt.Items;
 			if (items != null && items.Count > 0)
@@ -185,27 +185,27 @@ namespace App.Receipts.Printing
 				throw new ArgumentNullException(StringTable.GetString74());
 
 			if (!context.IsRegistered)
-				PrintHelper.PrintText(PrinterCenter, StringTable.GetString108(), null, TextAlignment.Center);
+				Printer.WriteLine(StringTable.GetString108(), null, TextAlignment.Center);
 
 			// This prints a paragon banner whenever the receipt is marked as paragon,
 			// independently of the unregistered banner.
 			if (context.Request.Data.Paragon)
-				PrintHelper.PrintText(PrinterCenter, StringTable.GetString109(), null, TextAlignment.Center);
+				Printer.WriteLine(StringTable.GetString109(), null, TextAlignment.Center);
 		}
 
 		void PrintReceiptInfo(ReceiptRegistrationRequestReceipt receipt) {
 			if (receipt == null)
 				throw new ArgumentNullException(StringTable.GetString110());
 
-			var printer = PrinterCenter;
-			var culture = printer.FormatProvider();
+			var printer = Printer;
+			var culture = printer.FormatProvider;
 
 			var receiptNumber = receipt.ReceiptNumber;
 			var createDate = receipt.CreateDate;
 			var number = String.Format(culture, StringTable.GetString111(), receiptNumber);
 			var date = String.Format(culture, StringTable.GetString112(), createDate);
 
-			PrintHelper.PrintLeftRight(printer, number, date);
+			printer.WriteJustified(number, date);
 
 			// The paragon number line appears only when the receipt is a paragon and the number
 			// has a value. Its date is the issue date, not the create date.
@@ -218,13 +218,13 @@ namespace App.Receipts.Printing
 					var paragon = String.Format(culture, StringTable.GetString113(), paragonNumber);
 					var date2 = String.Format(culture, StringTable.GetString112(), issueDate);
 
-					PrintHelper.PrintLeftRight(printer, paragon, date2);
+					printer.WriteJustified(paragon, date2);
 				}
 			}
 		}
 
 		protected void PrintText(ReceiptText receiptText, PrintOptionFlags flags) {
-			ReceiptTextWriter.Write(receiptText, PrinterCenter, flags);
+			TokenPrinter.PrintText(receiptText, Printer, flags);
 		}
 
 		#endregion
@@ -240,7 +240,7 @@ namespace App.Receipts.Printing
 
 			var columnHeaderText = isTaxPayer ? StringTable.GetString116() : StringTable.GetString115();
 
-			PrintHelper.PrintHeading(PrinterCenter, StringTable.GetString45(), '-', columnHeaderText);
+			Printer.WriteJustified(StringTable.GetString45(), '-', columnHeaderText);
 
 			foreach (var receiptItem in items)
 				PrintItem(receiptItem, isTaxPayer);
@@ -250,21 +250,21 @@ namespace App.Receipts.Printing
 			if (item == null)
 				throw new ArgumentNullException(StringTable.GetString117());
 
-			var printer = PrinterCenter;
-			var culture = printer.FormatProvider();
+			var printer = Printer;
+			var culture = printer.FormatProvider;
 
 			var itemName = item.Name;
 			var quantity = item.Quantity;
-			var vatRate = VatRateLetter.GetLetter(item.VatRate);
+			var vatRate = VatRateExtensions.ToVatRateCode(item.VatRate);
 			var totalPrice = item.Price;
 			var unitPrice = item.UnitPrice;
 			var referenceReceiptId = item.ReferenceReceiptId;
 			var voucherNumber = item.VoucherNumber;
 			string qty;
-			// Credit items print the negated quantity and the absolute unit price, so the sign is
-			// shown on the quantity only. The total price is passed on unchanged with whatever
+			// Returned items and returned containers print the negated quantity and the absolute
+			// unit price, so the sign is shown on the quantity only. The total price is passed on unchanged with whatever
 			// sign it carries.
-			if (item.Type == ReceiptItemType.CreditItem || item.Type == ReceiptItemType.ProformaCreditItem) {
+			if (item.Type == ReceiptItemType.Returned || item.Type == ReceiptItemType.ReturnedContainer) {
 				qty = String.Format(StringTable.GetString118(), -quantity.Amount, quantity.Unit);
 				unitPrice = (UnitPriceAmount)Math.Abs((Decimal)unitPrice);
 			} else
@@ -280,26 +280,26 @@ namespace App.Receipts.Printing
 			else
 				pattern = (isSingleDiscount ? StringTable.GetString122() : StringTable.GetString121());
 
-			// The unit price is padded to 9 characters so that price columns line up from one item
-			// to the next.
-			var unitPriceText = DecimalPadder.Pad(unitPrice.ToString(StringTable.GetString123(), printer.FormatProvider()), 9);
+			// The unit price is cut to 9 characters so that price columns line up from one item to
+			// the next.
+			var unitPriceText = TextWrapExtensions.Truncate(unitPrice.ToString(StringTable.GetString123(), printer.FormatProvider), 9);
 			var priceText = String.Format(culture, pattern, qty, unitPriceText, totalPrice, vatRate);
 
 			// The formatted price text is trimmed at the start so the right-hand column isn't
 			// pushed left by the pattern's leading spaces.
-			PrintHelper.PrintLeftRight(printer, itemName, priceText.TrimStart());
+			printer.WriteJustified(itemName, priceText.TrimStart());
 
 			var description = item.Description;
 			if (!String.IsNullOrEmpty(description))
-				PrintText(description, PrintOptionFlags.WordWrap);
+				PrintText(description, PrintOptionFlags.DontWritePageBreakTokens | PrintOptionFlags.DontWriteQrCodeTokens);
 
 			if (!String.IsNullOrEmpty(referenceReceiptId))
-				PrintHelper.PrintLines(printer, String.Format(StringTable.GetString124(), referenceReceiptId), null, null);
+				printer.WrapLines(String.Format(StringTable.GetString124(), referenceReceiptId), null, null);
 
 			// The voucher number is printed only for voucher items that have a non-empty number.
 			if (item.Type == ReceiptItemType.Voucher && !String.IsNullOrEmpty(voucherNumber)) {
 				printer.Write(StringTable.GetString125(), null, null);
-				PrintHelper.PrintLines(printer, String.Format(StringTable.GetString126(), voucherNumber), null, null);
+				printer.WrapLines(String.Format(StringTable.GetString126(), voucherNumber), null, null);
 			}
 		}
 
@@ -308,25 +308,25 @@ namespace App.Receipts.Printing
 		#region Summary
 
 		protected virtual void PrintTotal(Amount totalAmount) {
-			var printer = PrinterCenter;
-			var culture = printer.FormatProvider();
+			var printer = Printer;
+			var culture = printer.FormatProvider;
 
 			// Half the printer's line width is used because the line is printed double size, so
 			// each glyph takes two columns. For example, a 48-column printer gives 24 usable
 			// columns. The padding is clamped at zero, so a label plus amount longer than that is
 			// printed without padding rather than failing.
-			int halfWidth = (int)(printer.LineWidth() / 2u);
+			int halfWidth = (int)(printer.LineWidth / 2u);
 			string label = GetTitle() + StringTable.GetString127();
 			string amount = String.Format(culture, StringTable.GetString128(), totalAmount);
 			string padding = new string(' ', Math.Max(0, halfWidth - label.Length - amount.Length));
 
-			printer.Write(label + padding + amount, TextFormat.BoldDoubleSize, null);
+			printer.Write(label + padding + amount, TextFormat.Bold | TextFormat.DoubleWidth | TextFormat.DoubleHeight, null);
 		}
 
 		protected virtual void PrintChange(Amount change) {
 			// Zero change prints nothing.
 			if (change != (Amount)0m)
-				PrintHelper.PrintFormat(PrinterCenter, PrinterCenter.FormatProvider(), StringTable.GetString129(), change, StringTable.GetString130());
+				Printer.WriteLineFormat(Printer.FormatProvider, StringTable.GetString129(), change, StringTable.GetString130());
 		}
 
 		protected virtual void PrintVatSummary(IReadOnlyList<ReceiptItem> items, VatRatesTaxSummary totalSummary) {
@@ -344,18 +344,18 @@ namespace App.Receipts.Printing
 				.ToArray();
 
 			if (totalSummaryUses.Length > 0) {
-				var printer = PrinterCenter;
-				var culture = printer.FormatProvider();
+				var printer = Printer;
+				var culture = printer.FormatProvider;
 
-				PrintHelper.PrintHeading(printer, StringTable.GetString133(), '-', StringTable.GetString134());
+				printer.WriteJustified(StringTable.GetString133(), '-', StringTable.GetString134());
 
 				foreach (var uses in totalSummaryUses) {
 					var query = String.Format(culture,
 						StringTable.GetString135(),
-						VatRateLetter.GetLetter(uses.Rate), uses.Rate, uses.VatBase, uses.VatAmount);
+						VatRateExtensions.ToVatRateCode(uses.Rate), uses.Rate, uses.VatBase, uses.VatAmount);
 
 					var total = String.Format(culture, StringTable.GetString136(), uses.TotalAmount);
-					PrintHelper.PrintLeftRight(PrinterCenter, query, total);
+					Printer.WriteJustified(query, total);
 				}
 
 				var summaryQuery = String.Format(culture,
@@ -363,7 +363,7 @@ namespace App.Receipts.Printing
 					totalSummary.TotalVatBase, totalSummary.TotalVatAmout);
 
 				var summaryTotal = String.Format(culture, StringTable.GetString136(), totalSummary.TotalAmount);
-				PrintHelper.PrintLeftRight(PrinterCenter, summaryQuery, summaryTotal);
+				Printer.WriteJustified(summaryQuery, summaryTotal);
 			}
 		}
 
@@ -378,11 +378,11 @@ namespace App.Receipts.Printing
 			if (payments.Count == 0)
 				return;
 
-			var printer = PrinterCenter;
+			var printer = Printer;
 			string header = StringTable.GetString139();
 			// The header is followed by dashes to the full line width, clamped at zero when the
 			// header is wider than the line.
-			string line = new string('-', (int)Math.Max(0L, printer.LineWidth() - header.Length));
+			string line = new string('-', (int)Math.Max(0L, printer.LineWidth - header.Length));
 
 			printer.Write(header + line, null, null);
 
@@ -395,7 +395,7 @@ namespace App.Receipts.Printing
 				throw new ArgumentNullException(StringTable.GetString140());
 
 			string amount = String.Format(StringTable.GetString141(), payment.Amount);
-			PrintHelper.PrintLeftRight(PrinterCenter, payment.Name, amount);
+			Printer.WriteJustified(payment.Name, amount);
 		}
 
 		#endregion
@@ -406,7 +406,7 @@ namespace App.Receipts.Printing
 			if (customer == null)
 				throw new ArgumentNullException(StringTable.GetString142());
 
-			PrintHelper.PrintLines(PrinterCenter, String.Format(StringTable.GetString143(), customer.Id), null, null);
+			Printer.WrapLines(String.Format(StringTable.GetString143(), customer.Id), null, null);
 		}
 
 		#endregion
@@ -422,17 +422,17 @@ namespace App.Receipts.Printing
 			if (context.HasError)
 				return;
 
-			var printer = PrinterCenter;
-			var qrCode = QrCodeFactory.Create(context);
+			var printer = Printer;
+			var qrCode = ReceiptIdFactory.FromPrintContext(context);
 			printer.Write(qrCode);
-			PrintHelper.PrintText(printer, StringTable.GetString144(), null, TextAlignment.Center);
+			printer.WriteLine(StringTable.GetString144(), null, TextAlignment.Center);
 
 			if (GetSettings().PrintReceiptIdBarcode) {
 				// A registered receipt is encoded by its receipt Id as Code128. An unregistered
 				// one falls back to its formatted OKP as Code39, since no Id exists yet.
 				string data = context.IsRegistered
 					? context.Result.ReceiptData.Id.ToString()
-					: OkpFormatter.Format(context.Request.Data.OKP);
+					: OkpExtensions.ToDisplayString(context.Request.Data.OKP);
 				var barcodeType = context.IsRegistered ? BarcodeType.Code128 : BarcodeType.Code39;
 				var barcode = new BarcodeOptions(data, barcodeType, BarcodeHriPosition.None, 60, BarcodeElementWidth.Thin);
 				printer.Write(barcode);
@@ -447,7 +447,7 @@ namespace App.Receipts.Printing
 			if (!context.HasError)
 				return;
 
-			var printer = PrinterCenter;
+			var printer = Printer;
 			var error = context.Error;
 			// The code and message come from the garleLia error when there is one. The message falls
 			// back to the general error's message, and the code line is left out when no code is
@@ -461,7 +461,7 @@ namespace App.Receipts.Printing
 			text += message;
 
 			printer.Feed();
-			PrintHelper.PrintLines(printer, text, TextFormat.Bold, TextAlignment.Center);
+			printer.WrapLines(text, TextFormat.Bold, TextAlignment.Center);
 			printer.Feed();
 		}
 
@@ -473,16 +473,16 @@ namespace App.Receipts.Printing
 			if (context == null)
 				throw new ArgumentNullException(StringTable.GetString74());
 
-			var printer = PrinterCenter;
+			var printer = Printer;
 
 			// A registered receipt shows the Id from the result. Otherwise only the PKP from the
 			// request is available.
 			if (context.IsRegistered) {
 				var Id = context.Result.ReceiptData.Id;
-				PrintHelper.PrintLines(printer, String.Format(StringTable.GetString147(), Id), null, null);
+				printer.WrapLines(String.Format(StringTable.GetString147(), Id), null, null);
 			} else {
 				var pkp = context.Request.Data.PKP;
-				PrintHelper.PrintLines(printer, String.Format(StringTable.GetString148(), pkp), null, null);
+				printer.WrapLines(String.Format(StringTable.GetString148(), pkp), null, null);
 			}
 		}
 
@@ -497,7 +497,7 @@ namespace App.Receipts.Printing
 			if (OKP == null)
 				throw new ArgumentNullException(StringTable.GetString29());
 
-			PrintHelper.PrintLines(PrinterCenter, StringTable.GetString149() + OkpFormatter.Format(OKP), null, null);
+			Printer.WrapLines(StringTable.GetString149() + OkpExtensions.ToDisplayString(OKP), null, null);
 		}
 
 		#endregion

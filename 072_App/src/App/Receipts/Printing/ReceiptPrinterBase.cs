@@ -35,7 +35,7 @@ namespace App.Receipts.Printing
 
         protected PrinterSettings GetSettings() => this.settings;
 
-        protected virtual string Title => this.title;
+        protected virtual string GetTitle() => this.title;
 
         /// <summary>
         /// Picks the printer for an original receipt. Refund and Withdraw share one layout, Invalid
@@ -141,7 +141,7 @@ namespace App.Receipts.Printing
             var header = registrationRequest.HeaderText;
             if (!string.IsNullOrEmpty((string)header))
             {
-                this.PrintText(header, PrintFontStyles.Condensed);
+                this.PrintText(header, PrintFontStyles.RemovePageBreak | PrintFontStyles.RemoveQrCode);
             }
 
             var items = registrationRequest.Items;
@@ -184,7 +184,7 @@ namespace App.Receipts.Printing
             {
                 // The footer is printed after a cut, so it always starts on a separate piece.
                 this.GetPrinter().CutPaper();
-                this.PrintText(footer, PrintFontStyles.Normal);
+                this.PrintText(footer, PrintFontStyles.None);
             }
 
             this.GetPrinter().EndDocument();
@@ -290,21 +290,21 @@ namespace App.Receipts.Printing
 
             var name = i.Name;
             var quantity = i.Quantity;
-            var vat = VatRateFormatter.ToSymbol(i.VatRate);
+            var vat = VatRateExtensions.ToVatRateCode(i.VatRate);
             var amount = i.Price;
             var price = i.UnitPrice;
             var referenceReceiptId = i.ReferenceReceiptId;
             var voucherNumber = i.VoucherNumber;
 
-            // Refund and returned-container lines have the sign of the quantity flipped and the
-            // unit price made absolute, so both print without a minus.
-            bool isRefund = (i.Type == ReceiptItemType.Refund || i.Type == ReceiptItemType.ReturnedContainers);
+            // Returned-item and returned-container lines have the sign of the quantity flipped and
+            // the unit price made absolute, so both print without a minus.
+            bool isRefund = (i.Type == ReceiptItemType.Returned || i.Type == ReceiptItemType.ReturnedContainer);
             var serial = isRefund ? string.Format(format, StringTable.GetString154(), -quantity.Amount, quantity.Unit) : quantity.ToString(format);
             price = isRefund ? (UnitPriceAmount)Math.Abs((decimal)price) : price;
 
-            // A single gift card uses its own pattern. Any other quantity uses the normal item
+            // A single discount uses its own pattern. Any other quantity uses the normal item
             // pattern.
-            bool giftCard = (i.Type == ReceiptItemType.GiftCard && quantity.Amount == 1);
+            bool giftCard = (i.Type == ReceiptItemType.Discount && quantity.Amount == 1);
             var pattern = taxPayer
                 ? (giftCard ? StringTable.GetString156() : StringTable.GetString155())
                 : (giftCard ? StringTable.GetString158() : StringTable.GetString157());
@@ -320,7 +320,7 @@ namespace App.Receipts.Printing
             var itemDescription = i.Description;
             if (!string.IsNullOrEmpty((string)itemDescription))
             {
-                this.PrintText(itemDescription, PrintFontStyles.Condensed);
+                this.PrintText(itemDescription, PrintFontStyles.RemovePageBreak | PrintFontStyles.RemoveQrCode);
             }
 
             if (!string.IsNullOrEmpty((string)referenceReceiptId))
@@ -346,10 +346,10 @@ namespace App.Receipts.Printing
             // padding count at zero or above when the text is longer.
             var div2 = (int)(builder.CharactersPerLine / 2u);
 
-            var name = this.Title + StringTable.GetString163();
+            var name = this.GetTitle() + StringTable.GetString163();
             var total = amount.ToString(formatProvider) + StringTable.GetString164();
             var spaces = new string(' ', Math.Max(0, div2 - name.Length - total.Length));
-            this.GetPrinter().WriteText(name + spaces + total, TextFormats.Bold | TextFormats.DoubleHeight | TextFormats.DoubleWidth | TextFormats.Underline, default(TextAlignment?));
+            this.GetPrinter().WriteText(name + spaces + total, TextFormats.Bold | TextFormats.DoubleHeight | TextFormats.DoubleWidth | TextFormats.Underlined, default(TextAlignment?));
         }
 
         protected virtual void PrintRounding(RoundingAmount rounding)
@@ -393,7 +393,7 @@ namespace App.Receipts.Printing
 
                 foreach (var value in values)
                 {
-                    var id = string.Format(formatProvider, StringTable.GetString170(), VatRateFormatter.ToSymbol(value.Rate), value.Rate, value.VatBase, value.VatAmount);
+                    var id = string.Format(formatProvider, StringTable.GetString170(), VatRateExtensions.ToVatRateCode(value.Rate), value.Rate, value.VatBase, value.VatAmount);
                     var total = string.Format(formatProvider, StringTable.GetString171(), value.TotalAmount);
 
                     builder.WriteColumns(id, total);
@@ -480,7 +480,7 @@ namespace App.Receipts.Printing
                     : i.Request.Data.OKP.ToDisplayString();
 
                 var barcodeType = i.IsRegistered ? BarcodeType.Code128 : BarcodeType.Code39;
-                var barcode = new BarcodeData(identifier, barcodeType, BarcodeHriPosition.None, 60, BarcodeElementWidth.Medium);
+                var barcode = new BarcodeData(identifier, barcodeType, BarcodeHriPosition.None, 60, BarcodeElementWidth.Semithin);
                 builder.WriteBlock(barcode);
 
                 // The paper is cut only after a barcode, so the identifier lines start on a fresh

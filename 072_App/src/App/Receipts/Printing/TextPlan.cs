@@ -36,8 +36,8 @@ namespace App.Receipts.Printing
             NonfiscalReceiptPrintContext print = PrintContext;
             ITextPrinter engine = Printer;
             
-            // Cutting first separates this slip from earlier output.
-            engine.CutPaper();
+            // Initializing first separates this slip from earlier output.
+            engine.InitializePrinter();
             // Identity is optional here, while PrintIdentity itself throws on null.
             if (print.Identity != null)
             {

@@ -319,7 +319,7 @@ namespace App.Receipts.Printing {
             this.options = options ?? throw new ArgumentOutOfRangeException(StringTable.GetString59());
             textEncoding = options.TextEncoding;
             buffer = (Stream) new MemoryStream();
-            baseFontStyle = options.UseCondensedFont ? CyroRex.EscPos.FontStyle.FontB : CyroRex.EscPos.FontStyle.FontA;
+            baseFontStyle = options.UseCondensedFont ? CyroRex.EscPos.FontStyle.CharacterFontB : CyroRex.EscPos.FontStyle.CharacterFontA;
         }
 
         protected EscPosOptions Options => options;
@@ -373,14 +373,14 @@ namespace App.Receipts.Printing {
             // In EscPos mode the printer renders the QR code itself from the encoded text, using
             // Model 2, module size 6 and error correction Q. The text goes through the same
             // encoding as the receipt text.
-            return CyroRex.EscPos.EscPosPrinter.PrintQrCode(TextEncoding.GetBytes((string) qrCode), CyroRex.EscPos.Models.QrCodeModel.Model2, CyroRex.EscPos.Models.QrCodeModuleSize.Size6, CyroRex.EscPos.Models.QrCodeErrorCorrectionLevel.Q);
+            return CyroRex.EscPos.EscPosPrinter.PrintQrCode(TextEncoding.GetBytes((string) qrCode), CyroRex.EscPos.QrCodeModel.Model2, CyroRex.EscPos.QrCodeModuleSize.Size6, CyroRex.EscPos.QrCodeErrorCorrectionLevel.LevelQ);
         }
 
         private byte[] RenderQrCodeBitmap(ReceiptId qrCode)
         {
             if (qrCode == null)
                 throw new ArgumentNullException(StringTable.GetString12());
-            return CyroRex.EscPos.EscPosPrinter.PrintRasterBitImage(new CyroRex.EscPos.Models.EscPosImage(BitmapConverter.io(qrCode)), CyroRex.EscPos.NVImageMode.Normal);
+            return CyroRex.EscPos.EscPosPrinter.PrintRasterBitImage(new CyroRex.EscPos.Models.EscPosImage(QrCodeExtensions.ToQrBmpBytes(qrCode)), CyroRex.EscPos.NVImageMode.Normal);
         }
 
         public void Write(BarcodeOptions barcode)
@@ -390,7 +390,7 @@ namespace App.Receipts.Printing {
             bool withMargin = Options.QrCodeOptions.Enabled;
             if (withMargin)
                 Feed();
-            byte[] data = BarcodeEncoder.ih(barcode, TextEncoding);
+            byte[] data = BarcodeEscPosEncoder.ToEscPosBytes(barcode, TextEncoding);
             // The QR code and the barcode are centred for the printer command and then set back to
             // left, so the text printed after them does not inherit the centring.
             WriteBytes(CyroRex.EscPos.EscPosPrinter.SetTextAlignment(CyroRex.EscPos.TextAlignment.Center));
@@ -425,11 +425,11 @@ namespace App.Receipts.Printing {
             {
                 // The style bits from the format are ORed onto the base font, so a condensed (Font
                 // B) setting carries through bold and other emphasis.
-                CyroRex.EscPos.FontStyle fontStyle = baseFontStyle | FontStyleMapper.iv(textFormat);
+                CyroRex.EscPos.FontStyle fontStyle = baseFontStyle | FontStyleExtensions.ToFontStyle(textFormat);
                 WriteBytes(CyroRex.EscPos.EscPosPrinter.SetFontStyle(fontStyle));
                 // Inverse colours is a separate printer mode, not a font style bit, so it needs
                 // its own command and must be switched off again in ResetFormat.
-                if (textFormat.HasFlag(TextFormat.InverseColors))
+                if (textFormat.HasFlag(TextFormat.Inverted))
                     WriteBytes(CyroRex.EscPos.EscPosPrinter.WhiteBlackPrintingMode(true));
             }
             textAlignment = alignment.GetValueOrDefault();
@@ -437,7 +437,7 @@ namespace App.Receipts.Printing {
             // current alignment, normally left, stays in force.
             if (textAlignment == 0)
                 return;
-            WriteBytes(CyroRex.EscPos.EscPosPrinter.SetTextAlignment(AlignmentMapper.iu(textAlignment)));
+            WriteBytes(CyroRex.EscPos.EscPosPrinter.SetTextAlignment(TextAlignmentMapper.ToEscPosAlignment(textAlignment)));
         }
 
         private void ResetFormat(TextFormat? format, TextAlignment? alignment)
@@ -447,7 +447,7 @@ namespace App.Receipts.Printing {
             if (format.HasValue && format.Value != 0)
             {
                 WriteBytes(CyroRex.EscPos.EscPosPrinter.SetFontStyle(baseFontStyle));
-                if (format.Value.HasFlag(TextFormat.InverseColors))
+                if (format.Value.HasFlag(TextFormat.Inverted))
                     WriteBytes(CyroRex.EscPos.EscPosPrinter.WhiteBlackPrintingMode(false));
             }
             // Alignment is always put back to left, which assumes left is the resting alignment
@@ -522,7 +522,7 @@ namespace App.Receipts.Printing {
         public void Close()
         {
             WriteBytes(CyroRex.EscPos.EscPosPrinter.FeedLines((byte) 5));
-            WriteBytes(CyroRex.EscPos.EscPosPrinter.PaperCut(CyroRex.EscPos.PaperCutMode.Partial));
+            WriteBytes(CyroRex.EscPos.EscPosPrinter.PaperCut(CyroRex.EscPos.PaperCutMode.PartialCut));
         }
 
         private class OneShotStreamSink : PrintDocument
@@ -668,9 +668,9 @@ namespace App.Receipts.Printing {
             }
             QrCodeSettings qrCode = new QrCodeSettings(settings.QrCode.Mode, settings.QrCode.EnableMargin);
             PosPrinterLogoSettings logoSettings = settings.Logo;
-            NvImageSettings logo = new NvImageSettings(logoSettings.Enabled, logoSettings.MemoryAddress, LogoModeMapper.ij(logoSettings.Mode));
-            DrawerConnectionSettings drawer = new DrawerConnectionSettings(settings.Drawer.Enabled, DrawerPinMapper.ii(settings.Drawer.Pin));
-            return new EscPosOptions(settings.CharactersPerLine, settings.FeedLinesCount, settings.UseCondensedFont, settings.CodePageTableNumber, encoding, qrCode, logo, drawer);
+            NvImageSettings logo = new NvImageSettings(logoSettings.Enabled, logoSettings.MemoryAddress, LogoModeMapper.ToNvImageMode(logoSettings.Mode));
+            DrawerConnectionSettings drawer = new DrawerConnectionSettings(settings.Drawer.Enabled, DrawerPinMapper.ToConnector(settings.Drawer.Pin));
+            return new EscPosOptions(settings.CharactersPerLine, settings.FeedLinesCount, settings.Font == EscPosFont.FontB, settings.CodePageTableNumber, encoding, qrCode, logo, drawer);
         }
 
         /// <summary>
