@@ -3,6 +3,7 @@ using App.Serialization;
 using Conversions;
 using Folders;
 using WellaLio;
+using WellaLio.Core.Printing;
 using WellaLio.Core.Data;
 
 namespace App.Printing;

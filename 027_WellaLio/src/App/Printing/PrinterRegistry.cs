@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using App.Serialization;
 using WellaLio;
 using WellaLio.Core.Printing;
+using WellaLio.Core.Exceptions;
 using IPrinter = App.Serialization.IPrinter;
 
 namespace App.Printing;

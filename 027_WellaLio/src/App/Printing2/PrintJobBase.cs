@@ -48,7 +48,7 @@ internal abstract class PrintJobBase : PrinterDriverBase
 
         // An explicit OpenDrawer option, true or false, overrides the automatic setting; only null
         // falls back to it.
-        if (options.OpenDrawer ?? IsAutoOpenDrawerEnabled)
+        if (PosPrintingOptions.CreateFrom(options).OpenDrawer ?? IsAutoOpenDrawerEnabled)
         {
             // Runs before the time is read or anything printed, so an exception here stops the
             // whole job.

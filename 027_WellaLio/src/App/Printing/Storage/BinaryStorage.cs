@@ -64,7 +64,7 @@ namespace App.Printing.Storage
 
         public IConnectionMonitor Connection => connection;
 
-        public BlockEnumerator OpenSession()
+        public BlockEnumerator CreateSession()
         {
             return new RecordAsyncEnumerator(this);
         }
@@ -76,7 +76,7 @@ namespace App.Printing.Storage
 
             // General info
             SpaceInfo addressSpace = await GetCapacityAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
-            StorageProductInfo productInfo = new StorageProductInfo(manufacturerName: "Example Vendor", productId.Name, productId.Version, serialNumber: this.productName);
+            StorageProductInfo productInfo = new StorageProductInfo(vendorName: "Example Vendor", productId.Name, productId.Version, serialNumber: this.productName);
             // Despite its name this is the occupied size: the number of whole blocks already in
             // the file times 512.
             uint availableSpaceInBytes = addressSpace.NextWriteBlockOffset * 512;
@@ -101,16 +101,16 @@ namespace App.Printing.Storage
             return Task.FromResult<SpaceInfo>(new StorageSpace((ulong)file.Length));
         }
 
-        public Task<LoadResult> ReadBlockAsync(uint address, CancellationToken cancellationToken) => ((BlockReader)registry).ReadEntryAsync(address, cancellationToken);
-        public Task<LoadResult> ReadBlocksAsync(uint address, uint index, CancellationToken cancellationToken) => ((BlockReader)registry).ReadEntryBlocksAsync(address, index, cancellationToken);
+        public Task<LoadResult> ReadEntryAsync(uint address, CancellationToken cancellationToken) => ((BlockReader)registry).ReadEntryAsync(address, cancellationToken);
+        public Task<LoadResult> ReadEntryBlocksAsync(uint address, uint index, CancellationToken cancellationToken) => ((BlockReader)registry).ReadEntryBlocksAsync(address, index, cancellationToken);
         public Task<LoadResult> GetBlockAsync(uint address, CancellationToken cancellationToken) => registry.FindEntryAsync(address, cancellationToken);
-        public Task<BlockCursor> GetBlockInfoAsync(uint address, CancellationToken cancellationToken) => registry.FindStructuredAsync(address, cancellationToken);
+        public Task<BlockCursor> FindStructuredAsync(uint address, CancellationToken cancellationToken) => registry.FindStructuredAsync(address, cancellationToken);
 
         /// <summary>
-        /// Despite the name this serializes the entry and appends it as structured blocks,
-        /// returning the stored result without reading the file.
+        /// Serializes the entry and appends it as structured blocks, returning the stored result
+        /// without reading the file.
         /// </summary>
-        public async Task<LoadResult> ReadEntryAsync(EntrySource transaction, CancellationToken cancellationToken)
+        public async Task<LoadResult> WriteBlockAsync(EntrySource transaction, CancellationToken cancellationToken)
         {
             // Check arguments
             if (transaction == null)
@@ -120,7 +120,7 @@ namespace App.Printing.Storage
             cancellationToken.ThrowIfCancellationRequested();
 
             // Data to write
-            byte[] binaryTransaction = transaction.Serialize();
+            byte[] binaryTransaction = transaction.ToBytes();
 
             // Write
             BlockRange w = await AppendBlocksAsync(binaryTransaction, BlockType.Structured).ConfigureAwait(continueOnCapturedContext: false);
@@ -130,7 +130,7 @@ namespace App.Printing.Storage
         }
 
         /// <summary>
-        /// Unstructured data carries no entry, so GetSource on the returned result throws.
+        /// Unstructured data carries no entry, so GetStructured on the returned result throws.
         /// </summary>
         public async Task<MemoryBlock> SaveRecordAsync(byte[] data, CancellationToken cancellationToken)
         {
@@ -223,7 +223,7 @@ namespace App.Printing.Storage
                 throw new ArgumentNullException(nameof(source));
             }
 
-            return CalculateBlockCount(source.Serialize().Length);
+            return CalculateBlockCount(source.ToBytes().Length);
         }
 
         /// <summary>
@@ -315,7 +315,7 @@ namespace App.Printing.Storage
             private readonly EntrySource m_Transaction;
             private readonly byte[] m_BinaryTransaction;
 
-            public EntrySource GetSource() => m_Transaction ?? throw new InvalidOperationException("Can't get transaction from ");
+            public EntrySource GetStructured() => m_Transaction ?? throw new InvalidOperationException("Can't get transaction from ");
 
             public bool IsValid => true;
             public bool IsStructured { get; }
@@ -324,7 +324,7 @@ namespace App.Printing.Storage
 
             public IReadOnlyList<byte> GetData() => m_BinaryTransaction;
 
-            public ReceiptRecord GetHeader() => GetSource().Header;
+            public ReceiptRecord GetHeader() => GetStructured().Header;
         }
 
         private sealed class WriteStatus : MemoryBlock

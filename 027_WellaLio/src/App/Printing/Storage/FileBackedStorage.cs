@@ -93,14 +93,14 @@ namespace App.Printing.Storage
             return Task.FromResult<SpaceInfo>(new BlockCapacity((ulong)_fileStream.Length));
         }
 
-        public Task<LoadResult> ReadBlockAsync(uint index, CancellationToken cancellationToken)
+        public Task<LoadResult> ReadEntryAsync(uint index, CancellationToken cancellationToken)
         {
             return ((BlockReader2)_reader).ReadEntryAsync(index, cancellationToken);
         }
 
-        public Task<LoadResult> ReadBlocksAsync(uint index, uint count, CancellationToken cancellationToken)
+        public Task<LoadResult> ReadEntryBlocksAsync(uint index, uint count, CancellationToken cancellationToken)
         {
-            return _reader.ReadSegmentAsync(index, count, cancellationToken);
+            return _reader.ReadEntryBlocksAsync(index, count, cancellationToken);
         }
 
         public Task<LoadResult> ReadBlockRangeAsync(uint index, CancellationToken cancellationToken)
@@ -108,9 +108,9 @@ namespace App.Printing.Storage
             return _reader.ReadChainAsync(index, cancellationToken);
         }
 
-        public Task<BlockCursor> GetBlockInfoAsync(uint index, CancellationToken cancellationToken)
+        public Task<BlockCursor> FindStructuredAsync(uint index, CancellationToken cancellationToken)
         {
-            return _reader.LocateSegmentAsync(index, cancellationToken);
+            return _reader.FindStructuredAsync(index, cancellationToken);
         }
 
         public Task<LoadResult> WriteBlockAsync(EntrySource source, CancellationToken cancellationToken)
@@ -130,7 +130,7 @@ namespace App.Printing.Storage
 
             // The block count comes from the encoded length of the source using the standard
             // profile.
-            return GetBlockCount(source.A().Length, BlockProfile.Standard);
+            return GetBlockCount(source.ToBytes().Length, BlockProfile.Standard);
         }
 
         private static ushort GetBlockCount(int length, BlockProfile profile)

@@ -38,7 +38,7 @@ internal sealed class IndexTableRepository : IndexTableLoader
       throw new ArgumentNullException(nameof(id));
 
     // Any product whose name is not ChduLite is turned down before its version is looked at.
-    if (id.Name != KnownSubComponentNames.ChduLite)
+    if (id.Name != Messages.Strings.GetTableString2628())
       return false;
 
     // Only versions listed in the supported set are accepted; any other version is rejected even

@@ -102,7 +102,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
         return new DiskSpaceInfo(status);
     }
 
-    public async Task<LoadResult> WriteSourceAsync(EntrySource source, CancellationToken cancellationToken)
+    public async Task<LoadResult> WriteBlockAsync(EntrySource source, CancellationToken cancellationToken)
     {
         if (source == null)
         {
@@ -111,7 +111,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
 
         cancellationToken.ThrowIfCancellationRequested();
 
-        byte[] src = source.AsBytes();
+        byte[] src = source.ToBytes();
 
         BlockRange done = await WriteChunksAsync(src, BlockType.Structured, cancellationToken).ConfigureAwait(false);
 
@@ -252,7 +252,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
             throw new ArgumentNullException(nameof(source));
         }
 
-        return GetBlockCount(source.AsBytes().Length);
+        return GetBlockCount(source.ToBytes().Length);
     }
 
     private static ushort GetBlockCount(int bytesCount)

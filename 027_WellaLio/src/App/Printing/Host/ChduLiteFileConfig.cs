@@ -1,5 +1,0 @@
-namespace App.Printing.Host;
-
-internal sealed class ChduLiteFileConfig
-{
-}
