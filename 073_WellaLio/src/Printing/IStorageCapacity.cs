@@ -1,5 +1,0 @@
-namespace Printing;
-
-internal interface IStorageCapacity
-{
-}

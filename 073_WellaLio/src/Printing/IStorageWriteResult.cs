@@ -1,5 +1,0 @@
-namespace WellaLio.Core.Data;
-
-internal interface IStorageWriteResult
-{
-}

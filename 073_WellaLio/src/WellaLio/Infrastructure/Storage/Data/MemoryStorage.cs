@@ -1,5 +1,0 @@
-namespace WellaLio.Infrastructure.Storage.Data;
-
-internal sealed class MemoryStorage
-{
-}

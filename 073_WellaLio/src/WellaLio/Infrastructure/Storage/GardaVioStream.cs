@@ -1,5 +1,0 @@
-namespace WellaLio.Infrastructure.Storage;
-
-internal sealed class GardaVioStream
-{
-}

@@ -1,5 +1,0 @@
-namespace WellaLio.Infrastructure.Storage;
-
-public abstract class StorageEnumerator
-{
-}
