@@ -1,4 +1,5 @@
 using Annotations;
+using TimeSpanExtensions = Annotations.TimeSpanExtensions;
 
 namespace Commands;
 

@@ -286,7 +286,7 @@ static class CollectionExtensions2
                 BlocksCount = receiptFile.MemoryUsedBlocksCount - newest.NextEntryAddress,
             };
 
-            collection.Add(freeSpace);
+            collection.TryAdd(freeSpace);
         }
 
         return collection;

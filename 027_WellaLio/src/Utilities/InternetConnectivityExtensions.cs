@@ -22,12 +22,12 @@ namespace Utilities
                 throw new ArgumentNullException(Messages.Strings.Y());
             }
 
-            var waitHandle = new V(initialState: false);
+            var waitHandle = new VatRates.DisposableWaitHandle(initialState: false);
             IDisposable monitorSubscription = null;
 
             // Hooks are attached before Monitor is called, so a state change or disposal that
             // happens during subscription still reaches the handlers.
-            waitHandle.A(OnWaitHandleDisposed);
+            waitHandle.AddDisposedHandler(OnWaitHandleDisposed);
 
             monitor.Disposed += OnMonitorDisposed;
 
@@ -76,7 +76,7 @@ namespace Utilities
             // calls.
             void Release()
             {
-                waitHandle.a(OnWaitHandleDisposed);
+                waitHandle.RemoveDisposedHandler(OnWaitHandleDisposed);
                 monitor.Disposed -= OnMonitorDisposed;
 
                 monitorSubscription?.Dispose();

@@ -22,14 +22,14 @@ internal sealed class ReceiptItemDataValidator : FluentValidator<ReceiptItemData
 
         // Types listed in neither reference rule may carry a reference receipt or omit it.
         RuleFor(receiptItem => receiptItem.ReferenceReceiptId).Null().When(receiptItem => receiptItem.Type is
-            ReceiptItemType.Item or ReceiptItemType.ReturnedContainer or ReceiptItemType.Discount or ReceiptItemType.Advance or ReceiptItemType.Voucher);
+            ReceiptItemType.Positive or ReceiptItemType.ReturnedContainer or ReceiptItemType.Discount or ReceiptItemType.Advance or ReceiptItemType.Voucher);
         RuleFor(receiptItem => receiptItem.ReferenceReceiptId).NotNull().When(receiptItem => receiptItem.Type is
             ReceiptItemType.Returned or ReceiptItemType.Correction);
         RuleFor(receiptItem => receiptItem.VatRate).Must(vatRate => vatRate == VatRate.None).When(receiptItem => receiptItem.Type is
             ReceiptItemType.ReturnedContainer).WithMessage(ValidationMessages.ReturnedContainerMustBeNonTaxable);
         RuleFor(receiptItem => receiptItem.VatRate).Must(vatRate => vatRate != VatRate.None).When(receiptItem => !receiptItem.Type.IsNonTaxableVatRateAllowed()).WithMessage(ValidationMessages.NonTaxableItemMustBeOfPositiveDiscountReturnedContainerOrCorrectionType);
         // A special regulation is accepted only with a zero or non-taxable rate.
-        RuleFor(receiptItem => receiptItem.SpecialRegulation).Null().When(receiptItem => receiptItem.VatRate is not (VatRate.Zero or VatRate.None)).WithMessage(ValidationMessages.SpecialRegulationIsOnlyAllowedForVatFreeOrNonTaxableItems);
+        RuleFor(receiptItem => receiptItem.SpecialRegulation).Null().When(receiptItem => receiptItem.VatRate != VatRate.Zero && receiptItem.VatRate != VatRate.None).WithMessage(ValidationMessages.SpecialRegulationIsOnlyAllowedForVatFreeOrNonTaxableItems);
         RuleFor(receiptItem => receiptItem.VoucherNumber).NotNull().When(receiptItem => receiptItem.Type is
             ReceiptItemType.Voucher);
         // A correction may carry a voucher number or omit it. A voucher must carry one.

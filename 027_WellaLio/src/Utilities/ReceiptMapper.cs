@@ -19,20 +19,20 @@ internal static class ReceiptMapper
 			throw new ArgumentNullException("taxItems");
 		}
 		receipt.Amount = (WellaLio.Amount)((decimal)taxItems.TotalAmount + (decimal)roundingAmount);
-		if (receipt.ReceiptType != WellaLio.ReceiptType.CashRegister && receipt.ReceiptType != WellaLio.ReceiptType.Paragon && receipt.ReceiptType != WellaLio.ReceiptType.Invalid)
+		if (receipt.ReceiptType != WellaLio.Core.Data.ReceiptType.CashRegister && receipt.ReceiptType != WellaLio.Core.Data.ReceiptType.Paragon && receipt.ReceiptType != WellaLio.Core.Data.ReceiptType.Invalid)
 		{
 			return;
 		}
-		WellaLio.ReceiptItems items = receipt.Items;
+		WellaLio.Core.Data.ReceiptItems items = receipt.Items;
 		DateTimeOffset issueDate = receipt.IssueDate;
 		// VAT rate categories are resolved as valid up to the issue date, so a rate maps by the
 		// rules in force when the receipt was issued.
-		WellaLio.DateTimeOffsetRange currentDateRange = new WellaLio.DateTimeOffsetRange(null, issueDate);
-		foreach (WellaLio.VatRateTaxSummary item in taxItems)
+		WellaLio.Core.Data.Queries.DateTimeOffsetRange currentDateRange = new WellaLio.Core.Data.Queries.DateTimeOffsetRange(null, issueDate);
+		foreach (WellaLio.Core.Data.VatRateTaxSummary item in taxItems)
 		{
-			WellaLio.VatRate vatRate = item.VatRate;
+			WellaLio.Core.Data.VatRate vatRate = item.VatRate;
 			// Summary lines whose rate no receipt item uses are skipped.
-			if (!WellaLio.IEnumerableExtensions.ContainsVatRate(items, vatRate))
+			if (!WellaLio.IEnumerableExtensions.HasItemWithVatRate(items, vatRate))
 			{
 				continue;
 			}
@@ -42,7 +42,7 @@ internal static class ReceiptMapper
 				receipt.NonTaxableAmount = taxItems.TotalNonTaxableAmount;
 				continue;
 			}
-			global::VatRates.VatRateInfo vatRateInfo = global::VatRates.VatRateInfo.Get(vatRate, currentDateRange);
+			global::VatRates.VatRateInfo vatRateInfo = global::VatRates.VatRateInfo.GetInRange(vatRate, currentDateRange);
 			if (vatRateInfo.Category == global::VatRates.VatRateCategory.Standard)
 			{
 				// Standard rate overwrites rather than adds, so more than one standard-rate line
@@ -55,7 +55,7 @@ internal static class ReceiptMapper
 			{
 				// Reduced rates are accumulated into first or second reduced slot by index; a
 				// third reduced rate cannot be reported and throws.
-				int num = global::VatRates.VatRateInfo.GetReducedRateIndex(vatRate, currentDateRange);
+				int num = global::VatRates.VatRateInfo.GetReducedIndexInRange(vatRate, currentDateRange);
 				switch (num)
 				{
 				case 0:
@@ -99,6 +99,6 @@ internal static class ReceiptMapper
 		receipt.DIC = actorOrganizationUnit.DIC;
 		receipt.CashRegisterCode = actorOrganizationUnit.OrganizationUnit.CashRegisterCode;
 		receipt.ICO = actorOrganizationUnit.ICO;
-		receipt.ICDPH = actorOrganizationUnit.ICDPH;
+		receipt.ICDPH = (string)actorOrganizationUnit.ICDPH;
 	}
 }

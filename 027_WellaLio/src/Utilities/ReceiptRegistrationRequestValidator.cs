@@ -1,5 +1,6 @@
 using FluentValidation;
 using System.Linq;
+using WellaLio;
 
 namespace Utilities
 {
@@ -20,7 +21,7 @@ namespace Utilities
             // be zero.
             RuleFor(a => a.RoundingAmount)
                 .Must(x => x.IsZero)
-                    .When(x => x.ReceiptType == WellaLio.ReceiptType.Deposit || x.ReceiptType == WellaLio.ReceiptType.Withdraw)
+                    .When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw)
                         .WithMessage(WellaLio.Resources.ValidationMessages.RoundingNotAllowedForCashTransferReceiptTypes);
 
             RuleFor(a => a.IssueDate)
@@ -40,8 +41,8 @@ namespace Utilities
                 .GreaterThanOrEqualTo(WellaLio.Constants.BigBang);
 
             RuleFor(a => a.ReceiptNumber).NotNull();
-            RuleFor(a => a.InvoiceNumber).NotNull().When(a => a.ReceiptType == WellaLio.ReceiptType.Invoice || a.ReceiptType == WellaLio.ReceiptType.InvoiceParagon);
-            RuleFor(a => a.InvoiceNumber).Null().When(a => a.ReceiptType == WellaLio.ReceiptType.CashRegister || a.ReceiptType == WellaLio.ReceiptType.Paragon || a.ReceiptType == WellaLio.ReceiptType.Invalid || a.ReceiptType == WellaLio.ReceiptType.Deposit || a.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(a => a.InvoiceNumber).NotNull().When(a => a.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice || a.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon);
+            RuleFor(a => a.InvoiceNumber).Null().When(a => a.ReceiptType == WellaLio.Core.Data.ReceiptType.CashRegister || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Paragon || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Invalid || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
             // ParagonNumber is present exactly when Paragon is true.
             RuleFor(a => a.ParagonNumber).NotNull().When(a => a.Paragon);
             RuleFor(a => a.ParagonNumber).Null().When(a => !a.Paragon);
@@ -53,93 +54,93 @@ namespace Utilities
             // paragon.
             RuleFor(a => a.Paragon)
                 .Must(x => x == false)
-                    .When(a => a.ReceiptType != WellaLio.ReceiptType.CashRegister && a.ReceiptType != WellaLio.ReceiptType.Paragon && a.ReceiptType != WellaLio.ReceiptType.Invoice && a.ReceiptType != WellaLio.ReceiptType.InvoiceParagon)
+                    .When(a => a.ReceiptType != WellaLio.Core.Data.ReceiptType.CashRegister && a.ReceiptType != WellaLio.Core.Data.ReceiptType.Paragon && a.ReceiptType != WellaLio.Core.Data.ReceiptType.Invoice && a.ReceiptType != WellaLio.Core.Data.ReceiptType.InvoiceParagon)
                         .WithMessage(WellaLio.Resources.ValidationMessages.ParagonIsNotAllowedForThisType);
 
             // Each VAT amount is blocked both for non-payers and for invoice and cash transfer
             // types; the rules are independent, so either condition alone forces null. The
             // matching tax base must then also be null, because a base requires its VAT amount and
             // the reverse.
-            RuleFor(r => r.BasicVatAmount).Null().When(x => !x.IsTaxPayerByVatIndicators());
-            RuleFor(r => r.BasicVatAmount).Null().When(x => x.ReceiptType == WellaLio.ReceiptType.Invoice
-                || x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                || x.ReceiptType == WellaLio.ReceiptType.Deposit
-                || x.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(r => r.BasicVatAmount).Null().When(x => !x.HasIcdph());
+            RuleFor(r => r.BasicVatAmount).Null().When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
             RuleFor(r => r.BasicVatAmount).NotNull().When(x => x.TaxBaseBasic.HasValue);
 
-            RuleFor(r => r.ReducedVatAmount).Null().When(x => !x.IsTaxPayerByVatIndicators());
-            RuleFor(r => r.ReducedVatAmount).Null().When(x => x.ReceiptType == WellaLio.ReceiptType.Invoice
-                || x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                || x.ReceiptType == WellaLio.ReceiptType.Deposit
-                || x.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(r => r.ReducedVatAmount).Null().When(x => !x.HasIcdph());
+            RuleFor(r => r.ReducedVatAmount).Null().When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
             RuleFor(r => r.ReducedVatAmount).NotNull().When(x => x.TaxBaseReduced.HasValue);
 
-            RuleFor(r => r.SecondReducedVatAmount).Null().When(x => !x.IsTaxPayerByVatIndicators());
-            RuleFor(r => r.SecondReducedVatAmount).Null().When(x => x.ReceiptType == WellaLio.ReceiptType.Invoice
-                || x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                || x.ReceiptType == WellaLio.ReceiptType.Deposit
-                || x.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(r => r.SecondReducedVatAmount).Null().When(x => !x.HasIcdph());
+            RuleFor(r => r.SecondReducedVatAmount).Null().When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
             RuleFor(r => r.SecondReducedVatAmount).NotNull().When(x => x.TaxBaseSecondReduced.HasValue);
 
             // Any zero-rate item requires TaxFreeAmount, yet invoice and cash transfer types
             // forbid it; those types also forbid items, so the two rules do not collide.
             RuleFor(r => r.TaxFreeAmount).NotNull().When(x => x.Items != null
-                && x.Items.ContainsItemsWithVatRate(WellaLio.VatRate.Zero));
+                && x.Items.HasItemWithVatRate(WellaLio.Core.Data.VatRate.Zero));
 
-            RuleFor(r => r.TaxFreeAmount).Null().When(x => (x.ReceiptType == WellaLio.ReceiptType.Invoice)
-                || (x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon)
-                || (x.ReceiptType == WellaLio.ReceiptType.Deposit)
-                || (x.ReceiptType == WellaLio.ReceiptType.Withdraw));
+            RuleFor(r => r.TaxFreeAmount).Null().When(x => (x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice)
+                || (x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon)
+                || (x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit)
+                || (x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw));
 
             RuleFor(f => f.ReceiptType).IsInEnum();
 
             // TaxBaseBasic
             RuleFor(r => r.TaxBaseBasic).NotNull().When(x => x.BasicVatAmount.HasValue);
 
-            RuleFor(r => r.TaxBaseBasic).Null().When(x => x.ReceiptType == WellaLio.ReceiptType.Invoice
-                || x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                || x.ReceiptType == WellaLio.ReceiptType.Deposit
-                || x.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(r => r.TaxBaseBasic).Null().When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
 
             // TaxBaseReduced
             RuleFor(r => r.TaxBaseReduced).NotNull().When(x => x.ReducedVatAmount.HasValue);
 
-            RuleFor(r => r.TaxBaseReduced).Null().When(x => x.ReceiptType == WellaLio.ReceiptType.Invoice
-                || x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                || x.ReceiptType == WellaLio.ReceiptType.Deposit
-                || x.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(r => r.TaxBaseReduced).Null().When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
 
             // TaxBaseSecondReduced
             RuleFor(r => r.TaxBaseSecondReduced).NotNull().When(x => x.SecondReducedVatAmount.HasValue);
 
-            RuleFor(r => r.TaxBaseSecondReduced).Null().When(x => x.ReceiptType == WellaLio.ReceiptType.Invoice
-                || x.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                || x.ReceiptType == WellaLio.ReceiptType.Deposit
-                || x.ReceiptType == WellaLio.ReceiptType.Withdraw);
+            RuleFor(r => r.TaxBaseSecondReduced).Null().When(x => x.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                || x.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
 
 
             // Applies only when IsTaxPayerByVatIndicators() is false: a seller outside VAT may
             // list only zero-rate items. A null Items list is skipped here and left to the type
             // rules below.
             RuleFor(a => a.Items)
-                .Must(a => a.GetOnlyZeroVatRateItems())
-                    .When(a => a.Items != null && !a.IsTaxPayerByVatIndicators())
+                .Must(a => a.AllVatRateZeroOrNone())
+                    .When(a => a.Items != null && !a.HasIcdph())
                 .WithMessage(WellaLio.Resources.ValidationMessages.OnlyItemsWithZeroVatRateAllowedForNonTaxPayer);
 
             // Item-based receipt types need at least one item, while invoice and cash transfer
             // types must send no item list at all.
             RuleFor(a => a.Items)
                 .NotEmpty()
-                    .When(a => a.ReceiptType == WellaLio.ReceiptType.CashRegister
-                        || a.ReceiptType == WellaLio.ReceiptType.Paragon
-                        || a.ReceiptType == WellaLio.ReceiptType.Invalid);
+                    .When(a => a.ReceiptType == WellaLio.Core.Data.ReceiptType.CashRegister
+                        || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Paragon
+                        || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Invalid);
 
             RuleFor(a => a.Items)
                 .Null()
-                    .When(a => a.ReceiptType == WellaLio.ReceiptType.Invoice
-                        || a.ReceiptType == WellaLio.ReceiptType.InvoiceParagon
-                        || a.ReceiptType == WellaLio.ReceiptType.Deposit
-                        || a.ReceiptType == WellaLio.ReceiptType.Withdraw);
+                    .When(a => a.ReceiptType == WellaLio.Core.Data.ReceiptType.Invoice
+                        || a.ReceiptType == WellaLio.Core.Data.ReceiptType.InvoiceParagon
+                        || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Deposit
+                        || a.ReceiptType == WellaLio.Core.Data.ReceiptType.Withdraw);
 
             // Caps the receipt at 500 items; 500 passes, 501 fails.
             RuleFor(a => a.Items)
@@ -160,17 +161,17 @@ namespace Utilities
             RuleSet("createbatch", () =>
             {
                 RuleFor(a => a.Items)
-                    .Must(a => a.ContainsNoDiscount())
+                    .Must(a => a.VatRateTotalsConsistent())
                         .When(a => a.Items != null)
                     .WithMessage(WellaLio.Resources.ValidationMessages.DiscountAmountMustNotExceedOtherItemsAmount);
 
                 RuleFor(a => a.Items)
-                    .Must(a => a.GetOnlyAdvanceRequiers())
+                    .Must(a => a.AdvanceRequiresPositive())
                         .When(a => a.Items != null)
                     .WithMessage(WellaLio.Resources.ValidationMessages.AdvanceItemsMustBeAssociatedWithPositiveItem);
 
                 RuleFor(a => a.Items)
-                    .Must(a => a.ContainsNoVoucherItem())
+                    .Must(a => a.IsVoucherCombinationValid())
                         .When(a => a.Items != null)
                     .WithMessage(WellaLio.Resources.ValidationMessages.VoucherItemMustBeAssociatedWithPositiveItem);
 

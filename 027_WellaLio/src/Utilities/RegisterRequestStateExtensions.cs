@@ -8,9 +8,9 @@ namespace Utilities
         /// </summary>
         public static bool IsFinal(this WellaLio.Core.Data.RegisterRequestState state)
         {
-            return state == WellaLio.RegisterRequestState.Processed ||
-                state == WellaLio.RegisterRequestState.Canceled ||
-                state == WellaLio.RegisterRequestState.Faulted;
+            return state == WellaLio.Core.Data.RegisterRequestState.Processed ||
+                state == WellaLio.Core.Data.RegisterRequestState.Canceled ||
+                state == WellaLio.Core.Data.RegisterRequestState.Faulted;
         }
     }
 }

@@ -10,11 +10,11 @@ internal static class RegistrationErrorClassifier
 {
 	internal static bool IsRetryable(Exception? exception)
 	{
-		if (!(exception is TimeoutException) && !(exception is WellaLio.NetworkException))
+		if (!(exception is TimeoutException) && !(exception is WellaLio.Core.Exceptions.NetworkException))
 		{
-			if (exception is WellaLio.GarleLiaRegistrationException exception2)
+			if (exception is WellaLio.Core.Exceptions.GarleLiaRegistrationException exception2)
 			{
-				return exception2.HasGarleLiaErrorCode(WellaLio.GarleLiaErrorCode.Other);
+				return exception2.HasGarleLiaErrorCode(WellaLio.Core.Data.GarleLiaErrorCode.Other);
 			}
 			return false;
 		}

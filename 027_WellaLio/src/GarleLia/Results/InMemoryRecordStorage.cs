@@ -12,6 +12,7 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
+using WellaLio.Core.Exceptions;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 
@@ -245,7 +246,7 @@ namespace GarleLia.Results
                     .Select(x => x.OrderByDescending(y => y.CreateDate).First())
                     .Select(Convert);
 
-                var result = locationRecords.Where(x => filter.Match(x.ToRegistrationExchange()));
+                var result = locationRecords.Where(x => filter.Matches(x.ToRegistrationExchange()));
 
                 // Null when the newest request for the code does not satisfy the filter.
                 return result.FirstOrDefault();
@@ -321,7 +322,7 @@ namespace GarleLia.Results
                 // nothing rejects it here.
                 var filter = new LocationRegistrationFilter();
 
-                return locationRecords.Where(x => filter.Match(x.ToRegistrationExchange())).ToReadOnlyCollection();
+                return locationRecords.Where(x => filter.Matches(x.ToRegistrationExchange())).ToReadOnlyCollection();
             }
         }
         #endregion

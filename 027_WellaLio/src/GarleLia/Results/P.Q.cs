@@ -29,7 +29,7 @@ namespace GarleLia.Results
             // stays reachable from the repository connection.
             this.recordRepository = recordRepository ?? throw new ArgumentNullException(Strings.GetArgumentNameString());
 
-            this.recordRepository.Connection.AddStateChangedHandler(new EventHandler<RecordRepositoryConnectionStateChange>(this.OnConnectionStateChanged));
+            this.recordRepository.Connection.StateChanged += new EventHandler<RecordRepositoryConnectionStateChange>(this.OnConnectionStateChanged);
         }
 
         /// <summary>
@@ -94,7 +94,7 @@ namespace GarleLia.Results
                 {
                     // Removal relies on the repository matching delegates by target and method,
                     // since a new delegate instance is passed here.
-                    this.recordRepository.Connection.RemoveStateChangedHandler(new EventHandler<RecordRepositoryConnectionStateChange>(this.OnConnectionStateChanged));
+                    this.recordRepository.Connection.StateChanged -= new EventHandler<RecordRepositoryConnectionStateChange>(this.OnConnectionStateChanged);
                 }
 
                 this.disposed = true;

@@ -1,5 +1,0 @@
-namespace App.ValidationRules;
-
-internal abstract class TimeZoneHolder
-{
-}
