@@ -612,7 +612,7 @@ namespace App.Printing2
                 // the card update below also succeeds.
                 await indexTable.InsertAsync(indexTableEntry, options, cancellationToken).ConfigureAwait(false);
 
-                req.Update(storageInfo);
+                req.ComputeMac(storageInfo);
 
                 // The commit uses CancellationToken.None because the card has already been updated
                 // by this point. Abandoning the commit would leave the card ahead of the index.

@@ -3,7 +3,8 @@ using CashRegisterCache;
 
 namespace App.RegistrationSync;
 
-internal interface ISwissBitSession
+/// <summary>A session that writes: each record written to the card returns its MAC.</summary>
+internal interface ISwissBitSession : IConnection
 {
     MacResult ComputeMac(MacInput input);
 }

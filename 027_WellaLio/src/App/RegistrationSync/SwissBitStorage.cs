@@ -80,6 +80,34 @@ internal sealed class SwissBitStorage : IDisposable
         }
     }
 
+    /// <summary>
+    /// Runs a reading session: the result of <paramref name="query"/> is returned and the cached
+    /// state is kept.
+    /// </summary>
+    public Task<T> ExecuteAsync<T>(Func<IConnection, T> query, CancellationToken cancellation)
+        => ExecuteAsync<T>(session => Task.FromResult(query(session)), cancellation);
+
+    public async Task<T> ExecuteAsync<T>(Func<IConnection, Task<T>> query, CancellationToken cancellation)
+    {
+        this.ThrowOnDisposed();
+
+        await sync.WaitAsync(cancellation).ConfigureAwait(false);
+        try
+        {
+            var session = await PerformConnectionAsync(cancellation).ConfigureAwait(false);
+            return await query(session).ConfigureAwait(false);
+        }
+        catch (SwissbitException exception)
+        {
+            OnException(exception);
+            throw;
+        }
+        finally
+        {
+            sync.TryRelease();
+        }
+    }
+
     private async Task<SwissBitSession> PerformConnectionAsync(CancellationToken cancellation)
     {
         var (swissbit, swissbitStatus) = EstablishSwissbit();
