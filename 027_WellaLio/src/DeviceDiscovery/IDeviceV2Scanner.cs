@@ -1,5 +1,5 @@
 namespace DeviceDiscovery;
 
-internal interface IDeviceV2Scanner
+internal interface IDeviceV2Scanner : WellaLio.IStorageDeviceProvider
 {
 }

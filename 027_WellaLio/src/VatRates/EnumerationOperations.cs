@@ -53,7 +53,7 @@ namespace DeviceDiscovery {
         /// Each mounted drive becomes one SD card entry with only its mount point set; the registry
         /// argument is not read, and no mount points yield an empty sequence.
         /// </summary>
-        public IEnumerable<DeviceInfo> ListDevices(StorageRegistry registry) {
+        public IEnumerable<DeviceInfo> GetDevices(StorageRegistry registry) {
             return ((IEnumerable<string>)MountPoints.GetMountPoints()).Select(s =>
                 new DeviceInfo(DeviceType.SdCard, null, null, null, null, s));
         }

@@ -1,5 +1,5 @@
 namespace VatRates;
 
-internal interface IDeviceProvider
+internal interface IDeviceProvider : WellaLio.IStorageDeviceProvider
 {
 }

@@ -48,6 +48,12 @@ public partial class QueryResult<TFrom> : QueryResult, IReadOnlyList<TFrom>
     {
     }
 
+    /// <summary>All items, without a total (nothing was paged).</summary>
+    public QueryResult([NotNull] IReadOnlyList<TFrom> items)
+        : this(items, items?.Count ?? 0, null)
+    {
+    }
+
     public QueryResult([NotNull] IReadOnlyList<TFrom> items, int count, int? totalCount)
         : base(items, count, totalCount)
     {

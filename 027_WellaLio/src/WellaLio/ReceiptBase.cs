@@ -80,12 +80,12 @@ namespace WellaLio
             ApplyTo(data);
 
             var pkpContext = new GeneratePKPReceiptContext(
-                ORPCode: CashRegisterCode,
-                receiptType: data.ReceiptType,
-                receiptNumber: receiptNumber,
-                issueDate: data.CreateDate,
-                totalPrice: data.Amount);
-            var pkp = SignedPayload.Create(context: new GeneratePKPContext(dic: subject.Identity.DIC, receiptContext: pkpContext), certificate: subject.Certificate);
+                cashRegisterCode: CashRegisterCode,
+                type: data.ReceiptType,
+                number: receiptNumber,
+                createdAt: data.CreateDate,
+                amount: data.Amount);
+            var pkp = SignedPayload.Create(context: new GeneratePKPContext(dic: subject.Identity.DIC, receipt: pkpContext), certificate: subject.Certificate);
             // The OKP is derived from the PKP, so the PKP is created first.
             var okp = ReceiptFingerprint.Create(pkp);
             data.OKP = okp;

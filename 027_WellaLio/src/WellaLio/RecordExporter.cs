@@ -1,4 +1,5 @@
 using WellaLio.Core.Services;
+using WellaLio.Core.Data.Records;
 namespace WellaLio;
 
 using System;
@@ -151,9 +152,9 @@ public sealed class RecordExporter
                 {
                     Guid requestUUID = locationResRec.Request.UUID;
 
-                    LocationRegistrationRequestRecord? locationReqRec = locationRequest.FirstOrDefault(predicate: f => f.Request.Header.UUID == requestUUID);
+                    LocationRegistrationRequestRecord? matchingReqRec = locationRequest.FirstOrDefault(predicate: f => f.Request.Header.UUID == requestUUID);
 
-                    if (locationReqRec is null)
+                    if (matchingReqRec is null)
                     {
                         throw new InvalidOperationException(
                             message: "Corresponding request for response was not found. " +
@@ -161,7 +162,7 @@ public sealed class RecordExporter
                                       "There may be more records to be read from the log");
                     }
 
-                    Guid uuid = locationReqRec.Request.Header.OriginUUID;
+                    Guid uuid = matchingReqRec.Request.Header.OriginUUID;
                     _ = locationRequest.RemoveAll(match: m => m.Request.Header.OriginUUID == uuid);
                     fg.Handle(locationResRec);
                 }

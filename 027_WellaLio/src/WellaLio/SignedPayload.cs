@@ -61,7 +61,7 @@ public sealed class SignedPayload : IEquatable<SignedPayload>, IComparable<Signe
 
         // Both checks always run; a value needs Base64 syntax, as judged by ValidationHelper, and
         // exactly 344 characters.
-        bool isOk1 = ValidationHelper.IsBase64(value);
+        bool isOk1 = Core.Helpers.ValidationHelper.IsBase64(value);
 
         bool isOk2 = value.Length == ValueLength;
 

@@ -165,11 +165,11 @@ namespace WellaLio
 
             if (receiptNumberId.HasNonDefaultValue())
             {
-                // A receipt number id maps to the whole month plus a number range starting at its
-                // number. For example, month 3, number 42 gives the range for month 3 of that year
-                // and receipt numbers from 42.
+                // A receipt number id maps to the whole month plus the range of just its number.
+                // For example, month 3, number 42 gives the range for month 3 of that year
+                // and receipt number 42.
                 filter.Date = DateTimeOffsetRange.CreateMonthRange(receiptNumberId.Value.Year, receiptNumberId.Value.Month);
-                filter.ReceiptNumber = ReceiptNumberRange.Create(start: receiptNumberId.Value.Number);
+                filter.ReceiptNumber = ReceiptNumberRange.Create(receiptNumberId.Value.Number);
             }
             return filter;
         }

@@ -99,7 +99,7 @@ public sealed class StorageDeviceManager
                 {
                     // Devices are queried one after another, not in parallel;
                     // ConfigureAwait(false) keeps continuations off the caller's context.
-                    var deviceInfo = await infoProvider.GetInfoAsync(currentLocation.Location).ConfigureAwait(false);
+                    var deviceInfo = await infoProvider.ReadInfoAsync(currentLocation.Location).ConfigureAwait(false);
                     deviceSerialNumber = deviceInfo.SerialNumber;
                     deviceSoftwareVersion = deviceInfo.StorageVersion;
                 }

@@ -1,6 +1,7 @@
 using System;
 using Messages;
 using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 
 namespace WellaLio;
 

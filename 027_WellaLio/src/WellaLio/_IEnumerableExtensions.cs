@@ -24,7 +24,7 @@ namespace WellaLio
 
             // Materialised once so the filter runs a single time and its Length gives the match
             // count regardless of pagination.
-            var filtered = self.Where(query.Filter).ToArray();
+            var filtered = self.Where(query.Filter.Matches).ToArray();
             var result = query.Pagination.ApplyTo(filtered).ToArray();
 
             return new QueryResult<IRegisterToken>(result, result.Length, filtered.Length);
@@ -160,10 +160,10 @@ namespace WellaLio
             var list = items
                 .GroupBy(p => p.VatRate)
                 .Select(s => new VatRateTaxSummary(
-                                totalPrice: containsVoucherApplicationResultingToZeroAmount
+                                totalAmount: containsVoucherApplicationResultingToZeroAmount
                                      ? (Amount)0m
                                      : (Amount)s.Sum(p => (decimal)p.Price),
-                                vatRate: s.Key))
+                                rate: s.Key))
                 .ToList();
 
             return new VatRatesTaxSummary(list);

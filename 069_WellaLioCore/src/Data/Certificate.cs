@@ -68,6 +68,12 @@ namespace WellaLio.Core.Data {
 		public ORPCode CashRegisterCode {
 			get { return _cashRegisterCode; }
 		}
+		/// <summary>
+		/// The DIC of the subject (the constructor has checked that the certificate holds one).
+		/// </summary>
+		public TaxNumber DIC {
+			get { return _certificate.GetDIC(); }
+		}
 		#endregion
 
 		/// <summary>

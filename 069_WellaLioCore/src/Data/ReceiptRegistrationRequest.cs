@@ -257,6 +257,9 @@ namespace WellaLio.Core.Data
         private readonly Amount? _taxFreeAmount;
         private readonly Amount? _taxBaseBasic;
         private readonly Amount? _taxBaseReduced;
+        private readonly Amount? _secondReducedVatAmount;
+        private readonly Amount? _nonTaxableAmount;
+        private readonly Amount? _taxBaseSecondReduced;
         private readonly IReadOnlyList<ReceiptItem> _items;
         private readonly CashRegisterDesignation _okp;
         private readonly TaxpayerSignatureCode _pkp;
@@ -304,6 +307,9 @@ namespace WellaLio.Core.Data
             _receiptType = data.ReceiptType;
             _taxBaseBasic = data.TaxBaseBasic;
             _taxBaseReduced = data.TaxBaseReduced;
+            _secondReducedVatAmount = data.SecondReducedVatAmount;
+            _nonTaxableAmount = data.NonTaxableAmount;
+            _taxBaseSecondReduced = data.TaxBaseSecondReduced;
             // The item and payment lists are copied for the same reason. A null list in the input
             // stays null here.
             _items = data.Items?.Copy();
@@ -412,6 +418,21 @@ namespace WellaLio.Core.Data
         public Amount? TaxBaseReduced => _taxBaseReduced;
 
         /// <summary>
+        /// Amount to which the second reduced VAT is applied.
+        /// </summary>
+        public Amount? SecondReducedVatAmount => _secondReducedVatAmount;
+
+        /// <summary>
+        /// Amount of the items without a VAT rate (non-taxable).
+        /// </summary>
+        public Amount? NonTaxableAmount => _nonTaxableAmount;
+
+        /// <summary>
+        /// Tax base from <see cref="SecondReducedVatAmount"/>.
+        /// </summary>
+        public Amount? TaxBaseSecondReduced => _taxBaseSecondReduced;
+
+        /// <summary>
         /// Items of the receipt.
         /// </summary>
         public IReadOnlyList<ReceiptItem> Items => _items;
@@ -470,6 +491,9 @@ namespace WellaLio.Core.Data
                 hash = (hash * 16777619) ^ ReceiptType.GetHashCode();
                 hash = (hash * 16777619) ^ TaxBaseBasic?.GetHashCode() ?? 0;
                 hash = (hash * 16777619) ^ TaxBaseReduced?.GetHashCode() ?? 0;
+                hash = (hash * 16777619) ^ SecondReducedVatAmount?.GetHashCode() ?? 0;
+                hash = (hash * 16777619) ^ NonTaxableAmount?.GetHashCode() ?? 0;
+                hash = (hash * 16777619) ^ TaxBaseSecondReduced?.GetHashCode() ?? 0;
                 hash = (hash * 16777619) ^ Items?.GetHashCode() ?? 0;
                 hash = (hash * 16777619) ^ OKP.GetHashCode();
                 hash = (hash * 16777619) ^ PKP.GetHashCode();
@@ -529,6 +553,9 @@ namespace WellaLio.Core.Data
                    x.ReceiptType == y.ReceiptType &&
                    x.TaxBaseBasic == y.TaxBaseBasic &&
                    x.TaxBaseReduced == y.TaxBaseReduced &&
+                   x.SecondReducedVatAmount == y.SecondReducedVatAmount &&
+                   x.NonTaxableAmount == y.NonTaxableAmount &&
+                   x.TaxBaseSecondReduced == y.TaxBaseSecondReduced &&
                    ReceiptItems.SequenceEqual(x.Items, y.Items) &&
                    ReceiptPayments.SequenceEqual(x.Payments, y.Payments) &&
                    ReceiptText.Equals(x.HeaderText, y.HeaderText) &&

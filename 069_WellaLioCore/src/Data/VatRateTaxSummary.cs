@@ -16,6 +16,11 @@ namespace WellaLio.Core.Data {
 		public VatRate Rate => vatRate;
 
 		/// <summary>
+		/// <see cref="Rate"/> under the name 027's callers use.
+		/// </summary>
+		public VatRate VatRate => vatRate;
+
+		/// <summary>
 		/// The <see cref="VatRate"/> amount of <see cref="TotalAmount"/>.
 		/// </summary>
 		public Amount VatAmount => vatAmount;

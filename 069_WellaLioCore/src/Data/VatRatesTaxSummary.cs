@@ -1,12 +1,15 @@
 namespace WellaLio.Core.Data {
 	using System;
+	using System.Collections;
 	using System.Collections.Generic;
+	using System.Collections.Immutable;
+	using System.Linq;
 	using WellaLio.Core.Extensions;
 
 	/// <summary>
 	/// Represents a tax summary for various <see cref="VatRate"/>s
 	/// </summary>
-	public sealed class VatRatesTaxSummary {
+	public sealed class VatRatesTaxSummary : IEnumerable<VatRateTaxSummary> {
 		/// <summary>
 		/// <see cref="VatRate.Free"/> tax summary
 		/// </summary>
@@ -38,21 +41,39 @@ namespace WellaLio.Core.Data {
 		public Amount TotalVatAmout => sumTotalVatAmount;
 
 		/// <summary>
-		/// Private so that summaries come only from Create, which always builds all three rates.
+		/// The summaries of the rates the items use (027's form, built by
+		/// <see cref="WellaLio.IEnumerableExtensions.ToVatRatesTaxSummary"/>); the three slots above are
+		/// the summaries of the free, reduced and basic rates, zero when no item uses them.
 		/// </summary>
-		private VatRatesTaxSummary(VatRateTaxSummary zero, VatRateTaxSummary reduced, VatRateTaxSummary basic) {
-			this.zero = zero ?? throw new ArgumentNullException(nameof(zero));
-			this.reduced = reduced ?? throw new ArgumentNullException(nameof(reduced));
-			this.basic = basic ?? throw new ArgumentNullException(nameof(basic));
+		internal VatRatesTaxSummary(ICollection<VatRateTaxSummary> summaries) {
+			taxSummaries = (summaries ?? throw new ArgumentNullException(nameof(summaries))).ToImmutableList();
+			zero = Find(VatRate.Free);
+			reduced = Find(VatRate.Reduced);
+			basic = Find(VatRate.Basic);
 
-			// Totals are summed once here as decimals, so they stay fixed with the parts. Example:
-			// 10.00 + 12.00 + 24.00 gives 46.00.
-			sumTotalAmounts = (Amount)((decimal)zero.TotalAmount + (decimal)reduced.TotalAmount + (decimal)basic.TotalAmount);
-			// Each base is the rate total minus its rounded tax, so the summed base plus summed
-			// tax equals the summed total exactly.
-			sumTotalVatBase = (Amount)((decimal)zero.VatBase + (decimal)reduced.VatBase + (decimal)basic.VatBase);
-			sumTotalVatAmount = (Amount)((decimal)zero.VatAmount + (decimal)reduced.VatAmount + (decimal)basic.VatAmount);
+			// Summaries without a VAT rate add only to the non-taxable amount, never to the VAT base
+			// or VAT totals.
+			var taxableSummaries = summaries.Where(s => !s.VatRate.IsNone);
+			TotalTaxableAmount = (Amount)taxableSummaries.Sum(s => (decimal)s.TotalAmount);
+			sumTotalVatBase = (Amount)taxableSummaries.Sum(s => (decimal)s.VatBase);
+			sumTotalVatAmount = (Amount)taxableSummaries.Sum(s => (decimal)s.VatAmount);
+			TotalNonTaxableAmount = (Amount)summaries.Where(s => s.VatRate.IsNone).Sum(s => (decimal)s.TotalAmount);
+			sumTotalAmounts = (Amount)((decimal)TotalTaxableAmount + (decimal)TotalNonTaxableAmount);
 		}
+
+		public Amount TotalTaxableAmount { get; }
+
+		public Amount TotalNonTaxableAmount { get; }
+
+		public IImmutableList<VatRateTaxSummary> GetTaxableTaxSummaries() => taxSummaries.Where(s => !s.VatRate.IsNone).ToImmutableList();
+
+		public IImmutableList<VatRateTaxSummary> GetNonTaxableTaxSummaries() => taxSummaries.Where(s => s.VatRate.IsNone).ToImmutableList();
+
+		public IEnumerator<VatRateTaxSummary> GetEnumerator() => taxSummaries.GetEnumerator();
+
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+
+		private VatRateTaxSummary Find(VatRate rate) => taxSummaries.FirstOrDefault(s => s.Rate == rate) ?? new VatRateTaxSummary((Amount)0m, rate);
 
 		/// <summary>
 		/// Creates a tax summary for <see cref="ReceiptItem"/>s ordered by their <see cref="VatRate"/>.
@@ -64,19 +85,11 @@ namespace WellaLio.Core.Data {
 				throw new ArgumentNullException(nameof(items));
 			}
 
-			// Each rate is totalled separately; a rate with no items still gets a summary,
-			// presumably of zero, so all three are always present.
-			var taxFreeTotalAmount = items.GetTotalAmountForVatRate(VatRate.Free);
-			var reducedTotalAmount = items.GetTotalAmountForVatRate(VatRate.Reduced);
-			var basicTotalAmount = items.GetTotalAmountForVatRate(VatRate.Basic);
-
-			var taxFree = new VatRateTaxSummary(taxFreeTotalAmount, VatRate.Free);
-			var reduced = new VatRateTaxSummary(reducedTotalAmount, VatRate.Reduced);
-			var basic = new VatRateTaxSummary(basicTotalAmount, VatRate.Basic);
-
-			return new VatRatesTaxSummary(taxFree, reduced, basic);
+			// One summary per rate the items use; the free, reduced and basic slots are zero when unused.
+			return items.ToVatRatesTaxSummary();
 		}
 
+		private readonly IImmutableList<VatRateTaxSummary> taxSummaries;
 		private readonly VatRateTaxSummary zero;
 		private readonly VatRateTaxSummary reduced;
 		private readonly VatRateTaxSummary basic;

@@ -19,7 +19,7 @@ namespace WellaLio.Domain
 
             // The printer writes the file before the context exists. The returned path becomes the
             // context's file name, typed as PDF.
-            string filePath = printer.PrintToFile(receiptPrintContext, options);
+            string filePath = printer.PrintToFile(receiptPrintContext);
 
             return new ReceiptPdfFileContext(receiptPrintContext, filePath);
         }

@@ -26,7 +26,7 @@ namespace WellaLio.Extensions
             // them unset.
             if(!string.IsNullOrEmpty(self.IcDph))
             {
-                identityInfo.ICDPH = new ICDPH(self.IcDph);
+                identityInfo.VatRegistration = new ICDPH(self.IcDph);
             }
 
             if (!string.IsNullOrEmpty(self.Ico))

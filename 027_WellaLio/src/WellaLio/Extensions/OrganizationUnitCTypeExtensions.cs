@@ -31,10 +31,10 @@ namespace WellaLio.Extensions
             switch (self)
             {
                 case IdentityHelper.CashRegisterTypeType.STANDARD:
-                    return CashRegisterType.STANDARD;
+                    return CashRegisterType.Standard;
 
                 case IdentityHelper.CashRegisterTypeType.PORTABLE:
-                    return CashRegisterType.PORTABLE;
+                    return CashRegisterType.Portable;
 
                 // Reached only by values outside the two members, such as a cast integer.
                 default:

@@ -58,7 +58,7 @@ namespace WellaLio.Factories
                 var infoResult = new IdentityInfo(dic, fullName, organizationUnit, physicalAddress);
 
                 if (!string.IsNullOrEmpty(IcDph))
-                    infoResult.ICDPH = new ICDPH(IcDph);
+                    infoResult.VatRegistration = new ICDPH(IcDph);
 
                 if (!string.IsNullOrEmpty(Ico))
                     infoResult.ICO = new ICO(Ico);

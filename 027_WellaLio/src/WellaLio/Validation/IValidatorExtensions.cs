@@ -1,4 +1,5 @@
 using WellaLio.Core.Validation;
+using WellaLio.Core.Validation.Helpers;
 namespace WellaLio.Validation;
 
 /// <summary>

@@ -15,6 +15,14 @@ namespace WellaLio.Core.Validation.Helpers
 		{
 			var validator = cache.GetOrCreateInstance(typeof(TValidator), t => Activator.CreateInstance<TValidator>()) as IValidator<TModel>;
 
+			EnsureValidity(validator, model);
+		}
+
+		/// <summary>
+		/// Validates with the given validator instance.
+		/// </summary>
+		public static void EnsureValidity<TModel>(IValidator<TModel> validator, TModel model)
+		{
 			ValidationResult validationResult = validator.Validate(model);
 
 			if (validationResult.HasErrors)

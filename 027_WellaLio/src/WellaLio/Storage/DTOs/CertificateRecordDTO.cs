@@ -1,6 +1,7 @@
 #nullable enable
 
 using System;
+using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
 
 namespace WellaLio.Storage.DTOs;
@@ -21,7 +22,7 @@ internal sealed class CertificateRecordDTO
         CreateDate = model.CreateDate;
         // Only the alias and the raw bytes are kept, and ToCertificateRecord rebuilds the
         // Certificate from those two.
-        CertificateRawData = model.Certificate.GetRawData();
+        CertificateRawData = model.Certificate.RawData.ToArray();
     }
 
     public string Alias { get; set; } = null!;

@@ -52,7 +52,7 @@ internal sealed class IdentityDTO
         // initializer rather than the constructor.
         var info = new IdentityInfo((DistinguishedNameParts)this.DIC, (CorporateBodyFullName)this.CorporateBodyFullName, orgUnit, address)
         {
-            ICDPH = (ICDPH)this.ICDPH,
+            VatRegistration = (ICDPH)this.ICDPH,
             ICO = (ICO)this.ICO,
         };
 

@@ -16,6 +16,7 @@ using ShiftReportEntry = WellaLio.Storage.Indexing.Domain.IdentityEntry;
 using RegistrationBase = WellaLio.Storage.Indexing.Domain.RegistrationRequestEntry;
 using ResponseBase = WellaLio.Storage.Indexing.Domain.RegistrationResponseEntry;
 using FreeSpaceEntry = WellaLio.Storage.Indexing.Domain.UnknownEntry;
+using RegistrationType = WellaLio.Core.Data.RegistrationType;
 
 /// <summary>
 /// Index of stored register records: one table per record kind, with requests and responses each
