@@ -45,7 +45,7 @@ internal abstract class BlockReader2 : CertificateMemory
         {
             return new EmptySegment(_EntryStartIndex);
         }
-        return await ReadSegmentAsync(_EntryStartIndex, header.EntryBlocksCount, _CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        return await ReadEntryBlocksAsync(_EntryStartIndex, header.EntryBlocksCount, _CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
 
     public async Task<LoadResult> ReadChainAsync(uint _EntryEndIndex, CancellationToken _CancellationToken)
@@ -72,7 +72,7 @@ internal abstract class BlockReader2 : CertificateMemory
             }
             if (header.IsFirst())
             {
-                return await ReadSegmentAsync((uint)address, header.EntryBlocksCount, _CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+                return await ReadEntryBlocksAsync((uint)address, header.EntryBlocksCount, _CancellationToken).ConfigureAwait(continueOnCapturedContext: false);
             }
             // BlockAddress is built from unsigned values, so an index larger than the current
             // address would wrap below zero. Such a chain is reported as one empty block at the
@@ -88,7 +88,7 @@ internal abstract class BlockReader2 : CertificateMemory
         }
     }
 
-    public async Task<BlockCursor> LocateSegmentAsync(uint _EntryEndIndex, CancellationToken _CancellationToken)
+    public async Task<BlockCursor> FindStructuredAsync(uint _EntryEndIndex, CancellationToken _CancellationToken)
     {
         BlockAddress address = (BlockAddress)_EntryEndIndex;
         while (true)
@@ -184,7 +184,7 @@ internal abstract class BlockReader2 : CertificateMemory
         return new EmptySegment(_EntryStartIndex, blockIndex);
     }
 
-    public async Task<LoadResult> ReadSegmentAsync(uint _EntryStartIndex, uint _EntryBlocksCount, CancellationToken _CancellationToken)
+    public async Task<LoadResult> ReadEntryBlocksAsync(uint _EntryStartIndex, uint _EntryBlocksCount, CancellationToken _CancellationToken)
     {
         // A zero count would describe an entry with no blocks, and segment results cannot hold
         // one.
@@ -407,7 +407,7 @@ internal abstract class BlockReader2 : CertificateMemory
 
         public abstract bool IsStructured { get; }
 
-        public abstract EntrySource GetStructuredBlock();
+        public abstract EntrySource GetStructured();
 
         public abstract IReadOnlyList<byte> GetData();
 
@@ -429,7 +429,7 @@ internal abstract class BlockReader2 : CertificateMemory
 
         public ReceiptRecord GetHeader()
         {
-            return GetStructuredBlock().Header;
+            return GetStructured().Header;
         }
     }
 
@@ -468,7 +468,7 @@ internal abstract class BlockReader2 : CertificateMemory
 
         public override bool IsStructured => true;
 
-        public override EntrySource GetStructuredBlock()
+        public override EntrySource GetStructured()
         {
             return structuredBlock;
         }
@@ -483,7 +483,7 @@ internal abstract class BlockReader2 : CertificateMemory
 
         public override bool IsStructured => false;
 
-        public override EntrySource GetStructuredBlock()
+        public override EntrySource GetStructured()
         {
             throw new InvalidOperationException(Strings.GetTableString2626());
         }
@@ -509,7 +509,7 @@ internal abstract class BlockReader2 : CertificateMemory
 
         public override bool IsStructured => false;
 
-        public override EntrySource GetStructuredBlock()
+        public override EntrySource GetStructured()
         {
             throw new InvalidOperationException(Strings.GetTableString2626());
         }

@@ -91,7 +91,7 @@ namespace BlockStorage
                 LoadResult record;
                 try
                 {
-                    record = await _Reader.A(CurrentBlock, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+                    record = await _Reader.ReadEntryAsync(CurrentBlock, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
                 }
                 catch (OperationCanceledException)
                 {
@@ -155,55 +155,55 @@ namespace BlockStorage
             Record lresult;
             if (record.IsStructured)
             {
-                EntrySource structuredRecord = record.B();
+                EntrySource structuredRecord = record.GetStructured();
                 EntryType2 entryType = structuredRecord.Header.EntryType;
                 switch (entryType)
                 {
                     case EntryType2.Certificate:
                     {
-                        lresult = _Serializer.A<CertificateRecordDTO>(structuredRecord.Payload).ToCertificateRecord();
+                        lresult = _Serializer.Deserialize<CertificateRecordDTO>(structuredRecord.Payload).ToCertificateRecord();
                         break;
                     }
 
                     case EntryType2.Identity:
                     {
-                        lresult = _Serializer.A<IdentityRecordDTO>(structuredRecord.Payload).ToIdentityRecord();
+                        lresult = _Serializer.Deserialize<IdentityRecordDTO>(structuredRecord.Payload).ToIdentityRecord();
                         break;
                     }
 
                     case EntryType2.LocationRegistrationRequest:
                     {
-                        lresult = _Serializer.A<LocationRegistrationRequestRecordDTO>(structuredRecord.Payload).ToLocationRegistrationRequestRecord();
+                        lresult = _Serializer.Deserialize<LocationRegistrationRequestRecordDTO>(structuredRecord.Payload).ToLocationRegistrationRequestRecord();
                         break;
                     }
 
                     case EntryType2.LocationRegistrationResponse:
                     {
-                        lresult = _Serializer.A<LocationRegistrationResponseRecordDTO>(structuredRecord.Payload).ToLocationRegistrationResponseRecord();
+                        lresult = _Serializer.Deserialize<LocationRegistrationResponseRecordDTO>(structuredRecord.Payload).ToLocationRegistrationResponseRecord();
                         break;
                     }
 
                     case EntryType2.ReceiptRegistrationRequest:
                     {
-                        lresult = _Serializer.A<ReceiptRegistrationRequestRecordDTO>(structuredRecord.Payload).ToReceiptRegistrationRequestRecord();
+                        lresult = _Serializer.Deserialize<ReceiptRegistrationRequestRecordDTO>(structuredRecord.Payload).ToReceiptRegistrationRequestRecord();
                         break;
                     }
 
                     case EntryType2.ReceiptRegistrationResponse:
                     {
-                        lresult = _Serializer.A<ReceiptRegistrationResponseRecordDTO>(structuredRecord.Payload).ToReceiptRegistrationResponseRecord();
+                        lresult = _Serializer.Deserialize<ReceiptRegistrationResponseRecordDTO>(structuredRecord.Payload).ToReceiptRegistrationResponseRecord();
                         break;
                     }
 
                     case EntryType2.Backup:
                     {
-                        lresult = _Serializer.A<BackupRecordDTO>(structuredRecord.Payload).ToBackupRecord();
+                        lresult = _Serializer.Deserialize<BackupRecordDTO>(structuredRecord.Payload).ToBackupRecord();
                         break;
                     }
 
                     case EntryType2.ExternalCommunication:
                     {
-                        lresult = _Serializer.A<ExternalCommunicationRecordDTO>(structuredRecord.Payload).ToExternalCommunicationRecord();
+                        lresult = _Serializer.Deserialize<ExternalCommunicationRecordDTO>(structuredRecord.Payload).ToExternalCommunicationRecord();
                         break;
                     }
 
@@ -217,7 +217,7 @@ namespace BlockStorage
             }
             else
             {
-                lresult = new PrintRecord(record.a().ToArray(), null);
+                lresult = new PrintRecord(record.GetData().ToArray(), null);
             }
 
             return lresult;

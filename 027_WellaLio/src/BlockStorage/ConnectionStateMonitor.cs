@@ -65,8 +65,8 @@ internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, gl
 	{
 		this.source = source ?? throw new global::System.ArgumentNullException(global::ExpressionNames.Strings.Vj());
 		this.logger = logger ?? throw new global::System.ArgumentNullException(global::ExpressionNames.Strings.Dc());
-		this.source.A(new global::System.EventHandler<global::App.Transport.StateChange>(OnStateChanged));
-		this.source.A(new global::System.EventHandler<global::System.IO.ErrorEventArgs>(OnError));
+		this.source.StateChanged += new global::System.EventHandler<global::App.Transport.StateChange>(OnStateChanged);
+		this.source.Error += new global::System.EventHandler<global::System.IO.ErrorEventArgs>(OnError);
 	}
 
 	/// <summary>
@@ -147,7 +147,7 @@ internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, gl
 	private void OnStateChanged(object? sender, global::App.Transport.StateChange change)
 	{
 		global::Microsoft.Extensions.Logging.LoggerExtensions.LogDebug(logger, global::ExpressionNames.Strings.VK(), new object[2] { change.OldState, change.NewState });
-		global::WellaLio.RecordRepositoryConnectionState newState = global::CollectionExtensions.RecordRepositoryExtensions.ToConnectionState(change.NewState);
+		global::WellaLio.Core.Data.RecordRepositoryConnectionState newState = global::CollectionExtensions.RecordRepositoryExtensions.ToConnectionState(change.NewState);
 		// Subscribers are notified only when the mapped state differs, so several transport states
 		// that map to one connection state raise no event.
 		if (State != newState)
@@ -155,7 +155,7 @@ internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, gl
 			// State is updated before handlers run, so a handler that reads State sees the new
 			// value.
 			State = newState;
-			global::WellaLio.RecordRepositoryConnectionState oldState = global::CollectionExtensions.RecordRepositoryExtensions.ToConnectionState(change.OldState);
+			global::WellaLio.Core.Data.RecordRepositoryConnectionState oldState = global::CollectionExtensions.RecordRepositoryExtensions.ToConnectionState(change.OldState);
 			global::WellaLio.RecordRepositoryConnectionStateChange record = new global::WellaLio.RecordRepositoryConnectionStateChange(newState, oldState);
 			// The handler list is read once here; a handler removed concurrently may still receive
 			// this event.
@@ -176,7 +176,7 @@ internal class ConnectionStateMonitor : global::Utilities.IConnectionMonitor, gl
 	/// </summary>
 	public void Dispose()
 	{
-		source.a(new global::System.EventHandler<global::App.Transport.StateChange>(OnStateChanged));
-		source.a(new global::System.EventHandler<global::System.IO.ErrorEventArgs>(OnError));
+		source.StateChanged -= new global::System.EventHandler<global::App.Transport.StateChange>(OnStateChanged);
+		source.Error -= new global::System.EventHandler<global::System.IO.ErrorEventArgs>(OnError);
 	}
 }

@@ -117,13 +117,13 @@ internal sealed class ConnectionTracker : IConnectionMonitor
     /// </summary>
     public void Connect()
     {
-        if (State != WellaLio.RecordRepositoryConnectionState.Connected)
+        if (State != WellaLio.Core.Data.RecordRepositoryConnectionState.Connected)
         {
-            WellaLio.RecordRepositoryConnectionState previousState = State;
+            WellaLio.Core.Data.RecordRepositoryConnectionState previousState = State;
             // Cleared before the state flips so listeners reacting to Connected never see a stale
             // error.
             LastError = null;
-            State = WellaLio.RecordRepositoryConnectionState.Connected;
+            State = WellaLio.Core.Data.RecordRepositoryConnectionState.Connected;
             WellaLio.RecordRepositoryConnectionStateChange change = new WellaLio.RecordRepositoryConnectionStateChange(State, previousState);
             // Reads the field once via ?. so a concurrent removal of the last handler can't cause
             // a null call.
@@ -137,9 +137,9 @@ internal sealed class ConnectionTracker : IConnectionMonitor
     /// </summary>
     public void Fail(Exception exception)
     {
-        WellaLio.RecordRepositoryConnectionState previousState = State;
+        WellaLio.Core.Data.RecordRepositoryConnectionState previousState = State;
         LastError = exception;
-        State = WellaLio.RecordRepositoryConnectionState.Disconnected;
+        State = WellaLio.Core.Data.RecordRepositoryConnectionState.Disconnected;
         WellaLio.RecordRepositoryConnectionStateChange change = new WellaLio.RecordRepositoryConnectionStateChange(State, previousState);
         // The state event fires before the error event, so state listeners already see LastError
         // set to this exception.

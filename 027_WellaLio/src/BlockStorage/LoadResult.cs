@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CollectionExtensions;
 
 namespace BlockStorage;
 
@@ -19,4 +20,6 @@ internal interface LoadResult
     IReadOnlyList<byte> GetData();
 
     ReceiptRecord GetHeader();
+
+    EntrySource GetStructured();
 }

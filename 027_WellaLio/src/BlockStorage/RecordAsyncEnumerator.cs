@@ -78,7 +78,7 @@ internal class RecordAsyncEnumerator : BlockEnumerator, global::System.Collectio
 			EndOfStream = true;
 			return false;
 		}
-		BlockCursor cursor = await reader.B(address.Value, CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
+		BlockCursor cursor = await reader.FindStructuredAsync(address.Value, CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false);
 		Current = cursor;
 		// Address 0 is the last record; it is still returned, but the next call ends.
 		if (Current == null || Current.Address == 0)
@@ -96,7 +96,7 @@ internal class RecordAsyncEnumerator : BlockEnumerator, global::System.Collectio
 
 	private async Task<uint?> GetLastWrittenAddressAsync(CancellationToken cancellationToken)
 	{
-		SpaceInfo spaceInfo = await reader.C(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		SpaceInfo spaceInfo = await reader.GetCapacityAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 		// Offset 0 means empty storage; otherwise offset 7 gives last address 6.
 		if (spaceInfo.NextWriteBlockOffset == 0)
 		{

@@ -27,7 +27,7 @@ internal class RecordRepositoryStateMonitor : IConnectionMonitor, IDisposable
     // Subscribing in the constructor means events can arrive before the caller has attached its
     // own handlers; those early changes still update State and LastError.
     this.connectionEventSource.StateChanged += OnStateChanged;
-    this.connectionEventSource.ErrorOccurred += OnError;
+    this.connectionEventSource.Error += OnError;
   }
 
   /// <summary>
@@ -82,6 +82,6 @@ internal class RecordRepositoryStateMonitor : IConnectionMonitor, IDisposable
     // Unsubscribing stops the event source from keeping this monitor alive and from calling it
     // after disposal.
     connectionEventSource.StateChanged -= OnStateChanged;
-    connectionEventSource.ErrorOccurred -= OnError;
+    connectionEventSource.Error -= OnError;
   }
 }

@@ -15,7 +15,7 @@ namespace CollectionExtensions
 
 			if (result.IsValid && result.IsStructured)
 			{
-				source = result.B();
+				source = result.GetStructured();
 				return true;
 			}
 

@@ -36,7 +36,7 @@ internal abstract class RecordReaderBase<TRecord>
 		uint address = storageEntry.Address;
 		uint blocksCount = storageEntry.BlocksCount;
 		// Loads exactly the block range recorded in the entry, starting at its address.
-		EntrySource block = (await Memory.A(address, blocksCount, cancellationToken).ConfigureAwait(continueOnCapturedContext: false)).B();
+		EntrySource block = (await Memory.ReadEntryBlocksAsync(address, blocksCount, cancellationToken).ConfigureAwait(continueOnCapturedContext: false)).GetStructured();
 		try
 		{
 			// The header read from memory must match the entry; a mismatch is rethrown as a new

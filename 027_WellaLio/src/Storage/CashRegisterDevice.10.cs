@@ -9,6 +9,8 @@ using App.RegistrationSync;
 using Commands;
 using Utilities;
 using CollectionExtensions;
+using BlockStorage;
+using WellaLio.Storage.Indexing.Domain;
 using Messages;
 using WellaLio.Core.Data;
 using WellaLio.Core.Services;
@@ -22,8 +24,8 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 {
 	public async Task SubmitLocationRegistrationAsync(LocationRegistrationRequestRecord registrationRequest, CancellationToken cancellationToken)
 	{
-		using (var @lock = await Lock.LockAsync(cancellationToken).ConfigureAwait(false))
-		using (var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+		using (var @lock = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+		using (var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false))
 		{
 			await ReadRecord(session, registrationRequest).ConfigureAwait(false);
 		}
@@ -36,16 +38,16 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 
 	public async Task SubmitLocationRegistrationResponseAsync(LocationRegistrationResponseRecord registrationResponse, CancellationToken cancellationToken)
 	{
-		using var @lock = await Lock.LockAsync(cancellationToken).ConfigureAwait(false);
-		using var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
+		using var @lock = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
+		using var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false);
 
 		await ReadRecord(session, registrationResponse).ConfigureAwait(false);
 	}
 
 	public async Task SaveIdentity(IdentityRecord identityRecord, CancellationToken cancellationToken)
 	{
-		using (var @lock = await Lock.LockAsync(cancellationToken).ConfigureAwait(false))
-		using (var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+		using (var @lock = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+		using (var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false))
 		{
 			await ReadRecord(session, identityRecord).ConfigureAwait(false);
 		}
@@ -59,15 +61,15 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 		if (printRecord is null)
 			throw new ArgumentNullException(nameof(printRecord));
 
-		using var @lock = await Lock.LockAsync(cancellationToken).ConfigureAwait(false);
-		using var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
+		using var @lock = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
+		using var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false);
 
 		EntryStore entryStore;
 		MemoryBlock block;
 
 		try
 		{
-			entryStore = await OpenIndexTable(session).ConfigureAwait(false);
+			entryStore = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 			Logger.LogDebug(Strings.GetTableString2606());
 			var content = printRecord.Content.ToArray();
 			block = await Memory.SaveRecordAsync(content, cancellationToken).ConfigureAwait(false);
@@ -82,8 +84,9 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 			throw;
 		}
 
-		var entry = RecordMapper.MapStoredItem(block.Entry);
-		var options = new QueryBuilder().AutoCut(true).Build();
+		// A print is stored as raw blocks, which the index table holds as an unknown entry.
+		var entry = new UnknownEntry { Address = block.Entry.Address, BlocksCount = block.Entry.BlocksCount };
+		var options = new InsertOptionsBuilder().SetSkipValidation(true).Build();
 
 		// Runs under the same lock and session as the save, so no other record can be written
 		// between the save and the update of the storage.
@@ -92,7 +95,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 
 		// Reloaded after the update so the index table reflects the new entry before the lock is
 		// released.
-		await LoadIndexTable(session).ConfigureAwait(false);
+		await OpenIndexTableAsync(session, true).ConfigureAwait(false);
 
 		// Reports success only when the printer status returned with the saved block is Ready; any
 		// other status gives a false result, though the record is still stored.
@@ -106,8 +109,8 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 		if (externalRecord is null)
 			throw new ArgumentNullException(nameof(externalRecord));
 
-		using var @lock = await Lock.LockAsync(cancellationToken).ConfigureAwait(false);
-		using var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
+		using var @lock = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
+		using var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false);
 
 		await ReadRecord(session, externalRecord).ConfigureAwait(false);
 	}

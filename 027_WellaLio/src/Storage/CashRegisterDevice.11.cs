@@ -23,8 +23,8 @@ namespace Storage
 		{
 			// The lock is taken before the session is created, so only one session exists at a
 			// time through this path.
-			using (await Lock.LockAsync(cancellationToken).ConfigureAwait(false))
-			using (var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+			using (var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false))
 			{
 				await ReadRecord(session, record).ConfigureAwait(false);
 			}
@@ -95,7 +95,7 @@ namespace Storage
 			{
 				// Waits on recordLock with no cancellation so the session cannot be swapped or
 				// disposed by another caller while it is being torn down.
-				using (await recordLock.LockAsync(CancellationToken.None).ConfigureAwait(false))
+				using (await recordLock.AcquireAsync(CancellationToken.None).ConfigureAwait(false))
 				{
 					DeviceSession session = activeScope;
 
@@ -121,7 +121,7 @@ namespace Storage
 		/// </exception>
 		public async Task<PrinterStatus> GetPrinterStatus(DrawerPin drawerPin, CancellationToken cancellationToken)
 		{
-			using (await Lock.LockAsync(cancellationToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
 			{
 				try
 				{
@@ -144,8 +144,8 @@ namespace Storage
 			IProgress<IIndexTableRestorationStatus> progress,
 			CancellationToken cancellationToken)
 		{
-			using (await Lock.LockAsync(cancellationToken).ConfigureAwait(false))
-			using (var session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+			using (var session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false))
 			{
 				// The table is opened with false before restoration, which then reports through
 				// progress.
@@ -160,7 +160,7 @@ namespace Storage
 
 			try
 			{
-				await LoadIndexTable(session).ConfigureAwait(false);
+				await OpenIndexTableAsync(session, true).ConfigureAwait(false);
 			}
 			catch (OperationCanceledException e) when (e.CancellationToken == session.AbortToken)
 			{

@@ -14,6 +14,10 @@ using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Records;
+using WellaLio.Core.Exceptions;
+using WellaLio.Storage.Indexing.Domain;
+using WellaLio.Storage.Indexing.Helpers;
+using App.Printing.Storage;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 
@@ -100,17 +104,17 @@ namespace Storage
                                 throw new ArgumentException(Strings.GetTableString2618(), Strings.nS());
                         }
 
-                        var entryStore = await this.OpenIndexTable(session).ConfigureAwait(false);
+                        var entryStore = await this.OpenIndexTableAsync(session, false).ConfigureAwait(false);
                         await this.SaveRecordAsync(session, record).ConfigureAwait(false);
 
-                        var memoryEntry = RecordMapper.MapEntry(record);
+                        var memoryEntry = EntryHelper.Create(record);
                         var memoryEntryData = RecordSerializer.SerializeRecord(record, this.Serializer);
 
                         var requestTracker = await this.LoadRegistrationHashes(session).ConfigureAwait(false);
                         // The lock spans from taking the fingerprint to committing, so the
                         // pending-request set cannot change between signing the header and storing
                         // the entry.
-                        using var lockHandle = LockFactory.A(requestTracker, memoryEntry);
+                        using var lockHandle = LockFactory.OpenSyncScope(requestTracker, memoryEntry);
 
                         memoryEntryData.Header.UnprocessedRequestsSignature = requestTracker.GetFingerprint();
 
@@ -118,10 +122,10 @@ namespace Storage
                         // is the first free block.
                         var address = await this.CountPendingRequests(session).ConfigureAwait(false);
                         memoryEntry.Address = address;
-                        memoryEntry.BlocksCount = ((IStorageSizing)this.Memory).A(memoryEntryData);
+                        memoryEntry.BlocksCount = ((IStorageSizing)this.Memory).GetBlockCount(memoryEntryData);
 
                         using DbTransaction dbcontextTran = entryStore.BeginTransaction();
-                        var options = new QueryBuilder().A(dbcontextTran).A(false).A();
+                        var options = new InsertOptionsBuilder().SetTransaction(dbcontextTran).SetSkipValidation(false).Build();
                         try
                         {
                                 // A foreign key failure is reported with the request UUID only for
@@ -143,7 +147,7 @@ namespace Storage
 
                         // Released only after Commit, so a failure earlier leaves it to the using
                         // disposal.
-                        lockHandle.A();
+                        lockHandle.Complete();
 
                         // In-session state is updated only after the entry is durable.
                         session.Storage.UpdateFromEntry(memoryEntry);
@@ -158,15 +162,15 @@ namespace Storage
                                 throw new ArgumentNullException(Strings.cK());
                         }
 
-                        // The current session is closed before the export starts.
-                        await this.CloseSessionAsync(session, default(CancellationToken)).ConfigureAwait(false);
+                        // The session is verified (index integrity, licence) before the export starts.
+                        await this.VerifySessionAsync(session).ConfigureAwait(false);
 
                         try
                         {
                                 var stopwatch = Stopwatch.StartNew();
                                 this.Logger.LogDebug(Strings.GetTableString2621());
 
-                                var exported = await ((IStorageSizing)this.Memory).A(source, session.AbortToken).ConfigureAwait(false);
+                                var exported = await ((IStorageSizing)this.Memory).WriteBlockAsync(source, session.AbortToken).ConfigureAwait(false);
 
                                 stopwatch.Stop();
                                 // The block count is set from the end address of the exported

@@ -6,22 +6,24 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Threading.Tasks;
+using WellaLio.Infrastructure.Storage.Core.Domain;
+using WellaLio.Storage.Indexing.Exceptions;
 
 namespace Storage;
 
 internal abstract partial class CashRegisterDevice : global::App.ValidationRules.IRecordRepository, global::Utilities.IIdentityRecordStore, global::Utilities.ICertificateStore, global::Utilities.IConnectionProvider, global::Utilities.IPrinterStatusProvider, global::Utilities.IPrinterStatusRepository, IDisposable
 {
-    private async Task<global::BlockStorage.RecordSummary> CollectBlocks(DeviceSession session, uint? revision)
+    private async Task<BackupRecord> CollectBlocks(DeviceSession session, uint? revision)
     {
-        var entries = new List<global::CollectionExtensions.IndexEntry2>();
+        var entries = new List<BackupRecordItem>();
         // One entry per registered code, in the order the index table returns them; with no codes
         // the summary holds an empty list.
         foreach (var code in await session.IndexTable.GetCashRegisterCodesAsync(session.AbortToken).ConfigureAwait(false))
             entries.Add(await ResolveOrpCode(session.IndexTable, code, session.AbortToken).ConfigureAwait(false));
-        return new global::BlockStorage.RecordSummary(await this.dateTimeProvider.GetNowAsync(session.AbortToken).ConfigureAwait(false), revision, entries);
+        return new BackupRecord(await this.dateTimeProvider.GetNowAsync(session.AbortToken).ConfigureAwait(false), revision, entries);
     }
 
-    private static async Task<global::CollectionExtensions.IndexEntry2> ResolveOrpCode(EntryStore indexTable, ORPCode code, CancellationToken cancellationToken)
+    private static async Task<BackupRecordItem> ResolveOrpCode(EntryStore indexTable, ORPCode code, CancellationToken cancellationToken)
     {
         uint? certificateAddress = await indexTable.FindLastCertificateAddressAsync(code, cancellationToken).ConfigureAwait(false);
         uint? identityAddress = await indexTable.FindLastIdentityAddressAsync(code, cancellationToken).ConfigureAwait(false);
@@ -30,14 +32,14 @@ internal abstract partial class CashRegisterDevice : global::App.ValidationRules
         uint? locationRequestAddress = await indexTable.FindLastLocationRequestAddressAsync(code, cancellationToken).ConfigureAwait(false);
         uint? locationResponseAddress = await indexTable.FindLastLocationResponseAddressAsync(code, cancellationToken).ConfigureAwait(false);
         uint? unprocessedAddress = await indexTable.FindFirstUnprocessedRegistrationRequestAddressAsync(code, cancellationToken).ConfigureAwait(false);
-        return new global::CollectionExtensions.IndexEntry2(code, certificateAddress, identityAddress, receiptRequestAddress, receiptResponseAddress, locationRequestAddress, locationResponseAddress, unprocessedAddress);
+        return new BackupRecordItem(code, certificateAddress, identityAddress, receiptRequestAddress, receiptResponseAddress, locationRequestAddress, locationResponseAddress, unprocessedAddress);
     }
 
     private async Task<DeviceSession> OpenSessionAsync(CancellationToken cancellationToken)
     {
         // The whole swap of the active session runs under the lock, so two openers cannot both
         // dispose the same previous session or both load the index table.
-        using (await this.recordLock.A(cancellationToken).ConfigureAwait(false))
+        using (await this.recordLock.AcquireAsync(cancellationToken).ConfigureAwait(false))
         {
             DeviceSession previous = this.activeScope;
             // Storage carries over from the previous session, so an already loaded index table is
@@ -58,8 +60,8 @@ internal abstract partial class CashRegisterDevice : global::App.ValidationRules
 
     private async Task RestoreIndexTable(DeviceSession session)
     {
-        global::BlockStorage.ReceiptRecord header = await this.LoadMemoryEntryHeader(session).ConfigureAwait(false);
-        string signature = await this.LoadStorageKey(session).ConfigureAwait(false);
+        global::BlockStorage.ReceiptRecord header = await this.FindLatestMemoryEntryHeaderAsync(session).ConfigureAwait(false);
+        string signature = await this.GetRegistrationFingerprintAsync(session).ConfigureAwait(false);
         // A missing header or a header without a signature passes; only a stored signature that
         // differs ordinally from the loaded key throws.
         if (header != null && header.UnprocessedRequestsSignature != null && !StringComparer.Ordinal.Equals(header.UnprocessedRequestsSignature, signature))
@@ -79,10 +81,10 @@ internal abstract partial class CashRegisterDevice : global::App.ValidationRules
 
     private async Task ReleaseScope(DeviceSession session)
     {
-        global::App.Device.LicenseVerificationOutcome outcome = await this.LoadStorageDic(session).ConfigureAwait(false);
+        global::App.Device.LicenseVerificationOutcome outcome = await this.VerifyStorageAsync(session).ConfigureAwait(false);
         // An outcome that did not complete is not treated as a failure; only a completed result
         // that fails its check throws.
         if (outcome.Completed && !outcome.Result.IsValid())
-            throw LicenseInvalidException.A(new LicenseVerificationResult(outcome.Result));
+            throw LicenseInvalidException.FromVerificationResult(new LicenseVerificationResult(outcome.Result));
     }
 }

@@ -49,7 +49,7 @@ internal abstract partial class CashRegisterDevice:
 		// A cached verification is reused only if it completed, was not invalidated, found the
 		// storage valid and was made for the same product as the one now attached. Otherwise the
 		// licence is checked again.
-		if (info.Product is not null && lastVerification is not null && lastVerification.Completed && !lastVerification.Invalidated && lastVerification.Result.Storage.IsValid && lastVerification.Result.Request.Storage.A() == info.Product)
+		if (info.Product is not null && lastVerification is not null && lastVerification.Completed && !lastVerification.Invalidated && lastVerification.Result.Storage.IsValid && lastVerification.Result.Request.Storage.GetProduct() == info.Product)
 		{
 			return lastVerification;
 		}
@@ -69,9 +69,9 @@ internal abstract partial class CashRegisterDevice:
 		{
 			using (CancellationTokenSource cancellation = CancellationTokenSource.CreateLinkedTokenSource(session.AbortToken))
 			{
-				// The check stops at ShutdownTimeout or when the session is aborted, whichever
+				// The check stops at the connection timeout or when the session is aborted, whichever
 				// comes first.
-				cancellation.CancelAfter(ShutdownTimeout);
+				cancellation.CancelAfter((int)ConnectionTimeoutMs);
 				LicenseVerificationOutcome outcome = await this.LicenseVerificationService.VerifyStorageAsync(dic, info, false, cancellation.Token).ConfigureAwait(false);
 				// Network errors and cancellations are not rethrown. The outcome is returned with
 				// its Error set, so an unreachable licence service does not block the device. Any
@@ -84,7 +84,7 @@ internal abstract partial class CashRegisterDevice:
 				// first reported message, which may be null.
 				if (outcome.Completed && !outcome.Result.Storage.IsValid)
 				{
-					throw new StorageVerificationException(outcome.Result.Storage.A().FirstOrDefault()?.Message);
+					throw new StorageVerificationException(outcome.Result.Storage.GetErrorAlerts().FirstOrDefault()?.Message);
 				}
 				stopwatch.Stop();
 				this.Logger.LogDebug(Strings.tR(), stopwatch.ElapsedMilliseconds);
@@ -107,7 +107,7 @@ internal abstract partial class CashRegisterDevice:
 		uint missing = endCount - startCount;
 		if (missing == 0u)
 		{
-			progress?.Report(RestorationState.Completed);
+			progress?.Report(new WellaLio.Infrastructure.Storage.Data.IndexTableRestorationStatus(endCount, endCount));
 			return;
 		}
 		if (startCount > endCount)
@@ -144,10 +144,10 @@ internal abstract partial class CashRegisterDevice:
 	public async Task<IReadOnlyList<CertificateRecord>> FindCertificates(CertificateRecordFilter filter, CancellationToken cancellationToken) {
 		// The device lock is held for the whole session, so no other operation can use the storage
 		// while certificates are read.
-		using (await this.Lock.A(cancellationToken).ConfigureAwait(false))
-		using (DeviceSession session = await this.CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+		using (await this.Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+		using (DeviceSession session = await this.OpenSessionAsync(cancellationToken).ConfigureAwait(false))
 		{
-			EntryStore indexTable = await this.OpenIndexTable(session).ConfigureAwait(false);
+			EntryStore indexTable = await this.OpenIndexTableAsync(session, false).ConfigureAwait(false);
 			IReadOnlyList<DailyReportEntry> entries = await indexTable.FindCertificatesAsync(filter, cancellationToken).ConfigureAwait(false);
 			return await RecordAsyncExtensions.CertificateRecordListAsync(entries, (CertificateMemory)this.Memory, this.Serializer, cancellationToken).ConfigureAwait(false);
 		}

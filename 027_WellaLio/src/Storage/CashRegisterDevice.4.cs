@@ -37,14 +37,14 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     {
         // The lock is taken before the session is created and, by the using order, released after
         // the session is disposed, so two lookups never share or overlap a device session.
-        using (await this.Lock.A(cancellationToken).ConfigureAwait(false))
-        using (DeviceSession session = await this.CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+        using (await this.Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+        using (DeviceSession session = await this.OpenSessionAsync(cancellationToken).ConfigureAwait(false))
         {
             // The found entries are cast to a collection of shift report entries before
             // conversion, so the filter lookup must return that type or the cast throws.
-            return await RecordAsyncExtensions.CertificateRecordListAsync(
+            return await RecordAsyncExtensions.IdentityRecordListAsync(
                 (IReadOnlyCollection<ShiftReportEntry>)
-                   await (await this.OpenIndexTable(session).ConfigureAwait(false)).FindIdentities(filter, cancellationToken).ConfigureAwait(false),
+                   await (await this.OpenIndexTableAsync(session, false).ConfigureAwait(false)).FindIdentitiesAsync(filter, cancellationToken).ConfigureAwait(false),
                 (CertificateMemory)this.Memory,
                 this.Serializer,
                 cancellationToken).ConfigureAwait(false);
@@ -54,23 +54,23 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     public async Task<ReceiptId> GetReceiptIdAsync(
         ORPCode orp, CancellationToken cancellationToken)
     {
-        using (await this.Lock.A(cancellationToken).ConfigureAwait(false))
-        using (DeviceSession session = await this.CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+        using (await this.Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+        using (DeviceSession session = await this.OpenSessionAsync(cancellationToken).ConfigureAwait(false))
         {
             // The receipt number is returned as the index table reports it, with no conversion.
-            return await (await this.OpenIndexTable(session).ConfigureAwait(false))
-               .FindLastReceiptId(orp, cancellationToken).ConfigureAwait(false);
+            return await (await this.OpenIndexTableAsync(session, false).ConfigureAwait(false))
+               .FindLastReceiptIdAsync(orp, cancellationToken).ConfigureAwait(false);
         }
     }
 
     public async Task<CertificateRecord> FindCertificate(
         ORPCode orp, CancellationToken cancellationToken)
     {
-        using (await this.Lock.A(cancellationToken).ConfigureAwait(false))
-        using (DeviceSession session = await this.CreateSessionAsync(cancellationToken).ConfigureAwait(false))
+        using (await this.Lock.AcquireAsync(cancellationToken).ConfigureAwait(false))
+        using (DeviceSession session = await this.OpenSessionAsync(cancellationToken).ConfigureAwait(false))
         {
             // A register code with no stored certificate yields null instead of an exception.
-            return (await (await this.OpenIndexTable(session).ConfigureAwait(false)).FindLatestCertificate(orp, cancellationToken).ConfigureAwait(false)) is
+            return (await (await this.OpenIndexTableAsync(session, false).ConfigureAwait(false)).FindLatestCertificatesAsync(new CertificateRecordFilter { CashRegisterCode = orp }, cancellationToken).ConfigureAwait(false)).FirstOrDefault() is
                { } certificate
                 ? await RecordAsyncExtensions.CertificateRecordAsync(certificate, (CertificateMemory)this.Memory, this.Serializer, cancellationToken).ConfigureAwait(false)
                 : null;

@@ -11,6 +11,7 @@ using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
+using WellaLio.Core.Data.Queries;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 
@@ -26,8 +27,8 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     public async Task<IReadOnlyList<CertificateRecord>> GetCertificates(CancellationToken cancellationToken)
     {
         using IDisposable disposable = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
+        using DeviceSession session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false);
+        EntryStore store = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
         IReadOnlyList<DailyReportEntry> entries = await store.FindLatestCertificatesAsync(new CertificateRecordFilter(), cancellationToken).ConfigureAwait(false);
         // The conversion still runs inside the lock and session scope because it reads from
         // Memory, which must be a CertificateMemory or the cast throws InvalidCastException.
@@ -37,21 +38,19 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     public async Task<IReadOnlyList<IdentityRecord>> GetIdentities(CancellationToken cancellationToken)
     {
         using IDisposable disposable = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
-        // Identities are stored as ShiftReportEntry items but are converted by the same
-        // CertificateRecordListAsync call used for certificates.
+        using DeviceSession session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false);
+        EntryStore store = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
         IReadOnlyList<ShiftReportEntry> entries = await store.FindLatestIdentitiesAsync(new IdentityRecordFilter(), cancellationToken).ConfigureAwait(false);
-        return await RecordAsyncExtensions.CertificateRecordListAsync((IReadOnlyCollection<ShiftReportEntry>)entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
+        return await RecordAsyncExtensions.IdentityRecordListAsync((IReadOnlyCollection<ShiftReportEntry>)entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
     }
 
     public async Task<IReadOnlyList<RegistrationRecordExchange>> GetAllRegistrationsAsync(CancellationToken cancellationToken)
     {
         using IDisposable disposable = await Lock.AcquireAsync(cancellationToken).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(cancellationToken).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
+        using DeviceSession session = await OpenSessionAsync(cancellationToken).ConfigureAwait(false);
+        EntryStore store = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
         // Only failed registrations are returned here, despite the method name.
         IReadOnlyList<RegistrationBase> entries = await store.FindLatestFailedRegistrationsAsync(cancellationToken).ConfigureAwait(false);
-        return await RecordAsyncExtensions.LocationRecordExchangeListAsync(entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
+        return await RecordAsyncExtensions.RegistrationRecordExchangeListAsync(entries, (CertificateMemory)Memory, Serializer, cancellationToken).ConfigureAwait(false);
     }
 }

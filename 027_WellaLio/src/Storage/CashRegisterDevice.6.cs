@@ -25,9 +25,9 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
     /// </summary>
     public async Task<IdentityRecord?> FindIdentity(ORPCode Target, CancellationToken Abort)
     {
-        using IDisposable lockHandle = await Lock.A(Abort).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
+        using IDisposable lockHandle = await Lock.AcquireAsync(Abort).ConfigureAwait(false);
+        using DeviceSession session = await OpenSessionAsync(Abort).ConfigureAwait(false);
+        EntryStore store = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
         ShiftReportEntry? entry = await store.FindLatestIdentityAsync(Target, Abort).ConfigureAwait(false);
 
@@ -36,9 +36,9 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 
     public async Task<LocationRegistrationRecordExchange?> GetLocationRegistrationAsync(ORPCode Target, CancellationToken Abort)
     {
-        using IDisposable lockHandle = await Lock.A(Abort).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
+        using IDisposable lockHandle = await Lock.AcquireAsync(Abort).ConfigureAwait(false);
+        using DeviceSession session = await OpenSessionAsync(Abort).ConfigureAwait(false);
+        EntryStore store = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
         LocationRegistration? entry = await store.FindLatestLocationRegistrationAsync(Target, Abort).ConfigureAwait(false);
 
@@ -47,9 +47,9 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 
     public async Task<IReadOnlyList<LocationRegistrationRecordExchange>> GetAllLocationRegistrationsAsync(CancellationToken Abort)
     {
-        using IDisposable lockHandle = await Lock.A(Abort).ConfigureAwait(false);
-        using DeviceSession session = await CreateSessionAsync(Abort).ConfigureAwait(false);
-        EntryStore store = await OpenIndexTable(session).ConfigureAwait(false);
+        using IDisposable lockHandle = await Lock.AcquireAsync(Abort).ConfigureAwait(false);
+        using DeviceSession session = await OpenSessionAsync(Abort).ConfigureAwait(false);
+        EntryStore store = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
         // A default filter, so every latest location registration is returned; an empty store
         // gives an empty list rather than null.
@@ -74,7 +74,7 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
             return header;
         }
 
-        BlockEnumerator blocks = ((MemoryBlockReader)Memory).A();
+        BlockEnumerator blocks = ((MemoryBlockReader)Memory).CreateSession();
         while (await blocks.MoveNextAsync().ConfigureAwait(false))
         {
             // Checked once per block, so a long scan stops at the next block boundary after
@@ -91,10 +91,10 @@ internal abstract partial class CashRegisterDevice : IRecordRepository, IIdentit
 
             // The cursor's flags come from enumeration alone; the entry is loaded through its full
             // block range and checked again before it is accepted.
-            LoadResult result = await ((CertificateMemory)Memory).A(cursor.Address, cursor.BlocksCount, session.AbortToken).ConfigureAwait(false);
+            LoadResult result = await ((CertificateMemory)Memory).ReadEntryBlocksAsync(cursor.Address, cursor.BlocksCount, session.AbortToken).ConfigureAwait(false);
             if (result.IsStructured && result.IsValid)
             {
-                ReceiptRecord record = cursor.A();
+                ReceiptRecord record = cursor.GetHeader();
                 // Caches the header on the session's storage so later calls return at the early
                 // exit without reading memory again.
                 return session.Storage.LatestMemoryEntryHeader = record;

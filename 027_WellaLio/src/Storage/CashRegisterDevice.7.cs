@@ -22,11 +22,11 @@ namespace Storage
 		/// </summary>
 		public async Task<ReceiptRegistrationRecordExchange> GetReceiptRegistrationAsync(ReceiptId id, CancellationToken abortToken)
 		{
-			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(abortToken).ConfigureAwait(false))
 			{
-				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				using (var session = await OpenSessionAsync(abortToken).ConfigureAwait(false))
 				{
-					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+					var indexTable = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
 					var indexEntry = await indexTable.FindReceiptRegistrationAsync(id, abortToken).ConfigureAwait(false);
 
@@ -48,11 +48,11 @@ namespace Storage
 
 		public async Task<QueryResult<RegistrationRecordExchange>> QueryRegistrationsAsync(RegistrationQuery query, CancellationToken abortToken)
 		{
-			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(abortToken).ConfigureAwait(false))
 			{
-				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				using (var session = await OpenSessionAsync(abortToken).ConfigureAwait(false))
 				{
-					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+					var indexTable = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
 					var matches = await indexTable.FindRegistrationsAsync(query, abortToken).ConfigureAwait(false);
 
@@ -65,11 +65,11 @@ namespace Storage
 
 		public async Task<QueryCountResult> CountRegistrationsAsync(RegistrationQuery query, CancellationToken abortToken)
 		{
-			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(abortToken).ConfigureAwait(false))
 			{
-				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				using (var session = await OpenSessionAsync(abortToken).ConfigureAwait(false))
 				{
-					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+					var indexTable = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
 					return await indexTable.CountRegistrationsAsync(query, abortToken).ConfigureAwait(false);
 				}
@@ -82,11 +82,11 @@ namespace Storage
 		/// </summary>
 		public async Task<RegistrationExchangeCursorResult> GetRegistrationCursorAsync(CancellationToken abortToken)
 		{
-			using (await Lock.Lock(abortToken).ConfigureAwait(false))
+			using (await Lock.AcquireAsync(abortToken).ConfigureAwait(false))
 			{
-				using (var session = await CreateSessionAsync(abortToken).ConfigureAwait(false))
+				using (var session = await OpenSessionAsync(abortToken).ConfigureAwait(false))
 				{
-					var indexTable = await OpenIndexTable(session).ConfigureAwait(false);
+					var indexTable = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
 					var matches = await indexTable.FindUnprocessedRegistrations(abortToken).ConfigureAwait(false);
 
@@ -106,7 +106,7 @@ namespace Storage
 		{
 			// indexLock is taken separately from Lock, so the check-then-set on the cached count
 			// cannot interleave between callers.
-			using (await indexLock.Lock(session.AbortToken).ConfigureAwait(false))
+			using (await indexLock.AcquireAsync(session.AbortToken).ConfigureAwait(false))
 			{
 				var storedCount = session.Storage.GetIndexTableBlocksCount();
 

@@ -13,6 +13,8 @@ using System.Threading.Tasks;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Records;
+using WellaLio.Storage.Indexing.Domain;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 
@@ -27,9 +29,9 @@ namespace Storage
         /// </summary>
         public async Task<IIndexTableStatus> GetIndexTableStatusAsync(CancellationToken cancellationToken)
         {
-            using (await Lock.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
+            using (await Lock.AcquireAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
             {
-                using (DeviceSession session = await CreateSessionAsync(cancellationToken)
+                using (DeviceSession session = await OpenSessionAsync(cancellationToken)
                            .ConfigureAwait(continueOnCapturedContext: false))
                 {
                     uint firstValue = await CountRecords(session).ConfigureAwait(continueOnCapturedContext: false);
@@ -46,7 +48,7 @@ namespace Storage
         {
             // The block lock serializes the cache read and the fill, so two callers never both
             // read the memory layout and write the count.
-            using (await blockLock.A(session.AbortToken).ConfigureAwait(continueOnCapturedContext: false))
+            using (await blockLock.AcquireAsync(session.AbortToken).ConfigureAwait(continueOnCapturedContext: false))
             {
                 // The block count is cached on the session storage. The memory layout is read only
                 // when the count has not been set yet.
@@ -74,10 +76,10 @@ namespace Storage
             {
                 ILogger<RequestTracker> logger = loggerFactory.CreateLogger<RequestTracker>();
                 registrationRequests = new RequestTracker(logger);
-                IReadOnlyList<UuidPair> pairs = await session.IndexTable
-                    .FindUnprocessedRegistrationOriginUuidPairs(session.AbortToken)
+                IReadOnlyList<RegistrationRequestUuidOriginUuidPair> pairs = await session.IndexTable
+                    .FindUnprocessedRegistrationRequestOriginUuidUuidPairsAsync(session.AbortToken)
                     .ConfigureAwait(continueOnCapturedContext: false);
-                IEnumerable<Request> list = pairs.Select(ConverterCache.Instance.ConvertToUuidPair);
+                IEnumerable<Request> list = pairs.Select(pair => new Request(pair.OriginUUID, pair.UUID));
                 registrationRequests.TrackRange(list);
                 session.Storage.UnprocessedRegistrationRequestsHashBuilder = registrationRequests;
             }
@@ -98,7 +100,7 @@ namespace Storage
 
         public async Task<PrinterStatusInfo> GetPrinterStatusInfoAsync(CancellationToken cancellationToken)
         {
-            using (await Lock.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
+            using (await Lock.AcquireAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
             {
                 try
                 {
@@ -143,14 +145,14 @@ namespace Storage
 
         public async Task<DistinguishedNameParts> GetDeviceInfoAsync(CancellationToken cancellationToken)
         {
-            using (await Lock.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
+            using (await Lock.AcquireAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
             {
-                using (DeviceSession session = await CreateSessionAsync(cancellationToken)
+                using (DeviceSession session = await OpenSessionAsync(cancellationToken)
                            .ConfigureAwait(continueOnCapturedContext: false))
                 {
                     // The index table is opened before the identity is resolved from the stored
                     // records.
-                    await OpenIndexTable(session).ConfigureAwait(continueOnCapturedContext: false);
+                    await OpenIndexTableAsync(session, false).ConfigureAwait(continueOnCapturedContext: false);
                     return await LoadStorageProductInfo(session).ConfigureAwait(continueOnCapturedContext: false);
                 }
             }

@@ -21,7 +21,7 @@ namespace Storage
     {
       // Reads are serialized with writes through the shared lock, so callers never see storage
       // mid-update.
-      using var locker = await Lock.WaitAsync(token).ConfigureAwait(false);
+      using var locker = await Lock.AcquireAsync(token).ConfigureAwait(false);
 
       try
       {
@@ -38,9 +38,9 @@ namespace Storage
     
     public async Task<ProductId> GetProductIdAsync(CancellationToken token)
     {
-      using var locker = await Lock.WaitAsync(token).ConfigureAwait(false);
+      using var locker = await Lock.AcquireAsync(token).ConfigureAwait(false);
 
-      using var session = await CreateSessionAsync(token).ConfigureAwait(false);
+      using var session = await OpenSessionAsync(token).ConfigureAwait(false);
           
       return (ProductId)await ReadStorageProductInfoAsync(session, token).ConfigureAwait(false);
     }
@@ -69,9 +69,9 @@ namespace Storage
     
     public async Task InitializeAsync(CancellationToken token)
     {
-      using var locker = await Lock.WaitAsync(token).ConfigureAwait(false);
+      using var locker = await Lock.AcquireAsync(token).ConfigureAwait(false);
 
-      using var session = await CreateSessionAsync(token).ConfigureAwait(false);
+      using var session = await OpenSessionAsync(token).ConfigureAwait(false);
 
       if (!session.Storage.IsInitialized)
       {
@@ -79,7 +79,7 @@ namespace Storage
 
         await LoadStorageProductInfo(session).ConfigureAwait(false);
 
-        await CloseSessionAsync(session, token).ConfigureAwait(false);
+        await VerifySessionAsync(session).ConfigureAwait(false);
 
         // The flag is set only after the session is closed, so if flushing, loading or closing
         // throws, initialization runs again on the next call.
@@ -89,8 +89,8 @@ namespace Storage
     
     public async Task SubmitReceiptRegistrationAsync(ReceiptRegistrationRequestRecord record, CancellationToken token)
     {
-      using (await Lock.WaitAsync(token).ConfigureAwait(false))
-      using (var session = await CreateSessionAsync(token).ConfigureAwait(false))
+      using (await Lock.AcquireAsync(token).ConfigureAwait(false))
+      using (var session = await OpenSessionAsync(token).ConfigureAwait(false))
       {
         await ReadRecord(session, record).ConfigureAwait(false);
       }
@@ -102,9 +102,9 @@ namespace Storage
     
     public async Task SubmitReceiptRegistrationResponseAsync(ReceiptRegistrationResponseRecord record, CancellationToken token)
     {
-      using var locker = await Lock.WaitAsync(token).ConfigureAwait(false);
+      using var locker = await Lock.AcquireAsync(token).ConfigureAwait(false);
 
-      using var session = await CreateSessionAsync(token).ConfigureAwait(false);
+      using var session = await OpenSessionAsync(token).ConfigureAwait(false);
 
       await ReadRecord(session, record).ConfigureAwait(false);
     }

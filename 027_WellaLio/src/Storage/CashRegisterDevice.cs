@@ -74,7 +74,7 @@ namespace Storage
 
             // Subscribed for the object's lifetime through Memory.Connection, so the handler keeps
             // this instance reachable for as long as the connection object lives.
-            Connection.StateChange += OnConnectionStateChanged;
+            Connection.StateChanged += OnConnectionStateChanged;
         }
 
         public abstract bool IsVirtual { get; }
@@ -116,7 +116,7 @@ namespace Storage
             if (disposed)
                 return;
 
-            Connection.StateChange -= OnConnectionStateChanged;
+            Connection.StateChanged -= OnConnectionStateChanged;
             activeScope?.Dispose();
             activeScope = null;
             disposed = true;

@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using App.Transport;
 using ChduLite.Initialization;
 using CyroRex.SerialTransport;
+using localization;
 
 namespace Storage;
 

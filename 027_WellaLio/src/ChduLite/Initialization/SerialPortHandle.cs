@@ -1,5 +1,27 @@
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using App.Transport;
+
 namespace ChduLite.Initialization;
 
-internal abstract class SerialPortHandle
+/// <summary>
+/// An open serial link to a device: its connection state and last error, writing, reading and a
+/// write followed by a read.
+/// </summary>
+internal interface SerialPortHandle : IDisposable
 {
+    ConnectionStatus State { get; }
+
+    Exception? LastError { get; }
+
+    void Open();
+
+    void Fault(Exception error);
+
+    Task WriteAsync(byte[] data, CancellationToken cancellationToken);
+
+    Task<byte[]> ReadAsync(long length, CancellationToken cancellationToken);
+
+    Task<byte[]> ExchangeAsync(byte[] data, long length, CancellationToken cancellationToken);
 }

@@ -22,7 +22,7 @@ internal sealed class SessionInitializer : InitializerBase, IDisposable
         this.transport = transport ?? throw new ArgumentNullException(nameof(transport));
 
         //handle disconnect situation
-        ((ConnectionEventSource)this.transport).OnStateChanged += OnTransportStateChanged;
+        ((ConnectionEventSource)this.transport).StateChanged += OnTransportStateChanged;
     }
 
     private void OnTransportStateChanged(object? sender, StateChange stateChange)
@@ -100,7 +100,7 @@ internal sealed class SessionInitializer : InitializerBase, IDisposable
         {
             if (disposing == true)
             {
-                ((ConnectionEventSource)transport).OnStateChanged -= OnTransportStateChanged;
+                ((ConnectionEventSource)transport).StateChanged -= OnTransportStateChanged;
             }
 
             disposed = true;

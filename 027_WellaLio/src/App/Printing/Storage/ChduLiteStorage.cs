@@ -82,7 +82,7 @@ internal sealed class ChduLiteStorage : BlockReader2, IDeviceMemory, IPrintableM
         return (await chduTransport.GetStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false)).GetNextWriteBlockOffset();
     }
 
-    public async Task<LoadResult> WriteAsync(EntrySource entry, CancellationToken cancellationToken)
+    public async Task<LoadResult> WriteBlockAsync(EntrySource entry, CancellationToken cancellationToken)
     {
         if (entry == null)
         {
@@ -106,7 +106,7 @@ internal sealed class ChduLiteStorage : BlockReader2, IDeviceMemory, IPrintableM
         return new PrintResult2(new BlockReader2.RawSegment((uint)blockRange.Address, blockRange.BlocksCount, data), printerStatus);
     }
 
-    public ushort CalculateBlockCount(EntrySource entry)
+    public ushort GetBlockCount(EntrySource entry)
     {
         if (entry == null)
         {
