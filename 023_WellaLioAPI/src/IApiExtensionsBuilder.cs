@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Options;
 
 using WellaLio.API.Configuration;
+using WellaLio.Core.Validation;
 using WellaLio.Validation;
 
 namespace WellaLio.API;

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ValidationResult = WellaLio.Validation.ValidationResult;
+using ValidationResult = WellaLio.Core.Validation.ValidationResult;
 
 namespace WellaLio.API.Configuration
 {

@@ -65,7 +65,7 @@ public sealed class StorageController : ControllerBase
     {
         // ConfigureAwait(false) carries no context across the await; the DTO built afterwards does
         // not depend on the request context.
-        WellaLio.StorageInfo storageInfo = await _client.GetStorageInfoAsync(cancellationToken).ConfigureAwait(false);
+        WellaLio.Core.Data.StorageInfo storageInfo = await _client.GetStorageInfoAsync(cancellationToken).ConfigureAwait(false);
 
         var dto = new StorageInfoDTO(storageInfo);
         return dto;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using WellaLio.API.Helpers;
+using WellaLio.Core.Validation;
 using WellaLio.Validation;
 using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
+using WellaLio.Core.Validation;
 using WellaLio.Validation;
 using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
@@ -9,7 +10,7 @@ namespace WellaLio.API.Extensions;
 
 public static class ValidationResultExtensions
 {
-	public static IEnumerable<ValidationResult> ToValidationResults(this WellaLio.Validation.ValidationResult self, string? memberName)
+	public static IEnumerable<ValidationResult> ToValidationResults(this WellaLio.Core.Validation.ValidationResult self, string? memberName)
 	{
 		if (self is null) throw new ArgumentNullException(nameof(self));
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using WellaLio.API.Extensions;
+using WellaLio.Core.Validation;
 using WellaLio.Validation;
 using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 
@@ -14,7 +15,7 @@ public static class ValidatorHelper
 		if (validator is null) throw new ArgumentNullException(nameof(validator));
 		if (validationContext is null) throw new ArgumentNullException(nameof(validationContext));
 
-		WellaLio.Validation.ValidationResult result = validator.Validate(validationContext.ObjectInstance);
+		WellaLio.Core.Validation.ValidationResult result = validator.Validate(validationContext.ObjectInstance);
 		// MemberName prefixes each failure path so nested objects report full keys.
 		IEnumerable<ValidationResult> validationResults = result.ToValidationResults(validationContext.MemberName);
 		return validationResults;

@@ -13,8 +13,8 @@ public sealed class PrinterStatusDTO
 		Guard.IsNotNull(info);
 
 		// State is always set; paper and error states may be null when unreported.
-		this.State = info.State;
-		this.PaperState = info.PaperState;
+		this.State = info.Status;
+		this.PaperState = info.PaperStatus;
 		this.ErrorState = info.ErrorState;
 	}
 

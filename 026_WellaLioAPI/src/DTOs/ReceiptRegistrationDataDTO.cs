@@ -42,7 +42,7 @@ namespace WellaLio.API.DTOs
 
 			// The VAT summary is derived from the items only when items exist; without items it is
 			// null.
-			VatRatesTaxSummaryDTO vatRatesTaxSummary = receipt.Items != null ? new VatRatesTaxSummaryDTO(WellaLio.VatRatesTaxSummary.Create(receipt.Items)) : null;
+			VatRatesTaxSummaryDTO vatRatesTaxSummary = receipt.Items != null ? new VatRatesTaxSummaryDTO(WellaLio.Core.Data.VatRatesTaxSummary.Create(receipt.Items)) : null;
 
 			List<ReceiptPaymentDTO> payments = receipt.Payments?.Select(i => new ReceiptPaymentDTO(i)).ToList();
 

@@ -30,7 +30,7 @@ namespace WellaLio.API.DTOs
         /// </summary>
         public WithdrawReceipt ToReceipt()
         {
-            Validation.Validator.EnsureValidity<WithdrawReceiptDTOValidator, WithdrawReceiptDTO>(this);
+            Validator.EnsureValidity<WithdrawReceiptDTOValidator, WithdrawReceiptDTO>(this);
 
             // Amount is the human-readable value and is converted to the domain Amount type here.
             var receipt = new WithdrawReceipt((ORPCode)CashRegisterCode!, (Amount)Amount)

@@ -9,4 +9,5 @@ public enum PrinterPaperStatus
     NearEnd,
     Empty,
     CoverOpen,
+    Jam,
 }

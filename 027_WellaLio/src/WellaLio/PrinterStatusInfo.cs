@@ -27,5 +27,7 @@ public sealed class PrinterStatusInfo
 
     public PrinterPaperStatus? PaperStatus { get; }
 
+    public PrinterErrorStatus? ErrorState { get; init; }
+
     public override string ToString() => $"{{ Status = {Status}, PaperStatus = {PaperStatus} }}";
 }

@@ -7,6 +7,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.Options;
 using WellaLio.API.Configuration;
+using WellaLio.Core.Validation;
 using WellaLio.Validation;
 
 namespace WellaLio.API

@@ -106,8 +106,8 @@ internal sealed class PrintersControllerExamples
             // ahead.
             return new PrinterStatusDTO
             {
-                State = WellaLio.PrinterStatus.Idle,
-                PaperState = WellaLio.PrinterPaperStatus.Enough
+                State = WellaLio.Core.Data.PrinterStatus.Idle,
+                PaperState = WellaLio.PrinterPaperStatus.Ready
             };
         }
     }

@@ -107,7 +107,7 @@ namespace WellaLio.API.Controllers.Examples
 
                 var request = new DTOs.ReceiptRegistrationDataDTO()
                 {
-                    ReceiptType = WellaLio.ReceiptType.CashRegister,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.CashRegister,
                     Items = new()
                     {
                         new()
@@ -115,7 +115,7 @@ namespace WellaLio.API.Controllers.Examples
                             // Item, payment and date fields match the request-context examples
                             // below, so the result samples echo a request a client could actually
                             // send.
-                            Type = WellaLio.ReceiptItemType.Positive,
+                            Type = WellaLio.Core.Data.ReceiptItemType.Positive,
                             Name = "Coca Cola 0.25l",
                             Price = 2.58m,
                             UnitPrice = 1.29m,
@@ -277,7 +277,7 @@ namespace WellaLio.API.Controllers.Examples
                 var item = new DTOs.ReceiptItemDTO
                 {
                     Name = "Coca Cola 0.25l",
-                    Type = WellaLio.ReceiptItemType.Positive,
+                    Type = WellaLio.Core.Data.ReceiptItemType.Positive,
                     UnitPrice = 1.29m,
                     Quantity = new()
                     {
@@ -297,7 +297,7 @@ namespace WellaLio.API.Controllers.Examples
 
                 var receipt = new DTOs.CashRegisterReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.CashRegister,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.CashRegister,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     Items = items,
@@ -334,7 +334,7 @@ namespace WellaLio.API.Controllers.Examples
                 var item = new DTOs.ReceiptItemDTO
                 {
                     Name = "Coca Cola 0.25l",
-                    Type = WellaLio.ReceiptItemType.Positive,
+                    Type = WellaLio.Core.Data.ReceiptItemType.Positive,
                     UnitPrice = 1.29m,
                     Quantity = new()
                     {
@@ -354,7 +354,7 @@ namespace WellaLio.API.Controllers.Examples
 
                 var receipt = new DTOs.InvalidReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.Invalid,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.Invalid,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     Items = items,
@@ -391,7 +391,7 @@ namespace WellaLio.API.Controllers.Examples
                 var item = new DTOs.ReceiptItemDTO
                 {
                     Name = "Coca Cola 0.25l",
-                    Type = WellaLio.ReceiptItemType.Positive,
+                    Type = WellaLio.Core.Data.ReceiptItemType.Positive,
                     UnitPrice = 1.29m,
                     Quantity = new()
                     {
@@ -411,7 +411,7 @@ namespace WellaLio.API.Controllers.Examples
 
                 var receipt = new DTOs.ParagonReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.Paragon,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.Paragon,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     Items = items,
@@ -445,7 +445,7 @@ namespace WellaLio.API.Controllers.Examples
             {
                 var receipt = new DTOs.InvoiceReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.Invoice,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.Invoice,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     CashRegisterCode = "88812345678900001",
@@ -474,7 +474,7 @@ namespace WellaLio.API.Controllers.Examples
             {
                 var receipt = new DTOs.InvoiceParagonReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.InvoiceParagon,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.InvoiceParagon,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     CashRegisterCode = "88812345678900001",
@@ -505,7 +505,7 @@ namespace WellaLio.API.Controllers.Examples
             {
                 var receipt = new DTOs.DepositReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.Deposit,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.Deposit,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     CashRegisterCode = "88812345678900001",
@@ -533,7 +533,7 @@ namespace WellaLio.API.Controllers.Examples
             {
                 var receipt = new DTOs.WithdrawReceiptDTO
                 {
-                    ReceiptType = WellaLio.ReceiptType.Withdraw,
+                    ReceiptType = WellaLio.Core.Data.ReceiptType.Withdraw,
                     HeaderText = "Hlavička dokladu",
                     FooterText = "Pätička dokladu",
                     CashRegisterCode = "88812345678900001",
@@ -600,7 +600,7 @@ namespace WellaLio.API.Controllers.Examples
             /// Coordinates are given as decimal literals, so their digits stay exactly as written.
             /// </summary>
             protected override WellaLio.Core.Data.Location GetLocation()
-                => new(new WellaLio.GeoCoordinates(48.142233m, 17.100189m));
+                => new(new WellaLio.Core.Data.GeoCoordinates(48.142233m, 17.100189m));
 
         }
 

@@ -57,10 +57,10 @@ namespace WellaLio.API.HealthChecks
 
             switch (printerStatus.State)
             {
-                case PrinterStatus.Connected:
+                case PrinterStatus.Ready:
                     // Any paper state other than almost out of paper, including null, counts as
                     // healthy while connected.
-                    if (printerStatus.PaperState == PrinterPaperStatus.AlmostOutOfPaper)
+                    if (printerStatus.PaperState == PrinterPaperStatus.NearEnd)
                     {
                         status = HealthStatus.Degraded;
                         description = "Tlačiareň je pripravená. Papier v tlačiarni sa míňa.";
@@ -72,7 +72,7 @@ namespace WellaLio.API.HealthChecks
                     }
                     break;
 
-                case PrinterStatus.Disconnected:
+                case PrinterStatus.Error:
                     status = HealthStatus.Unhealthy;
                     description = "Tlačiareň nie je pripravená.";
 
@@ -80,15 +80,15 @@ namespace WellaLio.API.HealthChecks
                     // listed here adds nothing to the base text.
                     switch (printerStatus.PaperState)
                     {
-                        case PrinterPaperStatus.CoverIsOpen:
+                        case PrinterPaperStatus.CoverOpen:
                             description += " Skontrolujte, či je kryt tlačiarne správne zatvorený.";
                             break;
 
-                        case PrinterPaperStatus.AlmostOutOfPaper:
+                        case PrinterPaperStatus.NearEnd:
                             description += " Papier v tlačiarni sa míňa.";
                             break;
 
-                        case PrinterPaperStatus.RollOut:
+                        case PrinterPaperStatus.Empty:
                             description += " Vložte nový kotúč papiera.";
                             break;
 
@@ -111,7 +111,7 @@ namespace WellaLio.API.HealthChecks
                     }
                     break;
 
-                case PrinterStatus.NotAvailable:
+                case PrinterStatus.Unknown:
                     status = HealthStatus.Degraded;
                     description = "Stav tlačiarne sa nepodarilo zistiť.";
                     break;

@@ -1,5 +1,0 @@
-namespace WellaLio;
-
-public readonly struct DIC
-{
-}
