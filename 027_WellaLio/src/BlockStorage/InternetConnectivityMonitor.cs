@@ -66,7 +66,7 @@ internal class InternetConnectivityMonitor: IInternetConnectivityMonitor
 
         // Any change in local network availability makes the known Internet state stale, and it
         // becomes Unknown.
-        EventDispatcher.StateChange += NetworkAvailabilityProvider_StateChange;
+        EventDispatcher.Subscribe(NetworkAvailabilityProvider_StateChange);
 
         _monitorThread.Start();
     }
@@ -479,7 +479,7 @@ internal class InternetConnectivityMonitor: IInternetConnectivityMonitor
         {
             // The order matters. Outside notifications are stopped first, subscribers are dropped
             // and probing is halted, and only then is the thread told to abort.
-            EventDispatcher.StateChange -= NetworkAvailabilityProvider_StateChange;
+            EventDispatcher.Unsubscribe(NetworkAvailabilityProvider_StateChange);
 
             ClearMonitor();
 

@@ -1,6 +1,7 @@
 using ClientOptions = Commands.ClientOptions;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
 using Annotations;
 using Commands;
 using GarleLia.Results;
@@ -52,9 +53,9 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
         this.localTimer = new Stopwatch();
         this.serverDateProviderEndpoint = options.Uri;
         this.validateTime = options.ValidateTime ?? true;
-        this.RequestTimeout = options.RequestTimeout ?? TimeConstants.DefaultRequestTimeout;
-        this.TimeShiftThreshold = options.TimeShiftThreshold ?? TimeConstants.DefaultTimeShiftThreshold;
-        this.ServerTimeThreshold = options.ServerTimeThreshold ?? TimeConstants.DefaultServerTimeThreshold;
+        this.RequestTimeout = options.RequestTimeout ?? DateTimeProviderConfiguration.DefaultRequestTimeout;
+        this.TimeShiftThreshold = options.TimeShiftThreshold ?? DateTimeProviderConfiguration.DefaultTimeShiftThreshold;
+        this.ServerTimeThreshold = options.ServerTimeThreshold ?? DateTimeProviderConfiguration.DefaultServerTimeThreshold;
         this.client = new HttpClient();
         this.localDateTimeProvider = new BratislavaTimeZoneHolder();
 
@@ -82,7 +83,7 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
         {
             // Zero and negative thresholds are rejected here as well as in ClientOptions, because
             // the constructor applies defaults only for null.
-            if (!TimeSpanExtensions.IsPositive(value))
+            if (!Annotations.TimeSpanExtensions.IsPositive(value))
             {
                 throw new ArgumentOutOfRangeException(nameof(value));
             }
@@ -100,7 +101,7 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
 
         set
         {
-            if (!TimeSpanExtensions.IsPositive(value))
+            if (!Annotations.TimeSpanExtensions.IsPositive(value))
             {
                 throw new ArgumentOutOfRangeException(nameof(value));
             }
@@ -119,7 +120,7 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
         set
         {
             // A zero timeout is accepted; only negative values are rejected.
-            if (!TimeSpanExtensions.IsNonNegative(value))
+            if (!Annotations.TimeSpanExtensions.IsNonNegative(value))
             {
                 throw new ArgumentOutOfRangeException(nameof(value));
             }
@@ -176,7 +177,7 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
             if (hasNoRecentApproximation)
             {
                 var connectionStateTask = monitor.GetStateAsync(cancellationToken);
-                var isStateKnown = await global::Commands.TaskExtensions.WaitWithTimeoutAsync(connectionStateTask, TimeConstants.InternetConnectivityCheckTimeout).ConfigureAwait(false);
+                var isStateKnown = await global::Commands.TaskExtensions.WaitWithTimeoutAsync(connectionStateTask, this.RequestTimeout).ConfigureAwait(false);
 
                 // When the connectivity check does not finish within its timeout, the state counts
                 // as unknown and the server request is still attempted; only a known state other

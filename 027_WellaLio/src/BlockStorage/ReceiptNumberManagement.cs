@@ -104,13 +104,13 @@ namespace BlockStorage
             syncLock = new SyncLock();
             tokenLock = new SyncLock();
 
-            this.repository.Connection.AddStateChangedHandler(OnConnectionStateChanged);
-            this.repository.AddRecordHandler(OnRequestRecordAdded);
+            this.repository.Connection.StateChanged += OnConnectionStateChanged;
+            this.repository.RegistrationRequestChanged += OnRequestRecordAdded;
         }
 
 		private async void OnConnectionStateChanged(object sender, RecordRepositoryConnectionStateChange change)
 		{
-			using(await syncLock.LockAsync(CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false))
+			using(await syncLock.AcquireAsync(CancellationToken.None).ConfigureAwait(continueOnCapturedContext: false))
 			{
 				// After any connection change the local number may lag behind what the repository
 				// stored, so the next token request must sync again.
@@ -150,7 +150,7 @@ namespace BlockStorage
             if (tokenLock.IsLocked)
                 throw new InvalidOperationException(Messages.Strings.xn());
 
-            context.lockHandle = await tokenLock.LockAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+            context.lockHandle = await tokenLock.AcquireAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
             try
             {
@@ -183,8 +183,8 @@ namespace BlockStorage
             {
                 if (disposing)
                 {
-                	repository.Connection.RemoveStateChangedHandler(OnConnectionStateChanged);
-                    repository.RemoveRecordHandler(OnRequestRecordAdded);
+                	repository.Connection.StateChanged -= OnConnectionStateChanged;
+                    repository.RegistrationRequestChanged -= OnRequestRecordAdded;
 
 					syncLock.Dispose();
 					tokenLock.Dispose();
@@ -222,7 +222,7 @@ namespace BlockStorage
 			if(selector == null)
 				throw new ArgumentNullException(nameof(selector));
 
-			using(await syncLock.LockAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
+			using(await syncLock.AcquireAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
 			{
 				var id = tracker.GetLast(selector);
 
@@ -231,7 +231,7 @@ namespace BlockStorage
 
 				logger.LogDebug(Messages.Strings.xl(), id);
 
-				var stored = await repository.GetLastReceiptIdAsync(selector.CashRegisterCode, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+				var stored = await repository.GetReceiptIdAsync(selector.CashRegisterCode, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
 				logger.LogDebug(Messages.Strings.xM(), stored);
 

@@ -1,3 +1,4 @@
+using App.Transport;
 using CollectionExtensions;
 using WellaLio;
 using System;

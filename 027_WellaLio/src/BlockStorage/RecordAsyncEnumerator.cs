@@ -1,3 +1,4 @@
+using App.Printing.Storage;
 using CollectionExtensions;
 using Messages;
 using System;
