@@ -370,6 +370,9 @@ namespace Messages
 		internal static string at() => NotShipped(nameof(at));
 		internal static string av() => NotShipped(nameof(av));
 		internal static string ax() => NotShipped(nameof(ax));
+		internal static string bF() => NotShipped(nameof(bF));
+		internal static string bf() => NotShipped(nameof(bf));
+		internal static string bG() => NotShipped(nameof(bG));
 		internal static string bK() => NotShipped(nameof(bK));
 		internal static string bU() => NotShipped(nameof(bU));
 		internal static string bV() => NotShipped(nameof(bV));

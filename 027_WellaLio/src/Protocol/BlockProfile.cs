@@ -2,7 +2,6 @@ namespace Protocol;
 
 internal enum BlockProfile
 {
-    A,
     Extended,
     Print,
     Standard,

@@ -1,5 +1,0 @@
-namespace Protocol;
-
-internal readonly struct MessageBuffer2
-{
-}

@@ -1,5 +1,0 @@
-namespace Protocol;
-
-internal sealed class ProtocolLevel
-{
-}
