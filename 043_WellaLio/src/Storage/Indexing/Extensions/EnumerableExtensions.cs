@@ -13,8 +13,6 @@ namespace WellaLio.Storage.Indexing.Extensions
 {
     static class EnumerableExtensions
     {
-        public static HashSet<T> ToHashSet<T>(this IEnumerable<T> self) => new HashSet<T>(self);
-        public static HashSet<T> ToHashSet<T>(this IEnumerable<T> self, IEqualityComparer<T> equalityComparer) => new HashSet<T>(self, equalityComparer);
 
         #region LookupCollection
 
@@ -123,7 +121,7 @@ namespace WellaLio.Storage.Indexing.Extensions
         /// An empty sequence gives a null pointer; otherwise the greatest pointer by the comparison
         /// that WormMemoryPointer defines.
         /// </summary>
-        public static Infrastructure.Storage.Core.Domain.WormMemoryPointer? GetLastMemoryPointer(this IEnumerable<Entry> items) => items.Any() ? items.Select(i => new Infrastructure.Storage.Core.Domain.WormMemoryPointer(address: i.Address, length: i.BlocksCount)).Max() : default;
+        public static Infrastructure.Storage.Core.Domain.WormMemoryPointer? GetLastMemoryPointer(this IEnumerable<Entry> items) => items.Any() ? items.Select(i => new Infrastructure.Storage.Core.Domain.WormMemoryPointer(address: i.Address, blocksCount: i.BlocksCount)).Max() : default;
 
         #endregion
 

@@ -226,7 +226,7 @@ namespace WellaLio.Storage.Indexing.Services
 
             // Each new Identity entity is keyed to its source entry so the database-generated Id
             // can be copied back after saving.
-            var identityIdentityEntryMap = issueResolverResult.Delta.Insert.ToDictionary(i => new Identity(i), i => i);
+            var identityIdentityEntryMap = issueResolverResult.Delta.Insert.ToDictionary(i => new Domain.Entities.Identity(i), i => i);
 
             var deleteIds = issueResolverResult.Delta.Delete.Select(i => i.Id);
 

@@ -1,5 +1,6 @@
 using EFCore.BulkExtensions;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;
@@ -399,7 +400,7 @@ namespace WellaLio.Storage.Indexing.Services
                         responseEntryRequestUuidMap.Remove(requestEntryToInsertUuid.Key);
                 }
 
-                RegistrationRequest requestDTO = RegistrationRequest.Create(RegistrationEntryExchange.Create(requestToInsert, responseToInsert), overrideResponsePartial: true);
+                RegistrationRequest requestDTO = RegistrationRequest.Create(RegistrationEntryExchange.Create(requestToInsert, responseToInsert), includeNavigationProperties: true);
 
                 registrationRequests.Add(requestDTO);
             }
@@ -416,7 +417,7 @@ namespace WellaLio.Storage.Indexing.Services
                 if (requestFromResponse == null)
                     continue;
 
-                RegistrationResponse responseDTO = RegistrationResponse.Create(RegistrationEntryExchange.Create(requestFromResponse, responseToInsert), overrideRequestPartial: true);
+                RegistrationResponse responseDTO = RegistrationResponse.Create(RegistrationEntryExchange.Create(requestFromResponse, responseToInsert), includeNavigationProperties: true);
 
                 // odstráň mapovaný response, už je spracovaný a pripravený na vloženie
                 responseEntryRequestUuidMap.Remove(responseEntryRequestUuid.Key);
@@ -440,10 +441,10 @@ namespace WellaLio.Storage.Indexing.Services
                 // A response added to a stored request is written as unprocessed. If the incoming
                 // response is processed, the stored request is marked processed instead; it is a
                 // tracked entity, so SaveChanges persists that change.
-                RegistrationResponse responseDTO = RegistrationResponse.Create(RegistrationEntryExchange.Create(requestDTOFromDB.ToRegistrationRequestEntry(processed: false), responseEntryToInsert), isProcessed: false);
+                RegistrationResponse responseDTO = RegistrationResponse.Create(RegistrationEntryExchange.Create(requestDTOFromDB.ToRegistrationRequestEntry(includeNavigationProperties: false), responseEntryToInsert), includeNavigationProperties: false);
 
                 if (responseEntryToInsert.IsProcessed)
-                    requestDTOFromDB.SetIsProcessed(processed: true);
+                    requestDTOFromDB.SetIsProcessed(isProcessed: true);
 
                 responseEntryRequestUuidMap.Remove(responseEntryRequestUuid.Key);
                 registrationResponses.Add(responseDTO);

@@ -91,7 +91,7 @@ namespace WellaLio.Storage.Indexing.Domain.Entities
         {
             RegistrationRequest request;
 
-            if (RequestType == RegistrationType.RECEIPT)
+            if (RequestType == RegistrationType.Receipt)
             {
                 request = new ReceiptRegistrationRequest
                 {
@@ -100,7 +100,7 @@ namespace WellaLio.Storage.Indexing.Domain.Entities
                     ReceiptNumberYear = RequestReceiptNumberYear.Value
                 };
             }
-            else if (RequestType == RegistrationType.LOCATION)
+            else if (RequestType == RegistrationType.Location)
             {
                 request = new LocationRegistrationRequest();
             }
@@ -134,11 +134,11 @@ namespace WellaLio.Storage.Indexing.Domain.Entities
         {
             RegistrationResponse response;
 
-            if (ResponseType.Value == RegistrationType.RECEIPT)
+            if (ResponseType.Value == RegistrationType.Receipt)
             {
                 response = new ReceiptRegistrationResponse { };
             }
-            else if (ResponseType.Value == RegistrationType.LOCATION)
+            else if (ResponseType.Value == RegistrationType.Location)
             {
                 response = new LocationRegistrationResponse { };
             }

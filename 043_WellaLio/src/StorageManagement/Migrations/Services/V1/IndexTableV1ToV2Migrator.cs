@@ -19,11 +19,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using CoreEntryType = WellaLio.Infrastructure.Storage.Core.Memory.Domain.MemoryEntryType;
-using IndexEntry = WellaLio.Storage.Indexing.Domain.Entry;
 using VatRates;
 
 namespace WellaLio.StorageManagement.Migrations.Services.V1
 {
+    using IndexEntry = WellaLio.Storage.Indexing.Domain.Entry;
     internal sealed class IndexTableV1ToV2Migrator : IIndexTableMigrator
     {
         #region Private Fields

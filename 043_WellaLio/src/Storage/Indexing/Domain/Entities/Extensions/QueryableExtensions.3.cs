@@ -30,19 +30,19 @@ namespace WellaLio.Storage.Indexing.Domain.Entities.Extensions
                         break;
                     // Pending covers both requests without a response and those whose response is
                     // not processed, so it overlaps Sent and Error.
-                    case RegistrationRecordProcessStatus.Pending:
+                    case RegistrationRecordProcessStatus.Unprocessed:
                         self = self
                             .Include(i => i.Response)
                             .Where(m => m.Response == null || !m.Response.IsProcessed);
                         break;
                     // Sent means no response has been received yet.
-                    case RegistrationRecordProcessStatus.Sent:
+                    case RegistrationRecordProcessStatus.Unfinished:
                         self = self
                            .Include(i => i.Response)
                            .Where(m => m.Response == null);
                         break;
                     // Error means a response arrived but was not processed.
-                    case RegistrationRecordProcessStatus.Error:
+                    case RegistrationRecordProcessStatus.Failed:
                         self = self
                            .Include(i => i.Response)
                            .Where(m => m.Response != null && !m.Response.IsProcessed);
