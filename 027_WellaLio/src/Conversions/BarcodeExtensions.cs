@@ -46,7 +46,7 @@ static class BarcodeExtensions
     }
 
     /// <summary>
-    /// Only the five linear formats listed are mapped; any other type throws rather than falling
+    /// Only the linear formats listed are mapped; any other type throws rather than falling
     /// back to a default.
     /// </summary>
     static BarcodeFormat ToBarcodeFormat(this WellaLio.Core.Printing.Models.BarcodeType type) => type switch
@@ -56,6 +56,7 @@ static class BarcodeExtensions
         WellaLio.Core.Printing.Models.BarcodeType.Code39 => ZXing.BarcodeFormat.CODE_39,
         WellaLio.Core.Printing.Models.BarcodeType.Code93 => ZXing.BarcodeFormat.CODE_93,
         WellaLio.Core.Printing.Models.BarcodeType.Code128 => ZXing.BarcodeFormat.CODE_128,
+        WellaLio.Core.Printing.Models.BarcodeType.Itf14 => ZXing.BarcodeFormat.ITF,
         _ => throw new NotImplementedException(Messages.Strings.UnsupportedBarcodeTypePrefix() + type + Messages.Strings.UnsupportedBarcodeTypeSuffix()),
     };
 }

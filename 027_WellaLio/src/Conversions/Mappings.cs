@@ -51,6 +51,10 @@ internal static class BarcodeExtensions2
 				barcode = new Code93Barcode(content);
 				break;
 
+			case BarcodeType.Itf14:
+				barcode = new ITFBarcode(content);
+				break;
+
 			default:
 				throw new NotImplementedException($"Unsupported {nameof(source.Type)} value '{source.Type}'");
 		}

@@ -11,7 +11,9 @@ using VatRates;
 using BlockStorage;
 using EscPosRendering;
 using WellaLio.Core.Data;
-using static WellaLio.Resources;
+using WellaLio.Core.Printing;
+using WellaLio.Core.Printing.Models;
+using static WellaLio.Resources.ReceiptStrings;
 
 namespace Conversions;
 
@@ -80,7 +82,7 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, App.S
             ReceiptType.Withdraw =>
                 new WithdrawReceiptBase(format),
             ReceiptType.Invoice or ReceiptType.InvoiceParagon =>
-                new InvoiceReceiptBase(format),
+                new App.Printing.InvoiceReceiptBase(format),
             ReceiptType.Invalid =>
                 new InvalidReceiptBase(format),
             _ => throw new NotSupportedException(ReceiptFormatter_UnsupportedReceiptType),
@@ -195,14 +197,14 @@ abstract class ReceiptPrinterBase: IdentityPrinterBase<ReceiptPrintFormat, App.S
 
         PrintFooter(formatter, data);
 
-        ReceiptRecord record = ReceiptRecord.FromRegistration(data);
+        App.Serialization.ReceiptRecord record = App.Serialization.ReceiptRecord.FromRegistration(data);
 
         // The record's properties and a title with the receipt number go with the print data. The
         // document part (the verification barcode) closes it, after the footer.
         return BuildDocument(formatter
             .AddProperties(record.ToDictionary())
             .SetTitle($"{ReceiptFormatter_OnlineVerification}: {request.ReceiptNumber}"), data)
-            .CreatePrintData();
+            .Build();
     }
 
     /// <summary>

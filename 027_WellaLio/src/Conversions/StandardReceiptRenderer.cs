@@ -2,6 +2,7 @@
 using App.Printing;
 using App.Serialization;
 using WellaLio;
+using WellaLio.Core.Printing;
 
 namespace Conversions;
 
@@ -45,10 +46,11 @@ internal sealed class StandardReceiptRenderer : IdentityPrinterBase<LineFormat, 
             PrintIdentity(printingBuffer, receipt.Identity);
         }
 
-        return printingBuffer
-            .Empty(Resources.EmptyLine)
-            .Write(Resources.Nonfiscal + Environment.NewLine + Environment.NewLine, true)
-            .PrintText(receipt.Text, TextStyleMap.ReceiptText)
-            .Build();
+        printingBuffer
+            .AddText(Resources.EmptyLine, TextFormats.None, TextAlignment.Left)
+            .AddText(Resources.Nonfiscal + Environment.NewLine + Environment.NewLine, TextFormats.None, TextAlignment.Center)
+            .PrintText(receipt.Text, TextStyleMap.ReceiptText);
+
+        return printingBuffer.Build();
     }
 }

@@ -42,6 +42,11 @@ namespace WellaLio.Core.Printing.Models
         /// a maximum of 255 characters are required.
         /// </para>
         /// </summary>
-        Code93 = 4
+        Code93 = 4,
+
+        /// <summary>
+        /// Barcode standard ITF-14 (interleaved 2 of 5): digits only, an even count of them.
+        /// </summary>
+        Itf14 = 5
     }
 }
