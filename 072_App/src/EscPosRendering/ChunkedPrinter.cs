@@ -37,9 +37,9 @@ namespace EscPosRendering
 
         public uint CharactersPerLine => _printer.CharactersPerLine;
 
-        public void Feed() => _printer.Feed();
+        public void PrepareDocument() => _printer.PrepareDocument();
 
-        public void Cut() => _printer.Cut();
+        public void FinishDocument() => _printer.FinishDocument();
 
         public void WriteDocument(NonEmptyText text) => _printer.WriteDocument(text);
 

@@ -263,7 +263,7 @@ namespace EscPosRendering
 			CutPaper();
 		}
 
-		public void Initialize2()
+		public void PrepareDocument()
 		{
 			// The printer init command comes first. The code table, font, drawer and logo commands
 			// follow it so they apply on top of it.
@@ -294,7 +294,7 @@ namespace EscPosRendering
 			}
 		}
 
-		public void FeedPaper()
+		public void FinishDocument()
 		{
 			// Zero feed lines skips the loop, but Flush still feeds and cuts.
 			for (int i = 0; i < Profile.FeedLinesCount; i++)

@@ -25,6 +25,16 @@ namespace EscPosRendering
 
 		void Initialize();
 
+		/// <summary>
+		/// Starts a document: called before anything is written.
+		/// </summary>
+		void PrepareDocument();
+
+		/// <summary>
+		/// Ends a document: called after everything is written, before BeginDocument.
+		/// </summary>
+		void FinishDocument();
+
 		void Flush();
 
 		/// <summary>

@@ -3,6 +3,7 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Printing;
 using WellaLio;
+using Protocol;
 
 namespace EscPosRendering
 {

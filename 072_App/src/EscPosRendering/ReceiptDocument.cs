@@ -10,6 +10,7 @@ using App.Resources;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;
+using Protocol;
 
 using PdfSharpCore;
 using PdfSharpCore.Drawing;
@@ -64,7 +65,7 @@ sealed class ReceiptDocument: IDocumentPrinter<PdfOutputFile>, IReceiptPrinter, 
 	/// </summary>
 	static ReceiptDocument()
 	{
-		var fontDataProvider = new FontDataProvider();
+		var fontDataProvider = new App.Printing.EmbeddedFontProvider();
 
 		var fontWithSpecialChars = StringTable.GetString104();
 

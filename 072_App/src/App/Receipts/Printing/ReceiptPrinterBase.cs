@@ -38,7 +38,7 @@ namespace App.Receipts.Printing
         protected virtual string GetTitle() => this.title;
 
         /// <summary>
-        /// Picks the printer for an original receipt. Refund and Withdraw share one layout, Invalid
+        /// Picks the printer for an original receipt. Invoice and InvoiceParagon share one layout, Invalid
         /// is printed with the training layout, and any other type throws NotSupportedException.
         /// </summary>
         public static ReceiptPrinterBase<TDocument> Create(PrintSession<ReceiptPrintContext, TDocument> dataProvider)
@@ -50,7 +50,7 @@ namespace App.Receipts.Printing
             switch (dataProvider.Context.Request.Data.ReceiptType)
             {
                 case ReceiptType.CashRegister:
-                case ReceiptType.Invoice:
+                case ReceiptType.Paragon:
                 {
                     return new SalePrinter<TDocument>(dataProvider);
                 }
@@ -58,12 +58,12 @@ namespace App.Receipts.Printing
                 {
                     return new DepositPrinter<TDocument>(dataProvider);
                 }
-                case ReceiptType.Correction:
+                case ReceiptType.Withdraw:
                 {
                     return new CorrectionReceiptPrinter<TDocument>(dataProvider);
                 }
-                case ReceiptType.Refund:
-                case ReceiptType.Withdraw:
+                case ReceiptType.Invoice:
+                case ReceiptType.InvoiceParagon:
                 {
                     return new ReturnPrinter<TDocument>(dataProvider);
                 }
@@ -79,7 +79,7 @@ namespace App.Receipts.Printing
         }
 
         /// <summary>
-        /// Copy counterpart of the factory above. Correction copies use the generic
+        /// Copy counterpart of the factory above. Withdraw copies use the generic
         /// ReceiptCopyPrinter.
         /// </summary>
         public static ReceiptPrinterBase<TDocument> Create(PrintSession<ReceiptCopyPrintContext, TDocument> dataProvider)
@@ -91,7 +91,7 @@ namespace App.Receipts.Printing
             switch (dataProvider.Context.Request.Data.ReceiptType)
             {
                 case ReceiptType.CashRegister:
-                case ReceiptType.Invoice:
+                case ReceiptType.Paragon:
                 {
                     return new SaleCopyPrinter<TDocument>(dataProvider);
                 }
@@ -99,12 +99,12 @@ namespace App.Receipts.Printing
                 {
                     return new DepositCopyPrinter<TDocument>(dataProvider);
                 }
-                case ReceiptType.Correction:
+                case ReceiptType.Withdraw:
                 {
                     return new ReceiptCopyPrinter<TDocument>(dataProvider);
                 }
-                case ReceiptType.Refund:
-                case ReceiptType.Withdraw:
+                case ReceiptType.Invoice:
+                case ReceiptType.InvoiceParagon:
                 {
                     return new ReturnCopyPrinter<TDocument>(dataProvider);
                 }
@@ -131,7 +131,7 @@ namespace App.Receipts.Printing
             var registrationRequest = context.Request.Data;
             var taxPayer = context.Identity.IsTaxPayer;
 
-            this.GetPrinter().PrintLogo();
+            this.GetPrinter().PrepareDocument();
 
             this.PrintHeader(context);
 
@@ -187,9 +187,9 @@ namespace App.Receipts.Printing
                 this.PrintText(footer, PrintFontStyles.None);
             }
 
-            this.GetPrinter().EndDocument();
+            this.GetPrinter().FinishDocument();
             // The writer returned here comes from BeginDocument, which is called right after
-            // EndDocument has closed the receipt.
+            // FinishDocument has closed the receipt.
             return this.GetPrinter().BeginDocument();
         }
 
@@ -464,7 +464,7 @@ namespace App.Receipts.Printing
             }
 
             var builder = this.GetPrinter();
-            var context = ReceiptIdFactory.Create(i);
+            var context = EscPosRendering.ReceiptIdFactory.Create(i);
             builder.WriteDocument(context);
 
             var text = StringTable.GetString179();

@@ -6,6 +6,8 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Extensions;
 using WellaLio.Core.Printing;
+using Protocol;
+using WellaLio;
 
 namespace App.Receipts.Printing
 {
@@ -52,7 +54,7 @@ namespace App.Receipts.Printing
             var lastLocationRequest = context.LastLocation;
             var requests = context.Requests;
 
-            printer.WriteHeader();
+            printer.PrepareDocument();
             PrintTitle();
 
             AddCompanyInfo();
@@ -75,7 +77,7 @@ namespace App.Receipts.Printing
                 printer.WriteText(StringTable.GetString183(), default(TextFormats), TextAlignment.Center);
             }
 
-            printer.WriteFooter();
+            printer.FinishDocument();
 
             // Every write above must be finished before this call, since the finished writer is
             // built from what the printer holds at this point.
@@ -146,7 +148,7 @@ namespace App.Receipts.Printing
         }
 
         /// <summary>
-        /// Only Physical, Gps and Other can be printed; any new location type throws here and stops
+        /// Only Address, GPS and Other can be printed; any new location type throws here and stops
         /// the whole document.
         /// </summary>
         private void AddLocationInfoInternal(LocationRegistrationRequest request)
@@ -160,11 +162,11 @@ namespace App.Receipts.Printing
 
             switch (type)
             {
-                case LocationType.Physical:
+                case LocationType.Address:
                     var v = data.GetValueAsPhysicalAddress();
                     location = v.StreetName + StringTable.GetString63() + v.BuildingNumber + StringTable.GetString190() + v.Municipality;
                     break;
-                case LocationType.Gps:
+                case LocationType.GPS:
                     var gps = data.GetValueAsGeoCoordinates().Value;
                     // Both coordinates use the same invariant format, so output does not change
                     // with the writer culture.
@@ -206,7 +208,7 @@ namespace App.Receipts.Printing
                 var receiptType = rr.Data.ReceiptType;
                 switch (receiptType)
                 {
-                    case ReceiptType.Normal:
+                    case ReceiptType.CashRegister:
                         AddNormal(rr);
                         return;
                     case ReceiptType.Paragon:
@@ -418,9 +420,9 @@ namespace App.Receipts.Printing
             if (request == null)
                 throw new ArgumentNullException(StringTable.GetString146());
 
-            // Only correction and credit items with a non-empty reference are listed, one line
+            // Only correction and returned items with a non-empty reference are listed, one line
             // each in item order. Duplicate references are printed again.
-            var item = request.Items.Where(x => !string.IsNullOrEmpty((string)x.ReferenceReceiptId) && (x.Type == ReceiptItemType.Correction || x.Type == ReceiptItemType.Credit));
+            var item = request.Items.Where(x => !string.IsNullOrEmpty((string)x.ReferenceReceiptId) && (x.Type == ReceiptItemType.Correction || x.Type == ReceiptItemType.Returned));
             foreach (var i in item)
             {
                 GetWriter().WriteText((string)i.ReferenceReceiptId, null, null);
@@ -447,7 +449,7 @@ namespace App.Receipts.Printing
 
             // The receipt id is built from the whole request and written as a separate document,
             // not as text.
-            var receiptId = ReceiptIdFactory.Create(request);
+            var receiptId = EscPosRendering.ReceiptIdFactory.Create(request);
             GetWriter().WriteDocument(receiptId);
         }
 
@@ -508,16 +510,16 @@ namespace EscPosRendering
         {
         }
 
-        protected override void PrintBody(ReceiptPrintContext context)
+        protected override void PrintHeader(ReceiptPrintContext context)
         {
             GetPrinter().WriteLine(StringTable.GetString86(), null, TextAlignment.Center);
         }
 
-        protected override void PrintFooter(ReceiptPrintContext context)
+        protected override void PrintReceiptIdentifier(ReceiptPrintContext context)
         {
         }
 
-        protected override void PrintOkpSection(OKP okp)
+        protected override void PrintOkp(OKP okp)
         {
         }
     }

@@ -11,6 +11,7 @@ using EscPosRendering;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Infrastructure.Printing.Configuration;
+using Protocol;
 
 namespace WellaLio.Infrastructure.Printing.Printers.Pdf;
 
