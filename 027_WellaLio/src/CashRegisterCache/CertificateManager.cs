@@ -5,6 +5,8 @@ namespace CashRegisterCache;
 using System.Collections.Immutable;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Exceptions;
+using WellaLio.Core.Data.Records;
 using Utilities;
 
 /// <summary>

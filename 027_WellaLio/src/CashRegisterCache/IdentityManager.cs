@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -168,7 +168,7 @@ internal sealed class RegisterChangeTokenCache : IRegisterChangeTokenSource, IDi
 
         ((ICertificateStore)this.recordRepository).CertificateChanged += new EventHandler<CertificateRecord>(this.RecordRepository_CertificateChanged);
         ((IIdentityRecordStore)this.recordRepository).IdentityChanged += new EventHandler<IdentityRecord>(this.RecordRepository_IdentityChanged);
-        this.recordRepository.Connection.Changed += this.RecordRepository_ConnectionStateChanged;
+        this.recordRepository.Connection.StateChanged += this.RecordRepository_ConnectionStateChanged;
     }
 
     /// <summary>
@@ -280,7 +280,7 @@ internal sealed class RegisterChangeTokenCache : IRegisterChangeTokenSource, IDi
         {
             ((ICertificateStore)this.recordRepository).CertificateChanged -= new EventHandler<CertificateRecord>(this.RecordRepository_CertificateChanged);
             ((IIdentityRecordStore)this.recordRepository).IdentityChanged -= new EventHandler<IdentityRecord>(this.RecordRepository_IdentityChanged);
-            this.recordRepository.Connection.Changed -= this.RecordRepository_ConnectionStateChanged;
+            this.recordRepository.Connection.StateChanged -= this.RecordRepository_ConnectionStateChanged;
         }
 
         // Tokens that have already been handed out are not signalled on disposal. They simply stop

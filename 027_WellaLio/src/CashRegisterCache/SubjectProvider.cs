@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Exceptions;
+using WellaLio.Core.Data.Queries;
 
 namespace CashRegisterCache
 {

@@ -65,6 +65,7 @@ namespace Messages
 		internal static string Cu() => NotShipped(nameof(Cu));
 		internal static string Cv() => NotShipped(nameof(Cv));
 		internal static string Cy() => NotShipped(nameof(Cy));
+		internal static string DI() => NotShipped(nameof(DI));
 		internal static string DP() => NotShipped(nameof(DP));
 		internal static string DQ() => NotShipped(nameof(DQ));
 		internal static string DR() => NotShipped(nameof(DR));

@@ -79,6 +79,15 @@ namespace WellaLio.Application.Services
             }
         }
 
+        public async Task RemoveAsync(string key, CancellationToken cancellationToken = default)
+        {
+            using (await this.syncRoot.LockAsync(cancellationToken).ConfigureAwait(false))
+            {
+                // The eviction callback drops the key from the tracked set.
+                this.memoryCache.Remove(key);
+            }
+        }
+
         private void OnEntryEvicted(object key, object value, EvictionReason reason, object state)
         {
             this.keys.Remove((string)key);
