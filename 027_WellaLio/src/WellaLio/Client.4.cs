@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Services;
 
 namespace WellaLio;
 
@@ -38,7 +39,7 @@ public sealed partial class Client : IDisposable
         var query = new RegistrationQuery(filter.ToRegistrationFilter());
 
         var result =
-            await Repository.QueryAsync(query, cancellationToken)
+            await Repository.QueryRegistrationsAsync(query, cancellationToken)
                 .ConfigureAwait(false);
 
         // A single-record lookup must match zero or one stored record. Zero gives null, and a
@@ -62,7 +63,7 @@ public sealed partial class Client : IDisposable
             throw new ArgumentNullException(nameof(query));
 
         var result =
-            await Repository.QueryAsync(query.ToRegistrationQuery(), cancellationToken)
+            await Repository.QueryRegistrationsAsync(query.ToRegistrationQuery(), cancellationToken)
                 .ConfigureAwait(false);
 
         // Each record is converted by explicit cast, so a record that cannot be converted fails
@@ -114,7 +115,7 @@ public sealed partial class Client : IDisposable
         var query = new RegistrationQuery(filter);
 
         var result =
-            await Repository.QueryAsync(query, cancellationToken)
+            await Repository.QueryRegistrationsAsync(query, cancellationToken)
                 .ConfigureAwait(false);
 
         // Same rule as the receipt lookup: none gives null, and more than one match throws.
@@ -135,7 +136,7 @@ public sealed partial class Client : IDisposable
             throw new ArgumentNullException(nameof(query));
 
         var result =
-            await Repository.QueryAsync(query, cancellationToken)
+            await Repository.QueryRegistrationsAsync(query, cancellationToken)
                 .ConfigureAwait(false);
 
         return result.Project(x => x.ToRegisterResult());
@@ -147,7 +148,7 @@ public sealed partial class Client : IDisposable
     private async Task<IReadOnlyList<IRegistrationRecordExchangePointer>> GetRecordExchangePointersAsync(CancellationToken cancellationToken)
     {
         var result =
-            await Repository.GetLastStoredAsync(cancellationToken)
+            await Repository.GetRegistrationCursorAsync(cancellationToken)
                 .ConfigureAwait(false);
 
         return result;
@@ -156,7 +157,7 @@ public sealed partial class Client : IDisposable
     public async Task<IReadOnlyList<RegisterLocationResult>> GetLocationRegistrationsAsync(CancellationToken cancellationToken)
     {
         var registrations =
-            await Repository.GetLocationRegistrationsAsync(cancellationToken)
+            await Repository.GetAllLocationRegistrationsAsync(cancellationToken)
                 .ConfigureAwait(false);
 
         var result = registrations.Select(RegisterLocationResult.Create).ToReadOnlyCollection();

@@ -13,6 +13,7 @@ namespace WellaLio {
     /// </summary>
     public sealed partial class Client:
         IDisposable {
+#if CLIENT_SECOND_COPY // RegisterReceipt and VerifyLicense are an older, obfuscated repeat of RegisterReceiptAsync and VerifyLicenseAsync (Client.cs), which are built.
         /// <summary>
         /// Asynchronously registers a receipt with garleLia.
         /// </summary>
@@ -98,6 +99,8 @@ namespace WellaLio {
 
             return new LicenseVerificationResult(outcome.Result);
         }
+
+#endif
 
         private async Task EnsureMinimumDelayAsync(
             TimeSpan elapsed,
