@@ -235,7 +235,8 @@ public sealed class MigrationManager
                 toIndexTable = new IndexTableInfo(
                     dataSource: toDataSource,
                     version: toDataSourceVersion.Value,
-                    storageId: fromIndexTableInfo.StorageId);
+                    storageId: fromIndexTableInfo.StorageId,
+                    blocksCount: 0);
             }
 
             var migrationContext = new IndexTableMigrationContext(
@@ -248,7 +249,7 @@ public sealed class MigrationManager
         }
 
         var batchRequest = new BatchMigrationRequest(
-            migrations: migrationContexts,
+            contexts: migrationContexts,
             stopOnFirstFailure: !isBatch
         );
 
@@ -445,8 +446,8 @@ public sealed class MigrationManager
         var indexTableInfoContext = new IndexTableInfoContext(
             dataSource: context.DataSource,
             version: context.DataSourceVersion,
-            storageModel: context.MemoryModel,
-            storageSerial: context.MemorySerialNumber);
+            memoryModel: context.MemoryModel,
+            memorySerialNumber: context.MemorySerialNumber);
 
         // The result starts as failed. If the direct read throws, it stays unset and the code
         // falls through to matching the table against attached devices.
@@ -544,7 +545,7 @@ public sealed class MigrationManager
         {
             logger.LogInformation("Prebieha pokus o priradenie tabuľky indexov k úložisku '{chduName}' so sériovým číslom {serialNumber}, pripojenom na porte '{portName}'.", chduMemoryInfo.Device.Model, chduMemoryInfo.SerialNumber, chduMemoryInfo.Device.PortName);
 
-            var templIndexTableInfoContext = new IndexTableInfoContext(dataSource: dataSource, storageModel: chduMemoryInfo.Device.Model, storageSerial: chduMemoryInfo.SerialNumber);
+            var templIndexTableInfoContext = new IndexTableInfoContext(dataSource: dataSource, memoryModel: chduMemoryInfo.Device.Model, memorySerialNumber: chduMemoryInfo.SerialNumber);
 
             var templIndexTableInfoResult = IndexTableInfoResult.Failed();
             try
@@ -599,9 +600,14 @@ public sealed class MigrationManager
     private static ChduSerialDeviceManagement CreateDefaultChduSerialDeviceManagement()
     {
         // create resolvers
+#if WINDOWS
         var win32SerialMemoryInfoResolver = new Win32ChduModelSerialResolver();
 
         return new ChduSerialDeviceManagement(new List<IChduModelSerialResolver> { win32SerialMemoryInfoResolver });
+#else
+        // The model resolver reads the Windows device registry; elsewhere no resolver is available.
+        return new ChduSerialDeviceManagement(new List<IChduModelSerialResolver>());
+#endif
     }
 
     private static ChduStorageFactory CreateDefaultChduStorageFactory(ILoggerFactory loggerFactory)

@@ -5,4 +5,6 @@ namespace WellaLio.Storage.Indexing.Domain;
 /// </summary>
 internal sealed class LookupDuplicatesOptions {
     public bool StopOnFirstIssue { get; set; }
+
+    public bool EnvolveMemoryEntriesInLookup { get; set; }
 }

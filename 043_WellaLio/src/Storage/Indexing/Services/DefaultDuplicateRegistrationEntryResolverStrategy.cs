@@ -48,7 +48,7 @@ namespace WellaLio.Storage.Indexing.Services
 
                     // Two entries count as duplicates here only if they are equal including their
                     // address. A null entry never matches.
-                    return new DuplicateEntryResolverStrategyResolveResult<RegistrationEntry>(this.ResolveEntriesWithDuplicateAddress(requestEntries, duplicates, (x, y) => x?.Equals(y, considerAddress: true) == true).EntriesToDelete);
+                    return new DuplicateEntryResolverStrategyResolveResult<RegistrationEntry>(this.ResolveEntriesWithDuplicateAddress(requestEntries, duplicates, (x, y) => x?.Equals(y, skipIdCheck: true) == true).EntriesToDelete);
                 }
 
                 case DuplicateEntryLookupIndex.ResponseAddress:
@@ -62,7 +62,7 @@ namespace WellaLio.Storage.Indexing.Services
                         .OfType<RegistrationResponseEntry>()
                         .ToReadOnlyCollection();
 
-                    return new DuplicateEntryResolverStrategyResolveResult<RegistrationEntry>(this.ResolveEntriesWithDuplicateAddress(responseEntries, duplicates, (x, y) => x?.Equals(y, considerAddress: true) == true).EntriesToDelete);
+                    return new DuplicateEntryResolverStrategyResolveResult<RegistrationEntry>(this.ResolveEntriesWithDuplicateAddress(responseEntries, duplicates, (x, y) => x?.Equals(y, skipIdCheck: true) == true).EntriesToDelete);
                 }
 
                 case DuplicateEntryLookupIndex.RequestInternalId:

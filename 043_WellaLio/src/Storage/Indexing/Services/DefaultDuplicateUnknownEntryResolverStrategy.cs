@@ -39,7 +39,7 @@ namespace WellaLio.Storage.Indexing.Services
 
                 // Passing true to UnknownEntry.Equals selects the comparison used to decide that
                 // an incoming entry matches a stored one.
-                return ResolveByFlaggingDuplicateEntries(entriesToInsert, duplicates,
+                return ResolveEntriesWithDuplicateAddress(entriesToInsert, duplicates,
                     (x, y) => UnknownEntry.Equals(x, y, true));
             }
 

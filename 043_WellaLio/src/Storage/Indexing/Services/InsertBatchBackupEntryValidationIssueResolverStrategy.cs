@@ -26,7 +26,7 @@ namespace WellaLio.Storage.Indexing.Services
 
   /// <summary>
   /// Accepts a batch whose stored duplicates are all equal to the entries being inserted; only the
-  /// CreatedOnDateTicks index is handled.
+  /// BackupAddress index is handled.
   /// </summary>
   internal sealed class DefaultDuplicateBackupEntryResolverStrategy : DefaultDuplicateEntryResolverStrategy<BackupEntry>
   {
@@ -38,17 +38,17 @@ namespace WellaLio.Storage.Indexing.Services
     }
 
     /// <summary>
-    /// Any index other than CreatedOnDateTicks throws ArgumentOutOfRangeException.
+    /// Any index other than BackupAddress throws ArgumentOutOfRangeException.
     /// </summary>
     protected override async Task<DuplicateEntryResolverStrategyResolveResult<BackupEntry>> ResolveAsync(IReadOnlyCollection<BackupEntry> entriesToInsert, DuplicateEntryLookupIndex index, IReadOnlyCollection<IEntryPointer<BackupEntry>> entries, CancellationToken cancellationToken)
     {
       switch (index)
       {
-        case DuplicateEntryLookupIndex.CreatedOnDateTicks:
+        case DuplicateEntryLookupIndex.BackupAddress:
           // Loads the stored backups the pointers refer to, so they can be compared in full with
           // the batch.
           var duplicates = await entries.FetchEntriesAsync(databaseContext.FindBackupsByIdAsync, cancellationToken).ConfigureAwait(false);
-          return ResolveEqualDuplicateEntries(entriesToInsert, duplicates, (x, y) => BackupEntry.Equals(x, y, true));
+          return ResolveEntriesWithDuplicateAddress(entriesToInsert, duplicates, (x, y) => BackupEntry.Equals(x, y, true));
 
         default:
           throw new ArgumentOutOfRangeException(nameof(index));
@@ -57,7 +57,7 @@ namespace WellaLio.Storage.Indexing.Services
   }
 
   /// <summary>
-  /// Throws UniqueConstraintStorageException when a stored backup on the CreatedOnDateTicks index
+  /// Throws UniqueConstraintStorageException when a stored backup on the BackupAddress index
   /// differs from the one being inserted; identical ones are accepted.
   /// </summary>
   internal sealed class ThrowDuplicateBackupEntryResolverStrategy : ThrowDuplicateEntryResolverStrategy<BackupEntry>
@@ -75,7 +75,7 @@ namespace WellaLio.Storage.Indexing.Services
 
       switch (index)
       {
-        case DuplicateEntryLookupIndex.CreatedOnDateTicks:
+        case DuplicateEntryLookupIndex.BackupAddress:
           // The comparison is passed true as the third argument of BackupEntry.Equals, the same as
           // in the default strategy.
           if (!TryResolveEqualDuplicateEntries(entriesToInsert, duplicates, (x, y) => BackupEntry.Equals(x, y, true), out result))

@@ -55,7 +55,7 @@ namespace WellaLio.Storage.Indexing.Services
 
                 // The third argument to Equals is passed as true, so the default resolver uses the
                 // same comparison as the throw strategy.
-                return Resolve(entriesToInsert, entriesToResolve, (x, y) => CertificateEntry.Equals(x, y, true));
+                return ResolveEntriesWithDuplicateAddress(entriesToInsert, entriesToResolve, (x, y) => CertificateEntry.Equals(x, y, true));
             }
             
             // Only the certificate address index is handled here; any other index reaching this

@@ -81,7 +81,7 @@ namespace WellaLio.Storage.Indexing.Services
           // Loads the stored identities the pointers refer to, so they can be compared in full
           // with the batch.
           var duplicates = await entries.FetchEntriesAsync(databaseContext.FindIdentitiesByIdAsync, cancellationToken).ConfigureAwait(false);
-          return ResolveEqualDuplicateEntries(entriesToInsert, duplicates, (x, y) => IdentityEntry.Equals(x, y, true));
+          return ResolveEntriesWithDuplicateAddress(entriesToInsert, duplicates, (x, y) => IdentityEntry.Equals(x, y, true));
 
         default:
           throw new ArgumentOutOfRangeException(nameof(index));

@@ -46,7 +46,7 @@ internal sealed class ThrowDuplicateRegistrationEntryResolverStrategy
                     // the same batch are filtered out by type.
                     if (!TryResolveEqualDuplicateEntries(entriesToInsert.OfType<RegistrationRequestEntry>().ToReadOnlyCollection(),
                         entityEntries,
-                        (x, y) => x?.Equals(y, ignoreId: true) ?? false,
+                        (x, y) => x?.Equals(y, skipIdCheck: true) ?? false,
                         out var resolveResult))
                     {
                         // The message reports only the first stored entry's address, even when
@@ -72,7 +72,7 @@ internal sealed class ThrowDuplicateRegistrationEntryResolverStrategy
                     // Same rule as the request address case, applied to response entries.
                     if (!TryResolveEqualDuplicateEntries(entriesToInsert.OfType<RegistrationResponseEntry>().ToReadOnlyCollection(),
                         entityEntries,
-                        (x, y) => x?.Equals(y, ignoreId: true) ?? false,
+                        (x, y) => x?.Equals(y, skipIdCheck: true) ?? false,
                         out var resolveResult))
                     {
                         var firstEntry = entityEntries.First();

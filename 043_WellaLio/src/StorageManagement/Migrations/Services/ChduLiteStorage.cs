@@ -18,15 +18,14 @@ namespace WellaLio.StorageManagement.Migrations.Services
 
         public ChduLiteStorage(string portName, int printerBaudRate, TimeSpan responseTimeout, ILoggerFactory loggerFactory)
         {
-            chdu = new Chdu(portName, printerBaudRate, responseTimeout, loggerFactory);
+            chdu = new Chdu(portName, responseTimeout, responseTimeout, loggerFactory);
         }
 
         public async Task<string> GetSerialNumberAsync(CancellationToken cancellationToken)
         {
-            // The serial number comes from the device status, so every call sends a status
-            // request.
-            var status = await chdu.GetStatusAsync(cancellationToken).ConfigureAwait(false);
-            return status.SerialNumber;
+            // Every call asks the device for its serial number.
+            var result = await chdu.GetSerialNumberAsync(cancellationToken).ConfigureAwait(false);
+            return result.SerialNumber.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace WellaLio.Storage.Indexing.Services.Internal
                 var tables = selectExpression.Tables.ToList();
                 var groupBys = selectExpression.GroupBy.ToList();
                 var orderings = selectExpression.Orderings.ToList();
-                selectExpression = selectExpression.Update(projections, tables, (Microsoft.EntityFrameworkCore.Query.SqlExpressions.SqlExpression)newPredicate, groupBys, selectExpression.Having, orderings, selectExpression.Limit, selectExpression.Offset, selectExpression.IsDistinct, selectExpression.Alias);
+                selectExpression = selectExpression.Update(tables, (Microsoft.EntityFrameworkCore.Query.SqlExpressions.SqlExpression)newPredicate, groupBys, selectExpression.Having, projections, orderings, selectExpression.Offset, selectExpression.Limit);
             }
 
             return base.VisitSelect(selectExpression);

@@ -87,7 +87,7 @@ namespace WellaLio.StorageManagement.Migrations.Services.V1
                 // Date holds UTC ticks. The result keeps the same instant but carries the
                 // Europe/Bratislava offset.
                 DateTime utcDateTime = new(Date.Value, DateTimeKind.Utc);
-                DateTimeOffset result = TimeZoneInfo.ConvertTime((DateTimeOffset)utcDateTime, EuropeBratislavaDateTimeProvider.TimeZoneInfo);
+                DateTimeOffset result = TimeZoneInfo.ConvertTime((DateTimeOffset)utcDateTime, global::GarleLia.Results.BratislavaTimeZoneHolder.BratislavaTimeZone);
                 return result;
             }
         }
