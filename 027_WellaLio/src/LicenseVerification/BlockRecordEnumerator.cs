@@ -8,6 +8,7 @@ using ChduLite.Initialization;
 using WellaLio;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Records;
+using Messages;
 
 namespace LicenseVerification
 {
@@ -19,17 +20,17 @@ namespace LicenseVerification
     {
         readonly AddressRangeEnumerator enumerator;
 
-        SectorAddress sectorIndex = SectorAddress.Zero;
+        BlockAddress sectorIndex = default;
 
         public BlockRecordEnumerator(Stream stream)
         {
             ArgumentNullException.ThrowIfNull(stream, nameof(stream));
 
-            var storage = new SectorStreamReader(stream);
+            var storage = new App.Printing.Storage.SwissbitVolume(512u, stream);
             // Index of the last 512-byte sector: a 1,048,576-byte stream gives 2048 sectors, so
             // 2047. A stream shorter than 512 bytes wraps the unsigned value.
             var sectorCount = (uint)(stream.Length / 512L) - 1u;
-            enumerator = new AddressRangeEnumerator(storage, (SectorAddress)sectorCount, default(SectorAddress));
+            enumerator = new AddressRangeEnumerator(storage, (BlockAddress)sectorCount, default(BlockAddress));
         }
 
         public uint CurrentBlock => (uint)sectorIndex;
@@ -42,7 +43,7 @@ namespace LicenseVerification
         /// </summary>
         public void Reset()
         {
-            sectorIndex = SectorAddress.Zero;
+            sectorIndex = default;
             Current = null;
         }
 
@@ -51,7 +52,7 @@ namespace LicenseVerification
             // Entries that yield no record are skipped, so one call may read many sectors.
             while (enumerator.MoveNext())
             {
-                StorageEntry current = enumerator.Current;
+                var current = enumerator.Current;
 
                 ParsedRecord? record = RecordLookupExtensions.FindRecord(current.Entry);
 
@@ -59,7 +60,7 @@ namespace LicenseVerification
                 {
                     sectorIndex = current.Address;
 
-                    Current = RecordExtensions.ToRecord(record);
+                    Current = RecordExtensions.ToRecord(record.Value);
                     return Task.FromResult(true);
                 }
             }

@@ -69,7 +69,7 @@ internal class LicenseVerifier : ClockSource, IDisposable
         {
             // Taking the same lock as VerifyStorageAsync keeps invalidation from interleaving with
             // a refresh that is replacing lastVerification.
-            using var terminationHandle = await this.semaphoreSync.WaitAsync(this.TerminationToken).ConfigureAwait(false);
+            using var terminationHandle = await this.semaphoreSync.AcquireAsync(this.TerminationToken).ConfigureAwait(false);
 
             this.Logger.LogInformation(ThisAssembly.Strings.SynchronizationTimerElapsed);
             this.lastVerification?.Invalidate();
@@ -98,7 +98,7 @@ internal class LicenseVerifier : ClockSource, IDisposable
         // cancellation.
         token = cts.Token;
 
-        using var terminationHandle = await this.semaphoreSync.WaitAsync(token).ConfigureAwait(false);
+        using var terminationHandle = await this.semaphoreSync.AcquireAsync(token).ConfigureAwait(false);
 
         // Cached outcome is reused only when it is completed, not invalidated, valid, and for the
         // same storage product; any other case, or forceRefresh, calls the service again.

@@ -1,6 +1,0 @@
-namespace LicenseVerification;
-
-internal enum SectorAddress
-{
-    Zero,
-}
