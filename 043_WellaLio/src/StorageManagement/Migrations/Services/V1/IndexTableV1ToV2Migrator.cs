@@ -191,7 +191,7 @@ namespace WellaLio.StorageManagement.Migrations.Services.V1
             if (context.IsInPlaceMigration)
                 throw new NotSupportedException("Migrátor nepodporuje migrovanie v rámci toho istého súboru.");
 
-            if (!context.IsUpgrade(from: IndexTableVersion.Version1, to: IndexTableVersion.Version2))
+            if (!context.IsUpgrade(fromVersion: IndexTableVersion.Version1, toVersion: IndexTableVersion.Version2))
                 throw new NotSupportedException("Migrátor nepodporuje iné migrovanie ako z verzie 1 na verziu 2.");
 
 
