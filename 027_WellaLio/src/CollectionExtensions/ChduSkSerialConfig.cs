@@ -30,8 +30,8 @@ internal sealed class ChduSkSerialConfig
         }
 
         this.indexTablePath = indexTablePath;
-        // The speed list puts 60000 first, followed by every entry of ProductCatalog.jhn.
-        this.serialPortDeviceSelector = new SerialPortFilter(chduSerialPortName, 4292, new[] { 60000 }.Concat(ProductCatalog.jhn).ToArray());
+        // The product id list puts 60000 first, followed by every entry of ProductCatalog.ProductRanges.
+        this.serialPortDeviceSelector = new SerialPortFilter(chduSerialPortName, 4292, new[] { 60000 }.Concat(ProductCatalog.ProductRanges).ToArray());
         this.chduResponseTimeout = chduResponseTimeout;
         this.chduPrinterBaudRate = chduPrinterBaudRate;
     }

@@ -9,7 +9,7 @@ namespace LicenseVerification {
     /// <summary>
     /// Selects exactly one attached device by vendor, product set and optional port name.
     /// </summary>
-    internal class SerialPortFilter: DeviceSelectorBase {
+    internal class SerialPortFilter: CollectionExtensions.DeviceSelector {
         private readonly int vendorId;
         private readonly IImmutableSet<int> productIds;
         private readonly string? portName;
@@ -22,10 +22,10 @@ namespace LicenseVerification {
         }
         public int VendorId => vendorId;
         public IImmutableSet<int> ProductIds => productIds;
-        public string? PortName {
+        public override string? PortName {
             get => portName;
         }
-        public UsbDeviceInfo FindDevice(IEnumerable<UsbDeviceInfo> t) {
+        public override UsbDeviceInfo FindDevice(IEnumerable<UsbDeviceInfo> t) {
             var fiw = t.Where(MatchesDevice);
             // Null or empty port name disables port filtering, so only vendor and product decide.
             if (!string.IsNullOrEmpty(PortName)) fiw = fiw.Where(MatchesPortName);

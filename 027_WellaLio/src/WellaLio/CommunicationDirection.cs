@@ -1,5 +1,10 @@
 namespace WellaLio;
 
-public sealed class CommunicationDirection
+/// <summary>
+/// The direction of an external communication recorded in the storage: received by or sent from this client.
+/// </summary>
+public enum CommunicationDirection
 {
+    Inbound,
+    Outbound,
 }

@@ -13,8 +13,8 @@ internal sealed class DeviceDescriptor
     /// Fields start non-null so a descriptor built with the parameterless constructor still carries
     /// a value for every property marked Required.Always when serialized.
     /// </summary>
-    private DeviceId deviceId = new DeviceId();
-    private OperatingSystem operatingSystem = new OperatingSystem();
+    private VersionedValue deviceId = new VersionedValue();
+    private PlatformInfo operatingSystem = new PlatformInfo();
     private string runtimeVersion = string.Empty;
 
     /// <summary>
@@ -31,8 +31,8 @@ internal sealed class DeviceDescriptor
     {
         Guard.IsNotNull(deviceInfo, nameof(deviceInfo));
 
-        DeviceId = new DeviceId(deviceInfo.DeviceId);
-        OperatingSystem = new OperatingSystem(deviceInfo.OperatingSystem);
+        DeviceId = new VersionedValue(deviceInfo.DeviceId);
+        OperatingSystem = new PlatformInfo(deviceInfo.OperatingSystem);
         // Stored as text because the JSON field is a string.
         RuntimeVersion = deviceInfo.RuntimeVersion.ToString();
     }
@@ -41,7 +41,7 @@ internal sealed class DeviceDescriptor
     /// Device identifier.
     /// </summary>
     [JsonProperty("deviceId", Required = Required.Always)]
-    public DeviceId DeviceId
+    public VersionedValue DeviceId
     {
         get { return deviceId; }
         set { deviceId = value; }
@@ -51,7 +51,7 @@ internal sealed class DeviceDescriptor
     /// Operating system information.
     /// </summary>
     [JsonProperty("os", Required = Required.Always)]
-    public OperatingSystem OperatingSystem
+    public PlatformInfo OperatingSystem
     {
         get { return operatingSystem; }
         set { operatingSystem = value; }

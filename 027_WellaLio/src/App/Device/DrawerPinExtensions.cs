@@ -15,8 +15,8 @@ namespace App.Device
         {
             var connector = pin switch
             {
-                DrawerPin.Pin2 => DrawerConnector.Pin2,
-                DrawerPin.Pin5 => DrawerConnector.Pin5,
+                DrawerPin.Pin2 => DrawerConnector.ConnectorPin2,
+                DrawerPin.Pin5 => DrawerConnector.ConnectorPin5,
                 _ => throw new NotImplementedException()
             };
 

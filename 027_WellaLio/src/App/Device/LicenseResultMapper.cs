@@ -25,7 +25,7 @@ internal static class LicenseResultMapper
 
     [return: NotNullIfNotNull(nameof(alerts))]
     internal static IList<LicenseVerificationResultAlert>? ToAlerts(
-        IEnumerable<LicenseSynchronizationAlertDto>? alerts
+        IEnumerable<Alert>? alerts
     )
     {
         // Null input gives null, not an empty list, so callers can tell an absent list from an
@@ -34,7 +34,7 @@ internal static class LicenseResultMapper
     }
 
     internal static LicenseVerificationResultAlert ToAlert(
-        LicenseSynchronizationAlertDto alert
+        Alert alert
     )
     {
         Guard.IsNotNull(alert);
@@ -50,7 +50,7 @@ internal static class LicenseResultMapper
 
     [return: NotNullIfNotNull(nameof(callToActionDto))]
     internal static LicenseVerificationResultAlertCallToAction? ToCallToAction(
-        LicenseSynchronizationCallToActionDto? callToActionDto
+        CallToAction? callToActionDto
     )
     {
         if (callToActionDto is null)
@@ -66,8 +66,8 @@ internal static class LicenseResultMapper
     /// exceptionInfoDto is set.
     /// </summary>
     internal static IList<LicenseVerificationResultAlert>? ToAlerts(
-        IEnumerable<LicenseSynchronizationAlertDto>? alertDtos,
-        LicenseSynchronizationExceptionInfoDto? exceptionInfoDto
+        IEnumerable<Alert>? alertDtos,
+        ErrorInfo? exceptionInfoDto
     )
     {
         var alerts = ToAlerts(alertDtos);
@@ -76,7 +76,7 @@ internal static class LicenseResultMapper
             // A list is created here so an error is reported even when the service sent no alerts.
             alerts ??= new List<LicenseVerificationResultAlert>();
 
-            var alert = LicenseVerificationResultAlert.Create(exceptionInfoDto.Message, exceptionInfoDto.Code);
+            var alert = LicenseVerificationResultAlert.CreateError(exceptionInfoDto.Message, exceptionInfoDto.Code);
             // The exception info is added as an alert only if no alert with the same message and
             // code is already present, so a server that reports an error both ways shows it once.
             if (!alerts.Any(a => a.Message == alert.Message && a.Code == alert.Code))
@@ -89,7 +89,7 @@ internal static class LicenseResultMapper
     }
 
     internal static LicenseVerificationResultStorage ToStorageResult(
-        LicenseSynchronizationStorageResultDto resultDto
+        JsonResultStorage resultDto
     )
     {
         Guard.IsNotNull(resultDto);
@@ -102,14 +102,14 @@ internal static class LicenseResultMapper
 
     [return: NotNullIfNotNull(nameof(featureDtos))]
     internal static IList<LicenseVerificationResultFeature>? ToFeatures(
-        IEnumerable<LicenseSynchronizationFeatureResultDto>? featureDtos
+        IEnumerable<JsonLicenseVerificationResultFeature>? featureDtos
     )
     {
         return featureDtos?.Select(ToFeature).ToList();
     }
 
     internal static LicenseVerificationResultFeature ToFeature(
-        LicenseSynchronizationFeatureResultDto resultDto
+        JsonLicenseVerificationResultFeature resultDto
     )
     {
         Guard.IsNotNull(resultDto);
@@ -126,7 +126,7 @@ internal static class LicenseResultMapper
     /// </summary>
     [return: NotNullIfNotNull(nameof(rangeDto))]
     internal static DateTimeRange? ToDateTimeRange(
-        LicenseSynchronizationDateTimeRangeDto? rangeDto
+        DateRange? rangeDto
     )
     {
         if (rangeDto is null)

@@ -20,12 +20,12 @@ internal static class PrintRecordExtensions
         // The stream is disposed after ToArray has copied its bytes.
         using (var stream = new MemoryStream())
         {
-            await doc.SaveAsync(stream, cancellationToken)
+            await doc.WriteToAsync(stream, cancellationToken)
                      .ConfigureAwait(false);
 
-            // ToArray copies the whole buffer regardless of the stream position left by SaveAsync.
+            // ToArray copies the whole buffer regardless of the stream position left by WriteToAsync.
             return new PrintRecord(
-                dateTimeOffset: dateTimeOffset, 
+                createDate: dateTimeOffset,
                 content: stream.ToArray(),
                 mediaType: doc.MediaType
             );

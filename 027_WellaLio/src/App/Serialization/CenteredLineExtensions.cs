@@ -1,6 +1,7 @@
 using App.Printing;
 
 using WellaLio;
+using WellaLio.Core.Printing;
 
 namespace App.Serialization;
 

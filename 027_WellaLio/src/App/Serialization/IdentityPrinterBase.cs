@@ -3,6 +3,7 @@ using App.Printing;
 using Conversions;
 using WellaLio;
 using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
 
 namespace App.Serialization;
 
@@ -41,16 +42,16 @@ internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendere
         // line.
         if (!String.IsNullOrEmpty(identityOrganizationUnit.OrganizationUnitName))
         {
-            printingBuffer.Write(identityOrganizationUnit.OrganizationUnitName, TextFormats.None, TextAlignment.Left);
+            printingBuffer.AddText(identityOrganizationUnit.OrganizationUnitName, TextFormats.None, TextAlignment.Left);
         }
 
-        printingBuffer.Write(identity.CorporateBodyFullName, TextFormats.None, TextAlignment.Left);
+        printingBuffer.AddText(identity.CorporateBodyFullName, TextFormats.None, TextAlignment.Left);
 
         // The seller address hides only the domestic country, while the unit address below hides
         // every country, so the two strings can differ even for the same place.
         string addressText = identity.PhysicalAddress.ToString(IdentityPhysicalAddressStringOptions.HideDomesicCountry);
 
-        printingBuffer.Write(addressText, TextFormats.None, TextAlignment.Left);
+        printingBuffer.AddText(addressText, TextFormats.None, TextAlignment.Left);
 
         IdentityPhysicalAddress? physicalAddress = identityOrganizationUnit.PhysicalAddress;
 
@@ -62,14 +63,14 @@ internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendere
             // shared address is not repeated.
             if (orgUnitAddressText != addressText)
             {
-                printingBuffer.Write(Resources.OrganizationUnitAddress + orgUnitAddressText, TextFormats.None, TextAlignment.Left);
+                printingBuffer.AddText(Resources.OrganizationUnitAddress + orgUnitAddressText, TextFormats.None, TextAlignment.Left);
             }
         }
         else
         {
             // Without a unit address a fixed seat-place line is printed instead, so this block
             // always adds one line after the seller address.
-            printingBuffer.Write(Resources.SeatPlace, TextFormats.None, TextAlignment.Left);
+            printingBuffer.AddText(Resources.SeatPlace, TextFormats.None, TextAlignment.Left);
         }
 
         ICO? ico = identity.ICO;
@@ -91,13 +92,13 @@ internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendere
 
                 string r = condensed ? String.Format(formatProvider, Resources.ICDPHColonCondensed, icdph) : String.Format(formatProvider, Resources.ICDPHColon, icdph);
 
-                printingBuffer.Write(l, r, TextFormats.None);
+                printingBuffer.AddText(l, r, TextFormats.None);
             }
             else if (ico is not null)
             {
                 string text = String.Format(formatProvider, Resources.ICOColon, ico);
 
-                printingBuffer.Write(text, TextFormats.None, TextAlignment.Left);
+                printingBuffer.AddText(text, TextFormats.None, TextAlignment.Left);
             }
             else if (icdph is not null)
             {
@@ -107,7 +108,7 @@ internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendere
 
                 string r = String.Format(formatProvider, Resources.ICDPHColon, icdph);
 
-                printingBuffer.Write(l, r, TextFormats.None);
+                printingBuffer.AddText(l, r, TextFormats.None);
             }
 
             // The tax number and register code are always printed as a pair, whichever
@@ -116,23 +117,23 @@ internal abstract class IdentityPrinterBase<TOptions, TReceipt> : ReceiptRendere
 
             string orpText = String.Format(formatProvider, Resources.ORPColon, identityOrganizationUnit.CashRegisterCode);
 
-            printingBuffer.Write(dicText, orpText, TextFormats.None);
+            printingBuffer.AddText(dicText, orpText, TextFormats.None);
         }
         else
         {
             if (ico is not null)
             {
-                printingBuffer.Write($"{Resources.ICONewline}{ico}", TextFormats.None, TextAlignment.Left);
+                printingBuffer.AddText($"{Resources.ICONewline}{ico}", TextFormats.None, TextAlignment.Left);
             }
 
             if (icdph is not null)
             {
-                printingBuffer.Write($"{Resources.ICDPHNewline}{icdph}", TextFormats.None, TextAlignment.Left);
+                printingBuffer.AddText($"{Resources.ICDPHNewline}{icdph}", TextFormats.None, TextAlignment.Left);
             }
 
-            printingBuffer.Write($"{Resources.DICNewline}{identity.DIC}", TextFormats.None, TextAlignment.Left);
+            printingBuffer.AddText($"{Resources.DICNewline}{identity.DIC}", TextFormats.None, TextAlignment.Left);
 
-            printingBuffer.Write($"{Resources.ORPNewline}{identityOrganizationUnit.CashRegisterCode}", TextFormats.None, TextAlignment.Left);
+            printingBuffer.AddText($"{Resources.ORPNewline}{identityOrganizationUnit.CashRegisterCode}", TextFormats.None, TextAlignment.Left);
         }
 
         return printingBuffer;

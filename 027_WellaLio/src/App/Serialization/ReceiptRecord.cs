@@ -159,28 +159,28 @@ internal sealed partial record ReceiptRecord
 
     /// <summary>
     /// Writes the same keys Create reads, so the pairs can be passed back to Create to rebuild the
-    /// record. Null properties hand AddIfValueNotNull a null value.
+    /// record. Null properties hand Set a null value, which adds nothing.
     /// </summary>
     public void PopulateDictionary(IDictionary<string, string?> dictionary)
     {
         if (dictionary == null)
             throw new ArgumentNullException(nameof(dictionary));
 
-        dictionary.AddIfValueNotNull(AmountKey, Amount?.ToString(CultureInfo.InvariantCulture));
-        dictionary.AddIfValueNotNull(CreateDateKey, CreateDate?.ToInvariantString(Format.DateTime));
-        dictionary.AddIfValueNotNull(ReceiptNumberKey, ReceiptNumber?.ToString());
+        dictionary.Set(AmountKey, Amount?.ToString(CultureInfo.InvariantCulture));
+        dictionary.Set(CreateDateKey, CreateDate?.ToInvariantString(Format.DateTime));
+        dictionary.Set(ReceiptNumberKey, ReceiptNumber?.ToString());
 
-        dictionary.AddIfValueNotNull(CashRegisterCodeKey, CashRegisterCode?.ToString());
-        dictionary.AddIfValueNotNull(IIdKey, Id?.ToString());
-        dictionary.AddIfValueNotNull(EIdKey, ExternalId?.ToString());
-        dictionary.AddIfValueNotNull(UIdKey, GarleLiaReceiptId?.ToString());
-        dictionary.AddIfValueNotNull(InvoiceNumberKey, InvoiceNumber?.ToString());
-        dictionary.AddIfValueNotNull(DICKey, DIC?.ToString());
-        dictionary.AddIfValueNotNull(ICDPHKey, ICDPH?.ToString());
-        dictionary.AddIfValueNotNull(ICOKey, ICO?.ToString());
-        dictionary.AddIfValueNotNull(BasicVatAmountKey, BasicVatAmount?.ToString());
-        dictionary.AddIfValueNotNull(ReducedVatAmountKey, ReducedVatAmount?.ToString());
-        dictionary.AddIfValueNotNull(TaxFreeAmountKey, TaxFreeAmount?.ToString());
+        dictionary.Set(CashRegisterCodeKey, CashRegisterCode?.ToString());
+        dictionary.Set(IIdKey, Id?.ToString());
+        dictionary.Set(EIdKey, ExternalId?.ToString());
+        dictionary.Set(UIdKey, GarleLiaReceiptId?.ToString());
+        dictionary.Set(InvoiceNumberKey, InvoiceNumber?.ToString());
+        dictionary.Set(DICKey, DIC?.ToString());
+        dictionary.Set(ICDPHKey, ICDPH?.ToString());
+        dictionary.Set(ICOKey, ICO?.ToString());
+        dictionary.Set(BasicVatAmountKey, BasicVatAmount?.ToString());
+        dictionary.Set(ReducedVatAmountKey, ReducedVatAmount?.ToString());
+        dictionary.Set(TaxFreeAmountKey, TaxFreeAmount?.ToString());
     }
 
     #endregion

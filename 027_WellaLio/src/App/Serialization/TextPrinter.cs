@@ -1,5 +1,8 @@
 using WellaLio;
 using WellaLio.Core.Data;
+using WellaLio.Core.Printing;
+using WellaLio.Core.Printing.Models;
+using PrintToken = WellaLio.Core.Printing.Models.Token;
 
 namespace App.Serialization;
 

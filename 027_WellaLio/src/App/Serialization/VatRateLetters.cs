@@ -42,7 +42,7 @@ internal sealed class VatRateLetters
         var result = new Dictionary<VatRate, char>();
         for (int i = 0; i < vatRates.Count; i++)
         {
-            ImmutableList<KeyValuePair<VatRateCategory, VatRateInfo?>> rates = vatRates[i].GetCategoryRates(true).ToImmutableList();
+            ImmutableList<KeyValuePair<VatRateCategory, VatRateInfo?>> rates = vatRates[i].GetRateEntries(true).ToImmutableList();
             for (int j = 0; j < rates.Count; j++)
             {
                 KeyValuePair<VatRateCategory, VatRateInfo?> rate = rates[j];

@@ -7,6 +7,9 @@ using App.Transport;
 using ChduLite.Initialization;
 using Microsoft.Extensions.Logging;
 using CyroRex.SerialTransport;
+using CollectionExtensions;
+using LicenseVerification;
+using ITransport = ChduLite.Initialization.SerialPortHandle;
 
 namespace App.Transport
 {
@@ -93,7 +96,7 @@ namespace CashRegisterCache
             return WriteReadAsync(data, null, cancellation);
         }
 
-        public Task<byte[]> WriteAndReadAsync(byte[] data, long readLength, CancellationToken cancellation)
+        public Task<byte[]> ExchangeAsync(byte[] data, long readLength, CancellationToken cancellation)
         {
             return WriteReadAsync(data, readLength, cancellation);
         }
@@ -218,7 +221,7 @@ namespace CashRegisterCache
             _disposed = true;
         }
 
-        public static ITransport Create(EscPosSerialPort escPosSerialPort, SerialPortSettings configuration, ILoggerFactory loggerFactory)
+        public static ITransport Create(DeviceSelector escPosSerialPort, SerialPortSettings configuration, ILoggerFactory loggerFactory)
         {
             // The port is built lazily through the factory, so the device scan runs when the port
             // is created, not here.
@@ -228,7 +231,7 @@ namespace CashRegisterCache
             return new ResilientSerialTransport(device, logger);
         }
 
-        private static System.IO.Ports.SerialPort CreateSerialPort(EscPosSerialPort escPosSerialPort, SerialPortSettings configuration)
+        private static System.IO.Ports.SerialPort CreateSerialPort(DeviceSelector escPosSerialPort, SerialPortSettings configuration)
         {
             CyroRex.SerialPort.ISerialPortDeviceScanner deviceScanner = CyroRex.SerialPort.SerialPortDeviceScanner.Default;
 
@@ -237,14 +240,14 @@ namespace CashRegisterCache
             {
                 // Scans the connected devices and lets escPosSerialPort choose which one to use by
                 // its port name.
-                List<SerialDeviceInfo> devices = deviceScanner.GetConnectedDevices().Select(each => new SerialDeviceInfo(each)).ToList();
+                List<UsbDeviceInfo> devices = deviceScanner.GetConnectedDevices().Select(each => new UsbDeviceInfo(each)).ToList();
                 portName = escPosSerialPort.FindDevice(devices).PortName;
             }
             catch (Exception ex) when (ex is NotSupportedException || ex is NotImplementedException)
             {
                 // Falls back to the configured port name, and only if that is null, asks
                 // FindDevice with an empty device list.
-                portName = escPosSerialPort.PortName ?? escPosSerialPort.FindDevice(Array.Empty<EscPosSerialPortDevice>()).PortName;
+                portName = escPosSerialPort.PortName ?? escPosSerialPort.FindDevice(Array.Empty<UsbDeviceInfo>()).PortName;
             }
 
             // Timeouts are truncated to whole milliseconds; for example, 2000.9 ms becomes 2000.

@@ -1,5 +1,0 @@
-namespace App.Device;
-
-internal sealed class LicenseSynchronizationAlertDto
-{
-}

@@ -1,5 +1,0 @@
-namespace App.Device;
-
-internal readonly struct LicenseSynchronizationCallToActionDto
-{
-}

@@ -1,5 +1,0 @@
-namespace LicenseVerification;
-
-internal abstract class DeviceSelectorBase
-{
-}
