@@ -2,6 +2,7 @@ using System.Collections;
 using System.Runtime.InteropServices;
 using Messages;
 using Commands;
+using App.Printing.Storage;
 
 namespace App.Transport;
 

@@ -1,5 +1,18 @@
 namespace App.Transport;
 
+/// <summary>The bytes of a record handed to the card to be written.</summary>
 internal sealed class MacInput
 {
+    private readonly byte[] data;
+
+    public MacInput(byte[] data)
+    {
+        this.data = data ?? throw new ArgumentNullException(nameof(data));
+    }
+
+    public int Length => data.Length;
+
+    public byte[] GetBytes() => (byte[])data.Clone();
+
+    public void CopyTo(Span<byte> destination) => data.CopyTo(destination);
 }

@@ -9,6 +9,7 @@ using System.Security.Cryptography;
 using System.Threading;
 using Messages;
 using ReceiptMapping;
+using CashRegisterCache;
 
 namespace App.Transport
 {

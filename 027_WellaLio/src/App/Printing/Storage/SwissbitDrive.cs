@@ -256,14 +256,14 @@ namespace App.Printing.Storage
                     keyData!, (uint)keyLength)
                     .ThrowIfError();
                 // The first 32 bytes hold the primary value and must not be empty.
-                var hash32 = new TcpKey(buffer.AsSpan(0, 32));
+                var hash32 = new TrailerDigest(buffer.AsSpan(0, 32));
                 if (hash32.IsEmpty)
                 {
                     throw new SwissbitException("Secret is too short");
                 }
                 // The second 32 bytes are used only when the card reports more than 32 bytes. For
                 // example, 64 gives both values and 32 gives only the first.
-                var hash64 = bufferSize > 32 ? new TcpKey(buffer.AsSpan(32, 32)) : (TcpKey?)null;
+                var hash64 = bufferSize > 32 ? new TrailerDigest(buffer.AsSpan(32, 32)) : (TrailerDigest?)null;
                 // Any non-zero byte past offset 64 is rejected, so only results up to 64 bytes are
                 // accepted.
                 if (!buffer.Skip(64).All(static b => b == 0))
@@ -274,7 +274,7 @@ namespace App.Printing.Storage
             }
         }
 
-        public SwissbitSummary ReadDump(BlockAddress position)
+        public BlockData ReadBlock(BlockAddress position)
         {
             var buffer = new byte[512];
             lock (_syncRootInvalidate)
@@ -282,14 +282,14 @@ namespace App.Printing.Storage
                 _ = Require();
                 _api.Dump(_context!.Pointer, buffer, (uint)position, 1).ThrowIfError();
             }
-            return new SwissbitSummary(buffer);
+            return new BlockData(buffer);
         }
 
         /// <summary>
         /// Reads 1 to 127 blocks of 512 bytes in one request; for example, 127 blocks need a
         /// 65,024-byte buffer.
         /// </summary>
-        public SwissbitDump ReadDump(BlockAddress position, int count)
+        public BlockData ReadBlocks(BlockAddress position, int count)
         {
             if (count <= 0)
             {
@@ -305,7 +305,7 @@ namespace App.Printing.Storage
                 _ = Require();
                 _api.Dump(_context!.Pointer, buffer, (uint)position, (uint)count).ThrowIfError();
             }
-            return new SwissbitDump(buffer);
+            return new BlockData(buffer);
         }
 
         public void Finish(SymmetricKey counter, PaddingMode mode = PaddingMode.Enabled, bool tcp64bytes = true)

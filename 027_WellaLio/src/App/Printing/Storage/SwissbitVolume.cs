@@ -73,7 +73,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
 
         var lastAddress = capacity - 1;
 
-        var enumerator = new RecordForwardEnumerator(this, (BlockAddress)lastAddress);
+        var enumerator = new AddressRangeEnumerator(this, (BlockAddress)lastAddress, (BlockAddress)lastAddress);
 
         if (!enumerator.MoveNext())
             return null;
@@ -101,7 +101,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
             var memory = new byte[BlockSize];
 
             _stream.Seek(offset, SeekOrigin.Begin);
-            _stream.ReadExact(memory, 0, BlockSize);
+            _stream.ReadExactly(memory, 0, BlockSize);
 
             return new BlockData(memory);
         }
@@ -126,7 +126,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
             var memory = new byte[length];
 
             _stream.Seek(offset, SeekOrigin.Begin);
-            _stream.ReadExact(memory, 0, length);
+            _stream.ReadExactly(memory, 0, length);
 
             return new BlockData(memory);
         }
@@ -179,7 +179,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
         var buffer = new byte[readLength];
 
         _stream.Seek(length - readLength, SeekOrigin.Begin);
-        _stream.ReadExact(buffer, 0, readLength);
+        _stream.ReadExactly(buffer, 0, readLength);
 
         var last = readLength - 1;
         // Trailing zeros are treated as padding. If the digest itself ends in zero bytes, they are
