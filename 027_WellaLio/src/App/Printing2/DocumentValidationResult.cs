@@ -1,5 +1,0 @@
-namespace App.Printing2;
-
-internal readonly struct DocumentValidationResult
-{
-}

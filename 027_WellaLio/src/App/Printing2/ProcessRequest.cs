@@ -1,5 +1,0 @@
-namespace App.Printing2;
-
-internal sealed class ProcessRequest
-{
-}
