@@ -25,7 +25,7 @@ internal sealed class PrinterInfoReader : global::Utilities.IPrinterStatusReposi
 	{
 		// The session call is awaited without capturing the context, so the continuation can run
 		// on any thread.
-		global::ChduLite.Initialization.PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 		return global::CollectionExtensions.PrinterStatusExtensions.ToPrinterStatusInfo(response);
 	}
 }

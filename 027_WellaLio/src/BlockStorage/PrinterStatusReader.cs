@@ -23,7 +23,7 @@ internal sealed class PrinterStatusReader : global::Utilities.IPrinterStatusProv
 		global::Protocol.PinCommand command = global::CollectionExtensions.DrawerPinExtensions.ToDrawerPinChannel(drawerPin);
 		// Status is read before the pin command is sent, so the returned status reflects the state
 		// before the drawer command, not after it.
-		global::ChduLite.Initialization.PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 		await session.A(command, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 		return global::CollectionExtensions.PrinterStatusExtensions.ToPrinterStatus(response);
 	}

@@ -3,6 +3,7 @@ using System.ServiceModel;
 using WellaLio;
 using WellaLioClient;
 using WellaLioClient.DTOs;
+using WellaLio.Core.Data;
 using WellaLio.Core.Exceptions;
 
 namespace CollectionExtensions
@@ -23,7 +24,7 @@ namespace CollectionExtensions
             GarleLiaRegistrationException exceptionResult;
             // Only service-specific faults carry an error code; any other fault is wrapped with a
             // null GarleLiaError.
-            if (exception is GarleLiaFaultException faultException)
+            if (exception is WellaLioClient.Exceptions.GarleLiaFaultException faultException)
             {
                 var garleLiaError = new GarleLiaError(faultException.Message, faultException.ErrorCode);
                 exceptionResult = new GarleLiaRegistrationException(exception.Message, garleLiaError, exception);

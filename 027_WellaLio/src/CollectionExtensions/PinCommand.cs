@@ -1,4 +1,4 @@
-namespace CollectionExtensions;
+namespace Protocol;
 
 internal enum PinCommand
 {

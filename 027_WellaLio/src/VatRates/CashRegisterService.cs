@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using App.Serialization;
 using Messages;
 using Conversions;
+using DeviceDiscovery;
 
 namespace VatRates
 {
@@ -134,7 +135,7 @@ namespace VatRates
             }
             // Only this result value leads to an acknowledgement; any other result is dropped
             // silently.
-            if (result == ProcessResult.a)
+            if (result == ProcessResult.Completed)
             {
                 this.logger.LogDebug(Strings.sI(), new object[] { args.Topic, args.Transaction.EndToEndId });
                 try

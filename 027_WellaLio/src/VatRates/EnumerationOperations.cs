@@ -54,7 +54,7 @@ namespace DeviceDiscovery {
         /// argument is not read, and no mount points yield an empty sequence.
         /// </summary>
         public IEnumerable<DeviceInfo> GetDevices(StorageRegistry registry) {
-            return ((IEnumerable<string>)MountPoints.GetMountPoints()).Select(s =>
+            return ((IEnumerable<string>)MountPoints.GetSwissbitCardList()).Select(s =>
                 new DeviceInfo(DeviceType.SdCard, null, null, null, null, s));
         }
     }
