@@ -48,7 +48,7 @@ namespace DeviceDiscovery
             this.nonDeliveryNotifier=nonDeliveryNotifier??throw new ArgumentNullException(Strings.NonDeliveryNotifierParamName());
             this.transactionHandler=transactionHandler??throw new ArgumentNullException(Strings.TransactionHandlerParamName());
             this.certificateManager.CertificateAdded+=OnCertificateAdded;
-            this.connectionMonitor.AddStateChangedHandler(OnConnectionStateChanged);
+            this.connectionMonitor.StateChanged += OnConnectionStateChanged;
         }
         private void OnConnectionStateChanged(object? sender, RecordRepositoryConnectionStateChange args)
         {
@@ -364,7 +364,7 @@ namespace DeviceDiscovery
                 {
                     logger.LogDebug(Strings.DisposingMessage());
                     certificateManager.CertificateAdded-=OnCertificateAdded;
-                    connectionMonitor.RemoveStateChangedHandler(OnConnectionStateChanged);
+                    connectionMonitor.StateChanged -= OnConnectionStateChanged;
                     ClearSessions();
                     semaphore.Dispose();
                 }
