@@ -76,7 +76,7 @@ namespace Cryptography.Mac.Operations
 		public override async Task<OpenDrawerResult> OpenDrawerAsync(DrawerPin? pin, CancellationToken cancellationToken)
 		{
 			// An explicit pin overrides the configured default pin for this call only.
-			PrinterStatus status = await ((IPrinterStatusProvider)repository).GetPrinterStatus(pin ?? drawerConfiguration.Pin, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+			PrinterStatus status = await ((Utilities.IPrinterStatusProvider)repository).GetPrinterStatus(pin ?? drawerConfiguration.Pin, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			// Success is reported only when the returned status is Ready; any other status counts
 			// as the drawer not opening.
 			return new OpenDrawerResult(status == PrinterStatus.Ready);
