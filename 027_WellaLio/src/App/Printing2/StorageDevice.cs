@@ -20,6 +20,8 @@ using WellaLio.Core.Data;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Data.Records;
+using WellaLio.Storage.Indexing.Domain;
+using WellaLio.Storage.Indexing.Helpers;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 
@@ -373,14 +375,8 @@ namespace App.Printing2
 
                 try
                 {
-                    // The transaction is created and ended here. The options keep InsertAll from
-                    // disposing it, and logging and progress are turned off for the bulk insert.
-                    var editTransactionIndex = new EditTransactionIndexOptions()
-                        .With(transaction)
-                        .WithDisposable(false)
-                        .WithLogging(false)
-                        .WithoutProgress()
-                        .Build();
+                    // The transaction is created and ended here; the bulk insert runs inside it.
+                    var editTransactionIndex = new InsertBatchOptions { Transaction = transaction };
 
                     var editTransactionResult = await indexTable.InsertAsync(indexTableEntries, editTransactionIndex, cancellationToken).ConfigureAwait(false);
 
@@ -606,7 +602,7 @@ namespace App.Printing2
 
             try
             {
-                var options = new QueryBuilder().With(dbTransaction).Build();
+                var options = new InsertOptionsBuilder().SetTransaction(dbTransaction).Build();
 
                 // The index row goes in first, inside the transaction. It becomes visible only if
                 // the card update below also succeeds.
@@ -635,7 +631,7 @@ namespace App.Printing2
         /// </summary>
         private StorageEntry ToIdentifableRecord(Record record, uint address, int blocksCount)
         {
-            var value = RecordMapper.MapEntry(record);
+            var value = EntryHelper.Create(record);
             value.Address = address;
             value.BlocksCount = (uint)blocksCount;
 
