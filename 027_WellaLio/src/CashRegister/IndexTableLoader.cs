@@ -4,6 +4,8 @@ using CollectionExtensions;
 using Utilities;
 using WellaLio;
 using WellaLio.Core.Services;
+using WellaLio.Core.Data;
+using WellaLio.Storage.Indexing.Services;
 using Storage;
 using System;
 using System.IO;
@@ -59,7 +61,7 @@ internal abstract class IndexTableLoader : CashRegisterDevice
         FileNameContext context = new FileNameContext(Memory.Model, storageInfo.Product.SerialNumber);
         string path = ResolveIndexTablePath(IndexTablePath, context);
         LoggerExtensions.LogDebug(Logger, Messages.Strings.mf(), path);
-        EntryStore result = new IndexBuilder(new IndexOptions().A(path).A(context).A(), loggerFactory).a();
+        EntryStore result = new IndexTableStorageServiceBuilder(new IndexTableStorageConnectionStringBuilder().SetDataSource(path).SetStorageId(context).Build(), loggerFactory).Build();
         return result;
     }
 
@@ -81,7 +83,7 @@ internal abstract class IndexTableLoader : CashRegisterDevice
             Directory.CreateDirectory(directoryOrFilePath);
         }
 
-        string path = FileNameGenerator.A(context);
+        string path = FileNameGenerator.GetFileName(context);
         return Path.Combine(directoryOrFilePath, path);
     }
 }

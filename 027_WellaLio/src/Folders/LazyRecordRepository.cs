@@ -528,7 +528,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     {
         // The branches below go by the storage model reported by the created client, not the
         // configured one.
-        var repositoryClient = Client.Create(storageConfiguration.StorageModel, storageConfiguration.Location, StorageDeviceManager.Default);
+        var repositoryClient = Client.ResolveStorage(storageConfiguration.StorageModel, storageConfiguration.Location, StorageDeviceManager.Default);
         var indexTableFilePath = storageConfiguration.IndexTableFilePath;
         var storageModel = repositoryClient.StorageModel;
         var location = storageConfiguration.Location;
@@ -562,8 +562,8 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
 
     internal static IRecordRepository CreateChduRepository(StorageModel storageModel, string? serialNumber, string? indexTableFilePath, ILoggerFactory loggerFactory, IDateTimeProvider date)
     {
-        var appDataDirectoryPath = GarleLiaPath.ResolveDirectoryPath(indexTableFilePath);
-        var chduStorageModel = StorageModel.GetDeviceModel(storageModel);
+        var appDataDirectoryPath = GarleLiaPath.ResolvePath(indexTableFilePath);
+        var chduStorageModel = StorageModel.Normalize(storageModel);
 
         // An empty or missing serial number is replaced by a default, so the generated file name
         // always has a serial part.
@@ -607,13 +607,13 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
     internal static IRecordRepository CreateSwissBitRepository(StorageModel storageModel, string? location, string? indexTableFilePath, string? imageSerialNumber,
         ClockSource clockSource, ILoggerFactory loggerFactory, ILogger logger)
     {
-        var appDataDirectoryPath = GarleLiaPath.ResolveDirectoryPath(indexTableFilePath);
+        var appDataDirectoryPath = GarleLiaPath.ResolvePath(indexTableFilePath);
 
         IImageStorage protocol;
 
         if (storageModel == StorageModel.SwissBit)
         {
-            protocol = DriveCache.GetDefault();
+            protocol = DriveCache.GetFactory();
         }
         else if (storageModel == StorageModel.SwissBitImage)
         {
@@ -654,14 +654,14 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
         else
             throw new ArgumentException(string.Format(Strings.ErrorUnableToCreateImageDueToUnrecognizedStorageModelSpecified, Strings.ProductName, Strings.BrandName, storageModel.Name), Strings.ParameterNameStorageModel);
 
-        return new StorageDevice(protocol, clockSource, loggerFactory, location, appDataDirectoryPath);
+        return new App.Printing2.StorageDevice(protocol, clockSource, loggerFactory, location, appDataDirectoryPath);
     }
 
     internal static IRecordRepository CreateChduSerialRepository(StorageModel storageModel, string? chduSerialPortName, string? indexTableFilePath,
         int chduPrinterBaudRate, int chduResponseTimeoutMilliseconds, IDateTimeProvider date,
         ClockSource clockSource, ILogger logger, ILoggerFactory loggerFactory)
     {
-        var appDataDirectoryPath = GarleLiaPath.ResolveDirectoryPath(indexTableFilePath);
+        var appDataDirectoryPath = GarleLiaPath.ResolvePath(indexTableFilePath);
         // The configured value is in milliseconds; for example, 1500 becomes a 1.5 second response
         // timeout.
         var chduResponseTimeout = TimeSpan.FromMilliseconds(chduResponseTimeoutMilliseconds);

@@ -1,5 +1,6 @@
 #nullable enable
 using App.Printing;
+using App.Serialization;
 using WellaLio;
 using WellaLio.Core.Data;
 
