@@ -16,6 +16,7 @@ using WellaLio.Configuration;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Exceptions;
 using WellaLio.Core.Services;
 
 namespace WellaLio;
@@ -26,7 +27,7 @@ public sealed partial class Client : IDisposable
 
     public async Task<PrintResult> PrintReceiptCopyAsync(ReceiptId receiptId, CancellationToken cancellationToken)
     {
-        SingleReceiptRegistrationFilter filter = SingleReceiptRegistrationFilter.CreateFor(receiptId);
+        SingleReceiptRegistrationFilter filter = SingleReceiptRegistrationFilter.Create(receiptId);
 
         return await PrintReceiptCopyAsync(filter, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
@@ -810,7 +811,7 @@ public sealed partial class Client : IDisposable
     /// </summary>
     private async void OnRepositoryConnectionStateChanged(object sender, RecordRepositoryConnectionStateChange args)
     {
-        if (args.NewState != RecordRepositoryConnectionState.Open)
+        if (args.NewState != RecordRepositoryConnectionState.Connected)
         {
             return;
         }
@@ -853,14 +854,15 @@ public sealed partial class Client : IDisposable
         {
             if (disposing)
             {
-                Repository.Connection.Unsubscribe(OnRepositoryConnectionStateChanged);
+                Repository.Connection.StateChanged -= OnRepositoryConnectionStateChanged;
                 QueueProcessor.CurrentItemChanged -= OnCurrentItemChanged;
                 QueueProcessor.StateChanged -= OnQueueStateChanged;
                 QueueProcessor.Error -= OnQueueError;
                 Queue.QueueChanged -= OnQueueChanged;
                 connectionWatcher.Dispose();
                 queueWatcher.Dispose();
-                CancellationSourceHelper.CancelAndDispose(cancellationSource);
+                cancellationSource.Cancel();
+                cancellationSource.Dispose();
                 failedResultStore.Clear();
                 this.DisposeRegisterTokens();
                 QueueProcessor.Dispose();

@@ -26,6 +26,7 @@ using SerializationPrinter = App.Serialization.IPrinter;
 using DevicePosPrinter = App.Printing.PosPrinter;
 using NetworkPosPrinter = Cryptography.Mac.Operations.PosPrinter;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
+using ClientOptions = Commands.ClientOptions;
 
 namespace WellaLio;
 

@@ -68,7 +68,7 @@ public sealed partial class Client : IDisposable
 
         // Each record is converted by explicit cast, so a record that cannot be converted fails
         // the whole query.
-        return result.Project(x => (RegisterReceiptResult)x);
+        return result.Project(x => RegisterReceiptResult.Create((ReceiptRegistrationRecordExchange)x));
     }
 
     public async Task<RegisterResult?> FindRegistrationAsync(ORPCode cashRegisterCode, Identifier externalId, CancellationToken cancellationToken)

@@ -4,6 +4,8 @@ using Microsoft.Extensions.Logging;
 using ReceiptMapping;
 using VatRates;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
+using WellaLio.Core.Exceptions;
 using WellaLio.Core.Printing;
 using IPrinter = App.Serialization.IPrinter;
 

@@ -6,6 +6,7 @@ using GarleLia.Results;
 using ReceiptMapping;
 using Utilities;
 using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 
 namespace WellaLio
 {

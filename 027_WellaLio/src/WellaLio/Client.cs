@@ -18,6 +18,7 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
 using WellaLio.Core.Services;
 using WellaLio.Validation;
+using WellaLio.Core.Validation;
 using ReceiptMapping;
 using Storage;
 using Utilities;
@@ -662,7 +663,7 @@ public sealed partial class Client : IDisposable {
     public async Task<IReadOnlyList<RegisterLocationResult>> GetLatestLocationsAsync(CancellationToken cancellationToken) {
         
         using (await queueWatcher.AcquireAsync(cancellationToken))
-            return await Repository.GetLastKnownLocationsAsync(cancellationToken);
+            return await GetLocationRegistrationsAsync(cancellationToken);
     }
 
     /// <summary>
@@ -674,7 +675,7 @@ public sealed partial class Client : IDisposable {
     public async Task<RegisterLocationResult?> FindLatestLocationAsync(ORPCode cashRegisterCode, CancellationToken cancellationToken) {
         
         using (await queueWatcher.AcquireAsync(cancellationToken))
-            return await Repository.GetLastKnownLocationAsync(cashRegisterCode, cancellationToken);
+            return await Repository.GetLocationRegistrationAsync(cashRegisterCode, cancellationToken) is { } exchange ? RegisterLocationResult.Create(exchange) : null;
     }
 
 #if CLIENT_SECOND_COPY // FindReceiptAsync is built once, from its fuller copy in Client.4.cs.
@@ -701,7 +702,7 @@ public sealed partial class Client : IDisposable {
     public async Task<RegisterResult?> FindRegistrationByIdAsync(ORPCode cashRegisterCode, Guid id, CancellationToken cancellationToken) {
         
         using (await queueWatcher.AcquireAsync(cancellationToken))
-            return await Repository.FindRegistrationByIdAsync(cashRegisterCode, id, cancellationToken);
+            return await FindRegistrationAsync(cashRegisterCode, id, cancellationToken);
     }
 
     /// <summary>
@@ -714,7 +715,7 @@ public sealed partial class Client : IDisposable {
     public async Task<RegisterResult?> FindRegistrationByExternalIdAsync(ORPCode cashRegisterCode, Identifier externalId, CancellationToken cancellationToken) {
         
         using (await queueWatcher.AcquireAsync(cancellationToken))
-            return await Repository.FindRegistrationByExternalIdAsync(cashRegisterCode, externalId, cancellationToken);
+            return await FindRegistrationAsync(cashRegisterCode, externalId, cancellationToken);
     }
 
     /// <summary>
@@ -726,7 +727,7 @@ public sealed partial class Client : IDisposable {
     public async Task<QueryResult<RegisterResult>> FindRegistrationsAsync(RegistrationQuery query, CancellationToken cancellationToken) {
         
         using (await queueWatcher.AcquireAsync(cancellationToken))
-            return await Repository.FindRegistrationsAsync(query, cancellationToken);
+            return await QueryAsync(query, cancellationToken);
     }
 
     /// <summary>
@@ -907,7 +908,7 @@ public sealed partial class Client : IDisposable {
         // Holding the registration lock means the id cannot be read midway through a registration.
         // Without it the method could return an id that is about to be taken.
         using (await queueWatcher.AcquireAsync(cancellationToken)) {
-            var receiptId = await Repository.GetNextReceiptIdAsync(cashRegisterCode, cancellationToken);
+            var receiptId = await GetReceiptIdAsync(cashRegisterCode, cancellationToken);
 
             return receiptId;
         }
@@ -925,7 +926,7 @@ public sealed partial class Client : IDisposable {
         if (cashRegisterCode == null)
             throw new ArgumentNullException(nameof(cashRegisterCode));
 
-        return Repository.GetLatestReceiptIdAsync(cashRegisterCode, cancellationToken);
+        return Repository.GetReceiptIdAsync(cashRegisterCode, cancellationToken);
     }
 
     /// <summary>

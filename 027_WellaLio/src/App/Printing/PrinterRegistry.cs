@@ -19,7 +19,7 @@ internal sealed class PrinterRegistry : PrinterProvider
         mount = new Dictionary<PrinterName, IPrinter>();
     }
 
-    public PrinterName DefaultPrinterName { get => defName; private set => defName = value; }
+    public override PrinterName DefaultPrinterName => defName;
 
     public PrinterRegistry Add( IPrinter value )
     {
@@ -45,7 +45,7 @@ internal sealed class PrinterRegistry : PrinterProvider
     {
         // Not checked against registered printers; an unknown name throws only in
         // GetDefaultPrinter.
-        DefaultPrinterName = value;
+        defName = value;
         return this;
     }
 
@@ -54,7 +54,7 @@ internal sealed class PrinterRegistry : PrinterProvider
         return GetPrinter( DefaultPrinterName );
     }
 
-    public IPrinter GetPrinter( PrinterName value )
+    public override IPrinter GetPrinter( PrinterName value )
     {
         // Casting to object bypasses any == operator PrinterName defines.
         if ( (object)value == null )
