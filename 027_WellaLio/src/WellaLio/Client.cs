@@ -754,7 +754,7 @@ public sealed partial class Client : IDisposable {
     public async Task<QueryResult<RegisterReceiptResult>> FindReceiptRegistrationsAsync(ReceiptRegistrationQuery query, CancellationToken cancellationToken) {
         
         using (await queueWatcher.AcquireAsync(cancellationToken))
-            return await Repository.FindReceiptRegistrationsAsync(query, cancellationToken);
+            return await QueryAsync(query, cancellationToken);
     }
 
     /// <summary>
