@@ -9,6 +9,8 @@ using PrintDocument = App.Serialization.PrintDocument;
 
 namespace App.Printing;
 
+using Resources = App.Serialization.Resources;
+
 /// <summary>
 /// Invalid receipt type; its header buffer carries a watermark and the body is left out.
 /// </summary>

@@ -8,6 +8,8 @@ using WellaLio.Core.Data;
 
 namespace App.Printing;
 
+using Resources = App.Serialization.Resources;
+
 /// <summary>
 /// Accepts both invoice and invoice-paragon types; item lines and the VAT summary are left out.
 /// </summary>
@@ -32,9 +34,9 @@ internal class InvoiceReceiptBase : ReceiptPrinterBase
 
         // A line feed separates the invoice number from the content above before the base output
         // follows.
-        printingBuffer.PrintLineFeed();
+        printingBuffer.AddEmptyLine();
 
-        printingBuffer.Write($"{Resources.InvoiceNumber}{invoiceNumber}", TextFormats.None, TextAlignment.Left);
+        printingBuffer.AddText($"{Resources.InvoiceNumber}{invoiceNumber}", TextFormats.None, TextAlignment.Left);
 
         base.PrintInvoiceNumber(printingBuffer, receipt);
     }
@@ -50,7 +52,7 @@ internal class InvoiceReceiptBase : ReceiptPrinterBase
 
             string roundingReceiptAmountText = roundingReceiptAmount.ToString(Options.FormatProvider);
 
-            printingBuffer.Write(Resources.RoundedReceiptAmount, roundingReceiptAmountText, TextFormats.None);
+            printingBuffer.AddText(Resources.RoundedReceiptAmount, roundingReceiptAmountText, TextFormats.None);
         }
 
         base.PrintTotals(printingBuffer, receipt, body);

@@ -64,6 +64,12 @@ internal static class Resources
     /// <summary>The title of a non-fiscal slip.</summary>
     internal static string Nonfiscal => GetString(nameof(Nonfiscal));
 
+    /// <summary>The label before the invoice number on invoice receipts.</summary>
+    internal static string InvoiceNumber => GetString(nameof(InvoiceNumber));
+
+    /// <summary>Format of the receipt amount less its rounding on invoice receipts ({0}: the amount).</summary>
+    internal static string RoundedReceiptAmount => GetString(nameof(RoundedReceiptAmount));
+
     /// <summary>The text after the total of invalid receipts, paragons and invoices.</summary>
     internal static string TotalSuffix => GetString(nameof(TotalSuffix));
 
