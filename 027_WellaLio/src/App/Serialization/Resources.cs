@@ -67,7 +67,7 @@ internal static class Resources
     /// <summary>The label before the invoice number on invoice receipts.</summary>
     internal static string InvoiceNumber => GetString(nameof(InvoiceNumber));
 
-    /// <summary>Format of the receipt amount less its rounding on invoice receipts ({0}: the amount).</summary>
+    /// <summary>The label of the receipt amount less its rounding on invoice receipts.</summary>
     internal static string RoundedReceiptAmount => GetString(nameof(RoundedReceiptAmount));
 
     /// <summary>The text after the total of invalid receipts, paragons and invoices.</summary>
