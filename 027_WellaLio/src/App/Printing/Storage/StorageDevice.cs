@@ -138,7 +138,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
 
         // The lock makes concurrent callers wait so the baud rate is only sent once before
         // fsOpened becomes true.
-        using (await syncLock.LockAsync(cancellationToken).ConfigureAwait(false))
+        using (await syncLock.AcquireAsync(cancellationToken).ConfigureAwait(false))
         {
             if (!fsOpened)
             {
