@@ -31,11 +31,11 @@ namespace App.Transport
             switch (result.Count)
             {
                 case 0:
-                    throw new SwissbitCardLookupException(ErrorMessages.NoCardFound);
+                    throw new SwissbitCardLookupException(SwissBitMessages.NoCardFound);
                 case 1:
                     return result[0];
                 default:
-                    throw new SwissbitCardLookupException(ErrorMessages.TooManyMountPoints);
+                    throw new SwissbitCardLookupException(SwissBitMessages.TooManyMountPoints);
             }
         }
 

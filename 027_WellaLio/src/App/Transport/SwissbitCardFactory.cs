@@ -69,7 +69,7 @@ namespace App.Transport
             var mountPoint = MountPoints.GetSwissbitCard();
             if (!MountPoints.IsValidSwissbitMountPoint(mountPoint))
             {
-                throw new ArgumentException(ErrorMessages.InvalidSwissbitMountPoint, nameof(mountPoint));
+                throw new ArgumentException(SwissBitMessages.InvalidSwissbitMountPoint, nameof(mountPoint));
             }
             return mountPoint;
         }
