@@ -20,7 +20,7 @@ internal sealed class ChduInfoProvider : IChduInfoProvider
     public Task<ProviderInfo> ReadInfoAsync(string cardId)
     {
         // The cached drive for this card id must implement IReleaseNotifier or the cast throws.
-        var status = ((IReleaseNotifier)DriveCache.Get(cardId)).ReadStatus();
+        var status = ((IReleaseNotifier)DriveCache.Get(cardId)).GetStatus();
         // The version stays null when the status holds no readable version data, and the serial
         // number is still returned.
         var chduVersion = VersionInfo.TryRead(status, out var data) ? data.ChduVersion.ToString() : default;
