@@ -18,6 +18,7 @@ using WellaLio.Core.Printing;
 using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Exceptions;
 using WellaLio.Core.Services;
+using IPrinter = App.Serialization.IPrinter;
 
 namespace WellaLio;
 
@@ -256,11 +257,11 @@ public sealed partial class Client : IDisposable
 
         try
         {
-            return await printer.GetStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+            return (await printer.GetStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false)).Status;
         }
         catch (TimeoutException)
         {
-            return PrinterStatus.Offline;
+            return PrinterStatusInfo.Offline.Status;
         }
         catch (WebException webException)
         {
@@ -284,14 +285,15 @@ public sealed partial class Client : IDisposable
 
     public Task<PrinterStatusInfo> GetPrinterStatusInfoAsync(CancellationToken cancellationToken)
     {
-        return this.PrinterProvider.GetPrinter().GetStatusInfoAsync(cancellationToken);
+        return this.PrinterProvider.GetPrinter().GetStatusAsync(cancellationToken);
     }
 
     public Task<PrinterStatusInfo> GetPrinterStatusInfoAsync(PrinterName printerName, CancellationToken cancellationToken)
     {
-        return this.PrinterProvider.GetPrinter(printerName).GetStatusInfoAsync(cancellationToken);
+        return this.PrinterProvider.GetPrinter(printerName).GetStatusAsync(cancellationToken);
     }
 
+#if CLIENT_SECOND_COPY // PrintTextAsync is built once, from its fuller copy in Client.6.cs (it prints through the printer contract).
     #region PrintTextAsync
 
     public async Task<PrintResult> PrintTextAsync(TextPrintContext printContext, CancellationToken cancellationToken)
@@ -316,6 +318,7 @@ public sealed partial class Client : IDisposable
     }
 
     #endregion
+#endif
 
     public async Task<Stream> GetPdfReceiptStreamAsync(SingleReceiptRegistrationFilter filter, CancellationToken cancellationToken = default)
     {

@@ -53,7 +53,7 @@ public sealed partial class Client : IDisposable
     if (id is null)
       throw new ArgumentNullException(nameof(id));
 
-    ReceiptRegistrationRecordExchange exchange = await Repository.GetAsync(id, cancellationToken).ConfigureAwait(false);
+    ReceiptRegistrationRecordExchange exchange = await Repository.GetReceiptRegistrationAsync(id, cancellationToken).ConfigureAwait(false);
     // A missing record becomes ReceiptNotFoundException, reporting every part of the id.
     if (exchange is null)
       throw new ReceiptNotFoundException($"Requested receipt with following number ({id.Number}), month ({id.Month}), year ({id.Year}) and CashRegisterCode ({id.CashRegisterCode}) was not found.");
@@ -93,11 +93,11 @@ public sealed partial class Client : IDisposable
       throw new IdentityNotFoundException(Strings.PrintReceiptIdentityNotFound, e);
     }
     PrintDocument document = new(identity, record.Request, null);
-    PrintingOptions options = PrintingOptions.CreateDefault(printer.Name);
+    PrintingOptions options = new PrintingOptions();
 
     try
     {
-      return await printer.PrintAsync(document, options, cancellationToken).ConfigureAwait(false);
+      return await printer.PrintReceiptAsync(document, options, cancellationToken).ConfigureAwait(false);
     }
     catch (Exception cause)
     {
@@ -128,12 +128,12 @@ public sealed partial class Client : IDisposable
   /// <param name="textContext">The text print context.</param>
   /// <returns>An awaitable <see cref="Task"/>.</returns>
   /// <exception cref="ArgumentNullException"><paramref name="textContext"/> is <see langword="null"/>.</exception>
-  public async Task<PrintResult> PrintAsync(TextPrintContext textContext, CancellationToken cancellationToken = new CancellationToken())
+  public async Task<PrintResult> PrintTextAsync(TextPrintContext textContext, CancellationToken cancellationToken = new CancellationToken())
   {
     _ = textContext ?? throw new ArgumentNullException(nameof(textContext));
 
     IPrinter printer = PrinterProvider.GetCachedOrDefaultPrinter();
-    PrintingOptions printingOptions = PrintingOptions.CreateDefault(printer.Name);
+    PrintingOptions printingOptions = new PrintingOptions();
     // This stays null when the context has no cash register code, so the text prints without an
     // identity.
     Identity identity = null;
@@ -149,7 +149,7 @@ public sealed partial class Client : IDisposable
     // The printer is initialized before printing the text.
     await printer.InitializeAsync(cancellationToken).ConfigureAwait(false);
 
-    return await printer.PrintAsync(printTask, printingOptions, cancellationToken).ConfigureAwait(false);
+    return await printer.PrintDefaultReceiptAsync(printTask, printingOptions, cancellationToken).ConfigureAwait(false);
   }
 
   /// <summary>
