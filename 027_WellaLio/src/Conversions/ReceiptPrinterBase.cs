@@ -13,7 +13,7 @@ using EscPosRendering;
 using WellaLio.Core.Data;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Printing.Models;
-using static WellaLio.Resources.ReceiptStrings;
+using static App.Serialization.Resources;
 
 namespace Conversions;
 

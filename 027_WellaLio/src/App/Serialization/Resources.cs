@@ -1,7 +1,8 @@
 namespace App.Serialization;
 
 /// <summary>
-/// A strongly-typed resource class for the labels of the seller's identity block on printed receipts. The .resx
+/// A strongly-typed resource class for the texts and layout formats of printed receipts (the seller's identity block,
+/// the receipt layouts and the non-fiscal slip). The .resx
 /// that holds the values is not shipped with this repository, so every lookup throws
 /// MissingManifestResourceException.
 /// </summary>
@@ -78,4 +79,110 @@ internal static class Resources
 
     /// <summary>The title of the total on a withdrawal slip.</summary>
     internal static string WithdrawAmount => GetString(nameof(WithdrawAmount));
+
+    // The texts and layout formats of the fiscal receipt layouts (ReceiptPrinterBase reads them through a static import).
+
+    internal static string FinalAmount => GetString(nameof(FinalAmount));
+
+    internal static string ReceiptItemsSectionHeader => GetString(nameof(ReceiptItemsSectionHeader));
+
+    internal static string ReceiptItemsSectionVatRateOrUnitPriceHeader => GetString(nameof(ReceiptItemsSectionVatRateOrUnitPriceHeader));
+
+    internal static string ReceiptItemsSectionDashOne => GetString(nameof(ReceiptItemsSectionDashOne));
+
+    internal static string ReceiptItemsSectionDashThree => GetString(nameof(ReceiptItemsSectionDashThree));
+
+    internal static string ReceiptItemsSectionReturnedFormat => GetString(nameof(ReceiptItemsSectionReturnedFormat));
+
+    internal static string ReceiptItemsSectionDefaultFormat => GetString(nameof(ReceiptItemsSectionDefaultFormat));
+
+    internal static string ReceiptItemsSectionDefaultFormatWithVat => GetString(nameof(ReceiptItemsSectionDefaultFormatWithVat));
+
+    internal static string ReceiptItemsSectionVoucherDiscountedFormat => GetString(nameof(ReceiptItemsSectionVoucherDiscountedFormat));
+
+    internal static string ReceiptItemsSectionVoucherDiscountedFormatWithVat => GetString(nameof(ReceiptItemsSectionVoucherDiscountedFormatWithVat));
+
+    internal static string ReceiptItemsSectionUnitPriceFormat => GetString(nameof(ReceiptItemsSectionUnitPriceFormat));
+
+    internal static string ReceiptFormatter_AmountSuffix => GetString(nameof(ReceiptFormatter_AmountSuffix));
+
+    internal static string ReceiptFormatter_AmountToBePaid => GetString(nameof(ReceiptFormatter_AmountToBePaid));
+
+    internal static string ReceiptFormatter_ColonSymbol => GetString(nameof(ReceiptFormatter_ColonSymbol));
+
+    internal static string ReceiptFormatter_EnterVoucherCodeInfoLabel => GetString(nameof(ReceiptFormatter_EnterVoucherCodeInfoLabel));
+
+    internal static string ReceiptFormatter_FormatZeroDecimals => GetString(nameof(ReceiptFormatter_FormatZeroDecimals));
+
+    internal static string ReceiptFormatter_GarleLiaReceiptIdInfoLabel => GetString(nameof(ReceiptFormatter_GarleLiaReceiptIdInfoLabel));
+
+    internal static string ReceiptFormatter_NegativeDiscountsSummaryText => GetString(nameof(ReceiptFormatter_NegativeDiscountsSummaryText));
+
+    internal static string ReceiptFormatter_NotTaxableTaxSummaryColumnHeaderDeprecatedText => GetString(nameof(ReceiptFormatter_NotTaxableTaxSummaryColumnHeaderDeprecatedText));
+
+    internal static string ReceiptFormatter_NotTaxableTaxSummaryColumnHeaderText => GetString(nameof(ReceiptFormatter_NotTaxableTaxSummaryColumnHeaderText));
+
+    internal static string ReceiptFormatter_NotTaxableTaxSummaryHeaderText => GetString(nameof(ReceiptFormatter_NotTaxableTaxSummaryHeaderText));
+
+    internal static string ReceiptFormatter_OKPInfoLabel => GetString(nameof(ReceiptFormatter_OKPInfoLabel));
+
+    internal static string ReceiptFormatter_Offline => GetString(nameof(ReceiptFormatter_Offline));
+
+    internal static string ReceiptFormatter_OnlineVerification => GetString(nameof(ReceiptFormatter_OnlineVerification));
+
+    internal static string ReceiptFormatter_PKPInfoLabel => GetString(nameof(ReceiptFormatter_PKPInfoLabel));
+
+    internal static string ReceiptFormatter_PositiveDiscountsSummaryText => GetString(nameof(ReceiptFormatter_PositiveDiscountsSummaryText));
+
+    internal static string ReceiptFormatter_ReceiptDate => GetString(nameof(ReceiptFormatter_ReceiptDate));
+
+    internal static string ReceiptFormatter_ReceiptIssueNumber => GetString(nameof(ReceiptFormatter_ReceiptIssueNumber));
+
+    internal static string ReceiptFormatter_ReceiptNumber => GetString(nameof(ReceiptFormatter_ReceiptNumber));
+
+    internal static string ReceiptFormatter_ReferenceCodeInfoLabel => GetString(nameof(ReceiptFormatter_ReferenceCodeInfoLabel));
+
+    internal static string ReceiptFormatter_RoundingSymbol => GetString(nameof(ReceiptFormatter_RoundingSymbol));
+
+    internal static string ReceiptFormatter_SimulatedReceipt => GetString(nameof(ReceiptFormatter_SimulatedReceipt));
+
+    internal static string ReceiptFormatter_TaxSummaryDeprecatedText => GetString(nameof(ReceiptFormatter_TaxSummaryDeprecatedText));
+
+    internal static string ReceiptFormatter_TaxSummaryText => GetString(nameof(ReceiptFormatter_TaxSummaryText));
+
+    internal static string ReceiptFormatter_TotalSummaryText => GetString(nameof(ReceiptFormatter_TotalSummaryText));
+
+    internal static string ReceiptFormatter_UnsupportedReceiptType => GetString(nameof(ReceiptFormatter_UnsupportedReceiptType));
+
+    internal static string ReceiptFormatter_VatPositiveSummaryText => GetString(nameof(ReceiptFormatter_VatPositiveSummaryText));
+
+    internal static string ReceiptFormatter_VatRateSymbolText => GetString(nameof(ReceiptFormatter_VatRateSymbolText));
+
+    internal static string ReceiptFormatter_VatRateTaxSummaryColumnHeaderDeprecatedText => GetString(nameof(ReceiptFormatter_VatRateTaxSummaryColumnHeaderDeprecatedText));
+
+    internal static string ReceiptFormatter_VatRateTaxSummaryColumnHeaderText => GetString(nameof(ReceiptFormatter_VatRateTaxSummaryColumnHeaderText));
+
+    internal static string ReceiptFormatter_VatRateTaxSummaryHeaderText => GetString(nameof(ReceiptFormatter_VatRateTaxSummaryHeaderText));
+
+    internal static string ReceiptFormatter_VatTotalSummaryDeprecatedText => GetString(nameof(ReceiptFormatter_VatTotalSummaryDeprecatedText));
+
+    internal static string ReceiptFormatter_VatTotalSummaryText => GetString(nameof(ReceiptFormatter_VatTotalSummaryText));
+
+    internal static string ReceiptFormatter_VerifyOnlineLabel => GetString(nameof(ReceiptFormatter_VerifyOnlineLabel));
+
+    internal static string ReceiptFormatter_VoucherCodeInfoLabel => GetString(nameof(ReceiptFormatter_VoucherCodeInfoLabel));
+
+    /// <summary>The labels that narrow receipts print in front of the receipt number and date.</summary>
+    internal static class ReceiptFormatter_ReceiptDateTime
+    {
+        internal static string ReceiptNumber => GetString("ReceiptFormatter_ReceiptDateTime_ReceiptNumber");
+
+        internal static string ReceiptDate => GetString("ReceiptFormatter_ReceiptDateTime_ReceiptDate");
+    }
+
+    /// <summary>The label that narrow receipts print in front of the paragon number.</summary>
+    internal static class ReceiptFormatter_ReceiptIssueDateTime
+    {
+        internal static string ReceiptNumber => GetString("ReceiptFormatter_ReceiptIssueDateTime_ReceiptNumber");
+    }
 }
