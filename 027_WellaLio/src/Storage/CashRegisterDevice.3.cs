@@ -27,6 +27,9 @@ using Commands;
 using ConflictResolution;
 using Messages;
 using Utilities;
+using WellaLio.Storage.Indexing.Domain;
+using WellaLio.Storage.Indexing.Extensions;
+using WellaLio.Storage.Indexing.Services;
 
 internal abstract partial class CashRegisterDevice:
 	IRecordRepository,
@@ -127,18 +130,18 @@ internal abstract partial class CashRegisterDevice:
 		}
 		this.Logger.LogDebug(Strings.GetTableString2598());
 		BlockUsage usage = new BlockUsage(startCount, endCount);
-		RestoreResult result = await IndexTableRestorer.Create(session.IndexTable, (MemoryBlockReader)this.Memory, this.Serializer, restorationMode, usage).A(progress, session.AbortToken).ConfigureAwait(false);
+		IndexTableRestoreResult result = await IndexTableRestorer.Create(session.IndexTable, (MemoryBlockReader)this.Memory, this.Serializer, restorationMode, usage).RestoreAsync(progress, session.AbortToken).ConfigureAwait(false);
 		// Both newly restored and replaced entries are applied to the session storage, so it
 		// matches the repaired index.
 		IEnumerable<StorageEntry> entries = result.Restored.Concat(result.Replaced);
 		session.Storage.UpdateFromEntries(entries);
-		ExportSettings settings = new ExportSettings
+		IndexTableRestoreResultLogOptions settings = new IndexTableRestoreResultLogOptions
 		{
 			LogLevel = LogLevel.Information,
 			PrintEntries = true,
-			EntrySerializer = new JsonEntrySerializer()
+			EntrySerializer = new EntryPointerJsonSerializer()
 		};
-		await RestoreReporter.A(result, this.Logger, session.IndexTable, settings, session.AbortToken).ConfigureAwait(false);
+		await result.LogAsync(this.Logger, session.IndexTable, settings, session.AbortToken).ConfigureAwait(false);
 	}
 
 	public async Task<IReadOnlyList<CertificateRecord>> FindCertificates(CertificateRecordFilter filter, CancellationToken cancellationToken) {
