@@ -13,26 +13,26 @@ namespace DeviceDiscovery;
 internal class VatRateAdapter : IVatRateSchedule {
     #region Validity
 
-    public bool IsRateValid(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.IsRateValid(vatRate, timestamp);
+    public bool IsRateValid(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.HasRateAt(vatRate, timestamp);
     /// <summary>
     /// Checks the rate against a whole effective period instead of a single instant.
     /// </summary>
-    public bool IsRateValid(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.IsRateValid(vatRate, effectiveDate);
+    public bool IsRateValid(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.HasRateInRange(vatRate, effectiveDate);
 
     #endregion
     #region Rate
 
-    public VatRateInfo GetRate(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.GetRate(vatRate, timestamp);
-    public VatRateInfo GetRate(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.GetRate(vatRate, effectiveDate);
+    public VatRateInfo GetRate(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.GetAt(vatRate, timestamp);
+    public VatRateInfo GetRate(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.GetInRange(vatRate, effectiveDate);
 
     #endregion
     #region Percent
 
-    public int GetRatePercent(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.GetRatePercent(vatRate, timestamp);
+    public int GetRatePercent(VatRate vatRate, DateTimeOffset timestamp) => VatRateInfo.GetReducedIndex(vatRate, timestamp);
     /// <summary>
-    /// Despite its different name, this calls the same GetRatePercent lookup with a period.
+    /// Despite its different name, this calls the same reduced-rate lookup with a period.
     /// </summary>
-    public int GetPercentIn(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.GetRatePercent(vatRate, effectiveDate);
+    public int GetPercentIn(VatRate vatRate, DateTimeOffsetRange effectiveDate) => VatRateInfo.GetReducedIndexInRange(vatRate, effectiveDate);
 
     #endregion
 }
