@@ -645,7 +645,7 @@ public sealed partial class Client : IDisposable
     /// </summary>
     private async Task<ReceiptRegistrationRequest> PrepareReceiptRequestAsync(ReceiptRegistrationRequest request, CancellationToken cancellationToken)
     {
-        SWID swid = await this.serviceContainer.Get<global::App.ValidationRules.ProductInfoProvider>().GetSwidAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        SWID swid = await this.ProductInfoProvider.GetSwidAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
         return CreateReceiptRetryRequest(swid, DateTimeOffset.UtcNow, request);
     }
 
@@ -664,7 +664,7 @@ public sealed partial class Client : IDisposable
 
     private async Task<LocationRegistrationRequest> PrepareLocationRequestAsync(LocationRegistrationRequest request, CancellationToken cancellationToken)
     {
-        SWID swid = await this.serviceContainer.Get<global::App.ValidationRules.ProductInfoProvider>().GetSwidAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        SWID swid = await this.ProductInfoProvider.GetSwidAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
         return CreateLocationRetryRequest(swid, DateTimeOffset.UtcNow, request);
     }
 

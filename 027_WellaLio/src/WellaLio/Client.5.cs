@@ -237,7 +237,7 @@ public sealed partial class Client : IDisposable
         var pointers = await GetRecordExchangePointersAsync(cancellationToken).ConfigureAwait(false);
         // Tokens are built oldest request first, so they are added in that order.
         var tokens = pointers
-            .OrderBy(pointer => pointer.RequestDate)
+            .OrderBy(pointer => pointer.Request.Context.CreateDate)
             .Select(CreateRegisterToken)
             .ToReadOnlyCollection();
 
@@ -250,7 +250,7 @@ public sealed partial class Client : IDisposable
             // change which tokens pass IsTokenAvailable.
             foreach (var token in tokens.Where(IsTokenAvailable).ToArray())
             {
-                registerTokens.Add(token);
+                registerTokens.Enqueue(token);
             }
         }
     }

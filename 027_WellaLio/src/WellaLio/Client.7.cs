@@ -65,11 +65,11 @@ namespace WellaLio
 
                 // Service Software Identification
 
-                SWID swid = await ProductInfoProvider.GetSWIDAsync(cancellationToken).ConfigureAwait(false);
+                SWID swid = await ProductInfoProvider.GetSwidAsync(cancellationToken).ConfigureAwait(false);
 
                 LocationRegistrationRequest data = external.CreateRegistrationRequest(swid, uuid, requestedAtLocal, subject.Identity);
 
-                IOperation<LocationRegistrationResult> operation = GarleLiaClient.RegisterLocation(data, subject.Certificate.Export());
+                IOperation<LocationRegistrationResult> operation = GarleLiaClient.RegisterReceipt(data, subject.Certificate.Export());
 
                 // Assumes the operation implements IVersionProvider, otherwise the cast throws.
                 // This value is the key that detects duplicates on save.
@@ -85,7 +85,7 @@ namespace WellaLio
                 {
                     // save registration request, later used as cache
 
-                    await Repository.SaveAsync(requestRecord, cancellationToken).ConfigureAwait(false);
+                    await Repository.SubmitLocationRegistrationAsync(requestRecord, cancellationToken).ConfigureAwait(false);
                 }
                 catch (DuplicateRegistrationRequestExternalIdStorageException)
                 {
@@ -134,7 +134,7 @@ namespace WellaLio
                     // recorded.
                     LocationRegistrationResponseRecord responseRecord = CreateLocationResponseRecord(now, data.Header.UUID, result);
 
-                    await Repository.SaveAsync(responseRecord, cancellationToken).ConfigureAwait(false);
+                    await Repository.SubmitLocationRegistrationResponseAsync(responseRecord, cancellationToken).ConfigureAwait(false);
 
                     if (result.IsSuccessful == false)
                     {
@@ -185,13 +185,13 @@ namespace WellaLio
 
             Subject subject = await SubjectProvider.GetAsync(cashRegisterCode, cancellationToken).ConfigureAwait(false);
 
-            IOperation<LocationRegistrationResult> operation = GarleLiaClient.RegisterLocation(request, subject.Certificate.Export());
+            IOperation<LocationRegistrationResult> operation = GarleLiaClient.RegisterReceipt(request, subject.Certificate.Export());
 
             string externalId = ((IVersionProvider)operation).GetVersion();
 
             LocationRegistrationRequestRecord requestRecord = new LocationRegistrationRequestRecord(request, externalId);
 
-            await Repository.SaveAsync(requestRecord, cancellationToken).ConfigureAwait(false);
+            await Repository.SubmitLocationRegistrationAsync(requestRecord, cancellationToken).ConfigureAwait(false);
 
             OperationResult<LocationRegistrationResult> result = await operation.ExecuteAsync(cancellationToken).ConfigureAwait(false);
 
@@ -199,7 +199,7 @@ namespace WellaLio
 
             LocationRegistrationResponseRecord record = CreateLocationResponseRecord(now, request.Header.UUID, result);
 
-            await Repository.SaveAsync(record, cancellationToken).ConfigureAwait(false);
+            await Repository.SubmitLocationRegistrationResponseAsync(record, cancellationToken).ConfigureAwait(false);
 
             if (result.IsSuccessful == false)
             {

@@ -82,6 +82,13 @@ namespace WellaLio.Core.Data {
 		internal byte[] Sign(byte[] message) {
 			return CryptoHelper.CreateRSAPKCS1SHA256Signature(X509Certificate2, message);
 		}
+		/// <summary>
+		/// The signing certificate the registration client signs with, read from the PFX data
+		/// (private key included).
+		/// </summary>
+		internal global::VatRates.SigningCertificate Export() {
+			return new global::VatRates.SigningCertificate(System.Linq.Enumerable.ToArray(_rawData));
+		}
 		public bool IsValid(DateTimeOffset now) {
 			return X509Certificate2.IsValid(now);
 		}
