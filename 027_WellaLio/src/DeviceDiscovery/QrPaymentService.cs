@@ -12,6 +12,8 @@ using VatRates;
 using Utilities;
 using App.Serialization;
 using Messages;
+using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 
 namespace DeviceDiscovery
 {
@@ -32,10 +34,10 @@ namespace DeviceDiscovery
         private readonly INonDeliveryNotifier nonDeliveryNotifier;
         private readonly ILoggerFactory loggerFactory;
         private readonly ILogger logger;
-        private readonly ITransactionHandler transactionHandler;
+        private readonly ICashPaymentProvider transactionHandler;
         private bool disposed;
 
-        public QrPaymentService(QrPaymentsConfiguration configuration,ILoggerFactory loggerFactory,ICertificateManager certificateManager,IConnectionMonitor connectionMonitor,IRendererRegistry rendererRegistry,INonDeliveryNotifier nonDeliveryNotifier,ITransactionHandler transactionHandler)
+        public QrPaymentService(QrPaymentsConfiguration configuration,ILoggerFactory loggerFactory,ICertificateManager certificateManager,IConnectionMonitor connectionMonitor,IRendererRegistry rendererRegistry,INonDeliveryNotifier nonDeliveryNotifier,ICashPaymentProvider transactionHandler)
         {
             this.configuration=configuration;
             this.loggerFactory=loggerFactory??throw new ArgumentNullException(Strings.LoggerFactoryParamName());
@@ -157,7 +159,7 @@ namespace DeviceDiscovery
             }
             // Expiry is counted from the server's creation time in Bratislava local time. For
             // example, created 10:00 with a 5-minute PaymentTimeout gives expiresAt 10:05.
-            DateTime createdAt = TimeZoneInfo.ConvertTime(transaction.CreatedAtUtc,TimeZoneHelper.EuropeBratislava);
+            DateTime createdAt = TimeZoneInfo.ConvertTime(transaction.CreatedAtUtc,global::GarleLia.Results.BratislavaTimeZoneHolder.BratislavaTimeZone);
             DateTime expiresAt = createdAt.Add(configuration.PaymentTimeout);
             // A non-empty message on the request wins. Otherwise the configured recipient message
             // is used.
@@ -271,7 +273,7 @@ namespace DeviceDiscovery
                 }
                 CashRegisterService service=new
                 (
-                    new ClientOptions(certificate.GetX509Certificate(),true,nopServerEnvironment,null),
+                    new ClientOptions(certificate.X509Certificate2,true,nopServerEnvironment,null),
                     loggerFactory,
                     new TransactionProcessor(ProcessTransactionAsync)
                 );
@@ -304,7 +306,7 @@ namespace DeviceDiscovery
             {
                 // The handler runs for every transfer, even unmatched ones. Its exceptions are
                 // only logged so that session matching still happens.
-                await transactionHandler.HandleAsync(request,CancellationToken.None).ConfigureAwait(false);
+                await transactionHandler.SendAsync(request,CancellationToken.None).ConfigureAwait(false);
             }
             catch(Exception ex)
             {

@@ -1,5 +1,0 @@
-namespace DeviceDiscovery;
-
-internal interface ITransactionHandler
-{
-}
