@@ -9,6 +9,7 @@ using WellaLio;
 using Utilities;
 using WellaLio.Core.Services;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 using IPrinterStatusProvider = Utilities.IPrinterStatusProvider;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 
@@ -77,8 +78,8 @@ namespace Storage
 		}
 
 		/// <summary>
-		/// Only registrations the index table reports as unprocessed are listed, projected to
-		/// exchange pointers rather than full records.
+		/// Only registrations the index table reports as unprocessed are listed, read from memory and
+		/// handed out as exchange pointers.
 		/// </summary>
 		public async Task<RegistrationExchangeCursorResult> GetRegistrationCursorAsync(CancellationToken abortToken)
 		{
@@ -88,10 +89,10 @@ namespace Storage
 				{
 					var indexTable = await OpenIndexTableAsync(session, false).ConfigureAwait(false);
 
-					var matches = await indexTable.FindUnprocessedRegistrations(abortToken).ConfigureAwait(false);
+					var matches = await indexTable.FindRegistrationsAsync(new RegistrationQuery(new RegistrationFilter { ProcessStatus = RegistrationRecordProcessStatus.Unprocessed }), abortToken).ConfigureAwait(false);
 
-					var result = new QueryResult<RegistrationBase>(matches)
-							.Project<IRegistrationRecordExchangePointer>(ToExchangePointer);
+					var result = (await RecordAsyncExtensions.RegistrationQueryResultAsync(matches, (CertificateMemory)Memory, Serializer, abortToken).ConfigureAwait(false))
+							.Project<IRegistrationRecordExchangePointer>(exchange => new ExchangePointer(exchange));
 
 					return RegistrationExchangeCursorResult.From(result);
 				}
