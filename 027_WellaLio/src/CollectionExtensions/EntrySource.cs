@@ -115,7 +115,7 @@ namespace CollectionExtensions
         /// This is true only when bytes follow the header. The end byte is checked only in that
         /// case. Data shorter than the header length returns false.
         /// </summary>
-        internal static bool HasExtraBytes(byte[] data)
+        internal static bool CanParse(byte[] data)
         {
             if (data == null)
             {

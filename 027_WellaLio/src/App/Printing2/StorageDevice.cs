@@ -347,7 +347,7 @@ namespace App.Printing2
                     var entryBlocksCount = entryInfo.Entry.BlocksCount;
                     var value = this.ToIdentifableRecord(identifyableEntry, address.Value, entryBlocksCount);
 
-                    indexTableEntries.Add(value);
+                    indexTableEntries.TryAdd(value);
                 }
 
                 // Each subject adds its certificate, identity, location request and response, and
