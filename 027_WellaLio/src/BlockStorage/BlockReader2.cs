@@ -61,7 +61,7 @@ internal abstract class BlockReader2 : CertificateMemory
             }
             catch (EndOfStreamException exception)
             {
-                logger.LogWarning(exception, "Не определен размер записи, считанной начиная с индекса блока {BlockIndex}, заканчивая блоком {EntryEndIndex}.", address.GetIndex(), _EntryEndIndex);
+                logger.LogWarning(exception, "Не определен размер записи, считанной начиная с индекса блока {BlockIndex}, заканчивая блоком {EntryEndIndex}.", address.Value, _EntryEndIndex);
                 return new EmptySegment(_EntryEndIndex);
             }
             EntryHeader header = new EntryHeader(blocks[0].Content);
@@ -101,7 +101,7 @@ internal abstract class BlockReader2 : CertificateMemory
             }
             catch (EndOfStreamException exception)
             {
-                logger.LogWarning(exception, "Не определен размер записи, считанной начиная с индекса блока {BlockIndex}, заканчивая блоком {EntryEndIndex}.", address.GetIndex(), _EntryEndIndex);
+                logger.LogWarning(exception, "Не определен размер записи, считанной начиная с индекса блока {BlockIndex}, заканчивая блоком {EntryEndIndex}.", address.Value, _EntryEndIndex);
                 return new EmptySegment(_EntryEndIndex);
             }
             EntryHeader header = new EntryHeader(blocks[0].Content);
