@@ -463,7 +463,7 @@ public sealed partial class Client : IDisposable
 
     private RegisterToken CreateRegisterToken(IRegistrationRecordExchangePointer pointer)
     {
-        return new RegisterToken(pointer, new SubmitContext(RegisterAsync), new RetryRequestAsyncFactoryHandler(PrepareRegistrationRequestAsync));
+        return new RegisterToken(pointer, new SubmitAsyncHandler(RegisterAsync), new RetryRequestAsyncFactoryHandler(PrepareRegistrationRequestAsync));
     }
 
     #endregion
@@ -510,8 +510,8 @@ public sealed partial class Client : IDisposable
     {
         return new RegisterToken<ReceiptRegistrationRequest, ReceiptRegistrationResult>
         (
-            originalRequestContext: request,
-            new ClientRegisterHandler<ReceiptRegistrationRequest, ReceiptRegistrationResult>(ExecuteReceiptRegistrationAsync),
+            registrationRequest: request,
+            new SubmitAsyncHandler<ReceiptRegistrationRequest, ReceiptRegistrationResult>(ExecuteReceiptRegistrationAsync),
             new RetryRequestAsyncFactoryHandler<ReceiptRegistrationRequest>(PrepareReceiptRequestAsync)
         );
     }
@@ -579,8 +579,8 @@ public sealed partial class Client : IDisposable
     {
         return new RegisterToken<LocationRegistrationRequest, LocationRegistrationResult>
         (
-            originalRequestContext: request,
-            new ClientRegisterHandler<LocationRegistrationRequest, LocationRegistrationResult>(ExecuteLocationRegistrationAsync),
+            registrationRequest: request,
+            new SubmitAsyncHandler<LocationRegistrationRequest, LocationRegistrationResult>(ExecuteLocationRegistrationAsync),
             new RetryRequestAsyncFactoryHandler<LocationRegistrationRequest>(PrepareLocationRequestAsync)
         );
     }

@@ -27,6 +27,7 @@ using DevicePosPrinter = App.Printing.PosPrinter;
 using NetworkPosPrinter = Cryptography.Mac.Operations.PosPrinter;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 using ClientOptions = Commands.ClientOptions;
+using PrinterName = WellaLio.Core.Printing.PrinterName;
 
 namespace WellaLio;
 
