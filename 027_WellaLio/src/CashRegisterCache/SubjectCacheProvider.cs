@@ -149,7 +149,7 @@ internal sealed class SubjectCacheProvider : ISubjectProvider, IDisposable
     private MemoryCacheEntryOptions GetMemoryCacheEntryOptions(Subject subject)
     {
         var cashRegisterCode = subject.CashRegisterCode;
-        var notAfter = subject.Certificate.NotAfter;
+        var notAfter = subject.Certificate.X509Certificate2.NotAfter;
 
         var changeToken = SubjectChangeTokenProvider.GetChangeToken(cashRegisterCode);
 

@@ -711,7 +711,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
         // string also serves as the branch ORP in CreateIdentity.
         Array.ForEach(Strings.ChduOnlineDevicesTestingORP.ToCharArray(), certificatePassword.AppendChar);
 
-        return Certificate.FromXml(stream, certificatePassword);
+        return WellaLio.Factories.CertificateHelper.Create(stream, certificatePassword);
     }
 
     internal static Identity CreateIdentity()
@@ -724,7 +724,7 @@ internal class LazyRecordRepository : IRecordRepository, IIdentityRecordStore, I
         // therefore match that value.
         var identityBranch = new IdentityOrganizationUnit((ORPCode)Strings.ChduOnlineDevicesTestingORP, CashRegisterType.Standard, false, (IdentityOrganizationUnitName)Strings.CorporateBodyName, identityPhysicalAddress);
 
-        return new Identity(new IdentityInfo((DistinguishedNameParts)Strings.TestingDIC, (CorporateBodyFullName)Strings.CorporateBodyFullName, identityBranch, identityPhysicalAddress) { ICO = (ICO)Strings.ICO, ICDPH = (ICDPH)Strings.ICDPH });
+        return new Identity(new IdentityInfo((DistinguishedNameParts)Strings.TestingDIC, (CorporateBodyFullName)Strings.CorporateBodyFullName, identityBranch, identityPhysicalAddress) { ICO = (ICO)Strings.ICO, VatRegistration = (ICDPH)Strings.ICDPH });
     }
     #endregion
 
