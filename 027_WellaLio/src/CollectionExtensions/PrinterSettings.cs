@@ -5,7 +5,7 @@ namespace CollectionExtensions;
 /// <summary>
 /// Mutable holder; the speed stays at BaudRate's default until assigned.
 /// </summary>
-internal sealed class PrinterSettings
+internal sealed class StorageDeviceOptions
 {
     private BaudRate printerBaudRate;
     public BaudRate PrinterBaudRate

@@ -43,7 +43,7 @@ internal sealed class SerialRecordRepository : global::Storage.ForwardingReposit
 		{
 			// The configured printer baud rate is cast straight to the protocol enum, so it must
 			// match one of its defined values.
-			PrinterBaudRate = (global::Protocol.BaudRate)settings.ChduPrinterBaudRate
+			PrinterBaudRate = (BaudRate)settings.ChduPrinterBaudRate
 		};
 		storageDevice = new global::App.Printing.Storage.StorageDevice(configuration, session, loggerFactory);
 		global::BlockStorage.PrinterInfoReader printerManager = new global::BlockStorage.PrinterInfoReader(session);
