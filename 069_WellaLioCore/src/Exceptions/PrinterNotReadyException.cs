@@ -41,6 +41,12 @@ namespace WellaLio.Core.Exceptions
 			: base(message, printerName, innerException)
 		{ }
 
+		/// <summary>
+		/// For a printer whose read status is not ready: the status is appended to the message.
+		/// </summary>
+		public static PrinterNotReadyException FromStatus(PrinterStatusInfo statusInfo, string message)
+			=> new PrinterNotReadyException($"{message} {statusInfo}");
+
 		protected PrinterNotReadyException(SerializationInfo serializationInfo, StreamingContext streamingContext)
 			: base(serializationInfo, streamingContext)
 		{ }

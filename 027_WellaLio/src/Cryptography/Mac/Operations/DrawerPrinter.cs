@@ -1,5 +1,4 @@
 using Annotations;
-using App.Device;
 using App.Printing2;
 using App.ValidationRules;
 using Conversions;
@@ -16,6 +15,7 @@ using System.Threading.Tasks;
 using App.Serialization;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 using PrintDocument = Conversions.PrintDocument;
 
@@ -30,7 +30,7 @@ namespace Cryptography.Mac.Operations
         private readonly IPosPrinterConnector connector;
         private readonly PosPrinterDrawerConfiguration drawerConfiguration;
         private readonly Microsoft.Extensions.Logging.ILogger<DrawerPrinter> logger;
-        private readonly IReadOnlyCollection<string> supportedMediaTypes = new ReadOnlyList<string>(Strings.GetSupportedMediaType());
+        private readonly IReadOnlyCollection<string> supportedMediaTypes = [Strings.GetSupportedMediaType()];
 
         
         public DrawerPrinter(IPosPrinterConnector connector, IRecordRepository recordRepository, IDateTimeProvider dateTimeProvider, PosPrinterDrawerConfiguration drawerConfiguration, Microsoft.Extensions.Logging.ILoggerFactory loggerFactory)
@@ -181,7 +181,7 @@ namespace Cryptography.Mac.Operations
             PrinterStatusInfo statusInfo;
             statusInfo = await PrinterStatusReader.ReadStatusAsync(connection, cancellationToken).ConfigureAwait(false);
 
-            switch (statusInfo.State)
+            switch (statusInfo.Status)
             {
                 case PrinterStatus.Unknown:
                     throw new PrinterNotReadyException("Printer status information cannot be read.");

@@ -13,6 +13,7 @@ using Utilities;
 using App.Serialization;
 using WellaLio.Configuration;
 using WellaLio.Core.Data;
+using WellaLio.Core.Exceptions;
 using IRecordRepository = App.ValidationRules.IRecordRepository;
 using PrintDocument = Conversions.PrintDocument;
 
@@ -27,7 +28,7 @@ namespace Cryptography.Mac.Operations
 
 		private readonly PosPrinterDrawerConfiguration drawerConfiguration;
 
-		private readonly IReadOnlyCollection<string> supportedMediaTypes = new ReadOnlyList<string>(Strings.KS());
+		private readonly IReadOnlyCollection<string> supportedMediaTypes = [Strings.KS()];
 
 		protected override bool IsAutoOpenDrawerEnabled => drawerConfiguration.Enabled;
 
@@ -63,13 +64,13 @@ namespace Cryptography.Mac.Operations
 			PrinterStatusInfo printerStatusInfo = await GetPrinterStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			// Any state other than Ready fails the close; Error gets an exception built from the
 			// status info so the detail is kept, every other state a plain not-ready exception.
-			if (printerStatusInfo.State != PrinterStatus.Ready)
+			if (printerStatusInfo.Status != PrinterStatus.Ready)
 			{
-				if (printerStatusInfo.State != PrinterStatus.Error)
+				if (printerStatusInfo.Status != PrinterStatus.Error)
 				{
 					throw new PrinterNotReadyException(Strings.GetTableString2658());
 				}
-				throw PrinterNotReadyException.A(printerStatusInfo, Strings.GetTableString2659());
+				throw PrinterNotReadyException.FromStatus(printerStatusInfo, Strings.GetTableString2659());
 			}
 		}
 
