@@ -104,7 +104,7 @@ public sealed partial class Client : IDisposable
         // This overwrites the code kept from any earlier call, and null is stored when none is
         // given. MatchesCurrentCashRegister compares tokens against this value.
         this.cashRegisterCode = cashRegisterCode;
-        this.QueueProcessor.ProcessUnprocessedRequests(waitOnPrematureShutdown);
+        this.QueueProcessor.ProcessQueueCore(waitOnPrematureShutdown);
     }
 
     #endregion

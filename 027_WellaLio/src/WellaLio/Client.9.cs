@@ -13,7 +13,7 @@ namespace WellaLio {
     /// </summary>
     public sealed partial class Client:
         IDisposable {
-#if CLIENT_SECOND_COPY // RegisterReceipt and VerifyLicense are an older, obfuscated repeat of RegisterReceiptAsync and VerifyLicenseAsync (Client.cs), which are built.
+#if CLIENT_SECOND_COPY // RegisterReceipt is an older, obfuscated repeat of RegisterReceiptAsync (Client.cs), which is built.
         /// <summary>
         /// Asynchronously registers a receipt with garleLia.
         /// </summary>
@@ -62,6 +62,8 @@ namespace WellaLio {
             return garleLiaResult.Result;
         }
 
+#endif
+
         /// <summary>
         /// Asynchronously verifies the license against garleLia's license verification service.
         /// </summary>
@@ -76,17 +78,17 @@ namespace WellaLio {
         private async Task<LicenseVerificationResult> VerifyLicense(
             CancellationToken cancellationToken,
             bool forceRefresh) {
-            B();
+            ThrowIfDisposed();
 
             // A virtual repository returns a result without reading storage or calling the licence
             // service.
             if (Repository.IsVirtual) {
-                return LicenseVerificationResult.A();
+                return LicenseVerificationResult.CreateValid();
             }
 
-            var storageInfo = await Repository.e(cancellationToken)
+            var storageInfo = await Repository.GetStorageInfoAsync(cancellationToken)
                 .ConfigureAwait(false);
-            var identity = await Repository.d(cancellationToken)
+            var identity = await Repository.GetDeviceInfoAsync(cancellationToken)
                 .ConfigureAwait(false);
             var outcome = await LicenseVerificationService.VerifyStorageAsync(identity, storageInfo, forceRefresh, cancellationToken)
                 .ConfigureAwait(false);
@@ -99,8 +101,6 @@ namespace WellaLio {
 
             return new LicenseVerificationResult(outcome.Result);
         }
-
-#endif
 
         private async Task EnsureMinimumDelayAsync(
             TimeSpan elapsed,

@@ -330,19 +330,8 @@ public sealed partial class Client : IDisposable {
     public async Task<LicenseVerificationResult> VerifyLicenseAsync(bool force = false, CancellationToken cancellationToken = default) {
         Logger.LogDebug("Client license verification: Fetching cached/storage device result");
 
-        // Without force the verification service decides, and a cached result may be returned.
-        if (!force)
-            return await LicenseVerificationService.VerifyAsync(cancellationToken);
-        
-        Logger.LogInformation("Client license verification: Fetching cached/storage device result");
-
-        // A forced check is only supported for ChduLite storage; any other model throws
-        // NotSupportedException before the fallback is reached. A null ChduLite result becomes
-        // NotSupported, dated with today's local date.
-        return StorageDeviceManager.Instance.Model switch {
-            StorageModel.ChduLite => await ChduLiteLicenseManager.VerifyAsync(cancellationToken),
-            _ => throw new NotSupportedException(Resources.ResourceStrings.NotSupported)
-        } ?? new LicenseVerificationResult(ProductState.NotSupported, DateOnly.FromDateTime(DateTime.Now), null);
+        // Without force the verification service may return its cached result.
+        return await VerifyLicense(cancellationToken, force);
     }
     
     /// <summary>
@@ -362,7 +351,7 @@ public sealed partial class Client : IDisposable {
     public async Task InitializeAsync(CancellationToken cancellationToken) {
         // The constructor only builds the queue processor. Starting it is left to this awaitable,
         // cancellable call.
-        await QueueProcessor.StartAsync(cancellationToken);
+        await Task.Run(QueueProcessor.ProcessQueue, cancellationToken);
     }
 
     /// <summary>
