@@ -104,13 +104,13 @@ namespace WellaLio.API.Shopify {
             ShopifyOptions options,
             CancellationToken cancellationToken) {
 
-            RegisterReceiptContext context = await _receiptFactory.CreateAsync(order, options).ConfigureAwait(false);
+            // The factory looks up the reference receipt ID of refunds through the provider.
+            RegisterReceiptContext context = await _receiptFactory.TryCreateAsync(order, options, _referenceReceiptIdProvider, cancellationToken).ConfigureAwait(false);
+            if (context == null) {
+                return Ok();
+            }
 
-            // The reference receipt ID is set on the context after creation and before
-            // registration.
-            context.ReferenceReceiptID = await _referenceReceiptIdProvider.GetReferenceReceiptIdAsync(order, options, cancellationToken).ConfigureAwait(false);
-
-            RegisterReceiptResult result = await _client.RegisterReceiptAsync(context);
+            RegisterReceiptResult result = await _client.RegisterReceiptAsync(context.RegisterReceiptRequest, context.PrintContext, cancellationToken);
 
             if (result.IsSuccessful == true) {
                 return Ok();

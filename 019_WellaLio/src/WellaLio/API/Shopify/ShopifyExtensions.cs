@@ -75,7 +75,7 @@ namespace WellaLio.API.Shopify
                     Seller = null,
                     SpecialRegulation = null,
                     Type = ReceiptItemType.Returned,
-                    VatRate = vatRate,
+                    VatRate = vatRate ?? VatRate.None,
                     VoucherNumber = null,
                 };
 
@@ -191,7 +191,7 @@ namespace WellaLio.API.Shopify
                 Seller = null,
                 SpecialRegulation = null,
                 Type = ReceiptItemType.Positive,
-                VatRate = vatRate,
+                VatRate = vatRate ?? VatRate.None,
                 VoucherNumber = null,
             };
 
@@ -217,7 +217,7 @@ namespace WellaLio.API.Shopify
                         Seller = null,
                         SpecialRegulation = null,
                         Type = ReceiptItemType.Discount,
-                        VatRate = vatRate,
+                        VatRate = vatRate ?? VatRate.None,
                         VoucherNumber = null,
                     };
 
