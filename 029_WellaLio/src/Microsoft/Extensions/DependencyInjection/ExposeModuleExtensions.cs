@@ -123,9 +123,9 @@ namespace Microsoft.Extensions.DependencyInjection
                 {
                     // Only paths under "/api" go to the extension route. Any path that no rule
                     // matches falls to the Reject default set below.
-                    var rule = new PrefixExposeRouterRule("/api", null, RouteAction.ExtensionRoute, null);
+                    var rule = new PrefixExposeRouterRule("/api", null, RouteAction.Allow, null);
 
-                    opts.DefaultRouteAction = RouteAction.Reject;
+                    opts.DefaultRouteAction = RouteAction.Deny;
                     opts.Rules.TryAdd(rule);
                 });
             });
@@ -146,7 +146,7 @@ namespace Microsoft.Extensions.DependencyInjection
                     options.DeviceIdProvider = async cancellationToken =>
                     {
                         var deviceId = await deviceIdProvider.GetDeviceIdAsync(cancellationToken).ConfigureAwait(false);
-                        var value = new DeviceId(deviceId.ToString());
+                        var value = new CyroRex.Expose.Net.DeviceId(deviceId.ToString());
 
                         return value;
                     };

@@ -1,5 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using Microsoft.AspNetCore.Http;
+using CyroRex.Expose.Net;
 
 namespace WellaLio.API.Expose;
 
@@ -8,7 +9,7 @@ internal static class IHeaderDictionaryExtensions
     internal static bool TryGetExposeRequestId(this IHeaderDictionary self, [NotNullWhen(true)] out string? result)
     {
         // Repeated headers count as absent: exactly one value is required.
-        if (self.TryGetValue(Constants.HeaderNames.XExposeRequestId, out var parameters) && parameters.Count == 1)
+        if (self.TryGetValue(DefaultHeaderNames.XExposeRequestId, out var parameters) && parameters.Count == 1)
         {
             result = parameters.First()!;
             return true;
@@ -20,7 +21,7 @@ internal static class IHeaderDictionaryExtensions
 
     internal static bool TryGetExposedBy(this IHeaderDictionary self, [NotNullWhen(true)] out ExposedBy? result)
     {
-        if (self.TryGetValue(Constants.HeaderNames.XExposedBy, out var parameters) && parameters.Count == 1)
+        if (self.TryGetValue(DefaultHeaderNames.Legacy.XExposedBy, out var parameters) && parameters.Count == 1)
         {
             if (ExposedBy.TryParse(parameters.First()!, out result))
             {
@@ -53,7 +54,7 @@ internal static class IHeaderDictionaryExtensions
     /// </summary>
     internal static bool TryGetForwardedHost(this IHeaderDictionary self, [NotNullWhen(true)] out string? result)
     {
-        if (self.TryGetValue(Constants.HeaderNames.XForwardedHost, out var parameters))
+        if (self.TryGetValue(DefaultHeaderNames.XForwardedHost, out var parameters))
         {
             result = parameters.Last()!;
             return true;
@@ -68,7 +69,7 @@ internal static class IHeaderDictionaryExtensions
     /// </summary>
     internal static bool TryGetOriginalHost(this IHeaderDictionary self, [NotNullWhen(true)] out string? result)
     {
-        if (self.TryGetValue(Constants.HeaderNames.XOriginalHost, out var parameters))
+        if (self.TryGetValue(DefaultHeaderNames.XExposeOriginalHost, out var parameters))
         {
             result = parameters.Last()!;
             return true;

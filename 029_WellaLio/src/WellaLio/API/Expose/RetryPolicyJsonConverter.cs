@@ -34,7 +34,7 @@ public class RetryPolicyJsonConverter : JsonConverter
     /// </summary>
     public static readonly RetryPolicyJsonConverter Default = new(new RetryPolicySerializerOptions()
     {
-        Format = RetryPolicySerializationFormat.Invariant | RetryPolicySerializationFormat.Base64,
+        Format = RetryPolicySerializationFormat.Full, FormatProvider = System.Globalization.CultureInfo.InvariantCulture,
     });
 
 

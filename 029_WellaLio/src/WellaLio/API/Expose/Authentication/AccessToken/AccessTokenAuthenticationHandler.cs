@@ -143,7 +143,7 @@ public class AccessTokenAuthenticationHandler : AuthenticationHandler<AccessToke
     }
 
     private protected virtual bool ValidateOriginalHost(
-        IncomingExposeRequestInfo exposeRequestInfo,
+        CyroRex.Expose.Net.AspNetCore.IncomingExposeRequestInfo exposeRequestInfo,
         ExposeShareOptions exposeShareOptions,
         [NotNullWhen(false)] out AuthenticateResult? result)
     {
@@ -157,7 +157,7 @@ public class AccessTokenAuthenticationHandler : AuthenticationHandler<AccessToke
             throw new ArgumentNullException(nameof(exposeShareOptions));
         }
 
-        if (exposeRequestInfo.OriginalHost?.EndsWith(exposeShareOptions.Server.Url.Host, StringComparison.InvariantCulture) == true)
+        if (exposeRequestInfo.OriginalHost?.EndsWith(exposeShareOptions.Server.Url.Host, StringComparison.InvariantCulture) != true)
         {
             result = AuthenticateResult.Fail("Host mismatch");
             return false;
