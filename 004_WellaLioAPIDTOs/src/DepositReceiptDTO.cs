@@ -10,6 +10,16 @@ namespace WellaLio.API.DTOs;
 [JsonObject(MemberSerialization.OptIn)]
 public sealed class DepositReceiptDTO : ReceiptBaseDTO
 {
+    public DepositReceiptDTO()
+    {
+        ReceiptType = ReceiptType.Deposit;
+    }
+
+    public DepositReceiptDTO(DepositReceipt receipt) : base(receipt)
+    {
+        Amount = receipt.Amount;
+    }
+
     /// <summary>
     /// Čiastka vkladu.
     /// </summary>

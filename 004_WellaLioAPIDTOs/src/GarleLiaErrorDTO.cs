@@ -44,4 +44,6 @@ public class GarleLiaErrorDTO
     /// </summary>
     [JsonProperty]
     public int? Code { get; set; }
+
+    public GarleLiaError ToGarleLiaError() => new(Message, Code);
 }

@@ -42,6 +42,7 @@ public sealed class ClientProvider : IClientProvider, IDisposable
             {
                 _client = CreateClient();
                 _client.Disposed += ClientDisposed;
+                _clientLifetimeStateSetter(InstanceLifetimeState.Instantiated);
             }
 
             return _client;
@@ -102,6 +103,7 @@ public sealed class ClientProvider : IClientProvider, IDisposable
             Client client = (Client)sender!;
             client.Disposed -= ClientDisposed;
             _client = null;
+            _clientLifetimeStateSetter(InstanceLifetimeState.Disposed);
         }
     }
 }

@@ -127,7 +127,7 @@ public sealed class Program
             .UseSystemd()
             .UseWindowsService()
             .UseSerilog(serilogLogger, dispose: false)
-            .ConfigureServices((_, services) =>
+            .ConfigureServices((context, services) =>
             {
                 _ = services.AddSingleton(pathResolver);
                 _ = services.AddSingleton<IEKasaApiFileSystem>(pathResolver);

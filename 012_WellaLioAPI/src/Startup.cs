@@ -31,6 +31,8 @@ using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Microsoft.Net.Http.Headers;
 using Microsoft.OpenApi.Models;
+using Swashbuckle.AspNetCore.Filters;
+using Swashbuckle.AspNetCore.SwaggerGen;
 using WellaLio.API.Authentication;
 using WellaLio.API.Configuration;
 using WellaLio.API.DependencyInjection;
@@ -307,7 +309,7 @@ namespace WellaLio.API
             services.AddSwaggerGenNewtonsoftSupport();
 
             // The client configuration is read through ApiConfigurationManager.
-            services.AddSingleton<IDataSource<WellaLio.Configuration.ClientConfiguration>>(CreateClientConfigurationSource);
+            services.AddSingleton<IDataSource<ClientConfiguration>>(CreateClientConfigurationSource);
             services.AddSingleton<IFileDataSource<ApiConfigurationDto>>(CreateApiConfigurationSource);
             services.AddTransient<IApiExtensionsConfigurationDtoValidator, DefaultApiExtensionsConfigurationDtoValidator>();
 
@@ -409,10 +411,10 @@ namespace WellaLio.API
             }
         }
 
-        private static IDataSource<WellaLio.Configuration.ClientConfiguration> CreateClientConfigurationSource(IServiceProvider serviceProvider)
+        private static IDataSource<ClientConfiguration> CreateClientConfigurationSource(IServiceProvider serviceProvider)
         {
             var configurationManager = serviceProvider.GetRequiredService<ApiConfigurationManager>();
-            var clientConfigurationSource = new ClientConfigurationFileDataSource(configurationManager);
+            var clientConfigurationSource = new Configuration.ClientConfigurationFileDataSource(configurationManager);
             return clientConfigurationSource;
         }
 
@@ -424,7 +426,7 @@ namespace WellaLio.API
             // The configuration file uses the same serializer settings as the API, so both read
             // and write the same JSON shape.
             var mvcJsonOptions = serviceProvider.GetRequiredService<IOptions<MvcNewtonsoftJsonOptions>>().Value;
-            var converter = new JsonConverter<ApiConfigurationDto>(mvcJsonOptions.SerializerSettings, HandleApiConfigurationConverterError);
+            var converter = new WellaLio.Configuration.Converters.JsonConverter<ApiConfigurationDto>(mvcJsonOptions.SerializerSettings, HandleApiConfigurationConverterError);
 
             var clientConfigurationSource = new ApiConfigurationDtoJsonFileDataSource(configurationFilePath, converter);
             return clientConfigurationSource;
@@ -683,7 +685,7 @@ namespace WellaLio.API
                 }
             };
 
-            app.UseDefaultFile("/index.html", excludePrefix: true);
+            app.UseDefaultFile("/index.html", disableCache: true);
 
             app.UseStaticFiles(staticFileOptions);
         }

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Serialization;
 using JsonSubTypes;
 using WellaLio.API.DTOs;
 using WellaLio.API.Serialization.Converters;
+using WellaLio.Core.Data.Helpers;
 namespace WellaLio.API;
 
 public static class WellaLioApiApplicationJsonSerializerSettingsExtensions

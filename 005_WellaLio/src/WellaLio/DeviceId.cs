@@ -43,7 +43,7 @@ public sealed class DeviceId
 	public DeviceId(string value, short version)
     {
 	    Guard.IsNotNull(value, nameof(value));
-	    Guard.IsBetweenOrEqualTo(version, MinVersion, MaxVersion, nameof(version));
+	    Guard.IsBetweenOrEqualTo((int)version, MinVersion, MaxVersion, nameof(version));
 
 	    // Formats without padding, e.g. version 7 gives "7", which matches the leading-zero rule
 	    // in TryParse.

@@ -29,7 +29,7 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
         Extensions = extensions ?? throw new ArgumentNullException(nameof(extensions));
     }
 
-    private ClientConfiguration Client { get; }
+    private ClientConfiguration Client { get; set; }
     public ApiAuthenticationConfiguration Authentication { get; }
 
     /// <summary>
@@ -65,7 +65,7 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
     {
         get => Client.CultureInfo;
         // Writes go straight to the shared client configuration; null is rejected.
-        set => Client.CultureInfo = value ?? throw new ArgumentNullException(nameof(value));
+        set => Client = Client with { CultureInfo = value ?? throw new ArgumentNullException(nameof(value)) };
     }
     public string DataFilePath
     {
@@ -75,7 +75,7 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
             if (string.IsNullOrWhiteSpace(value))
                 throw new ArgumentException("Hodnota nesmie byť prázdna", nameof(value));
 
-            Client.DataFilePath = value;
+            Client = Client with { DataFilePath = value };
         }
     }
     public StorageConfiguration Storage => Client.Storage;

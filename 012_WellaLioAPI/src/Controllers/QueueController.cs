@@ -75,9 +75,9 @@ namespace WellaLio.API.Controllers
             if (Request.Method == HttpMethods.Head)
                 return NoContent();
 
-            // The cast fixes the result to IReadOnlyList so it converts to the declared
-            // ActionResult type.
-            return (IReadOnlyList<RegisterTokenDTO>)queue.Select(i => new RegisterTokenDTO(i)).ToReadOnlyCollection();
+            // Ok wraps the list: a value of an interface type does not convert to the declared
+            // ActionResult type by itself.
+            return Ok(queue.Select(i => new RegisterTokenDTO(i)).ToReadOnlyCollection());
         }
     }
 }

@@ -75,6 +75,8 @@ namespace WellaLio.API.DTOs
 			ExpirationDate = certificateInfo.ExpirationDate;
 			SerialNumber = certificateInfo.SerialNumber;
 			IsExpired = certificateInfo.IsExpired;
+			IsAboutToExpire = certificateInfo.IsAboutToExpire;
+			DaysToExpire = certificateInfo.DaysToExpire;
 		}
 
 		[JsonProperty]
@@ -94,5 +96,11 @@ namespace WellaLio.API.DTOs
 
 		[JsonProperty]
 		public bool IsExpired { get; set; }
+
+		[JsonProperty]
+		public bool IsAboutToExpire { get; set; }
+
+		[JsonProperty]
+		public int DaysToExpire { get; set; }
 	}
 }

@@ -46,13 +46,13 @@ namespace WellaLio.API.DTOs
 		{
 			// Each id type gets its own format check; an unlisted type only gets the final check.
 			RuleFor(m => m.Id).Must(DIC.IsValid)
-				.When(m => m.Type == CustomerIdType.Person, ApplyConditionTo.AllValidators);
+				.When(m => m.Type == CustomerIdType.DIC, ApplyConditionTo.AllValidators);
 
 			RuleFor(m => m.Id).Must(ICDPH.IsValid)
-				.When(m => m.Type == CustomerIdType.BusinessRegistrationNumber, ApplyConditionTo.AllValidators);
+				.When(m => m.Type == CustomerIdType.ICDPH, ApplyConditionTo.AllValidators);
 
 			RuleFor(m => m.Id).Must(ICO.IsValid)
-				.When(m => m.Type == CustomerIdType.BusinessCertificateNumber, ApplyConditionTo.AllValidators);
+				.When(m => m.Type == CustomerIdType.ICO, ApplyConditionTo.AllValidators);
 
 			// final check of id
 			RuleFor(m => m.Id).Must(CustomerId.IsValid);

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using WellaLio.API.Helpers;
-using WellaLio.Core.Validation;
+using IValidator = WellaLio.Core.Validation.IValidator;
 using WellaLio.Validation;
 using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 

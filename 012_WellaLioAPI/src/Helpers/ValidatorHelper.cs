@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using WellaLio.API.Extensions;
-using WellaLio.Core.Validation;
+using IValidator = WellaLio.Core.Validation.IValidator;
 using WellaLio.Validation;
 using ValidationResult = System.ComponentModel.DataAnnotations.ValidationResult;
 

@@ -1,4 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
+using FluentValidation;
 using WellaLio.Configuration.DTOs;
 
 namespace WellaLio.API.Configuration;

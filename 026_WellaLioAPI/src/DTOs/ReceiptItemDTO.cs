@@ -87,7 +87,7 @@ public sealed class ReceiptItemDTO
             UnitPrice = UnitPrice!,
             Quantity = Quantity!.ToQuantity(),
             ReferenceReceiptId = ReferenceReceiptId!,
-            VatRate = VatRate!,
+            VatRate = VatRate.HasValue ? VatRate.Value : WellaLio.Core.Data.VatRate.None,
             SpecialRegulation = SpecialRegulation!,
             VoucherNumber = VoucherNumber!,
             Seller = seller!,

@@ -45,8 +45,9 @@ public sealed class RegisterReceiptEmailPrintContextOptionsDTO
     /// Optional fields that are absent in the JSON pass through as null.
     /// </summary>
     internal EmailPrintingOptions ToPrintingOptions() =>
-            new(To)
+            new()
             {
+                To = To,
                 Subject = Subject,
                 Body = Body,
                 RecipientDisplayName = RecipientDisplayName,

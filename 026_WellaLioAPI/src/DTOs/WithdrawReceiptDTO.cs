@@ -10,7 +10,7 @@ namespace WellaLio.API.DTOs
         public WithdrawReceiptDTO()
         {
             // The receipt type is fixed to Withdraw so the base class serializes the right kind.
-            ReceiptType = Data.ReceiptType.Withdraw;
+            ReceiptType = ReceiptType.Withdraw;
         }
 
         public WithdrawReceiptDTO(WithdrawReceipt receipt) : base(receipt)

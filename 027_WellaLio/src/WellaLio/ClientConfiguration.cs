@@ -58,6 +58,7 @@ public sealed record ClientConfiguration : IDeepCloneable<ClientConfiguration>
 
 		// The culture is shared by reference; only the nested configurations are copied.
 		CultureInfo = configuration.CultureInfo;
+		DataFilePath = configuration.DataFilePath;
 		Storage = new StorageConfiguration(configuration.Storage);
 		GarleLiaClient = new GarleLiaClientConfiguration(configuration.GarleLiaClient);
 		QueueProcessor = new QueueProcessorConfiguration(configuration.QueueProcessor);
@@ -83,6 +84,11 @@ public sealed record ClientConfiguration : IDeepCloneable<ClientConfiguration>
 			_cultureInfo = value ?? throw new ArgumentNullException(nameof(value));
 		}
 	}
+
+	/// <summary>
+	/// Gets the file name of the client's data.
+	/// </summary>
+	public string DataFilePath { get; init; } = "client.dat";
 
 	/// <summary>
 	/// Gets the <see cref="Storage"/> property used as the storage.

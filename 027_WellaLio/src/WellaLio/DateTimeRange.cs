@@ -4,7 +4,7 @@ namespace WellaLio;
 /// A period from <see cref="Start"/> to <see cref="End"/>, both included (a licence feature's validity, a storage's
 /// customer warranty). A missing bound leaves the period open on that side.
 /// </summary>
-public readonly struct DateTimeRange
+public sealed class DateTimeRange
 {
     public DateTimeRange(DateTime? start, DateTime? end)
     {

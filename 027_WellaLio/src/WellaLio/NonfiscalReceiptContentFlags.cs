@@ -1,6 +1,11 @@
-namespace App.Serialization;
+namespace WellaLio;
 
-internal enum NonfiscalReceiptContentFlags
+/// <summary>
+/// What a non-fiscal (text) receipt carries beside its text.
+/// </summary>
+[Flags]
+public enum NonfiscalReceiptContentFlags
 {
-    PriceInformation,
+    None = 0,
+    PriceInformation = 1,
 }

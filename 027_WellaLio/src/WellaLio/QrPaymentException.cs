@@ -19,6 +19,9 @@ public class QrPaymentException : Exception
 /// </summary>
 public class QrPaymentInitializationException : QrPaymentException
 {
+    public QrPaymentInitializationException(string message) : base(message)
+    { }
+
     public QrPaymentInitializationException(string message, Exception innerException) : base(message, innerException)
     { }
 }

@@ -23,7 +23,7 @@ public readonly record struct QrPaymentMerchantName
 
     public static bool IsValid(string? value) => !string.IsNullOrWhiteSpace(value) && value.Length <= MaxLength;
 
-    public static explicit operator QrPaymentMerchantName(string value) => new(value);
+    public static implicit operator QrPaymentMerchantName(string value) => new(value);
 
     public static implicit operator string(QrPaymentMerchantName name) => name.Value;
 

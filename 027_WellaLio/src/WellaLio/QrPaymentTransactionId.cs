@@ -19,7 +19,7 @@ public readonly record struct QrPaymentTransactionId
 
     public string Value { get; }
 
-    public static explicit operator QrPaymentTransactionId(string value) => new(value);
+    public static implicit operator QrPaymentTransactionId(string value) => new(value);
 
     public static implicit operator string(QrPaymentTransactionId id) => id.Value;
 

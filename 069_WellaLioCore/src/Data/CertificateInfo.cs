@@ -12,6 +12,12 @@ namespace WellaLio.Core.Data {
 		private readonly DateTime _expirationDate;
 		private readonly string _serialNumber;
 		private readonly bool _isExpired;
+		private readonly int _daysToExpire;
+
+		/// <summary>
+		/// A certificate with fewer days than this left is about to expire.
+		/// </summary>
+		public const int AboutToExpireDaysThreshold = 30;
 
 
 		public CertificateInfo(Certificate certificate, DateTimeOffset now) {
@@ -25,6 +31,7 @@ namespace WellaLio.Core.Data {
 			_expirationDate = certificate.X509Certificate2.NotAfter;
 			_serialNumber = certificate.X509Certificate2.SerialNumber;
 			_isExpired = certificate.IsExpired(now);
+			_daysToExpire = (int)Math.Floor((_expirationDate.ToUniversalTime() - now.UtcDateTime).TotalDays);
 		}
 
 
@@ -47,6 +54,12 @@ namespace WellaLio.Core.Data {
 		}
 		public bool IsExpired {
 			get { return _isExpired; }
+		}
+		public int DaysToExpire {
+			get { return _daysToExpire; }
+		}
+		public bool IsAboutToExpire {
+			get { return !_isExpired && _daysToExpire < AboutToExpireDaysThreshold; }
 		}
 		#endregion
 	}

@@ -64,6 +64,11 @@ namespace WellaLio.Core.Data
         /// </summary>
         public decimal? ToDecimal() => _none ? null : _value;
 
+        /// <summary>
+        /// No rate (a non-taxable item) is valid too.
+        /// </summary>
+        public static bool IsValid(decimal? value) => value is null || IsValid(value.Value);
+
         public static bool IsValid(decimal value)
         {
             // These bounds repeat MinValue and MaxValue as literals, so change them together.

@@ -30,6 +30,11 @@ namespace WellaLio.Core.Printing
 
         public static PrinterName Email => "ND_EMAIL_PRINTER";
 
+        /// <summary>
+        /// The name is one of the printers the client has: POS, PDF or e-mail.
+        /// </summary>
+        public static bool IsDefined(string value) => value == Pos || value == Pdf || value == Email;
+
         public static bool IsValid(string value)
         {
             // The null check must come first because Regex.IsMatch throws on null input.

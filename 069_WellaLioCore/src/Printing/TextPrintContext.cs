@@ -14,6 +14,11 @@ namespace WellaLio.Core.Printing
             CashRegisterCode = cashRegisterCode;
         }
 
+        public TextPrintContext(ReceiptText text, NonfiscalReceiptContentFlags contentFlags, ORPCode cashRegisterCode) : this(text, cashRegisterCode)
+        {
+            ContentFlags = contentFlags;
+        }
+
         public TextPrintContext(ReceiptText text)
         {
             Text = text ?? throw new ArgumentNullException(nameof(text));
@@ -21,5 +26,6 @@ namespace WellaLio.Core.Printing
 
         public ReceiptText Text { get; }
         public ORPCode CashRegisterCode { get; }
+        public NonfiscalReceiptContentFlags ContentFlags { get; }
     }
 }

@@ -33,20 +33,20 @@ internal sealed class PaymentsControllerExamples
             // The payment expires two minutes after creation. No message or recorded payment is
             // attached, which matches the Created status.
             var payment = new QrPayment(
-                paymentTransactionId: "QR-618300cdd6d64580bad8353dc2a394c5",
+                transactionId: "QR-618300cdd6d64580bad8353dc2a394c5",
                 amount: 19.99M,
-                currencyCode: QrPaymentCurrencyCode.Euro,
+                currencyCode: QrPaymentCurrencyCode.EUR,
                 merchant: new QrPaymentMerchant(
-                    accountIdentification: "SK4811000000002944116480",
-                    name: "Merchant Name, sro"
+                    Iban: "SK4811000000002944116480",
+                    Name: "Merchant Name, sro"
                 ),
-                orpCode: "88812345678900001",
+                cashRegisterCode: "88812345678900001",
                 createdAt: now,
                 expiresAt: now.AddMinutes(2),
                 recipientMessage: default,
                 payments: null);
 
-            return QrPaymentDTO.Create(payment, QrPaymentStatus.Created);
+            return QrPaymentDTO.Create(payment, QrPaymentStatus.Pending);
         }
     }
     
@@ -64,14 +64,14 @@ internal sealed class PaymentsControllerExamples
             var now = DateTimeOffset.UtcNow;
 
             var payment = new QrPayment(
-                paymentTransactionId: "QR-618300cdd6d64580bad8353dc2a394c5",
+                transactionId: "QR-618300cdd6d64580bad8353dc2a394c5",
                 amount: 19.99M,
-                currencyCode: QrPaymentCurrencyCode.Euro,
+                currencyCode: QrPaymentCurrencyCode.EUR,
                 merchant: new QrPaymentMerchant(
-                    accountIdentification: "SK4811000000002944116480",
-                    name: "Merchant Name, sro"
+                    Iban: "SK4811000000002944116480",
+                    Name: "Merchant Name, sro"
                 ),
-                orpCode: "88812345678900001",
+                cashRegisterCode: "88812345678900001",
                 createdAt: now,
                 expiresAt: now.AddMinutes(2),
                 recipientMessage: default,
@@ -80,15 +80,15 @@ internal sealed class PaymentsControllerExamples
             // One entry pays the full amount, 19.99, at 30 seconds after creation. That lies
             // inside the two-minute window, which fits the Settled status.
             var qrPaymentResult = new QrPaymentEntry(
-                amount: payment.Amount,
-                paymentDate: payment.CreatedAt.AddSeconds(30)
+                Amount: payment.Amount,
+                ReceivedAt: payment.CreatedAt.AddSeconds(30)
             );
 
             // The result of AddPayment is assigned back, and the DTO is built from that returned
             // payment.
             payment = payment.AddPayment(qrPaymentResult);
 
-            return QrPaymentDTO.Create(payment, QrPaymentStatus.Settled);
+            return QrPaymentDTO.Create(payment, QrPaymentStatus.Paid);
         }
     }
 

@@ -88,7 +88,7 @@ internal sealed class PrintersControllerExamples
             result.Text = "This is the content of non-fiscal print output. Please see formatting options in the documentation.";
             // A single Normal flag shows the simplest content setting; the property takes an
             // array, so several flags can be given together.
-            result.ContentFlags = new[] { NonfiscalReceiptContentFlags.Normal };
+            result.ContentFlags = new[] { NonfiscalReceiptContentFlags.None };
 
             return result;
         }
@@ -106,7 +106,7 @@ internal sealed class PrintersControllerExamples
             // ahead.
             return new PrinterStatusDTO
             {
-                State = WellaLio.Core.Data.PrinterStatus.Idle,
+                State = WellaLio.Core.Data.PrinterStatus.Ready,
                 PaperState = WellaLio.PrinterPaperStatus.Ready
             };
         }

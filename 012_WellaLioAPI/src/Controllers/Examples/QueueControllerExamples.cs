@@ -25,7 +25,7 @@ public sealed class QueueControllerExamples
                     // time it is generated.
                     RequestContext = new RegisterTokenRequestContextDTO
                     {
-                       Type = WellaLio.Core.Data.RegistrationType.Http,
+                       Type = WellaLio.Core.Data.RegistrationType.Receipt,
                        Id = "0826db63-a26a-450f-8502-68543b4378be",
                        ExternalId = null,
                        CreateDate = DateTimeOffset.Now,
@@ -37,7 +37,7 @@ public sealed class QueueControllerExamples
                     },
                     Error = null,
                     Result = null,
-                    State = WellaLio.Core.Data.RegisterState.Enqueued
+                    State = WellaLio.Core.Data.RegisterState.Created
                 }
             };
 

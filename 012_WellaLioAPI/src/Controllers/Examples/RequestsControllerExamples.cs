@@ -570,7 +570,7 @@ namespace WellaLio.API.Controllers.Examples
                 // The DIC and ORPCode casts turn the plain strings into the typed values the
                 // request constructor expects. Whatever checks those conversions perform run when
                 // the sample is generated.
-                WellaLio.LocationRegistrationRequestLocation data = new(dateTimeOffset, (WellaLio.DIC)dic, (WellaLio.ORPCode)cashRegisterCode, location);
+                WellaLio.LocationRegistrationRequestLocation data = new(dateTimeOffset, (WellaLio.DistinguishedNameParts)dic, (WellaLio.ORPCode)cashRegisterCode, location);
 
                 var registerLocationResult = new DTOs.RegisterLocationResultDTO
                 {
@@ -586,7 +586,7 @@ namespace WellaLio.API.Controllers.Examples
                     },
                     Response = new DTOs.RegisterLocationResultResponseDTO(
                         new WellaLio.RegisterLocationResultResponse(
-                            receiveDate: DateTimeOffset.Now))
+                            processDate: DateTimeOffset.Now))
                 };
 
                 return registerLocationResult;
@@ -621,11 +621,11 @@ namespace WellaLio.API.Controllers.Examples
             /// </summary>
             protected override WellaLio.Core.Data.Location GetLocation()
                 => new(new WellaLio.PhysicalAddress(
-                    street: "Hlavná",
-                    city: "Bratislava",
-                    houseNumber: "1",
+                    streetName: "Hlavná",
+                    municipality: "Bratislava",
+                    buildingNumber: "1",
                     postalCode: "81101",
-                    regNumber: 123));
+                    propertyRegistrationNumber: 123));
 
         }
 

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using CyroRex.Metadata;
+using MetaPath = CyroRex.Metadata.MetaPath;
 
 namespace WellaLio.API.Serialization.Converters
 {

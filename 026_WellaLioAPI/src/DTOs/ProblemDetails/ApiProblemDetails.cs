@@ -12,7 +12,7 @@ namespace WellaLio.API.DTOs.ProblemDetails;
 /// </summary>
 public class ApiProblemDetails : StatusCodeProblemDetails, IApiProblemDetails
 {
-    public ApiProblemDetails() : this(null)
+    public ApiProblemDetails() : this((int?)null)
     {
     }
 

@@ -1,16 +1,15 @@
 using WellaLio.Core.Validation;
-using WellaLio.Core.Validation.Helpers;
 namespace WellaLio.Validation;
 
 /// <summary>
-/// Extension form of Validator.EnsureValidity, callable on any validator instance.
+/// Extension form of Validator.EnsureValidity, callable on the model it validates.
 /// </summary>
 public static class IValidatorExtensions
 {
     /// <summary>
-    /// Generic TValidator keeps the concrete validator type instead of boxing structs.
+    /// Generic TModel keeps the concrete model type instead of boxing structs.
     /// </summary>
-    public static void EnsureValidity<TValidator, TModel>(this TValidator self, TModel model)
-        where TValidator : IValidator<TModel> =>
-        Validator.EnsureValidity(self, model);
+    public static void EnsureValidity<TValidator, TModel>(this TModel model)
+        where TValidator : IValidator<TModel>, new() =>
+        WellaLio.Core.Validation.Helpers.Validator.EnsureValidity<TValidator, TModel>(model);
 }

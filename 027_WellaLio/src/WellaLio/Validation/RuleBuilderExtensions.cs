@@ -37,6 +37,14 @@ public static class RuleBuilderExtensions
         ruleBuilder.Must(static name => WellaLio.Core.Helpers.ValidationHelper.IsHostName(name!))
             .WithMessage("'{PropertyName}' is not a host name.");
 
+    /// <summary>
+    /// The value must be present; the failure names the member the expression selects.
+    /// </summary>
+    public static IRuleBuilderOptions<T, TProperty> NotNull<T, TProperty>(this IRuleBuilder<T, TProperty> ruleBuilder,
+        System.Linq.Expressions.Expression<Func<T, TProperty>> member) =>
+        DefaultValidatorExtensions.NotNull(ruleBuilder)
+            .WithName(member.Body is System.Linq.Expressions.MemberExpression body ? body.Member.Name : member.ToString());
+
     private static bool IsCultureName(string name)
     {
         try

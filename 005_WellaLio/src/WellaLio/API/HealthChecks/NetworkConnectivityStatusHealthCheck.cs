@@ -35,8 +35,8 @@ public sealed class NetworkConnectivityStatusHealthCheck
         // listed here is also Degraded, with its name in the message.
         var (healthStatus, message) = monitorStatus.Value.State switch
         {
-            InternetConnectionState.Connected => (HealthStatus.Healthy, "Spojenie so serverom finančnej správy je v poriadku."),
-            InternetConnectionState.Disconnected => (HealthStatus.Unhealthy, "Spojenie so serverom finančnej správy je prerušené."),
+            InternetConnectionState.Up => (HealthStatus.Healthy, "Spojenie so serverom finančnej správy je v poriadku."),
+            InternetConnectionState.Down => (HealthStatus.Unhealthy, "Spojenie so serverom finančnej správy je prerušené."),
             InternetConnectionState.Unknown => (HealthStatus.Degraded, "Spojenie so serverom finančnej správy sa nepodarilo zistiť." +
                                                                        "Je možné, že aplikácia je blokovaná z dôvodu nastavení firewall alebo proxy."),
             _ => (HealthStatus.Degraded, $"Internetové spojenie je v stave: {monitorStatus.Value.State}")

@@ -50,7 +50,7 @@ namespace WellaLio.API.Shopify
                 // tax lines.
                 if (item.Taxable is false)
                 {
-                    vatRate = VatRate.Free;
+                    vatRate = VatRate.None;
                 }
                 else
                 {
@@ -171,7 +171,7 @@ namespace WellaLio.API.Shopify
             VatRate? vatRate;
             if (item.Taxable is false)
             {
-                vatRate = VatRate.Free;
+                vatRate = VatRate.None;
             }
             else
             {

@@ -2,6 +2,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using ShopifySharp;
 using CommunityToolkit.Diagnostics;
+using WellaLio.Core.Printing.Models;
+using WellaLio.API.Application.Contracts.Receiving.Services;
 
 namespace WellaLio.API.Shopify;
 
@@ -24,7 +26,7 @@ internal class ShopifyReceiptFactory : IShopifyReceiptFactory
         var direction = cashTransfer.Amount > 0 ? "VKLAD" : "VÝBER";
 
         var receiptText = new System.Text.StringBuilder()
-            .AppendLine(TextToken.Create(TextFormats.DoubleWidth | TextFormats.DoubleHeight, $"{direction}: {amount} EUR").ToString());
+            .AppendLine(TextToken.Create(format: TextFormats.DoubleWidth | TextFormats.DoubleHeight, content: $"{direction}: {amount} EUR").ToString());
 
         // The note goes after a blank line, only when it is non-empty.
         if (!string.IsNullOrEmpty(cashTransfer.Note))
@@ -181,7 +183,7 @@ internal class ShopifyReceiptFactory : IShopifyReceiptFactory
 
         confirmation
             .AppendLine()
-            .Append(TextToken.Create(TextFormats.Bold, "POTVRDENIE O PREDAJI DARČEKOVEJ KARTY").ToString());
+            .Append(TextToken.Create(format: TextFormats.Bold, content: "POTVRDENIE O PREDAJI DARČEKOVEJ KARTY").ToString());
 
         decimal total = 0;
         foreach (var giftCardLineItem in giftCardLineItems)
@@ -211,7 +213,7 @@ internal class ShopifyReceiptFactory : IShopifyReceiptFactory
 
         confirmation
             .AppendLine()
-            .Append(TextToken.Create(TextFormats.Bold, $"SPOLU: {FormatAmount(total)}").ToString());
+            .Append(TextToken.Create(format: TextFormats.Bold, content: $"SPOLU: {FormatAmount(total)}").ToString());
 
         var paymentMethod = order.GetPaymentDisplayName();
         if (paymentMethod != null)

@@ -91,7 +91,7 @@ public sealed class RegisterReceiptRequestBuilder
         };
 
         if (_roundingAmount is not null)
-            receipt.RoundingAmount = _roundingAmount;
+            receipt.RoundingAmount = _roundingAmount.Value;
 
         return _externalId is null
             ? new RegisterReceiptRequest(receipt)
