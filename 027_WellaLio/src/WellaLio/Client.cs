@@ -556,7 +556,7 @@ public sealed partial class Client : IDisposable {
                 // Validation uses network time rather than the machine clock. It is read inside
                 // the lock, so the timestamp reflects when the registration actually proceeds and
                 // not when the caller started waiting.
-                DateTimeOffset now = NetworkDateTime.Now;
+                DateTimeOffset now = await DateTimeProvider.GetNowAsync(cancellationToken);
 
                 // Validation runs before the repository write, so a rejected request is never
                 // stored or queued.
