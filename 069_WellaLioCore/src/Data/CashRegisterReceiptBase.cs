@@ -52,7 +52,7 @@ namespace WellaLio.Core.Data {
 			// The tax summary is built from the cloned items, so the totals match exactly what was
 			// placed on the request.
 			var summary = VatRatesTaxSummary.Create(items);
-			ReceiptTotals.Apply(data, summary, RoundingAmount);
+			global::Utilities.ReceiptMapper.ApplyVatRates(data, summary, RoundingAmount);
 		}
 	}
 }

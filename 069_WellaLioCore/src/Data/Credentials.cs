@@ -71,7 +71,7 @@ namespace WellaLio.Core.Data {
 			if (value == null)
 				return null;
 
-			return SecureStringHelper.Create(value);
+			return SecureStringHelper.FromString(value);
 		}
 	}
 }

@@ -25,7 +25,7 @@ namespace WellaLio.Core.Data {
 			_dic = info.TaxIdentification?.DeepClone();
 			_ico = info.ICO?.DeepClone();
 			_icdph = info.VatRegistration?.DeepClone();
-			_corporateBodyFullName = info.CorporateBodyFullName?.Clone();
+			_corporateBodyFullName = (string)info.CorporateBodyFullName?.Clone();
 			_organizationUnit = info.OrganizationUnit?.CreateCopy();
 			_physicalAddress = info.PhysicalAddress?.CreateCopy();
 		}
@@ -36,7 +36,7 @@ namespace WellaLio.Core.Data {
 			_dic = identity.DIC?.DeepClone();
 			_ico = identity.ICO?.DeepClone();
 			_icdph = identity.ICDPH?.DeepClone();
-			_corporateBodyFullName = identity.CorporateBodyFullName?.Clone();
+			_corporateBodyFullName = (string)identity.CorporateBodyFullName?.Clone();
 			_organizationUnit = identity.OrganizationUnit?.CreateCopy();
 			_physicalAddress = identity.PhysicalAddress?.CreateCopy();
 		}

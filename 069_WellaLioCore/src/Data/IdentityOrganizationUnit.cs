@@ -52,9 +52,9 @@ namespace WellaLio.Core.Data
             // The name is optional and stored as given, with no check against any list.
             this.qk = organizationUnitName;
 
-            // A Counter register must carry an address, while a Portable one must not; other types
+            // A Standard register must carry an address, while a Portable one must not; other types
             // accept either.
-            if (cashRegisterType == CashRegisterType.Counter && address == null)
+            if (cashRegisterType == CashRegisterType.Standard && address == null)
             {
                 throw new ArgumentNullException(nameof(address));
             }

@@ -1,3 +1,5 @@
+using TextHelpers = CyroRex.Common.Extensions.StringExtensions;
+
 namespace WellaLio.Core.Data
 {
     using System;

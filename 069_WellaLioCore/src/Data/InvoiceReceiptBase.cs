@@ -80,7 +80,7 @@ namespace WellaLio.Core.Data
             }
 
             // The payments are copied so the request does not share the list with the receipt.
-            var payments = this.Payments?.CreateCopy();
+            var payments = this.Payments?.Clone();
 
             // The amount sent includes the rounding, for example 10.00 with -0.02 rounding gives
             // 9.98; the rounding is also sent on its own.

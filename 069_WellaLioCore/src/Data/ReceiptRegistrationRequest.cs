@@ -312,12 +312,12 @@ namespace WellaLio.Core.Data
             _taxBaseSecondReduced = data.TaxBaseSecondReduced;
             // The item and payment lists are copied for the same reason. A null list in the input
             // stays null here.
-            _items = data.Items?.Copy();
+            _items = data.Items?.Clone();
             // OKP, PKP, the texts and the value-typed amounts and dates are assigned without
             // cloning.
             _okp = data.OKP;
             _pkp = data.PKP;
-            _payments = data.Payments?.Copy();
+            _payments = data.Payments?.Clone();
             _headerText = data.HeaderText;
             _footerText = data.FooterText;
         }

@@ -69,7 +69,7 @@ namespace WellaLio.Core.Data
         {
             if (request == null) throw new ArgumentNullException(App.Text.StringTable.GetString015());
 
-            return new RegisterReceiptResult(RegisterReceiptResultRequest.FromRegistrationRequest(request));
+            return new RegisterReceiptResult(RegisterReceiptResultRequest.FromRequest(request));
         }
 
         /// <summary>
@@ -98,8 +98,8 @@ namespace WellaLio.Core.Data
             if (request == null) throw new ArgumentNullException(App.Text.StringTable.GetString015());
             if (result == null) throw new ArgumentNullException(App.Text.StringTable.GetString176());
 
-            var regRequest = RegisterReceiptResultRequest.FromRegistrationRequest(request);
-            var regResponse = RegisterReceiptResultResponse.FromRegistrationResult(result);
+            var regRequest = RegisterReceiptResultRequest.FromRequest(request);
+            var regResponse = RegisterReceiptResultResponse.FromResult(result);
 
             var regResult = new RegisterReceiptResult(regRequest, regResponse);
 
@@ -111,7 +111,7 @@ namespace WellaLio.Core.Data
             if (request == null) throw new ArgumentNullException(App.Text.StringTable.GetString015());
             if (error == null) throw new ArgumentNullException(App.Text.StringTable.GetString100());
 
-            var regRequest = RegisterReceiptResultRequest.FromRegistrationRequest(request);
+            var regRequest = RegisterReceiptResultRequest.FromRequest(request);
 
             var regResult = new RegisterReceiptResult(regRequest, error);
 

@@ -33,7 +33,7 @@ namespace WellaLio.Core.Printing
         }
 
         protected PrintingOptions(IReadOnlyDictionary<string, string> items)
-            : this(items?.ToDictionary<string, string>())
+            : this((IDictionary<string, string>)items?.ToDictionary<string, string>())
         {
         }
 

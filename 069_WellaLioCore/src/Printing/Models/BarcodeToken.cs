@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using WellaLio.Core.Extensions;
+using VatRates;
 
 namespace WellaLio.Core.Printing.Models
 {
@@ -78,11 +79,11 @@ namespace WellaLio.Core.Printing.Models
             }
             if (height.HasValue)
             {
-                dictionary.Add(HeightName, height.Value.TryConvert());
+                dictionary.Add(HeightName, height.Value.ToInvariantString());
             }
             if (elementWidth.HasValue)
             {
-                dictionary.Add(ElementWidthName, elementWidth.Value.TryConvert());
+                dictionary.Add(ElementWidthName, elementWidth.Value.ToInvariantString());
             }
 
             return new BarcodeToken(dictionary);
