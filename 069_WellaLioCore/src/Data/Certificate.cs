@@ -36,14 +36,14 @@ namespace WellaLio.Core.Data {
 				throw new ArgumentNullException(nameof(certificate));
 			// A private key is required because the certificate is used to sign messages.
 			if (certificate.HasPrivateKey == false)
-				throw new CertificateException(Messages.Exception_Certificate_Constructor_PrivateKeyRequired);
+				throw new CertificateException(Resources.Messages.Exception_Certificate_Constructor_PrivateKeyRequired);
 
 			// The cash register code and DIC must both be readable from the certificate, otherwise
 			// construction fails before any state is set.
 			if (certificate.TryGetCashRegisterCode(out var codeRegister) == false)
-				throw new CertificateException(Messages.Exception_Certificate_Constructor_CCRCRequired);
+				throw new CertificateException(Resources.Messages.Exception_Certificate_Constructor_CCRCRequired);
 			if (certificate.HasDIC() == false)
-				throw new CertificateException(Messages.Exception_Certificate_Constructor_DicRequired);
+				throw new CertificateException(Resources.Messages.Exception_Certificate_Constructor_DicRequired);
 
 			// RawData is re-exported as PFX from the given certificate, so it holds the key
 			// material too, not the caller's original bytes.
@@ -118,7 +118,7 @@ namespace WellaLio.Core.Data {
 				return new X509Certificate2(data, securePassword, X509KeyStorageFlags.Exportable);
 			}
 			catch (CryptographicException e) {
-				throw new CertificateException(Messages.Exception_Certificate_CreateFromRawData_CertificateErrorExceptionMessage, e);
+				throw new CertificateException(Resources.Messages.Exception_Certificate_CreateFromRawData_CertificateErrorExceptionMessage, e);
 			}
 		}
 		#endregion

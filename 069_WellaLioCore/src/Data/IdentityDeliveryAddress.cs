@@ -13,7 +13,7 @@ namespace WellaLio.Core.Data {
 				throw new ArgumentNullException(nameof(postalCode));
 			// A postal code must be between 1 and 255 characters.
 			if (postalCode.Length < 1 || postalCode.Length > 255)
-				throw new ArgumentException(Messages.Exception_IdentityDeliveryAddress_InvalidPostaleCode, nameof(postalCode));
+				throw new ArgumentException(Resources.Messages.Exception_IdentityDeliveryAddress_InvalidPostaleCode, nameof(postalCode));
 
 			_postalCode = postalCode;
 		}

@@ -661,7 +661,7 @@ namespace WellaLio.Core.Data
             if (!IsValidTransition(newState, currentState))
             {
                 throw new InvalidOperationException(
-                    string.Format(ExceptionMessages.InvalidStateTransition, currentState, newState)
+                    string.Format(Resources.ExceptionMessages.InvalidStateTransition, currentState, newState)
                     );
             }
         }
@@ -729,7 +729,7 @@ namespace WellaLio.Core.Data
                 return new RegisterTokenRequestContext(locationRegistrationRequest);
             }
 
-            throw new NotImplementedException(ExceptionMessages.RequestTypeNotSupported);
+            throw new NotImplementedException(Resources.ExceptionMessages.RequestTypeNotSupported);
         }
     }
 }

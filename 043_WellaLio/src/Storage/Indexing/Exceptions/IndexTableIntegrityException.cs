@@ -13,7 +13,7 @@ internal class IndexTableIntegrityException : StorageException
     /// Falls back to the localized integrity-error message.
     /// </summary>
     public IndexTableIntegrityException()
-        : this(Messages.IndexTableIntegrityError)
+        : this(Core.Resources.Messages.IndexTableIntegrityError)
     {
     }
 
