@@ -22,6 +22,8 @@ namespace Messages
 		internal static string AuthenticationFailedMessage() => NotShipped(nameof(AuthenticationFailedMessage));
 		internal static string AvailabilityConfirmedMessage() => NotShipped(nameof(AvailabilityConfirmedMessage));
 		internal static string BP() => NotShipped(nameof(BP));
+		internal static string pn() => NotShipped(nameof(pn));
+		internal static string pO() => NotShipped(nameof(pO));
 		internal static string Barcode_NotPrinted => NotShipped(nameof(Barcode_NotPrinted));
 		internal static string BrandName => NotShipped(nameof(BrandName));
 		internal static string Bu() => NotShipped(nameof(Bu));

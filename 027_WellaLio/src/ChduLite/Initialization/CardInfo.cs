@@ -43,7 +43,7 @@ namespace ChduLite.Initialization
             {
                 if (UsedBlocksCount != 0)
                 {
-                    return NextWriteAddress - 1;
+                    return NextWriteAddress - (BlockAddress)1;
                 }
 
                 return null;

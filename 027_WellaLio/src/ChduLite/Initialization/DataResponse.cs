@@ -1,5 +1,6 @@
 using System;
 using Protocol;
+using App.Transport;
 using static System.BitConverter;
 
 namespace ChduLite.Initialization;
@@ -14,7 +15,7 @@ internal class DataResponse : DeviceMessage
     /// Bytes 2-3 hold the payload length, converted from device order to host order.
     /// </summary>
     public ByteCount DataLength
-        => (ByteCount)EndianConverter2.ToHostOrder(ToUInt16((byte[])Message, startIndex: 2));
+        => (ByteCount)EndianConverter.ToLittleEndian(ToUInt16((byte[])Message, startIndex: 2));
     
     /// <summary>
     /// Byte 1 holds the block kind on success, but the error code on error, so null is returned

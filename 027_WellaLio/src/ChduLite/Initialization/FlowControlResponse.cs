@@ -1,5 +1,6 @@
 using System;
 using Protocol;
+using App.Transport;
 using static System.BitConverter;
 using static Messages.Strings;
 
@@ -29,5 +30,5 @@ internal sealed class FlowControlResponse : DeviceMessage
         => Message[2] == 1;
     
     public uint SerialNumber
-        => EndianConverter2.ToHostOrder(ToUInt32(value: (byte[]) Message, startIndex: 4));
+        => EndianConverter.ToLittleEndian(ToUInt32(value: (byte[]) Message, startIndex: 4));
 }

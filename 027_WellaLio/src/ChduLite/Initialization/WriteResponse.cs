@@ -30,10 +30,10 @@ internal sealed class WriteResponse : DeviceMessage
         => Message[0] == 38;
     
     public ByteCount DataBytesWritten
-        => (ByteCount)EndianConverter2.ToHostOrder(ToUInt16((byte[])Message, startIndex: 2));
+        => (ByteCount)EndianConverter.ToLittleEndian(ToUInt16((byte[])Message, startIndex: 2));
 
     public BlockIndex Address
-        => (BlockIndex)EndianConverter2.ToHostOrder(ToUInt32(value: (byte[]) Message, startIndex: 4));
+        => (BlockIndex)EndianConverter.ToLittleEndian(ToUInt32(value: (byte[]) Message, startIndex: 4));
     
 
     /// <summary>
