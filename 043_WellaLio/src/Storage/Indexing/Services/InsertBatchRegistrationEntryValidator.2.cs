@@ -157,29 +157,10 @@ namespace WellaLio.Storage.Indexing.Services
         {
             // Loads the id columns of every stored request into memory and compares them with the
             // batch there. Memory and time grow with the size of the table, not just the batch.
-            IEnumerable<RegistrationInternalIdEntryContext> dataInDb = await GetAllInternalIdEntryContextsAsync(db, cancellationToken).ConfigureAwait(false);
-            IEnumerable<IGrouping<RegistrationInternalId, EntryPointer<TEntry>>> entriesWithDuplicateInternalId = entriesToInsert.GetEntriesWithDuplicateInternalId(dataInDb, options);
+            IEnumerable<RegistrationInternalIdEntryContext> dataInDb = await FindInternalIdEntriesAsync(db, cancellationToken).ConfigureAwait(false);
+            IEnumerable<IGrouping<RegistrationInternalId, EntryPointer<TEntry>>> entriesWithDuplicateInternalId = GetEntriesWithDuplicateInternalId(entriesToInsert, dataInDb, options);
 
             return entriesWithDuplicateInternalId;
-        }
-
-        private static async Task<IEnumerable<RegistrationInternalIdEntryContext>> GetAllInternalIdEntryContextsAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T : Entities.RegistrationRequest
-        {
-            using IDisposable _ = DatabaseContext.AsNoTracking(db);
-
-            // Projecting into a context type keeps only the columns the comparison needs, so whole
-            // entities are not materialised.
-            return await db
-                .Select(i => new RegistrationInternalIdEntryContext
-                {
-                    Id = i.Id,
-                    CashRegisterCode = i.CashRegisterCode,
-                    RequestId = i.RequestId,
-                    ReceiptId = i.ReceiptId,
-                    OriginUUID = i.OriginUUID
-                })
-                .ToArrayAsync(cancellationToken)
-                .ConfigureAwait(false);
         }
 
         private static IEnumerable<IGrouping<RegistrationExternalId, EntryPointer<T>>> GetEntriesWithDuplicateExternalId<T>(ICollection<T> entriesToInsert, LookupDuplicatesOptions options) where T : RegistrationRequestEntry
@@ -223,60 +204,20 @@ namespace WellaLio.Storage.Indexing.Services
         {
             // Same load-everything approach as the internal id check, with the external id column
             // added so batch entries can be matched against stored ones.
-            IEnumerable<RegistrationExternalIdEntryContext> dataInDb = await GetAllExternalIdEntryContextsAsync(db, cancellationToken).ConfigureAwait(false);
-            IEnumerable<IGrouping<RegistrationExternalId, EntryPointer<TEntry>>> entriesWithDuplicateExternalId = entriesToInsert.GetEntriesWithDuplicateExternalId(dataInDb, options);
+            IEnumerable<RegistrationExternalIdEntryContext> dataInDb = await FindExternalIdEntriesAsync(db, cancellationToken).ConfigureAwait(false);
+            IEnumerable<IGrouping<RegistrationExternalId, EntryPointer<TEntry>>> entriesWithDuplicateExternalId = GetEntriesWithDuplicateExternalId(entriesToInsert, dataInDb, options);
 
             return entriesWithDuplicateExternalId;
-        }
-
-        private static async Task<IEnumerable<RegistrationExternalIdEntryContext>> GetAllExternalIdEntryContextsAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T : Entities.RegistrationRequest
-        {
-            using var _ = DatabaseContext.AsNoTracking(db);
-
-            return await db
-                .Select(i => new RegistrationExternalIdEntryContext
-                {
-                    Id = i.Id,
-                    CashRegisterCode = i.CashRegisterCode,
-                    RequestId = i.RequestId,
-                    ReceiptId = i.ReceiptId,
-                    OriginUUID = i.OriginUUID,
-                    ExternalId = i.ExternalId
-                })
-                .ToArrayAsync(cancellationToken)
-                .ConfigureAwait(false);
         }
 
         private async Task<IEnumerable<IGrouping<ReceiptId, EntryPointer<ReceiptRegistrationRequestEntry>>>> GetEntriesWithDuplicateReceiptNumberAsync(IReadOnlyCollection<ReceiptRegistrationRequestEntry> entriesToInsert, LookupDuplicatesOptions options, CancellationToken cancellationToken)
         {
             // Reads the request table directly rather than taking it as a parameter. Origin ID is
             // included because the receipt number comparison uses it alongside origin UUID.
-            IEnumerable<RegistrationReceiptNumberEntryContext> dataInDb = await GetAllReceiptNumberEntryContextsAsync(context.RegistrationRequests, cancellationToken).ConfigureAwait(false);
-            IEnumerable<IGrouping<ReceiptId, EntryPointer<ReceiptRegistrationRequestEntry>>> entriesWithDuplicateReceiptNumber = entriesToInsert.GetEntriesWithDuplicateReceiptNumber(dataInDb, options);
+            IEnumerable<RegistrationReceiptNumberEntryContext> dataInDb = await FindReceiptNumberEntriesAsync(context.ReceiptRegistrationRequests, cancellationToken).ConfigureAwait(false);
+            IEnumerable<IGrouping<ReceiptId, EntryPointer<ReceiptRegistrationRequestEntry>>> entriesWithDuplicateReceiptNumber = GetEntriesWithDuplicateReceiptNumber(entriesToInsert, dataInDb, options);
 
             return entriesWithDuplicateReceiptNumber;
-        }
-
-        /// <summary>
-        /// The constraints require the entity to expose origin UUID and receipt id, which are the
-        /// fields this projection reads.
-        /// </summary>
-        private static async Task<IEnumerable<RegistrationReceiptNumberEntryContext>> GetAllReceiptNumberEntryContextsAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T : Entities.Registration, IRegistrationOriginUuidQueryableModel, IReceiptIdQueryableModel
-        {
-            using var _ = DatabaseContext.AsNoTracking(db);
-
-            return await db
-                .Select(i => new RegistrationReceiptNumberEntryContext
-                {
-                    Id = i.Id,
-                    CashRegisterCode = i.CashRegisterCode,
-                    RequestId = i.RequestId,
-                    ReceiptId = i.ReceiptId,
-                    OriginUUID = i.OriginUUID,
-                    OriginID = i.OriginID
-                })
-                .ToArrayAsync(cancellationToken)
-                .ConfigureAwait(false);
         }
 
         private Task<IEnumerable<IGrouping<string, EntryPointer<RegistrationRequestEntry>>>> GetEntriesWithDuplicateRequestUuidAsync(ICollection<RegistrationRequestEntry> entriesToInsert, LookupDuplicatesOptions options, CancellationToken cancellationToken)
@@ -293,32 +234,11 @@ namespace WellaLio.Storage.Indexing.Services
         {
             // Request UUIDs are compared as plain strings, so the grouping key is the UUID text
             // itself.
-            IEnumerable<RegistrationUuidEntryContext> dataInDb = await GetAllRequestUuidEntryContextsAsync(db, cancellationToken).ConfigureAwait(false);
-            IEnumerable<IGrouping<string, EntryPointer<TEntry>>> entriesWithDuplicateRequestUUID = entriesToInsert.GetEntriesWithDuplicateRequestUuid(dataInDb, options);
+            IEnumerable<RegistrationUuidEntryContext> dataInDb = await GetByUuidAsync(db, cancellationToken).ConfigureAwait(false);
+            IEnumerable<IGrouping<string, EntryPointer<TEntry>>> entriesWithDuplicateRequestUUID = GetEntriesWithDuplicateRequestUuid(entriesToInsert, dataInDb, options);
 
             return entriesWithDuplicateRequestUUID;
         }
 
-        /// <summary>
-        /// Projects request UUID next to origin UUID so that a batch entry repeating a stored
-        /// request UUID can be told apart by its origin.
-        /// </summary>
-        private static async Task<IEnumerable<RegistrationUuidEntryContext>> GetAllRequestUuidEntryContextsAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T : Entities.Registration, IRegistrationUuidQueryableModel, IRegistrationOriginUuidQueryableModel
-        {
-            using var _ = DatabaseContext.AsNoTracking(db);
-
-            return await db
-                .Select(i => new RegistrationUuidEntryContext
-                {
-                    Id = i.Id,
-                    CashRegisterCode = i.CashRegisterCode,
-                    RequestId = i.RequestId,
-                    ReceiptId = i.ReceiptId,
-                    RequestUUID = i.RequestUUID,
-                    OriginUUID = i.OriginUUID
-                })
-                .ToArrayAsync(cancellationToken)
-                .ConfigureAwait(false);
-        }
     }
 }

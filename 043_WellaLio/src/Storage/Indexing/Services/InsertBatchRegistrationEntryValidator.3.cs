@@ -139,7 +139,7 @@ namespace WellaLio.Storage.Indexing.Services
                 }
             }
 
-            IEnumerable<RegistrationRequestSendingCountEntryContext> existingEntriesWithDuplicateIssues = await GetAllRequestSendingCountEntryContextsAsync(cancellationToken);
+            IEnumerable<RegistrationRequestSendingCountEntryContext> existingEntriesWithDuplicateIssues = await GetBy(cancellationToken);
             var entriesToInsertWithExistingEntriesWithDuplicateIssues = entriesToInsert.GroupJoin(existingEntriesWithDuplicateIssues, entryToInsert => (entryToInsert.SendingCount, entryToInsert.OriginUUID), entryContext => (entryContext.SendingCount, entryContext.OriginUUID), (entryToInsert, entryContexts) => new
             {
                 entryToInsert,
@@ -147,7 +147,7 @@ namespace WellaLio.Storage.Indexing.Services
             }).ToArray();
             // Stored Ids are indexed by OriginUUID, ignoring case. A lookup returns an empty
             // sequence for a missing key, so the loops below never throw on an unknown origin.
-            ILookup<string, IEnumerable<int>> idsByExistingOriginUuids = existingEntriesWithDuplicateIssues.Select(i => (originUUID: i.OriginUUID, ids: i.Ids)).ToLookup(i => i.originUUID, i => i.ids, StringComparer.OrdinalIgnoreCase);
+            ILookup<string, IEnumerable<int>> idsByExistingOriginUuids = existingEntriesWithDuplicateIssues.Select(i => (originUUID: i.OriginUUID, ids: (IEnumerable<int>)new[] { i.Id })).ToLookup(i => i.originUUID, i => i.ids, StringComparer.OrdinalIgnoreCase);
 
             foreach (var item in entriesToInsertWithExistingEntriesWithDuplicateIssues)
             {
@@ -202,18 +202,6 @@ namespace WellaLio.Storage.Indexing.Services
             return result;
         }
 
-        private async Task<IEnumerable<RegistrationRequestSendingCountEntryContext>> GetAllRequestSendingCountEntryContextsAsync(CancellationToken cancellationToken)
-        {
-            // The key of each group is used as SendingCount, and OriginUUID comes from the group's
-            // first entry. Groups are never empty, so First does not throw.
-            return await GetAllEntryContextsAsync(context.RequestEntries, i => new RegistrationRequestSendingCountEntryContext()
-            {
-                Ids = i.Select(j => j.Id),
-                SendingCount = i.Key,
-                OriginUUID = i.First().OriginUUID
-            }, cancellationToken);
-        }
-
         /// <summary>
         /// Finds responses that share a RequestUUID, ignoring case, within the batch and against
         /// stored responses. The result is keyed by RequestUUID.
@@ -240,7 +228,7 @@ namespace WellaLio.Storage.Indexing.Services
                 }
             }
 
-            IEnumerable<RegistrationResponseUuidEntryContext> existingEntriesWithDuplicateIssues = await GetAllResponseUuidEntryContextsAsync(cancellationToken);
+            IEnumerable<RegistrationResponseUuidEntryContext> existingEntriesWithDuplicateIssues = await GetRegistrationResponseAsync(cancellationToken);
             var entriesToInsertWithExistingEntriesWithDuplicateIssues = entriesToInsert.GroupJoin(existingEntriesWithDuplicateIssues, entryToInsert => entryToInsert.RequestUUID, entryContext => entryContext.RequestUUID, (entryToInsert, entryContexts) => new
             {
                 entryToInsert,
@@ -248,7 +236,7 @@ namespace WellaLio.Storage.Indexing.Services
             }).ToArray();
             // This flattens the stored contexts into RequestUUID to Id pairs, so each Id can be
             // looked up directly by request UUID, ignoring case.
-            ILookup<string, int> idsByRequestUuids = existingEntriesWithDuplicateIssues.SelectMany(i => i.Ids, (i, id) => (i.RequestUUID, id)).ToLookup(i => i.RequestUUID, i => i.id, StringComparer.OrdinalIgnoreCase);
+            ILookup<string, int> idsByRequestUuids = existingEntriesWithDuplicateIssues.SelectMany(i => new[] { i.Id }, (i, id) => (i.RequestUUID, id)).ToLookup(i => i.RequestUUID, i => i.id, StringComparer.OrdinalIgnoreCase);
 
             foreach (var item in entriesToInsertWithExistingEntriesWithDuplicateIssues)
             {
@@ -290,30 +278,6 @@ namespace WellaLio.Storage.Indexing.Services
             }
 
             return result;
-        }
-
-        private async Task<IEnumerable<RegistrationResponseUuidEntryContext>> GetAllResponseUuidEntryContextsAsync(CancellationToken cancellationToken)
-        {
-            // The group key is the RequestUUID, and OriginUUID is taken from the group's first
-            // response.
-            return await GetAllEntryContextsAsync(context.ResponseEntries, i => new RegistrationResponseUuidEntryContext()
-            {
-                Ids = i.Select(j => j.Id),
-                RequestUUID = i.Key,
-                OriginUUID = i.First().OriginUUID
-            }, cancellationToken);
-        }
-
-        private async Task<IEnumerable<RegistrationResponseIsProcessedEntryContext>> GetAllResponseIsProcessedEntryContextsAsync(CancellationToken cancellationToken)
-        {
-            // Only processed responses are read. The key is therefore always true, and each
-            // context carries the Ids of processed responses.
-            return await GetAllEntryContextsAsync(context.ResponseEntries.Where(i => i.IsProcessed), i => new RegistrationResponseIsProcessedEntryContext()
-            {
-                Ids = i.Select(j => j.Id),
-                IsProcessed = i.Key,
-                OriginUUID = i.First().OriginUUID
-            }, cancellationToken);
         }
 
         /// <summary>

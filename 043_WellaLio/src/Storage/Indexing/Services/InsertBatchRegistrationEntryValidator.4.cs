@@ -11,7 +11,7 @@ namespace WellaLio.Storage.Indexing.Services
 {
 	internal sealed partial class InsertBatchRegistrationEntryValidator: IInsertBatchRegistrationEntryValidator, IInsertBatchEntryValidator<RegistrationEntry>
 	{
-		private async Task<IEnumerable<RegistrationInternalIdEntryContext>> FindInternalIdEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: RegistrationRequest
+		private static async Task<IEnumerable<RegistrationInternalIdEntryContext>> FindInternalIdEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: RegistrationRequest
 		{
 			// The filter and the anonymous projection are translated to SQL, so only these four
 			// columns of rows with an internal id are read; the context objects are built in
@@ -37,7 +37,7 @@ namespace WellaLio.Storage.Indexing.Services
 				.ToList();
 		}
 
-		private async Task<IEnumerable<RegistrationExternalIdEntryContext>> FindExternalIdEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: RegistrationRequest
+		private static async Task<IEnumerable<RegistrationExternalIdEntryContext>> FindExternalIdEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: RegistrationRequest
 		{
 			// Rows without an external id are skipped in the query, since they cannot collide with
 			// anything by external id.
@@ -66,7 +66,7 @@ namespace WellaLio.Storage.Indexing.Services
 		/// A receipt number is identified by number, month and year together with the cash register
 		/// code, so all of them are loaded for the comparison.
 		/// </summary>
-		private async Task<IEnumerable<RegistrationReceiptNumberEntryContext>> FindReceiptNumberEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: Domain.Entities.Registration, IRegistrationOriginUuidQueryableModel, IReceiptIdQueryableModel
+		private static async Task<IEnumerable<RegistrationReceiptNumberEntryContext>> FindReceiptNumberEntriesAsync<T>(DbSet<T> db, CancellationToken cancellationToken) where T: Domain.Entities.Registration, IRegistrationOriginUuidQueryableModel, IReceiptIdQueryableModel
 		{
 			// Every stored row is read here with no filter, because each one carries a receipt
 			// number; the cost grows with the whole table.
