@@ -43,6 +43,37 @@ internal abstract class PrinterStatusReader : DeviceBase, IDisposable
         return (!status.HasValue) ? null : new PaperRollSensorStatusFlags?(RealTimeStatusParser.ParsePaperRollSensorStatus(status.Value));
     }
 
+    /// <summary>
+    /// The printer status read over an open connection: no answer gives NotAvailable; offline or an error cause gives
+    /// Error; the paper state follows the cover, paper end and near-end sensors in that order.
+    /// </summary>
+    public static async Task<WellaLio.PrinterStatusInfo> ReadStatusAsync(Cryptography.Mac.Operations.ConnectionScope connection, CancellationToken cancellationToken)
+    {
+        var device = connection.Device;
+        PrinterStatusFlags? printer = await device.GetPrinterStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        if (!printer.HasValue)
+        {
+            return WellaLio.PrinterStatusInfo.NotAvailable;
+        }
+
+        OfflineCauseFlags? offline = await device.GetOfflineCauseAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        ErrorCauseFlags? error = await device.GetErrorCauseAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        PaperRollSensorStatusFlags? paper = await device.GetPaperRollSensorStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+
+        var status = printer.Value.HasFlag(PrinterStatusFlags.Offline) || (error.HasValue && error.Value != ErrorCauseFlags.None)
+            ? WellaLio.Core.Data.PrinterStatus.Error
+            : WellaLio.Core.Data.PrinterStatus.Ready;
+
+        WellaLio.PrinterPaperStatus? paperStatus =
+            offline.HasValue && offline.Value.HasFlag(OfflineCauseFlags.CoverOpen) ? WellaLio.PrinterPaperStatus.CoverOpen
+            : !paper.HasValue ? null
+            : (paper.Value & PaperRollSensorStatusFlags.PaperEnd) != 0 ? WellaLio.PrinterPaperStatus.Empty
+            : (paper.Value & PaperRollSensorStatusFlags.PaperNearEnd) != 0 ? WellaLio.PrinterPaperStatus.NearEnd
+            : WellaLio.PrinterPaperStatus.Ready;
+
+        return new WellaLio.PrinterStatusInfo(status, paperStatus);
+    }
+
     private async Task<byte?> ReadStatusByteAsync(RealTimeStatusRequest request, CancellationToken cancellationToken)
     {
         // Checked before querying, so a disposed reader throws ObjectDisposedException instead of

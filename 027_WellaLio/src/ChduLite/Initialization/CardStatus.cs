@@ -7,7 +7,7 @@ namespace ChduLite.Initialization
     /// Fixed card state: always authenticated, no PIN protection, zero PIN retries and one reset
     /// left.
     /// </summary>
-    internal record CardStatus : ICardState, IStatusBlock
+    internal record CardStatus : ICardState
     {
         public bool IsAuthenticated => true;
 

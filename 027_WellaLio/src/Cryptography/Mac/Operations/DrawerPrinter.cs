@@ -104,7 +104,7 @@ namespace Cryptography.Mac.Operations
                 if (connection == null)
                     return PrinterStatusInfo.NotAvailable;
 
-                return await PrinterStatusReader.ReadStatusAsync(connection, cancellationToken).ConfigureAwait(false);
+                return await App.Printing.PrinterStatusReader.ReadStatusAsync(connection, cancellationToken).ConfigureAwait(false);
             }
             finally
             {
@@ -179,7 +179,7 @@ namespace Cryptography.Mac.Operations
         private static async Task EnsureReadyAsync(ConnectionScope connection, CancellationToken cancellationToken)
         {
             PrinterStatusInfo statusInfo;
-            statusInfo = await PrinterStatusReader.ReadStatusAsync(connection, cancellationToken).ConfigureAwait(false);
+            statusInfo = await App.Printing.PrinterStatusReader.ReadStatusAsync(connection, cancellationToken).ConfigureAwait(false);
 
             switch (statusInfo.Status)
             {
