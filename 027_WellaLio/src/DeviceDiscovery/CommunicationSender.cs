@@ -23,7 +23,7 @@ namespace DeviceDiscovery
         public Task SendAsync(TransactionEventArgs context, CancellationToken cancellationToken = default)
         {
             var ecr = context.ToExternalRecord();
-            return _cash.StoreCommRecordAsync(ecr, cancellationToken);
+            return _cash.SendExternalCommunicationAsync(ecr, cancellationToken);
         }
     }
 }
