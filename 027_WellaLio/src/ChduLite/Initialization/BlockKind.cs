@@ -1,6 +1,0 @@
-namespace ChduLite.Initialization;
-
-internal enum BlockKind
-{
-    Structured,
-}
