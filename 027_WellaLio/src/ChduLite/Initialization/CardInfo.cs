@@ -4,7 +4,7 @@ namespace ChduLite.Initialization
     using App.Transport;
     using Messages;
 
-    internal record CardInfo : global::ChduLite.Initialization.CardStatus
+    internal record CardInfo : global::App.Transport.CardStatus
     {
         private readonly ICardIdentifier cardId;
         private readonly int usedBlocksCount;
