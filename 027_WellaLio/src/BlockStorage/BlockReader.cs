@@ -57,7 +57,7 @@ namespace BlockStorage
                 if (response == null) { throw new ArgumentNullException(nameof(response)); }
                 // An error response throws here, so callers check for an error before constructing
                 // a header when they want a soft failure.
-                return response.ThrowIfError();
+                return response.GetDataIndex();
             }
 
             public bool IsFirst() => EntryBlockIndex == 0x0000;
@@ -364,9 +364,9 @@ namespace BlockStorage
 
                     // A single block that is not structured makes the whole record raw. The blocks
                     // are still joined so the bytes can be returned unparsed.
-                    _isStructured = _isStructured && _response.Type == BlockKind.Structured;
+                    _isStructured = _isStructured && _response.Type == BlockKind.Data;
 
-                    BlockPayload _data1 = _response.GetPayload();
+                    BlockPayload _data1 = _response.GetData();
                     int _count = Convert.ToInt32(_data1.Length);
                     _stream.Write((byte[])_data1, 0x00000000, _count);
                     _entryBlockIndex++;
@@ -432,9 +432,9 @@ namespace BlockStorage
                     bool _isValid = _results.EntryBlockIndex == _entryBlockIndex;
                     if (_isValid)
                     {
-                        if (_response.Type == BlockKind.Structured)
+                        if (_response.Type == BlockKind.Data)
                         {
-                            BlockPayload _data = _response.GetPayload();
+                            BlockPayload _data = _response.GetData();
                             int _count = Convert.ToInt32(_data.Length);
                             _stream.Write((byte[])_data, 0x00000000, _count);
 

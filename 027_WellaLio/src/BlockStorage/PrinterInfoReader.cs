@@ -12,11 +12,11 @@ namespace BlockStorage;
 /// </summary>
 internal sealed class PrinterInfoReader : global::Utilities.IPrinterStatusRepository
 {
-	private readonly global::App.Transport.PrinterSession session;
+	private readonly PrinterSession session;
 
 	public bool IsPrinterReadinessRequired => false;
 
-	public PrinterInfoReader(global::App.Transport.PrinterSession session)
+	public PrinterInfoReader(PrinterSession session)
 	{
 		this.session = session ?? throw new ArgumentNullException(global::ExpressionNames.Strings.Do());
 	}
@@ -25,7 +25,7 @@ internal sealed class PrinterInfoReader : global::Utilities.IPrinterStatusReposi
 	{
 		// The session call is awaited without capturing the context, so the continuation can run
 		// on any thread.
-		PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		PrinterResponse response = await session.GetStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 		return global::CollectionExtensions.PrinterStatusExtensions.ToPrinterStatusInfo(response);
 	}
 }

@@ -32,7 +32,7 @@ namespace BlockStorage
         {
             // One status request per call; its reply is turned into status info without any
             // caching.
-            var response = await _client.A(cancellationToken).ConfigureAwait(false);
+            var response = await _client.GetStatusAsync(cancellationToken).ConfigureAwait(false);
             return PrinterStatusExtensions2.GetPrinterStatusInfo(response);
         }
     }

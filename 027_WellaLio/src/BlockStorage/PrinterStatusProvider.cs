@@ -31,10 +31,10 @@ namespace BlockStorage
         public async Task<PrinterStatus> GetPrinterStatus(DrawerPin drawerPin, CancellationToken cancellationToken)
         {
             var pinType = DrawerPinExtensions2.ToDrawerPinType(drawerPin);
-            var response = await _client.A(cancellationToken).ConfigureAwait(false);
+            var response = await _client.GetStatusAsync(cancellationToken).ConfigureAwait(false);
             // The reply to the drawer command is not used; only the earlier status reply decides
             // the result.
-            await _client.A(pinType, cancellationToken).ConfigureAwait(false);
+            await _client.OpenDrawerAsync(pinType, cancellationToken).ConfigureAwait(false);
 
             return PrinterStatusExtensions2.GetPrinterStatus(response);
         }

@@ -11,20 +11,20 @@ namespace BlockStorage;
 /// </summary>
 internal sealed class PrinterStatusReader : global::Utilities.IPrinterStatusProvider
 {
-	private readonly global::App.Transport.PrinterSession session;
+	private readonly PrinterSession session;
 
-	public PrinterStatusReader(global::App.Transport.PrinterSession session)
+	public PrinterStatusReader(PrinterSession session)
 	{
 		this.session = session ?? throw new ArgumentNullException(global::ExpressionNames.Strings.Do());
 	}
 
 	public async Task<global::WellaLio.Core.Data.PrinterStatus> GetPrinterStatus(global::WellaLio.Core.Data.DrawerPin drawerPin, CancellationToken cancellationToken)
 	{
-		global::Protocol.PinCommand command = global::CollectionExtensions.DrawerPinExtensions.ToDrawerPinChannel(drawerPin);
+		PinCommand command = global::CollectionExtensions.DrawerPinExtensions.ToDrawerPinChannel(drawerPin);
 		// Status is read before the pin command is sent, so the returned status reflects the state
 		// before the drawer command, not after it.
-		PrinterResponse response = await session.A(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
-		await session.A(command, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		PrinterResponse response = await session.GetStatusAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+		await session.OpenDrawerAsync(command, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 		return global::CollectionExtensions.PrinterStatusExtensions.ToPrinterStatus(response);
 	}
 }

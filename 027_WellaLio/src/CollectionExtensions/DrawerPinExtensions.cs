@@ -19,9 +19,9 @@ namespace CollectionExtensions
             switch (pin)
             {
                 case DrawerPin.Pin2:
-                    return PinCommand.Pin2;
+                    return PinCommand.ConnectorPin2;
                 case DrawerPin.Pin5:
-                    return PinCommand.Pin5;
+                    return PinCommand.ConnectorPin5;
                 default:
                     throw new NotImplementedException(Strings.LH());
             }

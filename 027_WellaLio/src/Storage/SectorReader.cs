@@ -71,12 +71,12 @@ namespace Storage
             if (buffer.All(b => b == 0))
                 throw new EndOfStreamException();
 
-            var response = PayloadResponse.FromBytes(buffer);
+            var response = PayloadResponse.FromRawData(buffer);
 
             // Only block reads check the device error in the response; header reads return it
             // unchecked.
             if (validate)
-                ((DeviceMessage)response).ThrowIfError();
+                response.ThrowOnError();
 
             return response;
         }

@@ -9,7 +9,7 @@ namespace ChduLite.Initialization;
 /// An open serial link to a device: its connection state and last error, writing, reading and a
 /// write followed by a read.
 /// </summary>
-internal interface SerialPortHandle : IDisposable
+internal interface SerialPortHandle : CyroRex.SerialTransport.ITransport
 {
     ConnectionStatus State { get; }
 
@@ -24,4 +24,7 @@ internal interface SerialPortHandle : IDisposable
     Task<byte[]> ReadAsync(long length, CancellationToken cancellationToken);
 
     Task<byte[]> ExchangeAsync(byte[] data, long length, CancellationToken cancellationToken);
+
+    /// <summary>The GardaVio (CHDU-SK) commands write and read through this exchange.</summary>
+    Task<byte[]> CyroRex.SerialTransport.ITransport.WriteAndReadAsync(byte[] data, long readLength, CancellationToken cancellationToken) => ExchangeAsync(data, readLength, cancellationToken);
 }

@@ -7,7 +7,7 @@ namespace App.Printing.Repositories;
 
 internal sealed class SerialRecordRepository : global::Storage.ForwardingRepository
 {
-	private readonly global::App.Transport.PrinterSession session;
+	private readonly PrinterSession session;
 
 	private readonly global::App.Printing.Storage.StorageDevice storageDevice;
 
@@ -38,7 +38,7 @@ internal sealed class SerialRecordRepository : global::Storage.ForwardingReposit
 		};
 		global::ChduLite.Initialization.SerialPortHandle port = global::CashRegisterCache.ResilientSerialTransport.Create(settings.SerialPortDeviceSelector, settings2, loggerFactory);
 		// The session owns the port, so disposing the session also closes the port.
-		session = new global::App.Transport.PrinterSession(port, ownsInternalPort: true);
+		session = new PrinterSession(port, ownsTransport: true);
 		global::CollectionExtensions.StorageDeviceOptions configuration = new global::CollectionExtensions.StorageDeviceOptions
 		{
 			// The configured printer baud rate is cast straight to the protocol enum, so it must

@@ -276,7 +276,7 @@ internal sealed class ChduLiteStorage : BlockReader2, IDeviceMemory, IPrintableM
         {
             return await chduTransport.ReadBlocksAsync(address, count, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
         }
-        catch (CommandFailedException exception) when (exception.ErrorCode == ErrorCode.InvalidReadAddress)
+        catch (CommandFailedException exception) when (exception.ErrorCode == CyroRex.ChduLite.Models.ErrorCode.InvalidReadAddress)
         {
             throw new EndOfStreamException(Strings.GetEndOfStreamMessage(), exception);
         }

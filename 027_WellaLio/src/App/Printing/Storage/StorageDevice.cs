@@ -58,6 +58,30 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
 
     IConnectionMonitor IDeviceMemory.Connection => Connection;
 
+    /// <summary>
+    /// The session is shared with the printer readers, so it is not disposed here; the connection
+    /// monitor follows the session's transport.
+    /// </summary>
+    public StorageDevice(StorageDeviceOptions options, PrinterSession session, ILoggerFactory loggerFactory)
+        : base(loggerFactory?.CreateLogger<StorageDevice>())
+    {
+        if (options == null)
+        {
+            throw new ArgumentNullException(nameof(options));
+        }
+
+        this.session = session ?? throw new ArgumentNullException(nameof(session));
+        if (loggerFactory == null)
+        {
+            throw new ArgumentNullException(nameof(loggerFactory));
+        }
+
+        baudRate = options.PrinterBaudRate;
+        syncLock = new SyncLock();
+        model = StorageModel.ChduSk;
+        connection = new ConnectionStateMonitor((ConnectionEventSource)session.TransportConnection, loggerFactory.CreateLogger<ConnectionStateMonitor>());
+    }
+
     public BlockEnumerator CreateSession()
     {
         return new RecordAsyncEnumerator(this);
@@ -142,7 +166,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
         {
             if (!fsOpened)
             {
-                await session.SetBaudRateAsync(baudRate, ResponseCode.Rejected, cancellationToken).ConfigureAwait(false);
+                await session.SetPrinterBaudRateAsync(baudRate, CyroRex.GardaVio.ChduPrinterPort.Input, cancellationToken).ConfigureAwait(false);
                 fsOpened = true;
             }
         }
@@ -224,7 +248,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
             BlockPayload payload = new BlockPayload(chunk);
 
             // Execute operation
-            WriteResponse sender = await session.WriteBlockAsync(header, payload, type, CancellationToken.None).ConfigureAwait(false);
+            CyroRex.GardaVio.ChduWriteResult sender = await session.WriteAsync(header, payload, (CyroRex.GardaVio.ChduWriteMode)type, CancellationToken.None).ConfigureAwait(false);
 
             // Process results
             if (dataWritten == 0)
@@ -257,7 +281,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
 
     private static ushort GetBlockCount(int bytesCount)
     {
-        return BlockPayload.GetBlockCount(bytesCount);
+        return BlockPayload.GetBlocksCount(bytesCount);
     }
 
     public Task<IMemoryStreamingStatus> UploadMemoryStreamAsync(
@@ -312,8 +336,8 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
             {
                 try
                 {
-                    PayloadResponse d = await session.ReadDataAsync(offset, cancellationToken).ConfigureAwait(false);
-                    byte[] buf = d.ThrowIfError();
+                    PayloadResponse d = await session.TryReadBlockAsync((uint)offset, cancellationToken).ConfigureAwait(false);
+                    byte[] buf = d.GetRawData();
                     totalRead = buf.Length;
                     destination.Write(buf, 0, totalRead);
                 }
@@ -353,13 +377,13 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
     protected override Task<PayloadResponse> ReadBlockAsync(BlockIndex index, CancellationToken cancellationToken)
     {
         cancellationToken.ThrowIfCancellationRequested();
-        return session.ReadBlockAsync(index, cancellationToken);
+        return session.ReadBlockAsync((uint)index, cancellationToken);
     }
 
     protected override Task<DataResponse> ReadHeaderAsync(BlockIndex index, CancellationToken cancellationToken)
     {
         cancellationToken.ThrowIfCancellationRequested();
-        return session.ReadHeaderAsync(index, cancellationToken);
+        return session.TryReadBlockInfoAsync((uint)index, cancellationToken);
     }
 
     #region IDisposable Support
@@ -424,7 +448,7 @@ internal sealed class StorageDevice : BlockReader, IDeviceMemory, IStorage, Memo
                 throw new ArgumentNullException(nameof(status));
             }
 
-            BlockIndex next = status.NextWriteBlockOffset;
+            BlockIndex next = (uint)status.NextWriteBlockOffset;
             totalSizeInBytes = StorageDevice.TotalSizeInBytes;
             // Free space is the total minus the used blocks, e.g. next offset 1,000 leaves
             // 15,360,000,000 - 512,000 bytes.

@@ -15,7 +15,7 @@ namespace App.Printing.Storage
         /// Printer status and its info are marked unsupported because the device only stores data.
         /// </summary>
         public VirtualStorageRepository(string filePath, BinaryStorage device, IDateTimeProvider dateTimeProvider, ILoggerFactory loggerFactory)
-        : base(filePath,device, DefaultJsonSerializer.Instance,UnsupportedPrinterStatusInfoProvider.Instance,UnsupportedPrinterStatusProvider.Instance,LicenseVerifier2.Default, dateTimeProvider, loggerFactory)
+        : base(filePath,device, DefaultJsonSerializer.Instance,UnsupportedPrinterStatusInfoProvider.Instance,UnsupportedPrinterStatusProvider.Instance,new LicenseVerifier(), dateTimeProvider, loggerFactory)
         {
         }
 

@@ -21,7 +21,7 @@ namespace App.Printing.Storage
     internal sealed class VirtualStorageRepository2 : IndexTableLoader
     {
         public VirtualStorageRepository2(string indexTablePath, FileBackedStorage storage, IDateTimeProvider dateTimeProvider, ILoggerFactory loggerFactory)
-            : base(indexTablePath, storage, DefaultJsonSerializer.Instance, UnsupportedPrinterStatusInfoProvider.Instance, UnsupportedPrinterStatusProvider.Instance, LicenseVerifier2.Default, dateTimeProvider, loggerFactory)
+            : base(indexTablePath, storage, DefaultJsonSerializer.Instance, UnsupportedPrinterStatusInfoProvider.Instance, UnsupportedPrinterStatusProvider.Instance, new LicenseVerifier(), dateTimeProvider, loggerFactory)
         { }
 
         public override bool IsVirtual => true;
