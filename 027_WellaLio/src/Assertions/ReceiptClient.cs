@@ -10,6 +10,7 @@ namespace Assertions
 	{
         private int timeout;
         private readonly EndpointKind? environment;
+        private readonly Uri? serviceUrl;
         private readonly MessageVersion messageVersion;
 
         public ReceiptClient() : this(ReceiptClientOptions.CreateDefault())
@@ -24,6 +25,7 @@ namespace Assertions
             messageVersion = global::Annotations.MessageVersions.Soap12;
 
             environment = options.Environment;
+            serviceUrl = options.ServiceUrl;
             Timeout = options.Timeout ?? 2000;
         }
 
@@ -48,7 +50,7 @@ namespace Assertions
             if (Environment.HasValue && Environment.Value != kind)
                 throw new GarleLiaEnvironmentMismatchException(new ValueMismatch<GarleLiaEnvironment>(kind.ToEnvironment(), Environment.Value.ToEnvironment()));
 
-            return kind.GetEnvironmentUri();
+            return serviceUrl ?? kind.GetEnvironmentUri();
         }
 
         public WellaLioClient.GarleLiaRegisterReceiptRequest CreateRegisterReceiptCall(RegisterReceiptRequest request, global::VatRates.SigningCertificate certificate)

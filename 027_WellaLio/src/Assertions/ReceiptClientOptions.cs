@@ -15,5 +15,8 @@ internal sealed class ReceiptClientOptions
 
     public int? Timeout { get; set; }
 
+    /// <summary>The e-Kasa service address that replaces the one chosen by the cash register code (null keeps it).</summary>
+    public Uri? ServiceUrl { get; set; }
+
     public static ReceiptClientOptions CreateDefault() => new ReceiptClientOptions(null);
 }

@@ -158,7 +158,7 @@ public sealed partial class Client : IDisposable
 
     private void EnsureEnvironmentAllowed(RegisterRequest request)
     {
-        GarleLiaEnvironment environment = CashRegisterCodeExtensions.GetGarleLiaEnvironment(request.Data.CashRegisterCode);
+        GarleLiaEnvironment environment = EnvironmentExtensions.ToEnvironment(request.Data.CashRegisterCode.GetEnvironment());
 
         // Unsupported storage is allowed only in the Playground environment. Every other
         // environment rejects it.
@@ -447,7 +447,7 @@ public sealed partial class Client : IDisposable
     {
         using IDisposable link = this.LinkCancellation(out cancellationToken, cancellationToken);
 
-        await this.Repository.CancelPendingRequestsAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        await this.Repository.InitializeAsync(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
 
 #if CLIENT_SECOND_COPY // GetRecordExchangePointersAsync is built once, from its fuller copy in Client.4.cs.
@@ -535,7 +535,7 @@ public sealed partial class Client : IDisposable
         {
             // The exception is logged and then rethrown unchanged, so the caller still sees the
             // original failure.
-            return await this.serviceContainer.FiscalClient.RegisterReceiptAsync(request, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+            return await this.SubmitReceiptRegistrationAsync(request, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
         }
         catch (Exception exception)
         {
@@ -551,7 +551,7 @@ public sealed partial class Client : IDisposable
             throw new ArgumentNullException(nameof(provider));
         }
 
-        string resultMessage = provider.GetResultMessage();
+        string resultMessage = ((Utilities.IVersionProvider)provider).GetVersion();
         ReceiptRegistrationResponseRecord recordExchange;
 
         // A success record is built from the result. A failure record carries the error together
@@ -620,7 +620,7 @@ public sealed partial class Client : IDisposable
             throw new ArgumentNullException(nameof(provider));
         }
 
-        string resultMessage = provider.GetResultMessage();
+        string resultMessage = ((Utilities.IVersionProvider)provider).GetVersion();
         LocationRegistrationResponseRecord recordExchange;
 
         if (provider.IsSuccessful)
@@ -967,7 +967,7 @@ public sealed partial class Client : IDisposable
                 : Strings.ClientStorageInitializerGarleLiaEnvironmentAllEnvironments()
         );
 
-        return new global::App.ValidationRules.RegistrationClient(new ReceiptClientOptions(endpointKind) { Timeout = configuration.Timeout }, loggerFactory);
+        return new global::App.ValidationRules.RegistrationClient(new ReceiptClientOptions(endpointKind) { Timeout = configuration.Timeout, ServiceUrl = configuration.ServiceUrl }, loggerFactory);
     }
 
     #endregion

@@ -35,14 +35,14 @@ public sealed partial class Client : IDisposable
 {
     /// <summary>
     /// A null storage model, or a release-version model, gets the logging LicenseVerifier. Only a
-    /// known non-release model gets LicenseVerifier2.
+    /// known non-release model gets a LicenseVerifier that does not log.
     /// </summary>
     private static ClockSource CreateLicenseVerifier(ILoggerFactory loggerFactory, StorageModel? storageModel)
     {
         ClockSource verifier;
         if (storageModel is not null && !StorageSupportChecker.IsReleaseVersion(storageModel))
         {
-            verifier = new LicenseVerifier2();
+            verifier = new LicenseVerifier();
         }
         else
         {

@@ -1,3 +1,4 @@
+using CashRegisterCache;
 using Microsoft.Extensions.Logging;
 
 using Assertions;
@@ -137,7 +138,8 @@ public sealed partial class Client : IDisposable
 
             try
             {
-                var failedRecords = await Repository.GetFailedRecordsAsync(linkedTokenSource.Token).ConfigureAwait(false);
+                // The repository's registration list holds the failed registrations only.
+                var failedRecords = await Repository.GetAllRegistrationsAsync(linkedTokenSource.Token).ConfigureAwait(false);
                 foreach (var record in failedRecords)
                 {
                     StoreFailedRegistration(record.RequestRecord.Request, record.ResponseRecord.Response.Error);
@@ -147,7 +149,7 @@ public sealed partial class Client : IDisposable
                 {
                     try
                     {
-                        await SetProcessingStateAsync(false, linkedTokenSource.Token).ConfigureAwait(false);
+                        await LoadRegisterTokensAsync(linkedTokenSource.Token).ConfigureAwait(false);
                     }
                     catch (Exception exception)
                     {
@@ -169,13 +171,9 @@ public sealed partial class Client : IDisposable
                 try
                 {
                     var subjectProvider = SubjectProvider;
-                    if (subjectProvider is AsyncSubjectProvider asyncSubjectProvider)
+                    if (subjectProvider is SubjectCacheProvider asyncSubjectProvider)
                     {
                         await asyncSubjectProvider.RefreshAsync(linkedTokenSource.Token).ConfigureAwait(false);
-                    }
-                    else if (subjectProvider is SyncSubjectProvider syncSubjectProvider)
-                    {
-                        syncSubjectProvider.Refresh();
                     }
                 }
                 catch

@@ -48,7 +48,7 @@ namespace WellaLio
 
                 // queue processor (needs to be before subject provider, because it can provide different subject)
 
-                QueueProcessor.Current();
+                QueueProcessor.ProcessQueue();
 
                 cancellationToken.ThrowIfCancellationRequested();
 

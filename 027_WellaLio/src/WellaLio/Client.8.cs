@@ -18,6 +18,7 @@ using ReceiptMapping;
 using Utilities;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Data;
+using WellaLio.Core.Services;
 
 namespace WellaLio
 {

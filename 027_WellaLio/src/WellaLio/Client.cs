@@ -192,7 +192,7 @@ public sealed partial class Client : IDisposable {
         failedResultStore = new FailedRegisterQueue();
 
         // Every token in the queue goes through MatchesCurrentCashRegister as its handler.
-        registerTokens = new RegisterTokenQueue(new RegisterTokenHandler<RegisterToken>(MatchesCurrentCashRegister));
+        registerTokens = new RegisterTokenQueue(new PriorityEvaluator<RegisterToken>(MatchesCurrentCashRegister));
         // Callers only ever see this read-only wrapper, so they cannot enqueue or dequeue
         // directly.
         queue = new ReadOnlyRegisterQueue(registerTokens);
@@ -549,8 +549,6 @@ public sealed partial class Client : IDisposable {
     /// <returns>The receipt registering result.</returns>
     /// <exception cref="ArgumentNullException"><paramref name="request"/> is null.</exception>
     public async Task<RegisterReceiptResult> RegisterReceiptAsync(RegisterReceiptRequest request, RegisterReceiptPrintContext printContext, CancellationToken cancellationToken) {
-        // All registration work runs inside this local function so that the outer method can
-        // handle cleanup of the request in one place.
         async Task<RegisterReceiptResult?> Register() {
             async Task<RegisterReceiptResult> ValidateRegisterAndConfirm(RegisterReceiptRequest request, RegisterReceiptPrintContext printContext, CancellationToken cancellationToken) {
                 // Validation uses network time rather than the machine clock. It is read inside
@@ -562,7 +560,7 @@ public sealed partial class Client : IDisposable {
                 // stored or queued.
                 ValidateReceipt(request, now);
 
-                var registerResult = await Repository.RegisterReceiptAsync(request, cancellationToken);
+                var registerResult = await RegisterReceiptCoreAsync(request, printContext, now, cancellationToken);
 
                 return registerResult;
             }
@@ -580,39 +578,13 @@ public sealed partial class Client : IDisposable {
             }
         }
 
-        // This check must come before the model is filled in below, because that step dereferences
-        // printContext. The Guard inside Register runs too late to prevent a
-        // NullReferenceException here.
         if (printContext == null)
             throw new ArgumentNullException(nameof(printContext));
 
-        // The caller's context object is changed in place, and only when it has no model. If there
-        // is no default printer the model stays null.
-        if (printContext.Model == null)
-            printContext.Model = PrinterProvider.DefaultPrinter?.Model;
+        // The storage is initialized (once) before the registration lock is taken, as for a location.
+        await Task.Run(ShutdownInternalAsync, cancellationSource.Token).WaitAsync(cancellationToken).ConfigureAwait(false);
 
-        // The request is disposed only when registration fails: on validation errors, cancellation
-        // or repository errors. On success it is left to the caller. After a failed call the
-        // caller must not reuse the request.
-        var caught = false;
-        
-        RegisterReceiptResult? registerResult;
-        
-        try {
-            registerResult = await Register();
-        
-            return registerResult!;
-        }
-        catch (Exception) {
-            caught = true;
-            // The original exception is rethrown unchanged; disposal happens afterwards in
-            // finally.
-            throw;
-        }
-        finally {
-            if (caught)
-                request.Dispose();
-        }
+        return (await Register())!;
     }
 
     /// <summary>

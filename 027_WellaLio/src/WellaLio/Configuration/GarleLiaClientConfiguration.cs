@@ -21,12 +21,18 @@ namespace WellaLio.Configuration
 
             Environment = configuration.Environment;
             Timeout = configuration.Timeout;
+            ServiceUrl = configuration.ServiceUrl;
         }
 
         /// <summary>
         /// Null allows every environment.
         /// </summary>
         public GarleLiaEnvironment? Environment { get; set; }
+
+        /// <summary>
+        /// The address of the e-Kasa service to use instead of the environment's own (e.g. a service on this machine); null uses the environment's.
+        /// </summary>
+        public Uri? ServiceUrl { get; set; }
 
         public int Timeout
         {

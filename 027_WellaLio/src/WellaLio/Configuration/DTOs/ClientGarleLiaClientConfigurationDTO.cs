@@ -20,6 +20,7 @@ public sealed class ClientGarleLiaClientConfigurationDTO : ValidatableObject, ID
 		}
 		Environment = dto.Environment;
 		TimeoutMilliseconds = dto.TimeoutMilliseconds;
+		ServiceUrl = dto.ServiceUrl;
 	}
 
 	public ClientGarleLiaClientConfigurationDTO(GarleLiaClientConfiguration configuration)
@@ -32,11 +33,14 @@ public sealed class ClientGarleLiaClientConfigurationDTO : ValidatableObject, ID
 		Environment = configuration.Environment;
 		// The timeout is copied as-is, with no unit conversion.
 		TimeoutMilliseconds = configuration.Timeout;
+		ServiceUrl = configuration.ServiceUrl;
 	}
 
 	public GarleLiaEnvironment? Environment { get; set; }
 
 	public int? TimeoutMilliseconds { get; set; }
+
+	public Uri? ServiceUrl { get; set; }
 
 	/// <summary>
 	/// Validates first. A missing timeout takes the default, but a missing Environment stays null
@@ -49,6 +53,7 @@ public sealed class ClientGarleLiaClientConfigurationDTO : ValidatableObject, ID
 		return new GarleLiaClientConfiguration
 		{
 			Environment = Environment,
+			ServiceUrl = ServiceUrl,
 			Timeout = (timeoutMilliseconds ?? GarleLiaClientConfiguration.DefaultTimeout)
 		};
 	}
