@@ -9,9 +9,9 @@ namespace Adapters
         Running = 1,
         Paused = 2,
         Completed = 3,
-        GarleLiaReceiptId,
-        OKP,
-        ReceiptNumber,
-        CashRegisterCode
+        GarleLiaReceiptId = 4,
+        OKP = 5,
+        ReceiptNumber = 6,
+        CashRegisterCode = 7
     }
 }
