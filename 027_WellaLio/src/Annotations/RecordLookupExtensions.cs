@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using App.Transport;
 using Messages;
 using ReceiptMapping;
-using Commands;
 
 namespace Annotations;
 
@@ -90,7 +89,7 @@ internal static class RecordLookupExtensions
             buffer.CopyTo(data, 0);
             additionalData.CopyTo(data, 512);
 
-            var range = new BlockRange(data);
+            var range = new App.Printing.Storage.BlockData(data);
 
             if (!RecordFormat.TryParse(out header, range))
                 return false;
@@ -153,6 +152,6 @@ internal static class RecordLookupExtensions
         // The end address is inclusive, so a record starting at 5 and ending at 7 spans 3 blocks.
         var blockCount = maxUsedAddress.Value - lastSuccessfulTransactionStartAddress.Value + 1;
 
-        return TryReadRecordBlocks((IBlockDevice)self, lastSuccessfulTransactionStartAddress.Value, (int)blockCount, out record);
+        return TryReadRecordBlocks((IBlockDevice)self, lastSuccessfulTransactionStartAddress.Value, (int)(uint)blockCount, out record);
     }
 }

@@ -14,6 +14,31 @@ namespace Commands;
 static class CollectionExtensions2
 {
     /// <summary>
+    /// Splits the request-response pairs of a read-only entry collection, such as a <see cref="BlockCollection"/>,
+    /// as <see cref="PartitionMessages(ICollection{StorageEntry})"/> does; the parts a block collection lacks are
+    /// added to it by their own addresses. Returns the collection.
+    /// </summary>
+    public static T PartitionMessages<T>(T collection) where T : class, IReadOnlyCollection<StorageEntry>
+    {
+        if (collection is null)
+        {
+            throw new ArgumentNullException(
+                paramName: nameof(collection));
+        }
+
+        List<StorageEntry> entries = collection.ToList();
+
+        PartitionMessages((ICollection<StorageEntry>)entries);
+
+        if (collection is BlockCollection blocks)
+        {
+            blocks.AddNew(entries);
+        }
+
+        return collection;
+    }
+
+    /// <summary>
     /// Updates the specified collection of <see cref="StorageEntry"/>
     /// instances so that each <see cref="RegistrationBase"/> and <see
     /// cref="ResponseBase"/> is held as a separate item, with its <see

@@ -26,6 +26,9 @@ internal readonly record struct BlockAddress : IComparable<BlockAddress>
 
     public static BlockAddress operator -(BlockAddress left, BlockAddress right) => new(checked(left.Value - right.Value));
 
+    /// <summary>The address a number of blocks further on (or back, for a negative count).</summary>
+    public static BlockAddress operator +(BlockAddress left, int right) => new(checked((uint)(left.Value + right)));
+
     public static BlockAddress operator ++(BlockAddress address) => new(checked(address.Value + 1));
 
     public static bool operator <(BlockAddress left, BlockAddress right) => left.Value < right.Value;

@@ -369,6 +369,7 @@ namespace Messages
 		internal static string ao() => NotShipped(nameof(ao));
 		internal static string ap() => NotShipped(nameof(ap));
 		internal static string aq() => NotShipped(nameof(aq));
+		internal static string @as() => NotShipped(nameof(@as));
 		internal static string ar() => NotShipped(nameof(ar));
 		internal static string at() => NotShipped(nameof(at));
 		internal static string av() => NotShipped(nameof(av));

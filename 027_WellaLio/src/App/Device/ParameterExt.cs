@@ -1,4 +1,5 @@
 using System;
+using CommunityToolkit.Diagnostics;
 using App.RegistrationSync;
 using App.Transport;
 using LicenseVerification;
@@ -56,7 +57,7 @@ namespace App.Device
     {
         public static ParsedRecord? FindRecord(this TransportMessage message)
         {
-            Guard.NotNull(message);
+            Guard.IsNotNull(message);
 
             if (!ParsedRecord.TryParse(message, out var record))
             {

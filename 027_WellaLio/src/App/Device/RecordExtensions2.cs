@@ -5,7 +5,6 @@ using App.Transport;
 using LicenseVerification;
 using WellaLio;
 using ReceiptMapping;
-using ChduLite.Initialization;
 using WellaLio.Core.Data;
 using WellaLio.Core.Data.Records;
 
@@ -34,16 +33,16 @@ namespace App.Device
             ArgumentNullException.ThrowIfNull(storage);
 
             bool found;
-            StorageEntry record;
+            Record2 record;
             // With a count, exactly that many blocks are read; without one, the record is read
             // from the address to its end using the status.
             if (blocksCount.HasValue)
             {
-                found = RecordLookupExtensions.TryReadRecordBlocks(storage, address, blocksCount.Value, out record);
+                found = Annotations.RecordLookupExtensions.TryReadRecordBlocks(storage, address, blocksCount.Value, out record);
             }
             else
             {
-                found = RecordLookupExtensions.TryReadRecordAt(storage, address, status, out record);
+                found = Annotations.RecordLookupExtensions.TryReadRecordAt(storage, address, status, out record);
             }
 
             if (!found)
@@ -120,7 +119,7 @@ namespace App.Device
             {
                 ReceiptRequestEntry receipt => ToReceiptExchange(receipt, storage, status),
                 LocationRegistration location => ToLocationExchange(location, storage, status),
-                _ => throw new ArgumentOutOfRangeException(nameof(registration), ChduSharedResources.ArgumentOutOfRange)
+                _ => throw new ArgumentOutOfRangeException(nameof(registration))
             };
         }
 

@@ -12,6 +12,7 @@ using CollectionExtensions;
 using Commands;
 using ConflictResolution;
 using LicenseVerification;
+using Messages;
 using Microsoft.Extensions.Logging;
 using WellaLio;
 using WellaLio.Storage.DTOs;
@@ -261,17 +262,17 @@ namespace App.Printing2
 
                 // This value is returned unchanged if no progress is reported, or if the caller
                 // passed no progress sink.
-                IMemoryStreamingStatus finalOperationStatus = new MemoryStreamingStatus(default(StreamingProgress));
+                IMemoryStreamingStatus finalOperationStatus = new MemoryStreamingStatus(default(BlockProgress));
 
                 // Each report also overwrites finalOperationStatus, so the method returns the last
                 // status that was reported. Without a caller sink, no proxy is made and the
                 // default status is kept.
-                var progressProxy = progress is not null ? new Progress<StreamingProgress>(x => progress.Report(finalOperationStatus = new MemoryStreamingStatus(x))) : null;
+                var progressProxy = progress is not null ? new Progress<BlockProgress>(x => progress.Report(finalOperationStatus = new MemoryStreamingStatus(x))) : null;
 
                 // This converts a byte offset to a block index: byte 2048 becomes block 4.
                 var startAddress = (BlockAddress)(startSourceAddress / 512);
 
-                BinaryDump.WriteTo(req.SwissBit, output, progressProxy, startAddress, 127, cancellationToken);
+                BlockStreamExtensions.WriteBlocks(req.SwissBit, output, progressProxy, startAddress, 127, cancellationToken);
 
                 return finalOperationStatus;
             }, cancellationToken);
@@ -335,7 +336,7 @@ namespace App.Printing2
 
                     var identifiedEntry = App.Device.RecordLookupExtensions.FindRecord(entryInfo.Entry);
 
-                    var identifyableEntry = identifiedEntry is null ? null : RecordExtensions.ToRecord(identifiedEntry);
+                    var identifyableEntry = identifiedEntry is null ? null : RecordExtensions.ToRecord(identifiedEntry.Value);
 
                     if (identifyableEntry is null)
                     {

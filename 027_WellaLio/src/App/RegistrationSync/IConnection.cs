@@ -1,4 +1,4 @@
-using ChduLite.Initialization;
+using App.Transport;
 
 namespace App.RegistrationSync;
 

@@ -12,7 +12,7 @@ using LicenseVerification;
 using CashRegisterCache;
 using CollectionExtensions;
 using VatRates;
-using ChduLite.Initialization;
+using WellaLio.Storage.Indexing.Services;
 
 namespace App.RegistrationSync;
 
@@ -192,7 +192,7 @@ internal sealed class SwissBitStorage : IDisposable
         }
 
         var stopwatch = logger.IsEnabled(LogLevel.Debug) ? Stopwatch.StartNew() : null;
-        var instance = storageFactory.Establish(mountPoint);
+        var instance = storageFactory.Mount(mountPoint);
         if (stopwatch is not null)
         {
             stopwatch.Stop();
@@ -292,7 +292,7 @@ internal sealed class SwissBitStorage : IDisposable
         var indexTableFile = swissBitStatus.ToFileNameContext();
         var location = IndexTableLocation(connectionString, indexTableFile);
         logger.LogDebug("Index table file location: {Location}", location);
-        return new IndexBuilder(new IndexOptions().WithFilePath(location).Build(), loggerFactory).CreateFromFile();
+        return new IndexTableStorageServiceBuilder(new IndexTableStorageConnectionStringBuilder().SetDataSource(location).SetStorageId(indexTableFile).Build(), loggerFactory).Build();
     }
 
     private static string IndexTableLocation(string connectionString, FileNameContext indexTableFile)
@@ -310,7 +310,7 @@ internal sealed class SwissBitStorage : IDisposable
             Directory.CreateDirectory(connectionString);
         }
 
-        var relativeFilePath = FileNameGenerator.ConstructFilePath(indexTableFile);
+        var relativeFilePath = FileNameGenerator.GetFileName(indexTableFile);
         return Path.Combine(connectionString, relativeFilePath);
     }
     
@@ -321,7 +321,7 @@ internal sealed class SwissBitStorage : IDisposable
         // incomplete outcome, such as a timed-out request, lets the session proceed.
         if (verification.Completed && !verification.Result.IsValid())
         {
-            throw LicenseInvalidException.Create(new LicenseVerificationResult(verification.Result));
+            throw LicenseInvalidException.FromVerificationResult(new LicenseVerificationResult(verification.Result));
         }
     }
     
@@ -361,7 +361,7 @@ internal sealed class SwissBitStorage : IDisposable
             
             if (result.Completed && !result.Result.Storage.IsValid)
             {
-                throw new StorageVerificationException(result.Result.Storage.GetAlerts().FirstOrDefault()?.Message);
+                throw new StorageVerificationException(result.Result.Storage.GetErrorAlerts().FirstOrDefault()?.Message);
             }
             
             if (stopwatch is not null)

@@ -1,7 +1,6 @@
 using System.Collections;
 using Annotations;
 using Messages;
-using Commands;
 
 namespace App.Transport;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Runtime.InteropServices;
 using Messages;
-using Commands;
 using App.Printing.Storage;
 
 namespace App.Transport;

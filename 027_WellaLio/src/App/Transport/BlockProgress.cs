@@ -1,5 +1,15 @@
 namespace App.Transport;
 
-internal sealed class BlockProgress
+/// <summary>How many blocks of a card dump are written so far, out of how many.</summary>
+internal readonly struct BlockProgress
 {
+    public BlockProgress(int writtenBlocks, int totalBlocks)
+    {
+        WrittenBlocks = writtenBlocks;
+        TotalBlocks = totalBlocks;
+    }
+
+    public int WrittenBlocks { get; }
+
+    public int TotalBlocks { get; }
 }

@@ -12,6 +12,9 @@ internal sealed class MacInput
 
     public int Length => data.Length;
 
+    /// <summary>The number of 512-byte blocks the record takes on the card.</summary>
+    public int GetBlocksCount() => App.Device.TransportMessage.GetBlockCount(data.Length);
+
     public byte[] GetBytes() => (byte[])data.Clone();
 
     public void CopyTo(Span<byte> destination) => data.CopyTo(destination);

@@ -1,7 +1,6 @@
 using System.Collections;
 using Messages;
 using ReceiptMapping;
-using Commands;
 
 namespace App.Transport;
 

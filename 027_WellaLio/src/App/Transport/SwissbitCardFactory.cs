@@ -92,7 +92,7 @@ namespace App.Transport
         {
             public static DefaultDriveFactory Instance { get; } = new DefaultDriveFactory();
 
-            public IMacSession Get(string? mountPoint)
+            public IMacSession Mount(string? mountPoint)
                 => DriveCache.Get(mountPoint);
         }
     }

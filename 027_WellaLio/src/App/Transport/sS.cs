@@ -474,6 +474,19 @@ namespace App.Transport
         }
 
         /// <summary>
+        /// A block index and a card's block address count the same blocks from zero.
+        /// </summary>
+        public static implicit operator BlockIndex(BlockAddress address)
+        {
+            return new BlockIndex(address.Value);
+        }
+
+        public static implicit operator BlockAddress(BlockIndex index)
+        {
+            return new BlockAddress(index._value);
+        }
+
+        /// <summary>
         /// Every uint value fits in a long, so this conversion never throws.
         /// </summary>
         public static implicit operator long(BlockIndex index)

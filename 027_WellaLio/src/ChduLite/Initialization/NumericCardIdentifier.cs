@@ -14,5 +14,10 @@ internal sealed class NumericCardIdentifier : ICardIdentifier
 
     public uint Value { get; }
 
+    public string ProductSerialNumberHex => Value.ToString("X8", CultureInfo.InvariantCulture);
+
+    /// <summary>A card known by its number alone reports no format revision.</summary>
+    public Version? ProductRevision => null;
+
     public override string ToString() => Value.ToString(CultureInfo.InvariantCulture);
 }

@@ -2,7 +2,6 @@
 
 using App.Transport;
 using CashRegisterCache;
-using ChduLite.Initialization;
 using Cryptography.Mac.Operations;
 using Messages;
 using CyroRex.SwissbitWormApi;

@@ -28,7 +28,7 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
 
     private bool _disposed;
 
-    public event EventHandler? Disposed;
+    public event EventHandler? Invalidate;
 
     public SwissbitVolume(uint blockSize, Stream stream, bool ownsStream = false)
     {
@@ -285,8 +285,8 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
         }
 
         _disposed = true;
-        // Disposed is raised only once, because a second Dispose call returns early.
-        Disposed?.Invoke(this, EventArgs.Empty);
+        // Invalidate is raised only once, because a second Dispose call returns early.
+        Invalidate?.Invoke(this, EventArgs.Empty);
     }
 
     public void Dispose()

@@ -1,5 +1,0 @@
-namespace App.Printing.Storage;
-
-internal interface IWormApi
-{
-}
