@@ -81,6 +81,8 @@ namespace BlockStorage
 			private set => ValueToBytesData(StorageKey.EntryType2, ByteConverter.Instance, (byte)value);
 		}
 
+		WellaLio.Infrastructure.Storage.Core.Memory.Domain.MemoryEntryType ReceiptRecordBase.EntryType => (WellaLio.Infrastructure.Storage.Core.Memory.Domain.MemoryEntryType)EntryType;
+
 		public DateTimeOffset CreateDate
 		{
 			get => BytesDataToValue<DateTimeOffset>(StorageKey.CreateDate2, DateTimeOffsetConverter.Instance);

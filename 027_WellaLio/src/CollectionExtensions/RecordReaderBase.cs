@@ -41,7 +41,7 @@ internal abstract class RecordReaderBase<TRecord>
 		{
 			// The header read from memory must match the entry; a mismatch is rethrown as a new
 			// InvalidOperationException wrapping the original, and nothing is deserialized.
-			storageEntry.ValidateAgainst(block.Header);
+			storageEntry.EnsureContentMatch(block.Header);
 		}
 		catch (InvalidOperationException ex)
 		{
