@@ -330,7 +330,7 @@ public sealed partial class Client : IDisposable
         // result.
         ReceiptRegistrationRecordExchange recordExchange = await this.FetchReceiptRecordExchangeAsync(filter, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 
-        return await recordExchange.Response.Result_.CreateRemadePdfReceiptStream(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+        return await CreateRemadePdfReceiptStreamAsync(recordExchange, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
     }
 
     #endregion

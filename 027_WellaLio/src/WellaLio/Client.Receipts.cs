@@ -5,6 +5,7 @@ using Messages;
 using ReceiptMapping;
 using Utilities;
 using WellaLio.Core.Data;
+using WellaLio.Core.Data.Queries;
 using WellaLio.Core.Exceptions;
 using WellaLio.Core.Printing;
 using WellaLio.Core.Services;
@@ -164,5 +165,22 @@ public sealed partial class Client
         ResultChecker.ThrowIfError(result);
 
         return result.Result;
+    }
+
+    /// <summary>
+    /// The PDF of a stored receipt, remade from its stored request and answer with the receipt layouts and the PDF
+    /// adapter of the configured printers, for the identity valid when the receipt was stored.
+    /// </summary>
+    private async Task<Stream> CreateRemadePdfReceiptStreamAsync(ReceiptRegistrationRecordExchange recordExchange, CancellationToken cancellationToken)
+    {
+        ReceiptRegistrationRequestRecord record = recordExchange.RequestRecord;
+        Identity identity = await IdentityManager.GetSingleIdentityAsync(new SingleIdentityFilter(record.Request.Data.CashRegisterCode, new DateTimeOffsetRange(record.CreateDate)), cancellationToken).ConfigureAwait(false);
+        var document = new PrintDocument(identity, record.Request, recordExchange.ResponseRecord?.Response.Result);
+        App.Printing.ReceiptDocumentFragment fragment = new App.Printing.DocumentWriterFactoryProvider(configuration.Printers).CreateReceiptFactory(record.Request.Data.ReceiptType).Render(document);
+
+        var stream = new MemoryStream();
+        await CreatePrinterAdapter(configuration.Printers).Render(fragment).WriteToAsync(stream, cancellationToken).ConfigureAwait(false);
+        stream.Position = 0;
+        return stream;
     }
 }
