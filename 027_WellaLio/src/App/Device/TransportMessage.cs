@@ -14,6 +14,9 @@ internal sealed class TransportMessage
     private const int BlockSize = 512;
     private const int DigestLength = 32;
 
+    /// <summary>The longest data whose entry size still fits an int.</summary>
+    private const int MaxDataLength = int.MaxValue - 2 * BlockSize;
+
     private TransportMessage(byte[] data, TrailerDigest previousDigest, TrailerDigest digest, int blocksCount)
     {
         Data = data;
@@ -35,7 +38,7 @@ internal sealed class TransportMessage
     /// <summary>The number of blocks an entry with <paramref name="dataLength"/> bytes of data takes.</summary>
     public static int GetBlockCount(int dataLength)
     {
-        if (dataLength < 0)
+        if (dataLength < 0 || dataLength > MaxDataLength)
             throw new ArgumentOutOfRangeException(nameof(dataLength));
 
         return (GetDigestOffset(dataLength) + 2 * DigestLength + BlockSize - 1) / BlockSize;
@@ -48,7 +51,7 @@ internal sealed class TransportMessage
         var length = bytes.Length >= 4 ? BinaryPrimitives.ReadUInt32BigEndian(bytes) : uint.MaxValue;
 
         // A length that cannot fit the card's address space is no entry.
-        if (length > int.MaxValue - BlockSize)
+        if (length > MaxDataLength)
         {
             dataLength = 0;
             return false;
@@ -80,7 +83,7 @@ internal sealed class TransportMessage
             return false;
 
         var length = BinaryPrimitives.ReadUInt32BigEndian(bytes);
-        if (length > int.MaxValue - BlockSize)
+        if (length > MaxDataLength)
             return false;
 
         var dataLength = (int)length;

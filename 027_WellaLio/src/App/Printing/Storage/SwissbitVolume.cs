@@ -61,8 +61,9 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
     }
 
     /// <summary>
-    /// The forward enumerator starts at the last physical block, so a record is only found if one
-    /// begins exactly there. Any other case yields null.
+    /// The start of the last record: every record is padded to whole blocks and appended, so the
+    /// last record ends at the last physical block; its start is searched backwards from there.
+    /// Null when no record ends there.
     /// </summary>
     private BlockAddress? GetMaxUsedAddress()
     {
@@ -73,12 +74,15 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
 
         var lastAddress = capacity - 1;
 
-        var enumerator = new AddressRangeEnumerator(this, (BlockAddress)lastAddress, (BlockAddress)lastAddress);
+        for (var start = lastAddress; start >= 0; start--)
+        {
+            var enumerator = new AddressRangeEnumerator(this, (BlockAddress)lastAddress, (BlockAddress)start);
 
-        if (!enumerator.MoveNext())
-            return null;
+            if (enumerator.MoveNext() && enumerator.Current.NextAddress == (BlockAddress)capacity)
+                return enumerator.Current.Address;
+        }
 
-        return enumerator.Current.Address;
+        return null;
     }
 
     private int GetCapacityInLogicalBlocks()
