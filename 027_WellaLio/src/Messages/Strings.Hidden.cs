@@ -502,5 +502,13 @@ namespace Messages
 		internal static string xq() => NotShipped(nameof(xq));
 		internal static string y() => NotShipped(nameof(y));
 		internal static string z() => NotShipped(nameof(z));
+		// The NOP server's addresses and API paths (QR payment notifications), read by 027's NOP client.
+		internal static string NopApiIntegrationUrl() => NotShipped(nameof(NopApiIntegrationUrl));
+		internal static string NopApiProductionUrl() => NotShipped(nameof(NopApiProductionUrl));
+		internal static string NopApiStatusPath() => NotShipped(nameof(NopApiStatusPath));
+		internal static string NopApiTransactionPath() => NotShipped(nameof(NopApiTransactionPath));
+		internal static string NopApiTransactionsPath() => NotShipped(nameof(NopApiTransactionsPath));
+		internal static string NopBrokerIntegrationUrl() => NotShipped(nameof(NopBrokerIntegrationUrl));
+		internal static string NopBrokerProductionUrl() => NotShipped(nameof(NopBrokerProductionUrl));
 	}
 }

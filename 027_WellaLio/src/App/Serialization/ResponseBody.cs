@@ -10,6 +10,6 @@ namespace App.Serialization
         /// null.
         /// </summary>
         [JsonPropertyName("response")]
-        public List<Transaction> Response { get; set; } = new List<Transaction>();
+        public List<DeviceDiscovery.BankTransaction> Response { get; set; } = new List<DeviceDiscovery.BankTransaction>();
     }
 }

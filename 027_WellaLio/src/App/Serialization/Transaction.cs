@@ -1,5 +1,0 @@
-namespace App.Serialization;
-
-internal sealed class Transaction
-{
-}
