@@ -157,6 +157,7 @@ public sealed partial class Client : IDisposable
                     }
                 }
 
+#if REPOSITORY_REMOVES_FAILED_RECORDS // No repository holds a removal of failed records (the repositories list the latest failed registrations from their index).
                 try
                 {
                     // A removal failure is only logged, so the state can still become Completed
@@ -167,6 +168,7 @@ public sealed partial class Client : IDisposable
                 {
                     Logger.LogError(exception, Strings.FailedRecordsRemovalFailed());
                 }
+#endif
 
                 try
                 {
