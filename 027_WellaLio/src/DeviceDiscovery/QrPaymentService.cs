@@ -269,7 +269,7 @@ namespace DeviceDiscovery
                 }
                 else
                 {
-                    nopServerEnvironment = CertificateFactory.ResolveEnvironment(certificate.DIC);
+                    nopServerEnvironment = WellaLio.Factories.CertificateFactory.ResolveEnvironment(certificate.DIC);
                 }
                 CashRegisterService service=new
                 (

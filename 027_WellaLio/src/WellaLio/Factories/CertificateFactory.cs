@@ -11,6 +11,13 @@ namespace WellaLio.Factories
 {
     public class CertificateFactory
     {
+        /// <summary>
+        /// The NOP (QR payment notification) server environment of a certificate's DIC: the testing DIC is the integration
+        /// server's, every other DIC the production server's.
+        /// </summary>
+        internal static VatRates.ServiceEnvironment ResolveEnvironment(DistinguishedNameParts dic)
+            => dic == (DistinguishedNameParts)Messages.Strings.TestingDIC ? VatRates.ServiceEnvironment.Integration : VatRates.ServiceEnvironment.Production;
+
         public static Certificate Create(string xmlFilePath, SecureString password)
         {
             if (string.IsNullOrWhiteSpace(xmlFilePath))
