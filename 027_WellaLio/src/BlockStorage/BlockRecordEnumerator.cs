@@ -124,7 +124,7 @@ namespace BlockStorage
                     // When conversion fails, the position has already moved past this record, so
                     // the loop doesn't retry it forever. Current keeps its previous value until a
                     // later record converts.
-                    Current = ConvertFromTransportRecord(record);
+                    Current = ConvertFromTransportRecord(record, _Serializer);
                     break;
                 }
                 catch (Exception ex)
@@ -140,7 +140,7 @@ namespace BlockStorage
         /// Structured records are chosen by header entry type and deserialized into the matching
         /// DTO. Any other record is wrapped as a print record holding its raw bytes.
         /// </summary>
-        private Record ConvertFromTransportRecord(LoadResult record)
+        internal static Record ConvertFromTransportRecord(LoadResult record, BlockSource _Serializer)
         {
             if (record is null)
             {
