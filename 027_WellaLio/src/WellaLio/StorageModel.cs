@@ -61,11 +61,11 @@ public sealed class StorageModel : IEquatable<StorageModel>
 
     private static Boolean ValidateName([NotNullWhen(true)] String? name)
     {
-        // One uppercase letter, then an optional uppercase/hyphen run ending in uppercase, then an
-        // optional lowercase run ending in lowercase. A hyphen never starts or ends a run.
-        // "CHDU-SK" and "Swissbit" match; "chdu-sk" does not.
+        // One or more words, each one uppercase letter, then an optional uppercase/hyphen run ending
+        // in uppercase, then an optional lowercase run ending in lowercase. A hyphen never starts or
+        // ends a run. "CHDU-SK", "Swissbit" and "SwissbitImage" match; "chdu-sk" does not.
         return name != null
-               && Regex.IsMatch(name, @"^[A-Z](?:[A-Z-]+[A-Z])?(?:[a-z](?:[a-z-]+[a-z])?)?$");
+               && Regex.IsMatch(name, @"^(?:[A-Z](?:[A-Z-]+[A-Z])?(?:[a-z](?:[a-z-]+[a-z])?)?)+$");
     }
 
     public override String ToString()
