@@ -632,7 +632,8 @@ namespace App.Printing2
         /// </summary>
         private StorageEntry ToIdentifableRecord(Record record, uint address, int blocksCount)
         {
-            var value = EntryHelper.Create(record);
+            // Prints and external communication keep only their place in the index, as unknown entries.
+            var value = record is PrintRecord or ExternalCommunicationRecord ? new UnknownEntry() : EntryHelper.Create(record);
             value.Address = address;
             value.BlocksCount = (uint)blocksCount;
 
