@@ -17,6 +17,7 @@ using CyroRex.Expose.Net.AspNetCore;
 using CyroRex.Expose.Net.Routing;
 using CyroRex.Expose.Net.Routing.Rules;
 using DeviceId = CyroRex.Expose.Net.DeviceId;
+using TypeExtensions = WellaLio.TypeExtensions;
 using WellaLio.API.Expose.Authentication.AccessToken;
 using System.Runtime.CompilerServices;
 
