@@ -14,11 +14,11 @@ namespace Commands;
 static class CollectionExtensions2
 {
     /// <summary>
-    /// Splits the request-response pairs of a read-only entry collection, such as a <see cref="BlockCollection"/>,
-    /// as <see cref="PartitionMessages(ICollection{StorageEntry})"/> does; the parts a block collection lacks are
-    /// added to it by their own addresses. Returns the collection.
+    /// Splits the request-response pairs of a <see cref="BlockCollection"/> as
+    /// <see cref="PartitionMessages(ICollection{StorageEntry})"/> does; the parts the collection lacks are added to
+    /// it by their own addresses. Returns the collection.
     /// </summary>
-    public static T PartitionMessages<T>(T collection) where T : class, IReadOnlyCollection<StorageEntry>
+    public static BlockCollection PartitionMessages(BlockCollection collection)
     {
         if (collection is null)
         {
@@ -30,10 +30,7 @@ static class CollectionExtensions2
 
         PartitionMessages((ICollection<StorageEntry>)entries);
 
-        if (collection is BlockCollection blocks)
-        {
-            blocks.AddNew(entries);
-        }
+        collection.AddNew(entries);
 
         return collection;
     }

@@ -369,7 +369,7 @@ namespace App.Printing2
 
                 // The collected entries are partitioned, and the gap up to the expected used-block
                 // count is added as trailing free space.
-                CollectionExtensions2.AddTrailingFreeSpace(CollectionExtensions2.PartitionMessages<BlockCollection>(indexTableEntries), requestIndexTableStatus);
+                CollectionExtensions2.AddTrailingFreeSpace(CollectionExtensions2.PartitionMessages(indexTableEntries), requestIndexTableStatus);
 
                 var indexTable = req.IndexTable;
                 var transaction = indexTable.BeginTransaction();

@@ -2,7 +2,8 @@
 // (WormAPI) that SwissbitDrive calls to reach a real card. It lives beside 027's own types of this namespace
 // (WormApiError, the Swissbit exceptions) because every call returns their WormApiError. No native library can be
 // loaded here, so no card is ever found: SwissbitCardUtils refuses every drive before the library is called, and the
-// bindings answer every call with WormApiError.NotImplemented. The emulated card (SwissbitVolume) does not use it.
+// bindings answer every call with WormApiError.NotImplemented; the card status block's layout (CardInfoPayload, read
+// by BlockReader) is the library's and is not read here. The emulated card (SwissbitVolume) does not use any of it.
 using System;
 using VatRates;
 
