@@ -1,0 +1,72 @@
+using Microsoft.Data.Sqlite;
+using Microsoft.Extensions.Logging.Abstractions;
+using WellaLio;
+using WellaLio.Core.Data;
+
+namespace WellaLio.Core.Tests;
+
+public sealed class IndexStorageTests : IDisposable
+{
+    private readonly string directory = Directory.CreateTempSubdirectory("wellalio-index-").FullName;
+    private readonly string connectionString;
+
+    public IndexStorageTests()
+    {
+        // The storage devices key the file by their storage id; that key is hex-formatted through a hidden
+        // string, so the index table is opened here on the plain file.
+        connectionString = new SqliteConnectionStringBuilder { DataSource = Path.Combine(directory, "index.db") }.ConnectionString;
+    }
+
+    private IDisposable Open()
+        => (IDisposable)Internals.Call(Internals.New("WellaLio.Storage.Indexing.Services.IndexTableStorageServiceBuilder", connectionString, NullLoggerFactory.Instance), "Build")!;
+
+    [Fact]
+    public async Task StoredReceiptIsFoundAgainAfterReopening()
+    {
+        var record = new ReceiptRegistrationRequestRecord(Receipts.Request(Receipts.Deposit(number: 5)), "<RegisterReceiptRequest/>");
+        var code = new ORPCode(Receipts.CashRegisterCode);
+        var receiptId = new ReceiptId(code, (Year)2024, (Month)3, (ReceiptNumber)5u);
+
+        using (var store = Open())
+        {
+            var entry = Internals.CallStatic("WellaLio.Storage.Indexing.Helpers.EntryHelper", "Create", record)!;
+            Internals.Set(entry, "Address", 3u);
+            Internals.Set(entry, "BlocksCount", 2u);
+            var options = Internals.Call(Internals.New("WellaLio.Storage.Indexing.Domain.InsertOptionsBuilder"), "Build");
+            await Internals.CallAsync(store, "InsertAsync", entry, options, CancellationToken.None);
+        }
+
+        using (var store = Open())
+        {
+            Assert.Equal(receiptId, await Internals.CallAsync(store, "FindLastReceiptIdAsync", code, CancellationToken.None));
+            var found = await Internals.CallAsync(store, "FindReceiptRegistrationAsync", receiptId, CancellationToken.None);
+            Assert.NotNull(found);
+            Assert.Equal(record.Request.Header.UUID.ToString(), found.GetType().GetProperty("UUID")!.GetValue(found));
+            Assert.Equal(3u, found.GetType().GetProperty("Address")!.GetValue(found));
+            Assert.Null(await Internals.CallAsync(store, "FindLastReceiptIdAsync", new ORPCode("88812345678900002"), CancellationToken.None));
+        }
+    }
+
+    [Fact]
+    public void IndexWrittenByANewerVersionIsRefused()
+    {
+        Open().Dispose();
+        using (var connection = new SqliteConnection(connectionString))
+        {
+            connection.Open();
+            using var command = connection.CreateCommand();
+            command.CommandText = "INSERT INTO \"__EFMigrationsHistory\" (MigrationId, ProductVersion) VALUES ($id, $version)";
+            command.Parameters.AddWithValue("$id", "29991231000000_FromANewerVersion");
+            command.Parameters.AddWithValue("$version", "99.0.0");
+            command.ExecuteNonQuery();
+        }
+
+        Assert.Throws<CyroRex.Data.Storage.Exceptions.StorageException>(() => Open());
+    }
+
+    public void Dispose()
+    {
+        SqliteConnection.ClearAllPools();
+        Directory.Delete(directory, recursive: true);
+    }
+}
