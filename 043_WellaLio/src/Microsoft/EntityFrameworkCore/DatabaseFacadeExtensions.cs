@@ -135,7 +135,7 @@ internal static class DatabaseFacadeExtensions {
             throw new InvalidOperationException("SQLite database expected.");
         }
 
-        string sql = @"SELECT COUNT(*) FROM ""sqlite_master"" WHERE ""type"" = ""table"" AND ""rootpage"" IS NOT NULL";
+        string sql = @"SELECT COUNT(*) FROM ""sqlite_master"" WHERE ""type"" = 'table' AND ""rootpage"" IS NOT NULL";
         if (!includingSqliteTables) {
             // Leaves out SQLite's internal tables such as sqlite_sequence.
             sql += @" AND ""name"" NOT LIKE 'sqlite_%'";
@@ -158,7 +158,7 @@ internal static class DatabaseFacadeExtensions {
             throw new InvalidOperationException("SQLite database expected.");
         }
 
-        string sql = @"SELECT ""name"" FROM ""sqlite_master"" WHERE ""type"" = ""table"" AND ""rootpage"" IS NOT NULL;";
+        string sql = @"SELECT ""name"" FROM ""sqlite_master"" WHERE ""type"" = 'table' AND ""rootpage"" IS NOT NULL;";
 
         var dbConnection = self.GetDbConnection();
         using var dbCommand = new DbCommandBuilder(dbConnection, sql).Build();

@@ -31,6 +31,7 @@ namespace WellaLio.Storage.Indexing.Services
             options = new DbContextOptionsBuilder<DatabaseContext>()
                 .UseSqlite(connection)
                 .UseLoggerFactory(loggerFactory)
+                .ConfigureWarnings(w => w.Ignore(Microsoft.EntityFrameworkCore.Diagnostics.RelationalEventId.PendingModelChangesWarning))
                 .ReplaceService<IHistoryRepository, CustomSqliteHistoryRepository>()
                 .ReplaceService<IRelationalDatabaseCreator, CustomSqliteDatabaseCreator>()
                 .ReplaceService<IQuerySqlGeneratorFactory, CustomSqliteQuerySqlGeneratorFactory>()
