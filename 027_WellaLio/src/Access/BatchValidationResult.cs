@@ -1,5 +1,0 @@
-namespace Access;
-
-internal sealed class BatchValidationResult
-{
-}

@@ -1,5 +1,0 @@
-namespace Access;
-
-internal interface IRegistrationBatchValidator
-{
-}

@@ -1,5 +1,0 @@
-namespace App.RegistrationSync;
-
-internal sealed class QueryOptions
-{
-}

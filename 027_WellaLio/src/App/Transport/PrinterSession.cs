@@ -1,5 +1,0 @@
-namespace App.Transport;
-
-internal sealed class PrinterSession
-{
-}

@@ -1,5 +1,0 @@
-namespace Assertions;
-
-internal sealed class HttpRequest
-{
-}

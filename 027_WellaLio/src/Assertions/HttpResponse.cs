@@ -1,5 +1,0 @@
-namespace Assertions;
-
-internal readonly struct HttpResponse
-{
-}

@@ -1,5 +1,0 @@
-namespace Assertions;
-
-internal interface IResult<T>
-{
-}

@@ -1,5 +1,0 @@
-namespace BlockStorage;
-
-internal abstract class ReceiptRecordBase
-{
-}

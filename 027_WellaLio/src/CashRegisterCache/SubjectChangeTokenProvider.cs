@@ -1,5 +1,0 @@
-namespace CashRegisterCache;
-
-internal sealed class SubjectChangeTokenProvider
-{
-}

@@ -1,5 +1,0 @@
-namespace ChduLite.Initialization;
-
-internal readonly struct ResponseValidator
-{
-}

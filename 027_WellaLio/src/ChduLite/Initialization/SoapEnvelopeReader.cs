@@ -1,5 +1,0 @@
-namespace ChduLite.Initialization;
-
-internal abstract class SoapEnvelopeReader
-{
-}

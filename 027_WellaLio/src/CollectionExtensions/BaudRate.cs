@@ -1,5 +1,0 @@
-namespace CollectionExtensions;
-
-internal sealed class BaudRate
-{
-}

@@ -1,5 +1,0 @@
-namespace CollectionExtensions;
-
-internal readonly struct IndexEntry
-{
-}

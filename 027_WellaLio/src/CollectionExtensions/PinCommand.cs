@@ -1,7 +1,0 @@
-namespace Protocol;
-
-internal enum PinCommand
-{
-    Pin2,
-    Pin5,
-}

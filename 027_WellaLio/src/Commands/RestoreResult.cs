@@ -1,7 +1,0 @@
-namespace Commands;
-
-internal enum RestoreResult
-{
-    Empty,
-    From,
-}

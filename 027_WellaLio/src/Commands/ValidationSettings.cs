@@ -1,5 +1,0 @@
-namespace Commands;
-
-internal sealed class ValidationSettings<T>
-{
-}

@@ -1,5 +1,0 @@
-namespace ConflictResolution;
-
-internal abstract class RecordApplier
-{
-}

@@ -1,5 +1,0 @@
-namespace DuplicateResolution;
-
-internal sealed class ResponseValidationResult
-{
-}

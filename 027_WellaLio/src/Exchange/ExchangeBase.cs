@@ -1,5 +1,0 @@
-namespace Exchange;
-
-internal abstract class ExchangeBase
-{
-}

@@ -1,5 +1,0 @@
-namespace Exchange;
-
-internal sealed class PcPokladnicaData
-{
-}

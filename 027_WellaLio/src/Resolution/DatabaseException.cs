@@ -1,5 +1,0 @@
-namespace Resolution;
-
-internal abstract class DatabaseException
-{
-}

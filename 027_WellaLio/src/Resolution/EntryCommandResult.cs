@@ -1,5 +1,0 @@
-namespace Resolution;
-
-internal sealed class EntryCommandResult
-{
-}

@@ -1,5 +1,0 @@
-namespace Storage;
-
-internal abstract class EntryGroupBase
-{
-}

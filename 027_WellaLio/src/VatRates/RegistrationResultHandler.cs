@@ -1,5 +1,0 @@
-namespace VatRates;
-
-internal sealed class RegistrationResultHandler
-{
-}

@@ -1,5 +1,0 @@
-namespace WellaLio;
-
-internal sealed class QueueProcessorService
-{
-}
