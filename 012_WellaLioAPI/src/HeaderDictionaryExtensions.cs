@@ -12,8 +12,8 @@ public static class HeaderDictionaryExtensions
     public static void AddContentRange(this IHeaderDictionary headers, Pagination pagination, int? totalCount)
     {
         var total = totalCount?.ToString() ?? "*";
-        var end = (pagination.Take is int take ? pagination.Skip + take : totalCount ?? int.MaxValue) - 1;
-        end = Math.Min(end, (totalCount ?? int.MaxValue) - 1);
+        var count = totalCount ?? int.MaxValue;
+        var end = Math.Min(pagination.Take is int take ? pagination.Skip + take : count, count) - 1;
         headers[HeaderNames.ContentRange] = end < pagination.Skip
             ? $"items */{total}"
             : $"items {pagination.Skip}-{end}/{total}";
