@@ -10,7 +10,14 @@ using CyroRex.Portos.Link.ExportModules.AnalyticalStats.Models;
 using CyroRex.Portos.Link.ExportModules.AnalyticalStats.Services;
 using CyroRex.Portos.Link.Infrastructure.Models;
 using CyroRex.Portos.Link.Infrastructure.Services.API;
+using CyroRex.Portos.Link.Modules.Configuration.Providers;
 using Xunit;
+using SaleStatsExportModuleSettings = CyroRex.Portos.Link.ExportModules.SaleStats.Configuration.SaleStatsExportModuleSettings;
+
+// 083's module settings name the namespace of its design-time view model, which is built on Prism's commands.
+namespace CyroRex.Portos.Link.ExportModules.AnalyticalStats.ViewModels.Mocks
+{
+}
 
 namespace CyroRex.Portos.Link.Tests
 {
@@ -44,6 +51,18 @@ namespace CyroRex.Portos.Link.Tests
             Assert.Contains("Obrat podľa analytickej skupiny", text);
             Assert.Contains("Pokladňa 1, DU č.7", text);
             Assert.True(text.IndexOf("Jedlo:") < text.IndexOf("Nápoje:"), "groups are listed by name");
+        }
+
+        [Fact]
+        public void The_default_settings_give_both_readers_their_groups_with_categories()
+        {
+            var appSettings = new YamlAppSettingsProvider("config.txt").CreateDefault();
+
+            var analyticalStatsGroups = new AnalyticalStatsModuleSettings(appSettings).AnalyticalGroups;
+            var saleStatsGroups = new SaleStatsExportModuleSettings(appSettings).AnalyticalGroups;
+
+            Assert.Equal(new[] { "NEA", "ALK", "PIV" }, Assert.Single(analyticalStatsGroups, g => g.Name == "Čašníci").ArticleCategories);
+            Assert.Equal(new[] { "JED", "POL", "MAS" }, Assert.Single(saleStatsGroups, g => g.Name == "Kuchyňa").ArticleCategories);
         }
 
         private static decimal Amount(AnalyticalGroupStats stats, string groupName)

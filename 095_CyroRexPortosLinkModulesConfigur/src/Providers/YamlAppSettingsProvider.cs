@@ -183,15 +183,15 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Providers
                 { "LastSyncDate", null },
             });
 
-            // Anonymous objects serialize to YAML mappings with Name and Codes keys; readers get
-            // them back through a typed GetAs call.
+            // Anonymous objects serialize to YAML mappings with Name and ArticleCategories keys, the
+            // names of the readers' AnalyticalGroup; readers get them back through a typed GetAs call.
             dto.Modules.Add("AnalyticalStats", new Dictionary<string, object>
             {
                 { "Active", false },
                 { "AnalyticalGroups", new[]
                     {
-                        new { Name = "Kuchyňa", Codes = new[] { "JED", "POL", "MAS" } },
-                        new { Name = "Čašníci", Codes = new[] { "NEA", "ALK", "PIV" } }
+                        new { Name = "Kuchyňa", ArticleCategories = new[] { "JED", "POL", "MAS" } },
+                        new { Name = "Čašníci", ArticleCategories = new[] { "NEA", "ALK", "PIV" } }
                     }
                 },
             });
@@ -201,8 +201,8 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Providers
                 { "Active", true },
                 { "AnalyticalGroups", new[]
                     {
-                        new { Name = "Kuchyňa", Codes = new[] { "JED", "POL", "MAS" } },
-                        new { Name = "Čašníci", Codes = new[] { "NEA", "ALK", "PIV" } }
+                        new { Name = "Kuchyňa", ArticleCategories = new[] { "JED", "POL", "MAS" } },
+                        new { Name = "Čašníci", ArticleCategories = new[] { "NEA", "ALK", "PIV" } }
                     }
                 },
             });
