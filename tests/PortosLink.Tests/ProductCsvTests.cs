@@ -63,6 +63,19 @@ namespace CyroRex.Portos.Link.Tests
         }
 
         [Fact]
+        public async Task Import_books_a_stock_income_on_a_receipt_signed_by_the_importing_user()
+        {
+            var file = Path.Combine(directory, "prijem.csv");
+            File.WriteAllText(file, "SKLAD;CISLO;PRIJEM\nBar;12;24\n", Encoding.UTF8);
+
+            await service.ImportFromCsvAsync(file, ';', new UserInfo("Jana Nová", "jana"), new Progress<ProgressValue>(), CancellationToken.None);
+
+            var receipt = Assert.Single(api.Requests, r => r.Method == "POST" && r.Path == "/api/v1/stocktransfers").Body;
+            Assert.Equal("jana", receipt["CreatedBy"].Value<string>("UserName"));
+            Assert.Equal(24m, receipt["Items"][0]["DestinationPlu"]["Quantity"].Value<decimal>("Amount"));
+        }
+
+        [Fact]
         public async Task Import_stops_at_a_rate_the_server_does_not_know_before_writing_anything()
         {
             var file = Path.Combine(directory, "zla-dph.csv");

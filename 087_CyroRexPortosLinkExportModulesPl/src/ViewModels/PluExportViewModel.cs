@@ -64,6 +64,9 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
         {
             this.logger = loggerFactory.CreateLogger<PluExportViewModel>();
             this.authService = authService;
+            // The sign-in event is published before this view model is built, so the user signed in
+            // by then is read from the auth service; the event brings later changes.
+            this.userInfo = authService.User is UserProfileContext up ? new UserInfo(up.Name, up.UserName) : null;
             this.settings = settings;
             this.repositoryFactory = repositoryFactory;
             this.stockContextService = stockContextService;
