@@ -4,7 +4,7 @@ using Prism.Commands;
 namespace CyroRex.Portos.Link.Infrastructure.ViewModels
 {
     /// <summary>
-    /// State and command for the login view.
+    /// State and commands for signing in (the login view) and out (the toolbar).
     /// </summary>
     public interface ILoginViewModel
     {
@@ -24,5 +24,7 @@ namespace CyroRex.Portos.Link.Infrastructure.ViewModels
         string Message { get; }
 
         AsyncDelegateCommand LoginCommand { get; }
+
+        AsyncDelegateCommand LogoutCommand { get; }
     }
 }

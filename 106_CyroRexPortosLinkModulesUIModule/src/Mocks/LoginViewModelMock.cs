@@ -17,6 +17,7 @@ namespace CyroRex.Portos.Link.Modules.UIModule.Mocks
         /// </summary>
         public UserProfileContext User { get; set; }
         public AsyncDelegateCommand LoginCommand { get; set; }
+        public AsyncDelegateCommand LogoutCommand { get; set; }
         public string Message { get; set; }
         public string Name { get; set; }
         public string Password { get; set; }
