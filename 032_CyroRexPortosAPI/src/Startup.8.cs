@@ -61,6 +61,7 @@ namespace CyroRex.Portos.API
 
             app.UseMiddleware<GlobalExceptionHandlerMiddleware>();
             app.UseRequestLocalization();
+            app.UseMiddleware<XAccessTokenToBearerAuthMiddleware>();
             app.UseAuthentication();
             app.UseLicence();
             app.UseNotifications();

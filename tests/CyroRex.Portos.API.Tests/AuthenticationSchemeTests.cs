@@ -7,7 +7,7 @@ using Microsoft.IdentityModel.Tokens;
 namespace CyroRex.Portos.API.Tests;
 
 /// <summary>
-/// The bearer scheme of the API policy, tried on the devices job (which the licence lets through).
+/// The bearer scheme of the API policy (also fed from the desktop clients' X-Access-Token header), tried on the devices job (which the licence lets through).
 /// </summary>
 [Collection("api")]
 public class AuthenticationSchemeTests(ApiFixture api)
@@ -30,6 +30,15 @@ public class AuthenticationSchemeTests(ApiFixture api)
         var response = await api.CreateClient(token).GetAsync("/api/devices");
 
         Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+    }
+
+    [Fact]
+    public async Task The_desktop_clients_token_in_X_Access_Token_is_taken_as_the_bearer_token()
+    {
+        var client = api.Factory.CreateClient();
+        client.DefaultRequestHeaders.Add("X-Access-Token", await api.SignInAsync());
+
+        Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("/api/v1/devices")).StatusCode);
     }
 
     [Fact]
