@@ -1,5 +1,12 @@
 using Microsoft.AspNetCore.Http.Connections;
+using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.Options;
+using Newtonsoft.Json;
+using CyroRex.mPOS.Core.Events;
+using CyroRex.mPOS.Core.Interfaces;
+using CyroRex.mPOS.Core.Models.Security;
+using CyroRex.Portos.API.Core.Models;
 
 namespace CyroRex.Portos.API.Tests;
 
@@ -24,5 +31,18 @@ public class MainHubTests(ApiFixture api)
         await using var connection = Connection(await api.SignInAsync());
         await connection.StartAsync();
         Assert.Equal(HubConnectionState.Connected, connection.State);
+    }
+
+    [Fact]
+    public void A_change_of_an_API_key_is_written_by_the_hub_protocol_as_ApiKeyService_raises_it()
+    {
+        var settings = api.Get<IOptions<NewtonsoftJsonHubProtocolOptions>>().Value.PayloadSerializerSettings;
+        var apiKey = new ApiKey("client-1", "secret") { Id = "key-1" };
+        var payload = new ResourceChangedNotificationPayload(new UserIdentity("tester", "POS1"), ResourceChangeAction.Updated, ResourceInfo.Create("apiKeys", apiKey));
+
+        var json = JsonConvert.SerializeObject(payload, settings);
+
+        Assert.Contains("apiKeys", json);
+        Assert.Contains("key-1", json);
     }
 }

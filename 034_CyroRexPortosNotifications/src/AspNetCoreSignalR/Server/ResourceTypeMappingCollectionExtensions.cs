@@ -1,5 +1,7 @@
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.API.Core.DTOs;
+using CyroRex.Portos.API.Core.Models;
 using System.Collections.Generic;
 
 namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
@@ -32,6 +34,7 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
             self.Add(ResourceTypeMapping.Create<Company, CompanyDto>("companies", CompanyDto.Create, (model) => model?.ToModel()));
             self.Add(ResourceTypeMapping.Create<PaymentType, PaymentTypeDto>("paymentTypes", PaymentTypeDto.Create, (model) => model?.ToModel()));
             self.Add(ResourceTypeMapping.Create<Customer, CustomerDto>("customers", CustomerDto.Create, (model) => model?.ToModel()));
+            self.Add(ResourceTypeMapping.Create<ApiKey, ApiKeyDto>("apiKeys", ApiKeyDto.Create, (model) => model?.ToModel()));
         }
     }
 }
