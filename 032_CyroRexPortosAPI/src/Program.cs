@@ -34,7 +34,8 @@ namespace CyroRex.Portos.API
                 .UseContentRoot(pathResolver.ContentRootDirectoryPath)
                 // The Web API shim's formatters write synchronously, as ASP.NET Core 2.2 allowed by default.
                 .ConfigureKestrel(options => options.AllowSynchronousIO = true)
-                .ConfigureAppConfiguration(builder => builder.Add(settings))
+                // The settings file comes first, so that the environment and the command line override it.
+                .ConfigureAppConfiguration(builder => builder.Sources.Insert(0, settings))
                 .ConfigureLogging(logging => logging.ClearProviders().AddSerilog(new LoggerConfiguration().ReadFrom.Configuration(new ConfigurationBuilder().AddJsonFile(pathResolver.SerilogConfigurationFilePath, true).Build()).CreateLogger(), true))
                 .ConfigureServices(services => services.AddSingleton(pathResolver))
                 .UseStartup<Startup>();
