@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text;
 using Microsoft.AspNetCore;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.Configuration;
@@ -25,6 +26,8 @@ namespace CyroRex.Portos.API
 
         public static IWebHostBuilder CreateWebHostBuilder(string[] args)
         {
+            // The order slips and the virtual fiscal's documents are written in code page 852 (ibm852).
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             var pathResolver = new PathResolver(Environment.GetEnvironmentVariable("ASPNETCORE_ENVIRONMENT") ?? EnvironmentName.Production);
             var settings = new JsonConfigurationSourceEx { Path = pathResolver.ConfigurationFilePath, ReloadOnChange = true };
             settings.ResolveFileProvider();

@@ -27,4 +27,38 @@ public class ProgramJoinTests(ApiFixture api)
 
         Assert.Equal(elsewhere, host.Services.GetRequiredService<IConfiguration>()["Database:ConnectionString"]);
     }
+
+    [Fact]
+    public async Task A_text_file_order_endpoint_of_the_started_program_appends_the_slip_once_and_marks_its_items_processed()
+    {
+        // The slip is written in code page 852, which the program's start makes available.
+        var path = Path.Combine(Path.GetTempPath(), $"order-endpoint-{Guid.NewGuid():N}.txt");
+        var name = $"kitchen-{Guid.NewGuid():N}";
+        var endpoints = api.Get<IOrderEndpointManager>();
+        endpoints.AttachDevice(new OrderEndpoint { Name = name, Type = "TextFile", Address = path, IsActive = true, Settings = new OrderEndpointSettings() });
+
+        var user = new UserInfo("Jana", "jana");
+        var order = new Order { Id = "o1", Number = 7, DeviceName = "P01", User = user, Ticket = new OrderTicketInfo("t1", "Stol 4", null, PurchaseType.WalkIn, null) };
+        var itemEndpoint = new OrderItemEndpoint(name);
+        itemEndpoint.SetStatus(OrderStatus.Created);
+        order.Items.Add(new OrderItem { Id = 1, Plu = new OrderItemPlu("Guláš", 12, "Kuchyňa", null), Quantity = new Quantity(2m), Endpoints = new OrderItemEndpoints(new[] { itemEndpoint }) });
+        var context = new EndpointOrderContext(order, user, name);
+
+        try
+        {
+            var device = await endpoints.GetDevice(name, CancellationToken.None);
+            await device.ProcessOrderAsync(context, CancellationToken.None);
+            await device.ProcessOrderAsync(new EndpointOrderContext(order, user, name), CancellationToken.None);
+
+            var text = File.ReadAllText(path, Encoding.GetEncoding("ibm852"));
+            Assert.Contains("#  7", text);
+            Assert.Equal(1, text.Split("2x Guláš").Length - 1);
+            Assert.True(context.IsProcessed);
+            Assert.True(order.IsProcessed);
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }
