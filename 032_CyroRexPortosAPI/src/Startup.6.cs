@@ -420,6 +420,8 @@ namespace CyroRex.Portos.API
             // ones, so these maps govern what gets stored.
             cfg.CreateMap<Session, Repositories.SessionDto>().ConstructUsing(Repositories.SessionDto.Create);
             cfg.CreateMap<Repositories.SessionDto, Session>().ConstructUsing(x => x.ToModel());
+            // The sessions' sort options name the members of the client-facing DTO.
+            cfg.CreateMap<mPOS.API.Infrastructure.DTOs.SessionDto, Session>().ConstructUsing(x => x.ToModel());
             // The refresh token DTO is built through its constructor, not a Create factory; any
             // rules for the token live in that constructor.
             cfg.CreateMap<SessionRefreshToken, Repositories.SessionRefreshTokenDto>().ConstructUsing(i => new Repositories.SessionRefreshTokenDto(i));

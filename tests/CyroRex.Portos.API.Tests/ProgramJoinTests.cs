@@ -61,4 +61,14 @@ public class ProgramJoinTests(ApiFixture api)
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void The_sessions_sort_options_map_through_the_session_dto_the_controller_names()
+    {
+        var sortOptions = new SortOptionsDto { new SortOptionDto("SessionId", SortOrder.Descending) };
+
+        var sort = sortOptions.ToModel<CyroRex.mPOS.API.Infrastructure.DTOs.SessionDto, Session>(api.Get<IMapper>());
+
+        Assert.Equal(new SortOption(typeof(Session), "SessionId", SortOrder.Descending), Assert.Single(sort));
+    }
 }
