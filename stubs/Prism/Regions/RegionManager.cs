@@ -27,7 +27,7 @@ namespace Prism.Regions
     /// <summary>
     /// The region manager, and the attached properties that make regions: an element with a RegionName gets its region
     /// (through the adapter mapped to its type) in the region manager found on it or on its nearest parent, once that
-    /// manager can be found (at once, on Loaded, or on UpdateRegions).
+    /// manager can be found (at once, on Loaded, or on UpdateRegions, which every read of Regions runs first, as in Prism).
     /// </summary>
     public class RegionManager : IRegionManager
     {
@@ -42,14 +42,24 @@ namespace Prism.Regions
 
         private static readonly List<WeakReference> pendingTargets = new List<WeakReference>();
 
+        private readonly IRegionCollection regions;
+
         private IRegionViewRegistry regionViewRegistry;
 
         public RegionManager()
         {
-            Regions = new RegionCollection(this);
+            regions = new RegionCollection(this);
         }
 
-        public IRegionCollection Regions { get; }
+        /// <summary>Makes the waiting regions first, so the regions inside a view that has just joined a region exist before it is navigated to.</summary>
+        public IRegionCollection Regions
+        {
+            get
+            {
+                UpdateRegions();
+                return regions;
+            }
+        }
 
         private IRegionViewRegistry RegionViewRegistry => regionViewRegistry ??= (IRegionViewRegistry)ContainerAccess.Resolve(typeof(IRegionViewRegistry));
 
