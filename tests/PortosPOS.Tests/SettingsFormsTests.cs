@@ -2,11 +2,15 @@ using CyroRex.PrismWpfApp.Abstractions.Configuration;
 using CyroRex.PrismWpfApp.Abstractions.Configuration.Forms;
 using CyroRex.PrismWpfApp.Modules.Configuration.Events;
 using CyroRex.PrismWpfApp.Modules.Configuration.Models;
+using CyroRex.PrismWpfApp.Modules.Configuration.ViewModels;
+using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using CyroRex.PrismWpfApp.Modules.Localization.Configuration.ViewModels;
 using CyroRex.PrismWpfApp.Modules.PortosLogin;
 using CyroRex.PrismWpfApp.Modules.PortosLogin.Configuration.ViewModels;
 using CyroRex.PrismWpfApp.Shell.Configuration;
 using Prism.Events;
+using Prism.Regions;
+using System.Reflection;
 using Xunit;
 
 namespace PortosPOS.Tests;
@@ -50,5 +54,41 @@ public sealed class SettingsFormsTests : IDisposable
 
         login.ResetToFactorySettings();
         Assert.False(login.IsNumericKeyboardVisible);
+    }
+
+    [Fact]
+    public void The_save_prompt_stays_on_cancel_and_discards_and_leaves_on_zahodit_zmeny()
+    {
+        using var settings = AppSettings.Load(Path.Combine(directory, "appsettings.json"));
+        var eventAggregator = new EventAggregator();
+        var forms = new AppSettingsSectionFormCollection(settings, eventAggregator);
+        var login = new LoginModuleSettingsViewModel();
+        eventAggregator.GetEvent<AppSettingsFormsChangedEvent>()
+            .Publish(new AppSettingsFormsChangedEventArgs(new IAppSettingsSectionForm[] { login }, Array.Empty<IAppSettingsSectionForm>()));
+        login.PrefillAndMarkAsPristine(settings);
+        var prompt = DispatchProxy.Create<IInteractionService, Prompt>();
+        IConfirmNavigationRequest page = new SettingsViewModel(settings, prompt, forms, eventAggregator);
+        bool? leaves = null;
+        login.IsNumericKeyboardVisible = true;
+
+        ((Prompt)(object)prompt).Answer = ConfirmationButtons.Cancel;
+        page.ConfirmNavigationRequest(new NavigationContext(null, new Uri("Menu", UriKind.Relative)), result => leaves = result);
+        Assert.False(leaves);
+        Assert.True(login.IsNumericKeyboardVisible);
+
+        ((Prompt)(object)prompt).Answer = ConfirmationButtons.No;
+        page.ConfirmNavigationRequest(new NavigationContext(null, new Uri("Menu", UriKind.Relative)), result => leaves = result);
+        Assert.True(leaves);
+        Assert.False(login.IsNumericKeyboardVisible);
+        Assert.Null(settings.GetModuleSettings<LoginModuleSettingsDto>("Login").IsNumericKeyboardVisible);
+    }
+
+    /// <summary>The interaction service: the confirmation prompt answers <see cref="Answer"/> at once.</summary>
+    public class Prompt : DispatchProxy
+    {
+        public ConfirmationButtons Answer { get; set; }
+
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) =>
+            targetMethod?.Name == nameof(IInteractionService.RaiseConfirmationAsync) ? Task.FromResult(Answer) : Task.CompletedTask;
     }
 }

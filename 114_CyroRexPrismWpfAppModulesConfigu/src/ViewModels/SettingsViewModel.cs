@@ -94,7 +94,7 @@ internal sealed class SettingsViewModel :
 		var canContinue = await this.RaiseSaveChangesPromptIfDirtyAsync().ConfigureAwait(true);
 		if (!canContinue)
 		{
-			// Closing is cancelled only when the user picks No in the save prompt.
+			// Closing is cancelled only when the user picks Cancel in the save prompt.
 			e.CancelApplicationClosing();
 		}
 	}
@@ -164,9 +164,9 @@ internal sealed class SettingsViewModel :
 		}
 
 		var result = await this.interactionService.RaiseSaveChangesPromptAsync().ConfigureAwait(true);
-		// No means stay on the page. Yes saves, and any other answer discards. In every case
-		// except No the forms are refilled from stored settings before leaving.
-		if (result == ConfirmationButtons.No)
+		// Cancel means stay on the page. Yes saves, and No ("Zahodiť zmeny") discards. In every case
+		// except Cancel the forms are refilled from stored settings before leaving.
+		if (result == ConfirmationButtons.Cancel)
 		{
 			return false;
 		}
