@@ -13,8 +13,8 @@ internal partial class MainWindow : Window, IDialogHostAware
     public static readonly DependencyProperty IsOverlayVisibleProperty = DependencyProperty.Register(nameof(IsOverlayVisible), typeof(bool), typeof(MainWindow), new PropertyMetadata(false));
 
     /// <summary>
-    /// Each handler unsubscribes itself after its first run, so IsClosing and IsClosed change only
-    /// once per window.
+    /// OnClosed unsubscribes itself after its first run, so IsClosed changes only once per window;
+    /// OnClosing runs on every close, so a close after a cancelled one asks again.
     /// </summary>
     public MainWindow()
     {
@@ -49,8 +49,6 @@ internal partial class MainWindow : Window, IDialogHostAware
     /// </summary>
     void OnClosing(object sender, CancelEventArgs e)
     {
-        Closing -= OnClosing;
-
         IsClosing = true;
         (DataContext as MainWindowViewModel)?.ApplicationClosingCommand.Execute(e);
     }
