@@ -159,6 +159,7 @@ namespace CyroRex.Portos.API
 			// reverse of their listed order: Pagination is tried first and the array binder last,
 			// all before the MVC built-in providers.
 			options.ModelBinderProviders.Insert(0, new ArrayModelBinderProvider());
+			options.ModelBinderProviders.Insert(0, new QueryFilterModelBinderProvider());
 			options.ModelBinderProviders.Insert(0, new SimpleModelBinderProvider(typeof(CountOptions), new CountOptionsModelBinder()));
 			options.ModelBinderProviders.Insert(0, new SimpleModelBinderProvider(typeof(CountOptions?), new CountOptionsModelBinder()));
 			options.ModelBinderProviders.Insert(0, new SimpleModelBinderProvider(typeof(IncludeOptionsDto), new IncludeOptionsDtoModelBinder()));

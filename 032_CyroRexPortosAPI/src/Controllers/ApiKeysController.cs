@@ -49,7 +49,7 @@ namespace CyroRex.Portos.API.Controllers
         [HttpGet]
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [ProducesResponseType(typeof(QueryResultDto<ApiKeyDto>), 200)]
-        public async Task<IActionResult> GetAll([FromQuery] [ModelBinder] ApiKeyQueryFilter queryFilter, [FromQuery] [ModelBinder(typeof(SortOptionsDtoModelBinder))] SortOptionsDto sortOpts, [FromQuery] [ModelBinder(typeof(CountOptionsModelBinder))] CountOptions countOpts, [FromQuery] [ModelBinder(typeof(PaginationModelBinder))] Pagination pagination, CancellationToken cancellationToken)
+        public async Task<IActionResult> GetAll([FromQuery] [ModelBinder(typeof(QueryFilterModelBinder))] ApiKeyQueryFilter queryFilter, [FromQuery] [ModelBinder(typeof(SortOptionsDtoModelBinder))] SortOptionsDto sortOpts, [FromQuery] [ModelBinder(typeof(CountOptionsModelBinder))] CountOptions countOpts, [FromQuery] [ModelBinder(typeof(PaginationModelBinder))] Pagination pagination, CancellationToken cancellationToken)
         {
             // count query
 

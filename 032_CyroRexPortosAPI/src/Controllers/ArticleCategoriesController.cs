@@ -12,6 +12,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using System;
 using System.Threading;
@@ -48,7 +49,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryResultDto<ArticleCategoryDto>), StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(QueryCountResultDto), StatusCodes.Status200OK)]
         public async Task<IActionResult> GetAll(
-            [FromQuery(Name = "filter"), ModelBinder] ArticleCategoryQueryFilter queryFilter,
+            [FromQuery(Name = "filter"), ModelBinder(typeof(QueryFilterModelBinder))] ArticleCategoryQueryFilter queryFilter,
             [FromQuery(Name = "include"), ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery(Name = "sort"), ModelBinder] SortOptionsDto sortOpts,
             [FromQuery(Name = "count"), ModelBinder] CountOptions countOpts,

@@ -11,6 +11,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.mPOS.Core.Services;
 using CyroRex.mPOS.Core.Models.Queries;
 using CyroRex.mPOS.Core.Models;
@@ -44,7 +45,7 @@ namespace CyroRex.Portos.API.Controllers
 		[ProducesResponseType(typeof(QueryCountResultDto), 200)]
 		[ProducesResponseType(typeof(QueryResultDto<CompanyDto>), 200)]
 		public async Task<IActionResult> GetAll(
-			[FromQuery][ModelBinder] CompanyQueryFilter queryFilter,
+			[FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] CompanyQueryFilter queryFilter,
 			[FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
 			[FromQuery][ModelBinder] SortOptionsDto sortOpts,
 			[FromQuery][ModelBinder] CountOptions countOpts,

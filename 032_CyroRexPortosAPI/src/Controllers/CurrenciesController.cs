@@ -17,6 +17,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 
 namespace CyroRex.Portos.API.Controllers
@@ -51,7 +52,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
         [ProducesResponseType(200, Type = typeof(QueryResultDto<CurrencyDto>))]
         public async Task<IActionResult> GetAll(
-            [FromQuery][ModelBinder] CurrencyQueryFilter queryFilter,
+            [FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] CurrencyQueryFilter queryFilter,
             [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery][ModelBinder] SortOptionsDto sortOpts,
             [FromQuery][ModelBinder] CountOptions countOpts,

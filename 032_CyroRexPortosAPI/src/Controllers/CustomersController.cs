@@ -15,6 +15,7 @@ using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Data;
 using CyroRex.Data.Querying;
 using CyroRex.Data.Extensions;
@@ -68,7 +69,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), (int)HttpStatusCode.OK)]
         [ProducesResponseType(typeof(QueryResultDto<CustomerDto>), (int)HttpStatusCode.OK)]
         public async Task<IActionResult> GetAll(
-            [FromQuery, ModelBinder] 
+            [FromQuery, ModelBinder(typeof(QueryFilterModelBinder))] 
             CustomerQueryFilter queryFilter,
             [FromQuery, ModelBinder] 
             IncludeOptionsDto includeOpts,

@@ -11,6 +11,7 @@ using CyroRex.mPOS.Core.Services;
 using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using System;
 using System.Threading;
@@ -53,7 +54,7 @@ namespace CyroRex.Portos.API.Controllers
         [HttpGet]
         [ProducesResponseType(typeof(QueryResultDto<DailySalesReportDto>), StatusCodes.Status200OK)]
         [ProducesResponseType(typeof(QueryCountResultDto), StatusCodes.Status200OK)]
-        public async Task<IActionResult> GetAll([FromQuery, ModelBinder] DailySalesReportQueryFilter queryFilter, [FromQuery, ModelBinder] IncludeOptionsDto includeOpts, [FromQuery, ModelBinder] SortOptionsDto sortOpts, [FromQuery, ModelBinder] Core.Models.Queries.CountOptions countOpts, [FromQuery, ModelBinder] Pagination pagination, CancellationToken cancellationToken)
+        public async Task<IActionResult> GetAll([FromQuery, ModelBinder(typeof(QueryFilterModelBinder))] DailySalesReportQueryFilter queryFilter, [FromQuery, ModelBinder] IncludeOptionsDto includeOpts, [FromQuery, ModelBinder] SortOptionsDto sortOpts, [FromQuery, ModelBinder] Core.Models.Queries.CountOptions countOpts, [FromQuery, ModelBinder] Pagination pagination, CancellationToken cancellationToken)
         {
             // CountOptions is used directly as a condition, so it must convert to bool; when true
             // only a count is returned and the include and sort options are ignored.

@@ -14,6 +14,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
@@ -69,7 +70,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [ProducesResponseType(typeof(QueryResultDto<DeviceDto>), 200)]
         public async Task<IActionResult> GetAll(
-            [FromQuery][ModelBinder] DeviceQueryFilter queryFilter,
+            [FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] DeviceQueryFilter queryFilter,
             [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery][ModelBinder] SortOptionsDto sortOpts,
             [FromQuery][ModelBinder] CountOptions countOpts,

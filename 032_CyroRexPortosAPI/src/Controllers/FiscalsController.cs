@@ -9,6 +9,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using CyroRex.Data.Querying;
 using System;
@@ -41,7 +42,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryResultDto<FiscalDto>), 200)]
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         public async Task<IActionResult> GetAll(
-            [FromQuery, ModelBinder] FiscalQueryFilter queryFilter,
+            [FromQuery, ModelBinder(typeof(QueryFilterModelBinder))] FiscalQueryFilter queryFilter,
             [FromQuery, ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery, ModelBinder] SortOptionsDto    sortOpts,
             [FromQuery, ModelBinder] CountOptions      countOpts,

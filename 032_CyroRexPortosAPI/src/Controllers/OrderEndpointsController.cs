@@ -15,6 +15,7 @@ using CyroRex.Validation;
 using AutoMapper;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 
 namespace CyroRex.Portos.API.Controllers
 {
@@ -59,7 +60,7 @@ namespace CyroRex.Portos.API.Controllers
         [HttpGet]
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [ProducesResponseType(typeof(QueryResultDto<OrderEndpointDto>), 200)]
-        public async Task<IActionResult> GetAll([FromQuery][ModelBinder]OrderEndpointQueryFilter queryFilter,
+        public async Task<IActionResult> GetAll([FromQuery][ModelBinder(typeof(QueryFilterModelBinder))]OrderEndpointQueryFilter queryFilter,
             [FromQuery][ModelBinder]IncludeOptionsDto includeOpts,
             [FromQuery][ModelBinder]SortOptionsDto sortOpts,
             [FromQuery][ModelBinder]CountOptions countOpts,

@@ -19,6 +19,7 @@ using System.Threading;
 using System.Linq.Expressions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Data;
 using Microsoft.AspNetCore.Authorization;
 using AutoMapper;
@@ -49,7 +50,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [ProducesResponseType(typeof(QueryResultDto<OrderDto>), 200)]
         public async Task<IActionResult> GetAll(
-                [FromQuery, ModelBinder] OrderQueryFilter queryFilter,
+                [FromQuery, ModelBinder(typeof(QueryFilterModelBinder))] OrderQueryFilter queryFilter,
                 [FromQuery, ModelBinder] IncludeOptionsDto includeOpts,
                 [FromQuery, ModelBinder] SortOptionsDto sortOpts,
                 [FromQuery, ModelBinder] CountOptions countOpts,

@@ -14,6 +14,7 @@ using CyroRex.Portos.API.Extensions;
 using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Core.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 
 namespace CyroRex.Portos.API.Controllers
@@ -44,7 +45,7 @@ namespace CyroRex.Portos.API.Controllers
         [HttpGet]
         [ProducesResponseType(typeof(QueryResultDto<PaymentTypeDto>), 200)]
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
-        public async Task<IActionResult> GetAll([FromQuery, ModelBinder] PaymentTypeQueryFilter queryFilter
+        public async Task<IActionResult> GetAll([FromQuery, ModelBinder(typeof(QueryFilterModelBinder))] PaymentTypeQueryFilter queryFilter
                                               , [FromQuery, ModelBinder] IncludeOptionsDto includeOpts
                                               , [FromQuery, ModelBinder] SortOptionsDto sortOpts
                                               , [FromQuery, ModelBinder] CountOptions countOpts

@@ -9,6 +9,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -61,7 +62,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryResultDto<PluDto>), 200)]
         public async Task<IActionResult> GetAll(
             [FromQuery]
-            [ModelBinder]
+            [ModelBinder(typeof(QueryFilterModelBinder))]
             PluQueryFilter queryFilter,
             [FromQuery]
             [ModelBinder]

@@ -44,7 +44,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
         public async Task<IActionResult> GetAll(
             [FromQuery]
-            [ModelBinder]
+            [ModelBinder(typeof(QueryFilterModelBinder))]
             RoleQueryFilter queryFilter,
 
             [FromQuery] 

@@ -9,6 +9,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Queries;
@@ -60,7 +61,7 @@ namespace CyroRex.Portos.API.Controllers
 		[ProducesResponseType(typeof(QueryResultDto<StockTakingDto>), StatusCodes.Status200OK)]
 		[ProducesResponseType(typeof(QueryCountResultDto), StatusCodes.Status200OK)]
 		public async Task<IActionResult> GetAll(
-			[FromQuery][ModelBinder] StockTakingQueryFilter queryFilter,
+			[FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] StockTakingQueryFilter queryFilter,
 			[FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
 			[FromQuery][ModelBinder] SortOptionsDto sortOpts,
 			[FromQuery][ModelBinder] CountOptions countOpts,

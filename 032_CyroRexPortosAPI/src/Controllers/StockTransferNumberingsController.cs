@@ -12,6 +12,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using System;
 using System.Net;
@@ -65,7 +66,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryCountResultDto), (int)HttpStatusCode.OK)]
         public async Task<IActionResult> GetAll
         (
-            [FromQuery][ModelBinder] StockTransferNumberingQueryFilter queryFilter,
+            [FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] StockTransferNumberingQueryFilter queryFilter,
             [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery][ModelBinder] SortOptionsDto sortOpts,
             [FromQuery][ModelBinder] CountOptions countOpts,

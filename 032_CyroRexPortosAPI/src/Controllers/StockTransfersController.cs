@@ -12,6 +12,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using System;
 using System.Threading;
@@ -46,7 +47,7 @@ namespace CyroRex.Portos.API.Controllers
         [HttpGet]
         [ProducesResponseType(200, Type = typeof(QueryResultDto<StockTransferDto>))]
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
-        public async Task<IActionResult> GetAll([FromQuery][ModelBinder] StockTransferQueryFilter queryFilter,
+        public async Task<IActionResult> GetAll([FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] StockTransferQueryFilter queryFilter,
                                                 [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
                                                 [FromQuery][ModelBinder] SortOptionsDto sortOpts,
                                                 [FromQuery][ModelBinder] CountOptions countOpts,

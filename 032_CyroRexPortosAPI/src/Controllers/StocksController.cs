@@ -7,6 +7,7 @@ using CyroRex.mPOS.Core.Models.Queries;
 using AutoMapper;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Extensions;
+using CyroRex.Portos.API.ModelBinders;
 using System;
 using System.Linq;
 using System.Linq.Expressions;
@@ -52,7 +53,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(typeof(QueryResultDto<StockDto>), 200)]
         [ProducesResponseType(typeof(QueryCountResultDto), 200)]
         public async Task<IActionResult> GetAll(
-            [FromQuery][ModelBinder] StockQueryFilter queryFilter,
+            [FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] StockQueryFilter queryFilter,
             [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery][ModelBinder] SortOptionsDto sortOpts,
             [FromQuery][ModelBinder] CountOptions countOpts,

@@ -58,7 +58,7 @@ namespace CyroRex.Portos.API.Controllers
         [AspNetCore.HttpGet]
         [AspNetCore.ProducesResponseType(typeof(QueryCountResultDto), 200)]
         [AspNetCore.ProducesResponseType(typeof(QueryResultDto<TicketDto>), 200)]
-        public async Task<AspNetCore.IActionResult> GetAll([AspNetCore.FromQuery][AspNetCore.ModelBinder] TicketQueryFilter queryFilter,
+        public async Task<AspNetCore.IActionResult> GetAll([AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(QueryFilterModelBinder))] TicketQueryFilter queryFilter,
             [AspNetCore.FromQuery][AspNetCore.ModelBinder] IncludeOptionsDto includeOpts,
             [AspNetCore.FromQuery][AspNetCore.ModelBinder] SortOptionsDto sortOpts,
             [AspNetCore.FromQuery][AspNetCore.ModelBinder(typeof(CountOptionsModelBinder))] CountOptions countOpts,

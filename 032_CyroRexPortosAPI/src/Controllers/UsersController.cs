@@ -25,6 +25,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Extensions;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 
 namespace CyroRex.Portos.API.Controllers
@@ -60,7 +61,7 @@ namespace CyroRex.Portos.API.Controllers
 		[ProducesResponseType(typeof(QueryCountResultDto), 200)]
 		[ProducesResponseType(typeof(QueryResultDto<UserProfileDto>), 200)]
 		public async Task<IActionResult> GetAll(
-			[FromQuery][ModelBinder] UserProfileQueryFilter queryFilter,
+			[FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] UserProfileQueryFilter queryFilter,
 			[FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
 			[FromQuery][ModelBinder] SortOptionsDto sortOpts,
 			[FromQuery][ModelBinder] CountOptions countOpts,

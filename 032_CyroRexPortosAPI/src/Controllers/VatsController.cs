@@ -26,6 +26,7 @@ using CyroRex.Portos.API.Core.DTOs.Queries;
 using CyroRex.Portos.API.Extensions;
 using CyroRex.Portos.API.Core.Extensions;
 using CyroRex.Portos.API.Core.Models.Queries;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 
 namespace CyroRex.Portos.API.Controllers
@@ -56,7 +57,7 @@ namespace CyroRex.Portos.API.Controllers
 		[ProducesResponseType(typeof(QueryCountResultDto), 200)]
 		[ProducesResponseType(typeof(QueryResultDto<VatDto>), 200)]
 		public async Task<IActionResult> GetAll(
-			[FromQuery][ModelBinder] VatQueryFilter queryFilter,
+			[FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] VatQueryFilter queryFilter,
 			[FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
 			[FromQuery][ModelBinder] SortOptionsDto sortOpts,
 			[FromQuery][ModelBinder] CountOptions countOpts,

@@ -10,6 +10,7 @@ using CyroRex.Portos.API.Core.Models.Queries;
 using CyroRex.Portos.API.Extensions;
 using CyroRex.Portos.API.Filters;
 using CyroRex.Portos.API.Models;
+using CyroRex.Portos.API.ModelBinders;
 using CyroRex.Validation;
 using System;
 using System.Threading;
@@ -59,7 +60,7 @@ namespace CyroRex.Portos.API.Controllers
         [ProducesResponseType(200, Type = typeof(QueryResultDto<ZoneDto>))]
         [ProducesResponseType(200, Type = typeof(QueryCountResultDto))]
         public async Task<IActionResult> GetAll(
-            [FromQuery][ModelBinder] ZoneQueryFilter queryFilter,
+            [FromQuery][ModelBinder(typeof(QueryFilterModelBinder))] ZoneQueryFilter queryFilter,
             [FromQuery][ModelBinder] IncludeOptionsDto includeOpts,
             [FromQuery][ModelBinder] SortOptionsDto sortOpts,
             [FromQuery][ModelBinder] CountOptions countOpts,
