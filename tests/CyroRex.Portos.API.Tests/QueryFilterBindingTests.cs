@@ -20,9 +20,8 @@ public class QueryFilterBindingTests(ApiFixture api)
         foreach (var (name, description) in new[] { ("POS7", "Kitchen"), ("POS8", "Cellar"), ("POS9", "Terrace") })
             await devices.UpdateOrCreate(new Device { Name = name, EnvName = "CashRegister", Description = description, IsActive = true }, CancellationToken.None);
 
-        // The device filter's Name reads the device's Description (DeviceQueryFilter).
-        Assert.Equal(["POS8"], await NamesAsync(client, "/api/v1/devices?Name=eq:Cellar"));
-        Assert.Equal(["POS7", "POS9"], await NamesAsync(client, "/api/v1/devices?Name=Kitchen,Terrace"));
+        Assert.Equal(["POS8"], await NamesAsync(client, "/api/v1/devices?Name=eq:POS8"));
+        Assert.Equal(["POS7", "POS9"], await NamesAsync(client, "/api/v1/devices?Name=POS7,POS9"));
     }
 
     [Fact]

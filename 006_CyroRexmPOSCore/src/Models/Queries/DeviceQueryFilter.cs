@@ -18,8 +18,7 @@ namespace CyroRex.mPOS.Core.Models.Queries
         public DeviceQueryFilter(IQueryModelFilterOperationProvider operationProvider) : base(operationProvider)
         {
             IsActive = GetFilterFor(nameof(IsActive), (d) => d.IsActive);
-            // Name filters on the device's Description, not on a member called Name.
-            Name = GetFilterFor(nameof(Name), (d) => d.Description);
+            Name = GetFilterFor(nameof(Name), (d) => d.Name);
             EnvName = GetFilterFor(nameof(EnvName), (d) => d.EnvName);
         }
 

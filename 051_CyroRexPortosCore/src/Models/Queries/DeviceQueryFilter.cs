@@ -23,8 +23,7 @@ namespace CyroRex.Portos.Core.Models.Queries
             : base(operationProvider)
         {
             IsActive = GetFilterFor<bool>(nameof(IsActive), x => x.IsActive);
-            // The Name filter selects the device's Description member, not a member called Name.
-            Name = GetFilterFor<string>(nameof(Name), x => x.Description);
+            Name = GetFilterFor<string>(nameof(Name), x => x.Name);
             EnvName = GetFilterFor<string>(nameof(EnvName), x => x.EnvName);
         }
         
