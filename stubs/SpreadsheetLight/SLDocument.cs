@@ -1,6 +1,7 @@
 // Stand-in for the unserved package SpreadsheetLight: only the members this project calls, handed on to the served ClosedXML.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using ClosedXML.Excel;
 
 namespace SpreadsheetLight
@@ -84,10 +85,16 @@ namespace SpreadsheetLight
                 Math.Max(startRowIndex, endRowIndex), Math.Max(startColumnIndex, endColumnIndex));
         }
 
-        /// <summary>Puts the table into the selected worksheet; a totals row goes below the range.</summary>
+        /// <summary>
+        /// Puts the table into the selected worksheet; a totals row goes below the range. A totals label or function of a
+        /// column the table doesn't have: false, and nothing changes.
+        /// </summary>
         public bool InsertTable(SLTable table)
         {
             if (table is null)
+                return false;
+            var columnCount = table.EndColumnIndex - table.StartColumnIndex + 1;
+            if (table.HasTotalRow && table.TotalRowLabels.Keys.Concat(table.TotalRowFunctions.Keys).Any(i => i < 1 || i > columnCount))
                 return false;
             var xlTable = worksheet.Range(table.StartRowIndex, table.StartColumnIndex, table.EndRowIndex, table.EndColumnIndex).CreateTable();
             if (table.HasTotalRow)

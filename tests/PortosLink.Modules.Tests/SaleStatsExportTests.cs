@@ -46,4 +46,16 @@ public sealed class SaleStatsExportTests : IDisposable
         Assert.Equal(("Bar", "NAP", "Nápoje", "Káva", 3m, 4.5m),
             (row.Cell(1).GetString(), row.Cell(2).GetString(), row.Cell(3).GetString(), row.Cell(6).GetString(), row.Cell(7).GetValue<decimal>(), row.Cell(9).GetValue<decimal>()));
     }
+
+    [Fact]
+    public async Task Sale_statistics_without_sales_are_written_with_the_header_row_only()
+    {
+        var stats = new SaleStats(new ArticleCategoryHelper(Array.Empty<ArticleCategory>(), Array.Empty<Plu>()), new SaleStatsOptionsBuilder().Build(), "EUR");
+
+        await ((ISaleStatsExportService)new SaleStatsExportService(NullLoggerFactory.Instance)).ExportSaleStatsAsync(stats, filePath, CancellationToken.None);
+
+        using var workbook = new XLWorkbook(filePath);
+        var sheet = workbook.Worksheet("Statistiky_predaja");
+        Assert.Equal(("Analytická skupina", 1), (sheet.Cell(1, 1).GetString(), sheet.LastRowUsed()!.RowNumber()));
+    }
 }
