@@ -1,8 +1,11 @@
 using CyroRex.Portos.Core.DTOs;
 using CyroRex.Portos.Core.Models;
+using CyroRex.Portos.Link.Modules.Interactivity.Resources;
 using CyroRex.Portos.Link.Modules.Customers.Services.Csv;
 using CyroRex.Portos.Link.Modules.Customers.Services.Xls;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
+using System.Reflection;
+using System.Resources;
 using Xunit;
 
 namespace PortosLink.Modules.Tests;
@@ -77,5 +80,16 @@ public sealed class CustomersSyncTests : IDisposable
 
         Assert.Equal((0, 1), (result.CreatedCount, result.UpdatedCount));
         Assert.Equal(("1", "Ján Nový"), (customers.Customers.Single().Id, customers.Customers.Single().FullName));
+    }
+
+    // The import's result dialog reads its texts from UIMessages. (Its model can't be built here: the resource manager
+    // reads the modules' assembly attributes, one of which is WPF's ThemeInfo.)
+    [Fact]
+    public void The_import_result_dialog_has_a_text_for_each_UIMessages_member_under_the_name_the_class_reads()
+    {
+        var names = typeof(UIMessages).GetProperties(BindingFlags.Static | BindingFlags.NonPublic).Where(i => i.PropertyType == typeof(string)).Select(i => i.Name);
+        using var texts = new ResourceSet(typeof(UIMessages).Assembly.GetManifestResourceStream("CyroRex.Portos.Link.Modules.Interactivity.Resources.UIMessages.resources")!);
+
+        Assert.Equal(new[] { ("DefaultConfirmationActionName", "OK") }, names.Select(i => (i, texts.GetString(i))));
     }
 }
