@@ -1,5 +1,6 @@
 using CyroRex.Portos.Core.Models.Security;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions.Authentication;
+using CyroRex.PrismWpfExtensions.Helpers;
 using System;
 
 namespace CyroRex.Portos.Link.Modules.Dashboard.Controllers
@@ -27,8 +28,9 @@ namespace CyroRex.Portos.Link.Modules.Dashboard.Controllers
             if (e.Identity.IsAuthenticated)
             {
                 // Only authenticated principals trigger navigation; a sign-out leaves the current
-                // content in place.
-                regionManager.RequestNavigate("ContentRegion", nameof(Dashboard.Views.DashboardView));
+                // content in place. The user change may come on a pool thread (the sign-in continues
+                // there), and the dashboard view is built on the UI thread.
+                DispatcherHelper.InvokeOnUI(() => regionManager.RequestNavigate("ContentRegion", nameof(Dashboard.Views.DashboardView)));
             }
         }
 
