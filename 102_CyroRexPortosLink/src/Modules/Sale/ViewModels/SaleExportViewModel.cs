@@ -170,7 +170,7 @@ internal sealed class SaleExportViewModel : JournalNavigationActiveAwareViewMode
 	/// Shared by all three exports: it reads the tickets from the selected closings, passes them to
 	/// exportFn and reports the outcome. All UI feedback runs on the UI thread.
 	/// </summary>
-	private async Task ExportTicketsAsync(Action<IReadOnlyCollection<Ticket>, CancellationToken> exportFn, string filePath)
+	private async Task ExportTicketsAsync(Func<IReadOnlyCollection<Ticket>, CancellationToken, Task> exportFn, string filePath)
 	{
 		using var cts = new CancellationTokenSource();
 		var cancellationToken = cts.Token;
