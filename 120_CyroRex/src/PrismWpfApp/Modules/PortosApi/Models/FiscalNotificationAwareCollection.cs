@@ -90,8 +90,9 @@ internal sealed class FiscalNotificationAwareCollection
     public Task EnsureDataLoaded()
     {
         // The fetched result reaches the list only through OnDataLoaded, never through the
-        // returned task.
-        return LoadDataTask.RefreshAsync();
+        // returned task. Once loaded, the list is not fetched again (patches keep it current), so
+        // it holds each fiscal once.
+        return LoadDataTask.RefreshAsync(runOnCompleted: false);
     }
 
     private void Dispose(bool disposing)
