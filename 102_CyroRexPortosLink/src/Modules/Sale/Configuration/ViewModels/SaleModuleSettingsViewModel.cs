@@ -43,13 +43,13 @@ namespace CyroRex.Portos.Link.Modules.Sale.Configuration.ViewModels
 
 		#region Properties
 
-		public bool IsModuleActive { get => this.isModuleActive; set => this.isModuleActive = value; }
+		public bool IsModuleActive { get => this.isModuleActive; set => this.SetProperty(ref this.isModuleActive, value, this.MarkAsDirty); }
 
-		public bool IsExportToCsvEnabled { get => this.isExportToCsvEnabled; set => this.isExportToCsvEnabled = value; }
+		public bool IsExportToCsvEnabled { get => this.isExportToCsvEnabled; set => this.SetProperty(ref this.isExportToCsvEnabled, value, this.MarkAsDirty); }
 
-		public bool IsExportToDbfEnabled { get => this.isExportToDbfEnabled; set => this.isExportToDbfEnabled = value; }
+		public bool IsExportToDbfEnabled { get => this.isExportToDbfEnabled; set => this.SetProperty(ref this.isExportToDbfEnabled, value, this.MarkAsDirty); }
 
-		public string DbfDirectoryPath { get => this.dbfDirectoryPath; set => this.dbfDirectoryPath = value; }
+		public string DbfDirectoryPath { get => this.dbfDirectoryPath; set => this.SetProperty(ref this.dbfDirectoryPath, value, this.MarkAsDirty); }
 
 		public ICommand ChangeDbfDirectoryPathCommand { get; }
 
