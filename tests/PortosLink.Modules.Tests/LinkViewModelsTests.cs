@@ -1,0 +1,92 @@
+using System.ComponentModel;
+using System.Windows.Input;
+using CyroRex.Portos.Core.Models;
+using CyroRex.Portos.Link.Modules.Sale.Configuration.ViewModels;
+using CyroRex.Portos.Link.Modules.Sale.Services.CSV;
+using CyroRex.Portos.Link.Modules.Sale.Services.DBF;
+using CyroRex.Portos.Link.Modules.Sale.ViewModels;
+using CyroRex.Portos.Link.Shared.Controls;
+using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
+using CyroRex.PrismWpfApp.Modules.PortosApi;
+using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions.Models;
+using Microsoft.Extensions.Logging.Abstractions;
+using Prism.Events;
+using Xunit;
+
+namespace PortosLink.Modules.Tests;
+
+public sealed class LinkViewModelsTests
+{
+    [Fact]
+    public async Task A_sale_export_that_fails_is_reported_as_an_error()
+    {
+        var messages = new ShownMessages();
+        using var viewModel = new SaleExportViewModel(NullLoggerFactory.Instance, new DefaultAppSettings(), messages,
+            new FileDialogs("predaj-doklady.csv"), new OneTicket(), new FailingExport(), new FailingExport());
+
+        viewModel.ExportTicketsToCsvCommand.Execute(null);
+
+        var shown = await messages.Shown.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal("Nastala chyba pri exportovaní údajov.", Assert.IsType<NotificationOptions>(shown).Title);
+    }
+
+    [Fact]
+    public void Sale_settings_show_the_picked_folder_and_the_factory_settings()
+    {
+        using var viewModel = new SaleModuleSettingsViewModel(new SignedOut(), new FileDialogs("D:\\export"));
+        var changed = new List<string?>();
+        ((INotifyPropertyChanged)viewModel).PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+
+        viewModel.ChangeDbfDirectoryPathCommand.Execute(null);
+        viewModel.ResetToFactorySettings();
+
+        Assert.Equal(new[] { "IsDirty", "DbfDirectoryPath", "DbfDirectoryPath" }, changed);
+        Assert.Equal(@"C:\SMSHOP\temp\EXPORT01.DBF", viewModel.DbfDirectoryPath);
+    }
+
+    [Fact]
+    public async Task The_fiscal_printers_are_listed_once_however_often_they_are_loaded()
+    {
+        var server = new InMemoryFiscalManager(new Fiscal { Name = "F01" }, new Fiscal { Name = "F02" });
+        var type = typeof(ApiModuleOptions).Assembly.GetType("CyroRex.PrismWpfApp.Modules.PortosApi.Models.FiscalNotificationAwareCollection")!;
+        var fiscals = (IFiscalNotificationAwareCollection)Activator.CreateInstance(type, server, new EventAggregator())!;
+
+        // The loaded printers reach the list after the load's task ends (on the UI thread in the program).
+        var listed = new TaskCompletionSource(TaskCreationOptions.RunContinuationsAsynchronously);
+        fiscals.CollectionChanged += (_, _) => _ = fiscals.GetItems().Count == 2 && listed.TrySetResult();
+
+        await fiscals.EnsureDataLoaded();
+        await fiscals.EnsureDataLoaded();
+        await listed.Task.WaitAsync(TimeSpan.FromSeconds(10));
+
+        Assert.Equal(1, server.Reads);
+        Assert.Equal(new[] { "F01", "F02" }, fiscals.GetItems().Select(i => i.Name));
+    }
+
+    private sealed class OneTicket : IDailySalesReportsSelector
+    {
+        public Task<IReadOnlyCollection<Ticket>> GetTicketsAsync(CancellationToken cancellationToken) => Task.FromResult<IReadOnlyCollection<Ticket>>(new[] { new Ticket("EUR") });
+
+        public IReadOnlyCollection<IDailySalesReportsSelectorItem> Items => throw new NotSupportedException();
+
+        public ICommand SelectAllCurrentDailySalesReportsCommand => throw new NotSupportedException();
+
+        public ICommand SelectAllPreviousDailySalesReportsCommand => throw new NotSupportedException();
+
+        public ICommand SelectAllCurrentMonthDailySalesReportsCommand => throw new NotSupportedException();
+
+        public ICommand SelectAllPreviousMonthDailySalesReportsCommand => throw new NotSupportedException();
+
+        public void ClearSelection() => throw new NotSupportedException();
+
+        public Task EnsureDataLoaded() => throw new NotSupportedException();
+    }
+
+    // The export's task fails (a file open in another application), as the services' async writes do.
+    private sealed class FailingExport : ICsvExportService, IDbfExportService
+    {
+        public Task ExportTicketsAsync(string filePath, IReadOnlyCollection<Ticket> tickets, CancellationToken cancellationToken) => Task.FromException(new IOException(filePath));
+
+        public Task ExportPlusAsync(string filePath, IReadOnlyCollection<Ticket> tickets, CancellationToken cancellationToken) => Task.FromException(new IOException(filePath));
+    }
+}
