@@ -227,9 +227,9 @@ namespace CyroRex.Expose.Net.Client
                 return;
             }
 
-            // The replacement is the full subdomain URL, so its scheme and trailing separator are
+            // The replacement is the authority of the subdomain URL, so only host and port are
             // spliced in where the host text stood.
-            var sharedUrl = UriHelper.GetSubdomainUrl(Url, proxyOptions.Subdomain).ToString();
+            var sharedUrl = UriHelper.GetSubdomainUrl(Url, proxyOptions.Subdomain).Authority;
 
             // Every occurrence is replaced, including any inside the path or query.
             locationHeaderValue = locationHeaderValue.Replace(proxyOptions.Host, sharedUrl);
