@@ -79,6 +79,7 @@ internal sealed class ExposeProxyManager : IDisposable
         // Whichever handler finishes or fails first completes this; later TrySet calls are
         // ignored.
         var tcs = new TaskCompletionSource();
+        using var abortRegistration = abortToken.Register(() => tcs.TrySetCanceled(abortToken));
 
         var connectStopwatch = Stopwatch.StartNew();
 
