@@ -43,10 +43,10 @@ internal static class HttpRequestMessageParser
         // Whatever the parser has not consumed after the headers becomes the body, so a
         // Content-Length header is not used to cut it short.
         var content = sequenceReader.UnreadSequence.ToArray();
-        // The path is only decoded when Kestrel flagged it as percent-encoded; zero-width spaces
-        // are stripped from the decoded form.
+        // The path keeps its percent-encoding as sent; when Kestrel flagged it as encoded,
+        // encoded zero-width spaces are stripped from it.
         var path = parseHandler.IsPathEncoded
-            ? HttpUtility.UrlDecode(parseHandler.Path).Replace("\u200B", "")
+            ? parseHandler.Path.Replace("%E2%80%8B", "", StringComparison.OrdinalIgnoreCase)
             : parseHandler.Path;
 
         // The query still carries its leading '?', so plain concatenation rebuilds the target.
