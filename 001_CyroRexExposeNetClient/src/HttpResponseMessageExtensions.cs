@@ -25,8 +25,8 @@ internal static class HttpResponseMessageExtensions
         // Append content headers to rest of the headers
         if (!string.IsNullOrWhiteSpace(contentHeaders))
         {
-            // Content headers come after the response headers, joined with one CRLF.
-            headers += CrLf + contentHeaders;
+            // Content headers come after the response headers, joined with one CRLF if any exist.
+            headers += (string.IsNullOrEmpty(headers) ? string.Empty : CrLf) + contentHeaders;
         }
 
         // Get response content
