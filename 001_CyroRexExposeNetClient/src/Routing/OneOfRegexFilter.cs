@@ -68,6 +68,6 @@ public abstract class OneOfRegexFilter<T> : Filter<T>
         }
 
         string? str = Serialize(item);
-        return Regex?.IsMatch(str) ?? false;
+        return str is not null && (Regex?.IsMatch(str) ?? false);
     }
 }
