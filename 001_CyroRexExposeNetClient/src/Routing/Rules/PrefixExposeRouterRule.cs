@@ -17,7 +17,7 @@ public class PrefixExposeRouterRule : DefaultExposeRouterRule
         {
             UriBuilder uriBuilder = new(uri);
             uriBuilder.Path = pathPrefix + new PathString(uriBuilder.Path);
-            uriBuilder.Query = queryPrefix + uriBuilder.Query;
+            uriBuilder.Query = queryPrefix.Add(new QueryString(uriBuilder.Query)).ToString();
 
             requestMessage.RequestUri = uriBuilder.Uri;
         }
