@@ -55,7 +55,7 @@ public sealed class DeviceId
             throw new ArgumentException("Invalid length", nameof(value)); 
 
         len = s.Length;
-        if (len < MinValueLength || len > MaxValueLength)
+        if (len < MinLength || len > MaxLength)
             throw new ArgumentOutOfRangeException(nameof(value));
 
 	    Value = value;
@@ -140,7 +140,7 @@ public sealed class DeviceId
         if (valueSpan.Length is < MinValueLength or > MaxValueLength)
             return false;
 
-        if (s.Length > MaxValueLength)
+        if (s.Length > MaxLength)
             return false;
 
         result = new DeviceId(valueSpan.ToString(), version);
