@@ -44,6 +44,7 @@ namespace CyroRex.mPOS.Core.DTOs
             result.Name = this.Name;
             result.Devices = devices;
             result.HasPassword = this.HasPassword;
+            result.SetVersionFrom(this);
 
             result.EndInit();
 

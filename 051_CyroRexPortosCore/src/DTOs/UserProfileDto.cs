@@ -55,7 +55,7 @@ namespace CyroRex.Portos.Core.DTOs
                 Name = Name,
                 Devices = devices,
                 HasPassword = HasPassword,
-            };
+            }.SetVersionFrom(this);
         }
 
         /// <summary>
