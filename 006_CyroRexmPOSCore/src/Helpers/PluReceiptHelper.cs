@@ -78,9 +78,12 @@ namespace CyroRex.mPOS.Core.Helpers
                     var dependency = vertexCache.GetOrCreate(v => v.Value == receiptItemPluId, () => new Vertex<PluId>(receiptItemPluId));
                     pluVertex.Dependencies.Add(dependency);
 
-                    // Recursion has no visited check, so a receipt loop would keep descending; the
-                    // cycle check in ValidatePluRecipe only runs once the graph is finished.
-                    await this.CreateGraph(pluReceiptItem, vertexCache, graph, cancellationToken);
+                    // A PLU already in the graph is not descended into again, so a receipt loop ends
+                    // here; the cycle check in ValidatePluRecipe runs once the graph is finished.
+                    if (!graph.Contains(dependency))
+                    {
+                        await this.CreateGraph(pluReceiptItem, vertexCache, graph, cancellationToken);
+                    }
                 }
             }
         }
