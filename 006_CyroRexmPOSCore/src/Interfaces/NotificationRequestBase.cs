@@ -19,8 +19,8 @@ namespace CyroRex.mPOS.Core.Interfaces
         }
 
         /// <summary>
-        /// Event name must be non-empty; a negative time to live throws. Zero is allowed and
-        /// expires at once.
+        /// Event name must be non-empty; a negative time to live other than the infinite one throws.
+        /// Zero is allowed and expires at once.
         /// </summary>
         public NotificationRequestBase(string eventName, DateTime createdAt, TimeSpan? timeToLive = null, string referenceId = null, object payload = null)
         {
@@ -36,7 +36,7 @@ namespace CyroRex.mPOS.Core.Interfaces
 
             if (timeToLive.HasValue)
             {
-                if (timeToLive.Value.TotalMilliseconds < 0)
+                if (timeToLive.Value.TotalMilliseconds < 0 && timeToLive.Value != Timeout.InfiniteTimeSpan)
                 {
                     throw new ArgumentOutOfRangeException(nameof(timeToLive));
                 }
