@@ -50,15 +50,15 @@ namespace CyroRex.mPOS.Core.Interfaces
         }
 
         /// <summary>
-        /// This constructor needs the typed model list, so a payload built from resource info alone
-        /// cannot be constructed here, even though the base class would accept it.
+        /// This constructor accepts a payload built from resource info alone, as the base class does;
+        /// the typed Resources list is then null.
         /// </summary>
         public ResourceChangedNotificationPayload(UserIdentity user, string resourceName, ResourceChangeAction action, IList<ResourceInfo> resourceInfo, IList<TModel> resources)
             : base(user, resourceName, action, resourceInfo, CreateResourceListOrDefault(resources))
         {
             ReadOnlyCollection<TModel> resourcesToUse = resources?.ToReadOnlyCollection();
 
-            if (resourcesToUse == null)
+            if (resourcesToUse == null && resourceInfo == null)
             {
                 throw new ArgumentNullException(nameof(resources));
             }
