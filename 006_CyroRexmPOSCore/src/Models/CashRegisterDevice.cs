@@ -49,8 +49,8 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public CashRegisterDevice DeepClone()
         {
-            var pref = this.Preferences.DeepClone();
-            var roles = this.Roles.DeepClone();
+            var pref = this.Preferences.IfNotNull(p => p.DeepClone());
+            var roles = this.Roles.IfNotNull(r => r.DeepClone());
             // Settings may be null, and then the copy has null settings. A non-null value is
             // rebuilt through the copy constructor.
             var settings = this.Settings.IfNotNull(s => new CashRegisterDeviceSettings(s));

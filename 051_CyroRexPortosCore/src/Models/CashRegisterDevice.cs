@@ -26,10 +26,9 @@ namespace CyroRex.Portos.Core.Models
 
         public CashRegisterDevice DeepClone()
         {
-            // Preferences and Roles are cloned without a null check, so DeepClone throws if either
-            // is null, while Create accepts null for both.
-            var preferences = Preferences.DeepClone();
-            var roles = Roles.DeepClone();
+            // Preferences and Roles may be null, as Create allows; a null part stays null.
+            var preferences = Preferences.IfNotNull(p => p.DeepClone());
+            var roles = Roles.IfNotNull(r => r.DeepClone());
             var settings = Settings.IfNotNull(s => new CashRegisterDeviceSettings(s));
             var result = new CashRegisterDevice
             {
