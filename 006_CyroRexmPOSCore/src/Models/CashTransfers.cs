@@ -48,7 +48,7 @@ namespace CyroRex.mPOS.Core.Models
             {
                 int hash = (int)2166136261;
                 for (int i = 0; i < items.Length; i++)
-                    hash = (hash * 16777619) ^ items[i]?.GetHashCode() ?? 0;
+                    hash += items[i]?.GetHashCode() ?? 0;
                 return hash;
             }
         }
