@@ -81,15 +81,15 @@ namespace CyroRex.mPOS.Core.Models.Deltas
         public bool IsEmployeeChangedFrom(UserInfo userInfo)
         {
             return this.IsEmployeeChanged &&
-                this.OriginalInstance.Employee == userInfo &&
-                this.Instance.Employee != userInfo;
+                this.OriginalInstance?.Employee == userInfo &&
+                this.Instance?.Employee != userInfo;
         }
 
         public bool IsEmployeeChangedTo(UserInfo userInfo)
         {
             return this.IsEmployeeChanged &&
-                this.OriginalInstance.Employee != userInfo &&
-                this.Instance.Employee == userInfo;
+                this.OriginalInstance?.Employee != userInfo &&
+                this.Instance?.Employee == userInfo;
         }
 
         private TicketItemsDelta GetItemsDelta()

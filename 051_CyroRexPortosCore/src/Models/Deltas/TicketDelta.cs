@@ -76,18 +76,17 @@ namespace CyroRex.Portos.Core.Models.Deltas
         }
 
         /// <summary>
-        /// Reads Employee on both tickets without null checks, so both tickets must be present once
-        /// the employee differs.
+        /// A missing ticket, as in a new or deleted one, counts as a ticket without an employee.
         /// </summary>
         public bool IsEmployeeChangedFrom(UserInfo userInfo)
             => IsEmployeeChanged()
-            && OriginalInstance.Employee == userInfo
-            && Instance.Employee != userInfo;
+            && OriginalInstance?.Employee == userInfo
+            && Instance?.Employee != userInfo;
 
         public bool IsEmployeeChangedTo(UserInfo userInfo)
             => IsEmployeeChanged()
-            && OriginalInstance.Employee != userInfo
-            && Instance.Employee == userInfo;
+            && OriginalInstance?.Employee != userInfo
+            && Instance?.Employee == userInfo;
 
         public bool IsIssueDateChanged()
         {
