@@ -188,7 +188,7 @@ namespace CyroRex.mPOS.Core.Models
             device.EnvName = this.EnvName;
             device.Roles = roles;
             device.Preferences = preferences;
-            device.Settings = this.Settings;
+            device.Settings = this.Settings?.DeepClone();
             device.EndInit();
 
             return device;
