@@ -91,8 +91,8 @@ namespace CyroRex.mPOS.Core.Models
 		}
 
 		/// <summary>
-		/// FNV-style fold over the items in their current order, so two collections that are equal
-		/// ignoring order can still hash differently.
+		/// Sum of the items' hashes, so two collections that are equal ignoring order hash the
+		/// same.
 		/// </summary>
 		public override int GetHashCode()
 		{
@@ -100,9 +100,8 @@ namespace CyroRex.mPOS.Core.Models
 
 			foreach(var item in this.ToArray()) {
 				unchecked {
-					// A null item makes the whole expression null, which resets the running hash
-					// to 0.
-					result = (result * 16777619 ^ item?.GetHashCode()) ?? 0;
+					// A null item contributes 0 to the running hash.
+					result += item?.GetHashCode() ?? 0;
 				}
 			}
 

@@ -41,15 +41,15 @@ namespace CyroRex.Portos.Core.Models
 
                 public override int GetHashCode()
                 {
-                        var c = new HashCode();
-                        // Items are folded in enumeration order, so the same names in another
-                        // order can give another hash.
+                        var c = 0;
+                        // The items' hashes are summed, so the same names in another order give
+                        // the same hash.
                         foreach( var i in this )
                         {
-                                c.Add(i, StringComparer.Ordinal);
+                                c = unchecked(c + (i?.GetHashCode() ?? 0));
                         }
 
-                        return c.ToHashCode();
+                        return c;
                 }
 
                 /// <summary>
