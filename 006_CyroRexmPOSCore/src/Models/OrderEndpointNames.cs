@@ -67,8 +67,8 @@ namespace CyroRex.mPOS.Core.Models
 
 			foreach(var item in this.ToArray()) {
 				unchecked {
-					// A null name resets the running hash to 0.
-					result = (result * 16777619 ^ item?.GetHashCode()) ?? 0;
+					// A null name contributes 0 to the running hash.
+					result += item?.GetHashCode() ?? 0;
 				}
 			}
 			return result;

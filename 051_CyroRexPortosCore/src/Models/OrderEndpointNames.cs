@@ -49,12 +49,12 @@ public sealed class OrderEndpointNames : List<string>, IDeepCloneable<OrderEndpo
     {
         string[] names = ToArray();
         const int Prime1 = unchecked((int)2166136261);
-        const int Prime2 = 16777619;
 
         int hashCode = Prime1;
         foreach (string name in names)
         {
-            hashCode = unchecked((hashCode * Prime2) ^ name?.GetHashCode()) ?? 0;
+            // The names' hashes are summed, so the same names in another order give the same hash.
+            hashCode = unchecked(hashCode + (name?.GetHashCode() ?? 0));
         }
 
         return hashCode;
