@@ -3,7 +3,9 @@ extern alias portos;
 using CyroRex.mPOS.Core.DTOs;
 using CyroRex.mPOS.Core.Models;
 using Xunit;
+using PortosBackOfficeDevice = portos::CyroRex.Portos.Core.Models.BackOfficeDevice;
 using PortosCashRegisterDevice = portos::CyroRex.Portos.Core.Models.CashRegisterDevice;
+using PortosToolDevice = portos::CyroRex.Portos.Core.Models.ToolDevice;
 using PortosUserProfileDto = portos::CyroRex.Portos.Core.DTOs.UserProfileDto;
 
 namespace CyroRex.Portos.Core.Tests;
@@ -13,6 +15,29 @@ namespace CyroRex.Portos.Core.Tests;
 /// </summary>
 public class ModelCopyTests
 {
+    [Fact]
+    public void DeepClone_DeviceWithoutPreferencesAndRoles_KeepsThemMissing()
+    {
+        var cashRegister = new CashRegisterDevice { Name = "POS1" }.DeepClone();
+        var pda = new PDADevice { Name = "PDA1" }.DeepClone();
+        var portosCashRegister = new PortosCashRegisterDevice { Name = "POS2" }.DeepClone();
+        var backOffice = new BackOfficeDevice { Name = "BO1" }.DeepClone();
+        var tool = new ToolDevice { Name = "TOOL1" }.DeepClone();
+        var portosBackOffice = new PortosBackOfficeDevice { Name = "BO2" }.DeepClone();
+        var portosTool = new PortosToolDevice { Name = "TOOL2" }.DeepClone();
+
+        Assert.Equal("POS1", cashRegister.Name);
+        Assert.Null(cashRegister.Preferences);
+        Assert.Equal("PDA1", pda.Name);
+        Assert.Null(pda.Roles);
+        Assert.Equal("POS2", portosCashRegister.Name);
+        Assert.Null(portosCashRegister.Preferences);
+        Assert.Null(backOffice.Preferences);
+        Assert.Null(tool.Roles);
+        Assert.Null(portosBackOffice.Preferences);
+        Assert.Null(portosTool.Preferences);
+    }
+
     [Fact]
     public void UserProfileDto_ToModel_KeepsTheVersion()
     {

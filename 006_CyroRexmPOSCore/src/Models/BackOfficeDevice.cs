@@ -47,13 +47,12 @@ namespace CyroRex.mPOS.Core.Models
 		#region Operations
 
 		/// <summary>
-		/// Preferences and Roles are dereferenced unguarded, so cloning throws if either is null;
-		/// Settings alone may be null and stays null.
+		/// Preferences, Roles and Settings may be null, and a null part stays null.
 		/// </summary>
 		public BackOfficeDevice DeepClone()
 		{
-			DevicePreferences preferences = this.Preferences.DeepClone();
-			DeviceRoles roles = this.Roles.DeepClone();
+			DevicePreferences preferences = this.Preferences.IfNotNull(p => p.DeepClone());
+			DeviceRoles roles = this.Roles.IfNotNull(r => r.DeepClone());
 			BackOfficeDeviceSettings settings = this.Settings.IfNotNull(s => new BackOfficeDeviceSettings(s));
 
 			var clone = new BackOfficeDevice();

@@ -68,10 +68,9 @@ namespace CyroRex.mPOS.Core.Models
 
 		public PDADevice DeepClone()
 		{
-			// Settings is cloned null-safely through IfNotNull; Preferences and Roles get no such
-			// guard here.
-			var clonedPreferences = Preferences.DeepClone();
-			var clonedDeviceRoles = Roles.DeepClone();
+			// Preferences, Roles and Settings are cloned null-safely through IfNotNull.
+			var clonedPreferences = Preferences.IfNotNull((p) => p.DeepClone());
+			var clonedDeviceRoles = Roles.IfNotNull((r) => r.DeepClone());
 			var clonedSettings = Settings.IfNotNull((s) => new PDADeviceSettings(s));
 
 			var clone = new PDADevice();

@@ -50,9 +50,9 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public ToolDevice DeepClone()
         {
-            // Preferences and Roles must not be null here. Only Settings may be null.
-            var _preferences = this.Preferences.DeepClone();
-            var _roles = this.Roles.DeepClone();
+            // Preferences, Roles and Settings may be null, and a null part stays null.
+            var _preferences = this.Preferences.IfNotNull(p => p.DeepClone());
+            var _roles = this.Roles.IfNotNull(r => r.DeepClone());
             var _settings = this.Settings.IfNotNull(s => new ToolDeviceSettings(s));
 
             ToolDevice toDeepCloned = new ToolDevice();

@@ -55,10 +55,9 @@ namespace CyroRex.Portos.Core.Models
 
         public BackOfficeDevice DeepClone()
         {
-            // Preferences and Roles are cloned without a null check, so DeepClone throws if either
-            // is null, unlike Create, which tolerates null on both.
-            var preferences = Preferences.DeepClone();
-            var roles = Roles.DeepClone();
+            // Preferences and Roles may be null, as Create allows; a null part stays null.
+            var preferences = Preferences.IfNotNull(p => p.DeepClone());
+            var roles = Roles.IfNotNull(r => r.DeepClone());
             // Settings may be null; the copy constructor runs only when a value is present.
             var settings = Settings.IfNotNull(s => new BackOfficeDeviceSettings(s));
             var result = new BackOfficeDevice

@@ -37,13 +37,12 @@ namespace CyroRex.Portos.Core.Models
         IDeviceSettings IDevice.Settings => settings;
 
         /// <summary>
-        /// Preferences and Roles are cloned without a null check, so a null one throws here; a null
-        /// Settings is kept as null.
+        /// Preferences, Roles and Settings may be null, and a null part is kept as null.
         /// </summary>
         public new ToolDevice DeepClone()
         {
-            var pref = Preferences.DeepClone();
-            var roles = Roles.DeepClone();
+            var pref = Preferences.IfNotNull(p => p.DeepClone());
+            var roles = Roles.IfNotNull(r => r.DeepClone());
             var settings = Settings.IfNotNull(s => new ToolDeviceSettings(s));
 
             var instance = new ToolDevice()
