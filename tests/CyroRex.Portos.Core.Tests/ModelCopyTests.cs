@@ -39,6 +39,19 @@ public class ModelCopyTests
     }
 
     [Fact]
+    public void DeepClone_OfCodeOrEndpointList_TakesNewItems()
+    {
+        var codes = new PluCodes(new[] { "8585000000017" }).DeepClone();
+        var endpoints = new OrderEndpointNames(new[] { "Kitchen" }).DeepClone();
+
+        codes.Add("8585000000024");
+        endpoints.Add("Bar");
+
+        Assert.Equal(2, codes.Count);
+        Assert.Equal(2, endpoints.Count);
+    }
+
+    [Fact]
     public void UserProfileDto_ToModel_KeepsTheVersion()
     {
         var profile = new UserProfileDto { UserName = "anna", _v = 7 }.ToModel();

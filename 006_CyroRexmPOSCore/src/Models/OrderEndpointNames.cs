@@ -80,8 +80,8 @@ namespace CyroRex.mPOS.Core.Models
 
 		public OrderEndpointNames DeepClone()
 		{
-			// Snapshot array, so the clone does not share storage with this list.
-			return new OrderEndpointNames(this.ToArray());
+			// Snapshot list, so the clone does not share storage with this list and can grow.
+			return new OrderEndpointNames(this.ToList());
 		}
 
 		object IDeepCloneable.DeepClone()

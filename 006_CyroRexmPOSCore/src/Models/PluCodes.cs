@@ -53,10 +53,10 @@ namespace CyroRex.mPOS.Core.Models
 		{
 			var result = unchecked((int)2166136261);
 
-			// The hash folds the items in with the 32-bit FNV offset basis and prime.
+			// The hash sums the items' hashes from the 32-bit FNV offset basis, so their order does not count.
 			foreach (var item in this.ToArray())
 			{
-				result = ((result * 16777619) ^ item?.GetHashCode()).GetValueOrDefault();
+				result = unchecked(result + (item?.GetHashCode() ?? 0));
 			}
 
 			return result;
@@ -70,8 +70,8 @@ namespace CyroRex.mPOS.Core.Models
 		/// <returns>Deep cloned object.</returns>
 		public PluCodes DeepClone()
 		{
-			// Strings are immutable, so copying the item array is enough for an independent clone.
-			return new PluCodes(this.ToArray());
+			// Strings are immutable, so copying the items into a new list is enough for an independent clone.
+			return new PluCodes(this.ToList());
 		}
 
 		/// <summary>
