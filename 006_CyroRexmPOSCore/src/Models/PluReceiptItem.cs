@@ -23,7 +23,7 @@ namespace CyroRex.mPOS.Core.Models
         /// A null plu maps to a default PluId, which the chained constructor rejects with
         /// ArgumentException.
         /// </summary>
-        public PluReceiptItem(CyroRex.mPOS.Core.Models.Plu plu, CyroRex.Math.Quantity quantity) : this(plu.IfNotNull<Plu, PluId>(CyroRex.mPOS.Core.Models.PluId.Create), quantity)
+        public PluReceiptItem(CyroRex.mPOS.Core.Models.Plu plu, CyroRex.Math.Quantity quantity) : this(plu.IfNotNull<Plu, PluId>(CyroRex.mPOS.Core.Models.PluId.Create), plu, quantity)
         {
         }
 
