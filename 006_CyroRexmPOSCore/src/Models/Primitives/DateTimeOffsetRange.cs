@@ -75,7 +75,7 @@ namespace CyroRex.mPOS.Core.Models.Primitives
             if (object.ReferenceEquals(x, y))
                 return true;
 
-            if ((x == null) || (y == null))
+            if (object.ReferenceEquals(x, null) || object.ReferenceEquals(y, null))
                 return false;
 
             // DateTimeOffset equality compares the UTC instant, so the same moment with different
