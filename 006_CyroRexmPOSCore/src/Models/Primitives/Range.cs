@@ -186,9 +186,9 @@ namespace CyroRex.mPOS.Core.Models.Primitives
             if (isEmpty)
                 return null;
 
-            // Built with the two-argument constructor, so the result uses DefaultComparer<T>
-            // rather than comparer and is a plain Range<T>.
-            return new Range<T>(from, to);
+            // Built with the three-argument constructor, so the result uses comparer and is a
+            // plain Range<T>.
+            return new Range<T>(from, to, comparer);
         }
         public static bool HasIntersection(Range<T> x, Range<T> y)
         {
