@@ -41,7 +41,7 @@ namespace CyroRex.mPOS.Core.Models.Queries.Legacy.V1
 
 				hash = (hash * Prime ^ OnlyOpened?.GetHashCode()) ?? 0;
 				hash = (hash * Prime ^ OnlyClosed?.GetHashCode()) ?? 0;
-				hash = (hash * Prime ^ TicketIds?.GetHashCode()) ?? 0;
+				hash = hash * Prime ^ ticketIdListComparer.GetHashCode(TicketIds);
 
 				return hash;
 			}
