@@ -39,6 +39,9 @@ namespace CyroRex.mPOS.Core.Models.Queries
             if (stockTransfer is null)
                 return false;
 
+            if (Search is null)
+                return true;
+
             // A null DocumentNumber or Note gives a null comparison result, which is treated as no
             // match rather than an error.
             if (stockTransfer.DocumentNumber?.Contains(Search, StringComparison.OrdinalIgnoreCase) == true)

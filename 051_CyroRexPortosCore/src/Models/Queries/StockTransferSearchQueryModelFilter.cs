@@ -27,6 +27,11 @@ namespace CyroRex.Portos.Core.Models.Queries
                 return false;
             }
 
+            if (Search == null)
+            {
+                return true;
+            }
+
             // A null number yields false through ?? false, so the note is still checked.
             if (stockTransfer.DocumentNumber?.Contains(Search, StringComparison.OrdinalIgnoreCase) ?? false)
             {
