@@ -88,9 +88,10 @@ namespace CyroRex.mPOS.Core.Models
 			var repeat = Repeat;
 
 			StockTransferNumberingInterval numbering = null;
+			StockTransferFormattedNumberProviderContext context;
 
 			// Numberings is the lock object, so every reader or writer of the list must lock on it
-			// too; the interval's counter is advanced after the lock is released.
+			// too; the interval's counter is advanced while the lock is held.
 			lock (Numberings)
 			{
 				// Ordered by CreatedAt so that, when several active intervals contain the date,
@@ -131,13 +132,13 @@ namespace CyroRex.mPOS.Core.Models
 				{
 					numbering = current.Last();
 				}
-			}
 
-			var context = new StockTransferFormattedNumberProviderContext()
-			{
-				Date = date,
-				Number = numbering.GetNumber(date),
-			};
+				context = new StockTransferFormattedNumberProviderContext()
+				{
+					Date = date,
+					Number = numbering.GetNumber(date),
+				};
+			}
 
 			return formatter.CreateFormattedNumber(format, context);
 		}
