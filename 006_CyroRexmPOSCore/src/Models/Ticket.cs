@@ -1169,6 +1169,7 @@ namespace CyroRex.mPOS.Core.Models
                     break;
                     
                 case "PaymentsAmount":
+                case "RoundingAmount":
                     this.RaisePropertyChanged("IsPaid");
                     break;
 
