@@ -278,8 +278,8 @@ namespace CyroRex.mPOS.Core.Models
         }
 
         /// <summary>
-        /// Writes the backup values back through the setters so change notifications fire; the PLU
-        /// is not restored by Initialize.
+        /// Writes the backup values, including the PLU, back through the setters so change
+        /// notifications fire.
         /// </summary>
         public void CancelEdit ()
         {
@@ -445,6 +445,7 @@ namespace CyroRex.mPOS.Core.Models
             }
 
             Id = ticketItemData.Id;
+            Plu = ticketItemData.Plu;
             Comment = ticketItemData.Comment;
             UnitPriceBrutto = ticketItemData.UnitPriceBrutto;
             Quantity = ticketItemData.Quantity;

@@ -231,8 +231,8 @@ namespace CyroRex.Portos.Core.Models
             }
 
             isEditing = false;
-            // Initialize copies the backup values into the current working data but keeps its PLU
-            // reference, so PLU changes made during editing are not rolled back.
+            // Initialize copies the backup values, including the PLU, into the current working
+            // data, so PLU changes made during editing are rolled back too.
             Initialize(backupData);
         }
 
@@ -533,6 +533,7 @@ namespace CyroRex.Portos.Core.Models
             }
 
             Id = ticketItemData.Id;
+            Plu = ticketItemData.Plu;
             ExternalId = ticketItemData.ExternalId;
             Type = ticketItemData.Type;
             Comment = ticketItemData.Comment;
