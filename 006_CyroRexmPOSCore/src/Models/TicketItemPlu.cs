@@ -105,7 +105,7 @@ namespace CyroRex.mPOS.Core.Models
 
             // Order endpoint names are copied into a new collection so the snapshot does not share
             // the PLU's list.
-            var orderEndpointNames = plu.OrderEndpointNames.IfNotNull ( x => new TicketItemPluOrderEndpointNames ( x ) );
+            var orderEndpointNames = plu.OrderEndpointNames.IfNotNull ( x => new TicketItemPluOrderEndpointNames ( x.ToArray() ) );
 
             var result = new TicketItemPluData
             {
