@@ -72,10 +72,10 @@ namespace CyroRex.mPOS.Core.Models
 
             foreach (var item in this.items)
             {
-                hash = (hash * p) ^ item?.GetHashCode() ?? 0;
+                hash = unchecked(hash + (item?.GetHashCode() ?? 0));
             }
 
-            return hash;
+            return unchecked(hash * p);
         }
 
         public IEnumerator<string> GetEnumerator()
