@@ -128,7 +128,7 @@ namespace CyroRex.mPOS.Core.Models
 
             foreach (var item in this.ToArray())
             {
-                hash = (hash * p) ^ item.GetHashCode();
+                hash = unchecked(hash + (item.GetHashCode() * p));
             }
 
             return hash;

@@ -1,6 +1,5 @@
 using CyroRex.Collections.Comparers;
 using CyroRex.Data;
-using CyroRex.Portos.Core.Builders;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -126,7 +125,7 @@ namespace CyroRex.Portos.Core.Models
 
         public override int GetHashCode()
         {
-            return new HashCodeBuilder(this.ToArray()).Build();
+            return ticketPaymentsComparer.GetHashCode(this);
         }
     }
 
