@@ -5,7 +5,6 @@ using CyroRex.Collections.Comparers;
 using CyroRex.Common.Extensions;
 using CyroRex.Data;
 using CyroRex.Data.Extensions;
-using CyroRex.Portos.Core.Builders;
 using CyroRex.Portos.Core.DTOs;
 using CyroRex.Portos.Core.Helpers;
 using CyroRex.Portos.Core.Validators;
@@ -189,7 +188,7 @@ namespace CyroRex.Portos.Core.Models
 
 		public static bool operator !=(UserDeviceList item1, UserDeviceList item2) => !(item1 == item2);
 
-		public override int GetHashCode() => new HashCodeBuilder(this.ToArray()).Build();
+		public override int GetHashCode() => userDevicesComparer.GetHashCode(this);
 		object IDeepCloneable.DeepClone() => DeepClone();
 		private static readonly CollectionComparer<UserDevice> userDevicesComparer = new(CollectionOrderComparision.Irrespective); 
 	}
