@@ -59,7 +59,7 @@ namespace CyroRex.mPOS.Core.Models
 			var userDevices = Devices
 				?.ToArray();
 
-			return new UserProfile
+			var result = new UserProfile
 			{
 				IsActive = IsActive,
 				Name = Name,
@@ -67,6 +67,9 @@ namespace CyroRex.mPOS.Core.Models
 				Devices = userDevices,
 				HasPassword = HasPassword,
 			};
+			result.SetVersionFrom(this);
+
+			return result;
 		}
 
 		#region Equality
@@ -99,7 +102,7 @@ namespace CyroRex.mPOS.Core.Models
 				hash = (hash ^ IsActive.GetHashCode()) * p;
 				hash = (hash ^ Name?.GetHashCode() ?? 0) * p;
 				hash = (hash ^ UserName?.GetHashCode() ?? 0) * p;
-				hash = (hash ^ Devices?.GetHashCode() ?? 0) * p;
+				hash = (hash ^ Devices?.Aggregate(0, (h, d) => h ^ (d?.GetHashCode() ?? 0)) ?? 0) * p;
 				hash = (hash ^ HasPassword.GetHashCode());
 				return hash;
 			}

@@ -52,7 +52,7 @@ namespace CyroRex.Portos.Core.Models
 			// A new list object, so adding or removing devices on the clone leaves this profile's
 			// list unchanged.
 			var devices = new UserDeviceList(Devices);
-			return new UserProfile {
+			var clone = new UserProfile {
 				Id = Id,
 				IsActive = IsActive,
 				IsVirtual = IsVirtual,
@@ -62,6 +62,8 @@ namespace CyroRex.Portos.Core.Models
 				Devices = devices,
 				HasPassword = HasPassword
 			};
+			clone.SetVersionFrom(this);
+			return clone;
 		}
 
 		public override bool Equals(object obj) => Equals(obj as UserProfile);
