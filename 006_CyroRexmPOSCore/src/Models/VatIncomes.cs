@@ -61,7 +61,7 @@ namespace CyroRex.mPOS.Core.Models
 
 				for (var i = 0; i < items.Length; i++)
 				{
-					hash = (hash * p) ^ items[i]?.GetHashCode() ?? 0;
+					hash += items[i]?.GetHashCode() ?? 0;
 				}
 
 				return hash;

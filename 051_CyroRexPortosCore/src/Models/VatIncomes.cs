@@ -75,7 +75,7 @@ public sealed class VatIncomes :
     }
 
     /// <summary>
-    /// Combines element hashes with FNV-1 steps in list order.
+    /// Sums the element hashes, so order is ignored as in Equals.
     /// </summary>
     public override int GetHashCode()
     {
@@ -84,7 +84,7 @@ public sealed class VatIncomes :
 
         for (int i = 0; i < array.Length; i++)
         {
-            hashCode = unchecked((hashCode * 0x1000193) ^ array[i]?.GetHashCode()) ?? default;
+            hashCode = unchecked(hashCode + (array[i]?.GetHashCode() ?? 0));
         }
 
         return hashCode;
