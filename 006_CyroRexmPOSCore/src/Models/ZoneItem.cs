@@ -47,7 +47,7 @@ namespace CyroRex.mPOS.Core.Models
         {
             return other != null
                    && this.Name == other.Name
-                   && this.Meta == other.Meta;
+                   && object.Equals(this.Meta, other.Meta);
         }
 
         public override int GetHashCode()

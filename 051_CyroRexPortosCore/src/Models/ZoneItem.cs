@@ -27,7 +27,7 @@ namespace CyroRex.Portos.Core.Models
 
         public bool Equals(ZoneItem other) => other != null
             && this.Name == other.Name
-            && this.Meta == other.Meta;
+            && object.Equals(this.Meta, other.Meta);
 
         public override int GetHashCode()
         {
