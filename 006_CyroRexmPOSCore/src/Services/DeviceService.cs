@@ -75,7 +75,10 @@ namespace CyroRex.mPOS.Core.Services
 
         public Task<Device> GetByName(PortosPrincipal user, string deviceName, CancellationToken cancellationToken)
         {
+            if (user == null) throw new ArgumentNullException(nameof(user));
             if (deviceName.IsNullOrEmpty()) throw new ArgumentException(ValidationMessages.NotEmpty, nameof(deviceName));
+
+            user.RequireAuthentication();
 
             return devices.GetByName(deviceName, cancellationToken);
         }
