@@ -14,9 +14,9 @@ namespace CyroRex.mPOS.Core.Services
     {
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, T resource, CancellationToken cancellationToken) where T : IModel
         {
-            // The resource itself is passed as the id, not resource.GetId(), and the object-id
-            // overload is chosen.
-            object id = resource;
+            // The resource's id is passed, so the same key is used as by the id-based and
+            // timeout overloads.
+            object id = resource.GetId();
             // -1 means no timeout, which is the CancellationTokenSource convention for an infinite
             // delay.
             return self.LockAsync<T>(id, -1, cancellationToken);

@@ -33,13 +33,11 @@ namespace CyroRex.Portos.Core.Services
             if (id == null)
                 return Task.FromResult((IDisposable)NoopDisposable.Instance);
 
-            // The resource itself, not its id, is passed as the id object here, while the other
-            // overloads pass GetId().
-            return self.LockAsync<T>((object)resource, millisecondsTimeout, cancellationToken);
+            return self.LockAsync<T>(id, millisecondsTimeout, cancellationToken);
         }
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, T resource, CancellationToken cancellationToken) where T : IModel =>
-            self.LockAsync<T>((object)resource, Timeout.Infinite, cancellationToken);
+            self.LockAsync<T>((object)resource.GetId(), Timeout.Infinite, cancellationToken);
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, T resource, int millisecondsTimeout, CancellationToken cancellationToken) where T : IModel
         {
