@@ -471,11 +471,11 @@ namespace CyroRex.mPOS.Core.Services
             // Every caller takes its locks in the order set by the same comparer, which compares
             // identifier hash codes. Two callers locking overlapping sets then walk them in the
             // same sequence instead of each holding one lock the other needs.
-            var orderedModelIds = modelIds.OrderBy(m => m, new ModelIdentifierComparer()).ToArray(); // Order to avoid deadlocks.
+            var orderedModelIds = modelIds.Distinct().OrderBy(m => m, new ModelIdentifierComparer()).ToArray(); // Order to avoid deadlocks.
 
             // There is one slot per identifier, and slots are filled as locks are acquired. Slots
             // still null after a failure are skipped when releasing.
-            var locks = new IDisposable[modelIds.Length];
+            var locks = new IDisposable[orderedModelIds.Length];
 
             // A value of -1 (Timeout.Infinite) means the timer never fires. Any other negative
             // value throws ArgumentOutOfRangeException here, before any lock is taken. The timeout
@@ -485,44 +485,45 @@ namespace CyroRex.mPOS.Core.Services
             {
                 // The linked token is cancelled by whichever comes first, the timeout or the
                 // caller's token. Either one ends the current wait.
-                var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cts.Token, cancellationToken);
-
-                for (int i = 0; i < orderedModelIds.Length; i++)
+                using (var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cts.Token, cancellationToken))
                 {
-                    // Get the next id.
-                    var modelId = orderedModelIds[i];
+                    for (int i = 0; i < orderedModelIds.Length; i++)
+                    {
+                        // Get the next id.
+                        var modelId = orderedModelIds[i];
 
-                    try
-                    {
-                        // ConcurrentDictionary.GetOrAdd may run CreateLock more than once when
-                        // callers race on a new identifier. Only the instance actually stored is
-                        // returned, so all callers wait on one shared lock.
-                        var lockHandler = await this.locks.GetOrAdd(modelId, CreateLock).LockAsync(linkedTokenSource.Token);
-                        locks[i] = lockHandler;
+                        try
+                        {
+                            // ConcurrentDictionary.GetOrAdd may run CreateLock more than once when
+                            // callers race on a new identifier. Only the instance actually stored is
+                            // returned, so all callers wait on one shared lock.
+                            var lockHandler = await this.locks.GetOrAdd(modelId, CreateLock).LockAsync(linkedTokenSource.Token);
+                            locks[i] = lockHandler;
+                        }
+                        catch (TaskCanceledException e)
+                        {
+                            // Locks already acquired are released before rethrowing, so a failed call
+                            // leaves none of the requested resources held.
+                            TryRelease(locks);
+                            // A cancelled wait, whether from the timeout or the caller's token, is
+                            // reported as ResourceLockedException naming the identifier that could not
+                            // be taken. The original exception is kept as the inner one.
+                            throw new ResourceLockedException(modelId.ModelId, modelId.ModelType, e);
+                        }
+                        catch (Exception)
+                        {
+                            // Any other failure also releases what was already acquired, then rethrows
+                            // the original exception unchanged.
+                            TryRelease(locks);
+                            throw;
+                        }
                     }
-                    catch (TaskCanceledException e)
-                    {
-                        // Locks already acquired are released before rethrowing, so a failed call
-                        // leaves none of the requested resources held.
-                        TryRelease(locks);
-                        // A cancelled wait, whether from the timeout or the caller's token, is
-                        // reported as ResourceLockedException naming the identifier that could not
-                        // be taken. The original exception is kept as the inner one.
-                        throw new ResourceLockedException(modelId.ModelId, modelId.ModelType, e);
-                    }
-                    catch (Exception)
-                    {
-                        // Any other failure also releases what was already acquired, then rethrows
-                        // the original exception unchanged.
-                        TryRelease(locks);
-                        throw;
-                    }
+
+                    // The caller releases every acquired lock by disposing this single wrapper.
+                    // Disposing the timeout source when the using block ends does not affect locks
+                    // that are already held.
+                    return ArrayOfDisposablesWrapper.Wrap(locks);
                 }
-
-                // The caller releases every acquired lock by disposing this single wrapper.
-                // Disposing the timeout source when the using block ends does not affect locks
-                // that are already held.
-                return ArrayOfDisposablesWrapper.Wrap(locks);
             }
         }
 

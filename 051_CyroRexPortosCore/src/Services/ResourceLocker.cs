@@ -246,11 +246,11 @@ namespace CyroRex.Portos.Core.Services
             cancellationToken.ThrowIfCancellationRequested();
 
             // Sort to prevent deadlock situations
-            var orderedModelIds = modelIds.OrderBy(m => m, ModelIdentifierComparer.Instance).ToArray();
+            var orderedModelIds = modelIds.Distinct().OrderBy(m => m, ModelIdentifierComparer.Instance).ToArray();
 
             // This array is filled in sorted order, not in the order of modelIds. Slots after a
             // failed acquisition stay null, and TryRelease skips them.
-            var locks = new IDisposable[modelIds.Length];
+            var locks = new IDisposable[orderedModelIds.Length];
             // The timeout covers the whole batch, not each lock. For example, with 10000 ms and
             // three ids, all three must be acquired within 10 s in total.
             using (var cts = new CancellationTokenSource(millisecondsTimeout))
