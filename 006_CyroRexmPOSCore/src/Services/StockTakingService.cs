@@ -435,6 +435,16 @@ namespace CyroRex.mPOS.Core.Services
                     }
                 }
             }
+
+            if (stockTakingDelta.IsNew && stockTakingDelta.Instance.IsClosed)
+            {
+                user.RequireRole(Roles.StockTakingClose);
+
+                if (stockTakingDelta.Instance.Items.ContainsUnprovidedActualQuantity)
+                {
+                    throw new InvalidOperationException(Messages.StockTakingCannotBeClosedWhenActualQuantitiesAreNotProvided);
+                }
+            }
         }
 
     }

@@ -250,6 +250,15 @@ namespace CyroRex.Portos.Core.Services
                     }
                 }
             }
+
+            if (stockTakingDelta.IsNew && stockTakingDelta.Instance.IsClosed)
+            {
+                user.RequireRole(Roles.StockTakingClose);
+                if (stockTakingDelta.Instance.Items.ContainsUnprovidedActualQuantity)
+                {
+                    throw new InvalidOperationException(Messages.StockTakingCannotBeClosedWhenActualQuantitiesAreNotProvided);
+                }
+            }
         }
 
         private delegate Task<StockTaking> SaveStockTakingDelegate(StockTaking stockTaking, CancellationToken cancellationToken);
