@@ -216,17 +216,18 @@ namespace CyroRex.mPOS.Core.Services
                     stockTransfer.SetDocumentNumber(documentNumber);
                 }
 
+                // This is the last cancellation point before the quantities are applied and the
+                // transfer is written, because cancelling after the quantities are applied leaves
+                // the two stores out of step.
+                cancellationToken.ThrowIfCancellationRequested();
+
                 // Stock quantities are changed before the transfer is stored. If the save then
                 // fails, the quantity changes already applied are not reversed in this method.
-                await ApplyStockTransferDelta(stockTransferDelta, user, cancellationToken);
-
-                // This is the last cancellation point before the write, because cancelling after
-                // the quantities are applied leaves the two stores out of step.
-                cancellationToken.ThrowIfCancellationRequested();
+                await ApplyStockTransferDelta(stockTransferDelta, user, CancellationToken.None);
 
                 try
                 {
-                    stockTransfer = await saveDelegate(stockTransfer, cancellationToken);
+                    stockTransfer = await saveDelegate(stockTransfer, CancellationToken.None);
                 }
                 catch (DuplicateKeyException e)
                 {
@@ -272,9 +273,9 @@ namespace CyroRex.mPOS.Core.Services
                     var stockTransferDelta = new StockTransferDelta(stockTransfer, null);
                     stockTransferDelta.Authorize(user);
 
-                    await ApplyStockTransferDelta(stockTransferDelta, user, cancellationToken);
+                    await ApplyStockTransferDelta(stockTransferDelta, user, CancellationToken.None);
 
-                    stockTransfer = await stockTransfers.Delete(stockTransferId, cancellationToken);
+                    stockTransfer = await stockTransfers.Delete(stockTransferId, CancellationToken.None);
                 }
 
                 // Deleted events are raised even when no transfer was found, and in that case they

@@ -188,15 +188,15 @@ namespace CyroRex.Portos.Core.Services
 					stockTransfer.SetDocumentNumber(documentNumber);
 				}
 
+				// This is the last cancellation point before the save, and it comes before the
+				// stock quantities change.
+				cancellationToken.ThrowIfCancellationRequested();
 				// Stock quantities are adjusted before the transfer is saved; if the save fails
 				// afterwards, those adjustments have already been applied.
-				await ApplyStockTransferDelta(stockTransferDelta, user, cancellationToken);
-				// This is the last cancellation point before the save, and it comes after the
-				// stock quantities have already changed.
-				cancellationToken.ThrowIfCancellationRequested();
+				await ApplyStockTransferDelta(stockTransferDelta, user, CancellationToken.None);
 				try
 				{
-					stockTransfer = await saveDelegate(stockTransfer, cancellationToken);
+					stockTransfer = await saveDelegate(stockTransfer, CancellationToken.None);
 				}
 				catch (StorageDuplicateKeyException ex)
 				{
@@ -239,8 +239,8 @@ namespace CyroRex.Portos.Core.Services
 					// deleted.
 					StockTransferDelta stockTransferDelta = new StockTransferDelta(originalStockTransfer, null);
 					stockTransferDelta.Authorize(user);
-					await ApplyStockTransferDelta(stockTransferDelta, user, cancellationToken);
-					originalStockTransfer = await stockTransfers.Delete(stockTransferId, cancellationToken);
+					await ApplyStockTransferDelta(stockTransferDelta, user, CancellationToken.None);
+					originalStockTransfer = await stockTransfers.Delete(stockTransferId, CancellationToken.None);
 				}
 
 				// This is checked again because the repository delete may still return null if the
