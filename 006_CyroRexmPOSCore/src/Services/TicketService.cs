@@ -561,8 +561,8 @@ namespace CyroRex.mPOS.Core.Services
             user.RequireSaleEnvironment();
             var userInfoIdentity = UserInfoIdentity.Create(user.Identity);
 
-            // The ticket is read and authorised before the lock, and the delete then works by id
-            // inside the lock.
+            // The ticket is read and authorised before the lock, and is read again inside the lock
+            // before the delete works by id.
             var ticket = await GetEditableOpenedTicketOrDefault(ticketId, user, cancellationToken);
 
             if (ticket != null)
@@ -578,7 +578,8 @@ namespace CyroRex.mPOS.Core.Services
 
                 using (await resourceLocker.LockAsync(ticket, 10000, cancellationToken))
                 {
-                    ticket = await tickets.Delete(ticket.Id, cancellationToken);
+                    ticket = await GetEditableOpenedTicketOrDefault(ticketId, user, cancellationToken);
+                    ticket = ticket == null ? null : await tickets.Delete(ticket.Id, cancellationToken);
 
                     if (ticket != null)
                     {
