@@ -161,7 +161,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // This second validation runs against the merged entity, so it applies the entity's
             // own rules on top of the context validator.
-            model.Validate();
+            model.ValidateAndThrow();
 
             try
             {

@@ -200,7 +200,7 @@ namespace CyroRex.Portos.Core.Services
         /// </summary>
         private async Task<UserProfile> Create(PortosPrincipal currentUser, User userToCreate, CancellationToken cancellationToken)
         {
-            userToCreate.Validate();
+            userToCreate.ValidateAndThrow();
 
             try
             {
