@@ -244,7 +244,7 @@ namespace CyroRex.Portos.Notifications.Server
 
         public bool OnBeforeEmit(SubscriptionContextSubscriber subscriber, NotificationRequestBase notificationRequest, Notification notification)
         {
-            if (notificationRequest is ResourceChangedNotificationRequest resourceRequest)
+            if (notificationRequest is ResourceChangedNotificationRequest resourceRequest && resourceRequest.Payload != null)
             {
                 // Uses the explicit ResourceInfo when it is present, otherwise builds one entry
                 // per resource ID under the payload's ResourceName.
