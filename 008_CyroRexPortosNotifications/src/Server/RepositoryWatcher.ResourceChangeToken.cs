@@ -138,11 +138,11 @@ namespace CyroRex.Portos.Notifications.Server
 
             // Callbacks run while the lock is held. A callback that disposes its registration on
             // another thread blocks until the loop ends. On the same thread the lock is
-            // re-entrant, and Remove modifies the list during foreach, which throws.
+            // re-entrant, and Remove modifies the list while the loop walks a copy of it.
             lock (this.registrations)
             {
                 // invoke callbacks
-                foreach (RegistrationInfo registrationInfo in this.registrations)
+                foreach (RegistrationInfo registrationInfo in this.registrations.ToList())
                 {
                     registrationInfo.CallbackInfo.Invoke();
                 }

@@ -72,8 +72,8 @@ namespace CyroRex.Portos.API.Services
 
         /// <summary>
         /// Callbacks run synchronously while the registration lock is held; a callback that
-        /// disposes its own registration re-enters the lock on the same thread and would then
-        /// modify the list during enumeration.
+        /// disposes its own registration re-enters the lock on the same thread and modifies the
+        /// list while the loop walks a copy of it.
         /// </summary>
         internal void OnChange(ResourceChangeInfo change)
         {
@@ -85,7 +85,7 @@ namespace CyroRex.Portos.API.Services
 
             lock (registrations)
             {
-                foreach (var info in registrations)
+                foreach (var info in registrations.ToList())
                 {
                     info.CallbackInfo.Invoke();
                 }
