@@ -84,17 +84,16 @@ namespace CyroRex.Portos.Notifications.Server
         }
 
         /// <summary>
-        /// Only the first token whose filter accepts the change is returned. Any later tokens whose
-        /// filters also match are not notified of that change.
+        /// Returns every token whose filter accepts the change.
         /// </summary>
-        private ResourceChangeToken FindToken(ResourceChangeInfo change)
+        private List<ResourceChangeToken> FindTokens(ResourceChangeInfo change)
         {
             lock (this.changeTokens)
             {
                 // Filters run while the token list is locked, so a filter that calls Watch on
                 // another thread can deadlock. A filter that throws propagates out of the event
                 // handler.
-                return this.changeTokens.FirstOrDefault(i => i.Filter(change));
+                return this.changeTokens.Where(i => i.Filter(change)).ToList();
             }
         }
 
@@ -116,7 +115,8 @@ namespace CyroRex.Portos.Notifications.Server
             {
                 // for this special action, resource and resourceId are null
                 var change = new ResourceChangeInfo(action, resourceType, null, null);
-                this.FindToken(change)?.OnChange(change);
+                foreach (var token in this.FindTokens(change))
+                    token.OnChange(change);
                 return;
             }
 
@@ -130,7 +130,8 @@ namespace CyroRex.Portos.Notifications.Server
             for (int i = 0; i < resourceIdentifiers?.Length; i++)
             {
                 var change = new ResourceChangeInfo(action, resourceType, resources?[i], resourceIdentifiers?[i]);
-                this.FindToken(change)?.OnChange(change);
+                foreach (var token in this.FindTokens(change))
+                    token.OnChange(change);
             }
         }
         

@@ -66,13 +66,12 @@ namespace CyroRex.Portos.API.Services
             }
         }
 
-        private ResourceChangeToken FindToken(ResourceChangeInfo change)
+        private List<ResourceChangeToken> FindTokens(ResourceChangeInfo change)
         {
             lock(changeTokens)
             {
-                // Only the first token whose filter accepts the change is signalled; later
-                // matching tokens are skipped.
-                var founded = changeTokens.FirstOrDefault(i => i.Filter(change));
+                // Every token whose filter accepts the change is signalled.
+                var founded = changeTokens.Where(i => i.Filter(change)).ToList();
                 return founded;
             }
         }
@@ -88,9 +87,8 @@ namespace CyroRex.Portos.API.Services
             if (e.Action == DataStoreChangeAction.BulkUpdate)
             {
                 var changeInfo = new ResourceChangeInfo(e.Action, e.ResourceType, null, null);
-                var changeToken = FindToken(changeInfo);
-
-                changeToken?.OnChange(changeInfo);
+                foreach (var changeToken in FindTokens(changeInfo))
+                    changeToken.OnChange(changeInfo);
             }
             else
             {
@@ -100,9 +98,8 @@ namespace CyroRex.Portos.API.Services
                 for (var i = 0; i < e.ResourceIdentifiers.Length; ++i)
                 {
                     var changeInfo = new ResourceChangeInfo(e.Action, e.ResourceType, e.Resources?[i], e.ResourceIdentifiers?[i]);
-                    var changeToken = FindToken(changeInfo);
-
-                    changeToken?.OnChange(changeInfo);
+                    foreach (var changeToken in FindTokens(changeInfo))
+                        changeToken.OnChange(changeInfo);
                 }
             }
         }
