@@ -47,11 +47,9 @@ namespace CyroRex.Portos.Notifications
         }
 
         /// <summary>
-        /// Uses reference equality, not the value comparison in the static Equals below, so HashSet
-        /// and Dictionary lookups only see identical instances, even though GetHashCode is value
-        /// based.
+        /// Uses the value comparison in the static Equals below, consistent with GetHashCode.
         /// </summary>
-        public override bool Equals(object obj) => base.Equals(obj);
+        public override bool Equals(object obj) => Equals(this, obj as SubscriptionContextSubscriber);
 
         public bool Equals(SubscriptionContextSubscriber other) => Equals(this, other);
 
