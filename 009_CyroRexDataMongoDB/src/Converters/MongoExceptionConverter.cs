@@ -73,9 +73,10 @@ namespace CyroRex.Data.MongoDB.Converters
 
 			var errorMessage = GetErrorMessage(context.Operation);
 
-			// Bulk writes are tested first. Every write error is treated as a duplicate key, and
-			// one that is not makes the element-name lookup throw ArgumentException.
-			if (ex is MongoBulkWriteException)
+			// Bulk writes are tested first. They are mapped only when models are present and every
+			// write error is a duplicate key; otherwise the driver error is wrapped as is.
+			if (ex is MongoBulkWriteException && context.Models != null
+				&& ((MongoBulkWriteException)ex).WriteErrors.All(e => e.Category == ServerErrorCategory.DuplicateKey))
 			{
 				IReadOnlyList<BulkWriteError> writeErrors = ((MongoBulkWriteException)ex).WriteErrors;
 				var resultErrors = new List<DuplicateKeyException>();
