@@ -49,7 +49,7 @@ namespace CyroRex.Data.MongoDB.NData.Helpers {
         /// implements several, the choice depends on that order.
         /// </summary>
         private static bool TryGetElementType(Type type, out Type elementType) {
-            var elementTypes = from i in type.GetTypeInfo().GetInterfaces()
+            var elementTypes = from i in new[] { type }.Concat(type.GetTypeInfo().GetInterfaces())
                                let ti = i.GetTypeInfo()
                                where ti.IsGenericType && ti.GetGenericTypeDefinition() == typeof(IEnumerable<>)
                                select ti;
