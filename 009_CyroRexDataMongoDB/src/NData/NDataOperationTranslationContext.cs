@@ -50,7 +50,7 @@ namespace CyroRex.Data.MongoDB.NData {
 
         public bool Equals(NDataOperationTranslationContext other) {
             return other != null &&
-                    Object.Equals(this, other) &&
+                    Object.Equals(this.TypeMap, other.TypeMap) &&
                    other.SourceMemberName == this.SourceMemberName &&
                    other.DestinationMemberName == this.DestinationMemberName &&
                    other.Operation.Equals(this.Operation);
