@@ -20,7 +20,7 @@ namespace CyroRex.Data.MongoDB {
         private readonly IQueryableTypePairMappingProvider<TModel, TDtoModel> mappingProvider;
 
         /// <summary>
-        /// Query root over the raw DTO documents. The IQueryable members below delegate to it.
+        /// Query root over the raw DTO documents. The mapped model query is built on it.
         /// </summary>
         private readonly IQueryable<TDtoModel> queryableDataSource;
 
@@ -53,14 +53,14 @@ namespace CyroRex.Data.MongoDB {
         }
 
         /// <summary>
-        /// ElementType, Expression and Provider describe the DTO query, not the mapped model query
-        /// that the enumerators return.
+        /// ElementType, Expression and Provider describe the mapped model query that the
+        /// enumerators return.
         /// </summary>
-        Type IQueryable.ElementType => this.queryableDataSource.ElementType;
+        Type IQueryable.ElementType => this.queryable.ElementType;
 
-        Expression IQueryable.Expression => this.queryableDataSource.Expression;
+        Expression IQueryable.Expression => this.queryable.Expression;
 
-        IQueryProvider IQueryable.Provider => this.queryableDataSource.Provider;
+        IQueryProvider IQueryable.Provider => this.queryable.Provider;
 
         protected IQueryable<TModel> AsQueryableInternal() => AsQueryableInternal(Pagination.None);
 

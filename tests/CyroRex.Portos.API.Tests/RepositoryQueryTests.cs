@@ -34,6 +34,18 @@ public class RepositoryQueryTests(ApiFixture api)
     }
 
     [Fact]
+    public async Task A_query_operator_on_a_repository_runs_on_its_models()
+    {
+        var vats = api.Get<IVatRepository>();
+        foreach (var (category, rate) in new (byte, byte)[] { (1, 20), (2, 10), (3, 0), (4, 5) })
+            await vats.UpdateOrCreate(new Vat(category, rate), CancellationToken.None);
+
+        var rates = ((IQueryable<Vat>)vats).Where(v => v.Rate >= 10).Select(v => v.Rate).ToArray();
+
+        Assert.Equal(new byte[] { 10, 20 }, rates.Order().ToArray());
+    }
+
+    [Fact]
     public async Task A_second_numbering_of_the_same_transfer_type_is_refused_by_the_unique_index()
     {
         var numberings = api.Get<IStockTransferNumberingRepository>();
