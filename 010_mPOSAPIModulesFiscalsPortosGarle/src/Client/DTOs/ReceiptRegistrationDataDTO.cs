@@ -19,9 +19,9 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client.DTOs
         public decimal Amount { get; set; }
         /// <summary>
         /// AllowNull still requires the key to be present. Because the type is a non-nullable
-        /// decimal, an explicit JSON null cannot be stored here.
+        /// decimal, an explicit JSON null is skipped and the value stays zero.
         /// </summary>
-        [Newtonsoft.Json.JsonProperty("roundingAmount", Required = Newtonsoft.Json.Required.AllowNull)]
+        [Newtonsoft.Json.JsonProperty("roundingAmount", Required = Newtonsoft.Json.Required.AllowNull, NullValueHandling = Newtonsoft.Json.NullValueHandling.Ignore)]
         public decimal RoundingAmount { get; set; }
         [Newtonsoft.Json.JsonProperty("issueDate", Required = Newtonsoft.Json.Required.Always)]
         public System.DateTime IssueDate { get; set; }
