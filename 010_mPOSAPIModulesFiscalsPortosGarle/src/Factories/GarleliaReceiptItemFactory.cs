@@ -102,7 +102,14 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
                     }
                     else
                     {
-                        fiscalUnitPriceAmount2 = System.Math.Abs(item.GetUnitPriceNetto(ticketDiscountRate).Amount);
+                        var unitPriceNettoAmount = item.GetUnitPriceNetto(ticketDiscountRate).Amount;
+                        if (unitPriceNettoAmount < decimal.Zero)
+                        {
+                            // A negative sale line is sent as a discount item (e-Kasa type Z).
+                            fiscalReceiptItemType = ReceiptItemType.Discount;
+                        }
+
+                        fiscalUnitPriceAmount2 = unitPriceNettoAmount;
                     }
 
                     break;
