@@ -152,15 +152,15 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia {
 				await this.currentDsrRepository.UpdateOrCreateAsync(this.fiscalName, currentDsr, cancellationToken)
 					.ConfigureAwait(false);
 
-				// This automatic copy runs after the report is saved, so a failure here throws
-				// although the ticket is already registered and counted; a retry would then take
-				// the duplicate path.
+				// This automatic copy runs after the report is saved, so a failure here is not
+				// thrown: the ticket is already registered and counted, and a retry would count it
+				// again through the duplicate path.
 				if (this.settings.PrintTicketCopy) {
 					try {
 						await this.client.PrintRecordCopyByExternalIdAsync(this.settings.CashRegisterCode, externalId, cancellationToken)
 							.ConfigureAwait(false);
-					} catch (Exception ex) {
-						throw new InvalidOperationException("Tlač automatickej kópie dokladu zlyhala.", ex);
+					} catch (Exception) {
+						// The ticket stays closed; a copy can still be printed on request.
 					}
 				}
 				return closedRecordInfo;
@@ -299,6 +299,8 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia {
 					} else {
 						await this.MakeDepositImpl(currentDsr, amountToBalance, cancellationToken).ConfigureAwait(false);
 					}
+					await this.currentDsrRepository.UpdateOrCreateAsync(this.fiscalName, currentDsr, cancellationToken)
+						.ConfigureAwait(false);
 				}
 				// The report is closed and optionally printed before the current record is
 				// deleted, so if printing throws the current report stays stored and a new one is
