@@ -79,7 +79,8 @@ internal class FileDataSource<T> : IDataSource<T>
         {
             var path = Path.GetDirectoryName(FileName);
             // Creates any missing directories before the file is opened.
-            Directory.CreateDirectory(path!);
+            if (!string.IsNullOrEmpty(path))
+                Directory.CreateDirectory(path);
 
             // FileMode.Create truncates an existing file, so nothing from a longer old version is
             // left behind.

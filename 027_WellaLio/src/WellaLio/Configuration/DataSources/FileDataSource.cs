@@ -167,11 +167,11 @@ namespace WellaLio.Configuration.DataSources
                 return;
             }
 
-            // Missing parent directories are created before the file is opened. A null directory
-            // (a root path) skips this step.
+            // Missing parent directories are created before the file is opened. A null or empty
+            // directory (a root path or a bare file name) skips this step.
             var directory = Path.GetDirectoryName(FileName);
 
-            if (directory is not null)
+            if (!string.IsNullOrEmpty(directory))
             {
                 Directory.CreateDirectory(directory);
             }
