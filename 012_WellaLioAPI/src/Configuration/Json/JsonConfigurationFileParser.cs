@@ -35,10 +35,13 @@ namespace WellaLio.API.Configuration.Json
 
          using (var streamReader = new StreamReader(input))
          {
-            var jsonToken = JToken.Parse(streamReader.ReadToEnd(), new JsonLoadSettings
+            var jsonReader = new JsonTextReader(new StringReader(streamReader.ReadToEnd())) { DateParseHandling = DateParseHandling.None };
+            var jsonToken = JToken.ReadFrom(jsonReader, new JsonLoadSettings
             {
                CommentHandling = CommentHandling.Ignore
             });
+            // Content after the root other than a comment throws in the reader.
+            while (jsonReader.Read()) { }
 
             // The root must be an object. A top-level array or scalar has no key to hang values
             // on.
@@ -113,7 +116,7 @@ namespace WellaLio.API.Configuration.Json
 
       private void AddValue(string key, JToken value)
       {
-         AddValue(key, value.ToString());
+         AddValue(key, ((JValue)value).ToString(CultureInfo.InvariantCulture));
       }
 
       private void AddValue(string key, string value)

@@ -1,7 +1,9 @@
 using Microsoft.Extensions.Configuration;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 
@@ -46,7 +48,7 @@ namespace CyroRex.Portos.API.Configuration.Json
 
         private void AddValue(string key, JToken value)
         {
-            AddValue(key, value.ToString());
+            AddValue(key, ((JValue)value).ToString(CultureInfo.InvariantCulture));
         }
 
         private void AddValue(string key, string value)
@@ -88,7 +90,10 @@ namespace CyroRex.Portos.API.Configuration.Json
 
                 var jsonContent = reader.ReadToEnd();
 
-                var token = JToken.Parse(jsonContent, loadSettings);
+                var jsonReader = new JsonTextReader(new StringReader(jsonContent)) { DateParseHandling = DateParseHandling.None };
+                var token = JToken.ReadFrom(jsonReader, loadSettings);
+                // Content after the root other than a comment throws in the reader.
+                while (jsonReader.Read()) { }
                 // Only an object at the root can map to keys; a root array or scalar is rejected.
                 if (token.Type != JTokenType.Object)
                 {
