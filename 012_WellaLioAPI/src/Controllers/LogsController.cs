@@ -44,7 +44,11 @@ public sealed class LogsController : ControllerBase
     [ResponseCache(Location = ResponseCacheLocation.None, Duration = 0, NoStore = true)]
     public async Task<IActionResult> GetAllAsync(CancellationToken cancellationToken = default)
     {
-        if (!Request.Headers.Accept.Contains(ZipMediaType) && !Request.Headers.Accept.Contains(AnyMediaType))
+        var acceptedTypes = Request.Headers.Accept
+            .SelectMany(v => (v ?? string.Empty).Split(','))
+            .Select(v => v.Split(';')[0].Trim())
+            .ToList();
+        if (!acceptedTypes.Contains(ZipMediaType, StringComparer.OrdinalIgnoreCase) && !acceptedTypes.Contains(AnyMediaType))
         {
             var apiProblem = new ApiProblemDetails
             {
