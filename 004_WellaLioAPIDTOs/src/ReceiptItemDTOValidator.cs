@@ -38,7 +38,7 @@ public sealed class ReceiptItemDTOValidator : FluentValidator<ReceiptItemDTO>
     RuleFor(m => m.Price)
       .Cascade(CascadeMode.Stop)
       .Must(Amount.IsValid)
-      .Must((model, amount) => Quantity.IsAmountValid(model.Quantity.Amount) && UnitPriceAmount.IsValid(model.UnitPrice))
+      .Must((model, amount) => model.Quantity != null && Quantity.IsAmountValid(model.Quantity.Amount) && UnitPriceAmount.IsValid(model.UnitPrice))
       .Must((model, amount) => BeEqualToMultiplicationOfUnitPriceAndQuantity(model, amount))
       .WithMessage(Resources.ValidationMessages.PriceMustBeEqualToMultiplicationOfUnitPriceAndQuantity);
 

@@ -54,6 +54,7 @@ namespace WellaLio.API.DTOs
         .Cascade(CascadeMode.StopOnFirstFailure)
         .Must(Amount.IsValid)
         .Must((model, amount) =>
+          model.Quantity != null &&
           Quantity.IsAmountValid(model.Quantity.Amount) &&
           UnitPriceAmount.IsValid(model.UnitPrice))
         .Must(BeEqualToMultiplicationOfUnitPriceAndQuantity)
@@ -84,6 +85,7 @@ namespace WellaLio.API.DTOs
       // Only the free, reduced and basic rates are accepted, even if VatRate.IsValid allows
       // others.
       this.RuleFor(m => m.VatRate)
+        .Cascade(CascadeMode.StopOnFirstFailure)
         .Must(VatRate.IsValid)
         .Must(m => (VatRate)m == WellaLio.Core.Data.VatRate.Free ||
                    (VatRate)m == WellaLio.Core.Data.VatRate.Reduced ||
@@ -93,7 +95,8 @@ namespace WellaLio.API.DTOs
       // A special regulation may only accompany the free VAT rate.
       this.RuleFor(m => m.SpecialRegulation)
         .Null()
-        .When(m => (WellaLio.Core.Data.VatRate)m.VatRate != WellaLio.Core.Data.VatRate.Free);
+        .When(m => WellaLio.Core.Data.VatRate.IsValid(m.VatRate) &&
+                   (WellaLio.Core.Data.VatRate)m.VatRate != WellaLio.Core.Data.VatRate.Free);
 
       this.RuleFor(m => m.VoucherNumber)
         .Null()

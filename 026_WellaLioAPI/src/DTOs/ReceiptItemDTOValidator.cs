@@ -37,7 +37,8 @@ public sealed class ReceiptItemDTOValidator : FluentValidator<ReceiptItemDTO>
         RuleFor(m => m.Price)
             .Cascade(CascadeMode.Stop)
             .Must(Amount.IsValid)
-            .Must((model, amount) => Quantity.IsAmountValid(model.Quantity.Amount)
+            .Must((model, amount) => model.Quantity != null
+                                     && Quantity.IsAmountValid(model.Quantity.Amount)
                                      && UnitPriceAmount.IsValid(model.UnitPrice))
             .Must((model, price) => BeEqualToMultiplicationOfUnitPriceAndQuantity(model, price))
             .WithMessage(ValidationMessages.PriceMustBeEqualToMultiplicationOfUnitPriceAndQuantity);
