@@ -53,7 +53,8 @@ namespace WellaLio.API.Logging
             else
             {
                 // A bare file name has no directory part and is searched in the current directory.
-                path = Path.GetDirectoryName(logPath) ?? ".";
+                string directoryName = Path.GetDirectoryName(logPath);
+                path = string.IsNullOrEmpty(directoryName) ? "." : directoryName;
                 string fileName = Path.GetFileName(logPath);
 
                 if (Path.HasExtension(fileName))

@@ -57,7 +57,8 @@ public sealed class LoggingService
     private static string[] SearchLogFiles(string logPath)
     {
         // A bare file name with no directory is searched in the current directory.
-        var directoryPath = Path.GetDirectoryName(logPath) ?? ".";
+        var directoryName = Path.GetDirectoryName(logPath);
+        var directoryPath = string.IsNullOrEmpty(directoryName) ? "." : directoryName;
 
         // A missing directory just means there are no logs, so the archive can still be built.
         if (!Directory.Exists(directoryPath))
