@@ -58,9 +58,17 @@ public sealed class DefaultFileMiddleware
 		// Status and headers cannot be rewritten after the body began streaming.
 		if (context.Response.HasStarted) return;
 
-		// Clears headers left by the failed attempt, which also drops any cache headers set above.
+		// Clears headers left by the failed attempt; the cache headers set above are set again below.
 		context.Response.Headers.Clear();
 		context.Response.StatusCode = /* OK */ 200;
+		if (opts.DisableCacheForDefaultFile)
+		{
+			context.Response.GetTypedHeaders().CacheControl = new Microsoft.Net.Http.Headers.CacheControlHeaderValue
+			{
+				NoCache = true,
+				NoStore = true
+			};
+		}
 		// The pipeline runs a second time against the default file, e.g. "/orders/7" becomes
 		// "/index.html".
 		context.Request.Path = options.Value.DefaultFileName;
