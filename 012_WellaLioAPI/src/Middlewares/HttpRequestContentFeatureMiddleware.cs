@@ -58,8 +58,8 @@ namespace WellaLio.API.Middlewares
 
             var feature = new HttpRequestContentFeature(async () =>
             {
-                // Disposing this reader also disposes the request body stream.
-                using var reader = new System.IO.StreamReader(context.Request.Body);
+                // Disposing this reader leaves the request body stream open.
+                using var reader = new System.IO.StreamReader(context.Request.Body, System.Text.Encoding.UTF8, true, 1024, leaveOpen: true);
 
                 string content = await reader.ReadToEndAsync();
 
