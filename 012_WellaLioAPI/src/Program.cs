@@ -140,7 +140,7 @@ public sealed class Program
             .ConfigureWebHostDefaults(builder =>
             {
                 _ = builder
-                    .UseSetting(WebHostDefaults.ServerUrlsKey, "http://*:3010")
+                    .UseSetting(WebHostDefaults.ServerUrlsKey, GetUrls(GetConfiguration(args)))
                     .UseContentRoot(pathResolver.ContentRootPath)
                     .UseStartup<Startup>();
             })
