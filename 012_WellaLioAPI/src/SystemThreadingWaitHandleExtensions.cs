@@ -27,10 +27,9 @@ public static class SystemThreadingWaitHandleExtensions
     {
         cancellationToken.ThrowIfCancellationRequested();
 
-        // A zero timeout returns false without polling the handle, so a set handle still reports a
-        // timeout.
+        // A zero timeout polls the handle once without waiting.
         if (timeout == TimeSpan.Zero)
-            return false;
+            return handle.WaitOne(0);
 
         int index = WaitHandle.WaitAny(new[]
         {
@@ -75,7 +74,7 @@ public static class SystemThreadingWaitHandleExtensions
             throw new TaskCanceledException(Task.FromCanceled(cancellationToken));
 
         if (timeout == TimeSpan.Zero)
-            return false;
+            return handle.WaitOne(0);
 
         RegisteredWaitHandle? registeredHandle = null;
         CancellationTokenRegistration tokenRegistration = default;
