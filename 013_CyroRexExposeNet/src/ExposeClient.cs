@@ -306,6 +306,7 @@ public class ExposeClient : IAsyncDisposable
         // Each line of the response body is one JSON message; the loop runs until the server
         // closes the stream, a read fails, or the linked token is cancelled by the caller, by
         // disposal, or after the proxy timeout.
+        var proxyCancelled = false;
         while (!cancellationToken.IsCancellationRequested)
         {
             string? messageJson = null;
@@ -320,6 +321,10 @@ public class ExposeClient : IAsyncDisposable
             catch (IOException ex)
             {
                 Logger.LogWarning(ex, "Unable to read the stream");
+            }
+            catch (Exception ex) when (proxyCancelled && ex is ObjectDisposedException or OperationCanceledException)
+            {
+                Logger.LogInformation("Proxy stream reading stopped");
             }
 
             if (messageJson == null)
@@ -364,6 +369,7 @@ public class ExposeClient : IAsyncDisposable
         // both, a late call would throw ObjectDisposedException, which is ignored.
         void CancelProxy()
         {
+            proxyCancelled = true;
             try
             {
                 streamReader.Close();
