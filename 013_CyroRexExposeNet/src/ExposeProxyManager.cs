@@ -207,8 +207,8 @@ internal sealed class ExposeProxyManager : IDisposable
         }
 
         // A null request gives the shared URL's scheme, host and port with no path or query.
-        var pathAndQuery = request?.GetComponents(UriComponents.Path, UriFormat.Unescaped);
-        var query = request?.GetComponents(UriComponents.Query, UriFormat.Unescaped);
+        var pathAndQuery = request?.GetComponents(UriComponents.Path, UriFormat.UriEscaped);
+        var query = request?.GetComponents(UriComponents.Query, UriFormat.UriEscaped);
 
         var requestUri = new UriBuilder(hostAndPort)
         {
@@ -219,7 +219,7 @@ internal sealed class ExposeProxyManager : IDisposable
         if (forceHttps)
         {
             requestUri.Scheme = Uri.UriSchemeHttps;
-            requestUri.Port = 443; // This is the important part
+            requestUri.Port = hostAndPort.Port; // This is the important part
         }
 
         return requestUri.Uri;

@@ -64,6 +64,7 @@ public class EndToEndShareTests
         await using var service = builder.Build();
         service.MapPost("/api/echo", async (Microsoft.AspNetCore.Http.HttpRequest request) =>
             "echo:" + await new StreamReader(request.Body).ReadToEndAsync() + ":" + request.Headers["x-expose-request-id"].Count);
+        service.MapGet("/api/query", (Microsoft.AspNetCore.Http.HttpRequest request) => request.QueryString.Value);
         service.MapGet("/admin", () => "admin");
         await service.StartAsync();
 
@@ -73,6 +74,10 @@ public class EndToEndShareTests
         var health = service.Services.GetRequiredService<CyroRex.Extensions.Diagnostics.HealthChecks.ILocalizedHealthCheckReporter<ExposeShareBackgroundService>>().GetCurrentHealth();
         Assert.True(answer.StatusCode == HttpStatusCode.OK, $"{answer.StatusCode}; share health: {health.Status} {health.Description} {health.Exception}");
         Assert.Equal("echo:hello:1", await answer.Content.ReadAsStringAsync());
+
+        // An encoded '&' stays encoded on its way to the local service.
+        var query = await caller.SendAsync(Request(HttpMethod.Get, "/api/query?q=a%26b", null, serverUrl));
+        Assert.Equal("?q=a%26b", await query.Content.ReadAsStringAsync());
 
         var denied = await caller.SendAsync(Request(HttpMethod.Get, "/admin", null, serverUrl));
         Assert.Equal(HttpStatusCode.NotFound, denied.StatusCode);
