@@ -38,17 +38,20 @@ namespace CyroRex.Expose.Net.Helpers
 
             if (queryStringIndex != -1)
             {
-                path = new PathString(pathAndQueryString[..queryStringIndex]);
-                // Keeps the leading '?' so QueryString accepts it; "a/b?x=1" gives path "a/b" and
+                path = ToPathString(pathAndQueryString[..queryStringIndex]);
+                // Keeps the leading '?' so QueryString accepts it; "a/b?x=1" gives path "/a/b" and
                 // query "?x=1".
                 qs = new QueryString(pathAndQueryString[queryStringIndex..]);
             }
             else
             {
-                path = new PathString(pathAndQueryString);
+                path = ToPathString(pathAndQueryString);
             }
 
             return (path, qs);
         }
+
+        private static PathString ToPathString(string value) =>
+            new PathString(value.Length == 0 || value[0] == '/' ? value : "/" + value);
     }
 }
