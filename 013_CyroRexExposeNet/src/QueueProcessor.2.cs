@@ -242,6 +242,7 @@ public class QueueProcessor<TEntry, TResult> : IDisposable
         //  Dispose the pending entries.
         foreach (var entry in _entries)
         {
+            _ = entry.Value.TrySetCanceled();
             entry.Value.Dispose();
         }
 
