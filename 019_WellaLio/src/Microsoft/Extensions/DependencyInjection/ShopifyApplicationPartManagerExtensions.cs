@@ -34,8 +34,8 @@ public static class ShopifyApplicationPartManagerExtensions
 		self.AddSingleton<IGiftCardSaleConfirmationRegistry, GiftCardSaleConfirmationRegistry>();
 		self.AddSingleton<IValidator<ShopifyOptions>, ShopifyOptionsValidator>();
 		self.AddSingleton<IValidator<ShopifyInvoicePaymentCreateContextDto>, ShopifyInvoicePaymentCreateContextDtoValidator>();
-		// TryAdd keeps an interceptor registered earlier for the same service type.
-		self.TryAddTransient<IApiConfigurationUpdatedInterceptor, ShopifyApiConfigurationUpdatedInterceptor>();
+		// TryAddEnumerable skips only a repeat registration of this same interceptor.
+		self.TryAddEnumerable(ServiceDescriptor.Transient<IApiConfigurationUpdatedInterceptor, ShopifyApiConfigurationUpdatedInterceptor>());
 		self.AddApiExtensions().Register("Shopify", builder =>
 		{
 			builder.WithOptions<ShopifyOptions, ShopifyOptionsValidator>(
