@@ -162,6 +162,9 @@ namespace ShopifySharp
         [JsonProperty("location_id")]
         public long? LocationId { get; set; }
 
+        [JsonProperty("subtotal")]
+        public decimal? Subtotal { get; set; }
+
         [JsonProperty("line_item")]
         public LineItem? LineItem { get; set; }
     }

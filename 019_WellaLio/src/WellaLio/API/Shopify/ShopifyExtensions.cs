@@ -41,7 +41,9 @@ namespace WellaLio.API.Shopify
                 decimal unitPrice = item.Price ?? 0m;    // 0xPrice + xDiscount == xlineItemPrice
                 // A missing refund quantity is treated as one unit.
                 decimal quantity = refundLineItem.Quantity is null ? decimal.One : refundLineItem.Quantity.Value;
-                decimal amount = unitPrice * quantity;
+                decimal amount = refundLineItem.Subtotal ?? unitPrice * quantity;
+                if (refundLineItem.Subtotal is not null && quantity != decimal.Zero)
+                    unitPrice = Math.Round(amount / quantity, UnitPriceAmount.Scale);
 
                 string? description = string.IsNullOrEmpty(item.SKU) ? null : $"SKU: {item.SKU}";
 
