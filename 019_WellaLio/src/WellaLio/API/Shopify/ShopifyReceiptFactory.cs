@@ -191,7 +191,7 @@ internal class ShopifyReceiptFactory : IShopifyReceiptFactory
             // Each line totals price × quantity minus discounts. For example, 50 × 2 − 10 = 90. A
             // null quantity counts as 1, and an unparseable discount amount counts as 0.
             var unitPrice = giftCardLineItem.Price ?? 0;
-            var quantity = (decimal)(giftCardLineItem.Quantity ?? 1);
+            var quantity = (decimal)(giftCardLineItem.CurrentQuantity ?? giftCardLineItem.Quantity ?? 1);
             var discountAmount = (giftCardLineItem.DiscountAllocations ?? Enumerable.Empty<DiscountAllocation>()).Sum(i => decimal.TryParse(i.Amount, System.Globalization.NumberStyles.Number, System.Globalization.CultureInfo.InvariantCulture, out var amount) ? amount : 0m);
             total += unitPrice * quantity - discountAmount;
 
@@ -218,7 +218,9 @@ internal class ShopifyReceiptFactory : IShopifyReceiptFactory
         var paymentMethod = order.GetPaymentDisplayName();
         if (paymentMethod != null)
         {
-            confirmation.AppendLine($"Spôsob úhrady: {paymentMethod}");
+            confirmation
+                .AppendLine()
+                .AppendLine($"Spôsob úhrady: {paymentMethod}");
         }
 
         confirmation
