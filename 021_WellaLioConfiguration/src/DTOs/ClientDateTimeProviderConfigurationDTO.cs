@@ -19,9 +19,9 @@ public sealed class ClientDateTimeProviderConfigurationDTO : ValidatableObject
         // Casts truncate toward zero and overflow for spans beyond int range, e.g. 1.9 ms becomes
         // 1.
         TimeShiftThresholdMilliseconds = (int) configuration.TimeShiftThreshold.TotalMilliseconds;
-        // An infinite ServerTimeThreshold gives TotalSeconds of about -0.001, which casts to 0,
-        // not -1.
-        ServerTimeThresholdSeconds = (int) configuration.ServerTimeThreshold.TotalSeconds;
+        // An infinite ServerTimeThreshold gives TotalSeconds of about -0.001, so it is mapped to
+        // -1 explicitly.
+        ServerTimeThresholdSeconds = configuration.ServerTimeThreshold == Timeout.InfiniteTimeSpan ? -1 : (int) configuration.ServerTimeThreshold.TotalSeconds;
         RequestTimeoutMilliseconds = (int) configuration.RequestTimeout.TotalMilliseconds;
     }
 
@@ -40,8 +40,7 @@ public sealed class ClientDateTimeProviderConfigurationDTO : ValidatableObject
         // Unlike the server threshold, -1 here is not mapped to infinite, and the validator
         // rejects it anyway.
         if (TimeShiftThresholdMilliseconds is not null) { configuration.TimeShiftThreshold = TimeSpan.FromMilliseconds(TimeShiftThresholdMilliseconds.Value); }
-        // -1 is translated to an infinite span, but the validator's GreaterThan(0) rejects -1
-        // before this runs.
+        // -1 is translated to an infinite span.
         if (ServerTimeThresholdSeconds is not null) { configuration.ServerTimeThreshold = ServerTimeThresholdSeconds == -1 ? Timeout.InfiniteTimeSpan : TimeSpan.FromSeconds(ServerTimeThresholdSeconds.Value); }
         if (RequestTimeoutMilliseconds is not null) { configuration.RequestTimeout = TimeSpan.FromMilliseconds(RequestTimeoutMilliseconds.Value); }
     }
@@ -52,9 +51,9 @@ internal sealed class ClientDateTimeProviderConfigurationDTOValidator : FluentVa
     public static ClientDateTimeProviderConfigurationDTOValidator Instance { get; } = new();
     
     public ClientDateTimeProviderConfigurationDTOValidator() {
-        // Zero and negatives are rejected; null means leave the current value.
+        // Zero and negatives are rejected, except -1 for an infinite server threshold; null means leave the current value.
         RuleFor(m => m.TimeShiftThresholdMilliseconds).GreaterThan(0).When(m => m.TimeShiftThresholdMilliseconds.HasValue);
-        RuleFor(m => m.ServerTimeThresholdSeconds).GreaterThan(0).When(m => m.ServerTimeThresholdSeconds.HasValue);
+        RuleFor(m => m.ServerTimeThresholdSeconds).GreaterThan(0).When(m => m.ServerTimeThresholdSeconds.HasValue && m.ServerTimeThresholdSeconds != -1);
         // RequestTimeout accepts whatever IsTimeout allows, unlike the two thresholds above.
         RuleFor(m => m.RequestTimeoutMilliseconds).IsTimeout().When(m => m.RequestTimeoutMilliseconds.HasValue);
     }
