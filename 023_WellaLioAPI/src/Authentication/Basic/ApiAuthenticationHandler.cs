@@ -35,7 +35,7 @@ public abstract class ApiAuthenticationHandler<TOptions> : AuthenticationHandler
     protected sealed override Task<AuthenticateResult> HandleAuthenticateAsync()
     {
         // Read per request, so option changes apply without restarting.
-        var options = OptionsMonitor.CurrentValue;
+        var options = OptionsMonitor.Get(Scheme.Name);
         if (!options.Enabled || ShouldSkipAuthentication(options))
         {
             return Task.FromResult(AuthenticateResult.NoResult());
