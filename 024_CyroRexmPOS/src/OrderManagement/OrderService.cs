@@ -269,6 +269,8 @@ namespace CyroRex.mPOS.OrderManagement
 
         public async Task<Order> SetStatus(PortosPrincipal user, string id, OrderStatusContext context, CancellationToken cancellationToken)
         {
+            if (user is null) throw new ArgumentNullException(nameof(user));
+            user.RequireAuthentication();
             if (context is null) throw new ArgumentNullException(nameof(context));
             
             var status = context.Status;
@@ -290,6 +292,8 @@ namespace CyroRex.mPOS.OrderManagement
 
         public async Task<Order> SetStatus(PortosPrincipal user, string id, uint itemId, OrderStatusContext context, CancellationToken cancellationToken)
         {
+            if (user is null) throw new ArgumentNullException(nameof(user));
+            user.RequireAuthentication();
             if (context is null) throw new ArgumentNullException(nameof(context));
 
             var status = context.Status;
@@ -311,6 +315,8 @@ namespace CyroRex.mPOS.OrderManagement
         
         public async Task<Order> SetStatus(PortosPrincipal user, string id, string endpointName, OrderStatusContext context, CancellationToken cancellationToken)
         {
+            if (user is null) throw new ArgumentNullException(nameof(user));
+            user.RequireAuthentication();
             if (context is null) throw new ArgumentNullException(nameof(context));
 
             var status = context.Status;
