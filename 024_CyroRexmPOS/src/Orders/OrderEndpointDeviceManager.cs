@@ -68,14 +68,20 @@ namespace CyroRex.mPOS.Orders
         /// </summary>
         public void Detach(string orderEndpointName)
         {
-            this.lazyOrderEndpoints.Remove(orderEndpointName);
-            this.orderEndpointCache.Remove(orderEndpointName);
+            lock (this.orderEndpointsLock)
+            {
+                this.lazyOrderEndpoints.Remove(orderEndpointName);
+                this.orderEndpointCache.Remove(orderEndpointName);
+            }
         }
 
         public void DetachAll()
         {
-            this.lazyOrderEndpoints.Clear();
-            this.orderEndpointCache.Clear();
+            lock (this.orderEndpointsLock)
+            {
+                this.lazyOrderEndpoints.Clear();
+                this.orderEndpointCache.Clear();
+            }
         }
 
         public bool IsAttached(string orderEndpointName)
