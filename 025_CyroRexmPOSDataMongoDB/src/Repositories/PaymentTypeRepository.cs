@@ -109,7 +109,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         public Task<PaymentType> GetDefault(CancellationToken cancellationToken)
         {
             PaymentTypeCategory category = PaymentTypeCategory.Cash;
-            return SingleOrDefaultInternalAsync(m => m.Number.Equals(category), cancellationToken);
+            return SingleOrDefaultInternalAsync(m => m.Number.Equals((byte)category), cancellationToken);
         }
 
         public Task<bool> ContainsPaymentWithNumber(byte number, CancellationToken cancellationToken)
