@@ -26,10 +26,7 @@ public sealed class FailedRegisterResultContextRequestDTO
 
     public string? ExternalId { get; set; }
 
-    /// <summary>
-    /// No setter, so this value is lost when the DTO is deserialised.
-    /// </summary>
-    public string OriginUUID { get; }
+    public string OriginUUID { get; set; }
 }
 
 public sealed class FailedRegisterResultContextDTO

@@ -25,8 +25,8 @@ public sealed class FailedRegisterResultContextRequestDTO
     public string? Id { get; set; }
     public string? ExternalId { get; set; }
     /// <summary>
-    /// OriginUUID has only a getter, so it is set solely by the constructor above and is never
-    /// filled by the parameterless one.
+    /// OriginUUID is set by the constructor above, or filled through its setter when the
+    /// parameterless one is used.
     /// </summary>
-    public string? OriginUUID { get; }
+    public string? OriginUUID { get; set; }
 }
