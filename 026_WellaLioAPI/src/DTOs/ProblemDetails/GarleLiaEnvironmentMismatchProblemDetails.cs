@@ -33,10 +33,9 @@ namespace WellaLio.API.DTOs.ProblemDetails
         }
 
         /// <summary>
-        /// Get-only, so only the exception constructor can fill these; after deserialization they
-        /// stay null.
+        /// Settable, so the exception constructor fills these and deserialization restores them.
         /// </summary>
-        public GarleLiaEnvironment? RequiredEnvironment { get; }
-        public GarleLiaEnvironment? ActualEnvironment { get; }
+        public GarleLiaEnvironment? RequiredEnvironment { get; set; }
+        public GarleLiaEnvironment? ActualEnvironment { get; set; }
     }
 }
