@@ -8,17 +8,17 @@ namespace WellaLio.API.DTOs.Queries
     }
 
     /// <summary>
-    /// This validates CashRegisterCodeFilterDTO and makes the code mandatory, despite the class
-    /// name.
+    /// This validates OptionalCashRegisterCodeFilterDTO; the code is checked only when it is
+    /// given.
     /// </summary>
-    public sealed class OptionalCashRegisterCodeFilterDTOValidator : AbstractValidator<CashRegisterCodeFilterDTO>
+    public sealed class OptionalCashRegisterCodeFilterDTOValidator : AbstractValidator<OptionalCashRegisterCodeFilterDTO>
     {
         public OptionalCashRegisterCodeFilterDTOValidator()
         {
             RuleFor(x => x.CashRegisterCode)
                 .Cascade(CascadeMode.Stop)
-                .NotNull()
-                .Must(ORPCode.IsValid);
+                .Must(ORPCode.IsValid)
+                .When(x => x.CashRegisterCode != null);
         }
     }
 }
