@@ -80,7 +80,7 @@ public sealed class ReceiptItemDTOValidator : FluentValidator<ReceiptItemDTO>
     // above.
     RuleFor(m => m.SpecialRegulation)
       .Null()
-        .When(m => VatRate.IsValid(m.VatRate) && (VatRate)m.VatRate != VatRate.Zero && m.VatRate.HasValue)
+        .When(m => VatRate.IsValid(m.VatRate) && m.VatRate.HasValue && (VatRate)m.VatRate != VatRate.Zero)
       .WithMessage(Resources.ValidationMessages.SpecialRegulationIsOnlyAllowedForVatFreeOrNonTaxableItems);
 
     RuleFor(m => m.VoucherNumber)

@@ -30,6 +30,13 @@ public sealed class ReceiptItemValidationTests
         Assert.True(ReceiptItemDTOValidator.Instance.Validate(Item()).IsValid);
     }
 
+    [Fact]
+    public void ANonTaxableSaleItem_Passes()
+    {
+        // A sale item may leave out the VAT rate.
+        Assert.True(ReceiptItemDTOValidator.Instance.Validate(Item(i => i.VatRate = null)).IsValid);
+    }
+
     [Theory]
     [InlineData("price", nameof(ReceiptItemDTO.Price))]
     [InlineData("sign", nameof(ReceiptItemDTO.UnitPrice))]

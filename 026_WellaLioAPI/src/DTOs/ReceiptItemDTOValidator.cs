@@ -78,7 +78,7 @@ public sealed class ReceiptItemDTOValidator : FluentValidator<ReceiptItemDTO>
         // accepted with a zero rate or no rate at all.
         RuleFor(model => model.SpecialRegulation)
             .Null()
-            .When(model => VatRate.IsValid(model.VatRate) && (VatRate)model.VatRate! != VatRate.Zero && model.VatRate.HasValue)
+            .When(model => VatRate.IsValid(model.VatRate) && model.VatRate.HasValue && (VatRate)model.VatRate! != VatRate.Zero)
             .WithMessage(ValidationMessages.SpecialRegulationIsOnlyAllowedForVatFreeOrNonTaxableItems);
 
         // A voucher number is allowed only on voucher items and is required on them.
