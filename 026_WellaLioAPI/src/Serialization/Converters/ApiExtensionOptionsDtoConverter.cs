@@ -23,6 +23,11 @@ public sealed class ApiExtensionOptionsDtoConverter : JsonConverter
 
 	public override object ReadJson(JsonReader reader, Type objectType, object? existingValue, JsonSerializer serializer)
 	{
+		if (reader.TokenType == JsonToken.Null)
+		{
+			return null!;
+		}
+
 		// The active serializer is kept so that Extra can later be turned into typed options with
 		// the same settings.
 		var options = new ApiExtensionOptionsDto(serializer);
