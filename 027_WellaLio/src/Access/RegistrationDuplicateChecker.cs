@@ -413,9 +413,9 @@ namespace Access
                 }
             }
 
-            // Only processed responses take part. ToDictionary throws if two processed responses
-            // in the batch share a RequestUUID, ignoring case.
-            var responses = responseEntriesToInsert.Where(r => r.IsProcessed).ToDictionary(r => r.RequestUUID, r => r, StringComparer.OrdinalIgnoreCase);
+            // Only processed responses take part. Processed responses in the batch that share a
+            // RequestUUID, ignoring case, are keyed by the first of them.
+            var responses = responseEntriesToInsert.Where(r => r.IsProcessed).GroupBy(r => r.RequestUUID, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, g => g.First(), StringComparer.OrdinalIgnoreCase);
             if (responses.Count > 0)
             {
                 var parameter = new InClauseParameter("@requestUUIDs", responses.Keys.ToArray()).Parameter;

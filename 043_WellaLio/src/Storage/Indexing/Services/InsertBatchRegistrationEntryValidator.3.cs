@@ -56,12 +56,12 @@ namespace WellaLio.Storage.Indexing.Services
                 }
             }
 
-            // ToDictionary throws if two processed responses in the batch share a RequestUUID,
-            // ignoring case. Duplicate request UUIDs therefore have to be caught before this step
-            // or they end the call with an exception.
+            // Processed responses in the batch that share a RequestUUID, ignoring case, are keyed
+            // by the first of them.
             Dictionary<string, RegistrationResponseEntry> requestUuidProcessedResponseEntryToInsertMap = responseEntriesToInsert
                 .Where(i => i.IsProcessed)
-                .ToDictionary(i => i.RequestUUID, i => i, StringComparer.OrdinalIgnoreCase);
+                .GroupBy(i => i.RequestUUID, StringComparer.OrdinalIgnoreCase)
+                .ToDictionary(i => i.Key, i => i.First(), StringComparer.OrdinalIgnoreCase);
 
             // The query is skipped when nothing in the batch is processed. This also avoids
             // building an empty IN list.
