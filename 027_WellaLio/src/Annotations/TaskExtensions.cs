@@ -92,7 +92,7 @@ namespace Annotations
 		}
 
 		/// <summary>
-		/// Creates a continuation for the target <see cref="Task{T}"/> with the NotOnRanToCompletion, NotOnFaulted and NotOnCanceled options.
+		/// Creates a continuation for the target <see cref="Task{T}"/> with the NotOnRanToCompletion option.
 		/// </summary>
 		/// <param name="this">The target <see cref="Task{T}"/>.</param>
 		/// <param name="continuationAction">The continuation action.</param>
@@ -106,9 +106,9 @@ namespace Annotations
 			if (@this == null) {
 				throw new ArgumentNullException(Strings.y());
 			}
-			// These three flags together exclude every terminal state, and ContinueWith rejects
-			// that combination with ArgumentOutOfRangeException.
-			return @this.ContinueWith(continuationAction, TaskContinuationOptions.NotOnRanToCompletion | TaskContinuationOptions.NotOnFaulted | TaskContinuationOptions.NotOnCanceled);
+			// This runs only when the task faults or is canceled. On success the returned task
+			// itself ends canceled.
+			return @this.ContinueWith(continuationAction, TaskContinuationOptions.NotOnRanToCompletion);
 		}
 
 		/// <summary>
