@@ -81,6 +81,7 @@ internal class EmbeddedFontProvider : IFontProvider
 			using var stream = assembly.GetManifestResourceStream(name) ?? throw new InvalidOperationException("Font stream is not found.");
 			var buffer = new MemoryStream();
 			StreamUtil.CopyTo(stream, buffer);
+			buffer.Position = 0;
 			return buffer;
 		}
 	}
