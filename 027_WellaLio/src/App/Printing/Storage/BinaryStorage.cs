@@ -79,7 +79,7 @@ namespace App.Printing.Storage
             StorageProductInfo productInfo = new StorageProductInfo(vendorName: "Example Vendor", productId.Name, productId.Version, serialNumber: this.productName);
             // Despite its name this is the occupied size: the number of whole blocks already in
             // the file times 512.
-            uint availableSpaceInBytes = addressSpace.NextWriteBlockOffset * 512;
+            long availableSpaceInBytes = (long)addressSpace.NextWriteBlockOffset * 512;
             long totalSpaceInBytes = (long)addressSpace.TotalSizeInBytes;
             StorageCapacity capacity = new StorageCapacity(availableSpaceInBytes, totalSpaceInBytes);
 
