@@ -116,8 +116,18 @@ namespace App.Printing.Storage
             status.ThrowIfError();
             // The handle is stored before the capability check, so a card rejected below stays
             // counted as initialized and is not reopened on the next call.
-            _context = new DriveHandle(buffer[0]);
-            var result = ReadBlock(_context);
+            var handle = new DriveHandle(buffer[0]);
+            CardStatus result;
+            try
+            {
+                result = ReadBlock(handle);
+            }
+            catch
+            {
+                _api.Close(handle.Pointer);
+                throw;
+            }
+            _context = handle;
             _is32Bit = result.Has32BitPayload;
             if (!_is32Bit.Value)
             {
@@ -349,7 +359,7 @@ namespace App.Printing.Storage
             temp[1] = 0x02;
             for (var i = 2; i < temp.Length - 1; i++)
             {
-                temp[i] = (byte)i;
+                temp[i] = (byte)System.Security.Cryptography.RandomNumberGenerator.GetInt32(1, 256);
             }
 
             temp[temp.Length - 1] = 0;
