@@ -179,18 +179,19 @@ internal sealed class SwissbitVolume : IMacSession, IMacCalculator, IReleaseNoti
 
         // Up to two trailing blocks are read, so a digest that crosses a block boundary is still
         // complete.
-        var readLength = (length > 2 * BlockSize ? 2 : 1) * BlockSize;
+        var readLength = (length >= 2 * BlockSize ? 2 : 1) * BlockSize;
         var buffer = new byte[readLength];
 
         _stream.Seek(length - readLength, SeekOrigin.Begin);
         _stream.ReadExactly(buffer, 0, readLength);
 
         var last = readLength - 1;
-        // Trailing zeros are treated as padding. If the digest itself ends in zero bytes, they are
-        // skipped as well and the digest is read at the wrong offset.
+        // Trailing zeros are treated as padding. The digest always ends on a 16-byte boundary, so
+        // the end is rounded up to keep any zero bytes at the end of the digest itself.
         for (; last >= 0 && buffer[last] == 0; last--)
         {
         }
+        last = (last + 16) / 16 * 16 - 1;
 
         var digestLength = 32;
 
