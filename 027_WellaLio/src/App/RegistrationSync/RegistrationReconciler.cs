@@ -253,7 +253,7 @@ namespace App.RegistrationSync
 
             int[] ids = responses.Where(item => item.Id != 0).Select(item => item.Id).ToArray();
 
-            IEnumerable<ResponseBase> responsesWithoutRequest = responses.Where(item => item.Request == null);
+            IEnumerable<ResponseBase> responsesWithoutRequest = responses.Where(item => item.Request == null).ToList();
 
             foreach (ResponseBase response in responsesWithoutRequest)
             {
