@@ -207,7 +207,16 @@ internal sealed class SwissBitStorage : IDisposable
             logger.LogDebug("Swissbit status fetched in {Elapsed} ms", stopwatch.ElapsedMilliseconds);
         }
 
-        CheckCardFormatRevision(instance, status);
+        try
+        {
+            CheckCardFormatRevision(instance, status);
+        }
+        catch
+        {
+            instance.Dispose();
+            throw;
+        }
+
         // The handle is stored only after the format check and fusing succeed, so a rejected card
         // is never cached.
         swissbit = instance;
