@@ -36,7 +36,7 @@ namespace EscPosRendering
                 var token_end_index = text.IndexOf('\u001A', token_start_index + 1);
                 if (token_end_index == -1)
                 {
-                    start = length;
+                    start = token_start_index;
                     break;
                 }
 

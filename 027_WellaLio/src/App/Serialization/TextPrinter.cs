@@ -52,9 +52,9 @@ internal sealed class TextPrinter
             // Token is not closed
             if (nextOffset is -1)
             {
-                // An unclosed token stops parsing; only the last character of the text is then
+                // An unclosed token stops parsing; the text from the delimiter onward is then
                 // added as plain text.
-                offset = lastOffset;
+                offset = start;
                 break;
             }
 

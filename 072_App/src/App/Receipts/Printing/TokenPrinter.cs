@@ -43,7 +43,7 @@ namespace App.Receipts.Printing
 
         if (indexOfEndSep == -1)
         {
-          startIndex = endIndex;
+          startIndex = indexOfSep;
           break;
         }
 
