@@ -86,14 +86,14 @@ internal static class RecordEnumerationExtensions
     /// <returns>An enumerator of log records starting from the last used address until the specified address.</returns>
     public static IEnumerator<Record2> EnumerateRecordsSince(this IReleaseNotifier self, BlockAddress until, IStatusBlock? status = null)
     {
-        // Enumerates from MaxUsedAddress toward until. If MaxUsedAddress is greater than until,
-        // the enumerator constructor throws.
+        // Enumerates the records from until up to the last used block; the window's end is
+        // exclusive, so it ends one block after MaxUsedAddress.
         var actualStatus = status ?? self.GetStatus();
 
         var maxUsedAddress = actualStatus.MaxUsedAddress;
 
         return maxUsedAddress is null
             ? EmptyRecordEnumerator.Instance
-            : new AddressWindowEnumerator(self, maxUsedAddress.Value, until);
+            : new AddressWindowEnumerator(self, until, maxUsedAddress.Value + 1);
     }
 }
