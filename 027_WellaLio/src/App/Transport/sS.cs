@@ -362,7 +362,7 @@ namespace App.Transport
 			var num = Marshal.SizeOf(value);
 			var array = new byte[num];
 			var ptr = Marshal.AllocHGlobal(num);
-			Marshal.StructureToPtr(value, ptr, fDeleteOld: true);
+			Marshal.StructureToPtr(value, ptr, fDeleteOld: false);
 			Marshal.Copy(ptr, array, 0, num);
 			Marshal.FreeHGlobal(ptr);
 			return array;
