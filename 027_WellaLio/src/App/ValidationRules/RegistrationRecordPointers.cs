@@ -66,9 +66,11 @@ namespace App.ValidationRules
         {
             get
             {
-                // The null-forgiving operator hides that this is null when the exchange had no
-                // response; callers get null despite the non-nullable signature.
-                return context!;
+                // When the exchange had no response at construction, the context is built from the
+                // exchange at call time; it throws if the response is still missing.
+                return context
+                    ?? RegistrationResponseRecordPointerContext.FromExchange(exchange)
+                    ?? throw new InvalidOperationException("The exchange has no response record.");
             }
         }
 
