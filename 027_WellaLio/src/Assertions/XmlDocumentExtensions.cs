@@ -67,8 +67,8 @@ namespace Assertions
             if (document == null)
                 throw new ArgumentNullException(Y());
 
-            using StringReader stringReader = new StringReader(document.OuterXml);
-            using XmlReader reader = XmlReader.Create(stringReader);
+            StringReader stringReader = new StringReader(document.OuterXml);
+            XmlReader reader = XmlReader.Create(stringReader);
 
             return Message.CreateMessage(version, action, reader);
         }

@@ -19,12 +19,11 @@ namespace FaultDetails
             }
 
             // The document is reparsed from its text, and the result becomes the message body
-            // under the given action.
-            using (var stringReader = new StringReader(document.OuterXml))
-            using (var xmlReader = XmlReader.Create(stringReader))
-            {
-                return Message.CreateMessage(messageVersion, action, xmlReader);
-            }
+            // under the given action. The message reads its body from the reader later, so the
+            // reader stays open.
+            var stringReader = new StringReader(document.OuterXml);
+            var xmlReader = XmlReader.Create(stringReader);
+            return Message.CreateMessage(messageVersion, action, xmlReader);
         }
 
         /// <summary>

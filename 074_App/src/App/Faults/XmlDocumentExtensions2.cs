@@ -104,11 +104,10 @@ namespace App.Faults
             if (document == null) throw new ArgumentNullException(StringTable.GetString17());
 
             // Reads from a snapshot of OuterXml; later edits to document do not reach the reader.
-            using (StringReader stringContent = new StringReader(document.OuterXml))
-            using (XmlReader xmlReader = XmlReader.Create(stringContent))
-            {
-                return Message.CreateMessage(messageVersion, action, xmlReader);
-            }
+            // The message reads its body from the reader later, so the reader stays open.
+            StringReader stringContent = new StringReader(document.OuterXml);
+            XmlReader xmlReader = XmlReader.Create(stringContent);
+            return Message.CreateMessage(messageVersion, action, xmlReader);
         }
     }
 }
