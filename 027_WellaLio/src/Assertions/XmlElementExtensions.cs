@@ -7,7 +7,7 @@ namespace Assertions
 	{
         public static void ReplaceChild(this XmlElement parent, XmlElement child)
         {
-            XmlNode existing = GetFirstElementByName(parent, child.LocalName, child.NamespaceURI);
+            XmlNode existing = parent[child.LocalName, child.NamespaceURI];
             if (existing != null)
                 parent.RemoveChild(existing);
 

@@ -8,13 +8,12 @@ namespace FaultDetails
     internal static class XmlElementExtensions
     {
         /// <summary>
-        /// Removes only the first match and appends the new element last, so position changes and
-        /// further duplicates stay. The match may be any descendant, but RemoveChild accepts only a
-        /// direct child and throws otherwise.
+        /// Removes only the first matching child and appends the new element last, so position
+        /// changes and further duplicates stay.
         /// </summary>
         public static void ReplaceChild([NotNull] this XmlElement element, [NotNull] XmlElement childElement)
         {
-            var existingElement = element.SelectFirstElement(childElement.LocalName, childElement.NamespaceURI);
+            var existingElement = element[childElement.LocalName, childElement.NamespaceURI];
             if (existingElement != null)
             {
                 element.RemoveChild(existingElement);

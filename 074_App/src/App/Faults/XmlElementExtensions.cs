@@ -7,13 +7,13 @@ namespace App.Faults
     internal static class XmlElementExtensions
     {
         /// <summary>
-        /// Only the first matching descendant is removed, and the new element goes to the end of
+        /// Only the first matching child is removed, and the new element goes to the end of
         /// targetParentElement rather than the old position. sourceElement must belong to the same
         /// document.
         /// </summary>
         public static void ReplaceElement(this XmlElement targetParentElement, XmlElement sourceElement)
         {
-            XmlNode targetElement = targetParentElement.FindFirstByTagName(sourceElement.LocalName, sourceElement.NamespaceURI);
+            XmlNode targetElement = targetParentElement[sourceElement.LocalName, sourceElement.NamespaceURI];
             if (targetElement != null)
             {
                 targetParentElement.RemoveChild(targetElement);
