@@ -11,8 +11,8 @@ namespace Assertions
             if (response == null)
                 throw new ArgumentNullException(bo());
 
-            using Stream stream = response.GetResponseStream();
-            using XmlReader reader = XmlReader.Create(stream);
+            Stream stream = response.GetResponseStream();
+            XmlReader reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true });
 
             return Message.CreateMessage(reader, maxSizeOfHeaders, version);
         }

@@ -15,12 +15,12 @@ namespace App.Faults
                 throw new ArgumentNullException(StringTable.GetString15());
             }
 
-            using (Stream readStream = webResponse.GetResponseStream())
-            using (XmlReader xmlReader = XmlReader.Create(readStream))
-            {
-                // bufferSize is passed as the maximum size of the message headers.
-                return Message.CreateMessage(xmlReader, bufferSize, messageVersion);
-            }
+            // The message reads its body from the reader later, so the reader stays open; closing
+            // it closes the stream.
+            Stream readStream = webResponse.GetResponseStream();
+            XmlReader xmlReader = XmlReader.Create(readStream, new XmlReaderSettings { CloseInput = true });
+            // bufferSize is passed as the maximum size of the message headers.
+            return Message.CreateMessage(xmlReader, bufferSize, messageVersion);
         }
 
         internal static XmlDocument ReadXmlDocument(this IWebResponse webResponse)
