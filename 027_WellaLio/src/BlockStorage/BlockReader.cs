@@ -351,6 +351,13 @@ namespace BlockStorage
                         break;
                     }
 
+                    if (((DataResponse)_response).HasError)
+                    {
+                        _isValid = false;
+
+                        break;
+                    }
+
                     EntryHeader _results = new EntryHeader((DataResponse)_response);
 
                     // Once validity is lost it stays lost. Every block must carry its own position
@@ -423,6 +430,11 @@ namespace BlockStorage
                     {
                         Logger.LogError(exception, "Failed to read the entry-header '{0}'", _segmentAddress.ToString());
 
+                        break;
+                    }
+
+                    if (((DataResponse)_response).HasError)
+                    {
                         break;
                     }
 
