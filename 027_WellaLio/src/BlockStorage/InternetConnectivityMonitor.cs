@@ -286,6 +286,7 @@ internal class InternetConnectivityMonitor: IInternetConnectivityMonitor
 
         ThrowIfDisposed();
 
+        lock (_stateSyncRoot)
         lock (_stateChangeHandlers)
         {
             // Only the first subscriber starts probing. Later ones share the running loop.
