@@ -59,9 +59,9 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
         this.client = new HttpClient();
         this.localDateTimeProvider = new BratislavaTimeZoneHolder();
 
-        // The client timeout mirrors RequestTimeout, while a linked token also enforces it per
-        // request.
-        this.client.Timeout = this.RequestTimeout;
+        // The client timeout mirrors a positive RequestTimeout, while a linked token also enforces
+        // it per request.
+        this.client.Timeout = this.RequestTimeout > TimeSpan.Zero ? this.RequestTimeout : Timeout.InfiniteTimeSpan;
     }
 
     #endregion
@@ -218,7 +218,7 @@ internal sealed class NetworkTimeProvider : IDateTimeProvider, IDisposable
                     }
 
                     this.Logger.LogError(ex, "Getting reference time from server endpoint = {Endpoint} failed after {Timeout} seconds ({ElapsedTime})",
-                        serverDateProviderEndpoint, this.RequestTimeout.TotalSeconds);
+                        serverDateProviderEndpoint, this.RequestTimeout.TotalSeconds, this.localTimer.Elapsed);
 
                     return estimateNow();
                 }
