@@ -85,7 +85,10 @@ namespace BlockStorage
 
         internal void Untrack(Request note)
         {
-            _ = _RoutingNotes.Remove(note);
+            lock (_RoutingNotes)
+            {
+                _ = _RoutingNotes.Remove(note);
+            }
         }
 
         public void Clear()
