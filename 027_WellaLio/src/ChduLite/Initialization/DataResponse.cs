@@ -28,10 +28,11 @@ internal class DataResponse : DeviceMessage
 
 
     /// <summary>
-    /// Hides the base ThrowIfError and returns header bytes 4-7; it never throws on error.
+    /// Hides the base ThrowIfError and returns header bytes 4-7; it throws first on error.
     /// </summary>
     public new HeaderBytes ThrowIfError()
     {
+        base.ThrowIfError();
         var w = new byte[4];
         Array.Copy((byte[])Message, 4, w, 0, 4);
         return (HeaderBytes)w;
