@@ -245,13 +245,14 @@ static class CollectionExtensions2
         // Splitting first drops old links, so every entry is paired again from its UUID alone.
         PartitionMessages(collection);
 
-        IEnumerable<RegistrationBase> requests = collection.OfType<RegistrationBase>().ToList();
+        IEnumerable<RegistrationBase> requests = collection.OfType<RegistrationBase>().Distinct().ToList();
 
         // ToDictionary throws when two responses share a request UUID, in any letter case, or one
         // has a null RequestUUID.
         var processed =
             collection
                 .OfType<ResponseBase>()
+                .Distinct()
                 .ToDictionary(
                     _ => _.RequestUUID!,
                     _ => _,
