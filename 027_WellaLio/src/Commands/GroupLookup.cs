@@ -37,11 +37,10 @@ namespace Commands
         {
             get
             {
-                // The query is deferred, so the filtering runs after the lock is released when the
-                // caller enumerates.
-                lock (syncRoot)
+                // The query is materialized while the lock is held, so the caller enumerates a snapshot.
+                lock (items)
                 {
-                    return items.Where(p => comparer.Equals(p.Key, key)).Select(p => p.Value);
+                    return items.Where(p => comparer.Equals(p.Key, key)).Select(p => p.Value).ToList();
                 }
             }
         }
@@ -50,7 +49,7 @@ namespace Commands
         {
             get
             {
-                lock (syncRoot)
+                lock (items)
                 {
                     return items.Count;
                 }
@@ -70,8 +69,7 @@ namespace Commands
 
         public void Add(KeyValuePair<TKey, TElement> pair)
         {
-            // Writers lock the list itself while the indexer and Count lock syncRoot, so those
-            // reads do not exclude these writes.
+            // Writers and readers all lock the list itself, so reads exclude these writes.
             lock (items)
             {
                 items.Add(pair);
@@ -135,9 +133,8 @@ namespace Commands
         {
             lock (items)
             {
-                // GroupBy is deferred; grouping runs when the enumerator first advances, outside
-                // this lock.
-                return items.GroupBy(k => k.Key, p => p.Value, comparer).GetEnumerator();
+                // GroupBy is materialized inside this lock, so the caller enumerates a snapshot.
+                return items.GroupBy(k => k.Key, p => p.Value, comparer).ToList().GetEnumerator();
             }
         }
 
