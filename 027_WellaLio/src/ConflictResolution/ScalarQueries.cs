@@ -21,7 +21,7 @@ internal static class ScalarQueries
         {
             // The unboxing cast below needs the exact type, so a boxed long 5 read as int? would
             // throw; converting to the nullable's underlying type first avoids that.
-            result = System.Convert.ChangeType(result, type, System.Globalization.CultureInfo.CurrentCulture);
+            result = result is DBNull ? null : System.Convert.ChangeType(result, type, System.Globalization.CultureInfo.CurrentCulture);
         }
 
         return (T?)result;

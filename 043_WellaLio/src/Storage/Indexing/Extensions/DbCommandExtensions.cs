@@ -20,7 +20,7 @@ namespace WellaLio.Storage.Indexing.Extensions
             var underlyingType = Nullable.GetUnderlyingType(typeof(T));
             if (underlyingType != null && result != null)
             {
-                result = Convert.ChangeType(result, underlyingType, CultureInfo.CurrentCulture);
+                result = result is DBNull ? null : Convert.ChangeType(result, underlyingType, CultureInfo.CurrentCulture);
             }
 
             // For non-nullable T no conversion happens, so the stored type must already match T.
