@@ -813,8 +813,11 @@ namespace Cryptography.Mac.Operations
             lock (stateLock)
             {
                 // FinishProcessingItem also goes through here, so finishing an item leaves the
-                // state at Processing with no current item.
-                State = QueueProcessState.Processing;
+                // state at Processing with no current item, unless a suspend was requested.
+                if (State != QueueProcessState.SuspendRequested)
+                {
+                    State = QueueProcessState.Processing;
+                }
                 CurrentItem = item;
             }
         }
