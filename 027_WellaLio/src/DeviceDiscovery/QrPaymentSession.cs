@@ -82,10 +82,12 @@ namespace DeviceDiscovery {
             // settled without waiting for a timer.
             var isChanged = this.UpdateExpirationStatus(null, timestamp, out var isTerminal);
 
-            // Both flags are evaluated. The timer is skipped only when this first check changed
-            // the status into a terminal one.
-            if (isChanged & isTerminal)
+            // The timer is skipped when the status is already terminal after this first check,
+            // and the completion carries the payment as it stands.
+            if (isTerminal) {
+                this._completion.TrySetResult(this._payment);
                 return;
+            }
 
             var timeout = this._payment.ExpiresAt - timestamp;
 
@@ -117,7 +119,7 @@ namespace DeviceDiscovery {
         /// <param name="isTerminal">Whether the new payment status is terminal</param>
         /// <returns>Whether the underlying payment or its status was changed</returns>
         private bool UpdateExpirationStatus(Func<QrPayment, QrPayment>? updateHandler, DateTimeOffset timestamp, out bool isTerminal) {
-            var oldPayment = this._payment;
+            QrPayment oldPayment;
             var isUpdated = false;
             var isStateChanged = false;
 
@@ -125,6 +127,7 @@ namespace DeviceDiscovery {
 
             lock (this._lock) {
                 var oldStatus = this._paymentStatus;
+                oldPayment = this._payment;
 
                 isTerminal = oldStatus.IsTerminal();
 
@@ -201,19 +204,19 @@ namespace DeviceDiscovery {
 
                 this._disposed = true;
 
-                try {
-                    this._cancellationRegistration?.Dispose();
-                    this._cts?.Dispose();
-                }
-                catch (ObjectDisposedException) {
-                }
-
                 // A payment that is not yet terminal completes as cancelled, so awaiters of
                 // Completion are released.
                 if (!this._paymentStatus.IsTerminal())
                     this._completion.TrySetCanceled();
 
                 this.ClearHandlers();
+            }
+
+            try {
+                this._cancellationRegistration?.Dispose();
+                this._cts?.Dispose();
+            }
+            catch (ObjectDisposedException) {
             }
         }
 
