@@ -28,7 +28,7 @@ namespace DeviceDiscovery
             // Requests are written in ascending SendingCount order, so retries appear in the order
             // they were sent. Equal counts keep their input order because OrderBy is stable.
             IOrderedEnumerable<ReceiptRegistrationRequestRecord> requests = System.Linq.Enumerable.OrderBy(receipt.Requests, (ReceiptRegistrationRequestRecord r) => r.Request.Header.SendingCount);
-            using (System.IO.FileStream stream = this.GetReceiptFile(receipt.ReceiptDate, receipt.ReceiptNumber).OpenWrite())
+            using (System.IO.FileStream stream = this.GetReceiptFile(receipt.ReceiptDate, receipt.ReceiptNumber).Open(System.IO.FileMode.Create, System.IO.FileAccess.Write))
             {
                 foreach (ReceiptRegistrationRequestRecord request in requests)
                 {
