@@ -42,7 +42,7 @@ internal sealed class IndexTableRestorer : Resolution.IndexTableRestorer
         var records = new BlockCollection();
         // Walks backwards from the newest used block. Stops at the last indexed block, or at the
         // first block that cannot be read (a null record).
-        while (address > lastRestored)
+        while (address >= lastRestored)
         {
             token.ThrowIfCancellationRequested();
             var record = await ReadBlockOrNullAsync((uint)address, token).ConfigureAwait(false);

@@ -139,7 +139,7 @@ namespace Storage
             bool backupRestored = false;
             BlockCollection entries = new BlockCollection();
             // Stops at the last indexed block, or at the first block no entry holds.
-            while (address > lastRestored)
+            while (address >= lastRestored)
             {
                 cancellationToken.ThrowIfCancellationRequested();
 

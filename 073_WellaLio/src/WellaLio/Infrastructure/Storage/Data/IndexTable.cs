@@ -480,10 +480,9 @@ namespace WellaLio.Infrastructure.Storage.Data
 
 				var entriesToInsert = new IndexTableEntriesCollection();
 
-				// Strictly greater, so the record that starts at minAddress is reached only
-				// through a later record's lookup. The lower bound may also rise part way once a
-				// backup record is found.
-				while (currentBlock > minAddress)
+				// Down to minAddress itself, so the record that starts there is read too. The
+				// lower bound may also rise part way once a backup record is found.
+				while (currentBlock >= minAddress)
 				{
 					cancellationToken.ThrowIfCancellationRequested();
 
