@@ -108,20 +108,13 @@ namespace Exchange
 			}
 
 			/// <summary>
-			/// The hash mixes id and entry, yet Equals accepts a match on either one alone, so
-			/// equal handles can get different hashes and be missed by hash-based lookups such as
-			/// Except.
+			/// Equals accepts a match on either id or entry alone, so no single field can drive
+			/// the hash; every handle hashes the same and hash-based lookups such as Except fall
+			/// back to Equals.
 			/// </summary>
 			public int GetHashCode(EntryIndexGroup<TEntry> obj)
 			{
-				HashCode hash = default;
-				if (obj != null)
-				{
-					hash.Add(obj.Id);
-					hash.Add(IdentityComparer<TEntry>.Instance.GetHashCode(obj.Entry));
-				}
-
-				return hash.ToHashCode();
+				return 0;
 			}
 		}
 	}
