@@ -44,4 +44,18 @@ public class InMemoryStorageTests
         var kept = RequestOf(Internals.Call(storage, "FindReceiptExchange", ReceiptNo5));
         Assert.Same(resend, kept.Request);
     }
+
+    [Fact]
+    public void ReceiptRegistrationCountLeavesLocationRegistrationsOut()
+    {
+        var storage = Storage();
+        var location = new LocationRegistrationRequestLocation(Receipts.Issued, new DistinguishedNameParts("2020123456"), Code, new Location(new GeoCoordinates(17.1m, 48.1m)));
+        var locationRequest = new LocationRegistrationRequest(Guid.NewGuid(), new LocationRegistrationRequestHeader(Receipts.Issued, null, Guid.NewGuid()), location);
+        Internals.Call(storage, "StoreLocationRequest", new LocationRegistrationRequestRecord(locationRequest, "<RegisterLocationRequest/>"));
+        Internals.Call(storage, "StoreReceiptRequest", new ReceiptRegistrationRequestRecord(Receipts.Request(Receipts.Deposit(number: 5)), "<RegisterReceiptRequest/>"));
+
+        var counted = (QueryCountResult)Internals.Call(storage, "CountReceiptRegistrations", new RegistrationQuery())!;
+
+        Assert.Equal(1, counted.TotalCount);
+    }
 }

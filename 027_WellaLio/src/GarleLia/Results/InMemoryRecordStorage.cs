@@ -281,13 +281,17 @@ namespace GarleLia.Results
         public QueryResult<ReceiptRegistrationRecordExchange> QueryReceiptExchanges(
             RegistrationQuery query)
         {
+            if (query == null)
+            {
+                throw new ArgumentNullException(nameof(query));
+            }
+
             lock (this.records)
             {
-                // The outer lock and the lock inside QueryRegistrations are the same monitor, so
-                // both the query and the type narrowing see one snapshot.
-                var result = this.QueryRegistrations(query);
-                // Only receipt exchanges are kept in the items, while Count and TotalCount still
-                // come from the unnarrowed result and can include location exchanges.
+                // Location exchanges are removed before the query is applied, so paging, Count and
+                // TotalCount cover receipt exchanges only.
+                var result = RegistrationQueryExtensions.ApplyQuery(query,
+                    GetRegistrationRecordExchanges(this.records).Where(x => x is ReceiptRegistrationRecordExchange));
                 return new QueryResult<ReceiptRegistrationRecordExchange>(
                     result.OfType<ReceiptRegistrationRecordExchange>().ToReadOnlyCollection(),
                     result.Count, result.TotalCount);
