@@ -57,7 +57,7 @@ namespace Utilities
     /// </summary>
     public long ElapsedMilliseconds => this.stopwatch.ElapsedMilliseconds + (long)this.offset.TotalMilliseconds;
 
-    public long ElapsedTicks => this.stopwatch.ElapsedTicks + this.offset.Ticks;
+    public long ElapsedTicks => this.stopwatch.ElapsedTicks + (long)(this.offset.TotalSeconds * Stopwatch.Frequency);
 
     public bool IsRunning => this.stopwatch.IsRunning;
 

@@ -52,7 +52,7 @@ namespace WellaLio.Core.Services
         /// Offset milliseconds are truncated toward zero before adding, e.g. 1.5 ms adds 1.
         /// </summary>
         public long ElapsedMilliseconds => _stopwatch.ElapsedMilliseconds + (long)_offset.TotalMilliseconds;
-        public long ElapsedTicks => _stopwatch.ElapsedTicks + _offset.Ticks;
+        public long ElapsedTicks => _stopwatch.ElapsedTicks + (long)(_offset.TotalSeconds * Stopwatch.Frequency);
         public bool IsRunning => _stopwatch.IsRunning;
 
         #region delegate to internal _stopwatch
