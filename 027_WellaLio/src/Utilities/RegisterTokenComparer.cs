@@ -48,11 +48,11 @@ internal sealed class RegisterTokenComparer : IEqualityComparer<RegisterToken> {
             return 0;
         }
 
-        if (token.Request is ReceiptRegistrationRequest receiptRequest) {
+        if (token.OriginalRequest is ReceiptRegistrationRequest receiptRequest) {
             return GetRequestHashCode(receiptRequest);
         }
 
-        if (token.Request is LocationRegistrationRequest locationRequest) {
+        if (token.OriginalRequest is LocationRegistrationRequest locationRequest) {
             return GetRequestHashCode(locationRequest);
         }
 
