@@ -733,6 +733,7 @@ public sealed partial class Client : IDisposable
             identityManagerLazy?.Dispose();
             certificateManagerLazy?.Dispose();
             subjectChangeTokenLazy?.Dispose();
+            subjectProviderLazy?.Dispose();
             qrPaymentLazy?.Dispose();
         }
 
