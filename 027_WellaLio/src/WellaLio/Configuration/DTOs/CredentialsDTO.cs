@@ -32,9 +32,9 @@ namespace WellaLio.Configuration.DTOs {
             }
 
             UserName = credentials.UserName;
-            Password = SecureStringHelper.ToString(credentials.Password);
+            Password = credentials.Password.Length > 0 ? SecureStringHelper.ToString(credentials.Password) : null;
             // True only for a non-empty secure string, so an empty password round-trips as
-            // HasPassword false.
+            // HasPassword false with no Password.
             HasPassword = credentials.Password.Length > 0;
         }
 
@@ -55,6 +55,8 @@ namespace WellaLio.Configuration.DTOs {
             // only cases that reach here with one.
             if ((HasPassword ?? true) && Password != null) {
                 password = SecureStringHelper.FromString(Password);
+            } else if (HasPassword == false) {
+                password = SecureStringHelper.FromString(string.Empty);
             }
 
             // Example: UserName only and no previousCredentials throws. The same input with
