@@ -90,7 +90,7 @@ public sealed class DateTimeOffsetRange :
         {
             return true;
         }
-        if (x == null || y == null)
+        if (x is null || y is null)
         {
             return false;
         }
