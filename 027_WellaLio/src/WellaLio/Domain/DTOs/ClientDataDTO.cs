@@ -45,7 +45,7 @@ namespace WellaLio.Domain.DTOs
 
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            info.AddValue(nameof(CashRegistersLastReceiptNumber), CashRegistersLastReceiptNumber, typeof(Dictionary<string, uint>));
+            info.AddValue(nameof(CashRegistersLastReceiptNumber), CashRegistersLastReceiptNumber, typeof(Dictionary<ReceiptNumberSelectorDTO, uint>));
         }
 
         public ClientData ToModel()
