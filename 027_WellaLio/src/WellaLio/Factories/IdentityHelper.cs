@@ -20,7 +20,7 @@ namespace WellaLio.Factories
                 throw new System.ArgumentException("Nesprávna cesta XML súboru.", nameof(xmlFilePath));
             }
 
-            using (var fileStream = new FileStream(xmlFilePath, FileMode.Open))
+            using (var fileStream = new FileStream(xmlFilePath, FileMode.Open, FileAccess.Read))
             {
                 return Create(fileStream, hasRegistrationException);
             }
