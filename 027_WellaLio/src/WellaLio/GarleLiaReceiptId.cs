@@ -78,7 +78,7 @@ public sealed class GarleLiaReceiptId : IEquatable<GarleLiaReceiptId>,
         => id is null ? null : id.value;
 
     /// <inheritdoc/>
-    public override int GetHashCode() => this.value.GetHashCode();
+    public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(this.value);
 
     /// <inheritdoc/>
     public override bool Equals(object? obj) => Equals(this, obj as GarleLiaReceiptId);
