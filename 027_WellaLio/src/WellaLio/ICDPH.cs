@@ -79,7 +79,7 @@ public sealed class ICDPH : IEquatable<ICDPH>,
     public static implicit operator string?(ICDPH? icDph) => icDph?.value;
 
     /// <inheritdoc/>
-    public override int GetHashCode() => this.value.GetHashCode();
+    public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(this.value);
 
     /// <summary><![CDATA[Determines whether the specified, is equal to this instance.]]]></summary>
     /// <param name="obj">The obj to compare.</param>
