@@ -1,3 +1,4 @@
+using System.Globalization;
 using WellaLio;
 using WellaLio.Core.Data;
 
@@ -17,6 +18,14 @@ public class AmountTests
     {
         Assert.Throws<ArgumentOutOfRangeException>(() => new Amount(1.005m));
         Assert.Throws<ArgumentOutOfRangeException>(() => (Amount)6000000m + (Amount)5000000m);
+    }
+
+    [Fact]
+    public void QuantityFormatsInCompositeText()
+    {
+        // Composite formatting calls IFormattable with no format, or with a standard specifier.
+        Assert.Equal("1.5x", string.Format(CultureInfo.InvariantCulture, "{0}", (Quantity)1.5m));
+        Assert.Equal("1.50x", string.Format(CultureInfo.InvariantCulture, "{0:0.00}", (Quantity)1.5m));
     }
 
     [Fact]

@@ -124,6 +124,12 @@ public struct Quantity
 
     public string ToString(string format, IFormatProvider provider)
     {
+        if (string.IsNullOrEmpty(format))
+            return ToString(provider);
+
+        if (format.IndexOf('{') < 0)
+            return Amount.ToString(format, provider) + Unit;
+
         return string.Format(provider, format, Amount, Unit);
     }
 

@@ -234,6 +234,12 @@ namespace WellaLio.Core.Data
 		/// <inheritdoc />
 		public string ToString(string format, IFormatProvider provider)
 		{
+			if (String.IsNullOrEmpty(format))
+				return this.ToString(provider);
+
+			if (format.IndexOf('{') < 0)
+				return this.Amount.ToString(format, provider) + this.Unit;
+
 			return String.Format(provider, format, this.Amount, this.Unit);
 		}
 
