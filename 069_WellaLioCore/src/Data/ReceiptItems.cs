@@ -56,11 +56,12 @@ namespace WellaLio.Core.Data
         public override int GetHashCode()
         {
             // The unchecked block lets the multiplications wrap instead of throwing
-            // OverflowException in a checked build. Element order changes the hash.
+            // OverflowException in a checked build. The scaled element hashes are summed, so
+            // element order does not change the hash, as Equals ignores it.
             unchecked {
                 var hash = (int)2166136261;
                 for (int i = 0; i < Count; i++) {
-                    hash = hash * 16777619 ^ this[i]?.GetHashCode() ?? default;
+                    hash += 16777619 * (this[i]?.GetHashCode() ?? default);
                 }
 
                 return hash;
