@@ -44,7 +44,7 @@ public sealed class ReceiptNumberRange :
         {
             return true;
         }
-        if (x == null || y == null)
+        if (x is null || y is null)
         {
             return false;
         }
