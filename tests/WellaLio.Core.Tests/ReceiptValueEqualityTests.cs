@@ -13,4 +13,21 @@ public class ReceiptValueEqualityTests
         Assert.True(range == ReceiptNumberRange.Create((ReceiptNumber)5u));
         Assert.True(range != null);
     }
+
+    [Fact]
+    public void EqualValuesHaveEqualHashCodes()
+    {
+        // Receipt ids ignore letter case, payment lists ignore payment order.
+        var id = new GarleLiaReceiptId("ABC123-DEF456");
+        var sameId = new GarleLiaReceiptId("abc123-def456");
+        Assert.Equal(id, sameId);
+        Assert.Equal(id.GetHashCode(), sameId.GetHashCode());
+
+        var cash = new ReceiptPayment(new ReceiptPaymentName("Hotovost"), 20m);
+        var card = new ReceiptPayment(new ReceiptPaymentName("Karta"), 5m);
+        var payments = new ReceiptPayments(new[] { cash, card });
+        var reordered = new ReceiptPayments(new[] { card, cash });
+        Assert.True(payments.Equals(reordered));
+        Assert.Equal(payments.GetHashCode(), reordered.GetHashCode());
+    }
 }

@@ -52,13 +52,13 @@ public sealed class ReceiptPayments : List<ReceiptPayment>, IDeepCloneable<Recei
 	/// <inheritdoc/>
 	public override int GetHashCode()
 	{
-		// 16777619 and 2166136261 are the 32-bit FNV prime and offset basis; hash * p relies on
-		// unchecked integer wraparound.
+		// 16777619 and 2166136261 are the 32-bit FNV prime and offset basis; the scaled item hashes
+		// are summed so payment order does not matter, relying on unchecked integer wraparound.
 		const int p = 16777619;
 		int hash = unchecked((int)2166136261);
 
 		for (int i = 0; i < Count; i++)
-			hash = (hash * p) ^ this[i]?.GetHashCode() ?? 0;
+			hash = unchecked(hash + p * (this[i]?.GetHashCode() ?? 0));
 
 		return hash;
 	}

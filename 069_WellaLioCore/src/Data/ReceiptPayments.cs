@@ -80,7 +80,7 @@ namespace WellaLio.Core.Data
             unchecked {
                 var hash = (int)2166136261;
                 for (int i = 0; i < Count; i++) {
-                    hash = hash * 16777619 ^ this[i]?.GetHashCode() ?? default;
+                    hash += 16777619 * (this[i]?.GetHashCode() ?? default);
                 }
 
                 return hash;
