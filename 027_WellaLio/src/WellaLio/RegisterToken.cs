@@ -281,7 +281,7 @@ namespace WellaLio {
                 }
 
                 // step2: submit request
-                var result = await WaitForResultAsync(state, cancellationToken).ConfigureAwait(false);
+                var result = await WaitForResultAsync(state, linkedToken).ConfigureAwait(false);
                 // Returns false and drops the result if the token was canceled meanwhile.
                 // LastError from an earlier failed attempt is not cleared.
                 TryComplete(result);

@@ -290,9 +290,9 @@ namespace WellaLio.Core.Data
                     RequestContext = CreateRequestContext(Request);
                 }
 
-                // Only the caller's token is passed here, not the linked one. Cancel() reaches
-                // this point through the source, which has already moved the state to Canceled.
-                var registrationResult = await WaitForCompletion(curWrapper, cancellationToken).ConfigureAwait(false);
+                // The linked token is passed, so Cancel() and Dispose() also stop the running
+                // submission, not only the caller's token.
+                var registrationResult = await WaitForCompletion(curWrapper, linkedCancellationToken).ConfigureAwait(false);
 
                 TryComplete(registrationResult);
             }
