@@ -130,14 +130,20 @@ public static class SecureStringHelper
         Guard.IsNotNull(useString);
 
         IntPtr ptr = IntPtr.Zero;
-        string secureStringContent = string.Empty;
+        string secureStringContent = new string('\0', s.Length);
 
         var handle = GCHandle.Alloc(secureStringContent, GCHandleType.Pinned);
 
         try
         {
             ptr = Marshal.SecureStringToGlobalAllocUnicode(s);
-            secureStringContent = Marshal.PtrToStringUni(ptr)!;
+            unsafe
+            {
+                fixed (char* dest = secureStringContent)
+                {
+                    Buffer.MemoryCopy((void*)ptr, dest, secureStringContent.Length * sizeof(char), secureStringContent.Length * sizeof(char));
+                }
+            }
 
             return useString(secureStringContent);
         }

@@ -83,14 +83,16 @@ namespace WellaLio.Core.Helpers
             if(action == null) throw new ArgumentNullException(nameof(action));
 
             IntPtr str = IntPtr.Zero;
-            string value = string.Empty;
-            // The pinned handle points to the initial empty string, not to the string decrypted
-            // below.
+            string value = new string('\0', secureString?.Length ?? 0);
+            // The pinned handle points to the string that the decrypted text is copied into below.
             var valueHandle = GCHandle.Alloc(value, GCHandleType.Pinned);
             try
             {
                 str = Marshal.SecureStringToGlobalAllocUnicode(secureString);
-                value = Marshal.PtrToStringUni(str);
+                fixed(char* dest = value)
+                {
+                    Buffer.MemoryCopy((void*)str, dest, value.Length * sizeof(char), value.Length * sizeof(char));
+                }
                 // The callback must not keep the string, because its characters are overwritten in
                 // the finally block.
                 return action(value);
