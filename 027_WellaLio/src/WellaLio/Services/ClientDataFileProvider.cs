@@ -41,7 +41,7 @@ namespace WellaLio.Services
         {
             ClientDataDTO dto;
             // Opening is outside the try, so a missing or inaccessible file throws to the caller.
-            // Only read and format failures are logged and treated as empty.
+            // Read and format failures are logged and then thrown to the caller as well.
             using (FileStream inputStream = new FileStream(filePath, FileMode.Open))
             {
                 try
@@ -52,11 +52,11 @@ namespace WellaLio.Services
                 catch (Exception ex)
                 {
                     logger.LogWarning("Súbor s číselníkom údajov ({filePath}) sa nepodarilo prečítať: " + ex.Message, filePath);
-                    dto = null;
+                    throw;
                 }
             }
 
-            // A null DTO, from an empty or unreadable file, becomes an empty model.
+            // A null DTO, from an empty file, becomes an empty model.
             ClientData model = dto?.ToModel() ?? CreateDefaultAppData();
             return model;
         }
