@@ -76,14 +76,17 @@ internal static class DatabaseContextExtensions
 			sql += $"              OR {nameof(ReceiptRequestEntry.ReceiptNumber)} = @{nameof(ReceiptRequestEntry.ReceiptNumber)} AND " +
 			       $"                 {nameof(ReceiptRequestEntry.ReceiptNumberMonth)} = @{nameof(ReceiptRequestEntry.ReceiptNumberMonth)} AND " +
 			       $"                 {nameof(ReceiptRequestEntry.ReceiptNumberYear)} = @{nameof(ReceiptRequestEntry.ReceiptNumberYear)} ";
-			// The receipt parameters exist only on this branch, because only ReceiptRequestEntry
-			// carries these values.
+			// The receipt parameters carry values only on this branch, because only ReceiptRequestEntry
+			// carries these values. Other entries bind them to NULL below.
 			pars.Add(new SqliteParameter(nameof(ReceiptRequestEntry.ReceiptNumber), other.ReceiptNumber));
 			pars.Add(new SqliteParameter(nameof(ReceiptRequestEntry.ReceiptNumberMonth), other.ReceiptNumberMonth));
 			pars.Add(new SqliteParameter(nameof(ReceiptRequestEntry.ReceiptNumberYear), other.ReceiptNumberYear));
 		} else {
 			// language=SQL
 			sql += $"              OR NULL ";
+			pars.Add(new SqliteParameter(nameof(ReceiptRequestEntry.ReceiptNumber), DBNull.Value));
+			pars.Add(new SqliteParameter(nameof(ReceiptRequestEntry.ReceiptNumberMonth), DBNull.Value));
+			pars.Add(new SqliteParameter(nameof(ReceiptRequestEntry.ReceiptNumberYear), DBNull.Value));
 		}
 
 		// This uses the Type property, not the runtime type checked above, to decide which columns
@@ -104,8 +107,8 @@ internal static class DatabaseContextExtensions
 			$"             {nameof(RegistrationBase.Date)} AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentDate)}, " +
 			$"             {nameof(RegistrationBase.Type)} AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentType)} " +
 			$"      FROM {nameof(DatabaseContext.RegistrationRequestEntries)} " +
-			$"      WHERE Address = @DefectiveRequestAddress AND " +
-			$"            {nameof(RegistrationBase.CashRegisterCode)} = @DefectiveCashRegisterCode AND " +
+			$"      WHERE Address = @Address AND " +
+			$"            {nameof(RegistrationBase.CashRegisterCode)} = @CashRegisterCode AND " +
 			$"            {nameof(RegistrationBase.ExternalId)} <> @{nameof(RegistrationBase.ExternalId)} " +
 			$"      ORDER BY EntryResultRowId DESC) " +
 			$"  LIMIT 1) AS a " +
@@ -153,8 +156,8 @@ internal static class DatabaseContextExtensions
 			$"                            {nameof(ReceiptRequestEntry.ReceiptNumberYear)} = @ReceiptNumberYear), 0) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumberYear)}, " +
 			$"            COALESCE((SELECT COUNT(*) " +
 			$"                      FROM {nameof(DatabaseContext.RegistrationRequestEntries)} " +
-			$"                      WHERE Address = @Address AND " +
-			$"                            {nameof(RegistrationBase.CashRegisterCode)} = @CashRegisterCode AND " +
+			$"                      WHERE {nameof(RegistrationBase.InternalId)} = @InternalId AND " +
+			$"                            {nameof(RegistrationBase.OriginUUID)} = @OriginUUID AND " +
 			$"                            ({nameof(RegistrationBase.Address)} <> @Address OR " +
 			$"                             {nameof(RegistrationBase.CashRegisterCode)} <> @CashRegisterCode)), 0) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentCashRegisterCodeAndAddress)}, " +
 			$"            COALESCE((SELECT COUNT(*) " +
@@ -181,8 +184,7 @@ internal static class DatabaseContextExtensions
 			$"                      FROM {nameof(DatabaseContext.RegistrationRequestEntries)} " +
 			$"                      WHERE Address = @Address AND " +
 			$"                            {nameof(RegistrationBase.CashRegisterCode)} = @CashRegisterCode AND " +
-			$"                            {nameof(RegistrationBase.InternalId)} = @InternalId AND " +
-			$"                            {nameof(RegistrationBase.OriginUUID)} = @OriginUUID), 0) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameUUID)}, " +
+			$"                            {nameof(RegistrationBase.UUID)} = @UUID), 0) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameUUID)}, " +
 			$"            COALESCE((SELECT COUNT(*) " +
 			$"                      FROM {nameof(DatabaseContext.RegistrationRequestEntries)} " +
 			$"                      WHERE Address = @Address AND " +
@@ -198,14 +200,16 @@ internal static class DatabaseContextExtensions
 		pars.Add(new SqliteParameter(nameof(RegistrationBase.Date), requestEntry.Date));
 		pars.Add(new SqliteParameter(nameof(RegistrationBase.Type), requestEntry.Type));
 
-		// The ExternalId parameter is bound only when the value is non-null. This pairs with the
-		// branch above, which leaves @ExternalId out of that filter when there is no ExternalId.
+		// The ExternalId parameter is bound to NULL when there is no ExternalId, because the
+		// subqueries still refer to @ExternalId.
 		if (requestEntry.ExternalId != null) {
 			pars.Add(new SqliteParameter(nameof(RegistrationBase.ExternalId), requestEntry.ExternalId));
+		} else {
+			pars.Add(new SqliteParameter(nameof(RegistrationBase.ExternalId), DBNull.Value));
 		}
 		
-		// UUID and SendingCount are used only by the last count, which finds earlier entries with
-		// the same UUID that were sent the same number of times.
+		// UUID is used by the same-UUID count and the last count, which finds earlier entries with
+		// the same UUID that were sent the same number of times. SendingCount is used only there.
 		pars.Add(new SqliteParameter(nameof(RegistrationBase.UUID), requestEntry.UUID));
 		pars.Add(new SqliteParameter(nameof(RegistrationBase.SendingCount), requestEntry.SendingCount));
 
