@@ -41,6 +41,7 @@ namespace WellaLio.Storage.Indexing.Migrations
                 schema: null);
 
             migrationBuilder.Sql("PRAGMA foreign_keys = 0;");
+            migrationBuilder.Sql("DROP TABLE sqlitestudio_temp_table;");
             migrationBuilder.Sql("CREATE TABLE sqlitestudio_temp_table AS SELECT * FROM transport_devices;");
 
             migrationBuilder.DropIndex(
@@ -49,6 +50,7 @@ namespace WellaLio.Storage.Indexing.Migrations
                 schema: null);
 
             migrationBuilder.Sql("PRAGMA foreign_keys = 0;");
+            migrationBuilder.Sql("DROP TABLE sqlitestudio_temp_table;");
             migrationBuilder.Sql("CREATE TABLE sqlitestudio_temp_table AS SELECT * FROM transfers_or_devices;");
 
             migrationBuilder.DropIndex(
@@ -57,7 +59,9 @@ namespace WellaLio.Storage.Indexing.Migrations
                 schema: null);
 
             migrationBuilder.Sql("PRAGMA foreign_keys = 0;");
+            migrationBuilder.Sql("DROP TABLE sqlitestudio_temp_table;");
             migrationBuilder.Sql("CREATE TABLE sqlitestudio_temp_table AS SELECT * FROM remote_cash_registers;");
+            migrationBuilder.Sql("DROP TABLE sqlitestudio_temp_table;");
 
             // Rebuilt table that holds the whole DeploymentData hierarchy. FiscalDeviceCashier,
             // DeviceReceiptBody and DeviceReceiptLength are nullable because only discriminator 0
