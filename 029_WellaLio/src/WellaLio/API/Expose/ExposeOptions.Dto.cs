@@ -25,14 +25,15 @@ internal sealed class ExposeOptionsDtoValidator : FluentValidator<ExposeOptionsD
         {
             RuleFor(m => m.SubdomainName).NotEmpty();
             RuleFor(m => m.PublicKey).NotEmpty();
-            // A true marker requires a non-empty key; a null marker skips both key rules.
-            RuleFor(m => m.PrivateKey).NotEmpty().When(m => m.HasPrivateKey.GetValueOrDefault());
+            // A true marker allows an absent key, which keeps the existing one, but a present key
+            // must be non-empty; a null marker skips both key rules.
+            RuleFor(m => m.PrivateKey).NotEmpty().When(m => m.HasPrivateKey.GetValueOrDefault() && m.PrivateKey is not null);
             // A false marker requires the key to be absent, so the marker and value never
             // disagree.
             RuleFor(m => m.PrivateKey).Null().When(m => m.HasPrivateKey == false);
             // Token must be at least 16 ASCII letters or digits, for example 16 characters passes
             // and 15 fails.
-            RuleFor(m => m.AccessToken).NotEmpty().Matches("^[0-9a-zA-Z]{16,}$").When(m => m.HasAccessToken.GetValueOrDefault());
+            RuleFor(m => m.AccessToken).NotEmpty().Matches("^[0-9a-zA-Z]{16,}$").When(m => m.HasAccessToken.GetValueOrDefault() && m.AccessToken is not null);
             RuleFor(m => m.AccessToken).Null().When(m => m.HasAccessToken == false);
         });
     }
