@@ -291,7 +291,7 @@ public sealed class ExposeOptions : ApiExtensionOptions, IEquatable<ExposeOption
     }
 
     /// <summary>
-    /// Reconnect is not compared here but is part of the hash.
+    /// Reconnect is compared here and is part of the hash.
     /// </summary>
     public override bool Equals(ApiExtensionOptions other)
     {
@@ -304,6 +304,7 @@ public sealed class ExposeOptions : ApiExtensionOptions, IEquatable<ExposeOption
                 && StringComparer.Ordinal.Equals(PublicKey, typed.PublicKey)
                 && StringComparer.Ordinal.Equals(PrivateKey, typed.PrivateKey)
                 && StringComparer.Ordinal.Equals(AccessToken, typed.AccessToken)
+                && Reconnect == typed.Reconnect
                 && Equals(ReconnectIntervals, typed.ReconnectIntervals)
                 && AccessTokenSource == typed.AccessTokenSource
                 && StringComparer.OrdinalIgnoreCase.Equals(AccessTokenQueryStringKey, typed.AccessTokenQueryStringKey)
