@@ -36,9 +36,8 @@ internal sealed class ExposedBy
         }
 
         string client = parts[0];
-        // A client part that is empty would make the constructor's guard throw rather than return
-        // false.
-        if (Version.TryParse(parts[1], out Version? version))
+        // An empty client part returns false rather than reaching the constructor's guard.
+        if (!string.IsNullOrWhiteSpace(client) && Version.TryParse(parts[1], out Version? version))
         {
             result = new(client, version);
             return true;
