@@ -97,7 +97,7 @@ public sealed class ExposeClientAgent
     /// </summary>
     public override string ToString()
     {
-        return $"{Client}/{Version} {ApiVersion}";
+        return ApiVersion.Length == 0 ? $"{Client}/{Version}" : $"{Client}/{Version} {ApiVersion}";
     }
 }
 
