@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Newtonsoft.Json;
 
 namespace CyroRex.Expose.Net.Proxy;
 
@@ -12,6 +13,7 @@ public sealed record BeginProxyEndpointFailureReason
 {
     protected override Type EqualityContract => typeof( BeginProxyEndpointFailureReason );
 
+    [JsonConstructor]
     public BeginProxyEndpointFailureReason( string? message = null )
         : base(
             code: ProxyFailureReasonCode.BeginProxyError,
