@@ -68,8 +68,8 @@ public readonly struct SortDirection : IEquatable<SortDirection>
         {
             foreach (var instance in Values)
             {
-                // Case-sensitive, though equality ignores case: "asc" parses, "ASC" does not.
-                if (StringComparer.Ordinal.Equals(value, instance.Value))
+                // Case-insensitive, matching equality: "asc" and "ASC" both parse.
+                if (ValueEqualityComparer.Equals(value, instance.Value))
                     return instance;
             }
         }
