@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using CyroRex.Expose.Net.Organizations;
 using CyroRex.Expose.Net.Proxy;
 using CyroRex.Expose.Net.Tunneling;
 using Newtonsoft.Json;
@@ -85,5 +86,18 @@ public class TunnelSerializationTests
         var back = JsonConvert.DeserializeObject<CompleteProxyRequestDto>(json.ToString(), settings)!;
         Assert.Equal("pong", Encoding.UTF8.GetString(back.Response.Body.Span));
         Assert.Contains(back.Response.Headers, h => h.Name == "Content-Type" && h.Value.StartsWith("text/plain"));
+    }
+
+    [Fact]
+    public void A_begin_proxy_failure_and_an_organization_without_country_are_read_back_as_written()
+    {
+        var settings = new JsonSerializerSettings().ConfigureApiDefaults();
+
+        var reason = JsonConvert.DeserializeObject<ProxyFailureReason>(JsonConvert.SerializeObject(new BeginProxyEndpointFailureReason("refused"), settings), settings);
+        Assert.Equal("refused", Assert.IsType<BeginProxyEndpointFailureReason>(reason).Message);
+
+        var organization = JsonConvert.DeserializeObject<OrganizationDto>(JsonConvert.SerializeObject(new OrganizationDto { Name = "Shop" }, settings), settings)!;
+        Assert.Equal("Shop", organization.Name);
+        Assert.Equal(default, organization.Country);
     }
 }

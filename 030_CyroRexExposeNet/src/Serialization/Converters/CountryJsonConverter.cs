@@ -33,7 +33,8 @@ namespace CyroRex.Expose.Net.Serialization.Converters
                     return Country.GetByNumericCode(Convert.ToInt32(reader.Value));
                 case JsonToken.String:
                     return Country.Parse((string) reader.Value, StringFormat);
-                // Null tokens also land here and throw.
+                case JsonToken.Null:
+                    return default;
                 default:
                     throw new JsonSerializationException(
                         $"Unexpected token {reader.TokenType} when parsing {nameof(Country)}.");

@@ -21,13 +21,14 @@ public class CountryJsonConverter: JsonConverter<Country>
     protected CountryFormat StringFormat => _countryFormat ?? DefaultStringFormat;
 
     /// <summary>
-    /// An integer is read as a numeric code and a string in the active format. Any other token,
-    /// including null, throws.
+    /// An integer is read as a numeric code and a string in the active format. A null token gives
+    /// no country, and any other token throws.
     /// </summary>
     public override Country ReadJson(JsonReader reader, Type objectType, Country existingValue, bool hasExistingValue, JsonSerializer serializer) {
         return reader.TokenType switch {
             JsonToken.Integer => Country.GetByNumericCode(Convert.ToInt32(reader.Value!)),
             JsonToken.String  => Country.Parse((string)reader.Value!, StringFormat),
+            JsonToken.Null    => default,
             _                 => throw new JsonSerializationException($"Unexpected token {reader.TokenType} when parsing {nameof(Country)}.")
         };
     }
