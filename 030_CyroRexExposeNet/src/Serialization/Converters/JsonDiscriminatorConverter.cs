@@ -175,6 +175,8 @@ public class JsonDiscriminatorConverter : JsonConverter
 	{
 		// The whole object is buffered because the discriminator may appear after other
 		// properties, and the buffered token is replayed to the concrete type below.
+		if (reader.TokenType == JsonToken.Null)
+			return null;
 		var jObject = JObject.Load(reader);
 		var discriminatorPropertyName = GetDiscriminatorPropertyName(objectType);
 		// The discriminator is typed from the member on the base type with that exact name,
@@ -384,9 +386,9 @@ public class JsonDiscriminatorConverter : JsonConverter
 				var discriminators = type.GetCustomAttributes<JsonDiscriminatorAttribute>();
 				foreach (var discriminator in discriminators)
 				{
-					// Assigned after the target-type entries and overwrites them on the same
-					// value; when two types declare the same value, the type enumerated last wins.
-					discriminatorValueToType[discriminator.Value] = type;
+					// An attribute's target type takes precedence over the declaring type; when
+					// two types declare the same value, the type enumerated last wins.
+					discriminatorValueToType[discriminator.Value] = discriminator.TargetType ?? type;
 				}
 			}
 
