@@ -14,7 +14,7 @@ public readonly struct SubdomainName : IEquatable<SubdomainName>
     /// starting or ending with hyphen or underscore. "my-app" passes, while "-app", "app_" and
     /// "App" fail.
     /// </summary>
-    public static readonly string NameFormat = @"^(?![_-])[a-z0-9-_]{" + MinLength + "," + MaxLength + "}(?<![_-])$";
+    public static readonly string NameFormat = @"^(?![_-])[a-z0-9-_]{" + MinLength + "," + MaxLength + @"}(?<![_-])\z";
 
     public static readonly Regex NameRegex = new(NameFormat);
     /// <summary>
