@@ -72,9 +72,9 @@ public sealed record UnboundedDateRange
 
     public bool Contains(DateOnly date)
     {
-        // Both comparisons are strict, so the Start and End dates themselves are excluded. An open
+        // Both comparisons are inclusive, so the Start and End dates themselves are included. An open
         // end always passes its side.
-        return StartDateValueComparer.Compare(date, Start) > 0 && EndDateValueComparer.Compare(date, End) < 0;
+        return StartDateValueComparer.Compare(date, Start) >= 0 && EndDateValueComparer.Compare(date, End) <= 0;
     }
 
     public static UnboundedDateRange From(DateOnly? start) => new(start, null);
