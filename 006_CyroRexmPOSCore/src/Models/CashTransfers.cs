@@ -41,16 +41,7 @@ namespace CyroRex.mPOS.Core.Models
 
         public override int GetHashCode()
         {
-            // The items are copied to an array so the loop sees a fixed set of items.
-            var items = this.ToArray();
-
-            unchecked
-            {
-                int hash = (int)2166136261;
-                for (int i = 0; i < items.Length; i++)
-                    hash += items[i]?.GetHashCode() ?? 0;
-                return hash;
-            }
+            return cashTransfersComparer.GetHashCode(this);
         }
 
         /// <summary>

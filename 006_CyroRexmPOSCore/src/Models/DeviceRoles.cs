@@ -91,21 +91,11 @@ namespace CyroRex.mPOS.Core.Models
 		}
 
 		/// <summary>
-		/// Sum of the items' hashes, so two collections that are equal ignoring order hash the
-		/// same.
+		/// Hashes through the comparer Equals uses, so the same items in another order hash alike.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			int result = unchecked((int)2166136261);
-
-			foreach(var item in this.ToArray()) {
-				unchecked {
-					// A null item contributes 0 to the running hash.
-					result += item?.GetHashCode() ?? 0;
-				}
-			}
-
-			return result;
+			return rolesComparer.GetHashCode(this);
 		}
 
 		#endregion

@@ -63,15 +63,7 @@ namespace CyroRex.mPOS.Core.Models
 
 		public override int GetHashCode()
 		{
-			int result = unchecked((int)2166136261);
-
-			foreach(var item in this.ToArray()) {
-				unchecked {
-					// A null name contributes 0 to the running hash.
-					result += item?.GetHashCode() ?? 0;
-				}
-			}
-			return result;
+			return orderEnpointNamesComparer.GetHashCode(this);
 		}
 		#endregion
 

@@ -51,15 +51,7 @@ namespace CyroRex.mPOS.Core.Models
 
 		public override int GetHashCode()
 		{
-			var result = unchecked((int)2166136261);
-
-			// The hash sums the items' hashes from the 32-bit FNV offset basis, so their order does not count.
-			foreach (var item in this.ToArray())
-			{
-				result = unchecked(result + (item?.GetHashCode() ?? 0));
-			}
-
-			return result;
+			return barCodesComparer.GetHashCode(this);
 		}
 
 		#region IDeepCloneable

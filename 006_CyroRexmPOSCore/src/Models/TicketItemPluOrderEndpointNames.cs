@@ -67,15 +67,7 @@ namespace CyroRex.mPOS.Core.Models
 
         public override int GetHashCode()
         {
-            const int p = 16777619;
-            int hash = unchecked((int)2166136261).GetHashCode();
-
-            foreach (var item in this.items)
-            {
-                hash = unchecked(hash + (item?.GetHashCode() ?? 0));
-            }
-
-            return unchecked(hash * p);
+            return orderEnpointNamesComparer.GetHashCode(this);
         }
 
         public IEnumerator<string> GetEnumerator()

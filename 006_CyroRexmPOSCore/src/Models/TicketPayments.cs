@@ -123,15 +123,7 @@ namespace CyroRex.mPOS.Core.Models
 
         public override int GetHashCode()
         {
-            const int p = 16777619;
-            int hash = unchecked((int)2166136261).GetHashCode();
-
-            foreach (var item in this.ToArray())
-            {
-                hash = unchecked(hash + (item.GetHashCode() * p));
-            }
-
-            return hash;
+            return ticketPaymentsComparer.GetHashCode(this);
         }
     }
 }

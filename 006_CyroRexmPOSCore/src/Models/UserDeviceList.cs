@@ -70,19 +70,7 @@ namespace CyroRex.mPOS.Core.Models
 
 		public override int GetHashCode()
 		{
-			var items = this.ToArray();
-			unchecked
-			{
-				const int p = 16777619;
-				var hash = (int)2166136261;
-
-				for (var i = 0; i < items.Length; i++)
-				{
-					hash += (items[i]?.GetHashCode() ?? 0) * p;
-				}
-
-				return hash;
-			}
+			return userDevicesComparer.GetHashCode(this);
 		}
 
 		#endregion

@@ -74,6 +74,9 @@ namespace CyroRex.mPOS.Core.Models
 
 		#region Equality
 
+		// Device arrays are equal when they hold the same devices, in any order.
+		private static readonly CollectionComparer<UserDevice> userDevicesEqualityComparer = new CollectionComparer<UserDevice>(CollectionOrderComparision.Irrespective);
+
 		public override bool Equals(object obj)
 		{
 			return Equals(obj as UserProfile);
@@ -83,8 +86,6 @@ namespace CyroRex.mPOS.Core.Models
 		{
 			if (ReferenceEquals(this, other)) { return true; }
 
-			// Device arrays are equal when they hold the same devices, in any order.
-			var userDevicesEqualityComparer = new CollectionComparer<UserDevice>(CollectionOrderComparision.Irrespective);
 			return other is object &&
 				   IsActive == other.IsActive &&
 				   Name == other.Name &&
@@ -102,7 +103,7 @@ namespace CyroRex.mPOS.Core.Models
 				hash = (hash ^ IsActive.GetHashCode()) * p;
 				hash = (hash ^ Name?.GetHashCode() ?? 0) * p;
 				hash = (hash ^ UserName?.GetHashCode() ?? 0) * p;
-				hash = (hash ^ Devices?.Aggregate(0, (h, d) => h ^ (d?.GetHashCode() ?? 0)) ?? 0) * p;
+				hash = (hash ^ (Devices == null ? 0 : userDevicesEqualityComparer.GetHashCode(Devices))) * p;
 				hash = (hash ^ HasPassword.GetHashCode());
 				return hash;
 			}

@@ -47,17 +47,7 @@ public sealed class OrderEndpointNames : List<string>, IDeepCloneable<OrderEndpo
 
     public override int GetHashCode()
     {
-        string[] names = ToArray();
-        const int Prime1 = unchecked((int)2166136261);
-
-        int hashCode = Prime1;
-        foreach (string name in names)
-        {
-            // The names' hashes are summed, so the same names in another order give the same hash.
-            hashCode = unchecked(hashCode + (name?.GetHashCode() ?? 0));
-        }
-
-        return hashCode;
+        return orderEnpointNamesComparer.GetHashCode(this);
     }
 
     public OrderEndpointNames DeepClone()

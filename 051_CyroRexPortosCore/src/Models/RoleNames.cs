@@ -41,15 +41,7 @@ namespace CyroRex.Portos.Core.Models
 
                 public override int GetHashCode()
                 {
-                        var c = 0;
-                        // The items' hashes are summed, so the same names in another order give
-                        // the same hash.
-                        foreach( var i in this )
-                        {
-                                c = unchecked(c + (i?.GetHashCode() ?? 0));
-                        }
-
-                        return c;
+                        return ItemsComparer.GetHashCode(this);
                 }
 
                 /// <summary>

@@ -75,19 +75,11 @@ public sealed class VatIncomes :
     }
 
     /// <summary>
-    /// Sums the element hashes, so order is ignored as in Equals.
+    /// Hashes through the comparer Equals uses, so the same items in another order hash alike.
     /// </summary>
     public override int GetHashCode()
     {
-        var array = ToArray();
-        int hashCode = unchecked((int)0x811C9DC5); // 2166136261 [0x811C9DC5] Offset basis for 32 bit FNV-1
-
-        for (int i = 0; i < array.Length; i++)
-        {
-            hashCode = unchecked(hashCode + (array[i]?.GetHashCode() ?? 0));
-        }
-
-        return hashCode;
+        return vatIncomesComparer.GetHashCode(this);
     }
 
     /// <summary>
