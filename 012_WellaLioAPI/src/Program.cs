@@ -66,7 +66,7 @@ public sealed class Program
             logger.LogInformation("ASPNETCORE_ENVIRONMENT: {Environment}", environment);
             logger.LogInformation("ContentRootPath: {ContentRootPath}", pathResolver.ContentRootPath);
 
-            using IHost host = CreateHost(args, serilogLogger, pathResolver, RestartHost);
+            using IHost host = CreateHost(args, urls, serilogLogger, pathResolver, RestartHost);
 
             IHostApplicationLifetime lifetime = host.Services.GetRequiredService<IHostApplicationLifetime>();
             _ = lifetime.ApplicationStarted.Register(() =>
@@ -119,6 +119,7 @@ public sealed class Program
 
     private static IHost CreateHost(
         string[] args,
+        string urls,
         Serilog.Core.Logger serilogLogger,
         PathResolver pathResolver,
         Action<IHostApplicationLifetime, TaskCompletionSource<object>> onRestart) =>
@@ -140,7 +141,7 @@ public sealed class Program
             .ConfigureWebHostDefaults(builder =>
             {
                 _ = builder
-                    .UseSetting(WebHostDefaults.ServerUrlsKey, GetUrls(GetConfiguration(args)))
+                    .UseSetting(WebHostDefaults.ServerUrlsKey, urls)
                     .UseContentRoot(pathResolver.ContentRootPath)
                     .UseStartup<Startup>();
             })
@@ -246,8 +247,8 @@ public sealed class Program
 
     private static string GetUrls(IConfiguration configuration)
     {
-        // Same order for URLs, falling back to port 3010 as the host does; the value is only
-        // logged here.
+        // Same order for URLs, falling back to port 3010; the value is logged and handed to the
+        // web host.
         string urls = configuration.GetValue<string>(WebHostDefaults.ServerUrlsKey);
         if (string.IsNullOrEmpty(urls))
             urls = configuration.GetValue<string>("ASPNETCORE_URLS");

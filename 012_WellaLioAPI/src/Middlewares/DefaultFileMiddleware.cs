@@ -33,11 +33,7 @@ public sealed class DefaultFileMiddleware
 				|| context.Request.Path == opts.DefaultFileName;
 			if (isDefaultFileRequested)
 			{
-				context.Response.GetTypedHeaders().CacheControl = new Microsoft.Net.Http.Headers.CacheControlHeaderValue
-				{
-					NoCache = true,
-					NoStore = true
-				};
+				DisableCache(context);
 			}
 		}
 
@@ -63,16 +59,21 @@ public sealed class DefaultFileMiddleware
 		context.Response.StatusCode = /* OK */ 200;
 		if (opts.DisableCacheForDefaultFile)
 		{
-			context.Response.GetTypedHeaders().CacheControl = new Microsoft.Net.Http.Headers.CacheControlHeaderValue
-			{
-				NoCache = true,
-				NoStore = true
-			};
+			DisableCache(context);
 		}
 		// The pipeline runs a second time against the default file, e.g. "/orders/7" becomes
 		// "/index.html".
 		context.Request.Path = options.Value.DefaultFileName;
 		await next.Invoke(context).ConfigureAwait(false);
+	}
+
+	private static void DisableCache(HttpContext context)
+	{
+		context.Response.GetTypedHeaders().CacheControl = new Microsoft.Net.Http.Headers.CacheControlHeaderValue
+		{
+			NoCache = true,
+			NoStore = true
+		};
 	}
 
 	private static void Validate(SinglePageApplicationOptions opts)
