@@ -8,7 +8,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
-using System.Web;
 using HttpMethod = System.Net.Http.HttpMethod;
 
 namespace CyroRex.Expose.Net.Client;

@@ -16,8 +16,6 @@ namespace Commands
 
         readonly List<KeyValuePair<TKey, TElement>> items;
 
-        readonly object syncRoot;
-
         internal GroupLookup() : this(EqualityComparer<TKey>.Default)
         { }
 
@@ -30,7 +28,6 @@ namespace Commands
             // The comparer is required; a null comparer throws before the item list is copied.
             this.comparer = comparer ?? throw new ArgumentNullException(Strings.OE());
             this.items = new List<KeyValuePair<TKey, TElement>>(items);
-            syncRoot = new object();
         }
 
         public IEnumerable<TElement> this[TKey key]
