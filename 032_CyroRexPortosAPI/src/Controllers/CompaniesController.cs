@@ -135,13 +135,14 @@ namespace CyroRex.Portos.API.Controllers
 				throw new ArgumentNullException(nameof(companyDto));
 
 			var company = companyDto.ToModel();
-			// Errors from the mapped model are recorded but not checked here; they surface only if
-			// the service also refuses the update.
+			// Errors from the mapped model are recorded and checked before the update runs.
 			ModelState.AddModelErrors(nameof(companyDto), company);
 			// The body's id must match the route id; a mismatch is flagged as a change to a
 			// read-only member.
 			if (company.Id != id)
 				ModelState.AddReadOnlyMemberModelError(() => companyDto.Id);
+			if (!ModelState.IsValid)
+				return BadRequest(ModelState);
 
 			// Newness is captured before the call, because the service returns the saved company
 			// and the answer, 201 or 200, depends on its prior state.
