@@ -183,7 +183,7 @@ namespace CyroRex.Portos.API.Controllers
             ModelState.AddModelErrors(nameof(stockTransferNumberingDto), stockTransferNumbering);
 
             // Invalid primary key
-            if (stockTransferNumbering.Id != id)
+            if (stockTransferNumbering.Id != stockTransferNumberingLabel)
                 ModelState.AddReadOnlyMemberModelError(() => stockTransferNumberingDto.Id);
 
             // Bad Request Result (400)
