@@ -179,10 +179,9 @@ namespace CyroRex.Portos.API.Controllers
             // Checks the model itself before any service call, so a request failing these checks
             // or the name match never reaches UpdateOrCreate.
             ModelState.AddModelErrors(nameof(stockDto), stock);
-            // Compares the raw route id, not the unescaped stockName, so a name containing escaped
-            // characters in the path is reported as a read-only Name change even when it matches
-            // after unescaping.
-            if (stock.Name != id) ModelState.AddReadOnlyMemberModelError(() => stockDto.Name);
+            // Compares the unescaped stockName, so a name containing escaped characters in the path
+            // matches the body's Name after unescaping.
+            if (stock.Name != stockName) ModelState.AddReadOnlyMemberModelError(() => stockDto.Name);
             if (!ModelState.IsValid) return BadRequest(ModelState);
 
             try
