@@ -28,9 +28,9 @@ namespace CyroRex.Portos.API.Extensions
 
                 if (errorValue == null) continue;
 
-                // A string is itself IEnumerable, so this branch also takes string values and then
-                // fails on their chars.
-                if (errorValue is IEnumerable memberErrors)
+                // A string is itself IEnumerable, so string values are excluded here and handled
+                // as a single message below.
+                if (errorValue is IEnumerable memberErrors && !(errorValue is string))
                 {
                     foreach (var memberError in memberErrors)
                     {
