@@ -248,9 +248,10 @@ namespace CyroRex.Portos.API.Extensions
         public static bool ContainsOnlyValidationExceptions(this StorageException self)
         {
             // When InnerException is not a ValidationException, an empty InnerExceptions
-            // collection still yields true, because All over an empty sequence returns true.
+            // collection yields false.
             return self.InnerException is ValidationException ||
-                   self.InnerExceptions.All(ex => ex is ValidationException);
+                   (self.InnerExceptions.Any() &&
+                    self.InnerExceptions.All(ex => ex is ValidationException));
         }
 
         /// <summary>
