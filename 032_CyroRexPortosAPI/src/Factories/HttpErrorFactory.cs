@@ -25,8 +25,8 @@ namespace CyroRex.Portos.API.Factories
         {
             if (ex == null) throw new ArgumentNullException(nameof(ex));
             
-            // Message is set from the exception whatever includeErrorDetail is, so the exception
-            // message always reaches the client.
+            // Message is set from the exception whatever includeErrorDetail is: the exceptions that
+            // are mapped to a status carry a message for the user. CreateUnexpected takes the others.
             var httpError = new HttpError(ex, includeErrorDetail)
             {
                 Message = ex.Message
@@ -34,6 +34,18 @@ namespace CyroRex.Portos.API.Factories
 
             httpError.SetErrorCode(errorCode);
             
+            return httpError;
+        }
+
+        /// <summary>
+        /// For an exception that no case maps: its message may tell of internals, so it reaches the
+        /// client only when error detail is on; otherwise HttpError's generic message is sent.
+        /// </summary>
+        public static HttpError CreateUnexpected(Exception ex, bool includeErrorDetail)
+        {
+            if (includeErrorDetail) return Create(ex, true);
+            var httpError = new HttpError(ex, false);
+            httpError.SetErrorCode(ErrorCodes.Unspecified);
             return httpError;
         }
 

@@ -96,7 +96,7 @@ namespace CyroRex.Portos.API.Filters
                 // error with status 500 and ErrorCodes.Unspecified.
                 if (httpError == null)
                 {
-                    httpError = HttpErrorFactory.Create(context.Exception, includeErrorDetail);
+                    httpError = HttpErrorFactory.CreateUnexpected(context.Exception, includeErrorDetail);
                 }
 
 

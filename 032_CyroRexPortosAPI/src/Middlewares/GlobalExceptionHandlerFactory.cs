@@ -126,7 +126,7 @@ namespace CyroRex.Portos.API.Middlewares
             // Unmatched exceptions keep the 500 status and get a generic error body.
             if (httpError == null)
             {
-                httpError = HttpErrorFactory.Create(exception, includeErrorDetail);
+                httpError = HttpErrorFactory.CreateUnexpected(exception, includeErrorDetail);
             }
 
             return new ErrorResponseMessageContext(httpError, httpStatusCode);
