@@ -52,18 +52,18 @@ namespace CyroRex.Portos.API.Handlers
 
             // Check request age against RequestMaxAge.
             var now = systemClock.UtcNow;
-            // A timestamp in the future gives a negative age and passes. The result also depends
+            // A timestamp further than RequestMaxAge in the future is rejected too. The result also depends
             // on the DateTime kind when it is compared with UtcNow.
             var requestAge = now - requestTimeStamp;
-            if (requestAge > RequestMaxAge)
+            if (requestAge.Duration() > RequestMaxAge)
             {
                 return true;
             }
 
             // Not replay request.
-            var absoluteExpirationTime = systemClock.UtcNow.Add(RequestMaxAge);
-            // A nonce is stored only after it is accepted, for exactly one window. A request
-            // rejected as too old leaves no nonce behind.
+            var absoluteExpirationTime = systemClock.UtcNow.Add(RequestMaxAge + (requestAge < TimeSpan.Zero ? requestAge.Duration() : TimeSpan.Zero));
+            // A nonce is stored only after it is accepted, for one window past the later of now and
+            // its timestamp. A request rejected as too old leaves no nonce behind.
             cache.Set(nonce, requestTimeStamp, absoluteExpirationTime);
 
             return false;
