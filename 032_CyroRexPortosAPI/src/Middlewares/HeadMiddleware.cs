@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Http;
@@ -37,9 +38,17 @@ namespace CyroRex.Portos.API.Middlewares
                 // ContentLength is read before Clear, which resets headers as well. The value is
                 // null when the response did not set it.
                 var originalContentLength = httpContext.Response.ContentLength;
+                var originalStatusCode = httpContext.Response.StatusCode;
+                var originalHeaders = httpContext.Response.Headers.ToArray();
                 // Clear throws if the response has already started, for example when the body
                 // streamed. This suppression only works on buffered responses.
                 httpContext.Response.Clear();
+
+                httpContext.Response.StatusCode = originalStatusCode;
+                foreach (var header in originalHeaders)
+                {
+                    httpContext.Response.Headers[header.Key] = header.Value;
+                }
 
                 httpContext.Response.Headers.ContentLength = originalContentLength;
             }
