@@ -41,6 +41,7 @@ namespace CyroRex.Portos.API.Middlewares
             using (var newResponseBody = recyclableMemoryStreamManager.GetStream())
             {
                 httpContext.Response.Body = newResponseBody;
+                httpContext.Request.EnableBuffering();
 
                 await next(httpContext);
 
@@ -128,6 +129,7 @@ namespace CyroRex.Portos.API.Middlewares
 
                 using (var requestStream = recyclableMemoryStreamManager.GetStream())
                 {
+                    request.Body.Seek(0, SeekOrigin.Begin);
                     request.Body.CopyTo(requestStream);
                     // Reset the request body so later readers see it from the start.
                     request.Body.Seek(0, SeekOrigin.Begin);
