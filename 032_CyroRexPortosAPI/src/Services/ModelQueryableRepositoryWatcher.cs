@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using Microsoft.Extensions.Primitives;
 using CyroRex.Data;
 using CyroRex.mPOS.Core.Interfaces.Repositories;
@@ -11,6 +12,9 @@ namespace CyroRex.Portos.API.Services
     /// </summary>
     internal class ModelQueryableRepositoryWatcher<TModel> : RepositoryWatcher where TModel : IModel<string>
     {
+        private readonly ConcurrentDictionary<Func<ResourceChangeInfo<TModel>, bool>, ResourceChangeInfoFilterWrapper> filterWrappers =
+            new ConcurrentDictionary<Func<ResourceChangeInfo<TModel>, bool>, ResourceChangeInfoFilterWrapper>();
+
         public ModelQueryableRepositoryWatcher(IQueryableRepository<TModel> repository)
             : base(repository)
         {
@@ -18,9 +22,9 @@ namespace CyroRex.Portos.API.Services
 
         public IChangeToken Watch(Func<ResourceChangeInfo<TModel>, bool> resourceFilter)
         {
-            // A new wrapper per call means repeated Watch calls with the same filter never match
-            // an existing token in the base, so each registers another token.
-            var filterWrapper = new ResourceChangeInfoFilterWrapper(resourceFilter);
+            // One wrapper per filter lets repeated Watch calls with the same filter match
+            // an existing token in the base instead of registering another token.
+            var filterWrapper = filterWrappers.GetOrAdd(resourceFilter, f => new ResourceChangeInfoFilterWrapper(f));
             var token = base.Watch(filterWrapper.Filter);
 
             return token;
