@@ -1,4 +1,5 @@
 using System.Runtime.Serialization;
+using Newtonsoft.Json;
 
 namespace CyroRex.Expose.Net
 {
@@ -7,6 +8,7 @@ namespace CyroRex.Expose.Net
     /// proxy. Newtonsoft.Json writes the EnumMember Value when enums are serialized as strings, so
     /// changing either a number or a Value string changes what clients receive.
     /// </summary>
+    [JsonConverter(typeof(ExposeErrorJsonConverter))]
     public enum ExposeError
     {
         [EnumMember(Value = "system.general")]

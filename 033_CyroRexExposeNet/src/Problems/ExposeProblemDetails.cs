@@ -9,7 +9,7 @@ namespace CyroRex.Expose.Net.Problems;
 /// this base type, so a new ExposeError needs its own KnownSubType line to come back as its
 /// subclass.
 /// </summary>
-[JsonConverter(typeof(JsonSubtypes), nameof(Error))]
+[JsonConverter(typeof(JsonSubtypes), "errorCode")]
 [JsonSubtypes.FallBackSubType(typeof(ExposeProblemDetails))]
 [JsonSubtypes.KnownSubType(typeof(ProxyConnectionAbortedProblemDetails), ExposeError.ProxyTerminated)]
 [JsonSubtypes.KnownSubType(typeof(ProxyEndpointErrorProblemDetails), ExposeError.ProxyEndpointError)]
