@@ -1,4 +1,8 @@
+using System.Net;
+using System.Net.Http;
 using CyroRex.Expose.Net.Problems;
+using CyroRex.Expose.Net.RateLimiting;
+using CyroRex.Expose.Net.Tunneling;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -21,4 +25,14 @@ public class ProblemAndMeasureTests
         Assert.Equal(ExposeError.Unspecified, Assert.IsType<ExposeProblemDetails>(unknown).Error);
     }
 
+    [Fact]
+    public async Task A_response_measure_counts_its_body()
+    {
+        var response = await HttpResponse.CreateAsync(new HttpResponseMessage(HttpStatusCode.OK)
+        {
+            Content = new ByteArrayContent(new byte[2048]),
+        });
+
+        Assert.True(RateLimitMeasurableHelper.GetSize(response) > 2048);
+    }
 }

@@ -13,29 +13,28 @@ public static class RateLimitMeasurableHelper
 	{
 		string? version = request.Version;
 
-		return version is null
-			? GetSize(request.Method) + GetSize(request.Scheme) + GetSize(request.UserInfo) + GetSize(request.Host) +
+		return GetSize(request.Method) + GetSize(request.Scheme) + GetSize(request.UserInfo) + GetSize(request.Host) +
 				4 + GetSize(request.Path) + GetSize(request.QueryString) +
 				GetSize(request.Headers) + (request.Body?.Length ?? 0) + 1
-			: version.ToString().Length;
+			+ GetSize(version);
 	}
 
 	public static int GetSize(HttpResponse response)
 	{
 		string? version = response.Version;
 
-		return version?.ToString().Length
-			?? 4 + GetSize(response.ReasonPhrase) + GetSize(response.Headers) + response.Body.Length + 1;
+		return GetSize(version)
+			+ 4 + GetSize(response.ReasonPhrase) + GetSize(response.Headers) + response.Body.Length + 1;
 	}
 
 	private static int GetSize(HttpRequestUserInfo? userInfo) =>
-		userInfo?.UserName?.Length ?? userInfo?.Password?.Length ?? 0;
+		(userInfo?.UserName?.Length ?? 0) + (userInfo?.Password?.Length ?? 0);
 
 	/// <summary>
 	/// An empty header sequence adds zero, and a null header also counts as zero.
 	/// </summary>
 	private static int GetSize(IEnumerable<HttpHeader> headers) => headers.Sum(GetSize);
-	private static int GetSize(HttpHeader? header) => header?.Name?.Length ?? header?.Value?.Length ?? 0;
+	private static int GetSize(HttpHeader? header) => (header?.Name?.Length ?? 0) + (header?.Value?.Length ?? 0);
 
 	/// <summary>
 	/// Measured by the method name, so HttpMethod.Post counts 8.
