@@ -16,5 +16,5 @@ public abstract class TunnelEndpointMessage
 {
     protected TunnelEndpointMessage(string name) => Name = name;
 
-    [JsonIgnore] public string Name { get; }
+    public string Name { get; }
 }
