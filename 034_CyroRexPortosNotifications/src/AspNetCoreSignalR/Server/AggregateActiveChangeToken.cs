@@ -48,8 +48,8 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
                 // registrations reuse that subscription.
                 if(!this.handlers.Any())
                 {
-                    // The state of the first registration is the one passed to OnChanged, and so
-                    // to every handler.
+                    // The state of the first registration is the one passed to OnChanged; each
+                    // handler receives its own stored state.
                     var subscriptions = this.changeTokens.Select(
                         changeToken => changeToken.RegisterChangeCallback(OnChanged, state)
                     ).ToArray();
@@ -99,9 +99,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server
             {
                 // Handlers run while the lock is held, so a handler that registers or unregisters
                 // on another thread waits for the loop to finish.
-                foreach (var handler in this.handlers)
+                foreach (var handler in this.handlers.ToArray())
                 {
-                    handler.Item1(state);
+                    handler.Item1(handler.Item2);
                 }
             }
         }
