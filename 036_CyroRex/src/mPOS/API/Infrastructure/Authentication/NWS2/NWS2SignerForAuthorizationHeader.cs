@@ -249,7 +249,7 @@ namespace CyroRex.mPOS.API.Infrastructure.Authentication.NWS2
             string accessKey, string secretKey,
             string isoDateTime, string nonce)
         {
-            var canonicalRequestHashBytes = NWS2SignerForAuthorizationHeader.CanonicalRequestHashAlgorithm.ComputeHash(System.Text.Encoding.UTF8.GetBytes(canonicalRequest));
+            var canonicalRequestHashBytes = System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(canonicalRequest));
 
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
             // The string to sign is the scheme and algorithm, then key, timestamp and nonce on
