@@ -105,11 +105,10 @@ namespace CyroRex.mPOS.API.Infrastructure.Helpers
                         combinedSegments.Add(apiVersionSegment);
                         offset++;
                     }
-                    else
+                    else if (i - offset < requestPathSegments.Length)
                     {
                         // If a template segment was filled by a default and is absent from the
-                        // request, this index runs past the end and throws
-                        // IndexOutOfRangeException.
+                        // request, it is left out of the resulting path.
                         combinedSegments.Add(requestPathSegments[i - offset]);
                     }
                 }
