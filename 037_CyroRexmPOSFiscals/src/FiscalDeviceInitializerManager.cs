@@ -38,11 +38,10 @@ namespace CyroRex.mPOS.Fiscals
     /// </returns>
     public IEnumerable<IFiscalDeviceInitializer> FindAll(IFiscal fiscal, IFiscalDevice fiscalDevice)
     {
-      // Where is lazy, so the filter, including each CanInitialize call, actually runs when the
-      // caller enumerates, after the lock has been released. Concurrent Add, Remove or Clear
-      // during that enumeration can make the list enumerator throw.
+      // The filter, including each CanInitialize call, runs while the lock is held and the result
+      // is a snapshot, so a later Add, Remove or Clear does not affect its enumeration.
       lock (this.items)
-        return this.items.Where(i => i.CanInitialize(fiscal, fiscalDevice));
+        return this.items.Where(i => i.CanInitialize(fiscal, fiscalDevice)).ToList();
     }
 
     /// <summary>
@@ -79,8 +78,7 @@ namespace CyroRex.mPOS.Fiscals
     /// </summary>
     public void Clear()
     {
-      // Clearing while a caller is still enumerating a FindAll result invalidates that
-      // enumeration.
+      // Clearing does not affect a FindAll result that a caller is still enumerating.
       lock (this.items)
         this.items.Clear();
     }
