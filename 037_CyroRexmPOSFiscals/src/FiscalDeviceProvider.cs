@@ -88,9 +88,17 @@ namespace CyroRex.mPOS.Fiscals
         {
           // The device is added to the catalog only after creation and every initializer succeed.
           // If any step throws, nothing is cached and the next call retries from scratch; the
-          // device already created by the factory is not disposed on that path.
+          // device already created by the factory is disposed on that path.
           fiscalInfo = await this.CreateDevice(fiscalName, cancellationToken);
-          await this.InitializeFiscalDevice(fiscalInfo, cancellationToken);
+          try
+          {
+            await this.InitializeFiscalDevice(fiscalInfo, cancellationToken);
+          }
+          catch
+          {
+            fiscalInfo.Device.Dispose();
+            throw;
+          }
           this.FiscalInfoCatalog.Add(fiscalInfo);
         }
 
@@ -185,7 +193,7 @@ namespace CyroRex.mPOS.Fiscals
       if (factory == null)
         throw new NotSupportedException(Messages.FiscalTypeNotSupportedFormat.FormatWith(fiscal.Type));
 
-      IFiscalDevice fiscalDevice;
+      IFiscalDevice fiscalDevice = null;
       string fiscalDKP;
 
       try
@@ -198,14 +206,18 @@ namespace CyroRex.mPOS.Fiscals
         // Any failure in creating the device or reading its code is wrapped, including
         // cancellation, so callers see an InvalidOperationException whose inner exception is the
         // original one.
+        fiscalDevice?.Dispose();
         throw new InvalidOperationException(String.Format(Messages.FiscalInitializationFailedFormat, fiscal.Name) + " " + e.Message, e);
       }
 
       // Ordinal string comparison: a device whose reported cash-register code differs from the
-      // stored DKP in any way, case included, is rejected. The created device is not disposed when
+      // stored DKP in any way, case included, is rejected. The created device is disposed when
       // this check fails.
       if (fiscal.DKP != fiscalDKP)
+      {
+        fiscalDevice.Dispose();
         throw new InvalidOperationException(Messages.DKPMismatchFormat.FormatWith(fiscal.DKP, fiscalDKP));
+      }
 
       return new FiscalInfo(fiscal, fiscalDevice);
     }
