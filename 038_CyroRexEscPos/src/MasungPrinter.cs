@@ -70,10 +70,11 @@ public sealed class MasungPrinter : EscPosPrinter
         Guard.IsNotEmpty(content);
 
         // The buffer is two bytes longer than the content. The first byte is STX, and the last
-        // byte is left at zero after the copied data.
+        // byte is ETX after the copied data.
         byte[] payload = new byte[content.Length + 2];
         payload[0] = 0x02; // Start of text.
         Array.Copy(content, 0, payload, 1, content.Length);
+        payload[payload.Length - 1] = 0x03; // End of text.
 
         return CreateQrCodeCommand(SaneiQrCodeCommandId.QrCodeContent, payload);
     }
