@@ -218,7 +218,11 @@ namespace CyroRex.DeferredObject.Json
 
         IDeferredObject IDeferredObject.DeepClone()
         {
-            return DeepClone();
+            var clone = DeepClone();
+            var type = GetType();
+            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(DeferredJsonObject<>)
+                ? clone.As(type.GetGenericArguments()[0])
+                : clone;
         }
 
         IDeferredObject<TTarget> IDeferredObject.As<TTarget>()
