@@ -49,6 +49,20 @@ public class DiffTests
         Assert.Equal("Eva", name!.Value);
     }
 
+    public class MemberlessDelta : ObjectDelta<Person>
+    {
+        public MemberlessDelta(Person? newValue)
+            : base(newValue is null ? null : new DeltaValue<Person>(newValue), null)
+        {
+        }
+    }
+
+    [Fact]
+    public void An_added_object_without_registered_members_is_a_change()
+    {
+        Assert.True(new MemberlessDelta(new Person { Name = "Eva" }).IsChanged());
+    }
+
     [Fact]
     public void A_dictionary_delta_tells_added_removed_and_changed_keys()
     {

@@ -46,9 +46,9 @@ public class ObjectDelta<TKey, T> : Delta<T> where T : class
     /// <inheritdoc />
     public override bool IsChanged()
     {
-        // True only if the object itself changed and at least one member delta reports a change.
-        // An object with no registered members therefore never reports a change.
-        return base.IsChanged() && Mapper.Entries.Count > 0 && Mapper.Entries.Any(i => i.Value.IsChanged());
+        // An added or removed object is a change even with no registered members; an updated
+        // object only when at least one member delta reports a change.
+        return HasStatus(DeltaState.Created) || HasStatus(DeltaState.Deleted) || (HasStatus(DeltaState.Updated) && Mapper.Entries.Any(i => i.Value.IsChanged()));
     }
 
     /// <summary>
