@@ -200,43 +200,42 @@ namespace WellaLio.Configuration
 		#region System.IConvertible
 
 		/// <summary>
-		/// These overloads pass a null provider, and the Parse methods then use the current
-		/// culture. Text written with the invariant culture may not parse back on a machine with a
-		/// different decimal separator.
+		/// These overloads pass the invariant culture, the same culture the value constructors
+		/// write with, so stored text parses back the same on any machine.
 		/// </summary>
 		public Boolean ToBoolean() => ToBoolean(null);
 
-		public Byte ToByte() => ToByte(null);
+		public Byte ToByte() => ToByte(CultureInfo.InvariantCulture);
 
 		public Char ToChar() => ToChar(null);
 
-		public DateTime ToDateTime() => ToDateTime(null);
+		public DateTime ToDateTime() => ToDateTime(CultureInfo.InvariantCulture);
 
-		public Decimal ToDecimal() => ToDecimal(null);
+		public Decimal ToDecimal() => ToDecimal(CultureInfo.InvariantCulture);
 
-		public Double ToDouble() => ToDouble(null);
+		public Double ToDouble() => ToDouble(CultureInfo.InvariantCulture);
 
-		public Int16 ToInt16() => ToInt16(null);
+		public Int16 ToInt16() => ToInt16(CultureInfo.InvariantCulture);
 
-		public Int32 ToInt32() => ToInt32(null);
+		public Int32 ToInt32() => ToInt32(CultureInfo.InvariantCulture);
 
-		public Int64 ToInt64() => ToInt64(null);
+		public Int64 ToInt64() => ToInt64(CultureInfo.InvariantCulture);
 
-		public SByte ToSByte() => ToSByte(null);
+		public SByte ToSByte() => ToSByte(CultureInfo.InvariantCulture);
 
-		public Single ToSingle() => ToSingle(null);
+		public Single ToSingle() => ToSingle(CultureInfo.InvariantCulture);
 
 		public override String ToString() => ToString((IFormatProvider)null);
 
 		public String ToNotNullString() => ToNotNullString(null);
 
-		public UInt16 ToUInt16() => ToUInt16(null);
+		public UInt16 ToUInt16() => ToUInt16(CultureInfo.InvariantCulture);
 
-		public UInt32 ToUInt32() => ToUInt32(null);
+		public UInt32 ToUInt32() => ToUInt32(CultureInfo.InvariantCulture);
 
-		public UInt64 ToUInt64() => ToUInt64(null);
+		public UInt64 ToUInt64() => ToUInt64(CultureInfo.InvariantCulture);
 
-		public Object ToType(Type conversionType) => ToType(conversionType, null);
+		public Object ToType(Type conversionType) => ToType(conversionType, CultureInfo.InvariantCulture);
 
 		#region Formats
 
