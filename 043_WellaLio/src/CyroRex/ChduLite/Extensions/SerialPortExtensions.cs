@@ -13,7 +13,8 @@ namespace CyroRex.ChduLite.Extensions
             if (self == null) throw new ArgumentNullException(nameof(self));
 
             var tmp = new byte[1];
-            await self.ReadAsync(tmp, 0, 1, cancellationToken).ConfigureAwait(false);
+            var read = await self.ReadAsync(tmp, 0, 1, cancellationToken).ConfigureAwait(false);
+            if (read == 0) throw new EndOfStreamException();
             return tmp[0];
         }
     }
