@@ -13,7 +13,7 @@ namespace WellaLio
         /// </summary>
         private readonly EventWaitHandle _handle;
         /// <summary>
-        /// Only decides disposal. Close always closes the wrapped handle regardless of ownership.
+        /// Decides whether Close and disposal release the wrapped handle.
         /// </summary>
         private readonly Boolean _ownsHandle;
 
@@ -132,9 +132,11 @@ namespace WellaLio
         /// </summary>
         public override void Close()
         {
-            // Closes the wrapped handle even when _ownsHandle is false, so closing a non-owning
-            // wrapper still invalidates a handle the caller owns.
-            _handle.Close();
+            // Closes the wrapped handle only when this instance owns it.
+            if (_ownsHandle)
+            {
+                _handle.Close();
+            }
         }
 
         /// <summary>
