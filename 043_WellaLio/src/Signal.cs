@@ -12,8 +12,8 @@ namespace WellaLio
     sealed class Signal : WaitHandle
     {
         /// <summary>
-        /// One subscriber handle. Owned handles are disposed and removed by the Signal once fired
-        /// or when the Signal is disposed.
+        /// One subscriber handle. Owned handles are removed by the Signal once fired, and disposed
+        /// when the Signal is disposed.
         /// </summary>
         private class SubSignalRegistration
         {
@@ -71,9 +71,9 @@ namespace WellaLio
 
                         if (registration.Owned)
                         {
-                            // Owned handles are single-use: after firing they are disposed and
-                            // forgotten. Non-owned ones stay registered.
-                            registration.Handle.Dispose();
+                            // Owned handles are single-use: after firing they are forgotten and
+                            // stay usable, so a later wait still observes the signal. Non-owned
+                            // ones stay registered.
                             _registrations.Remove(registration);
                         }
                     }
@@ -173,8 +173,9 @@ namespace WellaLio
         /// </returns>
         public override Boolean WaitOne(TimeSpan timeout, Boolean exitContext)
         {
-            // This lock is held for the whole wait, so Set, which needs the same lock, blocks
-            // until the wait times out. An infinite wait here can deadlock with Set.
+            // The lock is held only while polling and registering, so Set cannot slip in between
+            // them; the wait itself runs outside the lock so Set is never blocked by it.
+            WaitHandle handle;
             lock (_syncRoot)
             {
                 // A zero timeout only polls. When the event is already set this returns at once
@@ -186,9 +187,10 @@ namespace WellaLio
 
                 // The one-time handle is added to the list and removed only by Set or Dispose.
                 // After a timeout it stays registered until then.
-                var handle = GetOneTimeWaitHandle();
-                return handle.WaitOne(timeout, exitContext);
+                handle = GetOneTimeWaitHandle();
             }
+
+            return handle.WaitOne(timeout, exitContext);
         }
 
         /// <summary>
@@ -199,8 +201,8 @@ namespace WellaLio
         /// </returns>
         public WaitHandle GetOneTimeWaitHandle()
         {
-            // The caller must not dispose the returned handle. The Signal disposes it once it is
-            // set, after which it can no longer be waited on.
+            // The caller must not dispose the returned handle. The Signal stops tracking it once it
+            // is set; it stays usable so the signal can still be observed.
             lock (_syncRoot)
             {
                 var handle = new AutoResetEvent(false);
