@@ -9,15 +9,15 @@ namespace WellaLio.Storage.Indexing.Domain
     {
         #region Constructors
 
-        public InsertBatchRegistrationEntryOptions()
+        public InsertBatchRegistrationEntryOptions() :
+            this(new InsertBatchRegistrationEntryValidationOptions())
         {
-            this.Validation = new InsertBatchRegistrationEntryValidationOptions();
         }
 
         public InsertBatchRegistrationEntryOptions(InsertRegistrationEntryOptions options) :
-            base(options)
+            this(new InsertBatchRegistrationEntryValidationOptions(options.Validation))
         {
-            this.Validation = new InsertBatchRegistrationEntryValidationOptions(options.Validation);
+            this.Transaction = options.Transaction;
         }
 
         public InsertBatchRegistrationEntryOptions(InsertBatchRegistrationEntryValidationOptions validationOptions) :
@@ -32,8 +32,8 @@ namespace WellaLio.Storage.Indexing.Domain
         #region Properties
 
         /// <summary>
-        /// Shadows the base property; code holding the base type reads the base Validation, not
-        /// this one.
+        /// Shadows the base property; the same instance backs both, so code holding the base
+        /// type reads these settings too.
         /// </summary>
         public new InsertBatchRegistrationEntryValidationOptions Validation { get; }
 

@@ -75,16 +75,15 @@ namespace WellaLio.Storage.Indexing.Domain
 
     internal sealed class InsertRegistrationEntryOptions : InsertOptions<RegistrationEntry>
     {
-        public InsertRegistrationEntryOptions()
+        public InsertRegistrationEntryOptions() : this(new InsertRegistrationEntryValidationOptions())
         {
-            // The base constructor builds its own validation options. This hidden property holds a
-            // separate instance, so reads through the base type do not see changes made here.
-            Validation = new InsertRegistrationEntryValidationOptions();
+            // The same instance backs both the base and the hidden Validation property, so reads
+            // through the base type see changes made here.
         }
 
-        public InsertRegistrationEntryOptions(InsertOptions options) : base(options)
+        public InsertRegistrationEntryOptions(InsertOptions options) : this(new InsertRegistrationEntryValidationOptions(options.Validation))
         {
-            Validation = new InsertRegistrationEntryValidationOptions(options.Validation);
+            Transaction = options.Transaction;
         }
 
         public InsertRegistrationEntryOptions(InsertRegistrationEntryValidationOptions validationOptions) : base(validationOptions)
