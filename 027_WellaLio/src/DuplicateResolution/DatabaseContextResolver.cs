@@ -46,11 +46,11 @@ internal sealed class DatabaseContextResolver : ResolverBase<ResponseValidationR
             // The change set records both the inserts and the deletions of the plan.
             var changeSet = EntryDiff.Compute<DocumentRecord>(changePlan.EntriesToInsert, changePlan.EntriesToDelete);
 
-            return new ValidationOutcome<DocumentRecord>(validationResult, changeSet);
+            if (validationResult.UnmatchedResponses.Count == 0)
+                return new ValidationOutcome<DocumentRecord>(validationResult, changeSet);
         }
 
-        // Only reached when there are no duplicates: any response left without a matching document
-        // fails the whole batch.
+        // Any response left without a matching document fails the whole batch.
         if (validationResult.UnmatchedResponses.Count > 0)
         {
             // Only the first unmatched response is named in the message, even when several exist.

@@ -53,8 +53,8 @@ namespace WellaLio.Storage.Indexing.Services
             => await ResolveAsync((InsertBatchRegistrationEntryValidationResult)(object)validationResult, cancellationToken).ConfigureAwait(false);
 
         /// <summary>
-        /// Duplicates are handled before unmatched responses, so a batch that has both never raises
-        /// the unmatched-response error here.
+        /// Duplicates are resolved only when every response has a stored request; a batch that has
+        /// both raises the unmatched-response error here.
         /// </summary>
         public async Task<InsertBatchEntryValidationIssueResolverResult<RegistrationEntry>> ResolveAsync(InsertBatchRegistrationEntryValidationResult validationResult, CancellationToken cancellationToken)
         {
@@ -65,7 +65,7 @@ namespace WellaLio.Storage.Indexing.Services
 
             // The duplicate strategy picks the entries to drop; the returned delta is the batch
             // minus those entries.
-            if (validationResult.Duplicates.Count > 0){
+            if (validationResult.Duplicates.Count > 0 && validationResult.UnmatchedResponses.Count == 0){
                 var duplicateResolverResult = await duplicateResolverStrategy.ResolveAsync(
                             validationResult.EntriesToInsert,
                             validationResult.Duplicates,
