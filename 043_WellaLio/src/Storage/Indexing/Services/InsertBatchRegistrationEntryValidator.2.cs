@@ -133,9 +133,10 @@ namespace WellaLio.Storage.Indexing.Services
             })
             {
                 EntryPointer<RegistrationResponseEntry> pointer = new(entry);
-                // The result is discarded and never added, so a response whose request UUID
-                // already exists yields an empty list, the same as no duplicate.
-                _ = new DuplicateEntryLookupIndexResult<RegistrationResponseEntry>(DuplicateEntryLookupIndex.ResponseRequestUuid, pointer);
+                // A response whose request UUID already exists is reported under the request UUID index.
+                DuplicateEntryLookupIndexResult<RegistrationResponseEntry> duplicate = new(DuplicateEntryLookupIndex.ResponseRequestUuid, pointer);
+
+                result.Add(duplicate);
             }
 
             return result;
