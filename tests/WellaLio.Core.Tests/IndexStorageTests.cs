@@ -94,6 +94,39 @@ public sealed class IndexStorageTests : IDisposable
         Assert.Contains(duplicates, d => d.GetType().GetProperty("Index")!.GetValue(d)!.ToString() == "ResponseRequestUuid");
     }
 
+    [Fact]
+    public async Task TwoNewReceiptsAreStoredInOneBatch()
+    {
+        // Two new receipts, each request with its response, into an empty index, under the default (throwing) options.
+        var entries = Array.CreateInstance(Internals.Type("WellaLio.Storage.Indexing.Domain.Entry"), 4);
+        for (var i = 0; i < 2; i++)
+        {
+            var request = Internals.CallStatic("WellaLio.Storage.Indexing.Helpers.EntryHelper", "Create",
+                new ReceiptRegistrationRequestRecord(Receipts.Request(Receipts.Deposit(number: 5 + (uint)i)), "<RegisterReceiptRequest/>"))!;
+            Internals.Set(request, "Address", 3u + 3 * (uint)i);
+            Internals.Set(request, "BlocksCount", 2u);
+            var response = Internals.New("WellaLio.Storage.Indexing.Domain.ReceiptRegistrationResponseEntry");
+            Internals.Set(response, "RequestUUID", request.GetType().GetProperty("UUID")!.GetValue(request));
+            Internals.Set(response, "IsProcessed", true);
+            Internals.Set(response, "Address", 5u + 3 * (uint)i);
+            Internals.Set(response, "BlocksCount", 1u);
+            entries.SetValue(request, 2 * i);
+            entries.SetValue(response, 2 * i + 1);
+        }
+
+        using (var store = Open())
+        {
+            var options = Internals.New("WellaLio.Storage.Indexing.Domain.InsertBatchOptions");
+            await Internals.CallAsync(store, "InsertAsync", entries, options, CancellationToken.None);
+        }
+
+        using var connection = new SqliteConnection(connectionString);
+        connection.Open();
+        using var command = connection.CreateCommand();
+        command.CommandText = "SELECT (SELECT COUNT(*) FROM Requests) + (SELECT COUNT(*) FROM Responses)";
+        Assert.Equal(4L, command.ExecuteScalar());
+    }
+
     public void Dispose()
     {
         SqliteConnection.ClearAllPools();

@@ -152,11 +152,16 @@ namespace WellaLio.Storage.Indexing.Services
             foreach (var item in entriesToInsertWithExistingEntriesWithDuplicateIssues)
             {
                 EntryPointer<RegistrationRequestEntry> entryPointer = new EntryPointer<RegistrationRequestEntry>(item.entryToInsert);
-                // Every entry in the batch is added under its key, whether or not it is
-                // duplicated. Stored Ids with the same origin follow it.
+                // An entry in the batch that matches stored requests is added under its key.
+                // Stored Ids with the same count and origin follow it.
+                if (!item.entryContexts.Any())
+                {
+                    continue;
+                }
+
                 result.Add(new RequestSendingCount(item.entryToInsert.SendingCount, item.entryToInsert.OriginUUID), entryPointer);
 
-                foreach (IEnumerable<int> ids in idsByExistingOriginUuids[item.entryToInsert.OriginUUID])
+                foreach (IEnumerable<int> ids in item.entryContexts.Select(i => new[] { i.Id }))
                 {
                     foreach (int id in ids)
                     {
@@ -242,8 +247,13 @@ namespace WellaLio.Storage.Indexing.Services
             {
                 EntryPointer<RegistrationResponseEntry> entryPointer = new EntryPointer<RegistrationResponseEntry>(item.entryToInsert);
 
-                // Every response in the batch is added under its RequestUUID. Stored responses for
-                // the same request follow it.
+                // A response in the batch that matches stored responses is added under its
+                // RequestUUID. Stored responses for the same request follow it.
+                if (!item.entryContexts.Any())
+                {
+                    continue;
+                }
+
                 result.Add(item.entryToInsert.RequestUUID, entryPointer);
 
                 foreach (int id in idsByRequestUuids[item.entryToInsert.RequestUUID])
