@@ -188,7 +188,8 @@ namespace WellaLio.Storage.Indexing.Services
             // Only stored rows are grouped; batch entries take part only through the early exit
             // above.
             var invalidContextGroups =
-                requestExternalIds.GroupBy(i => new RegistrationExternalId(i.CashRegisterCode, i.ExternalId))
+                requestExternalIds.Where(i => i.ExternalId != null)
+                    .GroupBy(i => new RegistrationExternalId(i.CashRegisterCode, i.ExternalId))
                     .Where(i => i.AnyDistinctBy(e => e.OriginUUID, StringComparer.OrdinalIgnoreCase)
                                 || i.AnyDistinctBy(e => e.CashRegisterCode, StringComparer.Ordinal));
 
@@ -237,9 +238,10 @@ namespace WellaLio.Storage.Indexing.Services
 
             var requestInternalIds = await GetRegistrationInternalIdEntryContexts(context.Set<TEntryDTO>());
 
-            // Stored rows are grouped without filtering out null internal identifiers.
+            // Stored rows without an internal identifier are left out before grouping.
             var invalidContextGroups =
-                requestInternalIds.GroupBy(i => new RegistrationInternalId(i.CashRegisterCode, i.InternalId))
+                requestInternalIds.Where(i => i.InternalId != null)
+                    .GroupBy(i => new RegistrationInternalId(i.CashRegisterCode, i.InternalId))
                     .Where(i => i.AnyDistinctBy(e => e.OriginUUID, StringComparer.OrdinalIgnoreCase)
                                 || i.AnyDistinctBy(e => e.CashRegisterCode, StringComparer.Ordinal));
 
