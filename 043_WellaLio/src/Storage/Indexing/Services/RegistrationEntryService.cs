@@ -399,6 +399,10 @@ namespace WellaLio.Storage.Indexing.Services
                     if (responseToInsert != null)
                         responseEntryRequestUuidMap.Remove(requestEntryToInsertUuid.Key);
                 }
+                else if (responseEntryRequestUuidMap.TryGetValue(requestEntryToInsertUuid.Key, out RegistrationResponseEntry listedResponse) && ReferenceEquals(listedResponse, responseToInsert))
+                {
+                    responseEntryRequestUuidMap.Remove(requestEntryToInsertUuid.Key);
+                }
 
                 RegistrationRequest requestDTO = RegistrationRequest.Create(RegistrationEntryExchange.Create(requestToInsert, responseToInsert), includeNavigationProperties: true);
 
