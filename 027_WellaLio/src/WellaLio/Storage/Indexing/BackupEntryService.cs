@@ -92,11 +92,12 @@ internal sealed class BackupEntryService : EntryService
 		using DatabaseContext db = contextFactory.GetDatabaseContext();
 		
         // Joining the caller's transaction makes these deletes and inserts commit or roll back
-        // together with the caller's other work.
+        // together with the caller's other work; without one, a local one keeps them together.
         if (options.Transaction is { } t)
         {
             await db.Database.UseTransactionAsync(t, cancellationToken).ConfigureAwait(false);
         }
+        using var localTransaction = options.Transaction is null ? await db.Database.BeginTransactionAsync(cancellationToken).ConfigureAwait(false) : null;
 		
 		ValidationOutcome<DefaultMemoryEntry> issueResolverResult;
 		
@@ -129,6 +130,7 @@ internal sealed class BackupEntryService : EntryService
 
 		await db.Backups.AddRangeAsync(backupBackupEntryMap.Keys, cancellationToken).ConfigureAwait(false);
 		await db.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
+		if (localTransaction is not null) await localTransaction.CommitAsync(cancellationToken).ConfigureAwait(false);
 		
 		// Ids are read only after SaveChangesAsync, when EF Core has filled in store-generated
 		// keys.

@@ -216,11 +216,12 @@ namespace WellaLio.Storage.Indexing
             using var db = this.contextFactory.GetDatabaseContext();
 
             // Enlisting in the caller's transaction makes the deletes and inserts below commit or
-            // roll back together with the caller's other work.
+            // roll back together with the caller's other work; without one, a local one keeps them together.
             if (options.Transaction != null)
             {
                 await db.Database.UseTransactionAsync(options.Transaction, cancellationToken).ConfigureAwait(false);
             }
+            using var localTransaction = options.Transaction == null ? await db.Database.BeginTransactionAsync(cancellationToken).ConfigureAwait(false) : null;
 
             ValidationOutcome<ShiftReportEntry> issueResolverResult;
             // When validation is skipped, the outcome is built straight from the entries and
@@ -244,6 +245,7 @@ namespace WellaLio.Storage.Indexing
 
             await db.Identities.AddRangeAsync(identityIdentityEntryMap.Keys, cancellationToken).ConfigureAwait(false);
             await db.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
+            if (localTransaction != null) await localTransaction.CommitAsync(cancellationToken).ConfigureAwait(false);
 
             // This runs only after SaveChangesAsync, once the saved entities hold their Ids.
             foreach (var keyValuePair in identityIdentityEntryMap)

@@ -96,10 +96,14 @@ namespace WellaLio.Storage.Indexing.Services
 			DbTransaction transaction = options.Transaction;
 
 			// Joining the caller's transaction lets the deletes and inserts below commit or roll
-			// back together with the caller's other work; with no transaction, SaveChanges uses
-			// its own.
+			// back together with the caller's other work; with no transaction, a local one keeps
+			// them together.
 			if (transaction is not null)
 				await db.Database.UseTransactionAsync(transaction, cancellationToken).ConfigureAwait(false);
+
+			using var localTransaction = transaction is null
+				? await db.Database.BeginTransactionAsync(cancellationToken).ConfigureAwait(false)
+				: null;
 
 			InsertBatchEntryValidationIssueResolverResult<BackupEntry> validationIssueResult;
 			if (!options.Validation.Skip)
@@ -128,6 +132,8 @@ namespace WellaLio.Storage.Indexing.Services
 			// Ids are assigned only by this save, which is why the copy-back loop must run after
 			// it.
 			await db.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
+			if (localTransaction is not null)
+				await localTransaction.CommitAsync(cancellationToken).ConfigureAwait(false);
 
 			foreach (KeyValuePair<Entities.Backup, BackupEntry> keyValuePair in backupBackupEntryMap)
 			{

@@ -211,11 +211,15 @@ namespace WellaLio.Storage.Indexing.Services
 
             using var db = contextFactory.Create();
 
-            // Without a caller transaction, the delete below and SaveChanges are not wrapped in
-            // one unit, so a failure between them can leave deletions applied without the inserts.
+            // Without a caller transaction, a local one wraps the delete below and SaveChanges in
+            // one unit, so a failure between them cannot leave deletions applied without the inserts.
             var transaction = options.Transaction;
             if (transaction != null)
                 await db.Database.UseTransactionAsync(transaction, cancellationToken).ConfigureAwait(false);
+
+            using var localTransaction = transaction == null
+                ? await db.Database.BeginTransactionAsync(cancellationToken).ConfigureAwait(false)
+                : null;
 
             InsertBatchEntryValidationIssueResolverResult<CertificateEntry> issueResolverResult;
             if (!options.Validation.Skip)
@@ -247,6 +251,8 @@ namespace WellaLio.Storage.Indexing.Services
             // Ids are assigned by the database only here, which is why the copy-back loop must
             // follow this call.
             await db.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
+            if (localTransaction != null)
+                await localTransaction.CommitAsync(cancellationToken).ConfigureAwait(false);
 
             foreach (var keyValuePair in certificateCertificateEntryMap)
             {

@@ -217,6 +217,11 @@ namespace WellaLio.Storage.Indexing.Services
                                  .ConfigureAwait(false);
             }
 
+            // Without a given transaction, a local one keeps the delete and the insert together.
+            using var localTransaction = dbTransaction == null
+                ? await db.Database.BeginTransactionAsync(cancellationToken).ConfigureAwait(false)
+                : null;
+
             // With validation skipped, every entry is taken as valid and inserted, and nothing is
             // deleted.
             var issueResolverResult = !options.Validation.Skip
@@ -242,6 +247,12 @@ namespace WellaLio.Storage.Indexing.Services
 
             await db.SaveChangesAsync(cancellationToken)
                     .ConfigureAwait(false);
+
+            if (localTransaction != null)
+            {
+                await localTransaction.CommitAsync(cancellationToken)
+                                      .ConfigureAwait(false);
+            }
 
             // Ids are only known after SaveChanges, so the inserted entries get their Ids written
             // back here; callers see them on the same objects they passed in.

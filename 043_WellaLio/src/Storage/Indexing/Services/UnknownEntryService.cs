@@ -9,6 +9,7 @@ using WellaLio.Storage.Indexing.Domain.Entities.Extensions;
 using WellaLio.Infrastructure.Storage.Core.Domain;
 using EFCore.BulkExtensions;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage;
 using Entities = WellaLio.Storage.Indexing.Domain.Entities;
 
 namespace WellaLio.Storage.Indexing.Services
@@ -86,6 +87,11 @@ namespace WellaLio.Storage.Indexing.Services
 			if (transaction is not null)
 				await db.Database.UseTransactionAsync(transaction, cancellationToken).ConfigureAwait(false);
 
+			// Without a given transaction, a local one keeps the bulk delete and the save together.
+			using IDbContextTransaction? localTransaction = transaction is null
+				? await db.Database.BeginTransactionAsync(cancellationToken).ConfigureAwait(false)
+				: null;
+
 			InsertBatchEntryValidationIssueResolverResult<UnknownEntry> validationIssueResult;
 			if (!options.Validation.Skip)
 			{
@@ -112,6 +118,8 @@ namespace WellaLio.Storage.Indexing.Services
 			await db.Unknowns.AddRangeAsync(unknownUnknownEntryMap.Keys, cancellationToken).ConfigureAwait(false);
 			// Row ids exist only after this save, so the copy-back loop has to follow it.
 			await db.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
+			if (localTransaction is not null)
+				await localTransaction.CommitAsync(cancellationToken).ConfigureAwait(false);
 
 			foreach (KeyValuePair<Entities.Unknown, UnknownEntry> keyValuePair in unknownUnknownEntryMap)
 			{
