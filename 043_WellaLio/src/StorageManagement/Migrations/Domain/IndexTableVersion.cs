@@ -76,7 +76,7 @@ namespace WellaLio.StorageManagement.Migrations.Domain
         /// <exception cref="System.ArgumentOutOfRangeException">Thrown if <paramref name="value"/> is less than 1.</exception>
         public static IndexTableVersion FromInt32(int value) => new IndexTableVersion(value);
 
-        public IndexTableVersion ToInt32() => value;
+        public int ToInt32() => value;
     }
 
     partial struct IndexTableVersion
