@@ -82,10 +82,10 @@ public sealed class MigrationManager
         if (isIndexTableDirOrPathSet)
         {
             // When a path is set, only the first result is used. A single file path stops on the
-            // first failure, so the batch holds at most one migration. First needs at least one
-            // result.
-            var result = results.First();
-            if (result.State == MigrationResultStatus.Migrated)
+            // first failure, so the batch holds at most one migration. An empty result is
+            // returned as is, and a table already at the target version is left in place.
+            var result = results.FirstOrDefault();
+            if (result != null && result.State == MigrationResultStatus.Migrated && result.Migration.IsUpgrade())
             {
                 var migration = result.Migration;
                 string fromDataSourceBackupFileName = GetOriginDataSourceBackupFileName(migration.FromIndexTable.DataSource, migration.FromIndexTable.Version);
@@ -309,11 +309,11 @@ public sealed class MigrationManager
         var lastVersion = this.migrationService.GetMigrationOptions().GetMaxMigrationVersion();
         foreach (var indexTableInfo in indexTableInfos)
         {
-            // The first table found at the newest version makes the answer false for the whole
-            // set, even if later tables could still be upgraded.
+            // A table already at the newest version is skipped, so later tables are still
+            // checked.
             if (indexTableInfo.Version == lastVersion)
             {
-                return false;
+                continue;
             }
 
             var options = this.migrationService.GetIndexTableMigrationOptions(indexTableInfo);
