@@ -173,7 +173,15 @@ public sealed class LicensingClient : IDisposable
             throw new ArgumentException( "Response has success status code.", nameof( responseMessage ) );
 
         var content = await GetContentAsync( responseMessage, cancellationToken ).ConfigureAwait( false );
-        var details = Deserialize<ExposeProblemDetails>( content );
+        ExposeProblemDetails? details;
+        try
+        {
+            details = Deserialize<ExposeProblemDetails>( content );
+        }
+        catch ( JsonException )
+        {
+            details = null;
+        }
 
         // Validation errors are parsed a second time as ValidationProblemDetails to keep their
         // per-field errors.
