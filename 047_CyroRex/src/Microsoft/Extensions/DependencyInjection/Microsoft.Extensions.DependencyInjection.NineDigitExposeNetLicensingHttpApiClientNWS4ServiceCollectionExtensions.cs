@@ -25,7 +25,7 @@ public static class NineDigitExposeNetLicensingHttpApiClientNWS4ServiceCollectio
             .AddOptions<NWS4RequestMessageSignerOptions>()
             .DependsOn<LicensingClientOptions, NWS4RequestMessageSignerOptions>( ( depOpts, opts ) =>
                     opts.Credentials = new ApiCredentials( depOpts.PublicKey, depOpts.PrivateKey ) )
-            .Configure( configure ?? ( _ => { } ) )
+            .PostConfigure( configure ?? ( _ => { } ) )
             .ValidateDataAnnotations();
     }
 }
