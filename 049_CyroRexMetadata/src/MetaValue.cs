@@ -565,7 +565,7 @@ namespace CyroRex.Metadata
 			if (value == null)
 				return MetaValue.Null;
 
-			var match = Regex.Match(value, @"^(\w{1}):(.*)$");
+			var match = Regex.Match(value, @"^(\w{1}):(.*)\z", RegexOptions.Singleline);
 			if (match.Success)
 			{
 				var c = match.Groups[1].Value[0];
