@@ -22,8 +22,8 @@ namespace CyroRex.Metadata.Providers
 
 		public override IMeta Load()
 		{
-			// FileShare.None locks the file while reading, so a concurrent writer or reader fails.
-			using var fileStream = System.IO.File.Open(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.None);
+			// FileShare.Read lets other readers open the file while reading, but a concurrent writer fails.
+			using var fileStream = System.IO.File.Open(FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
 			using var streamReader = new System.IO.StreamReader(fileStream, Encoding);
 
 			// When the serializer returns null, an empty Meta is returned so callers never get
