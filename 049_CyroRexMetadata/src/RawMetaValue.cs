@@ -268,8 +268,8 @@ namespace CyroRex.Metadata
         }
 
         /// <summary>
-        /// The parameterless conversions pass a null provider, so each Parse call formats with the
-        /// current culture.
+        /// The parameterless conversions other than ToDouble pass a null provider, so each such
+        /// Parse call formats with the current culture. ToDouble parses with the invariant culture.
         /// </summary>
         public bool ToBoolean()
         {
@@ -298,7 +298,7 @@ namespace CyroRex.Metadata
 
         public double ToDouble()
         {
-            return ToDouble(null);
+            return ToDouble(CultureInfo.InvariantCulture);
         }
 
         public short ToInt16()
