@@ -30,7 +30,7 @@ namespace CyroRex.Metadata.Serialization.Json
         /// </summary>
         public void Serialize(TextWriter writer, T value)
         {
-            using (var jsonWriter = new JsonTextWriter(writer))
+            using (var jsonWriter = new JsonTextWriter(writer) { CloseOutput = false })
                 serializer.Serialize(writer, value);
         }
         public T Deserialize(TextReader reader)
