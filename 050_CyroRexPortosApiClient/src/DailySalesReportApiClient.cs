@@ -47,8 +47,8 @@ namespace CyroRex.Portos.ApiClient
                 throw new ArgumentException($"'{nameof(id)}' cannot be null or whitespace", nameof(id));
 
 
-            // The route template has no {id} placeholder, unlike the other clients.
-            var uri = ApiUrlHelper.GetResourceUrl("api/v2/dailysalesreports", id);
+            // The route template has an {id} placeholder, like the other clients.
+            var uri = ApiUrlHelper.GetResourceUrl("api/v2/dailysalesreports/{id}", id);
 
             return api
                 .CreateGetRequest(uri)
@@ -67,7 +67,7 @@ namespace CyroRex.Portos.ApiClient
                 throw new ArgumentNullException(nameof(id));
 
 
-            var url = ApiUrlHelper.GetResourceUrl("api/v2/dailysalesreports", id);
+            var url = ApiUrlHelper.GetResourceUrl("api/v2/dailysalesreports/{id}", id);
 
             return api
                 .CreateDeleteRequest(url)

@@ -79,7 +79,7 @@ namespace CyroRex.mPOS.ApiClient
                 throw new ArgumentNullException(nameof(id));
             }
 
-            var url = Helpers.ApiUrlHelper.GetResourceUrl("api/v1/dailysalesreports", id);
+            var url = Helpers.ApiUrlHelper.GetResourceUrl("api/v1/dailysalesreports/{id}", id);
 
             return api.CreateGetRequest(url)
                 .SetAuthorize()
@@ -101,7 +101,7 @@ namespace CyroRex.mPOS.ApiClient
                 throw new ArgumentNullException(nameof(id));
             }
 
-            var url = Helpers.ApiUrlHelper.GetResourceUrl("api/v1/dailysalesreports", id);
+            var url = Helpers.ApiUrlHelper.GetResourceUrl("api/v1/dailysalesreports/{id}", id);
 
             // The server returns the deleted report.
             return api.CreateDeleteRequest(url)
