@@ -80,10 +80,10 @@ public sealed class DeviceApiClient
         // its own.
         string requestUri = GetDeviceUrl(deviceName);
 
-        // This read has no SetAuthorize step, unlike every other device call, so it goes out
-        // without the authorization step.
+        // This read sends the authorization step, like every other device call.
         return
             api.CreateGetRequest(requestUri)
+                .SetAuthorize()
                 .SendAsync<DeviceDto>(cancellationToken)
                 .EnsureResponseDataAsync();
     }

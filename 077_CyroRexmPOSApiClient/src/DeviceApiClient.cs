@@ -76,6 +76,7 @@ namespace CyroRex.mPOS.ApiClient
             var url = GetDeviceUrl(deviceName);
 
             return api.CreateGetRequest(url)
+                .SetAuthorize()
                 .SendAsync<DeviceDto>(cancellationToken)
                 .EnsureResponseDataAsync();
         }

@@ -34,5 +34,18 @@ namespace CyroRex.Portos.ApiClient.Tests
 
             Assert.Equal("r7", (await client.DailySalesReports.GetAsync("r7", CancellationToken.None)).Id);
         }
+
+        [Fact]
+        public async Task A_device_is_read_with_the_access_token()
+        {
+            var (app, client) = await StartSignedInAsync(a =>
+                a.MapGet("/api/v2/devices/{id}", (string id, HttpContext context) => context.Request.Headers["X-Access-Token"] == "t1"
+                    ? Results.Text("{\"Name\":\"" + id + "\"}", "application/json")
+                    : Results.Text("{\"title\":\"Not authenticated.\",\"status\":401}", "application/problem+json", statusCode: 401)));
+            await using var _ = app;
+            using var __ = client;
+
+            Assert.Equal("P01", (await client.Devices.GetAsync("P01", CancellationToken.None))!.Name);
+        }
     }
 }
