@@ -1,5 +1,6 @@
 using CyroRex.Portos.API.Core.Models;
 using CyroRex.Portos.ApiClient;
+using CyroRex.Portos.ApiClient.Exceptions;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -46,6 +47,16 @@ namespace CyroRex.Portos.ApiClient.Tests
             using var __ = client;
 
             Assert.Equal("P01", (await client.Devices.GetAsync("P01", CancellationToken.None))!.Name);
+        }
+
+        [Fact]
+        public async Task A_failure_with_an_empty_body_becomes_an_api_error()
+        {
+            var (app, client) = await StartSignedInAsync(a => a.MapGet("/api/v2/auth", () => Results.StatusCode(404)));
+            await using var _ = app;
+            using var __ = client;
+
+            await Assert.ThrowsAsync<ApiResponseException>(() => client.Auth.GetProfileAsync(CancellationToken.None));
         }
     }
 }

@@ -75,7 +75,7 @@ namespace CyroRex.Portos.ApiClient.Models {
           .ReadAsStringAsync()
           .ConfigureAwait(false);
 
-        var problem = jsonSerializer.Deserialize<ProblemDetails>(responseContent);
+        var problem = jsonSerializer.Deserialize<ProblemDetails>(responseContent) ?? new ProblemDetails();
 
         var message = problem.Title ?? "An error has occured during request execution.";
 
