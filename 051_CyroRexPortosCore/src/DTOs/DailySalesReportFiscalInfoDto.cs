@@ -113,8 +113,8 @@ namespace CyroRex.Portos.Core.DTOs
                 throw new ArgumentNullException(nameof(model));
             }
 
-            // VatIncomes is read without a null check, so the model must carry a collection here.
-            var vatIncomes = model.VatIncomes.Select(VatIncomeDto.Create).ToList();
+            // VatIncomes stays null when the model carries no collection.
+            var vatIncomes = model.VatIncomes?.Select(VatIncomeDto.Create).ToList();
             return new DailySalesReportFiscalInfoDto
             {
                 TicketsCount = model.TicketsCount,
