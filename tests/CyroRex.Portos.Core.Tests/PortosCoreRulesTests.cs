@@ -3,6 +3,7 @@ extern alias portos;
 using portos::CyroRex.Calrevo.Core.Validation;
 using portos::CyroRex.Portos.Core.Helpers;
 using portos::CyroRex.Portos.Core.Models;
+using CyroRex.Validation.Extensions;
 using Xunit;
 
 namespace CyroRex.Portos.Core.Tests;
@@ -81,5 +82,15 @@ public class PortosCoreRulesTests
         Assert.Equal(ValidationConstraint.Unique, ValidationConstraint.FromName("Unique"));
         Assert.Equal(ValidationConstraint.Required, ValidationConstraint.FromValue(1));
         Assert.False(ValidationConstraint.TryParse("Missing", out _));
+    }
+
+    [Fact]
+    public void Validate_TicketWithoutName_FailsWithTheRequiredCode()
+    {
+        var failure = new Ticket("EUR") { Name = "" }.Validate().Errors.Single(e => e.MemberName == nameof(Ticket.Name));
+        var mposFailure = new CyroRex.mPOS.Core.Models.Ticket { Name = "" }.Validate().Errors.Single(e => e.MemberName == nameof(Ticket.Name));
+
+        Assert.Equal("Required", failure.Code);
+        Assert.Equal("1", mposFailure.Code);
     }
 }

@@ -18,12 +18,9 @@ namespace FluentValidation
         public static IRuleBuilderOptions<T, TProperty> WithErrorCode<T, TProperty>(this IRuleBuilderOptions<T, TProperty> rule,
             ValidationConstraints constraint)
         {
-            // The constraint is copied into a local int before the lambda, so the state delegate
-            // captures the number and not the enum.
-            int code = (int)constraint;
             // The code travels as FluentValidation custom state, not through its built-in error
-            // code.
-            return rule.WithState(x => code);
+            // code; the validator reads it only as the enum.
+            return rule.WithState(x => constraint);
         }
     }
 }
