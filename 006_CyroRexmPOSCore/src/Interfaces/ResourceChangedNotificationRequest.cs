@@ -43,9 +43,10 @@ namespace CyroRex.mPOS.Core.Interfaces
 
             ResourceInfo firstItem = resourceInfo.First();
 
-            // The result of this All call is discarded, so differing names among the items do not
-            // cause a failure.
-            resourceInfo.All(i => string.Equals(i.Name, firstItem.Name, StringComparison.Ordinal));
+            if (!resourceInfo.All(i => string.Equals(i.Name, firstItem.Name, StringComparison.Ordinal)))
+            {
+                throw new ArgumentException("All entries must share the same name.", nameof(resourceInfo));
+            }
 
             return firstItem.Name;
         }

@@ -53,7 +53,10 @@ namespace CyroRex.Portos.Core.Interfaces
             
             var firstItem = resourceInfo.First();
 
-            resourceInfo.All(info => string.Equals(info.Name, firstItem.Name, StringComparison.Ordinal));
+            if (!resourceInfo.All(info => string.Equals(info.Name, firstItem.Name, StringComparison.Ordinal)))
+            {
+                throw new ArgumentException("All entries must share the same name.", nameof(resourceInfo));
+            }
 
             return firstItem.Name;
         }
