@@ -53,7 +53,7 @@ namespace CyroRex.Portos.Core.Models
              CourseNumber == other.CourseNumber &&
              Color == other.Color &&
              SortHint == other.SortHint &&
-             Tags == other.Tags;
+             (Tags == other.Tags || (Tags is not null && other.Tags is not null && Tags.SetEquals(other.Tags)));
     }
 
     public static bool operator ==(ArticleCategory item1, ArticleCategory item2)
