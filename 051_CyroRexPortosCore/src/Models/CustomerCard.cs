@@ -506,8 +506,8 @@ namespace CyroRex.Portos.Core.Models
 			builder.Add(Status);
 			builder.Add(StatusTime);
 			builder.Add(StatusReason, StringComparer.Ordinal);
-			builder.Add(ActivationTime);
-			builder.Add(ExpirationTime);
+			builder.Add(ActivationTime.ToUniversalTime());
+			builder.Add(ExpirationTime?.ToUniversalTime());
 			builder.Add(Note, StringComparer.Ordinal);
 			builder.Add(ProcessorMeta);
 			builder.Add(Meta);
