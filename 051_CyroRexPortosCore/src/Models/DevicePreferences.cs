@@ -56,7 +56,7 @@ namespace CyroRex.Portos.Core.Models
 
             // Keys and values are hashed with ordinal string comparison over a snapshot array of
             // the pairs.
-            foreach (KeyValuePair<string, string> pair in this.ToArray())
+            foreach (KeyValuePair<string, string> pair in this.ToArray().OrderBy(p => p.Key, StringComparer.Ordinal).ThenBy(p => p.Value, StringComparer.Ordinal))
             {
                 hash.Add(pair.Key, StringComparer.Ordinal);
                 hash.Add(pair.Value, StringComparer.Ordinal);
