@@ -109,7 +109,11 @@ namespace CyroRex.Portos.Core.Models
                 &&
                 decimal.TryParse(numbers[0], StringNumberStyle, format, out decimal longitude)
                 &&
-                decimal.TryParse(numbers[1], StringNumberStyle, format, out decimal latitude))
+                decimal.TryParse(numbers[1], StringNumberStyle, format, out decimal latitude)
+                &&
+                IsValidLongitude(longitude)
+                &&
+                IsValidLatitude(latitude))
             {
                 coordinates = new GeoCoordinates(longitude, latitude);
 
