@@ -49,6 +49,16 @@ public class PortosCoreRulesTests
     }
 
     [Fact]
+    public void Subtract_FromMissingPrice_GivesTheNegatedPrice()
+    {
+        Price? noPrice = null;
+        UnitPrice? noUnitPrice = null;
+
+        Assert.Equal(-5m, (noPrice - new Price(5m, "EUR")).Amount);
+        Assert.Equal(-5m, (noUnitPrice - new UnitPrice(5m, "EUR")).Amount);
+    }
+
+    [Fact]
     public void Plu_AveragePurchasePrice_IsStockValueOverQuantityOnlyForPositiveStock()
     {
         var plu = new Plu { StockValue = new UnitPrice(100m, "EUR"), StockQuantity = new CyroRex.Math.Quantity(4m, "ks") };

@@ -330,7 +330,7 @@ namespace CyroRex.Portos.Core.Models
         {
             return first.HasValue
                 ? first.Value - second
-                : second;
+                : -second;
         }
 
         /// <summary>
