@@ -114,18 +114,17 @@ namespace CyroRex.Portos.Core.Models.Primitives
 			return new DailySalesReportNumber(value);
 		}
 
-		/// <exception cref="ArgumentOutOfRangeException"></exception>
 		public static bool TryParse(string s, out DailySalesReportNumber dailySalesReportNumber)
 		{
-			// A parsed 0 passes uint.TryParse but then makes the constructor throw, so this method
-			// can throw instead of returning false.
-			bool canParse = uint.TryParse(s, out uint value);
+			// A parsed 0 passes uint.TryParse but is not a valid number, so this method
+			// returns false for it.
+			bool canParse = uint.TryParse(s, out uint value) && IsValid(value);
 			dailySalesReportNumber = canParse ? new DailySalesReportNumber(value) : default;
 			return canParse;
 		}
 
 		/// <summary>
-		/// Unlike TryParse this never throws: "0" returns false, and so does text that does not
+		/// Like TryParse this never throws: "0" returns false, and so does text that does not
 		/// parse.
 		/// </summary>
 		internal static bool CanParseToValidDailySalesReportNumber(string s)
