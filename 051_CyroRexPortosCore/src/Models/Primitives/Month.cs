@@ -107,12 +107,11 @@ namespace CyroRex.Portos.Core.Models.Primitives
 			return new Month(value);
 		}
 
-		/// <exception cref="ArgumentOutOfRangeException"></exception>
 		public static bool TryParse(string s, out Month receiptNumber)
 		{
-			// Text such as "13" parses, and then the constructor throws instead of the method
-			// returning false.
-			bool canParse = int.TryParse(s, out int value);
+			// Text such as "13" parses as a number but is outside the valid range, so the method
+			// returns false.
+			bool canParse = int.TryParse(s, out int value) && IsValid(value);
 			// On failure the out value is default(Month), which holds 0, outside the valid range.
 			receiptNumber = canParse ? new Month(value) : default;
 			return canParse;
