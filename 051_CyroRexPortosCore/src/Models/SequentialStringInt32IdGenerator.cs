@@ -14,13 +14,13 @@ namespace CyroRex.Portos.Core.Models
 
             do
             {
-                // The post-increment yields the old value, so the first candidate is GetLastId()
-                // itself.
-                id = startId++;
+                // The pre-increment yields the new value, so the first candidate is the one
+                // after GetLastId().
+                id = ++startId;
 
                 // True only when startId wrapped from int.MaxValue to int.MinValue. Past
                 // int.MaxValue the loop throws rather than restarting at negatives.
-                if (id == startId)
+                if (id == int.MinValue)
                 {
                     throw new InvalidOperationException("Unable to generate valid ID.");
                 }
