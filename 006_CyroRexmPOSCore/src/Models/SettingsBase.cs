@@ -174,11 +174,12 @@ namespace CyroRex.mPOS.Core.Models
             if (args == null)
                 throw new ArgumentNullException(nameof(args));
 
+            OnSettingChanging(args);
             SettingChanging?.Invoke(this, args);
         }
 
         /// <summary>
-        /// Never called here; overriding it does not take part in the cancel check.
+        /// Called before the SettingChanging handlers; an override may set Cancel.
         /// </summary>
         protected virtual void OnSettingChanging(SettingChangingEventArgs args)
         {

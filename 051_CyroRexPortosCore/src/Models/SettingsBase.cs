@@ -267,6 +267,7 @@ namespace CyroRex.Portos.Core.Models
             }
 
             // Handlers run synchronously on the caller's thread; any of them may set Cancel.
+            OnSettingChanging(args);
             SettingChanging?.Invoke(this, args);
         }
 
