@@ -100,7 +100,7 @@ namespace CyroRex.Portos.Core.Models
             ClosedAt = this.ClosedAt,
             ClosedBy = this.ClosedBy?.DeepClone(),
             CreatedAt = this.CreatedAt,
-            CreatedBy = this.CreatedBy.DeepClone(),
+            CreatedBy = this.CreatedBy?.DeepClone(),
             CurrencyLabel = this.CurrencyLabel,
             Id = this.Id,
             Items = this.Items.DeepClone(),
