@@ -59,6 +59,13 @@ public class PortosCoreRulesTests
     }
 
     [Fact]
+    public void ToString_PriceWithoutCurrencyLabel_WritesTheAmount()
+    {
+        Assert.StartsWith("5.00", new Price(5m, (string)null!).ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Assert.StartsWith("5.00", new UnitPrice(5m, (string)null!).ToString(System.Globalization.CultureInfo.InvariantCulture));
+    }
+
+    [Fact]
     public void Plu_AveragePurchasePrice_IsStockValueOverQuantityOnlyForPositiveStock()
     {
         var plu = new Plu { StockValue = new UnitPrice(100m, "EUR"), StockQuantity = new CyroRex.Math.Quantity(4m, "ks") };

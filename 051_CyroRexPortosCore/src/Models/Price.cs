@@ -789,7 +789,7 @@ namespace CyroRex.Portos.Core.Models
             // These two settings only affect the "C" specifier. The default format uses N2 and
             // writes the label through {1}, so they show only in a caller format such as "{0:C}".
             result.CurrencyDecimalDigits = DefaultScale;
-            result.CurrencySymbol = price.CurrencyLabel;
+            result.CurrencySymbol = price.CurrencyLabel ?? String.Empty;
 
             return result;
         }

@@ -690,7 +690,7 @@ namespace CyroRex.Portos.Core.Models
             // Six digits matter only for the "C" specifier in a caller-supplied format, because
             // the default format does not use it.
             result.CurrencyDecimalDigits = DefaultScale;
-            result.CurrencySymbol = price.CurrencyLabel;
+            result.CurrencySymbol = price.CurrencyLabel ?? String.Empty;
 
             return result;
         }
