@@ -5,6 +5,7 @@ using CyroRex.mPOS.Core.Models;
 using Xunit;
 using PortosBackOfficeDevice = portos::CyroRex.Portos.Core.Models.BackOfficeDevice;
 using PortosCashRegisterDevice = portos::CyroRex.Portos.Core.Models.CashRegisterDevice;
+using P = portos::CyroRex.Portos.Core.Models;
 using PortosToolDevice = portos::CyroRex.Portos.Core.Models.ToolDevice;
 using PortosUserProfileDto = portos::CyroRex.Portos.Core.DTOs.UserProfileDto;
 
@@ -49,6 +50,22 @@ public class ModelCopyTests
 
         Assert.Equal(2, codes.Count);
         Assert.Equal(2, endpoints.Count);
+    }
+
+    [Fact]
+    public void UserDevice_DeepClone_EqualsItsSource()
+    {
+        var device = new P.UserDevice(new P.Device(new P.DeviceCreateContext
+        {
+            Name = "POS1",
+            EnvName = "CashRegister",
+            Roles = new P.RoleNames(new[] { "Cashier" }),
+            Preferences = new P.DevicePreferences(new Dictionary<string, string> { ["Printer"] = "P1" }),
+        }));
+        var clone = device.DeepClone();
+
+        Assert.Equal(device, clone);
+        Assert.Equal(device.GetHashCode(), clone.GetHashCode());
     }
 
     [Fact]

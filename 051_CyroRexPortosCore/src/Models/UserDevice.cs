@@ -13,13 +13,13 @@ using CyroRex.Validation;
 namespace CyroRex.Portos.Core.Models
 {
 	/// <summary>
-	/// Immutable device assignment. Equality compares strings ordinally, but Roles and Preferences
-	/// only by reference. Two devices are equal only if they share the same role and preference
-	/// instances.
+	/// Immutable device assignment. Equality compares strings ordinally, and Roles and Preferences
+	/// by their items in any order.
 	/// </summary>
 	public sealed class UserDevice : DomainObject, IDeepCloneable<UserDevice>, IEquatable<UserDevice>
 	{
 		private static readonly UserDeviceValidator validator = new UserDeviceValidator();
+		private static readonly CollectionComparer<KeyValuePair<string, string>> preferencesComparer = new(CollectionOrderComparision.Irrespective);
 
 		/// <summary>
 		/// Built from a DTO. Roles and preferences are wrapped in read-only views, and no validator
@@ -119,9 +119,9 @@ namespace CyroRex.Portos.Core.Models
 			hashCode.Add(IsActive);
 			hashCode.Add(EnvName, StringComparer.Ordinal);
 			hashCode.Add(Name, StringComparer.Ordinal);
-			hashCode.Add(Roles);
+			hashCode.Add(Roles, RoleNames.ItemsComparer);
 			hashCode.Add(Description, StringComparer.Ordinal);
-			hashCode.Add(Preferences);
+			hashCode.Add(Preferences, preferencesComparer);
 			return hashCode.ToHashCode();
 		}
 
@@ -138,9 +138,9 @@ namespace CyroRex.Portos.Core.Models
 				first.IsActive == second.IsActive &&
 				StringComparer.Ordinal.Equals(first.EnvName, second.EnvName) &&
 				StringComparer.Ordinal.Equals(first.Name, second.Name) &&
-				ReferenceEquals(first.Roles, second.Roles) &&
+				RoleNames.ItemsComparer.Equals(first.Roles, second.Roles) &&
 				StringComparer.Ordinal.Equals(first.Description, second.Description) &&
-				ReferenceEquals(first.Preferences, second.Preferences);
+				preferencesComparer.Equals(first.Preferences, second.Preferences);
 		}
 
 		public static bool operator ==(UserDevice first, UserDevice second) => Equals(first, second);
