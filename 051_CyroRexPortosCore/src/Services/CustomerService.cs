@@ -251,9 +251,8 @@ namespace CyroRex.Portos.Core.Services
                 LogManualCreditChange(user.Identity, customerDelta);
             }
 
-            // Returns the argument as passed rather than the repository result, so values assigned
-            // on save appear only if the repository changed this same instance.
-            return customer;
+            // Returns the repository result, so values assigned on save reach the caller.
+            return result;
         }
 
         public async Task<IReadOnlyList<Customer>> UpdateOrCreate(PortosPrincipal user, IReadOnlyList<Customer> customers, CancellationToken cancellationToken)
@@ -306,6 +305,8 @@ namespace CyroRex.Portos.Core.Services
                     customerDelta.GetResourceChangeAction(),
                     customer);
 
+                RaiseResourceChangedEvent(user, customerDelta.GetResourceChangeAction(), customer);
+
                 if (customerDelta.IsCreditChanged)
                 {
                     LogManualCreditChange(user.Identity, customerDelta);
@@ -315,8 +316,8 @@ namespace CyroRex.Portos.Core.Services
                     .ConfigureAwait(false);
             }
 
-            // Returns the input list, not resultCustomers.
-            return customers;
+            // Returns the stored results, not the input list.
+            return resultCustomers;
         }
 
         public async Task<Customer> Delete(PortosPrincipal user, string id, CancellationToken cancellationToken)
