@@ -1152,7 +1152,7 @@ namespace CyroRex.mPOS.Core.Services
             {
                 var zoneName = ticket.Location.Value.ZoneName;
                 var zone = await zones.GetByName(zoneName, cancellationToken);
-                defaultFiscalName = zone.DefaultFiscalName;
+                defaultFiscalName = zone?.DefaultFiscalName;
             }
 
             #endregion

@@ -1385,9 +1385,8 @@ namespace CyroRex.Portos.Core.Services
             {
                 string zoneName = ticket.Location.Value.ZoneName;
                 Zone zone = await this.zones.GetByName(zoneName, cancellationToken);
-                // Dereferences the zone without a null check, so a ticket whose zone name is not
-                // found fails here instead of falling back to the device setting.
-                expectedFiscalName = zone.DefaultFiscalName;
+                // A ticket whose zone name is not found falls back to the device setting below.
+                expectedFiscalName = zone?.DefaultFiscalName;
             }
 
             if (string.IsNullOrEmpty(expectedFiscalName))
