@@ -71,12 +71,13 @@ namespace System.Linq
             // Iterates a snapshot because otherItems is modified inside the loop.
             foreach (var item in otherItems.ToList())
             {
-                var match = selfItems.FirstOrDefault(i => comparer.Equals(i, item));
+                var matchIndex = selfItems.FindIndex(i => comparer.Equals(i, item));
+                var match = matchIndex >= 0 ? selfItems[matchIndex] : default!;
 
                 // For reference types a null self element can never be matched here, because a
-                // null match is treated as no match. For value types the check always passes, so
-                // the default value is taken as a match even when nothing equal was found.
-                if (match is not null)
+                // null match is treated as no match. For value types the null check always passes,
+                // so only the index decides whether a match was found.
+                if (matchIndex >= 0 && match is not null)
                 {
                     // Remove uses default equality, not the comparer, so with duplicates it drops
                     // the first Equals-equal item.
