@@ -35,10 +35,11 @@ namespace System.Linq
             // The index comes from the first matching item's equality lookup, not from where the
             // predicate matched. With duplicate items, IndexOf returns the first equal item's
             // position.
-            T foundItem = source.FirstOrDefault(i => predicate(i));
+            bool found = false;
+            T foundItem = source.FirstOrDefault(i => found = predicate(i));
 
-            // A match that is itself null is treated as not found, so -1 is returned.
-            if (foundItem != null)
+            // A default item cannot tell a match from no match, so a flag records whether one was found.
+            if (found)
             {
                 ret = source.IndexOf(foundItem);
             }

@@ -14,11 +14,11 @@ namespace System.Linq
         public static int FindIndex<T>(this IList<T> source, Predicate<T> predicate)
         {
             var index = -1;
-            var item = source.FirstOrDefault(i => predicate(i));
+            var found = false;
+            var item = source.FirstOrDefault(i => found = predicate(i));
 
-            // For value types a default item is never null, so this search can return a misleading
-            // index.
-            if (item is not null)
+            // A default item cannot tell a match from no match, so a flag records whether one was found.
+            if (found)
                 index = source.IndexOf(item);
 
             return index;
