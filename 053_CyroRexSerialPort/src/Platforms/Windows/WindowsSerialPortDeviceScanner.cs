@@ -227,7 +227,7 @@ namespace CyroRex.SerialPort.Platforms.Windows
                 return null;
             }
 
-            return DecodeBufferToString(buf, req, preferUnicodeHeuristic: true);
+            return DecodeUnicodeBuffer(buf, req);
         }
 
         private static string[] GetRegistryMultiSz(IntPtr hDevInfo, ref SP_DEVINFO_DATA info, uint property)
