@@ -1,4 +1,5 @@
 using CyroRex.Diff;
+using CyroRex.Solari.Domain.Entities;
 
 namespace CyroRex.Libraries.Tests;
 
@@ -77,5 +78,23 @@ public class DiffTests
         Assert.Equal(DeltaState.Deleted, entries["c"].GetStatus());
         Assert.Equal(DeltaState.Created, entries["d"].GetStatus());
         Assert.True(delta.IsChanged());
+    }
+
+    public class Order : AggregateRoot<int>
+    {
+    }
+
+    public class OrderDelta : AggregateRootDelta<Order, int>
+    {
+        public OrderDelta(Order newValue, Order originalValue)
+            : base(new DeltaValue<Order>(newValue), new DeltaValue<Order>(originalValue))
+        {
+        }
+    }
+
+    [Fact]
+    public void An_aggregate_delta_tells_a_changed_concurrency_stamp()
+    {
+        Assert.True(new OrderDelta(new Order(), new Order()).ConcurrencyStamp.IsChanged());
     }
 }

@@ -15,6 +15,11 @@ public abstract class AggregateRootDelta<T, TKey> : ObjectDelta<T>
         IEqualityComparer<T>? equalityComparer = default)
         : base(newValue, originalValue, equalityComparer)
     {
+        var param = Expression.Parameter(typeof(T), "i");
+        var lambda = Expression.Lambda<Func<T, string?>>(
+            Expression.Property(param, typeof(AggregateRoot<TKey>).GetMethod("get_ConcurrencyStamp", Type.EmptyTypes)!),
+            param);
+        ConcurrencyStamp = For(lambda, StringComparer.Ordinal);
     }
 
     protected AggregateRootDelta(DeltaState status, DeltaValue<T> newValue, DeltaValue<T> originalValue)
