@@ -58,7 +58,8 @@ public sealed class SolariEventBusModule : SolariModule
     {
         // Only self-registrations count. Factory and instance registrations have no
         // ImplementationType and are never picked.
-        if (serviceDescriptor.ServiceType == serviceDescriptor.ImplementationType &&
+        if (!serviceDescriptor.IsKeyedService &&
+            serviceDescriptor.ServiceType == serviceDescriptor.ImplementationType &&
             ReflectionHelper.IsAssignableToOpenGenericType(serviceDescriptor.ImplementationType!, typeof(IEventHandler<>)))
         {
             eventHandlerType = serviceDescriptor.ServiceType;
