@@ -223,7 +223,7 @@ namespace CyroRex.Expose.Net.Client
             {
                 try
                 {
-                    await h(s, p, ct).ConfigureAwait(false);
+                    await h.InvokeAsync(s, p, ct).ConfigureAwait(false);
                 }
                 catch (Exception exception)
                 {
@@ -234,17 +234,17 @@ namespace CyroRex.Expose.Net.Client
 
         private Task OnStateChanged(object sender, WebSocketStateChange args, CancellationToken token)
         {
-            return StateChanged?.Invoke(this, args, token) ?? Task.CompletedTask;
+            return StateChanged.InvokeAsync(this, args, token);
         }
 
         private Task OnReconnecting(object sender, ReconnectionInfo args, CancellationToken token)
         {
-            return Reconnecting?.Invoke(this, args, token) ?? Task.CompletedTask;
+            return Reconnecting.InvokeAsync(this, args, token);
         }
 
         private Task OnDisconnected(object sender, DisconnectionInfo args, CancellationToken token)
         {
-            return Disconnected?.Invoke(this, args, token) ?? Task.CompletedTask;
+            return Disconnected.InvokeAsync(this, args, token);
         }
 
         private void OnDisposing(object sender, EventArgs e)

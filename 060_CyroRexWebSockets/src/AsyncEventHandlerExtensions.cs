@@ -18,10 +18,7 @@ public static class AsyncEventHandlerExtensions
         object sender,
         TEventArgs args)
     {
-        // With CancellationToken.None as the token, a multicast handler invoked as h(s, p, ct)
-        // runs every target in order but returns only the last target's task. The earlier tasks
-        // are not awaited.
-        return handler.InvokeAsync(sender, args, (h, s, p, ct) => h(s, p, ct));
+        return handler.InvokeAsync(sender, args, CancellationToken.None);
     }
 
     /// <summary>
@@ -39,8 +36,10 @@ public static class AsyncEventHandlerExtensions
         TEventArgs args,
         CancellationToken cancellationToken)
     {
-        // Same direct invocation as above, but with the caller's token passed to the handler.
-        return handler.InvokeAsync(sender, args, cancellationToken, (h, s, p, ct) => h(s, p, ct));
+        // Every target of a multicast handler is invoked in order with the caller's token, and
+        // the returned task completes when all of their tasks complete.
+        return handler.InvokeAsync(sender, args, cancellationToken, (h, s, p, ct) => Task.WhenAll(
+            Array.ConvertAll<Delegate, Task>(h.GetInvocationList(), d => ((AsyncEventHandler<TEventArgs>)d)(s, p, ct))));
     }
 
     /// <summary>

@@ -370,7 +370,7 @@ public sealed class WebSocketClient : ITestWebSocketClient
         try
         {
             await AwaitableThreadPool.Yield();
-            await handler(sender, args, cancellationToken).ConfigureAwait(false);
+            await handler.InvokeAsync(sender, args, cancellationToken).ConfigureAwait(false);
         }
         catch (OperationCanceledException ex) when (ex.CancellationToken == cancellationToken) { }
         catch (Exception ex)

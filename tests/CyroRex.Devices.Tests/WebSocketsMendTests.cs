@@ -1,0 +1,21 @@
+using CyroRex.WebSockets;
+using Xunit;
+
+namespace CyroRex.Devices.Tests;
+
+public class WebSocketsMendTests
+{
+    [Fact]
+    public void InvokeAsync_waits_for_every_subscriber_of_a_multicast_handler()
+    {
+        var first = new TaskCompletionSource();
+        AsyncEventHandler<int> handler = (s, a, ct) => first.Task;
+        handler += (s, a, ct) => Task.CompletedTask;
+
+        var task = handler.InvokeAsync(this, 1);
+
+        Assert.False(task.IsCompleted);
+        first.SetResult();
+        Assert.True(task.IsCompletedSuccessfully);
+    }
+}
