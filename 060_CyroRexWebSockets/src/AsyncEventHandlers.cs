@@ -180,7 +180,7 @@ public class AsyncEventHandlers<T> : IReadOnlyList<AsyncEventHandler<T>>
             // all have started. An exception thrown synchronously by the invoker leaves this
             // method directly instead of faulting the returned task. With no handlers, the result
             // is an already completed task.
-            return Task.WhenAll(Handlers.Select(h => eventHandlerInvoker(h, sender, payload, cancellationToken)).ToList());
+            return Task.WhenAll(Handlers.ToList().Select(h => eventHandlerInvoker(h, sender, payload, cancellationToken)).ToList());
         }
     }
     /// <summary>
