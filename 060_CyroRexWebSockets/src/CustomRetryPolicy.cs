@@ -44,7 +44,7 @@ internal sealed class CustomRetryPolicy : RetryPolicy, IEquatable<CustomRetryPol
 
     public override bool Equals(object? obj)
     {
-        return Equals((CustomRetryPolicy?)obj);
+        return Equals(obj as CustomRetryPolicy);
     }
 
     public override bool Equals(RetryPolicy? other)
