@@ -42,7 +42,7 @@ internal sealed class FiniteRetryPolicy : SequentialRetryPolicy, IEquatable<Fini
 
     public override bool Equals(object? obj)
     {
-        return Equals((FiniteRetryPolicy?)obj);
+        return obj is FiniteRetryPolicy policy && Equals(policy);
     }
 
     public override bool Equals(RetryPolicy? other)
