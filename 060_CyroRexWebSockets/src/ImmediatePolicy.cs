@@ -30,7 +30,7 @@ internal sealed class ImmediatePolicy : InfiniteRetryPolicy
 
     public override bool Equals(object? obj)
     {
-        return Equals((ImmediatePolicy?)obj);
+        return obj is ImmediatePolicy policy && Equals(policy);
     }
 
     public override bool Equals(RetryPolicy? other)
