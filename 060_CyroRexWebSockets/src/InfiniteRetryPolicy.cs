@@ -29,7 +29,7 @@ internal class InfiniteRetryPolicy : SequentialRetryPolicy
 
     public override bool Equals(object? obj)
     {
-        return Equals((InfiniteRetryPolicy?)obj);
+        return Equals(obj as InfiniteRetryPolicy);
     }
 
     public override bool Equals(RetryPolicy? other)

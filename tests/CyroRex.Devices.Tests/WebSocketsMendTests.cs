@@ -18,4 +18,11 @@ public class WebSocketsMendTests
         first.SetResult();
         Assert.True(task.IsCompletedSuccessfully);
     }
+
+
+    [Fact]
+    public void An_infinite_policy_is_not_equal_to_the_none_policy()
+    {
+        Assert.False(RetryPolicy.Infinite(TimeSpan.FromSeconds(5)).Equals((object)RetryPolicy.None()));
+    }
 }
