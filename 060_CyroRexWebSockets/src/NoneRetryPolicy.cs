@@ -22,7 +22,7 @@ internal sealed class NoneRetryPolicy : SequentialRetryPolicy, IEquatable<NoneRe
 
     public override bool Equals(object? obj)
     {
-        return Equals((NoneRetryPolicy?)obj);
+        return Equals(obj as NoneRetryPolicy);
     }
 
     public override bool Equals(RetryPolicy? other)
