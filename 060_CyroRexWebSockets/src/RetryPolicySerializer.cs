@@ -63,8 +63,8 @@ public class RetryPolicySerializer
             // FiniteRetryPolicy is not an InfiniteRetryPolicy, so the order of these two cases
             // does not matter, but both must come before the sequential case.
             case InfiniteRetryPolicy policyValue:
-                // Full form writes intervals with the default TimeSpan format, ignoring
-                // IntervalFormat; nulls become empty items.
+                // Full form writes intervals with IntervalFormat and FormatProvider; nulls become
+                // empty items.
                 value = $"{PolicyNames.Infinite}:{Serialize(policyValue.Intervals)}";
                 return true;
             case FiniteRetryPolicy policyValue:
@@ -93,7 +93,7 @@ public class RetryPolicySerializer
         if (intervals is null)
             return null;
 
-        return string.Join(IntervalSeparator, intervals.Select(i => i.ToString()));
+        return string.Join(IntervalSeparator, intervals.Select(i => i is { } interval ? interval.ToString(IntervalFormat, FormatProvider) : null));
     }
 
     protected virtual bool TrySerializeMinimal(RetryPolicy policy, out string? value)
@@ -182,8 +182,6 @@ public class RetryPolicySerializer
             policy = RetryPolicy.None();
             return true;
         }
-
-        Guard.IsNotEmpty(text);
 
         if (!TryParseTimeSpans(text, allowNull: true, out var intervals))
         {

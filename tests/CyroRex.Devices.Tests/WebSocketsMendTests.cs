@@ -25,4 +25,14 @@ public class WebSocketsMendTests
     {
         Assert.False(RetryPolicy.Infinite(TimeSpan.FromSeconds(5)).Equals((object)RetryPolicy.None()));
     }
+
+    [Fact]
+    public void A_policy_serialized_with_an_interval_format_reads_back()
+    {
+        var serializer = new RetryPolicySerializer(new RetryPolicySerializerOptions { IntervalFormat = @"s\.fff" });
+        var policy = RetryPolicy.Infinite(TimeSpan.FromSeconds(1.5));
+
+        Assert.True(serializer.TrySerialize(policy, out var text));
+        Assert.Equal(policy, serializer.Deserialize(text!));
+    }
 }
