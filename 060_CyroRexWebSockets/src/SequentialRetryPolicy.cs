@@ -58,7 +58,7 @@ internal class SequentialRetryPolicy : RetryPolicy, IEquatable<SequentialRetryPo
 
     public override bool Equals(object? obj)
     {
-        return Equals((SequentialRetryPolicy?)obj);
+        return obj is SequentialRetryPolicy policy && Equals(policy);
     }
 
     public override bool Equals(RetryPolicy? other)
