@@ -6,7 +6,7 @@ internal static class ThreadExtensions
     {
         // Join on an unstarted thread throws ThreadStateException, so such a thread is skipped
         // instead.
-        if (self.ThreadState == ThreadState.Unstarted)
+        if ((self.ThreadState & ThreadState.Unstarted) != 0)
         {
             return;
         }
