@@ -433,6 +433,11 @@ public sealed class WebSocketClient : ITestWebSocketClient
 
             return transportContext;
         }
+        catch (Exception) when (!transportContext.Disposed)
+        {
+            Abort(transportContext, transportContext.ReceivingThread.IsAlive);
+            throw;
+        }
         finally
         {
             transportContext.Receiving -= IsReceiving;
@@ -1369,8 +1374,9 @@ public sealed class WebSocketClient : ITestWebSocketClient
                     task =>
                     {
                         receiveOptions.Receive = task.IsCompletedSuccessfully;
+                        if (!task.IsCompletedSuccessfully) messageAwaiter.TryCancel();
                         messageAwaiter.Initialize();
-                    }, TerminationToken, TaskContinuationOptions.DenyChildAttach | TaskContinuationOptions.NotOnFaulted | TaskContinuationOptions.NotOnCanceled, TaskScheduler.Default
+                    }, TerminationToken, TaskContinuationOptions.DenyChildAttach, TaskScheduler.Default
                 );
         }
         catch (Exception)
