@@ -31,8 +31,8 @@ namespace CyroRex.WebSockets
             DefaultPong = Text("pong");
 
             // This runs after DefaultPing and DefaultPong exist, so Ping and Pong are never null.
-            _ping = Ping;
-            _pong = Pong;
+            _ping = DefaultPing;
+            _pong = DefaultPong;
         }
 
         private WebSocketMessage(bool isText, string? text, ArraySegment<byte> data)

@@ -19,6 +19,11 @@ public class WebSocketsMendTests
         Assert.True(task.IsCompletedSuccessfully);
     }
 
+    [Fact]
+    public void A_ping_text_message_is_a_ping()
+    {
+        Assert.True(new WebSocketMessage("ping").IsPing);
+    }
 
     [Fact]
     public void An_infinite_policy_is_not_equal_to_the_none_policy()
