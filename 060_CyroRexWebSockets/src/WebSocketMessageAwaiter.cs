@@ -241,9 +241,11 @@ namespace CyroRex.WebSockets
 
             try
             {
-                // Cancelling the timer fires the linked termination token, which runs
-                // OnTerminationTokenCanceled while IsDisposed is still false. The cancel and
+                // Cancelling the termination token before the timer runs
+                // OnTerminationTokenCanceled while IsDisposed is still false and the timer is not
+                // yet cancelled, so the awaiter is cancelled rather than timed out. The cancel and
                 // Completed handlers can therefore still run during disposal.
+                _terminationTokenSource.Cancel();
                 _timerCancellationTokenSource.Cancel();
                 _timerCancellationTokenSource.Dispose();
             }
