@@ -80,7 +80,7 @@ public class CollectionComparer<T> : CollectionComparer, IEqualityComparer<IEnum
         {
             case CollectionOrderComparision.Respective:
                 {
-                    foreach (var element in enumerable.OrderBy(x => x, this.ElementComparer))
+                    foreach (var element in enumerable)
                     {
                         if (element is null)
                         {
