@@ -228,7 +228,7 @@ public static class EnumerableExtensions
         }
 
         var result = collection.SingleOrDefault(predicate);
-        if (result == null)
+        if (result == null || !predicate(result))
         {
             return false;
         }
@@ -252,7 +252,7 @@ public static class EnumerableExtensions
         }
 
         var result = collection.FirstOrDefault(predicate);
-        if (result == null)
+        if (result == null || !predicate(result))
         {
             return false;
         }
