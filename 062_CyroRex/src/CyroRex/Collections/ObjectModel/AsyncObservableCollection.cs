@@ -133,11 +133,17 @@ public class AsyncObservableCollection<T> : ObservableCollection<T>
     private void RaisePropertyChanged(object? param) => base.OnPropertyChanged((PropertyChangedEventArgs)param);
 
     /// <summary>
-    /// Runs the callback at once on the calling thread, with the captured context made current for
-    /// its duration.
+    /// Runs the callback through the captured context when called from another context; otherwise
+    /// runs it at once on the calling thread, with the captured context made current for its duration.
     /// </summary>
     private void Post(SendOrPostCallback d, object? state)
     {
+        if (SynchronizationContext.Current != this._synchronizationContext)
+        {
+            this._synchronizationContext.Send(d, state);
+            return;
+        }
+
         var savedContext = SynchronizationContext.Current;
         SynchronizationContext.SetSynchronizationContext(this._synchronizationContext);
 
