@@ -33,7 +33,7 @@ namespace CyroRex.Common
 			{
 				typeof(Byte), typeof(SByte),
 				typeof(Int16), typeof(UInt16), typeof(Int32),
-				typeof(UInt32), typeof(Int64)
+				typeof(UInt32), typeof(Int64), typeof(UInt64)
 			};
 		}
 
