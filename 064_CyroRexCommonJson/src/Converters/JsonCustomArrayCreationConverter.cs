@@ -25,6 +25,9 @@ public abstract class JsonCustomArrayCreationConverter<T> : JsonConverter
 	{
 		// The array is loaded first so Create can inspect it and it can be read again for
 		// Populate.
+		if(reader.TokenType == JsonToken.Null)
+			return null;
+
 		var jArray = JArray.Load(reader);
 		var target = Create(objectType, existingValue, jArray);
 
