@@ -25,6 +25,9 @@ public abstract class JsonCustomCreationConverter<T> : JsonConverter
 	{
 		// The object is loaded once so Create can inspect members and Populate can read them
 		// again.
+		if(reader.TokenType == JsonToken.Null)
+			return null;
+
 		var jObject = JObject.Load(reader);
 		var jsonObject = new JObject<T>(jObject);
 
