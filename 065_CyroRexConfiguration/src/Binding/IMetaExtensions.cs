@@ -47,7 +47,7 @@ namespace CyroRex.Configuration.Binding
             // example, with ',' the text "a\,b,c" yields "a,b" and "c" after unescaping. Empty
             // text yields one empty item, never an empty sequence. The projection runs lazily on
             // enumeration.
-            return Regex.Split(text, $@"(?<!\\){separator}")
+            return Regex.Split(text, $@"(?<!\\){Regex.Escape(separator.ToString())}")
                         .Select(i => i.Unescape(separator))
                         .Select(projection);
         }
