@@ -108,19 +108,19 @@ namespace CyroRex.Configuration
         protected T? GetNullableOptional<T>(Func<MetaValue, T> valueProvider, [CallerMemberName] string? key = null) where T : struct
         {
             // A null value and a missing key both give null.
-            return GetOptional<T>(x => x.IsNull ? default : valueProvider.Invoke(x), default, key);
+            return GetOptional<T?>(x => x.IsNull ? (T?)null : valueProvider.Invoke(x), null, key);
         }
 
         protected T GetNullableOptional<T>(Func<MetaValue, T> valueProvider, T defaultValue, [CallerMemberName] string? key = null) where T : struct
         {
             // A null value and a missing key both give defaultValue, so the caller cannot tell
             // them apart.
-            return GetOptional(x => x.IsNull ? defaultValue : valueProvider.Invoke(x), key);
+            return GetOptional(x => x.IsNull ? defaultValue : valueProvider.Invoke(x), defaultValue, key);
         }
 
         protected T? GetNullableOptional<T>(Func<MetaValue, T> valueProvider, T? defaultValue, [CallerMemberName] string? key = null) where T : struct
         {
-            return GetOptional(x => x.IsNull ? defaultValue : valueProvider.Invoke(x), key);
+            return GetOptional<T?>(x => x.IsNull ? defaultValue : valueProvider.Invoke(x), defaultValue, key);
         }
 
         /// <summary>

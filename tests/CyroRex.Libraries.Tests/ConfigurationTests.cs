@@ -23,4 +23,10 @@ public class ConfigurationTests
 
         Assert.Equal(meta, serializer.Deserialize(new StringReader(writer.ToString())));
     }
+
+    [Fact]
+    public void A_missing_setting_gives_the_supplied_default()
+    {
+        Assert.Equal(2, new Meta().GetNullableOptional("Copies", x => x.ToInt32(), 2));
+    }
 }

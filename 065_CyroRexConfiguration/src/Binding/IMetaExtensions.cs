@@ -376,16 +376,15 @@ namespace CyroRex.Configuration.Binding
             => meta.GetOptional(key, x => x.IsNull ? (T?)null : valueProvider.Invoke(x));
 
         /// <summary>
-        /// Missing keys yield default(T) from GetOptional, not defaultValue; defaultValue only
-        /// replaces a present null value.
+        /// A missing key and a present null value both give defaultValue.
         /// </summary>
         public static T GetNullableOptional<T>(this IMeta meta, string key, Func<MetaValue, T> valueProvider, T defaultValue)
             where T : struct
-            => meta.GetOptional(key, x => x.IsNull ? defaultValue : valueProvider.Invoke(x));
+            => meta.GetOptional(key, x => x.IsNull ? defaultValue : valueProvider.Invoke(x), defaultValue);
 
         public static T? GetNullableOptional<T>(this IMeta meta, string key, Func<MetaValue, T?> valueProvider, T? defaultValue)
             where T : struct
-            => meta.GetOptional(key, x => x.IsNull ? defaultValue : valueProvider.Invoke(x));
+            => meta.GetOptional(key, x => x.IsNull ? defaultValue : valueProvider.Invoke(x), defaultValue);
 
         /// <summary>
         /// Collapses a missing key into MetaValue.Null, so callers cannot tell absent from
