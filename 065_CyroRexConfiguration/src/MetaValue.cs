@@ -128,12 +128,12 @@ namespace CyroRex.Configuration
         #region IEquatable<MetaValue>
 
         /// <summary>
-        /// Equality converts both values to the comparison type of Type, but this hash uses the
-        /// Value exactly as stored.
+        /// Equality converts both values to the comparison type of Type, and this hash converts
+        /// integers the same way.
         /// </summary>
         public override int GetHashCode()
         {
-            return HashCode.Combine(Type, Value);
+            return HashCode.Combine(Type, Type == MetaValueType.Integer ? Convert.ToDecimal(Value, CultureInfo.InvariantCulture) : Value);
         }
 
         public override bool Equals(object obj)
@@ -156,12 +156,12 @@ namespace CyroRex.Configuration
 
         private static bool Equals(MetaValueType metaValueType, IConvertible first, IConvertible second)
         {
-            // Every integer is compared as long, so new MetaValue((byte)5) equals new
+            // Every integer is compared as decimal, so new MetaValue((byte)5) equals new
             // MetaValue(5L).
             var equalityComparer = GetComparer(metaValueType, out var valueType);
 
-            // Integer values are widened to long, so a ulong above long.MaxValue throws
-            // OverflowException here.
+            // Integer values are widened to decimal, which holds every long and ulong value
+            // exactly.
             var f = (first != null) ? first.ToType(valueType, CultureInfo.InvariantCulture) : null;
             var s = (second != null) ? second.ToType(valueType, CultureInfo.InvariantCulture) : null;
 
@@ -181,8 +181,8 @@ namespace CyroRex.Configuration
                     valueType = typeof(bool);
                     return EqualityComparer<bool>.Default;
                 case MetaValueType.Integer:
-                    valueType = typeof(long);
-                    return EqualityComparer<long>.Default;
+                    valueType = typeof(decimal);
+                    return EqualityComparer<decimal>.Default;
                 case MetaValueType.String:
                     valueType = typeof(string);
                     return EqualityComparer<string>.Default;
@@ -402,9 +402,9 @@ namespace CyroRex.Configuration
                 return Null;
             }
 
-            // One word character, a colon, then the rest. A value spanning several lines does not
-            // match and is kept as plain text.
-            var regex = new Regex("^(\\w{1}):(.*)$");
+            // One word character, a colon, then the rest. The rest may span several lines and
+            // keeps any trailing line break.
+            var regex = new Regex("^(\\w{1}):(.*)\\z", RegexOptions.Singleline);
             var match = regex.Match(value);
             if (match.Success)
             {
@@ -581,8 +581,12 @@ namespace CyroRex.Configuration
 
         public int CompareTo(MetaValue value)
         {
-            // Compares the boxed values directly, with Null sorting first. Both values must have
-            // the same CLR type: an Int32 against an Int64 throws ArgumentException.
+            // Integers of any width are compared as decimal. Other values are compared boxed,
+            // with Null sorting first, and must have the same CLR type.
+            if (Type == MetaValueType.Integer && value.Type == MetaValueType.Integer)
+            {
+                return Convert.ToDecimal(Value, CultureInfo.InvariantCulture).CompareTo(Convert.ToDecimal(value.Value, CultureInfo.InvariantCulture));
+            }
             return Comparer.Default.Compare(Value, value.Value);
         }
 

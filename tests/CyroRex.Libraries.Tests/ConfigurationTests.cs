@@ -29,4 +29,16 @@ public class ConfigurationTests
     {
         Assert.Equal(2, new Meta().GetNullableOptional("Copies", x => x.ToInt32(), 2));
     }
+
+    [Fact]
+    public void Two_equal_large_unsigned_values_are_equal()
+    {
+        Assert.Equal(new MetaValue(ulong.MaxValue), new MetaValue(ulong.MaxValue));
+    }
+
+    [Fact]
+    public void A_text_of_several_lines_round_trips()
+    {
+        Assert.Equal("Thank you\nfor your visit\n", MetaValue.Deserialize(new MetaValue("Thank you\nfor your visit\n").Serialize()).ToString());
+    }
 }
