@@ -37,8 +37,8 @@ internal class FileDataSource<T> : IDataSource<T>
 
         try
         {
-            // FileShare.None keeps other writers out while the file is read.
-            stream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.None);
+            // FileShare.Read keeps other writers out while the file is read, and lets other readers in.
+            stream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
         }
         catch (Exception exception) when (exception is FileNotFoundException or DirectoryNotFoundException)
         {

@@ -43,13 +43,13 @@ namespace CyroRex.Configuration.Providers
         /// <inheritdoc/>
         public override IMeta Load()
         {
-            // FileShare.None means the open fails with an IOException while any other handle has
-            // the file open, and blocks other opens while loading.
+            // FileShare.Read lets other readers open the file while loading; the open fails with an
+            // IOException only while another handle has the file open for writing.
             using var stream = File.Open(
                 path: FileName,
                 mode: FileMode.Open,
                 access: FileAccess.Read,
-                share: FileShare.None);
+                share: FileShare.Read);
             using var reader = new StreamReader(stream, Encoding);
 
             // A serializer that yields null (for example on empty content) is turned into an empty

@@ -117,9 +117,9 @@ namespace WellaLio.Configuration.DataSources
             FileStream? fileStream;
             try
             {
-                // Exclusive share mode: while another reader or writer holds the file, this throws
-                // IOException, which is not caught here and reaches the caller.
-                fileStream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.None);
+                // Shared for reading: while a writer holds the file, this throws IOException,
+                // which is not caught here and reaches the caller.
+                fileStream = File.Open(FileName, FileMode.Open, FileAccess.Read, FileShare.Read);
             }
             catch (Exception exception)
                 when (exception is FileNotFoundException || exception is DirectoryNotFoundException)
