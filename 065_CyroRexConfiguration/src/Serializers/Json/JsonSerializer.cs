@@ -21,7 +21,7 @@ namespace CyroRex.Configuration.Serializers.Json
 
         public void Serialize(TextWriter writer, T value)
         {
-            using (new JsonTextWriter(writer))
+            using (new JsonTextWriter(writer) { CloseOutput = false })
             {
                 serializer.Serialize(writer, value);
             }
