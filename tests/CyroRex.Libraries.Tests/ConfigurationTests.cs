@@ -41,4 +41,12 @@ public class ConfigurationTests
     {
         Assert.Equal("Thank you\nfor your visit\n", MetaValue.Deserialize(new MetaValue("Thank you\nfor your visit\n").Serialize()).ToString());
     }
+
+    [Fact]
+    public void A_setting_that_looks_like_a_date_is_kept_as_text()
+    {
+        var meta = new MetaJsonSerializer().Deserialize(new StringReader("{\"Since\":\"2024-01-02T03:04:05\"}"));
+
+        Assert.Equal("2024-01-02T03:04:05", meta.GetString("Since"));
+    }
 }

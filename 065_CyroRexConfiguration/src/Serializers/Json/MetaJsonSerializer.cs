@@ -72,7 +72,7 @@ namespace CyroRex.Configuration.Serializers.Json
 
         public Meta Deserialize(TextReader reader)
         {
-            using (JsonTextReader jsonReader = new(reader))
+            using (JsonTextReader jsonReader = new(reader) { DateParseHandling = DateParseHandling.None })
             {
                 // Move to the first token
                 if (jsonReader.Read() == false)
