@@ -23,6 +23,7 @@ namespace CyroRex.Data.DomainModel {
 		/// <summary>
 		/// Occurs when a property value is changing.
 		/// </summary>
+		[field: NonSerialized]
 		public virtual event PropertyChangingEventHandler PropertyChanging;
 
 		#endregion
