@@ -96,10 +96,19 @@ namespace CyroRex.Data.Mapping.Extensions
         /// <returns>Type map with swapped references of the original type map.</returns>
         public static ITypeMap Swap(this ITypeMap self)
         {
-            // Swap is recursive through each member's TypeMap; a type graph with cycles would
-            // never finish.
+            return Swap(self, new Dictionary<ITypeMap, ITypeMap>());
+        }
+
+        private static ITypeMap Swap(ITypeMap self, Dictionary<ITypeMap, ITypeMap> swapped)
+        {
+            // Swap is recursive through each member's TypeMap; maps already being swapped are
+            // reused so a type graph with cycles still finishes.
+            if (swapped.TryGetValue(self, out var existing))
+                return existing;
+
             var types = self.Types.Swap();
-            var memberMaps = new List<IObjectMemberMap>();
+            var memberMaps = new List<ObjectMemberMap>();
+            var nestedTypeMaps = new List<ITypeMap>();
 
             foreach (var i in self.MemberMaps)
             {
@@ -107,13 +116,20 @@ namespace CyroRex.Data.Mapping.Extensions
                 {
                     SourceMember = i.DestinationMember,
                     DestinationMember = i.SourceMember,
-                    TypeMap = i.TypeMap.Swap(),
                     Types = i.Types.Swap()
                 };
                 memberMaps.Add(x);
+                nestedTypeMaps.Add(i.TypeMap);
             }
 
+            // TypeMap copies the member list, so it is built once the list is full; the nested
+            // maps are swapped after it is registered, so a cycle comes back to it.
             var newInstance = new TypeMap(types, memberMaps);
+            swapped.Add(self, newInstance);
+
+            for (var k = 0; k < memberMaps.Count; k++)
+                memberMaps[k].TypeMap = Swap(nestedTypeMaps[k], swapped);
+
             return newInstance;
         }
 
