@@ -1,5 +1,6 @@
 using CyroRex.Data.Mapping;
 using CyroRex.Data.Mapping.Extensions;
+using CyroRex.Data.Querying;
 
 namespace CyroRex.Libraries.Tests;
 
@@ -20,5 +21,11 @@ public class DataMappingTests
 
         Assert.Equal(new[] { "Name", "Parent" }, swapped.MemberMaps.Select(i => i.DestinationMember.Name).OrderBy(i => i));
         Assert.Same(parent.TypeMap, parent.TypeMap.MemberMaps.Single(i => i.DestinationMember.Name == nameof(Node.Parent)).TypeMap);
+    }
+
+    [Fact]
+    public void Two_include_options_for_the_same_member_are_equal()
+    {
+        Assert.True(new IncludeOption(typeof(Node), nameof(Node.Parent)) == new IncludeOption(typeof(Node), nameof(Node.Parent)));
     }
 }

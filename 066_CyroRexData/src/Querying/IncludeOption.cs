@@ -71,7 +71,7 @@ public class IncludeOption : IIncludeOption, IEquatable<IncludeOption>
     public static bool operator ==(IncludeOption? item1, IncludeOption? item2) =>
         ReferenceEquals(item1, item2)
             ? true
-            : ( ( item1 == null ) || ( item2 == null ) ) ? false : item1.Equals(item2);
+            : ( ( item1 is null ) || ( item2 is null ) ) ? false : item1.Equals(item2);
 
 
     public static bool operator !=(IncludeOption? item1, IncludeOption? item2) => !( item1 == item2 );
