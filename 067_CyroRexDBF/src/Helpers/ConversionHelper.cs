@@ -29,7 +29,7 @@ namespace CyroRex.DBF.Helpers
 
 		internal static bool CanChangeType(Type sourceType, Type destinationType)
 		{
-			return ConvertTypes.Contains(destinationType) || typeof(IConvertible).IsAssignableFrom(sourceType);
+			return ConvertTypes.Contains(Nullable.GetUnderlyingType(destinationType) ?? destinationType) && typeof(IConvertible).IsAssignableFrom(sourceType);
 		}
 	}
 }
