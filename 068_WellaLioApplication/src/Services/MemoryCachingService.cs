@@ -36,11 +36,14 @@ namespace WellaLio.Application.Services
             using (await this.syncRoot.LockAsync(cancellationToken).ConfigureAwait(false))
             {
                 // The callback drops the key from the tracked set once the entry is evicted. This
-                // happens on expiry, replacement or removal.
+                // happens on expiry or removal; a replaced entry keeps its key.
                 options.RegisterPostEvictionCallback(this.OnEntryEvicted);
 
                 this.memoryCache.Set(key, value, options);
-                this.keys.Add(key);
+                lock (this.keys)
+                {
+                    this.keys.Add(key);
+                }
             }
         }
 
@@ -62,7 +65,10 @@ namespace WellaLio.Application.Services
 
                 // The key is added on a cache hit too. Because keys is a set, this stays a single
                 // entry.
-                this.keys.Add(key);
+                lock (this.keys)
+                {
+                    this.keys.Add(key);
+                }
 
                 return result;
             }
@@ -72,7 +78,13 @@ namespace WellaLio.Application.Services
         {
             using (await this.syncRoot.LockAsync(cancellationToken).ConfigureAwait(false))
             {
-                foreach (var key in this.keys)
+                List<string> snapshot;
+                lock (this.keys)
+                {
+                    snapshot = new List<string>(this.keys);
+                }
+
+                foreach (var key in snapshot)
                 {
                     this.memoryCache.Remove(key);
                 }
@@ -90,7 +102,15 @@ namespace WellaLio.Application.Services
 
         private void OnEntryEvicted(object key, object value, EvictionReason reason, object state)
         {
-            this.keys.Remove((string)key);
+            if (reason == EvictionReason.Replaced)
+            {
+                return;
+            }
+
+            lock (this.keys)
+            {
+                this.keys.Remove((string)key);
+            }
         }
 
         private void Dispose(bool disposing)
