@@ -207,6 +207,14 @@ namespace WellaLio.Application.Services
         {
             this.ThrowIfDisposed();
 
+            // A request raised on the worker thread itself needs no new worker. The running loop
+            // already picks up the change, and it must not wait on a lock held by a caller
+            // joining it.
+            if (Thread.CurrentThread == this.processThread)
+            {
+                return;
+            }
+
             lock (this.attachLock)
             {
                 if (!this.IsAttached)

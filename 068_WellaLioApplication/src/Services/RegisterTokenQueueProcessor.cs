@@ -599,8 +599,9 @@ namespace WellaLio.Application.Services {
          queueChangedSignal.Set();
 
          // Processing is restarted only while it is requested. A suspended processor stays
-         // suspended when the queue changes.
-         if (processSignal.IsSet()) {
+         // suspended when the queue changes. On the worker thread the running loop picks up the
+         // change itself, and it must not wait on a lock held by a caller joining it.
+         if (processSignal.IsSet() && Thread.CurrentThread != processThread) {
             Process();
          }
       }
