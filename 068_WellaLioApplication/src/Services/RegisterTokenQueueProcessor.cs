@@ -432,9 +432,12 @@ namespace WellaLio.Application.Services {
 
                      lock (context.Queue.SyncRoot) {
 
-                        // This assumes the finished item is still at the head, since items are
-                        // only peeked. It runs on whichever thread raises StateChanged.
-                        context.Queue.Dequeue();
+                        // Only the finished item is dequeued. If another item now leads, the
+                        // finished one is dropped once it reaches the head. It runs on whichever
+                        // thread raises StateChanged.
+                        if (context.Queue.TryPeek(out RegisterToken head) && ReferenceEquals(head, request)) {
+                           context.Queue.Dequeue();
+                        }
                      }
 
                      request.StateChanged -= requestStateChanged;
@@ -645,6 +648,7 @@ namespace WellaLio.Application.Services {
          lock (stateLock) {
             State = QueueProcessState.Suspended;
             CurrentItem = null;
+            processSignal.Reset();
          }
       }
 

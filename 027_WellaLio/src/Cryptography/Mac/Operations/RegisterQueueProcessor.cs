@@ -397,8 +397,8 @@ namespace Cryptography.Mac.Operations
                         // dequeues the item itself.
                         if (changedToken.State.IsFinal ())
                         {
-                            // Only a successful send clears every send count; other final states
-                            // just drop the head item.
+                            // Only a successful send clears every send count. Only the finished token
+                            // is dequeued; if another one now leads, the worker drops it at the head.
                             if (changedToken.State == RegisterState.Processed)
                             {
                                 ClearPendingSends ();
@@ -406,7 +406,10 @@ namespace Cryptography.Mac.Operations
 
                             lock (session.Queue.SyncRoot)
                             {
-                                session.Queue.Dequeue ();
+                                if (session.Queue.TryPeek (out var head) && ReferenceEquals (head, changedToken))
+                                {
+                                    session.Queue.Dequeue ();
+                                }
                             }
 
                             changedToken.StateChanged -= OnTokenStateChanged;
