@@ -46,8 +46,8 @@ namespace Adapters
         }
 
         /// <summary>
-        /// Hashes token.Request while Equals compares token.OriginalRequest, so equal tokens only
-        /// hash alike when both properties hold the same request.
+        /// Hashes token.OriginalRequest, the same request that Equals compares, so equal tokens
+        /// hash alike.
         /// </summary>
         public int GetHashCode(RegisterToken token)
         {
@@ -56,17 +56,17 @@ namespace Adapters
                 return 0;
             }
 
-            if(token.Request is ReceiptRegistrationRequest receipt)
+            if(token.OriginalRequest is ReceiptRegistrationRequest receipt)
             {
                 return Hash(receipt);
             }
 
-            if(token.Request is LocationRegistrationRequest location)
+            if(token.OriginalRequest is LocationRegistrationRequest location)
             {
                 return Hash(location);
             }
 
-            // A request of any other kind, including a null Request, throws here.
+            // A request of any other kind, including a null OriginalRequest, throws here.
             throw new NotSupportedException();
         }
 
