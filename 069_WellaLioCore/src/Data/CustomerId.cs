@@ -38,7 +38,7 @@ namespace WellaLio.Core.Data
         /// plain spaces. "AB 12" passes, while " AB" and "AB\t12" fail.
         /// </summary>
         public static bool IsValid(string? value) => value is not null
-            && Regex.IsMatch(value, $@"^\S[ \S]{{{ MinLength },{ MaxLength }}}\S$");
+            && Regex.IsMatch(value, $@"^(?=[\s\S]{{{ MinLength },{ MaxLength }}}\z)\S(?:[ \S]*\S)?$");
 
         private static void Validate(string value)
         {
@@ -58,7 +58,7 @@ namespace WellaLio.Core.Data
             return customerId.value;
         }
 
-        public override int GetHashCode() => value.GetHashCode();
+        public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(value);
 
         public override bool Equals(object? obj) => obj is CustomerId id && Equals(id);
         public bool Equals(CustomerId other) => Equals(this, other);
