@@ -30,4 +30,13 @@ public class ReceiptValueEqualityTests
         Assert.True(payments.Equals(reordered));
         Assert.Equal(payments.GetHashCode(), reordered.GetHashCode());
     }
+
+    [Fact]
+    public void DistinctReceiptCodesCompareUnequal()
+    {
+        var okp = new OKP("0123abcd-0123abcd-0123abcd-0123abcd-0123abcd");
+        var other = new OKP("0123abcd-0123abcd-0123abcd-0123abcd-0123abce");
+
+        Assert.False(okp == other);
+    }
 }

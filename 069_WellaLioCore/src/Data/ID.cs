@@ -104,7 +104,7 @@ namespace WellaLio.Core.Data {
 			if (ReferenceEquals(x, y)) {
 				return true;
 			}
-			if (x == null || y == null) {
+			if (ReferenceEquals(x, null) || ReferenceEquals(y, null)) {
 				return false;
 			}
 			// Ordinal comparison: "abc" and "ABC" are different keys, unlike most types in this

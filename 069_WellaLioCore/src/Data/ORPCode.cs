@@ -103,7 +103,7 @@ namespace WellaLio.Core.Data {
 			if (ReferenceEquals(x, y)) {
 				return true;
 			}
-			if (x == null || y == null) {
+			if (ReferenceEquals(x, null) || ReferenceEquals(y, null)) {
 				return false;
 			}
 			// Both operands convert to string implicitly, so this compares the stored texts.
