@@ -73,11 +73,7 @@ namespace WellaLio.Core.Data {
 		}
 
 		private void Validate(string value) {
-			if (IsValidUnnormalized(value)) {
-				value = "+999+999+" + value;
-			}
-
-			if (!IsValidNormalized(value)) {
+			if (!IsValidNormalized(value) && !IsValidUnnormalized(value)) {
 				throw new ArgumentException("Value is invalid ICO.", nameof(value));
 			}
 		}
