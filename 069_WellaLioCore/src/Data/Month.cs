@@ -153,7 +153,7 @@ namespace WellaLio.Core.Data {
 		/// </summary>
 		public static bool TryParse(string s, out Month receiptNumber) {
 			// Parses with the current culture, unlike Parse, which uses the invariant culture.
-			var success = Int32.TryParse(s, out var internalResult);
+			var success = Int32.TryParse(s, out var internalResult) && IsValid(internalResult);
 
 			receiptNumber = success
 				? new Month(internalResult)
