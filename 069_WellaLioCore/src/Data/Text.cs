@@ -42,7 +42,7 @@ namespace WellaLio.Core.Data
 
         public override int GetHashCode()
         {
-            return _value.GetHashCode();
+            return StringComparer.CurrentCulture.GetHashCode(_value);
         }
 
         public override bool Equals(object obj)
