@@ -105,7 +105,7 @@ namespace WellaLio.Core.Data {
 			if (ReferenceEquals(x, y)) {
 				return true;
 			}
-			if (x == null || y == null) {
+			if (ReferenceEquals(x, null) || ReferenceEquals(y, null)) {
 				return false;
 			}
 			return String.Equals(x._value, y._value, StringComparison.OrdinalIgnoreCase);
