@@ -67,12 +67,11 @@ namespace WellaLio {
         public static Year Parse(string s) => new Year(int.Parse(s, CultureInfo.InvariantCulture));
 
         /// <summary>
-        /// Returns false only when the text is not an int, parsed with the current culture. An int
-        /// outside the range still reaches the constructor, which throws. CanParseToValidYear
-        /// checks both conditions.
+        /// Returns false when the text is not an int, parsed with the current culture, or when the
+        /// int is outside the range, like CanParseToValidYear.
         /// </summary>
         public static bool TryParse(string s, out Year receiptNumber) {
-            var success = int.TryParse(s, out var value);
+            var success = int.TryParse(s, out var value) && IsValid(value);
             receiptNumber = success ? new Year(value) : default;
             return success;
         }

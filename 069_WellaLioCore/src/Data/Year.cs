@@ -135,7 +135,7 @@ namespace WellaLio.Core.Data
 
         public static bool TryParse(string s, [Out] out Year receiptNumber)
         {
-            var result = int.TryParse(s, out var value);
+            var result = int.TryParse(s, out var value) && IsValid(value);
 
             receiptNumber = result == false
                 ? default
