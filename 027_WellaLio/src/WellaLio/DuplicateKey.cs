@@ -227,10 +227,9 @@ namespace WellaLio
 		public DuplicateRegistrationRequestUuidStorageException(string message, Guid uuid, Exception innerException) : base(message, DuplicateKey.RegistrationRequestUuid, uuid, innerException) { }
 
 		/// <summary>
-		/// Reading this requires an instance built with a uuid. With no stored value, the unboxing
-		/// to Guid throws.
+		/// An instance built without a uuid has no stored value, and this then returns an empty Guid.
 		/// </summary>
 		public new Guid Value =>
-			(Guid)base.Value!;
+			(Guid?)base.Value ?? Guid.Empty;
 	}
 }

@@ -554,8 +554,8 @@ namespace WellaLio.Core.Exceptions
 
         /// <summary>
         /// Not nullable: the constructors without a uuid leave the base value null, and reading
-        /// this then throws on unboxing.
+        /// this then returns an empty Guid.
         /// </summary>
-        public new Guid Value => (Guid)base.Value;
+        public new Guid Value => (Guid?)base.Value ?? Guid.Empty;
     }
 }
