@@ -18,6 +18,7 @@ namespace WellaLio.Core.Extensions
 
             ManualResetEvent handle = new ManualResetEvent(false);
             IDisposable stateVerification = null;
+            bool stateReached = false;
             EventHandler disposedHandler = null;
             disposedHandler = (sender, e) =>
             {
@@ -32,6 +33,7 @@ namespace WellaLio.Core.Extensions
                 if (e.NewState.Value != state)
                     return;
 
+                stateReached = true;
                 stateVerification?.Dispose();
                 self.Disposed -= disposedHandler;
 
@@ -48,6 +50,8 @@ namespace WellaLio.Core.Extensions
                 // Subscribing may report the current state at once, so the Disposed handler is
                 // attached beforehand.
                 stateVerification = self.Monitor(handler);
+                if (stateReached)
+                    stateVerification.Dispose();
             }
             catch (ObjectDisposedException)
             {
