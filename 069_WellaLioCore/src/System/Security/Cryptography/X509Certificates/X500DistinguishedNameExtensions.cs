@@ -71,7 +71,7 @@ namespace System.Security.Cryptography.X509Certificates
         /// <summary>
         /// Splits on every comma and equals sign, so a value containing either throws
         /// FormatException. An empty name also throws FormatException. A repeated attribute, such
-        /// as two OU parts, makes ToDictionary throw ArgumentException. Keys match
+        /// as two OU parts, keeps the value of its first part. Keys match
         /// case-sensitively.
         /// </summary>
         public static IDictionary<string, string> Parse(this X500DistinguishedName self)
@@ -102,7 +102,8 @@ namespace System.Security.Cryptography.X509Certificates
                         var value = parts[1];
                         return new KeyValuePair<string, string>(key, value);
                     })
-                    .ToDictionary(c => c.Key, c => c.Value);
+                    .GroupBy(c => c.Key)
+                    .ToDictionary(g => g.Key, g => g.First().Value);
         }
     }
 }
