@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 
 namespace WellaLio.Core.Validation.Helpers
@@ -8,7 +9,7 @@ namespace WellaLio.Core.Validation.Helpers
 	/// </summary>
 	public class InstanceCache
 	{
-		private readonly Dictionary<Type, object> cache = new Dictionary<Type, object>();
+		private readonly ConcurrentDictionary<Type, object> cache = new ConcurrentDictionary<Type, object>();
 		private readonly object lockObject = new object();
 
 		public object GetOrCreateInstance(Type type)
