@@ -18,6 +18,7 @@ namespace WellaLio.Infrastructure
     {
         private readonly SemaphoreSlim mutex = new SemaphoreSlim(initialCount: 1, maxCount: 1);
         private Boolean isValidatedWithStorage;
+        private ORPCode validatedCashRegisterCode;
         private Boolean disposed;
 
         private readonly IReceiptNumberRepository numberingRepository;
@@ -101,9 +102,9 @@ namespace WellaLio.Infrastructure
                 throw new ArgumentNullException(nameof(selector));
 
             var nextReceiptId = numberingRepository.GetNextReceiptId(selector);
-            // This storage check runs once per provider instance, on the first reservation. It
-            // does not repeat for other selectors.
-            if (!isValidatedWithStorage)
+            // This storage check runs on the first reservation, and again when another register
+            // is served.
+            if (!isValidatedWithStorage || !Equals(validatedCashRegisterCode, selector.CashRegisterCode))
             {
                 logger.LogDebug("Next ReceiptId was not validated with storage yet. Numbering repository next ReceiptId: {y}/{m}/{n}", nextReceiptId.Year, nextReceiptId.Month, nextReceiptId.Number);
                 var lastReceiptId = await recordRepository.FindLastReceiptIdAsync(selector.CashRegisterCode, cancellationToken)
@@ -119,6 +120,7 @@ namespace WellaLio.Infrastructure
                     logger.LogDebug("Comparsion marked as non-valid, resulting to: {y}/{m}/{n}", nextReceiptId.Year, nextReceiptId.Month, nextReceiptId.Number);
                 }
                 // This is set even when storage has no receipt, so the lookup is not repeated.
+                validatedCashRegisterCode = selector.CashRegisterCode;
                 isValidatedWithStorage = true;
             }
 

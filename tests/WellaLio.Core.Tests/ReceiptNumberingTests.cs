@@ -58,7 +58,19 @@ public class ReceiptNumberingTests
         Assert.Equal(Id(2), numbers.GetNextReceiptId(March));
     }
 
-    /// <summary>A record repository that answers only what the numbering asks of it: the last stored receipt.</summary>
+    [Fact]
+    public async Task EachRegisterContinuesAfterItsOwnLastReceipt()
+    {
+        var other = new ORPCode("88812345678900002");
+        var numbers = new MemoryReceiptNumberRepository();
+        using var provider = new ReceiptNumberProvider(numbers, Storage.WithLastReceipt(new(other, (Year)2024, (Month)3, (ReceiptNumber)7u)), NullLoggerFactory.Instance);
+
+        Assert.Equal(Id(1), await provider.GetNextAsync(March, CancellationToken.None));
+        var token = await provider.TakeNextAsync(new(other, (Year)2024, (Month)3), CancellationToken.None);
+        Assert.Equal(new ReceiptId(other, (Year)2024, (Month)3, (ReceiptNumber)8u), token.Id);
+    }
+
+    /// <summary>A record repository that answers only what the numbering asks of it: the last stored receipt of its register.</summary>
     public class Storage : DispatchProxy
     {
         private ReceiptId? last;
@@ -72,7 +84,7 @@ public class ReceiptNumberingTests
 
         protected override object? Invoke(MethodInfo? method, object?[]? args) => method!.Name switch
         {
-            nameof(IRecordRepository.FindLastReceiptIdAsync) => Task.FromResult(last!),
+            nameof(IRecordRepository.FindLastReceiptIdAsync) => Task.FromResult(Equals(args![0], last?.CashRegisterCode) ? last! : null!),
             "add_RegistrationRequestInserted" or "remove_RegistrationRequestInserted" or "Dispose" => null,
             _ => throw new NotSupportedException(method.Name),
         };

@@ -86,6 +86,7 @@ namespace BlockStorage
     internal sealed class ReceiptNumberService : ReceiptServiceBase, IDisposable
 	{
 		private bool synchronized;
+		private ORPCode synchronizedCashRegisterCode;
         private readonly SyncLock syncLock;
         private readonly SyncLock tokenLock;
         private readonly IReceiptTracker tracker;
@@ -226,7 +227,7 @@ namespace BlockStorage
 			{
 				var id = tracker.GetLast(selector);
 
-				if(synchronized)
+				if(synchronized && Equals(synchronizedCashRegisterCode, selector.CashRegisterCode))
 				    return id;
 
 				logger.LogDebug(Messages.Strings.xl(), id);
@@ -246,8 +247,9 @@ namespace BlockStorage
 						logger.LogDebug(Messages.Strings.xN(), id.ToString());
 				}
 
-				// Set even when nothing is stored, so later calls skip the repository until the
-				// connection changes again.
+				// Set even when nothing is stored, so later calls for this register skip the
+				// repository until the connection changes again.
+				synchronizedCashRegisterCode = selector.CashRegisterCode;
 				synchronized = true;
 				return id;
 			}

@@ -20,6 +20,7 @@ namespace WellaLio.Infrastructure
         /// cleared when SetNextAsync fails, so the next allocation checks again.
         /// </summary>
         private bool isValidatedWithStorage;
+        private ORPCode validatedCashRegisterCode;
         private readonly IReceiptNumberRepository repository;
         private readonly IRecordRepository recordRepository;
 
@@ -100,6 +101,7 @@ namespace WellaLio.Infrastructure
 
                 // The stored counter now holds a checked id, so later allocations skip the
                 // comparison with saved receipts.
+                validatedCashRegisterCode = receiptId.CashRegisterCode;
                 isValidatedWithStorage = true;
             }
             catch (Exception)
@@ -146,9 +148,9 @@ namespace WellaLio.Infrastructure
             var nextReceiptId = await repository.GetNextReceiptIdAsync(selector, cancellationToken)
                 .ConfigureAwait(false);
 
-            // The storage comparison runs once, and again only after a SetNextAsync failure resets
-            // the flag.
-            if (!isValidatedWithStorage)
+            // The storage comparison runs once per register, and again after a SetNextAsync failure
+            // resets the flag or when a different register is served.
+            if (!isValidatedWithStorage || !Equals(validatedCashRegisterCode, nextReceiptId.CashRegisterCode))
             {
                 // Získanie posledného dokladu z storage
                 var lastStorageReceiptId = await GetStorageLastReceiptIdAsync(nextReceiptId.CashRegisterCode, cancellationToken)
@@ -162,6 +164,7 @@ namespace WellaLio.Infrastructure
                     nextReceiptId = lastStorageReceiptId.Next();
                 }
 
+                validatedCashRegisterCode = nextReceiptId.CashRegisterCode;
                 isValidatedWithStorage = true;
             }
 
