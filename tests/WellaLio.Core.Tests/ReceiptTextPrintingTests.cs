@@ -16,4 +16,21 @@ public class ReceiptTextPrintingTests
         var lines = ((IEnumerable<object>)buffer.GetType().GetProperty("Blocks")!.GetValue(buffer)!).Select(b => b.GetType().GetProperty("Text")!.GetValue(b));
         Assert.Equal(new object[] { "Thank you", "\u001Asee you again" }, lines);
     }
+
+    [Fact]
+    public void SavingOverALongerFileLeavesOnlyTheNewContent()
+    {
+        var path = Path.GetTempFileName();
+        File.WriteAllBytes(path, new byte[100]);
+        try
+        {
+            using var writer = (IDisposable)Internals.New("App.Receipts.Printing.MemoryStreamWriter", new byte[] { 1, 2, 3 });
+            Internals.Call(writer, "Write", path);
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(path));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }

@@ -22,7 +22,7 @@ namespace App.Receipts.Printing
 
 		public virtual void Write(string fileName)
 		{
-			using (var stream = File.OpenWrite(fileName))
+			using (var stream = File.Create(fileName))
 			{
 				this.WriteTo(stream);
 			}
