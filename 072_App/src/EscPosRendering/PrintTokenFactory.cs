@@ -117,7 +117,7 @@ namespace EscPosRendering
                         if (has_from)
                             result += separator;
 
-                        result = result + toPrefix + StringTable.GetString63() + formatter(range.To.Value);
+                        result = (has_from ? result : string.Empty) + toPrefix + StringTable.GetString63() + formatter(range.To.Value);
                     }
                 }
             }
