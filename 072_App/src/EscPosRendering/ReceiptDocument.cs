@@ -221,9 +221,9 @@ sealed class ReceiptDocument: IDocumentPrinter<PdfOutputFile>, IReceiptPrinter, 
 			return StandardFont;
 		}
 
-		// Only Bold enlarges the font (16 instead of 8). Double height changes only the line
-		// advance, not the glyph size.
-		var fontSize = format.HasFlag(TextFormats.Bold)
+		// Only Bold combined with double height enlarges the font (16 instead of 8), so the glyphs
+		// fit the 18-point line advance. Otherwise the glyph size stays at 8.
+		var fontSize = format.HasFlag(TextFormats.Bold) && TextFormatExtensions.IsDoubleHeight(format)
 			? LargeFontSize
 			: DefaultFontSize;
 
