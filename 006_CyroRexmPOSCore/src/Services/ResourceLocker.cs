@@ -770,9 +770,11 @@ namespace CyroRex.mPOS.Core.Services
                 if (other == null)
                     return 1;
 
-                // The order is based on hash codes alone. It matches across calls in the same
-                // process because equal identifiers produce equal hashes.
-                return GetHashCode().CompareTo(other.GetHashCode());
+                // The order is based on hash codes, then on type name and id text, so identifiers
+                // whose hashes collide are taken in the same order by every caller too.
+                var result = GetHashCode().CompareTo(other.GetHashCode());
+                if (result == 0) result = string.CompareOrdinal(ModelType.AssemblyQualifiedName, other.ModelType.AssemblyQualifiedName);
+                return result != 0 ? result : string.CompareOrdinal(ModelId.ToString(), other.ModelId.ToString());
             }
         }
 

@@ -78,14 +78,16 @@ namespace CyroRex.Portos.Core.Services
             public override int GetHashCode() => HashCode.Combine(ModelType, ModelId);
 
             /// <summary>
-            /// Ordering is by hash code only. This gives every concurrent caller the same order for
-            /// the same set of keys, but distinct keys whose hashes collide compare as equal.
+            /// Ordering is by hash code, then by type name and id text. This gives every concurrent
+            /// caller the same order for the same set of keys, also when their hashes collide.
             /// </summary>
             public int CompareTo(ModelIdentifier other)
             {
                 if (other is object)
                 {
-                    return GetHashCode().CompareTo(other.GetHashCode());
+                    var result = GetHashCode().CompareTo(other.GetHashCode());
+                    if (result == 0) result = string.CompareOrdinal(ModelType.AssemblyQualifiedName, other.ModelType.AssemblyQualifiedName);
+                    return result != 0 ? result : string.CompareOrdinal(ModelId.ToString(), other.ModelId.ToString());
                 }
 
                 return 1;
