@@ -422,24 +422,14 @@ namespace CyroRex.mPOS.Core.Services
                     throw new MemberValidationFailure(nameof(StockTaking.CreatedBy), ValidationMessages.ReadOnlyProperty)
                         .ToValidationException(stockTakingDelta);
                 }
-
-                if (stockTakingDelta.IsBeingClosed)
-                {
-                    user.RequireRole(Roles.StockTakingClose);
-
-                    // A stock-taking can only be closed once every item has an actual quantity,
-                    // because the transfer is built from these quantities.
-                    if (stockTakingDelta.Instance.Items.ContainsUnprovidedActualQuantity)
-                    {
-                        throw new InvalidOperationException(Messages.StockTakingCannotBeClosedWhenActualQuantitiesAreNotProvided);
-                    }
-                }
             }
 
-            if (stockTakingDelta.IsNew && stockTakingDelta.Instance.IsClosed)
+            if (stockTakingDelta.IsBeingClosed)
             {
                 user.RequireRole(Roles.StockTakingClose);
 
+                // A stock-taking can only be closed once every item has an actual quantity,
+                // because the transfer is built from these quantities.
                 if (stockTakingDelta.Instance.Items.ContainsUnprovidedActualQuantity)
                 {
                     throw new InvalidOperationException(Messages.StockTakingCannotBeClosedWhenActualQuantitiesAreNotProvided);

@@ -238,20 +238,11 @@ namespace CyroRex.Portos.Core.Services
                     throw new MemberValidationFailure(nameof(StockTaking.CreatedBy), ValidationMessages.ReadOnlyProperty)
                         .ToValidationException(stockTakingDelta);
                 }
-
-                // Closing needs its own role and every item must have an actual quantity, since
-                // the transfer amounts come from those quantities.
-                if (stockTakingDelta.IsBeingClosed)
-                {
-                    user.RequireRole(Roles.StockTakingClose);
-                    if (stockTakingDelta.Instance.Items.ContainsUnprovidedActualQuantity)
-                    {
-                        throw new InvalidOperationException(Messages.StockTakingCannotBeClosedWhenActualQuantitiesAreNotProvided);
-                    }
-                }
             }
 
-            if (stockTakingDelta.IsNew && stockTakingDelta.Instance.IsClosed)
+            // Closing needs its own role and every item must have an actual quantity, since
+            // the transfer amounts come from those quantities.
+            if (stockTakingDelta.IsBeingClosed)
             {
                 user.RequireRole(Roles.StockTakingClose);
                 if (stockTakingDelta.Instance.Items.ContainsUnprovidedActualQuantity)

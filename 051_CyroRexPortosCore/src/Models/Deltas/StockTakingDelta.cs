@@ -28,7 +28,11 @@ namespace CyroRex.Portos.Core.Models.Deltas
 		public bool IsCreatedAtChanged =>
 			this.IsUpdated && this.OriginalInstance.CreatedAt.ToUniversalTime() != this.Instance.CreatedAt.ToUniversalTime();
 
+		/// <summary>
+		/// A new count saved already closed is being closed too.
+		/// </summary>
 		public bool IsBeingClosed =>
-			this.IsUpdated && !this.OriginalInstance.IsClosed && this.Instance.IsClosed;
+			(this.IsNew && this.Instance.IsClosed) ||
+			(this.IsUpdated && !this.OriginalInstance.IsClosed && this.Instance.IsClosed);
 	}
 }
