@@ -12,7 +12,7 @@ namespace CyroRex.Portos.Core.Models
         /// Shared comparer that ignores order, so preferences holding a=1, b=2 equal those holding
         /// b=2, a=1.
         /// </summary>
-        private static readonly CollectionComparer<KeyValuePair<string, string>> preferencesComparer = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.Irrespective);
+        internal static readonly CollectionComparer<KeyValuePair<string, string>> ItemsComparer = new CollectionComparer<KeyValuePair<string, string>>(CollectionOrderComparision.Irrespective);
 
         public DevicePreferences() { }
 
@@ -30,7 +30,7 @@ namespace CyroRex.Portos.Core.Models
         /// </summary>
         public override bool Equals(object obj) => Equals(obj as DevicePreferences);
 
-        public bool Equals(IEnumerable<KeyValuePair<string, string>> other) => preferencesComparer.Equals(this, other);
+        public bool Equals(IEnumerable<KeyValuePair<string, string>> other) => ItemsComparer.Equals(this, other);
 
         public static bool operator ==(DevicePreferences first, DevicePreferences second)
         {
@@ -52,17 +52,8 @@ namespace CyroRex.Portos.Core.Models
 
         public override int GetHashCode()
         {
-            HashCode hash = default;
-
-            // Keys and values are hashed with ordinal string comparison over a snapshot array of
-            // the pairs.
-            foreach (KeyValuePair<string, string> pair in this.ToArray().OrderBy(p => p.Key, StringComparer.Ordinal).ThenBy(p => p.Value, StringComparer.Ordinal))
-            {
-                hash.Add(pair.Key, StringComparer.Ordinal);
-                hash.Add(pair.Value, StringComparer.Ordinal);
-            }
-
-            return hash.ToHashCode();
+            // The order-agnostic comparer that Equals uses, so equal preferences in any order hash alike.
+            return ItemsComparer.GetHashCode(this);
         }
 
         #region IDeepCloneable

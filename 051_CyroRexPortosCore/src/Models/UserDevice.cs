@@ -19,7 +19,6 @@ namespace CyroRex.Portos.Core.Models
 	public sealed class UserDevice : DomainObject, IDeepCloneable<UserDevice>, IEquatable<UserDevice>
 	{
 		private static readonly UserDeviceValidator validator = new UserDeviceValidator();
-		private static readonly CollectionComparer<KeyValuePair<string, string>> preferencesComparer = new(CollectionOrderComparision.Irrespective);
 
 		/// <summary>
 		/// Built from a DTO. Roles and preferences are wrapped in read-only views, and no validator
@@ -121,7 +120,7 @@ namespace CyroRex.Portos.Core.Models
 			hashCode.Add(Name, StringComparer.Ordinal);
 			hashCode.Add(Roles, RoleNames.ItemsComparer);
 			hashCode.Add(Description, StringComparer.Ordinal);
-			hashCode.Add(Preferences, preferencesComparer);
+			hashCode.Add(Preferences, DevicePreferences.ItemsComparer);
 			return hashCode.ToHashCode();
 		}
 
@@ -140,7 +139,7 @@ namespace CyroRex.Portos.Core.Models
 				StringComparer.Ordinal.Equals(first.Name, second.Name) &&
 				RoleNames.ItemsComparer.Equals(first.Roles, second.Roles) &&
 				StringComparer.Ordinal.Equals(first.Description, second.Description) &&
-				preferencesComparer.Equals(first.Preferences, second.Preferences);
+				DevicePreferences.ItemsComparer.Equals(first.Preferences, second.Preferences);
 		}
 
 		public static bool operator ==(UserDevice first, UserDevice second) => Equals(first, second);
