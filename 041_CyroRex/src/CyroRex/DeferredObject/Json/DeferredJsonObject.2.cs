@@ -218,11 +218,7 @@ namespace CyroRex.DeferredObject.Json
 
         IDeferredObject IDeferredObject.DeepClone()
         {
-            var clone = DeepClone();
-            var type = GetType();
-            return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(DeferredJsonObject<>)
-                ? clone.As(type.GetGenericArguments()[0])
-                : clone;
+            return DeepClone();
         }
 
         IDeferredObject<TTarget> IDeferredObject.As<TTarget>()

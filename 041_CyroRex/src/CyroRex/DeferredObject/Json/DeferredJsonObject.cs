@@ -70,5 +70,6 @@ namespace CyroRex.DeferredObject.Json
 		/// </summary>
 		public new DeferredJsonObject<TTarget> DeepClone() => new DeferredJsonObject<TTarget>(Serializer, Root.DeepClone(), Path);
 		IDeferredObject<TTarget> IDeferredObject<TTarget>.DeepClone() => DeepClone();
+		IDeferredObject IDeferredObject.DeepClone() => DeepClone();
 	}
 }
