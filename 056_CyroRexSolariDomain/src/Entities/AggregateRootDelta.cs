@@ -15,25 +15,25 @@ public abstract class AggregateRootDelta<T, TKey> : ObjectDelta<T>
         IEqualityComparer<T>? equalityComparer = default)
         : base(newValue, originalValue, equalityComparer)
     {
-        var param = Expression.Parameter(typeof(T), "i");
-        var lambda = Expression.Lambda<Func<T, string?>>(
-            Expression.Property(param, typeof(AggregateRoot<TKey>).GetMethod("get_ConcurrencyStamp", Type.EmptyTypes)!),
-            param);
-        ConcurrencyStamp = For(lambda, StringComparer.Ordinal);
+        ConcurrencyStamp = For(ConcurrencyStampSelector(), StringComparer.Ordinal);
     }
 
     protected AggregateRootDelta(DeltaState status, DeltaValue<T> newValue, DeltaValue<T> originalValue)
         : base(status, newValue, originalValue)
     {
+        // Ordinal comparison means stamps differing only by case or culture rules count as a
+        // change.
+        ConcurrencyStamp = For(ConcurrencyStampSelector(), StringComparer.Ordinal);
+    }
+
+    private static Expression<Func<T, string?>> ConcurrencyStampSelector()
+    {
         // Builds the selector i => i.ConcurrencyStamp from the AggregateRoot<TKey> getter, so the
         // stamp is read the same way for every derived T.
         var param = Expression.Parameter(typeof(T), "i");
-        var lambda = Expression.Lambda<Func<T, string?>>(
+        return Expression.Lambda<Func<T, string?>>(
             Expression.Property(param, typeof(AggregateRoot<TKey>).GetMethod("get_ConcurrencyStamp", Type.EmptyTypes)!),
             param);
-        // Ordinal comparison means stamps differing only by case or culture rules count as a
-        // change.
-        ConcurrencyStamp = For(lambda, StringComparer.Ordinal);
     }
 
     public Delta<string?> ConcurrencyStamp { get; }
