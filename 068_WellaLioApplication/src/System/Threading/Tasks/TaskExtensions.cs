@@ -9,12 +9,7 @@ namespace System.Threading.Tasks
             // A -1 delay ends only when the token is cancelled.
             var wrapped = Task.Delay(-1, cancellationToken);
             // Completes with the outcome of whichever task ends first.
-            return AwaitFirst(Task.WhenAny(self, wrapped));
-        }
-
-        private static async Task AwaitFirst(Task<Task> first)
-        {
-            await await first;
+            return Task.WhenAny(self, wrapped).Unwrap();
         }
     }
 }
