@@ -161,12 +161,9 @@ namespace WellaLio.Storage.Indexing.Services
 
                 result.Add(new RequestSendingCount(item.entryToInsert.SendingCount, item.entryToInsert.OriginUUID), entryPointer);
 
-                foreach (IEnumerable<int> ids in item.entryContexts.Select(i => new[] { i.Id }))
+                foreach (var entryContext in item.entryContexts)
                 {
-                    foreach (int id in ids)
-                    {
-                        result.Add(new RequestSendingCount(item.entryToInsert.SendingCount, item.entryToInsert.OriginUUID), new EntryPointer<RegistrationRequestEntry>(id));
-                    }
+                    result.Add(new RequestSendingCount(item.entryToInsert.SendingCount, item.entryToInsert.OriginUUID), new EntryPointer<RegistrationRequestEntry>(entryContext.Id));
                 }
             }
 
