@@ -16,6 +16,9 @@ namespace Assertions
             if (element != null)
                 return element;
 
+            if (id == null || id.IndexOfAny(new[] { '\'', '"' }) >= 0)
+                return null;
+
             XmlNamespaceManager namespaceManager = new XmlNamespaceManager(xmlDocument.NameTable);
             namespaceManager.AddPrefixNamespace(SoapNamespaces.WsUtility);
 

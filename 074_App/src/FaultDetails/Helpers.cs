@@ -71,6 +71,10 @@ namespace FaultDetails
             {
                 return element;
             }
+            if (idValue == null || idValue.IndexOfAny(new[] { '\'', '"' }) >= 0)
+            {
+                return null;
+            }
             XmlNamespaceManager namespaceManager = new XmlNamespaceManager(document.NameTable);
             XmlNamespaceManagerExtensions.AddQualifiedNamespace(namespaceManager, WsseConstants.WsseNamespace);
             return document.SelectSingleNode(Text.StringTable.GetString52() + WsseConstants.WsseNamespace.GetName() + Text.StringTable.GetString53() + idValue + Text.StringTable.GetString54(), namespaceManager) as XmlElement;
