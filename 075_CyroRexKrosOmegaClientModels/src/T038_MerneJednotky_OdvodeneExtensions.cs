@@ -5,7 +5,7 @@ namespace CyroRex.KrosOmegaClient.Models
     internal static class T038_MerneJednotky_OdvodeneExtensions
     {
         /// <summary>
-        /// Throws if C012_Predvolena is null, since its Value is read without a check.
+        /// Treats a null C012_Predvolena as not default.
         /// </summary>
         internal static StockItemDerivedUnitOfMeasurement ToStockItemDerivedUnitOfMeasurement(this T038_MerneJednotky_Odvodene self)
         {
@@ -20,7 +20,7 @@ namespace CyroRex.KrosOmegaClient.Models
             // The quantity is cast to a nullable decimal, so a missing count stays null.
             result.Quantity = (decimal?)self.C101_Pocet;
 
-            result.IsDefault = self.C012_Predvolena.Value;
+            result.IsDefault = self.C012_Predvolena.GetValueOrDefault();
 
 
             return result;
