@@ -18,7 +18,7 @@ namespace CyroRex.KrosOmegaClient.Models
             {
                 StockItemName = plu?.C100_Nazov,
                 Quantity = (decimal?)self.C100_Mnozstvo,
-                UnitPrice = (decimal)self.C101_JednotkovaCena.Value,
+                UnitPrice = (decimal)self.C101_JednotkovaCena.GetValueOrDefault(),
                 CardNumber = stockItemSupplierInfo?.C030_CisloKarty,
                 IncidentialUnitCosts = (decimal?)self.C104_VedlajsieNaklady,
                 UnitPriceInForeignCurrency = self.C108_JednotkovaCenaZM,

@@ -49,6 +49,21 @@ public sealed class KrosOmegaStocksRepositoryTests : IDisposable
         Assert.Null(new StocksRepository($"Data Source={file}").GetStockByCode("XX", null));
     }
 
+    [Fact]
+    public void GetByStockCode_ItemWithoutUnitPrice_ReadsAZeroPrice()
+    {
+        using (var connection = new SqliteConnection($"Data Source={file}"))
+        {
+            connection.Open();
+            Execute(connection, "INSERT INTO T210_PVP (C000_ID, C010_IDSklad, C100_TypPohybu, C103_PodTypPohybu) VALUES (100, 1, 1, 1)");
+            Execute(connection, "INSERT INTO T211_Pohyby (C000_ID, C010_IDPVP, C011_IDSkladKarta, C100_Mnozstvo) VALUES (1000, 100, 10, 2)");
+        }
+
+        var transfer = Assert.Single(new StockTransfersRepository($"Data Source={file}").GetByStockCode("HS"));
+
+        Assert.Equal(0m, Assert.Single(transfer.Items).UnitPrice);
+    }
+
     private static void Execute(SqliteConnection connection, string sql)
     {
         using var command = connection.CreateCommand();
