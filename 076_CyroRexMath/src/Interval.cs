@@ -145,11 +145,11 @@ namespace CyroRex.Math
                 return true;
             }
 
-            if (this.Minimum?.Equals(other.Minimum) == true)
+            if (Nullable.Equals(this.Minimum, other.Minimum))
             {
                 if (!this.Maximum.HasValue)
                 {
-                    return false;
+                    return !other.Maximum.HasValue;
                 }
 
                 return this.Maximum.Value.Equals(other.Maximum);

@@ -76,6 +76,15 @@ public class IntervalTests
         Assert.Throws<InvalidOperationException>(() => reversed.ContainsValue(3));
     }
 
+    [Fact]
+    public void Intervals_with_the_same_ends_and_an_open_end_are_equal()
+    {
+        var bound = new IntervalValue<int>(5, IntervalValueType.Inclusive);
+
+        Assert.Equal(new Interval<int> { Maximum = bound }, new Interval<int> { Maximum = bound });
+        Assert.Equal(new Interval<int> { Minimum = bound }, new Interval<int> { Minimum = bound });
+    }
+
     [Theory]
     [InlineData('[', IntervalNotationPosition.Left, IntervalValueType.Inclusive)]
     [InlineData(']', IntervalNotationPosition.Left, IntervalValueType.Exclusive)]
