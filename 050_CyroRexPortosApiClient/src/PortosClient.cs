@@ -285,8 +285,8 @@ public partial class PortosClient: IPortosClient, IDisposable
     }
 
     /// <summary>
-    /// The disposed flag makes repeated Dispose calls no-ops. The notification client is not
-    /// disconnected here.
+    /// The disposed flag makes repeated Dispose calls no-ops. A notification client that has been
+    /// created is disposed as well.
     /// </summary>
     private void Dispose(bool disposing)
     {
@@ -296,6 +296,13 @@ public partial class PortosClient: IPortosClient, IDisposable
             {
                 Auth.SignedIn -= AuthApi_SignedIn;
                 Auth.SignedOut -= AuthApi_SignedOut;
+
+                lock (lazyNotifications)
+                {
+                    if (lazyNotifications.IsValueCreated)
+                        lazyNotifications.Value.Dispose();
+                }
+
                 Api.Dispose();
             }
 

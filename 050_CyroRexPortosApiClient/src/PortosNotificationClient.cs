@@ -11,7 +11,7 @@ namespace CyroRex.Portos.ApiClient;
 /// Thin wrapper over NotificationClient. It adds an Enabled gate and serializes connect and
 /// disconnect calls into a single chain.
 /// </summary>
-public sealed class PortosNotificationClient
+public sealed class PortosNotificationClient : IDisposable
 {
     public PortosNotificationClient(NotificationClient client)
     {
@@ -176,6 +176,11 @@ public sealed class PortosNotificationClient
     {
         return notificationClient.SubscribeAsync(request, handler, cancellationToken);
     }
+
+    /// <summary>
+    /// Disposes the wrapped client, which closes its transport connection.
+    /// </summary>
+    public void Dispose() => notificationClient.Dispose();
 
     private readonly NotificationClient notificationClient;
     private readonly object connectionLock = new();

@@ -302,7 +302,7 @@ namespace CyroRex.mPOS.ApiClient
         /// <summary>
         /// Detaches the auth handlers before disposing the API client, so a late sign-in or
         /// sign-out event does not reach a disposed client. A notification client that has been
-        /// created is not disposed here.
+        /// created is disposed as well.
         /// </summary>
         private void Dispose(bool disposing)
         {
@@ -312,6 +312,14 @@ namespace CyroRex.mPOS.ApiClient
             {
                 this.authApi.SignedIn -= this.AuthApi_SignedIn;
                 this.authApi.SignedOut -= this.AuthApi_SignedOut;
+
+                lock (this.lazyNotifications)
+                {
+                    if (this.lazyNotifications.IsValueCreated)
+                    {
+                        this.lazyNotifications.Value.Dispose();
+                    }
+                }
 
                 this.api.Dispose();
             }

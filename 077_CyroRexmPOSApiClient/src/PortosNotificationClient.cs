@@ -11,7 +11,7 @@ namespace CyroRex.mPOS.ApiClient
     /// Thin wrapper over NotificationClient. It adds an Enabled gate and runs connect and
     /// disconnect calls one after another.
     /// </summary>
-    public sealed class PortosNotificationClient
+    public sealed class PortosNotificationClient : IDisposable
     {
         private readonly NotificationClient notificationClient;
         private bool enabled;
@@ -170,6 +170,14 @@ namespace CyroRex.mPOS.ApiClient
         public Task<INotificationEventSubscriptionToken> SubscribeAsync<TPayload>(NotificationEventSubscriptionRequest request, Action<Notification<TPayload>> handler, CancellationToken cancellationToken)
         {
             return this.notificationClient.SubscribeAsync<TPayload>(request, handler, cancellationToken);
+        }
+
+        /// <summary>
+        /// Disposes the wrapped client, which closes its transport connection.
+        /// </summary>
+        public void Dispose()
+        {
+            this.notificationClient.Dispose();
         }
     }
 }

@@ -1,6 +1,8 @@
 using CyroRex.Portos.API.Core.Models;
 using CyroRex.Portos.ApiClient;
 using CyroRex.Portos.ApiClient.Exceptions;
+using CyroRex.Portos.Notifications.Client;
+using CyroRex.Portos.Notifications.Client.Transports;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -54,6 +56,27 @@ namespace CyroRex.Portos.ApiClient.Tests
             var error = await Assert.ThrowsAsync<ApiRequestException>(
                 () => client.Auth.SignInAsync(UserCredentials.Create("jana", "secret", "P01"), CancellationToken.None));
             Assert.IsType<HttpRequestException>(error.InnerException);
+        }
+
+        [Fact]
+        public void DisposingTheClientDisposesTheNotificationTransport()
+        {
+            var transport = new DisposeRecordingTransport();
+            var options = new PortosClientOptions { Api = { ServerUrl = "http://127.0.0.1:9" } };
+            options.Notifications.Transport.Use(transport);
+            var client = new PortosClient(options);
+            _ = client.Notifications;
+
+            client.Dispose();
+
+            Assert.True(transport.Disposed);
+        }
+
+        private sealed class DisposeRecordingTransport : NoOpNotificationClientTransport, INotificationClientTransport
+        {
+            public bool Disposed { get; private set; }
+
+            void IDisposable.Dispose() => Disposed = true;
         }
     }
 }
