@@ -16,6 +16,7 @@ namespace CyroRex.mPOS.ApiClient
         private readonly NotificationClient notificationClient;
         private bool enabled;
         private Task connectionTask = Task.CompletedTask;
+        private readonly object connectionLock = new object();
 
 
         public PortosNotificationClient(NotificationClient client)
@@ -128,9 +129,9 @@ namespace CyroRex.mPOS.ApiClient
         {
             if (!this.Enabled) throw new InvalidOperationException("Notifications are not enabled.");
 
-            // The lock is taken on the task currently stored. The field is replaced inside the
-            // lock, so the next caller locks a different object.
-            lock (this.connectionTask)
+            // The lock is taken on a dedicated object. The field is replaced inside the
+            // lock, so every caller chains on the latest task.
+            lock (this.connectionLock)
             {
                 this.connectionTask = this.connectionTask.ContinueAnywayWith(x => this.notificationClient.ConnectAsync(cancellationToken));
                 return this.connectionTask;
@@ -143,7 +144,7 @@ namespace CyroRex.mPOS.ApiClient
         /// </summary>
         public Task DisconnectAsync(CancellationToken cancellationToken)
         {
-            lock (this.connectionTask)
+            lock (this.connectionLock)
             {
                 this.connectionTask = this.connectionTask.ContinueAnywayWith(x => this.notificationClient.DisconnectAsync(cancellationToken));
                 return this.connectionTask;
