@@ -113,8 +113,8 @@ namespace CyroRex.NData
 
 		public override int GetHashCode()
 		{
-			// FNV-style hash over the operations in list order, then the value type. Equal filters
-			// whose operations sit in another order can hash differently.
+			// The operations' hashes are summed, so their order does not matter, then the value
+			// type is mixed in FNV-style. Equal filters hash alike whatever the order.
 			var hash = unchecked((int)2166136261);
 
 			var operationsArray = operations.ToArray();
@@ -125,9 +125,8 @@ namespace CyroRex.NData
 				
 				unchecked
 				{
-					// A null operation makes the lifted expression null, and GetValueOrDefault
-					// then resets the running hash to zero.
-					hash = ((hash * 16777619) ^ operation?.GetHashCode()).GetValueOrDefault();	
+					// A null operation adds nothing to the sum.
+					hash += operation?.GetHashCode() ?? 0;
 				}
 			}
 			

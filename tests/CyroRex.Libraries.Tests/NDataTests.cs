@@ -96,6 +96,7 @@ public class NDataTests
         });
 
         Assert.True(first.Equals(second));
+        Assert.Equal(first.GetHashCode(), second.GetHashCode());
         Assert.False(first.Equals(new QueryModelFilter<int>(new[] { new GtQueryModelFilterOperation(typeof(int), 2) })));
     }
 
