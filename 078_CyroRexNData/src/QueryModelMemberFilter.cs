@@ -54,9 +54,8 @@ namespace CyroRex.NData
 		private bool TryGetValue(TModel model, out TValue value)
 		{
 			bool result = memberPathInfo.TryGetValue(model, out object rawValue);
-			// This cast runs before the result is checked, so when the path fails the raw value
-			// must still cast to TValue.
-			value = (TValue)rawValue;
+			// The raw value is cast only when the path was read; otherwise the default is returned.
+			value = result ? (TValue)rawValue : default(TValue);
 
 			return result;
 		}
@@ -92,5 +91,7 @@ namespace CyroRex.NData
 		}
 
 		public bool Equals(IQueryModelMemberFilter<TValue> other) => Equals((IQueryModelMemberFilter)other);
+
+		public override bool Equals(object obj) => obj is IQueryModelMemberFilter other && Equals(other);
 	}
 }

@@ -101,6 +101,12 @@ public class NDataTests
     }
 
     [Fact]
+    public void Member_filters_on_other_members_are_not_equal()
+    {
+        Assert.False(new QueryModelMemberFilter<Item, int>("Quantity").Equals((object)new QueryModelMemberFilter<DateTime, int>("Day")));
+    }
+
+    [Fact]
     public void A_query_expression_parses_into_named_operations_with_converted_arguments()
     {
         var input = new StringValueProviderResult("gte:2;in:\"a,b\",c", CultureInfo.InvariantCulture, new InvariantConverter());
