@@ -45,15 +45,15 @@ namespace CyroRex.Portos.Link.Business.Builders
 			if (type == StockTransferType.Unknown)
 				throw new ArgumentException($"'{nameof(type)}' cannot be unknown");
 
-			// CreatedAt and DocumentDate start at DateTime.MinValue; only DocumentDate has a
-			// setter, so CreatedAt stays at that value in Build.
+			// DocumentDate starts at DateTime.MinValue and has a setter; CreatedAt records the
+			// local current time at construction.
 			var zero = new DateTime();
 
 			this.type = type;
 			this.principal = principal ?? throw new ArgumentNullException(nameof(principal));
 			// The creator is always the current principal and has no setter.
 			this.createdBy = UserInfo.Create(principal.Identity);
-			this.createdAt = zero;
+			this.createdAt = DateTime.Now;
 			this.documentDate = zero;
 			this.items = new List<StockTransferItem>();
 			this.deliveryType = StockTransferDeliveryType.None;
