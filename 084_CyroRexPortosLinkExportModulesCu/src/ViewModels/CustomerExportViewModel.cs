@@ -627,9 +627,9 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.ViewModels
                 throw new InvalidOperationException($"Bolo nájdených viacero zákazníckych účtov s číslom karty '{duplicateItem.Key}'");
             }
 
-            // The count and the loop below use all read rows, so rows whose IsValid is false are
-            // sent too.
-            int customersCount = customers.Count;
+            // The count and the loop below use only the valid rows, so rows with errors are not
+            // sent.
+            int customersCount = validItems.Count;
 
             if (customersCount == 0)
             {
@@ -653,7 +653,7 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.ViewModels
             // updated in the service.
             for (int i = 0; i < customersCount; i++)
             {
-                Customer customer = customers[i];
+                Customer customer = validItems[i];
                 var customerDto = CustomerDto.Create(customer);
 
                 // Progress is reported before the update, so the last value shown is count minus
