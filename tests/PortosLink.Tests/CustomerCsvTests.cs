@@ -67,6 +67,17 @@ namespace CyroRex.Portos.Link.Tests
         }
 
         [Fact]
+        public async Task Import_creates_a_customer_whose_blocked_flag_is_empty_as_active()
+        {
+            var file = Path.Combine(directory, "bez-priznaku.csv");
+            File.WriteAllText(file, "CardId;Name;IsBlocked\n400;Eva;\n", Encoding.UTF8);
+
+            await service.ImportFromCsvAsync(file, ';', new Progress<ProgressValue>(), CancellationToken.None);
+
+            Assert.True(Assert.Single(api.Requests, r => r.Method == "POST").Body.Value<bool>("IsActive"));
+        }
+
+        [Fact]
         public async Task Export_writes_the_server_customers_as_rows_that_import_reads_back()
         {
             var file = Path.Combine(directory, "export.csv");

@@ -166,7 +166,7 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.Xls.Models
                 CreditRate = CreditRate.GetValueOrDefault(),
                 CRN = CRN,
                 DiscountRate = DiscountRate.GetValueOrDefault(),
-                IsActive = (!IsBlocked).GetValueOrDefault(),
+                IsActive = !IsBlocked.GetValueOrDefault(),
                 Name = name,
                 VatId = VatId
             };
