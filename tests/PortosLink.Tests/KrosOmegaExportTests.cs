@@ -63,6 +63,23 @@ namespace CyroRex.Portos.Link.Tests
             Assert.DoesNotContain("Rozok", content);
         }
 
+        [Fact]
+        public void A_plu_created_from_a_stock_card_is_not_updated_again_by_that_card()
+        {
+            var card = new KrosOmegaClient.Models.StockItem
+            {
+                Id = 7, Name = "Syr", Code = "007", MeasurementUnit = "  kg",
+                Type = KrosOmegaClient.Models.StockItemType.Product, VATRate = KrosOmegaClient.Models.VATRate.Higher, Inactive = 0,
+            };
+            var converter = new VATCategoryConverter(1, 2, 3);
+            var created = new PluDelta(card, null, "EUR", "S1", converter).LocalPlu;
+
+            var delta = new PluDelta(card, created, "EUR", "S1", converter);
+
+            Assert.Equal(PluDelta.PluDeltaState.None, delta.State);
+            Assert.Equal("kg", delta.LocalPlu.Unit);
+        }
+
         private static Plu Plu(string name, int code, decimal price, decimal stock, byte vatCategory)
         {
             return new Plu

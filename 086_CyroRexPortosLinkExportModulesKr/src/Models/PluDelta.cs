@@ -212,7 +212,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             }
 
             //PLU: Unit
-            var unit = rawPlu.MeasurementUnit?.Crop(3).Trim().AsNullIfEmpty() ?? DefaultUnit;
+            var unit = rawPlu.MeasurementUnit?.Trim().Crop(3).AsNullIfEmpty() ?? DefaultUnit;
             if (plu.Unit != unit)
             {
                 plu.Unit = unit;
