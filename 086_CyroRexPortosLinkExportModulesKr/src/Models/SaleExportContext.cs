@@ -170,6 +170,8 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                                 Quantity = System.Math.Abs(quantity),
                                 StockItemName = ticketItemPlu.Name,
                                 UnitPrice = unitPriceWithoutVat.Amount,
+                                UnitPriceWithVAT = unitPriceWithVat.Amount,
+                                VATRate = vatRate,
                             };
                             groupingItems.Add(existingItem);
                         }
