@@ -175,8 +175,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.DBF
                 company.Addresses.Add(address);
 
             // The first account line becomes the number and the second the bank name;
-            // MapFromCompany writes them the other way round, so a read then write swaps the two
-            // lines.
+            // MapFromCompany writes them in the same order.
             var bankAccount = new CompanyBankAccount()
             {
                 BankCountry = null,
@@ -231,8 +230,8 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.DBF
             row.AddressCountry = companyAddress?.Country;
             row.AddressStreet = companyAddress?.Street;
             row.AddressZipCode = companyAddress?.ZipCode;
-            row.BankAccountLine1 = bankAccount?.BankName;
-            row.BankAccountLine2 = bankAccount?.Number;
+            row.BankAccountLine1 = bankAccount?.Number;
+            row.BankAccountLine2 = bankAccount?.BankName;
             row.Crn = company.CRN;
             row.Fax = companyContact?.Fax;
             // The code is always written as 0 and the label as empty, whatever the company holds.
