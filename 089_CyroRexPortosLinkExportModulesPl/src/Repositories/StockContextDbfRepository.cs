@@ -184,7 +184,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
 
             var plus = new List<Plu>(tovary.Count);
 
-            if (plus.Count > 0)
+            if (tovary.Count > 0)
             {
                 if (sadzby_dph is null ||
                     sadzby_dph.Length == 0)
@@ -199,8 +199,8 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
             {
                 var tovar = tovary[i];
 
-                // A goods row whose conversion throws is left out of the context without an error,
-                // so one bad row never stops the whole load.
+                // A goods row whose conversion throws stops the load, so no goods row is left out of
+                // the context.
                 try
                 {
                     var plu = tovar.AsPlu(
@@ -210,8 +210,9 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
                         sadzby_dph);
                     plus.Add(plu);
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    throw new InvalidOperationException($"Nastala chyba pri načítavaní tovaru na riadku {i + 1}.", ex);
                 }
             }
 
