@@ -1,6 +1,10 @@
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using CyroRex.Math;
 using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.Link.ExportModules.Sale.Extensions;
+using CyroRex.Portos.Link.ExportModules.Sale.Services;
 using CyroRex.Portos.Link.ExportModules.Sale.Services.CSV.Models;
 using Xunit;
 
@@ -33,6 +37,18 @@ namespace CyroRex.Portos.Link.Tests
             var coffee = Assert.Single(sales, i => i.Code == 5);
             Assert.Null(coffee.Codes);                            // no such product on the server
             Assert.Equal(3.00m, coffee.TotalPriceNettoWithVat);
+        }
+
+        [Fact]
+        public async Task Overlapping_report_ranges_of_one_fiscal_printer_export_each_ticket_once()
+        {
+            using var api = new LocalApi();
+            api.Lists["/api/v1/tickets"] = "{\"Id\":\"t1\",\"CurrencyLabel\":\"EUR\"},{\"Id\":\"t2\",\"CurrencyLabel\":\"EUR\"}";
+            var filter = new SaleExportFilter(new[] { new SaleExportFilterItem(1, 5, "FT1"), new SaleExportFilterItem(4, 9, "FT1") });
+
+            var tickets = await filter.GetAllTickets(api.Client.Tickets, CancellationToken.None);
+
+            Assert.Equal(new[] { "t1", "t2" }, tickets.Select(i => i.Id));
         }
 
         private static TicketItem Item(string name, int code, string stockName, decimal unitPrice, decimal quantity)

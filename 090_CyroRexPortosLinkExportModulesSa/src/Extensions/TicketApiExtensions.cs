@@ -16,9 +16,9 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Extensions
     internal static class TicketApiExtensions
     {
         /// <summary>
-        /// Each filter item runs its own query and the results are concatenated without removing
-        /// duplicates. Overlapping ranges for the same fiscal register therefore export the same
-        /// receipts twice, inflating sales totals.
+        /// Each filter item runs its own query and the results are concatenated, keeping each
+        /// receipt once. Overlapping ranges for the same fiscal register therefore export the same
+        /// receipts only once.
         /// </summary>
         public static async Task<IList<Ticket>> GetAllTickets(
             this SaleExportFilter self,
@@ -48,7 +48,7 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Extensions
                 result.AddRange(tickets);
             }
 
-            return result;
+            return result.GroupBy(t => t.Id).Select(g => g.First()).ToList();
         }
     }
 }
