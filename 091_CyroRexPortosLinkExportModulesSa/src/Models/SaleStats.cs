@@ -118,6 +118,11 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Models
 
         private void Add(Ticket ticket)
         {
+            if (ticket is null)
+            {
+                return;
+            }
+
             this.TicketsCount++;
         }
     }

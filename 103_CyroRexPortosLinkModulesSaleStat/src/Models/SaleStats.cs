@@ -69,12 +69,13 @@ internal sealed class SaleStats : IReadOnlySaleStats
         return this;
     }
 
-    /// <summary>
-    /// Counts every context, including those whose ticket is null, so TicketsCount equals the
-    /// number of contexts added.
-    /// </summary>
-    void Add(Ticket? _)
+    void Add(Ticket? ticket)
     {
+        if (ticket is null)
+        {
+            return;
+        }
+
         TicketsCount += 1;
     }
 
