@@ -48,6 +48,28 @@ namespace CyroRex.Portos.Link.Tests
             await Assert.ThrowsAsync<ArgumentException>(() => service.ExportStatsAsync(stats, "karta.xls", CancellationToken.None));
         }
 
+        [Fact]
+        public async Task Stock_card_shows_the_expected_quantity_of_a_stock_taking_item_not_yet_counted()
+        {
+            var stockTaking = new StockTaking();
+            stockTaking.Items.Add(new StockTakingItem { ExpectedQuantity = new Quantity(7m, "ks"), Plu = new StockTakingItemPlu { Code = 12, StockName = "Bar" } });
+            var stats = new StockItemStats(new StockItemStatsOptions(new Plu { Code = 12, StockName = "Bar", Name = "Pivo" }));
+            stats.Items.Add(new StockItemStatsItem(Transfer(StockTransferType.Income, 10m), new PluId(12, "Bar"), stockTaking, null));
+            var filePath = Path.Combine(Path.GetTempPath(), $"karta-{Guid.NewGuid():N}.xlsx");
+            try
+            {
+                await ((IStockItemStatsExportService)new StockItemStatsExportService(NullLoggerFactory.Instance)).ExportStatsAsync(stats, filePath, CancellationToken.None);
+
+                using var workbook = new XLWorkbook(filePath);
+                var sheet = workbook.Worksheet("Pohyby_na_skladovej_karte");
+                Assert.Equal((7m, true), (sheet.Cell(2, 6).GetValue<decimal>(), sheet.Cell(2, 7).IsEmpty()));
+            }
+            finally
+            {
+                File.Delete(filePath);
+            }
+        }
+
         private static StockTransfer Transfer(StockTransferType type, decimal quantity)
         {
             var itemPlu = new StockTransferItemPlu

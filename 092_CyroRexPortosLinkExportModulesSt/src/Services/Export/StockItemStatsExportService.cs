@@ -186,7 +186,7 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Export
 				doc.SetCellValue(tableFactory.GetNextCell(), item.TotalPurchasePriceWithoutVat.Amount);
 				doc.SetCellValue(tableFactory.GetNextCell(), item.AveragePurchasePriceWithoutVat.Amount);
 
-				if (item.StockTakingItemActualQuantity != null)
+				if (item.StockTakingItemExpectedQuantity != null)
 					doc.SetCellValue(
 						tableFactory.GetNextCell(),
 						item.StockTakingItemExpectedQuantity.Value.Amount);
