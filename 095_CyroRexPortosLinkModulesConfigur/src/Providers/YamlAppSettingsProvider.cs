@@ -85,7 +85,9 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Providers
                 {
                     // Creates the parent folder first so a path into a fresh directory can be
                     // written; StreamWriter would throw otherwise.
-                    Directory.CreateDirectory(Path.GetDirectoryName(configFilePath));
+                    var directoryPath = Path.GetDirectoryName(configFilePath);
+                    if (!string.IsNullOrEmpty(directoryPath))
+                        Directory.CreateDirectory(directoryPath);
 
                     // StreamWriter truncates the file, so a failure during Serialize leaves it
                     // partly written.
