@@ -3,6 +3,7 @@ using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Link.Modules.Interactivity.Resources;
 using CyroRex.Portos.Link.Modules.Customers.Services.Csv;
 using CyroRex.Portos.Link.Modules.Customers.Services.Xls;
+using CyroRex.Portos.Link.Modules.Customers.Services.Xls.Models;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using System.Reflection;
 using System.Resources;
@@ -80,6 +81,19 @@ public sealed class CustomersSyncTests : IDisposable
 
         Assert.Equal((0, 1), (result.CreatedCount, result.UpdatedCount));
         Assert.Equal(("1", "Ján Nový"), (customers.Customers.Single().Id, customers.Customers.Single().FullName));
+    }
+
+    [Fact]
+    public async Task A_row_applies_its_company_flag_and_an_unchanged_row_updates_nothing()
+    {
+        var customers = new InMemoryCustomerManager(CreateCustomer("1", "Ján Novák", "C001", 12.5m), CreateCustomer("2", "Eva Malá", "C002", 0m));
+        var rows = customers.Customers.Select(CustomerXlsRow.Create).ToList();
+        rows[0].IsCompany = true;
+
+        var result = await new CustomersXlsService(new EuroCurrencyManager(), customers).ImportAsync(() => rows, new NoProgress<MultiStageProgressUpdate>());
+
+        Assert.Equal(1, result.UpdatedCount);
+        Assert.Equal(new[] { ("1", true), ("2", false) }, customers.Customers.OrderBy(i => i.Id).Select(i => (i.Id, i.IsCompany)));
     }
 
     // The import's result dialog reads its texts from UIMessages. (Its model can't be built here: the resource manager

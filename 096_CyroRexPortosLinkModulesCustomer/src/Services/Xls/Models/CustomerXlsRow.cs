@@ -311,8 +311,15 @@ internal class CustomerXlsRow : IPartialCustomer
             }
         }
 
-        // IsCompany alone creates an empty company record, yet its value is never written to the
-        // model; only name, CRN, VAT and tax ids are copied.
+        if (IsCompany.HasValue && model.IsCompany != IsCompany.Value)
+        {
+            model.IsCompany = IsCompany.Value;
+            result = true;
+        }
+
+        // The flag is written to the model above; IsCompany alone creates an empty company record,
+        // which is no change by itself, so re-importing an exported row updates nothing. Name, CRN,
+        // VAT and tax ids are copied here.
         if (IsCompany.HasValue
             || !String.IsNullOrWhiteSpace(CompanyName)
             || !String.IsNullOrWhiteSpace(CompanyCrn)
