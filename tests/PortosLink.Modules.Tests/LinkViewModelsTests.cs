@@ -1,6 +1,9 @@
 using System.ComponentModel;
 using System.Windows.Input;
+using CyroRex.Data.Querying;
 using CyroRex.Portos.Core.Models;
+using CyroRex.Portos.Core.Models.Queries;
+using CyroRex.Portos.Link.Modules.Interactivity.Dialogs.PluSelect;
 using CyroRex.Portos.Link.Modules.Sale.Configuration.ViewModels;
 using CyroRex.Portos.Link.Modules.Sale.Services.CSV;
 using CyroRex.Portos.Link.Modules.Sale.Services.DBF;
@@ -8,9 +11,12 @@ using CyroRex.Portos.Link.Modules.Sale.ViewModels;
 using CyroRex.Portos.Link.Shared.Controls;
 using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using CyroRex.PrismWpfApp.Modules.PortosApi;
+using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions;
 using CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions.Models;
 using Microsoft.Extensions.Logging.Abstractions;
+using Nito.AsyncEx;
 using Prism.Events;
+using Prism.Services.Dialogs;
 using Xunit;
 
 namespace PortosLink.Modules.Tests;
@@ -61,6 +67,46 @@ public sealed class LinkViewModelsTests
 
         Assert.Equal(1, server.Reads);
         Assert.Equal(new[] { "F01", "F02" }, fiscals.GetItems().Select(i => i.Name));
+    }
+
+    [Fact]
+    public void The_plu_dialog_survives_a_failed_query_and_loads_again_after_it_and_after_reopening()
+    {
+        var plus = new FailingOncePluManager();
+        var dialog = new PluSelectDialogViewModel(plus);
+
+        AsyncContext.Run(async () =>
+        {
+            dialog.SelectFirstPluCommand.Execute(null);
+            dialog.OnDialogOpened(new DialogParameters());
+            await dialog.LoadPlusTask.RefreshAsync();
+            Assert.NotNull(dialog.SelectedPlu);
+
+            dialog.Close(ButtonResult.Cancel);
+            dialog.OnDialogOpened(new DialogParameters());
+            await dialog.LoadPlusTask.RefreshAsync();
+            Assert.NotNull(dialog.SelectedPlu);
+        });
+    }
+
+    private sealed class FailingOncePluManager : IPluManager
+    {
+        private bool failed;
+
+        public Task<IQueryResult<Plu>> GetAllAsync(PluQuery query, CancellationToken cancellationToken)
+            => !failed && (failed = true) ? Task.FromException<IQueryResult<Plu>>(new HttpRequestException()) : Task.FromResult<IQueryResult<Plu>>(new QueryResult<Plu>(query, new[] { new Plu() }, 1));
+
+        public Task<IQueryResult<Plu>> GetAllAsync(CancellationToken cancellationToken) => throw new NotSupportedException();
+
+        public Task<Plu> GetAsync(PluId id, CancellationToken token) => throw new NotSupportedException();
+
+        public Task<Plu> GetAsyncOrDefault(PluId id, CancellationToken token) => throw new NotSupportedException();
+
+        public Task<Plu> GetAsync(string id, CancellationToken cancellationToken) => throw new NotSupportedException();
+
+        public Task<Plu> CreateOrUpdateAsync(Plu plu, CancellationToken cancellationToken) => throw new NotSupportedException();
+
+        public Task<Plu> DeleteAsync(string id, CancellationToken cancellationToken) => throw new NotSupportedException();
     }
 
     private sealed class OneTicket : IDailySalesReportsSelector

@@ -124,7 +124,14 @@ internal sealed class PluSelectDialogViewModel : DialogViewModelBase, IPluSelect
     /// </summary>
     private async void OnSelectFirstPluAsync()
     {
-        await ReloadPlusAsync(CancellationToken.None).ConfigureAwait(true);
+        try
+        {
+            await ReloadPlusAsync(CancellationToken.None).ConfigureAwait(true);
+        }
+        catch (Exception)
+        {
+            return;
+        }
 
         const ButtonResult buttonResult = ButtonResult.OK;
 
@@ -162,14 +169,14 @@ internal sealed class PluSelectDialogViewModel : DialogViewModelBase, IPluSelect
 
         Filter.BindTo(query.Filter);
 
-        // Stored before the await, so a concurrent caller that gets the lock next sees this query
-        // as already handled.
-        lastProcessedQueryHash = queryHash;
-
         // Run off the UI thread; the result is then bound back with ConfigureAwait(true).
         var queryResult = await Task
             .Run(() => pluManager.GetAllAsync(query, cancellationToken))
             .ConfigureAwait(true);
+
+        // Stored once the query has succeeded, so a caller that gets the lock next sees this query
+        // as already handled.
+        lastProcessedQueryHash = queryHash;
 
         Pagination.BindFrom(queryResult);
 
@@ -262,5 +269,6 @@ internal sealed class PluSelectDialogViewModel : DialogViewModelBase, IPluSelect
         Pagination.Reset();
         Plus.Clear();
         SelectedPlu = null;
+        lastProcessedQueryHash = null;
     }
 }
