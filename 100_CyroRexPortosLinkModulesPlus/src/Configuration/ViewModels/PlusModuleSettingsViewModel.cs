@@ -72,7 +72,7 @@ internal sealed class PlusModuleSettingsViewModel :
     public bool IsModuleActive
     {
         get => this.isModuleActive;
-        // Only these two toggles pass MarkAsDirty; the other defaults below use plain SetProperty.
+        // Every setting of this form passes MarkAsDirty to SetProperty.
         set => this.SetProperty(ref this.isModuleActive, value, MarkAsDirty);
     }
 
@@ -85,19 +85,19 @@ internal sealed class PlusModuleSettingsViewModel :
     public string DefaultStockName
     {
         get => this.defaultStockName;
-        set => this.SetProperty(ref this.defaultStockName, value);
+        set => this.SetProperty(ref this.defaultStockName, value, MarkAsDirty);
     }
 
     public bool MatchByNameWhenPluCodeMissing
     {
         get => this.matchByNameWhenPluCodeMissing;
-        set => this.SetProperty(ref this.matchByNameWhenPluCodeMissing, value);
+        set => this.SetProperty(ref this.matchByNameWhenPluCodeMissing, value, MarkAsDirty);
     }
 
     public VatCategory DefaultVatCategory
     {
         get => this.defaultVatCategory;
-        set => this.SetProperty(ref this.defaultVatCategory, value);
+        set => this.SetProperty(ref this.defaultVatCategory, value, MarkAsDirty);
     }
 
     public IReadOnlyList<ComboBoxOption<VatCategory>> VatCategoryOptions { get; }
@@ -105,19 +105,19 @@ internal sealed class PlusModuleSettingsViewModel :
     public string DefaultArticleCategoryLabel
     {
         get => this.defaultArticleCategoryLabel;
-        set => this.SetProperty(ref this.defaultArticleCategoryLabel, value);
+        set => this.SetProperty(ref this.defaultArticleCategoryLabel, value, MarkAsDirty);
     }
 
     public string DefaultUnit
     {
         get => this.defaultUnit;
-        set => this.SetProperty(ref this.defaultUnit, value);
+        set => this.SetProperty(ref this.defaultUnit, value, MarkAsDirty);
     }
 
     public PluType DefaultPluType
     {
         get => this.defaultPluType;
-        set => this.SetProperty(ref this.defaultPluType, value);
+        set => this.SetProperty(ref this.defaultPluType, value, MarkAsDirty);
     }
 
     public IReadOnlyList<ComboBoxOption<PluType>> PluTypeOptions { get; }

@@ -28,7 +28,7 @@ internal sealed class SaleStatsModuleSettingsViewModel :
     public bool IsModuleActive
     {
         get => isModuleActive;
-        set => SetProperty(ref isModuleActive, value);
+        set => SetProperty(ref isModuleActive, value, MarkAsDirty);
     }
     public override string SectionTitle => Constants.ModuleTitle;
     public override void Prefill(IReadOnlyAppSettings appSettings)

@@ -27,7 +27,7 @@ internal sealed class StockItemStatsModuleSettingsViewModel : AuthRequiredAppSet
 	public bool IsModuleActive
 	{
 		get => isModuleActive;
-		set => SetProperty(ref isModuleActive, value);
+		set => SetProperty(ref isModuleActive, value, MarkAsDirty);
 	}
 
 	public override string SectionTitle => "Pohyby na skladovej karte";
