@@ -95,11 +95,11 @@ internal sealed class DailySalesReportsSelectorItem : BindableBaseEx, IDailySale
     }
 
     /// <summary>
-    /// Only the bounds are cleared and IsSelected stays as it is, so a selected item then queries
-    /// every report of its register.
+    /// The bounds are cleared and the item is deselected, so it does not query with no range.
     /// </summary>
     public void ClearSelection()
     {
         From = To = null;
+        IsSelected = false;
     }
 }
