@@ -2,11 +2,13 @@ using CyroRex.Portos.ApiClient;
 using CyroRex.Portos.Core.Events;
 using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Notifications;
+using CyroRex.Portos.Notifications.AspNetCoreSignalR.Converters;
 using CyroRex.Portos.Notifications.Client;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.Extensions.DependencyInjection;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -46,6 +48,16 @@ namespace CyroRex.Portos.ApiClient.Tests
             Assert.Equal("jana", notification.Payload.User.UserName);
             Assert.Equal(new ResourceInfo("articleCategories", "Drinks", 3), notification.Payload.ResourceInfo!.Single());
             Assert.Equal("Cold", notification.Payload.Resources.Single().Description);
+        }
+
+        private static readonly JsonSerializerSettings HubSettings = new() { Converters = { NotificationJsonConverter.Instance } };
+
+        [Fact]
+        public void NotificationWithoutPayloadIsWrittenWithNullPayload()
+        {
+            var json = JsonConvert.SerializeObject(new Notification("e", NotificationSender.System, DateTime.UtcNow, null, null, new NotificationPayload()), HubSettings);
+
+            Assert.Contains("\"p\":null", json);
         }
     }
 }

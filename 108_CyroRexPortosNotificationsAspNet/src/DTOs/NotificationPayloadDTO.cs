@@ -77,8 +77,12 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
             if (payload.OriginalValueContainer.HasValue)
                 return new NotificationPayloadDTO(payload.OriginalValueContainer);
 
+            // A payload with no provider becomes an empty DTO.
+            if (payload.ValueProvider is null)
+                return new NotificationPayloadDTO();
+
             // Only a JSON token provider can be written back out; a payload with any other
-            // provider, or with none, ends in the exception below.
+            // provider ends in the exception below.
             if (payload.ValueProvider is JsonTokenValueProvider valueProvider)
                 return new NotificationPayloadDTO(valueProvider);
 
