@@ -1,6 +1,7 @@
 using CyroRex.Portos.ApiClient;
 using CyroRex.Portos.Core.Events;
 using CyroRex.Portos.Core.Models;
+using CyroRex.Portos.Core.Models.Security;
 using CyroRex.Portos.Notifications;
 using CyroRex.Portos.Notifications.AspNetCoreSignalR.Converters;
 using CyroRex.Portos.Notifications.Client;
@@ -58,6 +59,17 @@ namespace CyroRex.Portos.ApiClient.Tests
             var json = JsonConvert.SerializeObject(new Notification("e", NotificationSender.System, DateTime.UtcNow, null, null, new NotificationPayload()), HubSettings);
 
             Assert.Contains("\"p\":null", json);
+        }
+
+        [Fact]
+        public void SenderWithoutUserOrConnectionIdRoundTrips()
+        {
+            foreach (var sender in new[] { new NotificationSender("c1"), new NotificationSender(new UserIdentity("jana", null, "P01")) })
+            {
+                var json = JsonConvert.SerializeObject(new Notification("e", sender, DateTime.UtcNow, null, null, NotificationPayload.FromValue(1)), HubSettings);
+
+                Assert.Equal(sender, JsonConvert.DeserializeObject<Notification>(json, HubSettings)!.Sender);
+            }
         }
     }
 }

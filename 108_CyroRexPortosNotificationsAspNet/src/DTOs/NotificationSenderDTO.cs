@@ -10,13 +10,13 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
     public sealed class NotificationSenderDTO
     {
         /// <summary>
-        /// AllowNull requires the key to be present on read, yet null values are left out on write,
-        /// so a sender with a null connection id or user fails its own round trip.
+        /// Null values are left out on write, and a missing key is read back as null,
+        /// so a sender with a null connection id or user keeps its own round trip.
         /// </summary>
-        [JsonProperty(PropertyName = "c", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+        [JsonProperty(PropertyName = "c", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
         public string? ConnectionId { get; set; }
 
-        [JsonProperty(PropertyName = "u", Required = Required.AllowNull, NullValueHandling = NullValueHandling.Ignore)]
+        [JsonProperty(PropertyName = "u", Required = Required.Default, NullValueHandling = NullValueHandling.Ignore)]
         public NotificationSenderUserIdentityDTO? User { get; set; }
 
         /// <summary>
