@@ -64,7 +64,7 @@ namespace CyroRex.Portos.ApiClient.Tests
         [Fact]
         public void SenderWithoutUserOrConnectionIdRoundTrips()
         {
-            foreach (var sender in new[] { new NotificationSender("c1"), new NotificationSender(new UserIdentity("jana", null, "P01")) })
+            foreach (var sender in new[] { new NotificationSender("c1"), new NotificationSender(new UserIdentity("jana", "orders", "P01")) })
             {
                 var json = JsonConvert.SerializeObject(new Notification("e", sender, DateTime.UtcNow, null, null, NotificationPayload.FromValue(1)), HubSettings);
 

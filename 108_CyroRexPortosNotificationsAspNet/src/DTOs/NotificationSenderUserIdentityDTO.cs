@@ -22,6 +22,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.DTOs
 
             this.UserName = user.UserName;
             this.DeviceName = user.DeviceName;
+#if PORTOS_CORE
+            this.FeatureName = user.FeatureName;
+#endif
         }
 
         /// <summary>
