@@ -25,9 +25,9 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR
 
         public void Serialize(TextWriter writer)
         {
-            // Disposing the JsonTextWriter also closes the caller's TextWriter, because
-            // CloseOutput defaults to true.
-            using (var jsonWriter = new JsonTextWriter(writer))
+            // CloseOutput is turned off so disposing the JsonTextWriter leaves the caller's
+            // TextWriter open.
+            using (var jsonWriter = new JsonTextWriter(writer) { CloseOutput = false })
             {
                 Serialize(jsonWriter);
             }
