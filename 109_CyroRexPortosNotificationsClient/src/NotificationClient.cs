@@ -181,6 +181,7 @@ public class NotificationClient : IDisposable
         // the lock to stop and release it.
         lock (this.reconnectingCtsLocker)
         {
+            this.reconnectingCts?.Cancel();
             this.reconnectingCts?.Dispose();
             this.reconnectingCts = null;
         }
@@ -613,8 +614,9 @@ public class NotificationClient : IDisposable
         {
             if (disposing)
             {
-                // Cancels a pending reconnect by disposing its token source before the transport
+                // Cancels a pending reconnect and disposes its token source before the transport
                 // is torn down.
+                this.reconnectingCts?.Cancel();
                 this.reconnectingCts?.Dispose();
                 this.subscriptions.Clear();
                 this.subscriptionTokens.Clear();

@@ -71,5 +71,36 @@ namespace CyroRex.Portos.ApiClient.Tests
                 Assert.Equal(sender, JsonConvert.DeserializeObject<Notification>(json, HubSettings)!.Sender);
             }
         }
+
+        private sealed class UnreachableTransport : INotificationClientTransport
+        {
+            public Func<Exception?, Task>? Closed;
+            public NotificationTransportConnectionState State => NotificationTransportConnectionState.Disconnected;
+            public Task StartAsync(CancellationToken cancellationToken) => Task.FromException(new HttpRequestException("down"));
+            public Task StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
+            public Task SubscribeAsync(NotificationEventSubscriptionRequestBase request, CancellationToken cancellationToken) => Task.CompletedTask;
+            public Task UnsubscribeAsync(NotificationEventSubscriptionRequestBase request, CancellationToken cancellationToken) => Task.CompletedTask;
+            public IDisposable OnClosed(Func<Exception?, Task> handler) { Closed = handler; return this; }
+            public IDisposable OnNotification(Action<Notification> handler) => this;
+            public void Dispose() { }
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task DisconnectOrDisposeStopsAnEndlessReconnect(bool dispose)
+        {
+            var transport = new UnreachableTransport();
+            var client = new NotificationClient(new NotificationClientOptions { Transport = transport, ReconnectAttempts = -1 }) { Reconnect = true };
+            var reconnect = transport.Closed!(new HttpRequestException("lost"));
+
+            if (dispose)
+                client.Dispose();
+            else
+                await client.DisconnectAsync(CancellationToken.None).WaitAsync(TimeSpan.FromSeconds(5));
+
+            await reconnect.WaitAsync(TimeSpan.FromSeconds(5));
+            Assert.Equal(ConnectionState.Disconnected, client.ConnectionState);
+        }
     }
 }
