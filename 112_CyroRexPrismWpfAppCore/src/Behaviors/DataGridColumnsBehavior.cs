@@ -98,7 +98,7 @@ public sealed class DataGridColumnsBehavior : Behavior<DataGrid>
         var offset = indexOffset ?? 0;
 
         // Every listed name must match a column's ColumnName or GetColumnByName throws. Example:
-        // columns A, B, C, names ["C", "A"], offset 1 gives C=1, A=2, and B is collapsed at 3.
+        // columns A, B, C, names ["C", "A"], offset 1 gives C=1, A=2, and B is collapsed at the last index.
         for (var i = 0; i < definedColumnNames.Count; i++)
         {
             var columnName = definedColumnNames[i];
@@ -130,7 +130,7 @@ public sealed class DataGridColumnsBehavior : Behavior<DataGrid>
             {
                 dataGridColumn.Visibility = Visibility.Collapsed;
                 // Unlisted named columns go after the listed ones, in collection order.
-                dataGridColumn.DisplayIndex = offset++;
+                dataGridColumn.DisplayIndex = System.Math.Min(offset++, allDataGridColumns.Count - 1);
             }
         }
     }
