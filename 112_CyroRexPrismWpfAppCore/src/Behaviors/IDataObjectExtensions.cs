@@ -14,7 +14,7 @@ static class IDataObjectExtensions
         {
             var data = self.GetData(format);
 
-            if (typeof(T).IsAssignableFrom(data.GetType()))
+            if (data is not null && typeof(T).IsAssignableFrom(data.GetType()))
             {
                 value = (T)data;
                 return true;
