@@ -21,11 +21,15 @@ public sealed class UnselectItemWhenLoseFocusDataGridBehavior : Behavior<DataGri
     }
 
     /// <summary>
-    /// LostFocus bubbles, so focus leaving any cell or editor inside the grid also clears the
-    /// selection.
+    /// LostFocus bubbles, so the selection is cleared only when focus has left the grid itself.
     /// </summary>
     private void OnLostFocus(object sender, RoutedEventArgs e)
     {
+        if (AssociatedObject.IsKeyboardFocusWithin)
+        {
+            return;
+        }
+
         AssociatedObject.SelectedIndex = -1;
     }
 }
