@@ -479,12 +479,12 @@ namespace CyroRex.PrismWpfApp.Core.Mvvm
             CultureInfo userCulture = UserCulture;
             NumberStyles numberStyles = NumberStyles;
 
-            // Cultures are tried in order: the user culture if set, then the UI culture, then the
-            // current culture, then the invariant culture. The first that parses wins, so "1,500"
+            // Cultures are tried in order: the user culture if set, then the current culture, then
+            // the UI culture, then the invariant culture. The first that parses wins, so "1,500"
             // may mean 1.5 or 1500 depending on which culture accepts it first.
             return (userCulture != null && decimal.TryParse(value, numberStyles, userCulture, out decimalValue)) ||
-                decimal.TryParse(value, numberStyles, CultureInfo.CurrentUICulture, out decimalValue) ||
                 decimal.TryParse(value, numberStyles, CultureInfo.CurrentCulture, out decimalValue) ||
+                decimal.TryParse(value, numberStyles, CultureInfo.CurrentUICulture, out decimalValue) ||
                 decimal.TryParse(value, numberStyles, CultureInfo.InvariantCulture, out decimalValue);
         }
 
@@ -524,9 +524,12 @@ namespace CyroRex.PrismWpfApp.Core.Mvvm
         {
             StringProperty = stringProperty;
             StringPropertyParentObject = stringPropertyParentObject;
-            // Setting StringValue here parses the text and may overwrite NumericValue that was
-            // loaded from the decimal property.
-            StringValue = (string)StringProperty.GetValue(StringPropertyParentObject, null) ?? "";
+            // With a decimal property, the loaded number is kept and its text is written to the
+            // string property; otherwise setting StringValue here parses the text.
+            if (DecimalProperty != null)
+                StringProperty.SetValue(StringPropertyParentObject, StringValue, null);
+            else
+                StringValue = (string)StringProperty.GetValue(StringPropertyParentObject, null) ?? "";
 
             stringPropertyParentObject.PropertyChanged += StringPropertyParentObject_PropertyChanged;
         }
@@ -534,7 +537,10 @@ namespace CyroRex.PrismWpfApp.Core.Mvvm
         private void SetStringProperty(ref PropertyChangedEventHandler stringPropertyChanged, PropertyInfo stringProperty)
         {
             StringProperty = stringProperty;
-            StringValue = (string)StringProperty.GetValue(null, null) ?? "";
+            if (DecimalProperty != null)
+                StringProperty.SetValue(null, StringValue, null);
+            else
+                StringValue = (string)StringProperty.GetValue(null, null) ?? "";
 
             stringPropertyChanged += StringPropertyParentObject_PropertyChanged;
         }
