@@ -7,6 +7,7 @@ using CyroRex.PrismWpfApp.Modules.Interactivity.Abstractions;
 using CyroRex.PrismWpfApp.Modules.Localization.Configuration.ViewModels;
 using CyroRex.PrismWpfApp.Modules.PortosLogin;
 using CyroRex.PrismWpfApp.Modules.PortosLogin.Configuration.ViewModels;
+using CyroRex.PrismWpfApp.Shared.AppSettings;
 using CyroRex.PrismWpfApp.Shell.Configuration;
 using Prism.Events;
 using Prism.Regions;
@@ -81,6 +82,40 @@ public sealed class SettingsFormsTests : IDisposable
         Assert.True(leaves);
         Assert.False(login.IsNumericKeyboardVisible);
         Assert.Null(settings.GetModuleSettings<LoginModuleSettingsDto>("Login").IsNumericKeyboardVisible);
+    }
+
+    [Fact]
+    public void Enabling_an_edited_form_again_brings_back_the_save_prompt()
+    {
+        using var settings = AppSettings.Load(Path.Combine(directory, "appsettings.json"));
+        var eventAggregator = new EventAggregator();
+        var forms = new AppSettingsSectionFormCollection(settings, eventAggregator);
+        var form = new Form();
+        eventAggregator.GetEvent<AppSettingsFormsChangedEvent>()
+            .Publish(new AppSettingsFormsChangedEventArgs(new IAppSettingsSectionForm[] { form }, Array.Empty<IAppSettingsSectionForm>()));
+
+        form.SetEnabled(false);
+        form.Edit();
+        Assert.False(forms.IsDirty);
+
+        form.SetEnabled(true);
+        Assert.True(forms.IsDirty);
+    }
+
+    /// <summary>A settings form that the signed-in user's rights enable or disable.</summary>
+    public sealed class Form : AppSettingsSectionForm
+    {
+        public override string SectionTitle => "Form";
+
+        public void SetEnabled(bool value) => IsEnabled = value;
+
+        public void Edit() => MarkAsDirty();
+
+        public override void Prefill(IReadOnlyAppSettings appSettings) { }
+
+        public override void BindTo(IAppSettingsPatch patch) { }
+
+        public override void ResetToFactorySettings() { }
     }
 
     /// <summary>The interaction service: the confirmation prompt answers <see cref="Answer"/> at once.</summary>

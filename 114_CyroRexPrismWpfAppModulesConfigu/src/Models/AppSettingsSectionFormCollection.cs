@@ -130,10 +130,11 @@ internal sealed class AppSettingsSectionFormCollection : BindableBaseEx, IAppSet
 
 	private void OnModuleFormIsEnabledChanged(object? sender, bool e)
 	{
-		// A change in IsEnabled refreshes only HasDisabledItems, so IsDirty and
-		// HasInvalidEditableItem keep their values until a form's dirty state or errors change
-		// again.
+		// A change in IsEnabled changes which forms are editable, so every derived state is
+		// recomputed.
+		this.RefreshIsDirty();
 		this.RefreshHasDisabledItems();
+		this.RefreshHasInvalidEditableItem();
 	}
 
 	private void RefreshIsDirty()
