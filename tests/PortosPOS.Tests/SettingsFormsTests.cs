@@ -11,6 +11,7 @@ using CyroRex.PrismWpfApp.Shared.AppSettings;
 using CyroRex.PrismWpfApp.Shell.Configuration;
 using Prism.Events;
 using Prism.Regions;
+using Prism.Services.Dialogs;
 using System.Reflection;
 using Xunit;
 
@@ -100,6 +101,12 @@ public sealed class SettingsFormsTests : IDisposable
 
         form.SetEnabled(true);
         Assert.True(forms.IsDirty);
+    }
+
+    [Fact]
+    public void Closing_the_save_prompt_without_a_button_counts_as_cancel()
+    {
+        Assert.Equal(ConfirmationButtons.Cancel, ButtonResult.None.ToConfirmationButton());
     }
 
     /// <summary>A settings form that the signed-in user's rights enable or disable.</summary>

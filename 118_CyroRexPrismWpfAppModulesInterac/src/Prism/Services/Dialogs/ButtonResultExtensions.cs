@@ -19,7 +19,7 @@ namespace Prism.Services.Dialogs
             {
                 ButtonResult.OK or ButtonResult.Yes => ConfirmationButtons.Positive,
                 ButtonResult.No => ConfirmationButtons.Negative,
-                ButtonResult.Cancel or ButtonResult.Abort => ConfirmationButtons.Cancel,
+                ButtonResult.Cancel or ButtonResult.Abort or ButtonResult.None => ConfirmationButtons.Cancel,
                 _ => throw new NotImplementedException($"No associated {nameof(ConfirmationButtons)} value for {nameof(ButtonResult)} '{self}'."),
             };
     }
