@@ -160,14 +160,14 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
                 throw new InvalidOperationException("Create resulted in null value.");
             }
 
-            // The clone passed to OnDataChanged becomes the cached instance, and the same
-            // reference is returned to the caller. This means the caller holds the exact object
-            // that is in the cache.
+            // The clone passed to OnDataChanged becomes the cached instance, and the caller
+            // receives a separate clone of it, so changes by the caller do not reach the
+            // cache.
             TModel createdModelClone = createdModel.DeepClone();
 
             OnDataChanged(ResourceChangeAction.Created, createdModelClone);
 
-            return createdModelClone;
+            return createdModelClone.DeepClone();
         }
 
         protected async Task<TModel> UpdateOrCreateAsync<TContext>(TContext context, UpdateOrCreateAsyncDelegate<TContext> updateOrCreateDelegate, CancellationToken cancellationToken) where TContext : class, CyroRex.Data.IModel<TKey>
@@ -198,7 +198,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
             ResourceChangeAction action = id != null && !id.Equals(default(TKey)) ? ResourceChangeAction.Updated : ResourceChangeAction.Created;
             OnDataChanged(action, updatedModelClone);
 
-            return updatedModelClone;
+            return updatedModelClone.DeepClone();
         }
 
         protected async Task<TModel> DeleteByIdAsync(TKey key, DeleteByIdAsyncDelegate deleteByIdDelegate, CancellationToken cancellationToken)
