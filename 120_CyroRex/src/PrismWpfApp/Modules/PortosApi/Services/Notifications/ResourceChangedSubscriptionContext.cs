@@ -75,8 +75,8 @@ internal sealed class ResourceChangedSubscriptionContextCollection
 		{
 			// Handlers run while the lock is held, so a handler that removes its own subscription
 			// on another thread waits until the loop ends; one that removes it on the same thread
-			// changes the list mid-loop and makes the enumeration throw.
-			foreach (var sub in data)
+			// changes the list but not the copy that the loop enumerates.
+			foreach (var sub in data.ToArray())
 			{
 				sub.TryInvokeIfMatches(resourceChangedNotification);
 			}
