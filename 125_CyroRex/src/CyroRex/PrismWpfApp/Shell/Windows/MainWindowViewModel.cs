@@ -28,6 +28,7 @@ sealed class MainWindowViewModel : ViewModelBase, IAppNavigationInfoAware
     private ISupportSelection selectionProvider;
     private ISupportTitle titleProvider;
     private string windowTitle;
+    private bool closingConfirmed;
 
     public MainWindowViewModel(
         IWindowTitleProvider windowTitleProvider,
@@ -91,19 +92,32 @@ sealed class MainWindowViewModel : ViewModelBase, IAppNavigationInfoAware
     public DelegateCommand OpenApplicationMenuCommand { get; }
 
     /// <summary>
-    /// async void: Cancel is set only after the awaited publish finishes, so it affects the close
-    /// only if PublishAsync completes synchronously. ConfigureAwait(true) keeps the write on the UI
-    /// thread.
+    /// async void: if PublishAsync does not complete synchronously, the close is held and the main
+    /// window is closed again once no subscriber canceled it. ConfigureAwait(true) keeps the work
+    /// on the UI thread.
     /// </summary>
     async void OnApplicationClosing(CancelEventArgs args)
     {
+        if (closingConfirmed) return;
+
         var eventArgs = new PreviewApplicationClosingEventArgs();
 
-        await eventAggregator.GetEvent<PreviewApplicationClosingEvent>()
-                             .PublishAsync(eventArgs)
-                             .ConfigureAwait(true);
+        var publishing = eventAggregator.GetEvent<PreviewApplicationClosingEvent>()
+                                        .PublishAsync(eventArgs);
+        var completedSynchronously = publishing.IsCompleted;
+        args.Cancel = true;
 
-        args.Cancel = eventArgs.IsClosingCanceled;
+        await publishing.ConfigureAwait(true);
+
+        if (completedSynchronously)
+        {
+            args.Cancel = eventArgs.IsClosingCanceled;
+        }
+        else if (!eventArgs.IsClosingCanceled)
+        {
+            closingConfirmed = true;
+            System.Windows.Application.Current?.MainWindow?.Close();
+        }
     }
 
     void OnApplicationClosed(EventArgs args)
