@@ -12,6 +12,9 @@ namespace Microsoft.Extensions.Configuration;
 static class IConfigurationExtensions
 {
     public static void Bind(this IConfiguration configuration, object instance, ObjectFactory objectFactory)
+        => Bind(configuration, instance, objectFactory, true);
+
+    private static void Bind(IConfiguration configuration, object instance, ObjectFactory objectFactory, bool runStandardBinder)
     {
         if (configuration is null)
         {
@@ -25,7 +28,10 @@ static class IConfigurationExtensions
 
         // The standard binder runs first so concrete properties and lists already hold values; the
         // passes below only fill in what it cannot create.
-        ConfigurationBinder.Bind(configuration, instance);
+        if (runStandardBinder)
+        {
+            ConfigurationBinder.Bind(configuration, instance);
+        }
 
         if (objectFactory is null)
         {
@@ -131,13 +137,13 @@ static class IConfigurationExtensions
                         }
 
                         var itemSection = section.GetSection($"{i}");
-                        Bind(itemSection, item, objectFactory);
+                        Bind(itemSection, item, objectFactory, false);
                     }
                 }
             }
             else
             {
-                Bind(section, propertyValue, objectFactory);
+                Bind(section, propertyValue, objectFactory, false);
             }
         }
 
