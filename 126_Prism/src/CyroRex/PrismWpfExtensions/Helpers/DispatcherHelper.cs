@@ -31,11 +31,17 @@ namespace CyroRex.PrismWpfExtensions.Helpers
                 var autoWaitEvent = new AutoResetEvent(false);
                 BeginInvokeOnUI(evtWaitHandle =>
                 {
-                    action();
-                    evtWaitHandle.Set();
+                    try
+                    {
+                        action();
+                    }
+                    finally
+                    {
+                        evtWaitHandle.Set();
+                    }
                 }, autoWaitEvent);
 
-                // If the action throws, Set is never reached and this wait never returns.
+                // The handle is signalled whether or not the action throws, so this wait returns.
                 autoWaitEvent.WaitOne();
             }
             else
