@@ -66,9 +66,9 @@ namespace CyroRex.Reflection.Extensions
         /// </returns>
         public static bool HasSingleFlag(this Enum input)
         {
-            // A zero-valued member or a combined member also counts, so a single set bit can still
-            // give a count above one.
-            return GetFlags(input).Count() == 1;
+            // A zero-valued member is not counted. A combined member still counts, so a single set
+            // bit can still give a count above one.
+            return GetFlags(input).Count(f => !f.Equals(Enum.ToObject(f.GetType(), 0))) == 1;
         }
 
         /// <summary>
