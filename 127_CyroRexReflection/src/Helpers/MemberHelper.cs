@@ -79,7 +79,7 @@ public static class MemberHelper
             {
                 // The result may be writable or read-only, depending on whether the property has a
                 // setter of any visibility.
-                accessor = CreateAccessor(propertyInfo, indexValue);
+                accessor = CreateAccessorInternal(propertyInfo, indexValue);
 
                 _cache.Add(context, accessor);
             }
