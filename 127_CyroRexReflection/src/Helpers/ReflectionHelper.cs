@@ -844,9 +844,9 @@ namespace CyroRex.Reflection.Helpers
         {
             const BindingFlags memberBindingAttr = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.GetProperty;
             // Inherited attributes are not considered. Property-only binding flags still let
-            // fields through, so the Cast can throw if a matching field exists.
+            // fields through, so only properties are kept from the result.
             return GetMembersWithAttribute(type, memberBindingAttr, typeof(TAttribute), false)
-                        .Cast<PropertyInfo>()
+                        .OfType<PropertyInfo>()
                         .ToArray();
         }
 
