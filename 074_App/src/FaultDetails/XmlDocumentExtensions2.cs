@@ -27,13 +27,13 @@ namespace FaultDetails
         }
 
         /// <summary>
-        /// Returns null when there is no declaration. An encoding name the platform does not know
+        /// Returns null when there is no declaration or it names no encoding. An encoding name the platform does not know
         /// throws ArgumentException.
         /// </summary>
         public static Encoding GetEncoding(this XmlDocument document)
         {
             var xmlDeclaration = document.GetXmlDeclaration();
-            if (xmlDeclaration != null)
+            if (xmlDeclaration != null && !string.IsNullOrEmpty(xmlDeclaration.Encoding))
             {
                 return Encoding.GetEncoding(xmlDeclaration.Encoding);
             }
