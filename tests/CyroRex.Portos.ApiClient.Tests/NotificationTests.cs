@@ -5,6 +5,7 @@ using CyroRex.Portos.Core.Models.Security;
 using CyroRex.Portos.Notifications;
 using CyroRex.Portos.Notifications.AspNetCoreSignalR.Converters;
 using CyroRex.Portos.Notifications.Client;
+using CyroRex.Portos.Notifications.Client.Transports;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.SignalR;
@@ -72,17 +73,10 @@ namespace CyroRex.Portos.ApiClient.Tests
             }
         }
 
-        private sealed class UnreachableTransport : INotificationClientTransport
+        private sealed class UnreachableTransport : NoOpNotificationClientTransport, INotificationClientTransport
         {
             public Func<Exception?, Task>? Closed;
-            public NotificationTransportConnectionState State => NotificationTransportConnectionState.Disconnected;
-            public Task StartAsync(CancellationToken cancellationToken) => Task.FromException(new HttpRequestException("down"));
-            public Task StopAsync(CancellationToken cancellationToken) => Task.CompletedTask;
-            public Task SubscribeAsync(NotificationEventSubscriptionRequestBase request, CancellationToken cancellationToken) => Task.CompletedTask;
-            public Task UnsubscribeAsync(NotificationEventSubscriptionRequestBase request, CancellationToken cancellationToken) => Task.CompletedTask;
-            public IDisposable OnClosed(Func<Exception?, Task> handler) { Closed = handler; return this; }
-            public IDisposable OnNotification(Action<Notification> handler) => this;
-            public void Dispose() { }
+            IDisposable INotificationClientTransport.OnClosed(Func<Exception?, Task> handler) { Closed = handler; return this; }
         }
 
         [Theory]
