@@ -17,8 +17,7 @@ namespace CyroRex.Math
             var value = RegionInfo.CurrentRegion.ISOCurrencySymbol;
             // Enum.Parse is case-sensitive here and throws ArgumentException when the current
             // region's ISO currency symbol has no matching Currency member.
-            var result = (Currency)System.Enum.Parse(typeof(Currency), value);
-            return result;
+            return (Currency)System.Enum.Parse(typeof(Currency), value);
         }
     }
 }

@@ -8,15 +8,13 @@ namespace CyroRex.Math.Extensions
         {
             // The remainder keeps the sign, e.g. -2.5 % 1 is -0.5, so only whole values give zero.
             var items = value % 1;
-            var result = items == 0;
-            return result;
+            return items == 0;
         }
 
         public static decimal RoundTo(this decimal self, byte decimals)
         {
             // Midpoints round away from zero, e.g. 2.345 becomes 2.35 rather than 2.34.
-            var result = System.Math.Round(self, decimals, MidpointRounding.AwayFromZero);
-            return result;
+            return System.Math.Round(self, decimals, MidpointRounding.AwayFromZero);
         }
     }
 }

@@ -8,8 +8,7 @@ namespace CyroRex.Math.Extensions
             where T : struct, IComparable<T>, IEquatable<T>
         {
             // Builds a new instance from Value and Type, leaving self unchanged.
-            var r = new IntervalValue<T>(self.Value, self.Type);
-            return r;
+            return new IntervalValue<T>(self.Value, self.Type);
         }
     }
 }

@@ -10,20 +10,17 @@ namespace CyroRex.Math.Extensions
         {
             // Compares the label with the enum member's name using case-sensitive ordinal
             // equality.
-            var result = money.CurrencyLabel == currency.ToString();
-            return result;
+            return money.CurrencyLabel == currency.ToString();
         }
 
         public static bool IsInCurrency(this Money money, string currencyLabel)
         {
-            var result = money.CurrencyLabel == currencyLabel;
-            return result;
+            return money.CurrencyLabel == currencyLabel;
         }
 
         internal static bool HasDefaultValue(this Money self)
         {
-            var result = self == default(Money);
-            return result;
+            return self == default(Money);
         }
 
 
@@ -39,16 +36,14 @@ namespace CyroRex.Math.Extensions
             var discountValue = (amount * discountRateNorm).RoundTo(2);
             var netValue = amount - discountValue;
 
-            var result = new Money(netValue, self.CurrencyLabel);
-            return result;
+            return new Money(netValue, self.CurrencyLabel);
         }
 
         public static Money AddPercentage(this Money self, decimal rate)
         {
             // A negated discount adds the percentage, e.g. 100 at 20 gives a discount of -20 and a
             // result of 120.
-            var result = self.ApplyDiscount(rate * -1m);
-            return result;
+            return self.ApplyDiscount(rate * -1m);
         }
 
         public static Money SubctractPercentage(this Money self, decimal rate)
@@ -58,8 +53,7 @@ namespace CyroRex.Math.Extensions
 
             // Removes the percentage already included in the amount, e.g. 120 at 20 gives 100.
             var value = self.GetPercentage(rate);
-            var result = self - value;
-            return result;
+            return self - value;
         }
 
         public static Money GetPercentage(this Money self, decimal rate)
@@ -70,8 +64,7 @@ namespace CyroRex.Math.Extensions
             // Extracts the share that the rate contributes to a gross amount without rounding,
             // e.g. 120 at 20 gives 20; a rate of 0 gives 0.
             var percent = (self.Amount*rate) / (100m + rate);
-            var result = new Money(percent, self.CurrencyLabel);
-            return result;
+            return new Money(percent, self.CurrencyLabel);
         }
 
         public static Money? Add(this Money? self, Money? m)
@@ -85,8 +78,7 @@ namespace CyroRex.Math.Extensions
             var a = self ?? Money.Create(m.Value.CurrencyLabel);
             var b = m ?? Money.Create(self.Value.CurrencyLabel);
 
-            var result = a + b;
-            return result;
+            return a + b;
         }
 
         public static Money? Subtract(this Money? self, Money? m)
@@ -97,22 +89,19 @@ namespace CyroRex.Math.Extensions
             var a = self ?? Money.Create(m.Value.CurrencyLabel);
             var b = m ?? Money.Create(self.Value.CurrencyLabel);
 
-            var result = a - b;
-            return result;
+            return a - b;
         }
 
         public static bool HasZeroAmount(this Money self)
         {
             const decimal zero = 0m;
-            var result = self.Amount == zero;
-            return result;
+            return self.Amount == zero;
         }
 
         public static bool HasZeroAmount(this MoneyInfo self)
         {
             const decimal zero = 0m;
-            var result = self.Amount == zero;
-            return result;
+            return self.Amount == zero;
         }
 
         public static Money? Sum<TSource>(this IEnumerable<TSource> self, Func<TSource, Money> selector)
@@ -146,8 +135,7 @@ namespace CyroRex.Math.Extensions
         public static Money SumOrDefault<TSource>(this IEnumerable<TSource> self, Func<TSource, Money> selector, string defaultCurrencyLabel)
         {
             var result = self.Sum(selector);
-            var result2 = result ?? new Money(defaultCurrencyLabel);
-            return result2;
+            return result ?? new Money(defaultCurrencyLabel);
         }
 
         public static Money? Sum<TSource>(this IEnumerable<TSource> self, Func<TSource, MoneyInfo> selector)
@@ -177,8 +165,7 @@ namespace CyroRex.Math.Extensions
             {
                 var value = result.Value.Amount;
                 var label = result.Value.DomesticCurrencyLabel;
-                var money = new Money(value, label);
-                return money;
+                return new Money(value, label);
             }
 
             return null;
@@ -187,35 +174,30 @@ namespace CyroRex.Math.Extensions
         public static Money SumToDomesticOrDefault<TSource>(this IEnumerable<TSource> self, Func<TSource, MoneyInfo> selector, string defaultCurrencyLabel)
         {
             var result = self.Sum(selector);
-            var result2 = result ?? new Money(defaultCurrencyLabel);
-            return result2;
+            return result ?? new Money(defaultCurrencyLabel);
         }
 
         public static Money? Sum(this IEnumerable<Money> self)
         {
-            var result = self.Sum(i => i);
-            return result;
+            return self.Sum(i => i);
         }
 
         public static Money? SumToDomestic(this IEnumerable<MoneyInfo> self)
         {
             // Each item is converted to domestic money before summing.
-            var result = self.Sum(i => i.ToDomesticMoney());
-            return result;
+            return self.Sum(i => i.ToDomesticMoney());
         }
 
         public static Money SumOrDefault(this IEnumerable<Money> self, string defaultCurrencyLabel)
         {
             var result = self.Sum();
-            var result2 = result ?? Money.Create(defaultCurrencyLabel);
-            return result2;
+            return result ?? Money.Create(defaultCurrencyLabel);
         }
 
         public static Money SumToDomesticOrDefault(this IEnumerable<MoneyInfo> self, string defaultCurrencyLabel)
         {
             var result = self.SumToDomestic();
-            var result2 = result ?? Money.Create(defaultCurrencyLabel);
-            return result2;
+            return result ?? Money.Create(defaultCurrencyLabel);
         }
     }
 }
