@@ -7,8 +7,8 @@ namespace CyroRex.Math.Extensions
         public static bool IsIntegralValue(this decimal value)
         {
             // The remainder keeps the sign, e.g. -2.5 % 1 is -0.5, so only whole values give zero.
-            var items = value % 1;
-            return items == 0;
+            var remainder = value % 1;
+            return remainder == 0;
         }
 
         public static decimal RoundTo(this decimal self, byte decimals)

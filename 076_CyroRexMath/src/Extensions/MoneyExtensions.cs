@@ -67,27 +67,27 @@ namespace CyroRex.Math.Extensions
             return new Money(percent, self.CurrencyLabel);
         }
 
-        public static Money? Add(this Money? self, Money? m)
+        public static Money? Add(this Money? self, Money? other)
         {
             // Null is returned only when both operands are missing.
-            if (!self.HasValue && !m.HasValue)
+            if (!self.HasValue && !other.HasValue)
                 return null;
 
             // A missing operand is created with the other operand's label, so both sides share one
             // currency.
-            var a = self ?? Money.Create(m.Value.CurrencyLabel);
-            var b = m ?? Money.Create(self.Value.CurrencyLabel);
+            var a = self ?? Money.Create(other.Value.CurrencyLabel);
+            var b = other ?? Money.Create(self.Value.CurrencyLabel);
 
             return a + b;
         }
 
-        public static Money? Subtract(this Money? self, Money? m)
+        public static Money? Subtract(this Money? self, Money? other)
         {
-            if (!self.HasValue && !m.HasValue)
+            if (!self.HasValue && !other.HasValue)
                 return null;
 
-            var a = self ?? Money.Create(m.Value.CurrencyLabel);
-            var b = m ?? Money.Create(self.Value.CurrencyLabel);
+            var a = self ?? Money.Create(other.Value.CurrencyLabel);
+            var b = other ?? Money.Create(self.Value.CurrencyLabel);
 
             return a - b;
         }
