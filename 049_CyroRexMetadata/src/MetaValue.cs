@@ -568,32 +568,32 @@ namespace CyroRex.Metadata
 			var match = Regex.Match(value, @"^(\w{1}):(.*)\z", RegexOptions.Singleline);
 			if (match.Success)
 			{
-				var c = match.Groups[1].Value[0];
-				var v = match.Groups[2].Value;
+				var typeChar = match.Groups[1].Value[0];
+				var valueString = match.Groups[2].Value;
 
-				if (MetaValue.TryDeserialize(c, out var type))
+				if (MetaValue.TryDeserialize(typeChar, out var type))
 				{
 					switch (type)
 					{
 						// The cases with a parse guard must stay above the bare Boolean, Decimal,
 						// Integer and Null labels, which only break so that a failed parse reaches
 						// the string fallback.
-						case MetaValueType.Boolean when bool.TryParse(v, out var x):
+						case MetaValueType.Boolean when bool.TryParse(valueString, out var x):
 							return new MetaValue(x);
 						// NumberStyles.Any lets the payload carry thousands separators, currency
 						// symbols and exponents. A null provider means the current culture here,
 						// just as it does in Serialize, so both sides need the same provider to
 						// round-trip.
-						case MetaValueType.Decimal when decimal.TryParse(v, NumberStyles.Any, formatProvider, out var x):
+						case MetaValueType.Decimal when decimal.TryParse(valueString, NumberStyles.Any, formatProvider, out var x):
 							return new MetaValue(x);
-						case MetaValueType.Integer when long.TryParse(v, NumberStyles.Any, formatProvider, out var x):
+						case MetaValueType.Integer when long.TryParse(valueString, NumberStyles.Any, formatProvider, out var x):
 							return new MetaValue(x);
 						// The payload is taken as it stands, so "s:" gives an empty string, not
 						// Null, and "s:i:5" gives the string "i:5".
 						case MetaValueType.String:
-							return MetaValue.FromNullableString(v);
+							return MetaValue.FromNullableString(valueString);
 						// Only a bare "n:" maps to Null; "n:x" falls through to a string.
-						case MetaValueType.Null when string.IsNullOrEmpty(v):
+						case MetaValueType.Null when string.IsNullOrEmpty(valueString):
 							return MetaValue.Null;
 						case MetaValueType.Boolean:
 						case MetaValueType.Decimal:
