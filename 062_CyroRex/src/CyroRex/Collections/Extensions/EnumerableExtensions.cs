@@ -72,9 +72,9 @@ public static class EnumerableExtensions
 
     public static string Join<TSource>(this IEnumerable<TSource> self, Func<TSource, string> keySelector, string separator)
     {
-        var array = self.Select(keySelector).Join(separator);
+        var joinedKeys = self.Select(keySelector).Join(separator);
 
-        return string.Join(separator, array);
+        return string.Join(separator, joinedKeys);
     }
 
     public static string Join(this IEnumerable<string> self, string separator)
