@@ -84,8 +84,8 @@ namespace CyroRex.NData.Edm.Parsers
                     {
                         var opArgCapture = argsLevelArgValues[argGroupIndex];
 
-                        var qmfarg = new QueryModelFilterOperationArgument(opArgCapture.Value, input.Culture, input.Converter);
-                        args.Add(qmfarg);
+                        var argument = new QueryModelFilterOperationArgument(opArgCapture.Value, input.Culture, input.Converter);
+                        args.Add(argument);
                     }
 
                     var opArgs = new QueryModelFilterOperationArguments(args);
