@@ -16,7 +16,7 @@ namespace CyroRex.NData.Operations
 		{
 		}
 
-		public override string OperationName { get { return (string)QueryModelFilterOperations.NotIn; } }
+		public override string OperationName { get { return QueryModelFilterOperations.NotIn; } }
 
 		/// <summary>
 		/// Negates the base membership test, so a value passes only when it is not among the
