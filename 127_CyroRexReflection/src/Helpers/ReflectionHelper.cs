@@ -470,7 +470,7 @@ namespace CyroRex.Reflection.Helpers
 
             // A non-null Nullable<T> argument is never treated as the default, even when it holds
             // zero.
-            if (Nullable.GetUnderlyingType(type) != (Type)null)
+            if (Nullable.GetUnderlyingType(type) != null)
             {
                 return false;
             }
@@ -788,7 +788,7 @@ namespace CyroRex.Reflection.Helpers
             }
 
             var baseType = t.GetTypeInfo().BaseType;
-            if (baseType != (Type)null)
+            if (baseType != null)
             {
                 return GetFieldInfo(baseType, fieldName);
             }
@@ -861,7 +861,7 @@ namespace CyroRex.Reflection.Helpers
 
         private static bool IsNullableType(Type type)
         {
-            return Nullable.GetUnderlyingType(type) != (Type)null;
+            return Nullable.GetUnderlyingType(type) != null;
         }
 
         /// <summary>
