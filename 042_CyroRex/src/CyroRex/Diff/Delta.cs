@@ -377,7 +377,7 @@ public class Delta<T> : Delta
     {
         Guard.IsNotNull(delta);
         // A typed delta is returned as is, so no copy is made.
-        if (delta is Delta<T> delta1) return delta1;
+        if (delta is Delta<T> typedDelta) return typedDelta;
         var status = delta.GetStatus();
         var newValue = GetDeltaValue<T>(delta.GetNewValue());
         var originalValue = GetDeltaValue<T>(delta.GetOriginalValue());
