@@ -6,7 +6,7 @@ using CyroRex.NData.Providers;
 
 namespace CyroRex.NData.Edm.Mapping
 {
-    internal class INDataQueryModelFilterMapping
+    internal class NDataQueryModelFilterMapping
     {
         public Type FilterType { get; }
 
