@@ -130,7 +130,7 @@ namespace CyroRex.NData.Edm.Parsers
 
         public static string Unescape(string value)
         {
-            if (value == null) { throw new ArgumentNullException(valueGroupName); }
+            if (value == null) { throw new ArgumentNullException(nameof(value)); }
 
             // remove escape by Quotes
             if (IsQuoted(value))
