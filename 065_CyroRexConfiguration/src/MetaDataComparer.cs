@@ -19,18 +19,18 @@ namespace CyroRex.Configuration
             // x.Count.
             if (x.Count != y.Count) return false;
 
-            KeyValuePair<string, MetaValue>[] xc = Sort(x).ToArray();
-            KeyValuePair<string, MetaValue>[] yc = Sort(y).ToArray();
+            KeyValuePair<string, MetaValue>[] xSorted = Sort(x).ToArray();
+            KeyValuePair<string, MetaValue>[] ySorted = Sort(y).ToArray();
 
             int count = x.Count;
 
             for (int i = 0; i < count; i++)
             {
-                KeyValuePair<string, MetaValue> xi = xc[i];
-                KeyValuePair<string, MetaValue> yi = yc[i];
+                KeyValuePair<string, MetaValue> left = xSorted[i];
+                KeyValuePair<string, MetaValue> right = ySorted[i];
 
-                if (!ReadOnlyMetaBase.KeyComparer.Equals(xi.Key, yi.Key)) return false;
-                if (!MetaValue.Equals(xi.Value, yi.Value)) return false;
+                if (!ReadOnlyMetaBase.KeyComparer.Equals(left.Key, right.Key)) return false;
+                if (!MetaValue.Equals(left.Value, right.Value)) return false;
             }
 
             return true;
