@@ -162,10 +162,10 @@ namespace CyroRex.Configuration
 
             // Integer values are widened to decimal, which holds every long and ulong value
             // exactly.
-            var f = (first != null) ? first.ToType(valueType, CultureInfo.InvariantCulture) : null;
-            var s = (second != null) ? second.ToType(valueType, CultureInfo.InvariantCulture) : null;
+            var convertedFirst = (first != null) ? first.ToType(valueType, CultureInfo.InvariantCulture) : null;
+            var convertedSecond = (second != null) ? second.ToType(valueType, CultureInfo.InvariantCulture) : null;
 
-            return equalityComparer.Equals(f, s);
+            return equalityComparer.Equals(convertedFirst, convertedSecond);
         }
 
         private static IEqualityComparer GetComparer(MetaValueType metaValueType, out Type valueType)
