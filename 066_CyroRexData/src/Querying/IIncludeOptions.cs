@@ -19,9 +19,9 @@ namespace CyroRex.Data.Querying
         /// <summary>
         /// Returns whether the set changed, so adding a duplicate can report false.
         /// </summary>
-        bool Add(IIncludeOption sortOption);
+        bool Add(IIncludeOption includeOption);
 
-        bool Remove(IIncludeOption sortOption);
+        bool Remove(IIncludeOption includeOption);
 
 
         bool Contains(string memberName);
