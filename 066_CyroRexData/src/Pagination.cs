@@ -9,9 +9,9 @@ namespace CyroRex.Data
 	public struct Pagination: IEquatable<Pagination>
 	{
 		[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-		private static readonly Pagination v = default;
+		private static readonly Pagination none = default;
 
-		public static Pagination None => v;
+		public static Pagination None => none;
 
 		public static Pagination TakeFirst { get; } = new(0, 1);
 
