@@ -35,8 +35,8 @@ namespace CyroRex.Data.Mapping.Extensions
 
                 foreach (var newMemberPath in newMemberPaths)
                 {
-                    var x = new IncludeOption(typeof(TTo), newMemberPath);
-                    mappedItems.Add(x);
+                    var mappedOption = new IncludeOption(typeof(TTo), newMemberPath);
+                    mappedItems.Add(mappedOption);
                 }
             }
             // The constructor skips duplicates, so two source paths mapping to the same

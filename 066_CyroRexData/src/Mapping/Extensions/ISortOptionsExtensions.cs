@@ -33,8 +33,8 @@ namespace CyroRex.Data.Mapping.Extensions
 
                 foreach (var newMemberPath in newMemberPaths)
                 {
-                    var x = new SortOption(typeof(TTo), newMemberPath, item.Order);
-                    mappedItems.Add(x);
+                    var mappedOption = new SortOption(typeof(TTo), newMemberPath, item.Order);
+                    mappedItems.Add(mappedOption);
                 }
             }
             // Duplicates are dropped by Add, so the first occurrence keeps its position and order.

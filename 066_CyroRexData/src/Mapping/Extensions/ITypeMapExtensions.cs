@@ -112,13 +112,13 @@ namespace CyroRex.Data.Mapping.Extensions
 
             foreach (var i in self.MemberMaps)
             {
-                var x = new ObjectMemberMap
+                var swappedMemberMap = new ObjectMemberMap
                 {
                     SourceMember = i.DestinationMember,
                     DestinationMember = i.SourceMember,
                     Types = i.Types.Swap()
                 };
-                memberMaps.Add(x);
+                memberMaps.Add(swappedMemberMap);
                 nestedTypeMaps.Add(i.TypeMap);
             }
 
