@@ -111,9 +111,9 @@ namespace CyroRex.Data.Querying
             {
                 // The duplicate check and the insert share one lock, so two threads cannot both
                 // add an equal option.
-                var AddOption = !Contains(sortOption);
+                var doAdd = !Contains(sortOption);
 
-                if (AddOption)
+                if (doAdd)
                 {
                     items.Add(sortOption);
                     return true;
