@@ -6,16 +6,16 @@ namespace CyroRex.Math.Helpers {
     /// </summary>
     internal sealed class DecimalData {
         public static DecimalData Create(decimal value) {
-            var dblValueParts = decimal.GetBits(value);
+            var valueParts = decimal.GetBits(value);
             // Bit 31 of the flags word is the sign; bits 16 to 23 hold the scale.
-            bool isNegative = (dblValueParts[3] & 0x80000000) != 0;
-            byte dblScale = (byte)((dblValueParts[3] >> 16) & 0x7F);
+            bool isNegative = (valueParts[3] & 0x80000000) != 0;
+            byte scale = (byte)((valueParts[3] >> 16) & 0x7F);
             return new DecimalData {
-                LO = dblValueParts[0],
-                MID = dblValueParts[1],
-                HI = dblValueParts[2],
+                LO = valueParts[0],
+                MID = valueParts[1],
+                HI = valueParts[2],
                 IsNegative = isNegative,
-                Scale = dblScale
+                Scale = scale
             };
         }
 
