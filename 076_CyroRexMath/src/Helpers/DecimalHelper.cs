@@ -115,7 +115,7 @@ namespace CyroRex.Math.Helpers {
 
             // Rebuilds the unsigned 96-bit mantissa from the three low ints; the uint casts keep
             // high bits from being read as a sign.
-            var t = new BigInteger((uint)bits[0])
+            var mantissa = new BigInteger((uint)bits[0])
                     + (new BigInteger((uint)bits[1]) << 32)
                     + (new BigInteger((uint)bits[2]) << 64);
 
@@ -131,7 +131,7 @@ namespace CyroRex.Math.Helpers {
                 BigInteger remainder;
                 BigInteger quotient;
 
-                quotient = BigInteger.DivRem(t, Ten, out remainder);
+                quotient = BigInteger.DivRem(mantissa, Ten, out remainder);
 
                 //If there is a remainder,
                 // then break, because it means that we can't divide anymore the value
@@ -142,17 +142,17 @@ namespace CyroRex.Math.Helpers {
                 // scale shrinks by one to keep the value equal: 1.500 (1500, scale 3) ends as 15,
                 // scale 1. Zero ends with scale 0.
                 exp--;
-                t = quotient;
+                mantissa = quotient;
             }
 
             // The mantissa only shrank, so it still fits in 96 bits and the three 32-bit words
             // below hold it exactly.
             bits[3] = (exp << 16) | sign;
-            bits[0] = (int)(uint)(t & UInt32Mask);
-            t >>= 32;
-            bits[1] = (int)(uint)(t & UInt32Mask);
-            t >>= 32;
-            bits[2] = (int)(uint)(t & UInt32Mask);
+            bits[0] = (int)(uint)(mantissa & UInt32Mask);
+            mantissa >>= 32;
+            bits[1] = (int)(uint)(mantissa & UInt32Mask);
+            mantissa >>= 32;
+            bits[2] = (int)(uint)(mantissa & UInt32Mask);
 
             return new decimal(bits);
         }
