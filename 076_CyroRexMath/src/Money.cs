@@ -264,9 +264,9 @@ namespace CyroRex.Math
                 nfi = (NumberFormatInfo)ci.NumberFormat.Clone();
             }
 
-            if (formatProvider is NumberFormatInfo nfi2)
+            if (formatProvider is NumberFormatInfo numberFormat)
             {
-                nfi = (NumberFormatInfo)nfi2.Clone();
+                nfi = (NumberFormatInfo)numberFormat.Clone();
             }
 
             // These settings affect only currency specifiers such as "{0:C}" in a caller-supplied
