@@ -268,9 +268,9 @@ namespace CyroRex.Math
                 nfi = (NumberFormatInfo)ci.NumberFormat.Clone();
             }
 
-            if (formatProvider is NumberFormatInfo nfi2)
+            if (formatProvider is NumberFormatInfo numberFormat)
             {
-                nfi = (NumberFormatInfo)nfi2.Clone();
+                nfi = (NumberFormatInfo)numberFormat.Clone();
             }
 
             nfi.CurrencyDecimalDigits = 99;
