@@ -57,7 +57,7 @@ namespace CyroRex.Reflection.Extensions
             }
 
             PropertyInfo? property = member as PropertyInfo;
-            return property != (PropertyInfo)null && property.IsIndexerProperty();
+            return property != null && property.IsIndexerProperty();
         }
 
         /// <summary>

@@ -438,7 +438,7 @@ namespace CyroRex.Reflection.Helpers
             MemberInfo memberInfo = value.GetType().GetTypeInfo().
                                                     GetMember(enumStringValue).FirstOrDefault();
 
-            if (memberInfo != (MemberInfo)null)
+            if (memberInfo != null)
                 attribute = (TAttribute)memberInfo.GetCustomAttribute(typeof(TAttribute));
 
             return attribute;
