@@ -719,16 +719,16 @@ namespace CyroRex.Reflection.Helpers
         private static MemberInfo GetMemberInfo(object obj, string memberName)
         {
             var bindingAttributes = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-            var mi = obj.GetType().GetTypeInfo().GetMember(memberName, bindingAttributes);
+            var members = obj.GetType().GetTypeInfo().GetMember(memberName, bindingAttributes);
 
-            if (mi.Length == 0)
+            if (members.Length == 0)
             {
                 throw new MissingMemberException(string.Format("Member '{0}' was not found on object '{1}'.", memberName, obj.GetType()));
             }
 
-            if (mi.Length == 1)
+            if (members.Length == 1)
             {
-                return mi.First();
+                return members.First();
             }
 
             throw new AmbiguousMatchException();
