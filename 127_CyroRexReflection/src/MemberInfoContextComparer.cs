@@ -23,16 +23,16 @@ internal sealed class MemberInfoContextComparer : IEqualityComparer<MemberInfoCo
     {
         // FNV-style mixing with the 32-bit FNV offset and prime. Wrap-around is intended, which is
         // why the block is unchecked.
-        const int p = 16777619;
+        const int prime = 16777619;
 
         unchecked
         {
             var hash = (int)2166136261;
 
-            hash = (hash * p) ^ context.MemberInfo.GetHashCode();
+            hash = (hash * prime) ^ context.MemberInfo.GetHashCode();
             // A null index value hashes as 0, which keeps plain members distinct from indexed
             // ones.
-            hash = (hash * p) ^ (context.IndexValue?.GetHashCode() ?? 0);
+            hash = (hash * prime) ^ (context.IndexValue?.GetHashCode() ?? 0);
 
             return hash;
         }
