@@ -10,7 +10,7 @@ namespace CyroRex.Threading.Extensions
         public static void Cancel(this Timer self)
         {
             // -1 is Timeout.Infinite, disabling further callbacks.
-            self.Change(-1, -1);
+            self.Change(Timeout.Infinite, Timeout.Infinite);
         }
     }
 }
