@@ -132,11 +132,11 @@ internal sealed class ExposeProxyManager : IDisposable
         }
         else
         {
-            var ir = new ProxyRequestInterceptorContext(request);
+            var interceptorContext = new ProxyRequestInterceptorContext(request);
             // Interceptors run before the tagging below. The User-Agent they set is replaced, and
             // TryAddWithoutValidation adds the tag headers alongside any existing values instead
             // of replacing them.
-            await Interceptors.InvokeAsync(ir, cancellationToken).ConfigureAwait(false);
+            await Interceptors.InvokeAsync(interceptorContext, cancellationToken).ConfigureAwait(false);
 
             var agent = Constants.Agent;
 

@@ -95,12 +95,12 @@ internal sealed class TunnelEndpointProxyRequestProcessor
         sw.Stop();
         Logger.LogDebug("HTTP request completed in {ElapsedMilliseconds}ms", sw.ElapsedMilliseconds);
 
-        var response1 = await HttpResponse.CreateAsync(response, cancellationToken).ConfigureAwait(false);
+        var httpResponse = await HttpResponse.CreateAsync(response, cancellationToken).ConfigureAwait(false);
 
         return new TunnelEndpointProxyResult(
             request.Subdomain,
             request.Id,
-            response1,
+            httpResponse,
             request.Secret);
     }
 

@@ -25,9 +25,9 @@ public class ExposeRouter : IExposeRouter
     {
         Guard.IsNotNull(options);
 
-        var options1 = options.Value;
-        Rules = new ExposeRouterRules(options1.Rules, isReadOnly: false);
-        DefaultRouteAction = options1.DefaultRouteAction;
+        var routerOptions = options.Value;
+        Rules = new ExposeRouterRules(routerOptions.Rules, isReadOnly: false);
+        DefaultRouteAction = routerOptions.DefaultRouteAction;
         Logger = logger ?? NullLogger<ExposeRouter>.Instance;
     }
 
