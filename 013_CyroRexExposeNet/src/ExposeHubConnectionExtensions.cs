@@ -13,9 +13,7 @@ internal static class ExposeHubConnectionExtensions
     {
         return self.On(methodName, new[] { typeof(T) }, args =>
         {
-            var t = (T)args[0];
-
-            return handler(t);
+            return handler((T)args[0]);
         });
     }
 }
