@@ -91,15 +91,15 @@ public static class DomainSharedRandomExtensions {
     }
 
     /// <summary>
-    /// Fisher-Yates in place. Next(num--) picks an index below the old count, and the element swaps
+    /// Fisher-Yates in place. Next(remaining--) picks an index below the old count, and the element swaps
     /// into the slot that is then fixed. It may swap with itself.
     /// </summary>
     public static void Shuffle<T>(this Random self, IList<T> array) {
-        var num = array.Count;
+        var remaining = array.Count;
 
-        while (num > 1) {
-            var num2 = self.Next(num--);
-            T value = array[num]; array[num] = array[num2]; array[num2] = value;
+        while (remaining > 1) {
+            var swapIndex = self.Next(remaining--);
+            T value = array[remaining]; array[remaining] = array[swapIndex]; array[swapIndex] = value;
         }
     }
 }

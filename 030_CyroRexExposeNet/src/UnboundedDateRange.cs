@@ -55,12 +55,12 @@ public sealed record UnboundedDateRange
             // This is a calendar-month difference. 2024-01-15 to 2024-03-15 gives 2.
             months = (End.Value.Year - Start.Value.Year) * 12 + (End.Value.Month - Start.Value.Month);
 
-            var x = Start.Value.AddMonths(months);
+            var startPlusMonths = Start.Value.AddMonths(months);
 
             // Succeeds only if adding the months to Start lands exactly on End. 2024-01-31 to
             // 2024-02-29 succeeds, because AddMonths clamps to month end. 2024-01-15 to 2024-02-20
             // fails and reports 0.
-            if (x == End)
+            if (startPlusMonths == End)
             {
                 return true;
             }

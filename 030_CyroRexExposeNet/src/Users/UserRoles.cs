@@ -50,26 +50,26 @@ public sealed class UserRoles : IReadOnlyCollection<UserRole>, IEquatable<UserRo
     /// </summary>
     public UserRoles Add(params UserRole[] roles)
     {
-        var x = _roles;
+        var updatedRoles = _roles;
 
-        foreach (var i in roles)
+        foreach (var role in roles)
         {
-            x = x.Add(i);
+            updatedRoles = updatedRoles.Add(role);
         }
 
-        return new UserRoles(x);
+        return new UserRoles(updatedRoles);
     }
 
     public UserRoles Remove(params UserRole[] roles)
     {
-        var x = _roles;
+        var updatedRoles = _roles;
 
-        foreach (var i in roles)
+        foreach (var role in roles)
         {
-            x = x.Remove(i);
+            updatedRoles = updatedRoles.Remove(role);
         }
 
-        return new UserRoles(x);
+        return new UserRoles(updatedRoles);
     }
 
     /// <summary>
