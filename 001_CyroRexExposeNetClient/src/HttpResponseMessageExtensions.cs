@@ -34,8 +34,8 @@ internal static class HttpResponseMessageExtensions
             .ConfigureAwait(false);
 
         // Create raw response
-        var response2 = $"{statusLine}{CrLf}{headers}{CrLf}{CrLf}";
-        var rawResponse = System.Text.Encoding.UTF8.GetBytes(response2);
+        var responseHead = $"{statusLine}{CrLf}{headers}{CrLf}{CrLf}";
+        var rawResponse = System.Text.Encoding.UTF8.GetBytes(responseHead);
 
         // Add content is exists
         if (content.Length > 0)
