@@ -76,9 +76,9 @@ public readonly struct Environment : IEquatable<Environment> {
 
     private static Environment? Find(string value) {
         lock (Values) {
-            foreach (var x in Values) {
-                if (StringComparer.Ordinal.Equals(value, x.Value)) {
-                    return x;
+            foreach (var environment in Values) {
+                if (StringComparer.Ordinal.Equals(value, environment.Value)) {
+                    return environment;
                 }
             }
         }

@@ -148,9 +148,9 @@ public readonly struct UserRole: IEquatable<UserRole>, IComparable, IComparable<
 
             foreach (var child in children)
             {
-                foreach (var x in GetChildRoleChain(child))
+                foreach (var descendant in GetChildRoleChain(child))
                 {
-                    yield return x;
+                    yield return descendant;
                 }
             }
         }
