@@ -30,9 +30,9 @@ internal sealed class HttpParseHandler :
   public void OnHeader(ReadOnlySpan<byte> name, ReadOnlySpan<byte> value)
   {
     var key   = System.Text.Encoding.UTF8.GetString(name);
-    var value_ = System.Text.Encoding.UTF8.GetString(value);
+    var headerValue = System.Text.Encoding.UTF8.GetString(value);
     // A repeated header name overwrites the earlier value, so only the last occurrence is kept.
-    Headers[key] = value_;
+    Headers[key] = headerValue;
   }
   public void OnHeadersComplete(bool endStream)
   {}
