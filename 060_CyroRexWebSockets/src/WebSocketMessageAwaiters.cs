@@ -47,9 +47,9 @@ namespace CyroRex.WebSockets
                             // Once an exclusive awaiter takes the message, every other candidate
                             // is cancelled, and so is the exclusive one itself. TryCancel only
                             // fails on awaiters that are already completed.
-                            foreach (var kv in list)
+                            foreach (var candidate in list)
                             {
-                                kv.TryCancel();
+                                candidate.TryCancel();
                             }
 
                             return true;
