@@ -223,20 +223,20 @@ internal sealed class ExposeSocketClient : IAsyncDisposable
     {
         public TunnelExposeClient(ExposeSocketClient client)
         {
-            hub = client;
+            _client = client;
         }
 
         public Task CompleteProxyAsync(CompleteProxyRequestDto request, CancellationToken cancellationToken = default)
         {
-            return hub.CompleteProxyAsync(request, cancellationToken);
+            return _client.CompleteProxyAsync(request, cancellationToken);
         }
 
         public Task FailProxyAsync(FailProxyRequestDto request, CancellationToken cancellationToken = default)
         {
-            return hub.FailProxyAsync(request, cancellationToken);
+            return _client.FailProxyAsync(request, cancellationToken);
         }
 
-        ExposeSocketClient hub;
+        ExposeSocketClient _client;
     }
 
     private Task CompleteProxyAsync(CompleteProxyRequestDto request, CancellationToken cancellationToken = default)
