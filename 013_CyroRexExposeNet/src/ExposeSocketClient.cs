@@ -241,14 +241,12 @@ internal sealed class ExposeSocketClient : IAsyncDisposable
 
     private Task CompleteProxyAsync(CompleteProxyRequestDto request, CancellationToken cancellationToken = default)
     {
-        var result = HubConnection.InvokeAsync("CompleteProxy2Async", request, cancellationToken);
-        return result;
+        return HubConnection.InvokeAsync("CompleteProxy2Async", request, cancellationToken);
     }
 
     private Task FailProxyAsync(FailProxyRequestDto request, CancellationToken cancellationToken = default)
     {
-        var result = HubConnection.InvokeAsync("FailProxyAsync", request, cancellationToken);
-        return result;
+        return HubConnection.InvokeAsync("FailProxyAsync", request, cancellationToken);
     }
 
     #endregion
