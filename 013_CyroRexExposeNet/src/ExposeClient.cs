@@ -77,10 +77,10 @@ public class ExposeClient : IAsyncDisposable
         var exposeSocketClientLogger = loggerFactory.CreateLogger<ExposeSocketClient>();            
         RequestProcessor = new(proxyManager, router, loggerFactory);
 
-        var messageQueueProcessorLogger = loggerFactory.CreateLogger<TunnelEndpointMessageHandler>();
+        var messageHandlerLogger = loggerFactory.CreateLogger<TunnelEndpointMessageHandler>();
         // The handler reports completion and failure back through this client via a private
         // adapter, so it depends only on ITunnelExposeClient.
-        var messageHandler = new TunnelEndpointMessageHandler(new ApiTunnelExposeClient(this), messageQueueProcessorLogger);
+        var messageHandler = new TunnelEndpointMessageHandler(new ApiTunnelExposeClient(this), messageHandlerLogger);
         var messageProcessorLogger = loggerFactory.CreateLogger<TunnelEndpointMessageProcessor>();
         _tunnelEndpointMessageQueueProcessor = new(messageHandler, RequestProcessor, messageProcessorLogger);
             
