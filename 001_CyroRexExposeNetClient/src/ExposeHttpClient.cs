@@ -128,10 +128,10 @@ namespace CyroRex.Expose.Net.Client
         {
             // A factory that returns a null task falls back to the default 404 response.
             return DenyResponseMessageFactory?.Invoke(requestMessage, cancellationToken)
-                ?? Task.FromResult(CreateDefaultDenyResponseMessageAsync(requestMessage));
+                ?? Task.FromResult(CreateDefaultDenyResponseMessage(requestMessage));
         }
 
-        private static HttpResponseMessage CreateDefaultDenyResponseMessageAsync(HttpRequestMessage requestMessage)
+        private static HttpResponseMessage CreateDefaultDenyResponseMessage(HttpRequestMessage requestMessage)
         {
             const HttpStatusCode statusCode = HttpStatusCode.NotFound;
 

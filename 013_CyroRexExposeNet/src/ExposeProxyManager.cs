@@ -166,10 +166,10 @@ internal sealed class ExposeProxyManager : IDisposable
     {
         // A configured factory fully replaces the default 404.
         return DenyResponseMessageFactory?.Invoke(requestMessage, cancellationToken)
-            ?? Task.FromResult(CreateDefaultDenyResponseMessageAsync(requestMessage));
+            ?? Task.FromResult(CreateDefaultDenyResponseMessage(requestMessage));
     }
 
-    private static HttpResponseMessage CreateDefaultDenyResponseMessageAsync(HttpRequestMessage requestMessage)
+    private static HttpResponseMessage CreateDefaultDenyResponseMessage(HttpRequestMessage requestMessage)
     {
         var status = HttpStatusCode.NotFound;
 
