@@ -207,12 +207,12 @@ internal sealed class ExposeProxyManager : IDisposable
         }
 
         // A null request gives the shared URL's scheme, host and port with no path or query.
-        var pathAndQuery = request?.GetComponents(UriComponents.Path, UriFormat.UriEscaped);
+        var path = request?.GetComponents(UriComponents.Path, UriFormat.UriEscaped);
         var query = request?.GetComponents(UriComponents.Query, UriFormat.UriEscaped);
 
         var requestUri = new UriBuilder(hostAndPort)
         {
-            Path = pathAndQuery,
+            Path = path,
             Query = query,
         };
 
