@@ -86,10 +86,10 @@ public readonly struct ExposeServer : IEquatable<ExposeServer>
         return !(first == second);
     }
 
-    [return: NotNullIfNotNull("environment")]
-    public static implicit operator Uri?(ExposeServer? environment)
+    [return: NotNullIfNotNull("server")]
+    public static implicit operator Uri?(ExposeServer? server)
     {
-        return environment?.Url;
+        return server?.Url;
     }
 
     public static implicit operator Uri(ExposeServer server)

@@ -104,10 +104,10 @@ public readonly struct ExposeServer : IEquatable<ExposeServer>
     /// <summary>
     /// Lets a nullable server convert straight to a nullable Uri.
     /// </summary>
-    [return: NotNullIfNotNull("environment")]
-    public static implicit operator Uri?(ExposeServer? environment)
+    [return: NotNullIfNotNull("server")]
+    public static implicit operator Uri?(ExposeServer? server)
     {
-        return environment?.Url;
+        return server?.Url;
     }
 
     public static implicit operator Uri(ExposeServer server)
