@@ -21,8 +21,7 @@ namespace CyroRex.Expose.Net.Helpers
             // than sent as bare names.
             _ = url.SetQueryParams(queryString.Value, NullValueHandling.Remove);
 
-            var result = url.ToUri();
-            return result;
+            return url.ToUri();
         }
 
         [ExcludeFromCodeCoverage]
