@@ -243,8 +243,7 @@ public class JsonDiscriminatorConverter : JsonConverter
 		try
 		{
 			using var jReader = jObject.CreateReader();
-			var result = serializer.Deserialize(jReader, concreteType)!;
-			return result;
+			return serializer.Deserialize(jReader, concreteType)!;
 		}
 		finally
 		{
