@@ -309,8 +309,7 @@ namespace CyroRex.Expose.Net.Client
         private async Task<T> GetResultAsync<T>(HttpResponseMessage responseMessage, CancellationToken cancellationToken = default)
         {
             var json = await GetContentAsync(responseMessage, cancellationToken).ConfigureAwait(false);
-            var result = GetNotNullResult<T>(json);
-            return result;
+            return GetNotNullResult<T>(json);
         }
 
         internal static T GetNotNullResult<T>(string json)

@@ -18,8 +18,7 @@ internal static class HttpRequestMessageParser
     {
         // https://datatracker.ietf.org/doc/html/rfc2616#section-6
         var rawResponseBytes = await responseMessage.ToRawBytesAsync(cancellationToken).ConfigureAwait(false);
-        var result = System.Text.Encoding.UTF8.GetString(rawResponseBytes);
-        return result;
+        return System.Text.Encoding.UTF8.GetString(rawResponseBytes);
     }
 
     /// <summary>
