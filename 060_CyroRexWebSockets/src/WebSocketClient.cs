@@ -685,9 +685,9 @@ public sealed class WebSocketClient : ITestWebSocketClient
                 tcs = new TaskCompletionSource();
 
                 var reconnectTimerCtx = new ReconnectTimerContext(tcs, cancellationToken);
-                var state = WebSocketReconnectingStateContext.Auto(CreateReconnectTimer(reconnectTimerCtx), delay.Value, retryContext);
+                var reconnectingContext = WebSocketReconnectingStateContext.Auto(CreateReconnectTimer(reconnectTimerCtx), delay.Value, retryContext);
 
-                _stateContext.State.ToReconnecting(state);
+                _stateContext.State.ToReconnecting(reconnectingContext);
             }
         }
 
@@ -1078,8 +1078,8 @@ public sealed class WebSocketClient : ITestWebSocketClient
                     return;
                 }
 
-                var state = WebSocketDisconnectingStateContext.From(transportContext, closeRequest);
-                _stateContext.State.ToDisconnecting(state);
+                var disconnectingStateContext = WebSocketDisconnectingStateContext.From(transportContext, closeRequest);
+                _stateContext.State.ToDisconnecting(disconnectingStateContext);
             }
 
             // After a server close the handshake is already done, so the transport is only
