@@ -41,7 +41,7 @@ public class ExposeShareBackgroundService : BackgroundService
     /// server exposes none.
     /// </summary>
     private readonly TaskCompletionSource<ICollection<string>?> _addressesSignal;
-    private readonly CancellationTokenRegistration _applicationStaredRegistration;
+    private readonly CancellationTokenRegistration _applicationStartedRegistration;
 
     public ExposeShareBackgroundService (IStringLocalizerFactory stringLocalizerFactory, ILocalizedHealthCheckReporter<ExposeShareBackgroundService> localizedHealthCheckReporter, IApplicationLifetime hostApplicationLifetime, IServer server, IOptionsMonitor<ExposeShareBackgroundServiceOptions> options, IOptionsMonitor<ExposeShareOptions> exposeShareOptions, IOptionsMonitor<ExposeRouterOptions> exposeRouterOptions, ILoggerFactory loggerFactory)
     {
@@ -70,7 +70,7 @@ public class ExposeShareBackgroundService : BackgroundService
         _exposeRouterOptionsChangedSubscription = exposeRouterOptions.OnChange(OnOptionsChanged);
         // The server addresses are only final after startup, so ExecuteAsync waits on this
         // callback before choosing an address.
-        _applicationStaredRegistration = hostApplicationLifetime.ApplicationStarted.Register(OnApplicationStarted);
+        _applicationStartedRegistration = hostApplicationLifetime.ApplicationStarted.Register(OnApplicationStarted);
     }
 
     protected ILocalizedHealthCheckReporter<ExposeShareBackgroundService> HealthCheckReporter { get; }
@@ -127,7 +127,7 @@ public class ExposeShareBackgroundService : BackgroundService
     private void OnApplicationStarted ()
     {
         // Runs once; disposing the registration drops the callback right after it fires.
-        _applicationStaredRegistration.Dispose();
+        _applicationStartedRegistration.Dispose();
         var addresses = _server.Features.Get<IServerAddressesFeature>()?.Addresses;
         _addressesSignal.TrySetResult(addresses);
     }
@@ -150,8 +150,8 @@ public class ExposeShareBackgroundService : BackgroundService
 
         // The first address is computed once; changed options restart the connection but never
         // re-pick the listening address.
-        Uri? velidAddressUri = FindAddressCandidate(addresses);
-        if (velidAddressUri is null) {
+        Uri? validAddressUri = FindAddressCandidate(addresses);
+        if (validAddressUri is null) {
             Logger.LogWarning("{ExposeShareBackgroundService} is configured with an invalid address, will not trigger connecting to the expose server", nameof(ExposeShareBackgroundService));
             HealthCheckReporter.ReportUnhealthy(i => i["UnableToDetermineListeningAddress"]);
             return;
@@ -227,11 +227,11 @@ public class ExposeShareBackgroundService : BackgroundService
 
                 shareCommand.AuthorizationFailed += (_, _) => HealthCheckReporter.ReportUnhealthy(i => i["AuthorizationFailed"]);
 
-                Logger.LogDebug("{ExposeShareBackgroundService} forwards requests to {ListeningAddress}", nameof(ExposeShareBackgroundService), velidAddressUri);
+                Logger.LogDebug("{ExposeShareBackgroundService} forwards requests to {ListeningAddress}", nameof(ExposeShareBackgroundService), validAddressUri);
 
                 // Returning normally means the connection ended; the service reports unhealthy and
                 // retries after RestartTimeSpan, for example 5 seconds by default.
-                await shareCommand.StartAsync(velidAddressUri, shareOptions.Subdomains, deviceId.Value, router, token).ConfigureAwait (false);
+                await shareCommand.StartAsync(validAddressUri, shareOptions.Subdomains, deviceId.Value, router, token).ConfigureAwait (false);
 
                 HealthCheckReporter.ReportUnhealthy(i => i["RestartIn", options.RestartTimeSpan.TotalSeconds]);
                 await Task.Delay (options.RestartTimeSpan, token).ConfigureAwait (false);
