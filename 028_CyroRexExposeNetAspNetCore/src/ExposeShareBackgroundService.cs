@@ -163,7 +163,7 @@ public class ExposeShareBackgroundService : BackgroundService
 
         // Each authentication is recorded and health flips to healthy; healthData is the same
         // dictionary handed to the share command.
-        void AuthenticatedHandlerAsync (object sender, ShareAuthenticated authenticated)
+        void AuthenticatedHandler (object sender, ShareAuthenticated authenticated)
         {
             Logger.LogDebug("Subdomains {SubdomainNames} authenticated", authenticated.Subdomains.Count > 0 ? '\'' + string.Join(", ", authenticated.Subdomains) + '\'' : "none");
             authenticatedHealthData.Add(authenticated);
@@ -215,7 +215,7 @@ public class ExposeShareBackgroundService : BackgroundService
                 // attached below.
                 await using ShareCommand shareCommand = CreateShareCommand (shareOptions, _stringLocalizerFactory, HealthCheckReporter, healthData, LoggerFactory);
 
-                shareCommand.Authenticated += AuthenticatedHandlerAsync;
+                shareCommand.Authenticated += AuthenticatedHandler;
 
                 shareCommand.ExposeDisabled += (_, _) =>
                     HealthCheckReporter.ReportNotApplicable (i => i["ExposeShareDisabled"]);
