@@ -304,15 +304,15 @@ public class ExposeShareBackgroundService : BackgroundService
         foreach (string address in addresses) {
             EndPoint endpoint = EndPointHelper.Parse(address, out bool https);
             switch (endpoint) {
-                case IPEndPoint listenOptions: {
+                case IPEndPoint ipEndPoint: {
 
-                    IPAddress ipAddress = Equals (listenOptions.Address, IPAddress.Any) || Equals (listenOptions.Address, IPAddress.IPv6Any)
-                                              ? IPAddress.Loopback : listenOptions.Address;
+                    IPAddress ipAddress = Equals (ipEndPoint.Address, IPAddress.Any) || Equals (ipEndPoint.Address, IPAddress.IPv6Any)
+                                              ? IPAddress.Loopback : ipEndPoint.Address;
 
                     var builder = new UriBuilder {
                         Scheme = https ? Uri.UriSchemeHttps : Uri.UriSchemeHttp,
                         Host = ipAddress.ToString(),
-                        Port = listenOptions.Port
+                        Port = ipEndPoint.Port
                     };
                     return builder.Uri;
                 }
