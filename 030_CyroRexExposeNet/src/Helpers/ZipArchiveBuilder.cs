@@ -127,8 +127,6 @@ public sealed class ZipArchiveBuilder
 
 		// Created while the streams are still open, so the archive has not yet been finalized when
 		// this FileInfo is made and its cached properties can be out of date.
-		var zipFileInfo = new FileInfo(_archivePath);
-
-		return zipFileInfo;
+		return new FileInfo(_archivePath);
 	}
 }
