@@ -29,8 +29,6 @@ public static class SubdomainHelper
 
     // The remainder may still hold dots or be invalid; SubdomainName decides whether it is
     // accepted.
-    var subdomainParsing = SubdomainName.TryParse(subdomainKey, out subdomainName);
-
-    return subdomainParsing;
+    return SubdomainName.TryParse(subdomainKey, out subdomainName);
   }
 }
