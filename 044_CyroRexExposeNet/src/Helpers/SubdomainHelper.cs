@@ -21,10 +21,10 @@ public static class SubdomainHelper
     
     // The leading dot requires a label boundary. With base "example.com", "a.example.com" yields
     // "a", while "aexample.com" or "example.com" itself fails.
-    var subdomainHeader = "." + baseHost;
-    var requestHeaderParse = requestHost.RemovePostfix(subdomainHeader, StringComparison.OrdinalIgnoreCase, out var subdomainKey);
+    var baseHostSuffix = "." + baseHost;
+    var hasBaseHostSuffix = requestHost.RemovePostfix(baseHostSuffix, StringComparison.OrdinalIgnoreCase, out var subdomainKey);
 
-    if (!requestHeaderParse)
+    if (!hasBaseHostSuffix)
       return false;
 
     // The remainder may still hold dots or be invalid; SubdomainName decides whether it is
