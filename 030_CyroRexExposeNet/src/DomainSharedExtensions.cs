@@ -41,10 +41,10 @@ public static class DomainSharedStringExtensions {
     /// Returns true only if characters were removed. An empty postfix matches but removes nothing,
     /// so it returns false.
     /// </summary>
-    public static bool RemovePostfix(this string self, string postfix, StringComparison comparision, out string result) {
+    public static bool RemovePostfix(this string self, string postfix, StringComparison comparison, out string result) {
         Guard.IsNotNull(self);
 
-        result = self.RemovePostfix(postfix, comparision);
+        result = self.RemovePostfix(postfix, comparison);
 
         return result.Length != self.Length;
     }
@@ -52,30 +52,30 @@ public static class DomainSharedStringExtensions {
     public static string RemovePostfix(
         this string self,
         string postfix,
-        StringComparison comparision
+        StringComparison comparison
     ) {
         Guard.IsNotNull(self);
         Guard.IsNotNull(postfix);
 
-        return self.EndsWith(postfix, comparision) ? self[..^postfix.Length] : self;
+        return self.EndsWith(postfix, comparison) ? self[..^postfix.Length] : self;
     }
 
     /// <summary>
     /// Returns true only if characters were removed. An empty prefix returns false.
     /// </summary>
-    public static bool RemovePrefix(this string self, string prefix, StringComparison comparision, out string result) {
+    public static bool RemovePrefix(this string self, string prefix, StringComparison comparison, out string result) {
         Guard.IsNotNull(self);
 
-        result = self.RemovePrefix(prefix, comparision);
+        result = self.RemovePrefix(prefix, comparison);
 
         return result.Length != self.Length;
     }
 
-    public static string RemovePrefix(this string self, string prefix, StringComparison comparision) {
+    public static string RemovePrefix(this string self, string prefix, StringComparison comparison) {
         Guard.IsNotNull(self);
         Guard.IsNotNull(prefix);
 
-        return self.StartsWith(prefix, comparision) ? self[prefix.Length..] : self;
+        return self.StartsWith(prefix, comparison) ? self[prefix.Length..] : self;
     }
 }
 
