@@ -249,15 +249,15 @@ public class RetryPolicySerializer
 
         // With a format set, only the exact format is accepted, with no fallback to general
         // parsing.
-        if (format is not null && TimeSpan.TryParseExact(text, format, formatProvider, out var r1))
+        if (format is not null && TimeSpan.TryParseExact(text, format, formatProvider, out var exactTimeSpan))
         {
-            result = r1;
+            result = exactTimeSpan;
             return true;
         }
 
-        if (format is null && TimeSpan.TryParse(text, formatProvider, out var r2))
+        if (format is null && TimeSpan.TryParse(text, formatProvider, out var parsedTimeSpan))
         {
-            result = r2;
+            result = parsedTimeSpan;
             return true;
         }
 
