@@ -29,7 +29,7 @@ namespace CyroRex.PrintSpooler
         }
 
         public static PrintResult Print(string serverName, string printerName, string documentName,
-            byte[] text)
+            byte[] bytesToWrite)
         {
             // Both parts are required because they build a UNC-style address; for server "srv" and
             // printer "P1" the address becomes \\srv\P1.
@@ -49,7 +49,7 @@ namespace CyroRex.PrintSpooler
             // In this case, the printer's address is the server name and the printer name.
             string printerAddress = "\\\\" + serverName + "\\" + printerName;
 
-            return Print(printerAddress, documentName, text);
+            return Print(printerAddress, documentName, bytesToWrite);
         }
 
         public static PrintResult Print(string printerAddress, string documentName,

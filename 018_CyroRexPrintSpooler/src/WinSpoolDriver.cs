@@ -64,9 +64,9 @@ namespace CyroRex.PrintSpooler
         /// The whole array is written in one call; bytesWritten receives the count the spooler
         /// accepted, which may be less than the length.
         /// </summary>
-        public static bool TryWriteDocumentPage(IntPtr printer, byte[] text, ref int bytesWritten)
+        public static bool TryWriteDocumentPage(IntPtr printer, byte[] bytesToWrite, ref int bytesWritten)
         {
-            return WritePrinter(printer, text, text.Length, ref bytesWritten) != 0;
+            return WritePrinter(printer, bytesToWrite, bytesToWrite.Length, ref bytesWritten) != 0;
         }
 
         internal static bool TryEndPagePrinter(IntPtr printer)
