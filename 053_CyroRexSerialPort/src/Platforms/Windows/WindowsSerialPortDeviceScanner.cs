@@ -130,14 +130,14 @@ namespace CyroRex.SerialPort.Platforms.Windows
                 {
                     string? manuf = GetRegistryPropertyString(hDevInfo, ref info, SPDRP_MFG);
                     string? friendly = GetRegistryPropertyString(hDevInfo, ref info, SPDRP_FRIENDLYNAME);
-                    string? busDesc = GetRegistryPropertyString(hDevInfo, ref info, SPDRP_DEVICEDESC);
+                    string? deviceDesc = GetRegistryPropertyString(hDevInfo, ref info, SPDRP_DEVICEDESC);
 
                     (int? vid, int? pid) = ParseVidPid(GetRegistryMultiSz(hDevInfo, ref info, SPDRP_HARDWAREID));
 
                     // Product name prefers the bus-reported description, then the device
                     // description, then the friendly name.
                     string? product = GetDevicePropertyString(hDevInfo, ref info, DEVPKEY_Device_BusReportedDeviceDesc)
-                                      ?? busDesc
+                                      ?? deviceDesc
                                       ?? friendly;
 
                     // The port name comes from the device registry key first; the "(COMn)" suffix
