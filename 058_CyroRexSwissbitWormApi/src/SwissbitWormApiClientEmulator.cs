@@ -33,7 +33,7 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
             throw new ArgumentException("Stream must be readable, writable and seekable.");
         }
 
-        if (stream.Length % 512 != 0)
+        if (stream.Length % BlockSize != 0)
         {
             throw new ArgumentException("Stream length must be aligned to 512 bytes.");
         }
@@ -79,7 +79,7 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
     
     private int GetUsedBlocksCount()
     {
-        var blockCount = _stream.Length / 512;
+        var blockCount = _stream.Length / BlockSize;
         return (int)blockCount;
     }
     
@@ -91,9 +91,9 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
         {
             // Multiplied as long so large addresses do not overflow int. For example, address 3
             // covers bytes 1536 to 2047, and all of them must lie inside the stream.
-            var addressByte = (long)address * 512;
+            var addressByte = (long)address * BlockSize;
 
-            if (addressByte + 512 > _stream.Length)
+            if (addressByte + BlockSize > _stream.Length)
                 throw new ArgumentOutOfRangeException(nameof(address));
 
             var buffer = new byte[BlockSize];
@@ -114,7 +114,7 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
 
         lock (_sync)
         {
-            var addressByte = (long)address * 512;
+            var addressByte = (long)address * BlockSize;
             var byteCount = count * BlockSize;
 
             if (addressByte + byteCount > _stream.Length)
@@ -159,16 +159,16 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
         if (_stream.Length == 0)
             return null;
 
-        if (_stream.Length < 512)
+        if (_stream.Length < BlockSize)
             throw new InvalidDataException("Corrupted WORM data: Stream length must not be less than one block.");
 
         // Block should be already aligned to 512
-        if (_stream.Length % 512 != 0)
+        if (_stream.Length % BlockSize != 0)
             throw new ArgumentException("Corrupted WORM data: Stream length must be aligned to 512 bytes.");
 
 
         var lastBlock = new byte[BlockSize];
-        _stream.Seek(_stream.Length - 512, SeekOrigin.Begin);
+        _stream.Seek(_stream.Length - BlockSize, SeekOrigin.Begin);
         _stream.ReadExactly(lastBlock, 0, BlockSize);
 
         // skip trailing 0x00 padding
@@ -176,7 +176,7 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
         while (lastIndex >= 0 && lastBlock[lastIndex] == 0x00)
             lastIndex--;
 
-        const int hashLength = 32;
+        const int hashLength = WormApiEntryHash.Length;
 
         if (lastIndex < hashLength - 1)
             throw new InvalidDataException("Corrupted WORM data: hash not found in last block.");
