@@ -70,8 +70,7 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
         var lastBlockIndexInUse = usedBlocksCount - 1;
 
         var recordEnumerator = new WormApiEntryRecordReverseEnumerator(this, (WormApiAddress)lastBlockIndexInUse);
-        var r = recordEnumerator.MoveNext();
-        if (!r)
+        if (!recordEnumerator.MoveNext())
             return null;
 
         return recordEnumerator.Current.Address;
@@ -79,8 +78,7 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
     
     private int GetUsedBlocksCount()
     {
-        var blockCount = _stream.Length / BlockSize;
-        return (int)blockCount;
+        return (int)(_stream.Length / BlockSize);
     }
     
     public WormApiBlock ReadBlock(WormApiAddress address)
