@@ -20,8 +20,8 @@ namespace CyroRex.GardaVio {
             return new ChduAddress(value);
         }
 
-        public static implicit operator uint(ChduAddress amount) {
-            return amount.value;
+        public static implicit operator uint(ChduAddress address) {
+            return address.value;
         }
 
         public uint ToUInt32() {
