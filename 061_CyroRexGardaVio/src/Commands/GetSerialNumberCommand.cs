@@ -8,12 +8,10 @@ namespace CyroRex.GardaVio.Commands
         protected override byte[] ComposeRequestCommand()
         {
             // The lowercase 'r' tells this apart from the status request, which uses 'R'.
-            var message = new byte[]
+            return new byte[]
             {
                 (byte) 'T', (byte) 'r', 0x00, 0x00, 0x00, 0x00, 0x00, 0x00
             };
-
-            return message;
         }
 
         protected override SerialNumberResult ParseResult(byte[] result)

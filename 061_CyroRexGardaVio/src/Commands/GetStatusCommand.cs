@@ -9,12 +9,10 @@ namespace CyroRex.GardaVio.Commands
         protected override byte[] ComposeRequestCommand()
         {
             // First byte contains ASCII 'T', second byte contains ASCII 'R' (request for status)
-            var message = new byte[]
+            return new byte[]
             {
                 (byte) 'T', (byte) 'R', 0x00, 0x00, 0x00, 0x00, 0x00, 0x00
             };
-
-            return message;
         }
 
         protected override ChduStatus ParseResult(byte[] result)
