@@ -53,16 +53,16 @@ namespace CyroRex.DBF.Helpers
 		{
 			var rootSources = new List<string>();
 
-			using (OleDbDataReader dataTable = OleDbEnumerator.GetRootEnumerator())
+			using (OleDbDataReader reader = OleDbEnumerator.GetRootEnumerator())
 			{
-				while (dataTable.Read())
+				while (reader.Read())
 				{
-					var columnCount = dataTable.FieldCount;
+					var columnCount = reader.FieldCount;
 					for (var i = 0; i < columnCount; i++)
 					{
-						if (dataTable.GetName(i) == "SOURCES_NAME")
+						if (reader.GetName(i) == "SOURCES_NAME")
 						{
-							string? engineName = dataTable.GetValue(i).ToString();
+							string? engineName = reader.GetValue(i).ToString();
 							if (engineName is not null)
 							{
 								rootSources.Add(engineName);
@@ -71,7 +71,7 @@ namespace CyroRex.DBF.Helpers
 						}
 					}
 				}
-				dataTable.Close();
+				reader.Close();
 			}
 
 			return new OleDbProviderCollection(rootSources.ToArray());
