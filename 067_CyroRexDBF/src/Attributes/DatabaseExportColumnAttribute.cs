@@ -10,11 +10,9 @@ namespace CyroRex.DBF.Attributes
 
         internal string GetColumnCreationCommand()
         {
-            var columnName = ColumnName;
-            var colType = GetDbfColumnType();
             // Brackets allow names with spaces or reserved words, e.g. [Order Date] followed by
             // the subclass's type.
-            return $"[{columnName}] {colType}";
+            return $"[{ColumnName}] {GetDbfColumnType()}";
         }
 
         internal virtual string ValueToString(object? value)
