@@ -51,39 +51,39 @@ namespace CyroRex.EscPos.Models
             byte[] bytes = new byte[this.WidthBytes * height];
             int x = 0;
             int y = 0;
-            int j = 0;
-            int k = 0;
-            byte b = 0;
+            int bitIndex = 0;
+            int byteIndex = 0;
+            byte currentByte = 0;
             while (true)
             {
                 // A pixel darker than minWhiteLevel sets a bit, so set bits print as dark dots.
                 int bit = this.GetPixelGreyness(x, y) < minWhiteLevel ? 0 : 1;
-                int i = bit == 1 ? 0 : 1;
+                int dark = bit == 1 ? 0 : 1;
                 // Bits fill a byte from the most significant bit down, leftmost pixel first.
-                b |= (byte)(i << (7 - j));
-                j++;
+                currentByte |= (byte)(dark << (7 - bitIndex));
+                bitIndex++;
 
                 x++;
                 if (x >= width)
                 {
                     x = 0;
                     y++;
-                    // Forcing j to 8 at the end of a row flushes the partial byte, so the next row
+                    // Forcing bitIndex to 8 at the end of a row flushes the partial byte, so the next row
                     // starts on a byte boundary. The unused low bits stay 0.
-                    j = 8;
+                    bitIndex = 8;
                     if (y >= height)
                     {
                         // Stores the last byte before leaving the loop.
-                        bytes[k] = b;
+                        bytes[byteIndex] = currentByte;
                         break;
                     }
                 }
-                if (j >= 8)
+                if (bitIndex >= 8)
                 {
-                    bytes[k] = b;
-                    b = 0;
-                    j = 0;
-                    k++;
+                    bytes[byteIndex] = currentByte;
+                    currentByte = 0;
+                    bitIndex = 0;
+                    byteIndex++;
                 }
             }
 
