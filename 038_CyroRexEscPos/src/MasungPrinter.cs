@@ -72,9 +72,9 @@ public sealed class MasungPrinter : EscPosPrinter
         // The buffer is two bytes longer than the content. The first byte is STX, and the last
         // byte is ETX after the copied data.
         byte[] payload = new byte[content.Length + 2];
-        payload[0] = 0x02; // Start of text.
+        payload[0] = WhiteSpaceChars.STX; // Start of text.
         Array.Copy(content, 0, payload, 1, content.Length);
-        payload[payload.Length - 1] = 0x03; // End of text.
+        payload[payload.Length - 1] = WhiteSpaceChars.ETX; // End of text.
 
         return CreateQrCodeCommand(SaneiQrCodeCommandId.QrCodeContent, payload);
     }
