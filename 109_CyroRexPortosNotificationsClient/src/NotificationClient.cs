@@ -316,14 +316,14 @@ public class NotificationClient : IDisposable
 
         // Only the first subscription for a request is sent to the transport, and later handlers
         // for the same request reuse that registration on the server.
-        var isUnsubscribeNecessary = this.subscriptions.ContainsAnyMatchingSubscription(request);
+        var hasMatchingSubscription = this.subscriptions.ContainsAnyMatchingSubscription(request);
 
         subscription = new(request, handlerInvoker);
         this.subscriptions.Add(subscription);
 
         try
         {
-            if (!isUnsubscribeNecessary)
+            if (!hasMatchingSubscription)
             {
                 await this.transport.SubscribeAsync(request, cancellationToken);
             }
@@ -336,11 +336,11 @@ public class NotificationClient : IDisposable
             throw;
         }
 
-        var subscriptionToken2 = new NotificationEventSubscriptionToken(subscription, Unsubscribe);
+        var newSubscriptionToken = new NotificationEventSubscriptionToken(subscription, Unsubscribe);
 
-        this.subscriptionTokens.Set(subscription, subscriptionToken2);
+        this.subscriptionTokens.Set(subscription, newSubscriptionToken);
 
-        return subscriptionToken2;
+        return newSubscriptionToken;
     }
 
     private async Task Unsubscribe(NotificationEventSubscription subscription, CancellationToken cancellationToken)
