@@ -58,15 +58,15 @@ namespace CyroRex.Portos.ApiClient.Helpers {
       if (sortOptions == null) {
         throw new ArgumentNullException(nameof(sortOptions));
       }
-      var ss = sortOptions.Select(i => i.MemberName).ToArray();
-      return string.Join(",", ss);
+      var parts = sortOptions.Select(i => i.MemberName).ToArray();
+      return string.Join(",", parts);
     }
     private static string Serialize(ISortOptions sortOptions, SortOptionsSerializationOptions serializationOptions) {
       if (sortOptions == null) {
         throw new ArgumentNullException(nameof(sortOptions));
       }
-      var ss = sortOptions.Select(opt => Serialize(opt, serializationOptions)).ToArray();
-      return string.Join(",", ss);
+      var parts = sortOptions.Select(opt => Serialize(opt, serializationOptions)).ToArray();
+      return string.Join(",", parts);
     }
     private enum SortOptionsSerializationFormat {
       Minimal,
