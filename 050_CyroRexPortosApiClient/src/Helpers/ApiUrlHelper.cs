@@ -54,11 +54,11 @@ namespace CyroRex.Portos.ApiClient.Helpers {
 
       return UriHelper.CreateUri(urlTemplate, queryParametersDictionary);
     }
-    private static string Serialize(IIncludeOptions sortOptions) {
-      if (sortOptions == null) {
-        throw new ArgumentNullException(nameof(sortOptions));
+    private static string Serialize(IIncludeOptions includeOptions) {
+      if (includeOptions == null) {
+        throw new ArgumentNullException(nameof(includeOptions));
       }
-      var parts = sortOptions.Select(i => i.MemberName).ToArray();
+      var parts = includeOptions.Select(i => i.MemberName).ToArray();
       return string.Join(",", parts);
     }
     private static string Serialize(ISortOptions sortOptions, SortOptionsSerializationOptions serializationOptions) {

@@ -61,13 +61,13 @@ namespace CyroRex.mPOS.ApiClient.Helpers {
 			return UriHelper.CreateUri(urlTemplate, query);
 		}
 
-		private static string Serialize(IIncludeOptions sortOptions)
+		private static string Serialize(IIncludeOptions includeOptions)
 		{
-			if (sortOptions == null) {
-				throw new ArgumentNullException(nameof(sortOptions));
+			if (includeOptions == null) {
+				throw new ArgumentNullException(nameof(includeOptions));
 			}
 
-			var parts = sortOptions.Select(i => i.MemberName).ToArray();
+			var parts = includeOptions.Select(i => i.MemberName).ToArray();
 			return string.Join(",", parts);
 		}
 
