@@ -94,8 +94,7 @@ public partial class PortosClient: IPortosClient, IDisposable
         {
             if (context.Request.Headers[header] == null)
             {
-                var headerVal = defaultRequestHeaders[header];
-                context.Request.Headers[header] = headerVal;
+                context.Request.Headers[header] = defaultRequestHeaders[header];
             }
         }
     }
