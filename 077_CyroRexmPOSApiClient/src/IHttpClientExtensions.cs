@@ -91,8 +91,7 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethod.Get, url);
 
-            var task = self.SendAsync<T>(request, token);
-            return task;
+            return self.SendAsync<T>(request, token);
         }
 
         /// <summary>
@@ -102,40 +101,35 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethod.Post, url);
 
-            var task = self.SendAsync(request, token);
-            return task;
+            return self.SendAsync(request, token);
         }
 
         public static Task<Response> PostAsync(this IHttpClient self, string url, object payload, CancellationToken token)
         {
             Request request = CreateRequest(HttpMethod.Post, url, payload);
 
-            var task = self.SendAsync(request, token);
-            return task;
+            return self.SendAsync(request, token);
         }
 
         public static Task<Response> PutAsync(this IHttpClient self, string url, object payload, CancellationToken token)
         {
             Request request = CreateRequest(HttpMethod.Put, url, payload);
 
-            var task = self.SendAsync(request, token);
-            return task;
+            return self.SendAsync(request, token);
         }
 
         public static Task<Response> PatchAsync(this IHttpClient self, string url, object payload, CancellationToken token)
         {
             Request request = CreateRequest(HttpMethodPatch, url, payload);
 
-            var task = self.SendAsync(request, token);
-            return task;
+            return self.SendAsync(request, token);
         }
 
         public static Task<Response> DeleteAsync(this IHttpClient self, string url, CancellationToken token)
         {
             Request request = CreateRequest(HttpMethod.Delete, url);
 
-            var task = self.SendAsync(request, token);
-            return task;
+            return self.SendAsync(request, token);
         }
 
         public static Task<Response<T>> PostAsync<T>(this IHttpClient self, string url, CancellationToken token)
@@ -143,8 +137,7 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethod.Post, url);
 
-            var task = self.SendAsync<T>(request, token);
-            return task;
+            return self.SendAsync<T>(request, token);
         }
 
         public static Task<Response<T>> PostAsync<T>(this IHttpClient self, string url, object payload, CancellationToken token)
@@ -152,8 +145,7 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethod.Post, url, payload);
 
-            var task = self.SendAsync<T>(request, token);
-            return task;
+            return self.SendAsync<T>(request, token);
         }
 
         public static Task<Response<T>> PutAsync<T>(this IHttpClient self, string url, object payload, CancellationToken token)
@@ -161,8 +153,7 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethod.Put, url, payload);
 
-            var task = self.SendAsync<T>(request, token);
-            return task;
+            return self.SendAsync<T>(request, token);
         }
 
         public static Task<Response<T>> PatchAsync<T>(this IHttpClient self, string url, object payload, CancellationToken token)
@@ -170,8 +161,7 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethodPatch, url, payload);
 
-            var task = self.SendAsync<T>(request, token);
-            return task;
+            return self.SendAsync<T>(request, token);
         }
 
         public static Task<Response<T>> DeleteAsync<T>(this IHttpClient self, string url, CancellationToken token)
@@ -179,8 +169,7 @@ namespace CyroRex.mPOS.ApiClient
         {
             Request request = CreateRequest(HttpMethod.Delete, url);
 
-            var task = self.SendAsync<T>(request, token);
-            return task;
+            return self.SendAsync<T>(request, token);
         }
 
         public static Request CreateRequest(HttpMethod method, string url)
