@@ -5,9 +5,7 @@ using Newtonsoft.Json;
 namespace CyroRex.Portos.ApiClient.Extensions {
   internal static class HttpContentExtensions {
     public static async Task<T> GetAsAsync<T>(this HttpContent self, JsonSerializer jsonSerializer) {
-      var type = typeof(T);
-      var data = await self.GetAsAsync(type, jsonSerializer);
-      return (T) data;
+      return (T) await self.GetAsAsync(typeof(T), jsonSerializer);
     }
     /// <summary>
     /// Reads the whole content as one string, then deserializes it into the requested type with the
@@ -19,8 +17,7 @@ namespace CyroRex.Portos.ApiClient.Extensions {
       }
 
       var json = await self.ReadAsStringAsync();
-      var instance = jsonSerializer.Deserialize(json, type);
-      return instance;
+      return jsonSerializer.Deserialize(json, type);
     }
   }
 }
