@@ -109,12 +109,10 @@ namespace CyroRex.Portos.ApiClient.Models {
     /// non-nullable value type T.
     /// </summary>
     public async Task<T> GetDataAsAsync<T>() {
-      var data = await GetDataAsync(typeof(T)).ConfigureAwait(false);
-      return (T) data;
+      return (T) await GetDataAsync(typeof(T)).ConfigureAwait(false);
     }
     public async Task<T> EnsureSuccessDataAsAsync<T>() {
-      var data = await EnsureSuccessDataAsync(typeof(T)).ConfigureAwait(false);
-      return (T) data;
+      return (T) await EnsureSuccessDataAsync(typeof(T)).ConfigureAwait(false);
     }
     /// <summary>
     /// Throws the typed ApiResponseException before the status check. A plain HttpRequestException
@@ -123,15 +121,13 @@ namespace CyroRex.Portos.ApiClient.Models {
     public Task<object> EnsureSuccessDataAsync(Type type) {
       EnsureSuccessResponse();
 
-      var httpContent = ResponseMessage.EnsureContent();
-      return httpContent.GetAsAsync(type, JsonSerializer);
+      return ResponseMessage.EnsureContent().GetAsAsync(type, JsonSerializer);
     }
     /// <summary>
     /// Performs no status check, so it can also read error bodies.
     /// </summary>
     public Task<object> GetDataAsync(Type type) {
-      var httpContent = ResponseMessage.EnsureContent();
-      return httpContent.GetAsAsync(type, JsonSerializer);
+      return ResponseMessage.EnsureContent().GetAsAsync(type, JsonSerializer);
     }
     public Response EnsureSuccessResponse() {
       if (Error != null) {
