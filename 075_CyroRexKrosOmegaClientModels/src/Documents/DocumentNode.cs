@@ -80,9 +80,9 @@ namespace CyroRex.KrosOmegaClient.Models.Documents
                 // array itself, so the change stays for later calls.
                 this.Args[0] = this.Args[0] ?? string.Empty;
 
-                var rarg = String.Join(delimiter, this.Args);
+                var joinedArgs = String.Join(delimiter, this.Args);
 
-                line += $"{delimiter}{rarg}";
+                line += $"{delimiter}{joinedArgs}";
             }
 
             // The parent line is written first and its children follow in the order they were
