@@ -224,8 +224,7 @@ namespace CyroRex.mPOS.ApiClient
             // With no payload, the message carries no content, so no Content-Type header is sent.
             if (request.Payload != null)
             {
-                var content = PortosApiClient.Serialize(request.Payload, jsonSerializer);
-                httpRequest.Content = content;
+                httpRequest.Content = PortosApiClient.Serialize(request.Payload, jsonSerializer);
             }
 
             return httpRequest;
