@@ -192,14 +192,12 @@ namespace CyroRex.mPOS.ApiClient
         {
             if (method == null) { throw new ArgumentNullException(nameof(method)); }
 
-            var request = new Request
+            return new Request
             {
                 RequestUri = uri,
                 Method = method.ToString(),
                 Payload = payload,
             };
-
-            return request;
         }
 
         #endregion

@@ -14,59 +14,47 @@ namespace CyroRex.mPOS.ApiClient
 
         public static ApiRequest CreateGetRequest(this IPortosApiClient self, string url)
         {
-            var request = new ApiRequest(self)
+            return new ApiRequest(self)
                 .SetRequestUri(url)
                 .SetMethod(HttpMethod.Get);
-
-            return request;
         }
 
         public static ApiRequest CreatePostRequest(this IPortosApiClient self, string url)
         {
-            var request = new ApiRequest(self)
+            return new ApiRequest(self)
                 .SetRequestUri(url)
                 .SetMethod(HttpMethod.Post);
-
-            return request;
         }
 
         public static ApiRequest CreatePostRequest(this IPortosApiClient self, string url, object payload)
         {
-            var request = new ApiRequest(self)
+            return new ApiRequest(self)
                 .SetRequestUri(url)
                 .SetMethod(HttpMethod.Post)
                 .SetPayload(payload);
-
-            return request;
         }
 
         public static ApiRequest CreatePutRequest(this IPortosApiClient self, string url, object payload)
         {
-            var request = new ApiRequest(self)
+            return new ApiRequest(self)
                 .SetRequestUri(url)
                 .SetMethod(HttpMethod.Put)
                 .SetPayload(payload);
-
-            return request;
         }
 
         public static ApiRequest CreatePatchRequest(this IPortosApiClient self, string url, object payload)
         {
-            var request = new ApiRequest(self)
+            return new ApiRequest(self)
                 .SetRequestUri(url)
                 .SetMethod("PATCH")
                 .SetPayload(payload);
-
-            return request;
         }
 
         public static ApiRequest CreateDeleteRequest(this IPortosApiClient self, string url)
         {
-            var request = new ApiRequest(self)
+            return new ApiRequest(self)
                 .SetRequestUri(url)
                 .SetMethod(HttpMethod.Delete);
-
-            return request;
         }
 
         #endregion

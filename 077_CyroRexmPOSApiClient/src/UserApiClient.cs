@@ -74,13 +74,11 @@ namespace CyroRex.mPOS.ApiClient
             // The request is built, authorized and sent in that order. EnsureResponseDataAsync
             // then unwraps the payload, so a failed response surfaces as an exception rather than
             // as an empty result.
-            Task<QueryResultDto<UserProfileDto>> task = this.api
+            return this.api
                 .CreateGetRequest(url)
                 .SetAuthorize()
                 .SendAsync<QueryResultDto<UserProfileDto>>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -103,13 +101,11 @@ namespace CyroRex.mPOS.ApiClient
             // the string by hand.
             string url = GetUserUrl(userName);
 
-            Task<UserProfileDto> task = this.api
+            return this.api
                 .CreateGetRequest(url)
                 .SetAuthorize()
                 .SendAsync<UserProfileDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -127,13 +123,11 @@ namespace CyroRex.mPOS.ApiClient
             // Checked before any request is built, so a null body never produces an empty POST.
             if (user == null) { throw new ArgumentNullException(nameof(user)); }
 
-            Task<UserProfileDto> task = this.api
+            return this.api
                 .CreatePostRequest("api/v1/users", user)
                 .SetAuthorize()
                 .SendAsync<UserProfileDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -156,13 +150,11 @@ namespace CyroRex.mPOS.ApiClient
 
             string url = GetUserUrl(userName);
 
-            Task<UserProfileDto> task = this.api
+            return this.api
                 .CreatePutRequest(url, user)
                 .SetAuthorize()
                 .SendAsync<UserProfileDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -185,13 +177,11 @@ namespace CyroRex.mPOS.ApiClient
 
             // The deleted user is deserialized from the response body, so the call fails if the
             // server answers without data.
-            Task<UserProfileDto> task = this.api
+            return this.api
                 .CreateDeleteRequest(url)
                 .SetAuthorize()
                 .SendAsync<UserProfileDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>

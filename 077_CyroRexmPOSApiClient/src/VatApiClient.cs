@@ -73,13 +73,11 @@ namespace CyroRex.mPOS.ApiClient
 
             // The request is built, authorized and sent in that order. A failed response surfaces
             // as an exception rather than as an empty result.
-            Task<QueryResultDto<VatDto>> task = this.api
+            return this.api
                 .CreateGetRequest(url)
                 .SetAuthorize()
                 .SendAsync<QueryResultDto<VatDto>>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -97,13 +95,11 @@ namespace CyroRex.mPOS.ApiClient
             // needed.
             string url = GetVatUrl(category);
 
-            Task<VatDto> task = this.api
+            return this.api
                 .CreateGetRequest(url)
                 .SetAuthorize()
                 .SendAsync<VatDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -121,13 +117,11 @@ namespace CyroRex.mPOS.ApiClient
             // Checked before any request is built, so a null body never produces an empty POST.
             if (vat == null) { throw new ArgumentNullException(nameof(vat)); }
 
-            Task<VatDto> task = this.api
+            return this.api
                 .CreatePostRequest("api/v1/vats", vat)
                 .SetAuthorize()
                 .SendAsync<VatDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -148,13 +142,11 @@ namespace CyroRex.mPOS.ApiClient
 
             string url = GetVatUrl(category);
 
-            Task<VatDto> task = this.api
+            return this.api
                 .CreatePutRequest(url, vat)
                 .SetAuthorize()
                 .SendAsync<VatDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -172,13 +164,11 @@ namespace CyroRex.mPOS.ApiClient
             // answers without data.
             string url = GetVatUrl(category);
 
-            Task<VatDto> task = this.api
+            return this.api
                 .CreateDeleteRequest(url)
                 .SetAuthorize()
                 .SendAsync<VatDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>

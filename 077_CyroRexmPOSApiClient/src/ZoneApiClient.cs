@@ -73,13 +73,11 @@ namespace CyroRex.mPOS.ApiClient
 
             // The request is built, authorized and sent in that order. A failed response surfaces
             // as an exception rather than as an empty result.
-            Task<QueryResultDto<ZoneDto>> task = this.api
+            return this.api
                 .CreateGetRequest(url)
                 .SetAuthorize()
                 .SendAsync<QueryResultDto<ZoneDto>>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -100,13 +98,11 @@ namespace CyroRex.mPOS.ApiClient
 
             string url = GetZoneUrl(zoneName);
 
-            Task<ZoneDto> task = this.api
+            return this.api
                 .CreateGetRequest(url)
                 .SetAuthorize()
                 .SendAsync<ZoneDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -124,13 +120,11 @@ namespace CyroRex.mPOS.ApiClient
             // Checked before any request is built, so a null body never produces an empty POST.
             if (zone == null) { throw new ArgumentNullException(nameof(zone)); }
 
-            Task<ZoneDto> task = this.api
+            return this.api
                 .CreatePostRequest("api/v1/zones", zone)
                 .SetAuthorize()
                 .SendAsync<ZoneDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -153,13 +147,11 @@ namespace CyroRex.mPOS.ApiClient
 
             string url = GetZoneUrl(zoneName);
 
-            Task<ZoneDto> task = this.api
+            return this.api
                 .CreatePutRequest(url, zone)
                 .SetAuthorize()
                 .SendAsync<ZoneDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
@@ -180,13 +172,11 @@ namespace CyroRex.mPOS.ApiClient
 
             string url = GetZoneUrl(zoneName);
 
-            Task<ZoneDto> task = this.api
+            return this.api
                 .CreateDeleteRequest(url)
                 .SetAuthorize()
                 .SendAsync<ZoneDto>(cancellationToken)
                 .EnsureResponseDataAsync();
-
-            return task;
         }
 
         /// <summary>
