@@ -98,9 +98,7 @@ namespace CyroRex.GardaVio {
         private async Task<ChduBlock> ReadBlockAsync(ChduAddress address, bool throwOnError, CancellationToken cancellationToken) {
             ChduBlockInfo info = await this.ReadBlockInfoAsync(address, throwOnError, cancellationToken).ConfigureAwait(false);
 
-            ChduBlock block = await this.ReadBlockAsync(address, info.DataLength, throwOnError, cancellationToken).ConfigureAwait(false);
-
-            return block;
+            return await this.ReadBlockAsync(address, info.DataLength, throwOnError, cancellationToken).ConfigureAwait(false);
         }
 
         public Task<ChduBlock> ReadBlockAsync(ChduAddress address, ChduBlockDataLength dataLength, CancellationToken cancellationToken) {
