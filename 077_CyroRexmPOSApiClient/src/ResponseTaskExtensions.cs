@@ -13,8 +13,7 @@ namespace CyroRex.mPOS.ApiClient
             Response<T> response = await self;
             // Throws when the response is not a success, so callers receive either the data or an
             // exception. The cast assumes the returned object really is a T.
-            var data = (T)await response.EnsureSuccessDataAsync(typeof(T));
-            return data;
+            return (T)await response.EnsureSuccessDataAsync(typeof(T));
         }
 
         public static async Task EnsureSuccessResponseAsync(this Task<Response> self)
