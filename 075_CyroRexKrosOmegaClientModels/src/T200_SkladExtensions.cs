@@ -12,7 +12,7 @@ namespace CyroRex.KrosOmegaClient.Models
         {
             if (self == null) throw new ArgumentNullException(nameof(self));
 
-            var stock = new Stock
+            return new Stock
             {
                 Name = self.C100_Nazov,
                 Code = self.C021_Kod,
@@ -36,8 +36,6 @@ namespace CyroRex.KrosOmegaClient.Models
                 ImportSurchage = (decimal?)self.C110_DovoznaPrirazka,
                 Toll = (decimal?)self.C111_Clo
             };
-
-            return stock;
         }
     }
 }

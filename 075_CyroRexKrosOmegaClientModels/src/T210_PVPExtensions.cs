@@ -37,7 +37,7 @@ namespace CyroRex.KrosOmegaClient.Models
             // initializer only assigns values.
             var accountingType = StockTransferAccountingTypeConverter.Convert(self.C024_KodSposobZauctovania);
 
-            var result = new StockTransfer
+            return new StockTransfer
             {
                 StoreName = stockName,
                 DocumentNumber = self.C030_CisloPVP,
@@ -80,8 +80,6 @@ namespace CyroRex.KrosOmegaClient.Models
                 TotalAmountWithoutVat = (decimal?)self.C211_SumaSpolu,
                 TotalAmountWithVat = (decimal?)self.C212_SumaSpoluSDPH
             };
-
-            return result;
         }
     }
 }

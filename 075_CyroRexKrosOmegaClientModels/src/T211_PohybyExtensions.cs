@@ -14,7 +14,7 @@ namespace CyroRex.KrosOmegaClient.Models
         {
             if (self == null) throw new ArgumentNullException(nameof(self));
 
-            var result = new StockTransferItem
+            return new StockTransferItem
             {
                 StockItemName = plu?.C100_Nazov,
                 Quantity = (decimal?)self.C100_Mnozstvo,
@@ -46,8 +46,6 @@ namespace CyroRex.KrosOmegaClient.Models
                 WorkerName = userInfo?.C100_Meno,
                 WorkerSurname = userInfo?.C101_Priezvisko
             };
-
-            return result;
         }
     }
 }
