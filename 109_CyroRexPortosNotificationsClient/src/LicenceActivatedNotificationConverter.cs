@@ -30,15 +30,13 @@ namespace CyroRex.Portos.Notifications.Client
             var payload = notification.Payload.GetValue(CreateLicenceActivatedNotificationPayload);
 
             // Every metadata field is copied across unchanged. Only the payload type changes.
-            var convertedNotification = new LicenceActivatedNotification(
+            return new LicenceActivatedNotification(
                 notification.EventName,
                 notification.Sender,
                 notification.CreatedAt,
                 notification.ExpiresAt,
                 notification.ReferenceId,
                 payload);
-
-            return convertedNotification;
         }
 
         private ProductLicence CreateLicenceActivatedNotificationPayload(
@@ -46,9 +44,7 @@ namespace CyroRex.Portos.Notifications.Client
         {
             // The payload is read as the transfer shape and then mapped to the domain model.
             var dto = valueProvider.Deserialize<ProductLicenceDto>();
-            var payload = dto.ToModel();
-
-            return payload;
+            return dto.ToModel();
         }
     }
 }
