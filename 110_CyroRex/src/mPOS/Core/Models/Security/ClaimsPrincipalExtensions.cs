@@ -17,9 +17,7 @@ namespace CyroRex.mPOS.Core.Models.Security
                 // Identities of any other type are dropped, so the result may hold none.
                 var identities = self.Identities.OfType<PortosIdentity>();
 
-                var result = new PortosPrincipal(identities);
-
-                return result;
+                return new PortosPrincipal(identities);
             }
             else
             {
