@@ -47,7 +47,7 @@ public class NotificationTask<TResult> : NotificationTaskBase<Task<TResult>>, IN
     {
         get
         {
-            var t = (Task<TResult>?)InternalTask;
+            var t = InternalTask;
             if (t != null && t.Status == TaskStatus.RanToCompletion)
             {
                 return t.Result;
@@ -61,7 +61,7 @@ public class NotificationTask<TResult> : NotificationTaskBase<Task<TResult>>, IN
     /// </summary>
     public TResult GetResultOrThrow()
     {
-        var t = (Task<TResult>?)InternalTask;
+        var t = InternalTask;
         if (t == null || t.Status != TaskStatus.RanToCompletion)
         {
             throw new InvalidOperationException("Data cannot be accessed. Task did not ran to completion.");
