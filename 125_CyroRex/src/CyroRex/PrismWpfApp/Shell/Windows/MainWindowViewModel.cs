@@ -134,7 +134,7 @@ sealed class MainWindowViewModel : ViewModelBase, IAppNavigationInfoAware
     /// </summary>
     void RaiseSaveSettingsOnAppClosingEvent()
     {
-        var settingsPatch = (IApplicableAppSettingsPatch)appSettings.CreatePatch();
+        var settingsPatch = appSettings.CreatePatch();
         var e = new SaveSettingsOnAppClosingEventArgs(settingsPatch);
 
         eventAggregator.Publish<SaveSettingsOnAppClosingEvent, SaveSettingsOnAppClosingEventArgs>(e);
