@@ -32,23 +32,23 @@ internal static class HealthReportDtoExtensions
 		// new entry type sent by the server fails the whole report.
 		return new(dto.Select(i =>
 		{
-			if (i.Value is LicenseHealthReportEntryDto liel)
+			if (i.Value is LicenseHealthReportEntryDto licenseEntryDto)
 			{
-				return (PrismWpfApp.Modules.PortosApi.Abstractions.Models.HealthReportEntry)ToLicenseHealthReportEntry(liel);
+				return (PrismWpfApp.Modules.PortosApi.Abstractions.Models.HealthReportEntry)ToLicenseHealthReportEntry(licenseEntryDto);
 			}
-			else if (i.Value is OrderEndpointsHealthReportEntryDto ordEndDto)
+			else if (i.Value is OrderEndpointsHealthReportEntryDto orderEndpointsEntryDto)
 			{
-				return ToOrderEndpointsHealthReportEntry(ordEndDto);
+				return ToOrderEndpointsHealthReportEntry(orderEndpointsEntryDto);
 			}
 			else if (i.Value is FiscalPrintersHealthReportEntryDto fiscPrintersHealthReportEntryDto)
 			{
 				return ToFiscalPrintersHealthReportEntry(fiscPrintersHealthReportEntryDto);
 			}
-			else if (i.Value is FeatureHealthReportEntryDto feaHeaReportEntDto)
+			else if (i.Value is FeatureHealthReportEntryDto featureEntryDto)
 			{
 				// Only feature entries take the dictionary key, which serves as a display name
 				// fallback.
-				return ToFeatureHealthReportEntry(feaHeaReportEntDto, i.Key);
+				return ToFeatureHealthReportEntry(featureEntryDto, i.Key);
 			}
 
 			throw new NotImplementedException("Unknown health report DTO type.");
