@@ -78,8 +78,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
 
                 // The cached instance is never handed out. A caller changing the result would
                 // otherwise corrupt what later callers read.
-                IQueryResult<TModel> queryResultClone = queryResult.DeepClone();
-                return queryResultClone;
+                return queryResult.DeepClone();
             }
         }
 
@@ -106,8 +105,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
                     Cache.Model.Set(model);
                 }
 
-                TModel modelClone = model.DeepClone();
-                return modelClone;
+                return model.DeepClone();
             }
         }
 
@@ -134,8 +132,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
                     return model?.DeepClone();
                 }
 
-                TModel modelClone = model.DeepClone();
-                return modelClone;
+                return model.DeepClone();
             }
         }
 
