@@ -261,8 +261,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
 
             // Count is used only to decide whether anything changed. Models for which Set returns
             // false add nothing.
-            int count = models.Count(m => Cache.Model.Set(m));
-            return count;
+            return models.Count(m => Cache.Model.Set(m));
         }
 
         private void OnNotificationReceived(ResourceChangedNotification<TModel> e)
