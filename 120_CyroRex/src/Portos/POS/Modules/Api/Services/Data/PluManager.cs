@@ -156,9 +156,7 @@ internal class PluManager : ManagerBase<Plu>, IPluManager
             var pluDto = await result
                 .ConfigureAwait(false);
 
-            var plu = pluDto.ToModel();
-
-            return plu;
+            return pluDto.ToModel();
         }
         catch (ApiValidationResponseException exc)
         {
@@ -191,9 +189,7 @@ internal class PluManager : ManagerBase<Plu>, IPluManager
                 .DeleteAsync(key, cancellationToken)
                 .ConfigureAwait(false);
 
-            var stock = pluDto.ToModel();
-
-            return stock;
+            return pluDto.ToModel();
         }
         catch (ApiResponseException exc) when (exc.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
         {
