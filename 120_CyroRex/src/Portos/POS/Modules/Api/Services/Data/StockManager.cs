@@ -88,9 +88,7 @@ internal sealed class StockManager : ManagerBase<Stock>, IStockManager
             var stockDto = await client.UpdateAsync(key, dto, cancellationToken)
                         .ConfigureAwait(false);
 
-            var stock = stockDto.ToModel();
-
-            return stock;
+            return stockDto.ToModel();
         }
         catch (ApiValidationResponseException exc)
         {
@@ -121,9 +119,7 @@ internal sealed class StockManager : ManagerBase<Stock>, IStockManager
             var stockDto = await client.DeleteAsync(key, cancellationToken)
                 .ConfigureAwait(false);
 
-            var stock = stockDto.ToModel();
-
-            return stock;
+            return stockDto.ToModel();
         }
         catch (ApiResponseException exc) when (exc.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
         {
