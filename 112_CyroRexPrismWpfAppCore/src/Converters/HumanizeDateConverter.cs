@@ -46,9 +46,7 @@ public class HumanizeDateConverter : MarkupExtension, IValueConverter
 			// as argument {0}.
 			format ??= FallbackFormat;
 
-			var res = string.Format(culture, format, localDateTime);
-
-			return res;
+			return string.Format(culture, format, localDateTime);
 		}
 
 		return NullValue;
