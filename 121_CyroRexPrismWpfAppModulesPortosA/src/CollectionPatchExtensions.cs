@@ -182,9 +182,7 @@ namespace CyroRex.PrismWpfApp.Modules.PortosApi.Abstractions
         {
             object? id = model.GetId();
 
-            bool removed = collection.RemoveFirstWhere(i => i.GetId()?.Equals(id) ?? false);
-
-            return removed;
+            return collection.RemoveFirstWhere(i => i.GetId()?.Equals(id) ?? false);
         }
 
         public static bool TryGetUpdatedOrDeletedById<TModel>(this CollectionPatch<TModel> patch, object id, [NotNullWhen(true)] out TModel? model)
