@@ -59,14 +59,14 @@ internal sealed class InteractionService : IInteractionService
 
         try
         {
-            var options2 = new ActivityDialogOptions(options);
-            var parameters = new DialogParameters().SetOptions(options2);
+            var dialogOptions = new ActivityDialogOptions(options);
+            var parameters = new DialogParameters().SetOptions(dialogOptions);
             // The lock is not released when this method returns. It stays held while the activity
             // dialog is open and is released only by the close callback, so the next Raise call
             // waits until the returned token's dialog is closed.
             var token = this.dialogService.BeginShowDialog("ActivityDialogView", parameters, _ => locker.Dispose());
 
-            return new ActivityTerminationToken(token, options2.Progress);
+            return new ActivityTerminationToken(token, dialogOptions.Progress);
         }
         catch
         {
@@ -92,14 +92,14 @@ internal sealed class InteractionService : IInteractionService
 
         try
         {
-            var options2 = new ProgressActivityDialogOptions(options);
-            var parameters = new DialogParameters().SetOptions(options2);
+            var dialogOptions = new ProgressActivityDialogOptions(options);
+            var parameters = new DialogParameters().SetOptions(dialogOptions);
             // Same ownership as the plain activity dialog: the close callback releases the lock,
             // so the caller must close the returned token before any other dialog or snackbar can
             // be raised.
             var cancellation = this.dialogService.BeginShowDialog("ProgressActivityDialogView", parameters, _ => locker.Dispose());
 
-            return new ProgressActivityTerminationToken(cancellation, options2.Progress);
+            return new ProgressActivityTerminationToken(cancellation, dialogOptions.Progress);
         }
         catch
         {
@@ -122,13 +122,13 @@ internal sealed class InteractionService : IInteractionService
 
         try
         {
-            var options2 = new MultiStageProgressActivityDialogOptions(options);
-            var parameters = new DialogParameters().SetOptions(options2);
+            var dialogOptions = new MultiStageProgressActivityDialogOptions(options);
+            var parameters = new DialogParameters().SetOptions(dialogOptions);
             // The close callback releases the lock. Until the dialog closes, every other Raise
             // call waits.
             var cancellation = this.dialogService.BeginShowDialog("MultiStageProgressActivityDialogView", parameters, _ => locker.Dispose());
 
-            return new MultiStageProgressActivityTerminationToken(cancellation, options2.Progress);
+            return new MultiStageProgressActivityTerminationToken(cancellation, dialogOptions.Progress);
         }
         catch
         {
