@@ -64,7 +64,7 @@ namespace CyroRex.PrismWpfApp.Modules.FileInteractivity
             // rather than an empty one.
             if (options.Filters.Count > 0)
             {
-                dialog.Filter = options.Filters.AsEnumerable<FileExtensionFilter>().ToToDialogFilterString();
+                dialog.Filter = options.Filters.AsEnumerable<FileExtensionFilter>().ToDialogFilterString();
             }
         }
 
@@ -88,11 +88,11 @@ namespace CyroRex.PrismWpfApp.Modules.FileInteractivity
             }
             if (options.Filters.Count > 0)
             {
-                dialog.Filter = options.Filters.AsEnumerable<FileExtensionFilter>().ToToDialogFilterString();
+                dialog.Filter = options.Filters.AsEnumerable<FileExtensionFilter>().ToDialogFilterString();
             }
         }
 
-        public static string ToToDialogFilterString(this IEnumerable<FileExtensionFilter> filters)
+        public static string ToDialogFilterString(this IEnumerable<FileExtensionFilter> filters)
         {
             if (filters is null)
             {
