@@ -100,8 +100,8 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
 
 			try
 			{
-				var resultArticlePriceDto = await api.DeleteAsync(key, cancellationToken).ConfigureAwait(false);
-				return resultArticlePriceDto.ToModel();
+				var resultDto = await api.DeleteAsync(key, cancellationToken).ConfigureAwait(false);
+				return resultDto.ToModel();
 			}
 			catch (ApiResponseException e) when (e.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
 			{
