@@ -92,13 +92,13 @@ internal sealed class CompanyManager : ManagerBase<Company>, ICompanyManager
         var api = portosClient.GetCompaniesApi();
         // The request task is started here. Its validation errors only surface when it is awaited
         // inside the try below.
-        var entity = string.IsNullOrWhiteSpace(modelId)
+        var requestTask = string.IsNullOrWhiteSpace(modelId)
             ? api.CreateAsync(payload, cancellationToken)
             : api.UpdateAsync(modelId, payload, cancellationToken);
 
         try
         {
-            var responseDto = await entity.ConfigureAwait(false);
+            var responseDto = await requestTask.ConfigureAwait(false);
             return responseDto.ToModel();
         }
         catch (ApiValidationResponseException ex)

@@ -76,13 +76,13 @@ internal sealed class StockTakingManager : ManagerBase<StockTaking>, IStockTakin
         var modelId = model.GetId();
         var api = portosClient.GetStockTakingsApi();
         // The request starts before the try. Its failures surface when it is awaited below.
-        var entity = string.IsNullOrWhiteSpace(modelId)
+        var requestTask = string.IsNullOrWhiteSpace(modelId)
             ? api.CreateAsync(payload, cancellationToken)
             : api.UpdateAsync(modelId, payload, cancellationToken);
 
         try
         {
-            var responseDto = await entity.ConfigureAwait(false);
+            var responseDto = await requestTask.ConfigureAwait(false);
             return responseDto.ToModel();
         }
         catch (ApiValidationResponseException ex)
