@@ -23,11 +23,11 @@ internal sealed class LocalizationController : IDisposable
         this.localizationService = localizationService ?? throw new ArgumentNullException(nameof(localizationService));
         // Subscribing before the first apply means a change arriving in between is still applied
         // rather than missed.
-        settingsChangeToken = this.appSettings.GetSettingsChangeToken(ApplyAppearanceSettings);
-        ApplyAppearanceSettings();
+        settingsChangeToken = this.appSettings.GetSettingsChangeToken(ApplyCultureSettings);
+        ApplyCultureSettings();
     }
 
-    private void ApplyAppearanceSettings()
+    private void ApplyCultureSettings()
     {
         var cultureInfo = appSettings.GetCultureInfo();
         localizationService.SetApplicationLocale(cultureInfo);
