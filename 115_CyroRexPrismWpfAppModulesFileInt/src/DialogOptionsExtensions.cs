@@ -64,7 +64,7 @@ namespace CyroRex.PrismWpfApp.Modules.FileInteractivity
             // rather than an empty one.
             if (options.Filters.Count > 0)
             {
-                dialog.Filter = options.Filters.AsEnumerable<FileExtensionFilter>().ToDialogFilterString();
+                dialog.Filter = options.Filters.ToDialogFilterString();
             }
         }
 
@@ -88,7 +88,7 @@ namespace CyroRex.PrismWpfApp.Modules.FileInteractivity
             }
             if (options.Filters.Count > 0)
             {
-                dialog.Filter = options.Filters.AsEnumerable<FileExtensionFilter>().ToDialogFilterString();
+                dialog.Filter = options.Filters.ToDialogFilterString();
             }
         }
 
