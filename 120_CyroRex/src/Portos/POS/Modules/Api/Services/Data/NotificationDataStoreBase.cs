@@ -197,15 +197,13 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
                 throw new InvalidOperationException("Non-empty collection of changed models expected.");
             }
 
-            CollectionPatch<TModel> collectionPatch = action switch
+            return action switch
             {
                 ResourceChangeAction.Created => new CollectionPatch<TModel>(models, null, null),
                 ResourceChangeAction.Updated => new CollectionPatch<TModel>(null, models, null),
                 ResourceChangeAction.Deleted => new CollectionPatch<TModel>(null, null, models),
                 _ => throw new NotImplementedException()
             };
-
-            return collectionPatch;
         }
 
         /// <summary>Applies removed, updated and added resources of the patch to the cache.</summary>
