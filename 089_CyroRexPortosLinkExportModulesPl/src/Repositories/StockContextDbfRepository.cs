@@ -27,7 +27,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
 
         protected readonly DbfOleMapper<BarcodeMappingDbfRow> barcodes;
 
-        protected readonly DbfOleMapper<PurchaserDbwFow> purchasers;
+        protected readonly DbfOleMapper<PurchaserDbfRow> purchasers;
 
         protected readonly DbfOleMapper<PluDbfRow> plus;
 
@@ -89,7 +89,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
             // cannot be configured.
             this.articleCategories = DbfOleMapper<ArticleCategoryDbfRow>.FromFile(absoluteDirectoryPath, ArticleCategoriesFileName);
             this.barcodes = DbfOleMapper<BarcodeMappingDbfRow>.FromFile(absoluteDirectoryPath, BarcodesFileName);
-            this.purchasers = DbfOleMapper<PurchaserDbwFow>.FromFile(absoluteDirectoryPath, PurchasersFileName);
+            this.purchasers = DbfOleMapper<PurchaserDbfRow>.FromFile(absoluteDirectoryPath, PurchasersFileName);
             this.plus = DbfOleMapper<PluDbfRow>.FromFile(absoluteDirectoryPath, PlusFileName);
             this.suppliers = DbfOleMapper<SupplierDbfRow>.FromFile(absoluteDirectoryPath, SuppliersFileName);
             this.receipts = DbfOleMapper<ReceiptDbfRow>.FromFile(absoluteDirectoryPath, ReceiptsFileName);
@@ -547,13 +547,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
                 .Companies
                 .Where(i => i.Type == CompanyType.Purchaser);
 
-            var rows_Purchasers = new List<PurchaserDbwFow>();
+            var rows_Purchasers = new List<PurchaserDbfRow>();
             foreach (var purchaser in purchasers)
             {
-                PurchaserDbwFow row;
+                PurchaserDbfRow row;
                 try
                 {
-                    row = PurchaserDbwFow.FromCompany(purchaser);
+                    row = PurchaserDbfRow.FromCompany(purchaser);
                 }
                 catch (Exception ex)
                 {

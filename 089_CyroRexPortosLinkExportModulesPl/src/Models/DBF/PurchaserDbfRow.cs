@@ -7,7 +7,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.DBF
     /// <summary>
     /// Customer row, adding personal number, customer number, discount rate and due days columns.
     /// </summary>
-    internal class PurchaserDbwFow : CompanyDbfRow
+    internal class PurchaserDbfRow : CompanyDbfRow
     {
         [StringColumn("RC", 11, false)]
         public string PersonalIdentificationNumber
@@ -57,12 +57,12 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.DBF
         /// Writes only the discount of the customer columns; customer number is always empty, and
         /// due days and personal number stay null.
         /// </summary>
-        public static PurchaserDbwFow FromCompany(Company company)
+        public static PurchaserDbfRow FromCompany(Company company)
         {
             if (company == null)
                 throw new ArgumentNullException(nameof(company));
 
-            var row = new PurchaserDbwFow();
+            var row = new PurchaserDbfRow();
             MapFromCompany(row, company);
 
             row.CustomerNumber = string.Empty;
