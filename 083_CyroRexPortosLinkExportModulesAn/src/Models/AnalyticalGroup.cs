@@ -85,7 +85,7 @@ namespace CyroRex.Portos.Link.ExportModules.AnalyticalStats.Models
 
         private void CreateAmountForArticleCategoryLabel(string articleCategoryLabel, CyroRex.Math.Money initialAmount)
         {
-            var x = new AnalyticalGroupAmount(
+            var groupAmount = new AnalyticalGroupAmount(
                 new AnalyticalGroup
                 {
                     ArticleCategories = new List<string> { articleCategoryLabel },
@@ -95,11 +95,9 @@ namespace CyroRex.Portos.Link.ExportModules.AnalyticalStats.Models
 
             // Replaces the zero set by the constructor with the first amount, keeping the amount's
             // own currency.
-            x.Amount = initialAmount;
+            groupAmount.Amount = initialAmount;
 
-            var y = x;
-
-            this.Add(y);
+            this.Add(groupAmount);
         }
     }
 
