@@ -225,8 +225,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             {
                 // Runs on the thread pool so the UI thread stays responsive while the stock is
                 // read.
-                var t = await Task.Run(() => this.stockContextService.GetData(cancellationToken));
-                stockContext = t;
+                stockContext = await Task.Run(() => this.stockContextService.GetData(cancellationToken));
             }
             catch (OperationCanceledException)
             {
@@ -449,8 +448,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 // Stops early if cancellation was requested while the activity was being raised.
                 cancellationToken.ThrowIfCancellationRequested();
 
-                var dt = await Task.Run(() => this.stockContextService.GetData(cancellationToken));
-                var stockContext = dt;
+                var stockContext = await Task.Run(() => this.stockContextService.GetData(cancellationToken));
 
                 // ReplaceAll receives the full stock context read just above, so the target
                 // reflects the till database as of that read.
@@ -681,11 +679,11 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
             try
             {
-                var context2 = await Task.Run(() => repository.GetAll(domesticCurrencyLabel, cancellationToken));
+                var stockContext = await Task.Run(() => repository.GetAll(domesticCurrencyLabel, cancellationToken));
 
                 // Warnings is assigned after the await returns to the captured context. Setting it
                 // also raises HasWarnings through OnPropertyChanged.
-                this.Warnings = await Task.Run(() => this.stockContextService.UpdateData(context2, progressActivityToken.Progress, cancellationToken));
+                this.Warnings = await Task.Run(() => this.stockContextService.UpdateData(stockContext, progressActivityToken.Progress, cancellationToken));
 
                 progressActivityToken.TerminateActivity();
             }
