@@ -38,14 +38,14 @@ namespace CyroRex.Portos.Link.ExportModules.AnalyticalStats.Services
             var currentDsrs = await this.dailySalesReports.GetCurrentForActiveFiscals(cancellationToken);
             var currentDsrTickets = await this.tickets.GetAllByDailySalesReports(currentDsrs, cancellationToken);
 
-            foreach (var cdt in currentDsrTickets)
+            foreach (var ticket in currentDsrTickets)
             {
-                var cdti = cdt.Items;
-                var ticketDiscountRate = cdt.DiscountRate;
+                var ticketItems = ticket.Items;
+                var ticketDiscountRate = ticket.DiscountRate;
 
-                foreach (var cdtii in cdti)
+                foreach (var ticketItem in ticketItems)
                 {
-                    var plu = cdtii.Plu;
+                    var plu = ticketItem.Plu;
 
                     // Items without a category are collected under a shared placeholder label,
                     // which becomes its own group unless configured.
@@ -54,7 +54,7 @@ namespace CyroRex.Portos.Link.ExportModules.AnalyticalStats.Services
                           : plu.ArticleCategoryLabel;
 
                     // Ticket-level discount is passed in, so totals include it.
-                    var amount = cdtii.GetTotalPriceNetto(ticketDiscountRate);
+                    var amount = ticketItem.GetTotalPriceNetto(ticketDiscountRate);
 
                     amounts.AddAmount(categoryLabel, amount);
                 }
