@@ -10,14 +10,14 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
     {
         public static readonly PluPurchaseTypeEqualityComparer Instance = new PluPurchaseTypeEqualityComparer();
 
-        public bool Equals(CyroRex.mPOS.Core.Models.PluPurchaseType b1, CyroRex.mPOS.Core.Models.PluPurchaseType b2)
+        public bool Equals(CyroRex.mPOS.Core.Models.PluPurchaseType x, CyroRex.mPOS.Core.Models.PluPurchaseType y)
         {
-            if (b2 == null && b1 == null)
+            if (y == null && x == null)
                 return true;
-            else if (b1 == null || b2 == null)
+            else if (x == null || y == null)
                 return false;
             else
-                return b1.PurchaseType == b2.PurchaseType && b1.Enabled == b2.Enabled && b1.VatCategory == b2.VatCategory;
+                return x.PurchaseType == y.PurchaseType && x.Enabled == y.Enabled && x.VatCategory == y.VatCategory;
         }
 
         /// <summary>
