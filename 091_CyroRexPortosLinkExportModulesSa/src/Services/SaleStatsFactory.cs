@@ -124,25 +124,25 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services
                 throw new ArgumentNullException(nameof(options));
             }
 
-            var f = new StockTransferQueryFilter();
+            var filter = new StockTransferQueryFilter();
 
             // Either bound may be missing; a missing bound leaves that side of the document date
             // range open, and with no bounds the whole history is loaded.
             if (options.DateFrom.HasValue)
             {
-                f.DocumentDate.GreaterThanOrEqual(options.DateFrom.Value);
+                filter.DocumentDate.GreaterThanOrEqual(options.DateFrom.Value);
             }
 
             if (options.DateTo.HasValue)
             {
-                f.DocumentDate.LessThanOrEqual(options.DateTo.Value);
+                filter.DocumentDate.LessThanOrEqual(options.DateTo.Value);
             }
 
             // The types come from the interface property, so an empty selection here becomes the
             // fallback set rather than a filter that matches nothing.
-            f.Type.In(options.Types);
+            filter.Type.In(options.Types);
 
-            return stockTransferService.GetAllAsync(f, 1000, progress, cancellationToken);
+            return stockTransferService.GetAllAsync(filter, 1000, progress, cancellationToken);
         }
 
         private Task<IReadOnlyList<Ticket>> GetTicketsAsync(
@@ -161,21 +161,21 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services
                 return Task.FromResult<IReadOnlyList<Ticket>>(new List<mPOS.Core.Models.Ticket>(0));
             }
 
-            var f = new TicketQueryFilter();
+            var filter = new TicketQueryFilter();
 
             // Receipts are filtered by close date, while stock movements use document date, so the
             // two sources can disagree near the range edges.
             if (options.DateFrom.HasValue)
             {
-                f.CloseDate.GreaterThanOrEqual(options.DateFrom.Value);
+                filter.CloseDate.GreaterThanOrEqual(options.DateFrom.Value);
             }
 
             if (options.DateTo.HasValue)
             {
-                f.CloseDate.LessThanOrEqual(options.DateTo.Value);
+                filter.CloseDate.LessThanOrEqual(options.DateTo.Value);
             }
 
-            return ticketService.GetAllAsync(f, 1000, progress, cancellationToken);
+            return ticketService.GetAllAsync(filter, 1000, progress, cancellationToken);
         }
 
         private IProgress<LoadProgressContext> CreateProgressForSubtask(IProgress<ProgressValue> progress, string messagePrefix)
@@ -187,8 +187,7 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services
                 // For example, 250 of 1000 loaded gives the prefix, a new line, then "(250 z
                 // 1000)".
                 var message = $"{messagePrefix}{Environment.NewLine}({p.Loaded} z {p.Total})";
-                var v = ProgressValue.Create(p.Loaded, p.Total, message);
-                progress.Report(v);
+                progress.Report(ProgressValue.Create(p.Loaded, p.Total, message));
             });
         }
     }
