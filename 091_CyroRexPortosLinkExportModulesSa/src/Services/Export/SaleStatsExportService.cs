@@ -113,7 +113,7 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services.Export
 		private CellReference AddFilterSection(SLDocument doc, SaleStats stats, CellReference topLeftCell)
 		{
 			CellReference currentTopLeftCell = topLeftCell;
-			ISaleStatsOptions o = stats.Options;
+			ISaleStatsOptions options = stats.Options;
 
 			//
 			// Filters section
@@ -124,31 +124,31 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Services.Export
 			currentTopLeftCell = currentTopLeftCell.StartOfNextLine();
 
 			doc.SetCellValue(currentTopLeftCell, "Dátum od:");
-			if (o.DateFrom.HasValue)
+			if (options.DateFrom.HasValue)
 			{
 				// Dates are shown in local time with a fixed day-first format regardless of the
 				// machine's culture.
-				string str = o.DateFrom.Value.ToLocalTime().ToString("dd.MM.yyyy HH:mm:ss");
+				string str = options.DateFrom.Value.ToLocalTime().ToString("dd.MM.yyyy HH:mm:ss");
 				doc.SetCellValue(currentTopLeftCell.NextColumn(), str);
 			}
 			currentTopLeftCell = currentTopLeftCell.StartOfNextLine();
 
 			doc.SetCellValue(currentTopLeftCell, "Dátum do:");
-			if (o.DateTo.HasValue)
+			if (options.DateTo.HasValue)
 			{
-				string str = o.DateTo.Value.ToLocalTime().ToString("dd.MM.yyyy HH:mm:ss");
+				string str = options.DateTo.Value.ToLocalTime().ToString("dd.MM.yyyy HH:mm:ss");
 				doc.SetCellValue(currentTopLeftCell.NextColumn(), str);
 			}
 			currentTopLeftCell = currentTopLeftCell.StartOfNextLine();
 
 			doc.SetCellValue(currentTopLeftCell, "Fiskálne tlačiarne:");
 			// A null or empty list means no filter, shown as "all".
-			string fiscalPrintersFilter = o.FiscalNames?.Count > 0 ? String.Join(", ", o.FiscalNames.ToArray()) : "(všetky)";
+			string fiscalPrintersFilter = options.FiscalNames?.Count > 0 ? String.Join(", ", options.FiscalNames.ToArray()) : "(všetky)";
 			doc.SetCellValue(currentTopLeftCell.NextColumn(), fiscalPrintersFilter);
 			currentTopLeftCell = currentTopLeftCell.StartOfNextLine();
 
 			doc.SetCellValue(currentTopLeftCell, "Typy skladových pohybov:");
-			string stockTransfersFilter = o.Types?.Count > 0 ? String.Join(", ", o.Types.Select(i => i.GetDescription()).ToArray()) : "(všetky)";
+			string stockTransfersFilter = options.Types?.Count > 0 ? String.Join(", ", options.Types.Select(i => i.GetDescription()).ToArray()) : "(všetky)";
 			doc.SetCellValue(currentTopLeftCell.NextColumn(), stockTransfersFilter);
 
 			currentTopLeftCell = currentTopLeftCell.StartOfNextLine();
