@@ -211,14 +211,14 @@ internal class SaleStatsExportViewModel : ViewModelBase, ISaleStatsExportViewMod
 
         // The same source is handed to the progress activity so its cancel button can trip the
         // token below.
-        var ctx = new CancellationTokenSource();
+        var cts = new CancellationTokenSource();
 
-        var cancellationToken = ctx.Token;
+        var cancellationToken = cts.Token;
 
         var activityContext = new ActivityContext(
             "Štatistiky predaja sa exportujú",
             "Zrušiť",
-            ctx);
+            cts);
 
         var activityToken = await interactionService.RaiseProgressActivityAsync(activityContext);
 
