@@ -152,8 +152,7 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats.Services.Calculation
             new Progress<LoadProgressContext>(p =>
             {
                 var message = $"{messagePrefix}{Environment.NewLine}({p.Loaded} z {p.Total})";
-                var pc = ProgressValue.Create(p.Loaded, p.Total, message);
-                progress.Report(pc);
+                progress.Report(ProgressValue.Create(p.Loaded, p.Total, message));
             });
     }
 }
