@@ -73,11 +73,11 @@ namespace CyroRex.Portos.Link.Modules.API.Services {
                 // opened report when several are open.
                 q.Sort.SortDescending<DailySalesReport>("OpenDate");
                 q.Pagination = Pagination.TakeFirst;
-                var d = (await this.dailySalesReports.GetAll(q, cancellationToken)).Items.FirstOrDefault();
+                var dailySalesReport = (await this.dailySalesReports.GetAll(q, cancellationToken)).Items.FirstOrDefault();
                 // Fiscals without an open report are skipped, so the result may be shorter than
                 // the fiscal list.
-                if (d != null) {
-                    result.Add(d.ToModel());
+                if (dailySalesReport != null) {
+                    result.Add(dailySalesReport.ToModel());
                 }               
             }
 

@@ -76,10 +76,10 @@ namespace CyroRex.Portos.Link.Modules.API.Services {
             return this.GetAllAsync<PluQuery, PluQueryFilter, Plu>(filter, "Id", pageSize, progress, async (q, ct) => {
                 var r = await this.plus.GetAll(q, ct).ConfigureAwait(false);
 
-                var m = r.Items.Select(i => i.ToModel()).ToArray();
+                var items = r.Items.Select(i => i.ToModel()).ToArray();
                 // The server total count is carried into the result so the pager knows when to
                 // stop.
-                return new CyroRex.Data.Querying.QueryResult<Plu>(q, m, r.TotalCount);
+                return new CyroRex.Data.Querying.QueryResult<Plu>(q, items, r.TotalCount);
             }, cancellationToken);
         }
 
