@@ -77,7 +77,7 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Services.CSV
             // Net item prices take the receipt-level discount rate into account as well as the
             // item's own discount.
             decimal ticketDiscountRate = parentTicket.DiscountRate;
-            TicketItemPlu self_Plu = self.Plu;
+            TicketItemPlu plu = self.Plu;
 
             entry.ItemDiscountAmountWithVat = self.DiscountAmount.Amount;
             entry.ItemDiscountRate = self.DiscountRate;
@@ -86,13 +86,13 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Services.CSV
             entry.ItemUnitPriceBruttoWithVat = self.UnitPriceBrutto.Amount;
             entry.ItemUnitPriceNettoWithVat = self.GetUnitPriceNetto(ticketDiscountRate).Amount;
             entry.ItemTotalPriceNettoWithVat = self.GetTotalPriceNetto(ticketDiscountRate).Amount;
-            entry.ItemArticleCategoryLabel = self_Plu.ArticleCategoryLabel;
-            entry.ItemCode = (decimal)self_Plu.Code;
-            entry.ItemDescription = self_Plu.Description;
-            entry.ItemName = self_Plu.Name;
-            entry.ItemStockName = self_Plu.StockName;
-            entry.ItemType = self_Plu.Type.ToString();
-            entry.ItemVatRate = (decimal)self_Plu.VatInfo.Rate;
+            entry.ItemArticleCategoryLabel = plu.ArticleCategoryLabel;
+            entry.ItemCode = (decimal)plu.Code;
+            entry.ItemDescription = plu.Description;
+            entry.ItemName = plu.Name;
+            entry.ItemStockName = plu.StockName;
+            entry.ItemType = plu.Type.ToString();
+            entry.ItemVatRate = (decimal)plu.VatInfo.Rate;
         }
 
         private static void BindTo(this Ticket self, TicketCsvEntry entry)

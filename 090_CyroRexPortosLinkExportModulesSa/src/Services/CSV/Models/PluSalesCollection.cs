@@ -43,14 +43,14 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Services.CSV.Models
                 throw new ArgumentNullException(nameof(ticketItem));
             }
 
-            TicketItemPlu ticketItem_Plu = ticketItem.Plu;
+            TicketItemPlu plu = ticketItem.Plu;
 
             string codes;
             // Anonymous products have no catalogue entry, so their codes column stays empty. A
             // product missing from the catalogue also yields empty codes.
-            if (!ticketItem_Plu.IsAnonymous)
+            if (!plu.IsAnonymous)
             {
-                var pluId = new PluId(ticketItem_Plu.Code, ticketItem_Plu.StockName);
+                var pluId = new PluId(plu.Code, plu.StockName);
                 PluCodes pluCodes = plus.FirstOrDefault(pluId)?.Codes;
                 codes = pluCodes != null ? String.Join(" | ", pluCodes) : null;
             }
@@ -61,16 +61,16 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.Services.CSV.Models
 
             var item = new PluSalesItem()
             {
-                ArticleCategoryLabel = ticketItem_Plu.ArticleCategoryLabel,
-                Code = (decimal)ticketItem_Plu.Code,
+                ArticleCategoryLabel = plu.ArticleCategoryLabel,
+                Code = (decimal)plu.Code,
                 Codes = codes,
-                Name = ticketItem_Plu.Name,
+                Name = plu.Name,
                 Quantity = ticketItem.Quantity.Amount,
                 QuantityUnit = ticketItem.Quantity.Unit,
-                StockName = ticketItem_Plu.StockName,
+                StockName = plu.StockName,
                 TotalPriceNettoWithVat = ticketItem.GetTotalPriceNetto(ticketDiscountRate).Amount,
-                Type = ticketItem_Plu.Type,
-                VatRate = (decimal)ticketItem_Plu.VatInfo.Rate
+                Type = plu.Type,
+                VatRate = (decimal)plu.VatInfo.Rate
             };
 
             // Only the first compatible row takes the item. Codes is not part of the merge key, so
