@@ -101,8 +101,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             if (!dsr.IsClosed) { throw new ArgumentException("Closed daily sales report expected.", nameof(dsr)); }
             if (fiscal is null) { throw new ArgumentNullException(nameof(fiscal)); }
 
-            var _ = dsr.CurrencyLabel;
-
             var saleItems = new List<StockTransferItem>();
             var refundItems = new List<StockTransferItem>();
 
