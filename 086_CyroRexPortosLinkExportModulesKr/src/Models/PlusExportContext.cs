@@ -70,7 +70,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             var toll = 1;
 
             // VAT calculation related
-            var calculationBase = (int)StockItemRetailPriceCalculationType.AverageWithMargin;
+            var calculationBase = StockItemRetailPriceCalculationType.AverageWithMargin;
             // Negative rounding here is passed through to the price level as-is; its meaning is
             // defined by the import format.
             var digitRounding = (-2);
@@ -104,7 +104,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                 // Description is preferred as the article name and Name is the fallback when it is
                 // empty.
                 var type = PluTypeConverter.Convert(plu.Type);
-                var bar = plu.Unit;
+                var measurementUnit = plu.Unit;
                 // The VAT rate written to the file comes from the converter, not from the
                 // looked-up rate, so the two can differ if the data disagrees.
                 var vatRateKros = vatCategoryConverter.Convert(pluVatCategory);
@@ -116,7 +116,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                 {
                     Name = itemName,
                     Code = plu.Codes?.FirstOrDefault(),
-                    MeasurementUnit = bar,
+                    MeasurementUnit = measurementUnit,
                     Min = 0,
                     Max = 0,
                     VATRate = vatRateKros,
@@ -157,7 +157,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                             Title = "Fixná PC",
                             Margin = 0,
                             Rounding = digitRounding,
-                            CalculationType = (StockItemRetailPriceCalculationType)calculationBase,
+                            CalculationType = calculationBase,
                             RetailPrice = retailPrice,
                             Currency = currencyLabel,
                             VariableMarginID = 0,
