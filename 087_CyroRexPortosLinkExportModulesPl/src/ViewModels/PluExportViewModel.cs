@@ -352,9 +352,9 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
             try
             {
-                // Both a failed cast of settings and a failure in reading the path end up here.
+                // A failure in reading the path ends up here.
                 // The user sees a missing-configuration notification instead of a crash.
-                exportDir = ((IDbfStockContextRepositoryConfiguration)this.settings).DataDirectoryPath;
+                exportDir = this.settings.DataDirectoryPath;
             }
             catch (Exception ex)
             {
@@ -383,7 +383,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             // nothing.
             if (res == true)
             {
-                var repo = this.repositoryFactory.GetFromDbfDirectory(exportDir, (IDbfStockContextRepositoryConfiguration)settings);
+                var repo = this.repositoryFactory.GetFromDbfDirectory(exportDir, settings);
 
                 var snack = SnackbarContext.WithFileOpenAction("Sklad bol úspešne exportovaný.", exportDir, "OTVORIŤ ADRESÁR");
 
@@ -412,7 +412,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 return;
             }
 
-            var repo = this.repositoryFactory.GetFromXlsFile(filePath, (IXlsStockContextRepositoryConfiguration)settings);
+            var repo = this.repositoryFactory.GetFromXlsFile(filePath, settings);
 
             var snack = SnackbarContext.WithFileOpenAction("Sklad bol úspešne exportovaný.", filePath, "OTVORIŤ");
 
@@ -489,7 +489,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
             try
             {
-                exportDir = ((IDbfStockContextRepositoryConfiguration)this.settings).DataDirectoryPath;
+                exportDir = this.settings.DataDirectoryPath;
             }
             catch (Exception ex)
             {
@@ -521,7 +521,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 // The repository is created off the UI thread. ConfigureAwait(true) resumes on the
                 // captured context, so DoImport starts its UI interactions on the UI thread.
                 var repository =
-                    await Task.Run(() => this.repositoryFactory.GetFromDbfDirectory(exportDir, (IDbfStockContextRepositoryConfiguration)settings)).ConfigureAwait(true);
+                    await Task.Run(() => this.repositoryFactory.GetFromDbfDirectory(exportDir, settings)).ConfigureAwait(true);
 
                 await this.DoImport(repository);
             }
@@ -548,7 +548,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
             // Same pattern as the DBF import. The repository is built in the background, and
             // execution resumes on the captured context.
-            var repository = await Task.Run(() => this.repositoryFactory.GetFromXlsFile(filePath, (IXlsStockContextRepositoryConfiguration)settings))
+            var repository = await Task.Run(() => this.repositoryFactory.GetFromXlsFile(filePath, settings))
                 .ConfigureAwait(true);
 
             await this.DoImport(repository);
