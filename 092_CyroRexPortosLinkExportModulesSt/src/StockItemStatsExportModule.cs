@@ -52,8 +52,8 @@ namespace CyroRex.Portos.Link.ExportModules.StockItemStats
 
 		private void RegisterMenuItem()
 		{
-			var i = container.Resolve<StockItemStatsExportMenuItem>();
-			container.Resolve<IMenuManager>().Add(i);
+			var menuItem = container.Resolve<StockItemStatsExportMenuItem>();
+			container.Resolve<IMenuManager>().Add(menuItem);
 		}
 	}
 }
