@@ -1,5 +1,6 @@
 using CyroRex.DBF.Attributes;
 using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.Link.Infrastructure.Resources;
 
 namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
 {
@@ -8,10 +9,10 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
     /// </summary>
     internal class ArticleCategoryXlsRow
     {
-        [StringColumn("SKUPINA", 255)]
+        [StringColumn("SKUPINA", Constants.MaxOleDbColumnContentLength)]
         public string Label { get; set; }
 
-        [StringColumn("POPIS", 255, false)]
+        [StringColumn("POPIS", Constants.MaxOleDbColumnContentLength, false)]
         public string Description { get; set; }
 
         public ArticleCategory AsArticleCategory()

@@ -3,6 +3,7 @@ using CyroRex.Common.Extensions;
 using CyroRex.DBF.Attributes;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Converters;
+using CyroRex.Portos.Link.Infrastructure.Resources;
 
 namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
 {
@@ -15,7 +16,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [CharColumn("TYP")]
         public string Type { get; set; }
 
-        [StringColumn("NAZOV", 255)]
+        [StringColumn("NAZOV", Constants.MaxOleDbColumnContentLength)]
         public string Name { get; set; }
 
         [StringColumn("ICO", 20)]
@@ -27,22 +28,22 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [StringColumn("ICDPH", 20, false)]
         public string VatId { get; set; }
 
-        [StringColumn("ULICA", 255, false)]
+        [StringColumn("ULICA", Constants.MaxOleDbColumnContentLength, false)]
         public string AddressStreet { get; set; }
 
-        [StringColumn("MESTO", 255, false)]
+        [StringColumn("MESTO", Constants.MaxOleDbColumnContentLength, false)]
         public string AddressCity { get; set; }
 
         [StringColumn("PSC", 10, false)]
         public string AddressZipCode { get; set; }
 
-        [StringColumn("STAT", 255, false)]
+        [StringColumn("STAT", Constants.MaxOleDbColumnContentLength, false)]
         public string AddressCountry { get; set; }
 
-        [StringColumn("TELEFON", 255, false)]
+        [StringColumn("TELEFON", Constants.MaxOleDbColumnContentLength, false)]
         public string Phone { get; set; }
 
-        [StringColumn("EMAIL", 255, false)]
+        [StringColumn("EMAIL", Constants.MaxOleDbColumnContentLength, false)]
         public string Email { get; set; }
 
         public Company AsCompany()

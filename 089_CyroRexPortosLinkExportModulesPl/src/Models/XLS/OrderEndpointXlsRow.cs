@@ -1,5 +1,6 @@
 using CyroRex.DBF.Attributes;
 using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.Link.Infrastructure.Resources;
 
 namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
 {
@@ -8,13 +9,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
     /// </summary>
     internal class OrderEndpointXlsRow
     {
-        [StringColumn("NAZOV", 255)]
+        [StringColumn("NAZOV", Constants.MaxOleDbColumnContentLength)]
         public string Name { get; set; }
 
-        [StringColumn("TYP", 255, false)]
+        [StringColumn("TYP", Constants.MaxOleDbColumnContentLength, false)]
         public string Type { get; set; }
 
-        [StringColumn("ADRESA", 255, false)]
+        [StringColumn("ADRESA", Constants.MaxOleDbColumnContentLength, false)]
         public string Address { get; set; }
 
         [LogicalColumn("AKTIVNY", false)]

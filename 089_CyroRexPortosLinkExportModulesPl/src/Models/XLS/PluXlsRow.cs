@@ -3,6 +3,7 @@ using CyroRex.DBF.Attributes;
 using CyroRex.Math;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.Portos.Link.ExportModules.Plus.Xls.Converters;
+using CyroRex.Portos.Link.Infrastructure.Resources;
 
 namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
 {
@@ -15,19 +16,19 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [IntegerColumn("CISLO", 10)]
         public int Code { get; set; }
 
-        [StringColumn("SKLAD", 255)]
+        [StringColumn("SKLAD", Constants.MaxOleDbColumnContentLength)]
         public string StockName { get; set; }
 
-        [StringColumn("NAZOV", 255)]
+        [StringColumn("NAZOV", Constants.MaxOleDbColumnContentLength)]
         public string Name { get; set; }
 
-        [StringColumn("POPIS", 255, false)]
+        [StringColumn("POPIS", Constants.MaxOleDbColumnContentLength, false)]
         public string Description { get; set; }
 
         [CharColumn("TYP")]
         public string Type { get; set; }
 
-        [StringColumn("SKUPINA", 255, false)]
+        [StringColumn("SKUPINA", Constants.MaxOleDbColumnContentLength, false)]
         public string ArticleCategoryLabel { get; set; }
 
         [StringColumn("JEDNOTKA", 20)]
@@ -48,10 +49,10 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [NumericColumn("NAKUPNA_CENA", 15, 4, false)]
         public decimal? LastPurchasePrice { get; set; }
 
-        [StringColumn("CIAROVE_KODY", 255, false)]
+        [StringColumn("CIAROVE_KODY", Constants.MaxOleDbColumnContentLength, false)]
         public string Codes { get; set; }
 
-        [StringColumn("TLACIARNE", 255, false)]
+        [StringColumn("TLACIARNE", Constants.MaxOleDbColumnContentLength, false)]
         public string OrderEndpointNames { get; set; }
 
         [LogicalColumn("AKTIVNY", false)]

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using CyroRex.DBF.Attributes;
 using CyroRex.mPOS.Core.Models;
+using CyroRex.Portos.Link.Infrastructure.Resources;
 
 namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
 {
@@ -14,13 +15,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Models.XLS
         [StringColumn("CISLO", 20)]
         public string PluCode { get; set; }
 
-        [StringColumn("SKLAD", 255)]
+        [StringColumn("SKLAD", Constants.MaxOleDbColumnContentLength)]
         public string PluStockName { get; set; }
 
         [StringColumn("SUROVINA_CISLO", 20)]
         public string ReceiptItemPluCode { get; set; }
 
-        [StringColumn("SUROVINA_SKLAD", 255)]
+        [StringColumn("SUROVINA_SKLAD", Constants.MaxOleDbColumnContentLength)]
         public string ReceiptItemPluStockName { get; set; }
 
         [NumericColumn("MNOZSTVO", 15, 4, false)]
