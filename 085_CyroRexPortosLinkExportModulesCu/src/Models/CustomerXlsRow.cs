@@ -2,6 +2,7 @@ using System;
 using Dbf = CyroRex.DBF.Attributes;
 using Core = CyroRex.mPOS.Core.Models;
 using Math = CyroRex.Math;
+using Resources = CyroRex.Portos.Link.Infrastructure.Resources;
 
 namespace CyroRex.Portos.Link.ExportModules.Customers.Xls.Models
 {
@@ -13,14 +14,14 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.Xls.Models
 
         #region Properties
 
-        [Dbf::StringColumn("KARTA", 255, true)]
+        [Dbf::StringColumn("KARTA", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string CardId
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("MENO", 255, true)]
+        [Dbf::StringColumn("MENO", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Name
         {
             get;
@@ -48,70 +49,70 @@ namespace CyroRex.Portos.Link.ExportModules.Customers.Xls.Models
             set;
         }
 
-        [Dbf::StringColumn("ULICA", 255, true)]
+        [Dbf::StringColumn("ULICA", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Street
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("MESTO", 255, true)]
+        [Dbf::StringColumn("MESTO", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string City
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("PSC", 255, true)]
+        [Dbf::StringColumn("PSC", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string ZipCode
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("KRAJINA", 255, true)]
+        [Dbf::StringColumn("KRAJINA", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Country
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("MOBIL", 255, true)]
+        [Dbf::StringColumn("MOBIL", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Mobile
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("TELEFON", 255, true)]
+        [Dbf::StringColumn("TELEFON", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Phone
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("EMAIL", 255, true)]
+        [Dbf::StringColumn("EMAIL", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Email
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("FAX", 255, true)]
+        [Dbf::StringColumn("FAX", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string Fax
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("ICO", 255, true)]
+        [Dbf::StringColumn("ICO", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string CRN
         {
             get;
             set;
         }
 
-        [Dbf::StringColumn("ICDPH", 255, true)]
+        [Dbf::StringColumn("ICDPH", Resources::Constants.MaxOleDbColumnContentLength, true)]
         public string VatId
         {
             get;
