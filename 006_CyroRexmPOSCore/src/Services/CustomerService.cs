@@ -191,7 +191,7 @@ namespace CyroRex.mPOS.Core.Services
             // The lock covers reading the original, authorizing and writing, so two concurrent
             // updates of one customer cannot both compare against the same original; it waits up
             // to 10000 ms.
-            using (await resourceLocker.LockAsync(customer, 10000, cancellationToken).ConfigureAwait(false))
+            using (await resourceLocker.LockAsync(customer, Constants.ResourceLockWaitTimeout, cancellationToken).ConfigureAwait(false))
             {
 
                 // The delta is read inside the lock so the credit comparison uses the value stored
@@ -246,7 +246,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // The lock is taken by card id for the Customer type, the same resource key the update
             // path locks through the customer.
-            using (await resourceLocker.LockAsync<Customer>(cardId, 10000, cancellationToken).ConfigureAwait(false))
+            using (await resourceLocker.LockAsync<Customer>(cardId, Constants.ResourceLockWaitTimeout, cancellationToken).ConfigureAwait(false))
             {
                 customer = await customers.DeleteByCardId(cardId, cancellationToken).ConfigureAwait(false);
             }

@@ -187,8 +187,8 @@ namespace CyroRex.mPOS.Core.Services
 
             // The lock is held across reading the stored item, authorizing, validating and saving,
             // so two concurrent saves of the same item cannot both build their delta from the same
-            // original. The 10000 passed in is the lock wait limit.
-            using (await this.resourceLocker.LockAsync<Plu>(resourceId, 10000, cancellationToken))
+            // original. The ResourceLockWaitTimeout passed in is the lock wait limit.
+            using (await this.resourceLocker.LockAsync<Plu>(resourceId, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 // When the item has no id, or no stored item matches it, the original is null, so
                 // the delta counts as new and is authorized with the create role.
@@ -238,7 +238,7 @@ namespace CyroRex.mPOS.Core.Services
 
                 // The delete runs under the same lock as an update, so a save and a delete of the
                 // same item cannot interleave between the open-ticket check and the removal.
-                using (await this.resourceLocker.LockAsync<Plu>(resourceId, 10000, cancellationToken))
+                using (await this.resourceLocker.LockAsync<Plu>(resourceId, Constants.ResourceLockWaitTimeout, cancellationToken))
                 {
                     // A delta with no new instance and only an original selects the delete role
                     // and triggers the open-ticket check.

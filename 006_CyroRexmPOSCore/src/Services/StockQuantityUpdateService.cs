@@ -87,7 +87,7 @@ namespace CyroRex.mPOS.Core.Services
             // Lock acquisition starts here, before the last purchase price flag is computed. It
             // allows 10000 ms in total for all PLUs, and fails with ResourceLockedException if
             // they cannot all be taken in that time.
-            var pluIdsLock = resourceLocker.LockAllAsync<Plu>(pluIds, 10000, cancellationToken);
+            var pluIdsLock = resourceLocker.LockAllAsync<Plu>(pluIds, Constants.ResourceLockWaitTimeout, cancellationToken);
 
             // Only a new transfer of type Income or Transfer updates the last purchase price.
             // Edits, and transfers of any other type, leave it unchanged.

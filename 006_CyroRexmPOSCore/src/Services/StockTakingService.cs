@@ -276,7 +276,7 @@ namespace CyroRex.mPOS.Core.Services
             // until the events below have been raised.
             using (
                 stockTaking.Id.IsNullOrEmpty() ? null :
-                    await resourceLocker.LockAsync<StockTaking>(stockTaking.Id, 10000, cancellationToken))
+                    await resourceLocker.LockAsync<StockTaking>(stockTaking.Id, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 // The stored version is read inside the lock so that the comparison and the save
                 // both see the same original.
@@ -348,7 +348,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // Takes the same per-identifier lock as saving, so a delete cannot interleave with a
             // concurrent close or update.
-            using (await resourceLocker.LockAsync<StockTaking>(stockTakingId, 10000, cancellationToken))
+            using (await resourceLocker.LockAsync<StockTaking>(stockTakingId, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 var stockTaking = await stockTakings.Get(stockTakingId, cancellationToken);
 

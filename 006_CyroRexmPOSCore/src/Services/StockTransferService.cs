@@ -175,11 +175,11 @@ namespace CyroRex.mPOS.Core.Services
 
             var stockTransferId = stockTransfer.Id;
             // A transfer without an id is new and has nothing to lock, so the lock task stays
-            // null. An existing transfer is locked for 10000, presumably milliseconds, so that
+            // null. An existing transfer is locked for ResourceLockWaitTimeout milliseconds, so that
             // concurrent saves cannot compute deltas from the same old state.
             var lockStockTransfers = stockTransferId.IsNullOrEmpty() ?
                                      null :
-                                     this.resourceLocker.LockAsync<StockTransfer>(stockTransferId, 10000, cancellationToken);
+                                     this.resourceLocker.LockAsync<StockTransfer>(stockTransferId, Constants.ResourceLockWaitTimeout, cancellationToken);
 
             var stockTransferLock = lockStockTransfers != null ? await lockStockTransfers : null;
 
@@ -262,7 +262,7 @@ namespace CyroRex.mPOS.Core.Services
             var stockTransfer = default(StockTransfer);
             // A lock is taken even for an id that may not exist, so a concurrent save and delete
             // of the same transfer are serialized.
-            using (await resourceLocker.LockAsync<StockTransfer>(stockTransferId, 10000, cancellationToken))
+            using (await resourceLocker.LockAsync<StockTransfer>(stockTransferId, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 stockTransfer = await stockTransfers.Get(stockTransferId, cancellationToken);
 

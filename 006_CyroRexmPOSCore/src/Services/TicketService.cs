@@ -414,7 +414,7 @@ namespace CyroRex.mPOS.Core.Services
             // Only tickets that already have an id are locked, so new tickets in the batch are not
             // locked here. The deltas below are computed inside the lock so the stored originals
             // cannot change before the save.
-            using (await resourceLocker.LockAllAsync<Ticket>(ticketIds, 10000, cancellationToken))
+            using (await resourceLocker.LockAllAsync<Ticket>(ticketIds, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 verboseInfo.AppendLine($"'{user.Identity.UserName}'@'{user.Identity.DeviceName}' updating {tickets.Length} ticket(s) in '{updateMode}' mode:");
 
@@ -576,7 +576,7 @@ namespace CyroRex.mPOS.Core.Services
                     user.RequireRole(Roles.Storno);
                 }
 
-                using (await resourceLocker.LockAsync(ticket, 10000, cancellationToken))
+                using (await resourceLocker.LockAsync(ticket, Constants.ResourceLockWaitTimeout, cancellationToken))
                 {
                     ticket = await GetEditableOpenedTicketOrDefault(ticketId, user, cancellationToken);
                     ticket = ticket == null ? null : await tickets.Delete(ticket.Id, cancellationToken);
@@ -621,7 +621,7 @@ namespace CyroRex.mPOS.Core.Services
 
             // The lock is taken by id and the ticket is read again inside it, so the checks below
             // see the current stored state.
-            using (await resourceLocker.LockAsync<Ticket>(ticketId, 10000, cancellationToken))
+            using (await resourceLocker.LockAsync<Ticket>(ticketId, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 var ticket = await GetEditableOpenedTicketOrDefault(ticketId, user, cancellationToken);
 
@@ -667,7 +667,7 @@ namespace CyroRex.mPOS.Core.Services
 
                     if (!string.IsNullOrEmpty(cardId))
                     {
-                        customerLock = await resourceLocker.LockAsync<Customer>(cardId, 10000, cancellationToken);
+                        customerLock = await resourceLocker.LockAsync<Customer>(cardId, Constants.ResourceLockWaitTimeout, cancellationToken);
                         customer = await customers.GetByCardId(cardId, CancellationToken.None);
 
                         if (customer != null)

@@ -224,7 +224,7 @@ namespace CyroRex.Portos.Core.Services
             // Holds the customer's lock while the stored copy is read, the change is authorized
             // and the record is written, so another writer cannot change the record between the
             // delta being computed and the save. The lock is waited for up to 10000 ms.
-            using (await resourceLocker.TryLockAsync(customer, 10000, cancellationToken))
+            using (await resourceLocker.TryLockAsync(customer, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 // The delta compares the incoming customer with the stored one, and that
                 // comparison decides authorization, the created or updated action, and whether a
@@ -269,7 +269,7 @@ namespace CyroRex.Portos.Core.Services
 
             // Locks every customer in the batch for the whole read, authorize and write sequence.
             // The lock is waited for up to 10000 ms.
-            using (await resourceLocker.TryLockAllAsync(customers, 10000, cancellationToken))
+            using (await resourceLocker.TryLockAllAsync(customers, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 foreach (var customer in customers)
                 {
@@ -334,7 +334,7 @@ namespace CyroRex.Portos.Core.Services
             Customer customer;
             // Only the repository delete runs under the lock, and the events are raised after it
             // is released.
-            using (await resourceLocker.LockAsync<Customer>(id, 10000, cancellationToken))
+            using (await resourceLocker.LockAsync<Customer>(id, Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 customer = await customers.Delete(id, cancellationToken);
             }

@@ -211,7 +211,7 @@ namespace CyroRex.Portos.Core.Services
             // The lock is keyed on the PluId built from the incoming item, and waits up to 10_000
             // (presumably ms) for it. Reading the stored copy, authorizing, validating and writing
             // all happen inside it, so the delta cannot go stale before the write.
-            using (await this.resourceLocker.LockAsync<Plu>(pluId, millisecondsTimeout: 10_000, cancellationToken: cancellationToken))
+            using (await this.resourceLocker.LockAsync<Plu>(pluId, millisecondsTimeout: Constants.ResourceLockWaitTimeout, cancellationToken: cancellationToken))
             {
                 // The stored copy is read inside the lock. This decides whether the call counts as
                 // create or update, so it sets both the required role and the change action
@@ -265,7 +265,7 @@ namespace CyroRex.Portos.Core.Services
 
                 // The lock is keyed on the stored item, so it matches the key UpdateOrCreate uses
                 // for the same item.
-                using (await this.resourceLocker.LockAsync<Plu>(pluId, millisecondsTimeout: 10_000, cancellationToken: cancellationToken))
+                using (await this.resourceLocker.LockAsync<Plu>(pluId, millisecondsTimeout: Constants.ResourceLockWaitTimeout, cancellationToken: cancellationToken))
                 {
                     var pluDelta = new PluDelta(null, originalPlu);
 

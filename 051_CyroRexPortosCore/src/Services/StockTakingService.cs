@@ -118,7 +118,7 @@ namespace CyroRex.Portos.Core.Services
 
             // The lock waits up to 10000 ms for concurrent saves or deletes of the same count. The
             // using block accepts a null lock for new counts.
-            var resourceLock = !isNewStockTaking ? await resourceLocker.LockAsync<StockTaking>(stockTaking.Id!, millisecondsTimeout: 10000, cancellationToken) : null;
+            var resourceLock = !isNewStockTaking ? await resourceLocker.LockAsync<StockTaking>(stockTaking.Id!, millisecondsTimeout: Constants.ResourceLockWaitTimeout, cancellationToken) : null;
 
             using (resourceLock)
             {
@@ -168,7 +168,7 @@ namespace CyroRex.Portos.Core.Services
 
             // Delete takes the same lock as save, so a count cannot be deleted while it is being
             // closed.
-            using (await resourceLocker.LockAsync<StockTaking>(stockTakingId, millisecondsTimeout: 10000, cancellationToken))
+            using (await resourceLocker.LockAsync<StockTaking>(stockTakingId, millisecondsTimeout: Constants.ResourceLockWaitTimeout, cancellationToken))
             {
                 var stockTaking = await stockTakings.Get(stockTakingId, cancellationToken);
                 if (stockTaking != null)

@@ -311,7 +311,7 @@ namespace CyroRex.Portos.Core.Services
             // Locks every id together with a timeout of 10000 (milliseconds, going by the name
             // LockAllAsync and the other lock calls). Tickets without an id are not locked.
             return this.resourceLocker.LockAllAsync<Ticket>(
-                ticketIds, 10000, cancellationToken);
+                ticketIds, Constants.ResourceLockWaitTimeout, cancellationToken);
         }
 
         private Task<IDisposable> NoopLockTickets(
@@ -326,7 +326,7 @@ namespace CyroRex.Portos.Core.Services
             string ticketId, CancellationToken cancellationToken)
         {
             return this.resourceLocker.LockAsync<Ticket>(
-                ticketId, 10000, cancellationToken);
+                ticketId, Constants.ResourceLockWaitTimeout, cancellationToken);
         }
 
         /// <summary>
@@ -613,7 +613,7 @@ namespace CyroRex.Portos.Core.Services
             user.RequireSystemOrSaleEnvironment();
 
             using (await this.resourceLocker.LockAsync<Ticket>(
-                ticketId, 10000, cancellationToken).ConfigureAwait(false))
+                ticketId, Constants.ResourceLockWaitTimeout, cancellationToken).ConfigureAwait(false))
             {
                 var userInfoIdentity = UserInfoIdentity.Create(user.Identity);
                 Ticket ticket = await this.GetEditableOpenTicketOrDefault(
@@ -744,7 +744,7 @@ namespace CyroRex.Portos.Core.Services
                     if (!string.IsNullOrEmpty(customerId))
                     {
                         customerLock = await resourceLocker.LockAsync<Customer>(
-                            customerId, 10000, cancellationToken);
+                            customerId, Constants.ResourceLockWaitTimeout, cancellationToken);
 
                         // CancellationToken.None from this point on: once the customer is locked,
                         // the reads and writes that follow cannot be abandoned halfway. The fiscal
