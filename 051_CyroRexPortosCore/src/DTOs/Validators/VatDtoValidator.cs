@@ -1,5 +1,6 @@
 using FluentValidation;
 using CyroRex.Common.Extensions;
+using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Core.Resources;
 using CyroRex.Portos.Core.Validators;
 
@@ -18,14 +19,14 @@ namespace CyroRex.Portos.Core.DTOs.Validators
         {
             // Both bounds are inclusive, so categories 1 and 5 and rates 0 and 100 are accepted.
             RuleFor(vc => vc.Category)
-                .InclusiveBetween(1, 5)
+                .InclusiveBetween(VatCategory.MinValue, VatCategory.MaxValue)
                     .WithMessage(ValidationMessages.InclusiveRangeFormat
-                                    .FormatWith(1, 5));
+                                    .FormatWith(VatCategory.MinValue, VatCategory.MaxValue));
 
             RuleFor(vc => vc.Rate)
-                .InclusiveBetween(0m, 100m)
+                .InclusiveBetween(VatRate.MinValue, VatRate.MaxValue)
                     .WithMessage(ValidationMessages.InclusiveRangeFormat
-                                    .FormatWith(0m, 100m));
+                                    .FormatWith(VatRate.MinValue, VatRate.MaxValue));
 
             if (vat is not null)
             {

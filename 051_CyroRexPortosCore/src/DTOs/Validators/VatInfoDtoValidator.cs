@@ -1,5 +1,6 @@
 using FluentValidation;
 using CyroRex.Common.Extensions;
+using CyroRex.Portos.Core.Models;
 using CyroRex.Portos.Core.Resources;
 using CyroRex.Portos.Core.Validators;
 
@@ -17,14 +18,14 @@ namespace CyroRex.Portos.Core.DTOs.Validators
         public VatInfoDtoValidator()
         {
             RuleFor(vc => vc.Category)
-                .InclusiveBetween(1, 5)
+                .InclusiveBetween(VatCategory.MinValue, VatCategory.MaxValue)
                     .WithMessage(ValidationMessages.InclusiveRangeFormat
-                                    .FormatWith(1, 5));
+                                    .FormatWith(VatCategory.MinValue, VatCategory.MaxValue));
 
             RuleFor(vc => vc.Rate)
-                .InclusiveBetween(0m, 100m)
+                .InclusiveBetween(VatRate.MinValue, VatRate.MaxValue)
                     .WithMessage(ValidationMessages.InclusiveRangeFormat
-                                    .FormatWith(0m, 100m));
+                                    .FormatWith(VatRate.MinValue, VatRate.MaxValue));
         }
     }
 }
