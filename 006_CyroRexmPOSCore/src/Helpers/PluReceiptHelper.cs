@@ -58,7 +58,7 @@ namespace CyroRex.mPOS.Core.Helpers
             {
                 foreach (var item in receipt)
                 {
-                    var receiptItemPluId = (PluId)item.PluId;
+                    var receiptItemPluId = item.PluId;
                     // A direct self-reference is caught here with a message naming the PLU; longer
                     // loops are left to the cycle detection afterwards.
                     if (receiptItemPluId == pluId)

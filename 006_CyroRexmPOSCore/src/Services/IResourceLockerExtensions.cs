@@ -58,8 +58,8 @@ namespace CyroRex.mPOS.Core.Services
                 throw new ArgumentNullException(nameof(resources));
             }
 
-            // Ids are boxed to object so the array form can be passed to the id-based overload.
-            var ids = resources.Select(i => (object)i.GetId()).ToArray();
+            // Ids are collected as objects so the array form can be passed to the id-based overload.
+            var ids = resources.Select(i => i.GetId()).ToArray();
 
             return self.LockAllAsync<T>(ids, millisecondsTimeout, cancellationToken);
         }
