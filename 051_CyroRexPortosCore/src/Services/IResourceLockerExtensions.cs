@@ -31,13 +31,13 @@ namespace CyroRex.Portos.Core.Services
 
             var id = resource.GetId();
             if (id == null)
-                return Task.FromResult((IDisposable)NoopDisposable.Instance);
+                return Task.FromResult(NoopDisposable.Instance);
 
             return self.LockAsync<T>(id, millisecondsTimeout, cancellationToken);
         }
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, T resource, CancellationToken cancellationToken) where T : IModel =>
-            self.LockAsync<T>((object)resource.GetId(), Timeout.Infinite, cancellationToken);
+            self.LockAsync<T>(resource.GetId(), Timeout.Infinite, cancellationToken);
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, T resource, int millisecondsTimeout, CancellationToken cancellationToken) where T : IModel
         {
@@ -45,7 +45,7 @@ namespace CyroRex.Portos.Core.Services
                 throw new ArgumentNullException(nameof(resource));
 
             // Unlike TryLockAsync, a null id is handed on to the locker instead of being skipped.
-            return self.LockAsync<T>((object)resource.GetId(), millisecondsTimeout, cancellationToken);
+            return self.LockAsync<T>(resource.GetId(), millisecondsTimeout, cancellationToken);
         }
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, object id, CancellationToken cancellationToken) where T : IModel =>
@@ -66,7 +66,7 @@ namespace CyroRex.Portos.Core.Services
                 throw new ArgumentNullException(nameof(resources));
 
             // Ids are passed unfiltered; null ids reach the locker.
-            var ids = resources.Select(i => (object)i.GetId()).ToArray();
+            var ids = resources.Select(i => i.GetId()).ToArray();
             return self.LockAllAsync<T>(ids, millisecondsTimeout, cancellationToken);
         }
 
@@ -80,7 +80,7 @@ namespace CyroRex.Portos.Core.Services
                 throw new ArgumentNullException(nameof(resources));
 
             var ids = resources
-                .Select(i => (object)i.GetId())
+                .Select(i => i.GetId())
                 .Where(i => i != null)
                 .ToArray();
 
