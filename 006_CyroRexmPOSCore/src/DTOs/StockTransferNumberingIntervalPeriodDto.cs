@@ -14,8 +14,7 @@ namespace CyroRex.mPOS.Core.DTOs
 
 		public StockTransferNumberingIntervalPeriod ToModel()
 		{
-			var model = new StockTransferNumberingIntervalPeriod(this.Amount, this.Unit);
-			return model;
+			return new StockTransferNumberingIntervalPeriod(this.Amount, this.Unit);
 		}
 
 		/// <summary>

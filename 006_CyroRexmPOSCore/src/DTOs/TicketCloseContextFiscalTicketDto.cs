@@ -38,8 +38,7 @@ namespace CyroRex.mPOS.Core.DTOs
 					throw new NotImplementedException($"Ticket form '{this.Form}' is not implemented.");
 			}
 
-			var ticket = new TicketCloseContextFiscalTicket(this.Form, options);
-			return ticket;
+			return new TicketCloseContextFiscalTicket(this.Form, options);
 		}
 
 		/// <summary>

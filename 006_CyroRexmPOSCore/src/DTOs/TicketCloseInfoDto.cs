@@ -45,8 +45,7 @@ namespace CyroRex.mPOS.Core.DTOs
 		/// </summary>
 		public TicketCloseInfo ToModel()
 		{
-			var model = new TicketCloseInfo(this);
-			return model;
+			return new TicketCloseInfo(this);
 		}
 
 		/// <summary>

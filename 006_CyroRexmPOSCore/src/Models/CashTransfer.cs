@@ -138,8 +138,7 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public CashTransfer DeepClone()
         {
-            var u = this.Employee?.DeepClone();
-            return new CashTransfer(this.Amount, this.Date, u);
+            return new CashTransfer(this.Amount, this.Date, this.Employee?.DeepClone());
         }
 
         object IDeepCloneable.DeepClone() => this.DeepClone();

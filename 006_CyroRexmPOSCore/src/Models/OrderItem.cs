@@ -94,8 +94,7 @@ namespace CyroRex.mPOS.Core.Models
         {
             // This copy shares Endpoints, Plu and Quantity with the source, so status changes on
             // the copy reach the original.
-            var orderItem = (OrderItem)MemberwiseClone();
-            return orderItem;
+            return (OrderItem)MemberwiseClone();
         }
 
         #region IDeepCloneable Members

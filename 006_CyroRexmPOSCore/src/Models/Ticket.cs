@@ -607,8 +607,7 @@ namespace CyroRex.mPOS.Core.Models
         public bool IsCreatedBy(string userName)
         {
             // Throws NullReferenceException when Employee is null.
-            var result = this.Employee.UserName == userName;
-            return result;
+            return this.Employee.UserName == userName;
         }
 
         /// <summary>
@@ -624,28 +623,24 @@ namespace CyroRex.mPOS.Core.Models
             var source = predicate != null ?
                 this.Items.Where(i => predicate(i)) :
                 this.Items;
-            var result = source.SumOrDefault(
+            return source.SumOrDefault(
                 i => i.GetTotalPriceNetto(ticketDiscountRate),
                 currencyLabel);
-            return result;
         }
 
         public Money GetTotalAmountNetto(byte vatCategory)
         {
-            var result = this.SumItemsTotalPriceNetto(i => i.Plu.VatInfo.Category == vatCategory);
-            return result;
+            return this.SumItemsTotalPriceNetto(i => i.Plu.VatInfo.Category == vatCategory);
         }
 
         public Money GetTotalAmountNetto(PluType pluType)
         {
-            var result = this.SumItemsTotalPriceNetto(i => i.Plu.Type == pluType);
-            return result;
+            return this.SumItemsTotalPriceNetto(i => i.Plu.Type == pluType);
         }
 
         public Money GetTotalAmountNettoExcept(PluType pluType)
         {
-            var result = this.SumItemsTotalPriceNetto(i => i.Plu.Type != pluType);
-            return result;
+            return this.SumItemsTotalPriceNetto(i => i.Plu.Type != pluType);
         }
 
         /// <summary>
@@ -671,8 +666,7 @@ namespace CyroRex.mPOS.Core.Models
 
             var amountChange = (ticketAmount - amountNotChangeable);
 
-            var result = amountChangeable - amountChange;
-            return result;
+            return amountChangeable - amountChange;
         }
         
         /// <summary>
@@ -824,8 +818,7 @@ namespace CyroRex.mPOS.Core.Models
             }
 
             // The check is short-circuited, so CloseInfo is never read when it is null.
-            var isClosedIn = this.IsClosed && this.CloseInfo.IsClosedIn(dsr);
-            return isClosedIn;
+            return this.IsClosed && this.CloseInfo.IsClosedIn(dsr);
         }
         
         /// <summary>
@@ -909,14 +902,12 @@ namespace CyroRex.mPOS.Core.Models
         {
             // Hash and equality follow the data record, not the reference, so two clones with
             // equal data compare equal.
-            var hash = this.data.GetHashCode();
-            return hash;
+            return this.data.GetHashCode();
         }
 
         public override bool Equals(object obj)
         {
-            var result = this.Equals(obj as Ticket);
-            return result;
+            return this.Equals(obj as Ticket);
         }
 
         public bool Equals(Ticket other)
