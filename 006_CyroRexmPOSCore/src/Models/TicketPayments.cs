@@ -61,9 +61,9 @@ namespace CyroRex.mPOS.Core.Models
             }
 
             // The snapshot is an array, so later changes to this collection leave it untouched.
-            TicketPayment[] _tempTicketItems = this.DeepClone().ToArray();
+            TicketPayment[] _tempTicketPayments = this.DeepClone().ToArray();
             this.isEditing = true;
-            this.backupData = _tempTicketItems;
+            this.backupData = _tempTicketPayments;
         }
 
         public void CancelEdit()
