@@ -28,7 +28,7 @@ namespace CyroRex.mPOS.Core.Models.Deltas
 
             // A working copy of the originals; anything left in it after matching counts as
             // removed.
-            var originalItems2 = new ZoneItems(originalItems);
+            var originalCopyItems = new ZoneItems(originalItems);
 
             foreach (var item in items)
             {
@@ -37,14 +37,14 @@ namespace CyroRex.mPOS.Core.Models.Deltas
                 var originalItem = originalItems.FirstOrDefault(i => i.Name == item.Name);
                 if (originalItem != null)
                 {
-                    originalItems2.Remove(originalItem);
+                    originalCopyItems.Remove(originalItem);
                 }
 
                 var tableDelta = new ZoneItemDelta(item, originalItem);
                 this.items.Add(tableDelta);
             }
 
-            var removedItems = originalItems2;
+            var removedItems = originalCopyItems;
 
             foreach (var removedItem in removedItems)
             {
