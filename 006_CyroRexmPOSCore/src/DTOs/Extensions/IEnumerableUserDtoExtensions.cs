@@ -13,19 +13,19 @@ namespace CyroRex.mPOS.Core.DTOs.Extensions
         /// </summary>
         public static UserProfileDto GetByUserName(this IEnumerable<UserProfileDto> self, string userName)
         {
-            var f = self.GetByUserNameOrDefault(userName);
-            if (f == null) throw new ArgumentException(Messages.UserWithUserNameNotFoundFormat.FormatWith(userName));
+            var userDto = self.GetByUserNameOrDefault(userName);
+            if (userDto == null) throw new ArgumentException(Messages.UserWithUserNameNotFoundFormat.FormatWith(userName));
 
-            return f;
+            return userDto;
         }
 
         /// <summary>
         /// Exact, case-sensitive match on Name; the first match wins when names repeat, and no
         /// match gives null.
         /// </summary>
-        public static UserProfileDto GetByUserNameOrDefault(this IEnumerable<UserProfileDto> self, string fiscalName)
+        public static UserProfileDto GetByUserNameOrDefault(this IEnumerable<UserProfileDto> self, string userName)
         {
-            return self.FirstOrDefault(f => f.Name == fiscalName);
+            return self.FirstOrDefault(f => f.Name == userName);
         }
     }
 }

@@ -27,9 +27,9 @@ namespace CyroRex.Portos.Core.DTOs.Extensions
         /// <summary>
         /// Returns null when nothing matches. Passing a null sequence makes FirstOrDefault throw.
         /// </summary>
-        public static UserProfileDto GetByUserNameOrDefault(this IEnumerable<UserProfileDto> self, string fiscalName)
+        public static UserProfileDto GetByUserNameOrDefault(this IEnumerable<UserProfileDto> self, string userName)
         {
-            return self.FirstOrDefault(f => f.Name == fiscalName);
+            return self.FirstOrDefault(f => f.Name == userName);
         }
     }
 }
