@@ -21,10 +21,10 @@ namespace CyroRex.mPOS.Core.Extensions
         /// </summary>
         public static async Task<Order[]> GetTicketOrders(this IOrderService self, PortosPrincipal user, string ticketId, CancellationToken cancellationToken)
         {
-            var q = new OrderQuery();
-            q.Filter.TicketId.Equal(ticketId);
+            var query = new OrderQuery();
+            query.Filter.TicketId.Equal(ticketId);
 
-            return (await self.GetAll(user, q, cancellationToken)).Items.ToArray();
+            return (await self.GetAll(user, query, cancellationToken)).Items.ToArray();
         }
 
         /// <summary>

@@ -24,9 +24,9 @@ namespace CyroRex.mPOS.Core.Models.Queries
 		{
 			if (dsr == null) throw new ArgumentNullException("dsr");
 
-			var tf = TicketQueryFilter.ByDailySalesReport(dsr);
+			var filter = TicketQueryFilter.ByDailySalesReport(dsr);
 			// Assigning Filter replaces the empty filter created by the constructor.
-			return new TicketQuery { Filter = tf };
+			return new TicketQuery { Filter = filter };
 		}
 	}
 }
