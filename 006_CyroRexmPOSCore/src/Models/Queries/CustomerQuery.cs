@@ -100,13 +100,13 @@ namespace CyroRex.mPOS.Core.Models.Queries
 			set => Arg = value;
 		}
 
-		protected override bool PassesValue(Customer company)
+		protected override bool PassesValue(Customer customer)
 		{
 			// The current Search is pushed into the inner filter first, so changes made through
 			// the setter take effect on this check.
 			filter.Search = Search;
 
-			return filter.Passes(company);
+			return filter.Passes(customer);
 		}
 
 		[ExcludeFromCodeCoverage]
@@ -123,21 +123,21 @@ namespace CyroRex.mPOS.Core.Models.Queries
 				set { lock (syncRoot) { if (string.Equals(search, value)) return; search = value; } }
 			}
 
-			public bool Passes(Customer company)
+			public bool Passes(Customer customer)
 			{
 				// A null customer throws here, whereas CustomerIsExpiredFilterOperation returns
 				// false for null.
-				if (company == default(Customer)) throw new ArgumentNullException(nameof(company));
+				if (customer == default(Customer)) throw new ArgumentNullException(nameof(customer));
 
 				// The lock holds search fixed while all four fields are tested.
 				lock (syncRoot)
 				{
 					// Fields that are null are skipped, because a null field is never treated as a
 					// match.
-					return company.Name?.IsLike(search) == true
-						|| company.CRN?.IsLike(search) == true
-						|| company.VatId?.IsLike(search) == true
-						|| company.TaxId?.IsLike(search) == true
+					return customer.Name?.IsLike(search) == true
+						|| customer.CRN?.IsLike(search) == true
+						|| customer.VatId?.IsLike(search) == true
+						|| customer.TaxId?.IsLike(search) == true
 						;
 				}
 			}

@@ -70,14 +70,14 @@ namespace CyroRex.Portos.Core.Models.Queries
         #region Methods
 
         /// <inheritdoc />
-        protected override bool PassesValue(Customer company)
+        protected override bool PassesValue(Customer customer)
         {
             // Arg can change through Search after construction, so the current term is copied in
             // first. A null customer makes Passes throw ArgumentNullException, where the other
             // operations return false.
             filter.Search = Search;
 
-            return filter.Passes(company);
+            return filter.Passes(customer);
         }
 
         #endregion
