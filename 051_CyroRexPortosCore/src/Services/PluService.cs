@@ -209,7 +209,7 @@ namespace CyroRex.Portos.Core.Services
 
             PluDelta pluDelta = null;
             // The lock is keyed on the PluId built from the incoming item, and waits up to 10_000
-            // (presumably ms) for it. Reading the stored copy, authorizing, validating and writing
+            // ms (ResourceLockWaitTimeout) for it. Reading the stored copy, authorizing, validating and writing
             // all happen inside it, so the delta cannot go stale before the write.
             using (await this.resourceLocker.LockAsync<Plu>(pluId, millisecondsTimeout: Constants.ResourceLockWaitTimeout, cancellationToken: cancellationToken))
             {

@@ -308,8 +308,8 @@ namespace CyroRex.Portos.Core.Services
         private Task<IDisposable> LockTickets(
             string[] ticketIds, CancellationToken cancellationToken)
         {
-            // Locks every id together with a timeout of 10000 (milliseconds, going by the name
-            // LockAllAsync and the other lock calls). Tickets without an id are not locked.
+            // Locks every id together, waiting up to ResourceLockWaitTimeout (10000 ms). Tickets
+            // without an id are not locked.
             return this.resourceLocker.LockAllAsync<Ticket>(
                 ticketIds, Constants.ResourceLockWaitTimeout, cancellationToken);
         }
