@@ -92,9 +92,9 @@ namespace CyroRex.Portos.Link.Business.Models.Synchronization
 
 			// The bind result becomes isModelChanged, which picks Update over None for matched
 			// models.
-			var f = BindPartialToModel(partial, newModel);
+			var isModelChanged = BindPartialToModel(partial, newModel);
 
-			return CreateDelta(partial, target, newModel, f);
+			return CreateDelta(partial, target, newModel, isModelChanged);
 		}
 
 		protected virtual TModel CreateNewModel() => modelFactory.Create();
