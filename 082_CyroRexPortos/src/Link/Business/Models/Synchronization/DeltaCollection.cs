@@ -33,8 +33,7 @@ namespace CyroRex.Portos.Link.Business.Models.Synchronization
 		{
 			// Passing the existing model as the new instance and nothing as the original yields
 			// State Creation, not Deletion, under the Delta constructor rules.
-			var f = models.Select(i => CreateDelta(default, i, default, false));
-			items.AddRange(f);
+			items.AddRange(models.Select(i => CreateDelta(default, i, default, false)));
 		}
 
 		/// <summary>
