@@ -29,10 +29,9 @@ public sealed class DashboardModule : IModule
 
 	public void OnInitialized(IContainerProvider containerProvider)
 	{
-		IContainerProvider container = containerProvider;
 		// Adds the "home" entry to the application menu, resolved from the container so its auth
 		// and region dependencies are injected.
-		container.Resolve<IAppMenuRegistry>().AddItem<DashboardAppMenuItem>();
+		containerProvider.Resolve<IAppMenuRegistry>().AddItem<DashboardAppMenuItem>();
 		// Resolved only to create the controller; the returned instance is not kept here.
 		containerProvider.Resolve<DashboardController>();
 	}
