@@ -19,6 +19,6 @@ public sealed partial class PlusModule : IModule
 		regionManager.RegisterViewWithRegion( "AppModuleSettingsRegion", typeof( PlusModuleSettingsView ) );
 
 		// PLU web api.
-		var pluController = container.Resolve<PlusController>();
+		container.Resolve<PlusController>();
 	}
 }
