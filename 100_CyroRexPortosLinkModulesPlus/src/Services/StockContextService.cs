@@ -170,7 +170,7 @@ internal sealed class StockContextService :
 
         // Deletions are left out here and applied in their own stage near the end.
         var articleCategoriesToCreateOrUpdate = context.ArticleCategories
-            .Where(mu => mu.State.IsCreateOrUpdate())
+            .Where(i => i.State.IsCreateOrUpdate())
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem tovarové skupiny určené na vytvorenie alebo aktualizáciu", articleCategoriesToCreateOrUpdate.Count);
@@ -197,7 +197,7 @@ internal sealed class StockContextService :
         }
 
         var stocksToCreateOrUpdate = context.Stocks
-            .Where(mv => mv.State.IsCreateOrUpdate())
+            .Where(i => i.State.IsCreateOrUpdate())
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem sklady určené na vytvorenie alebo aktualizáciu", stocksToCreateOrUpdate.Count);
@@ -221,7 +221,7 @@ internal sealed class StockContextService :
         }
 
         var orderEndpointsToCreateOrUpdate = context.OrderEndpoints
-            .Where(mz => mz.State.IsCreateOrUpdate())
+            .Where(i => i.State.IsCreateOrUpdate())
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem objednávkové zariadenia určené na vytvorenie alebo aktualizáciu", orderEndpointsToCreateOrUpdate.Count);
@@ -313,7 +313,7 @@ internal sealed class StockContextService :
 
         // Order devices are deleted before groups and warehouses, which run after them.
         var orderEndpointsToDelete = context.OrderEndpoints
-            .Where(na => na.State == DeltaState.Deletion)
+            .Where(i => i.State == DeltaState.Deletion)
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem objednávkové zariadenia určené na vymazanie", orderEndpointsToDelete.Count);
@@ -337,7 +337,7 @@ internal sealed class StockContextService :
         }
 
         var articleCategoriesToDelete = context.ArticleCategories
-            .Where(nb => nb.State == DeltaState.Deletion)
+            .Where(i => i.State == DeltaState.Deletion)
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem tovarové skupiny určené na vymazanie", articleCategoriesToDelete.Count);
@@ -361,7 +361,7 @@ internal sealed class StockContextService :
         }
 
         var stocksToDelete = context.Stocks
-            .Where(nd => nd.State == DeltaState.Deletion)
+            .Where(i => i.State == DeltaState.Deletion)
             .ToList();
 
         progressAdapter.ReportNextStage("Synchronizujem sklady určené na vymazanie", stocksToDelete.Count);
