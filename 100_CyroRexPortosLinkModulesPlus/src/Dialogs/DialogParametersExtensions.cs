@@ -23,7 +23,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.Dialogs
         /// Returns null when the options are missing, where
         /// GetStockDeltaContextConfirmationDialogOptions would throw.
         /// </summary>
-        public static StockDeltaContextConfirmationDialogOptions? GetPluOrDefault(this IDialogParameters self)
+        public static StockDeltaContextConfirmationDialogOptions? GetStockDeltaContextConfirmationDialogOptionsOrDefault(this IDialogParameters self)
         {
             TryGetStockDeltaContextConfirmationDialogOptions(self, out var options);
 
