@@ -545,7 +545,7 @@ namespace CyroRex.Portos.Link.Modules.Plus.ViewModels
         {
             // A zero mask means no kind of data is selected, so the command stays disabled until
             // at least one option is checked.
-            return IsDeleteAllEnabled && DeleteOptions.GetModel() != 0;
+            return IsDeleteAllEnabled && DeleteOptions.GetModel() != StockContextMaskOptions.None;
         }
 
         /// <summary>
