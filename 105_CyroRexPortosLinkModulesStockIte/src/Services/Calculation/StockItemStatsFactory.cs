@@ -46,7 +46,7 @@ internal sealed class StockItemStatsFactory : IStockItemStatsFactory
 
         var stockTakings = await this.GetStockTakingsAsync(options, cancellationToken).ConfigureAwait(false);
 
-        var plu = options.GetPluId();
+        var pluId = options.GetPluId();
 
         var stats = new StockItemStats(options);
 
@@ -82,7 +82,7 @@ internal sealed class StockItemStatsFactory : IStockItemStatsFactory
                 stockTaking = stockTakings.FirstOrDefault(i => i.ClosedAt.HasValue && i.ClosedAt == stockTransferDate);
             }
 
-            var statsItem = new StockItemStatsItem(stockTransfer, plu, stockTaking, ticket);
+            var statsItem = new StockItemStatsItem(stockTransfer, pluId, stockTaking, ticket);
 
             stats.Add(statsItem);
         }
