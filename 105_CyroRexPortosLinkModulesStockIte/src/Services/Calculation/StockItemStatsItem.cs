@@ -82,16 +82,16 @@ internal sealed class StockItemStatsItem : IStockItemStatsItem
 		{
 			if (item.SourcePlu is { } sourcePlu && sourcePlu.IsOrContainsPlu(pluId))
 			{
-				var d = CalcData(sourcePlu, pluId);
+				var sourcePluData = CalcData(sourcePlu, pluId);
 				// Subtract flips only the quantity, so purchase prices from both sides still add
 				// up.
-				data = StockItemStatsItemData.Subtract(data, d);
+				data = StockItemStatsItemData.Subtract(data, sourcePluData);
 			}
 
 			if (item.DestinationPlu is { } destinationPlu && destinationPlu.IsOrContainsPlu(pluId))
 			{
-				var d = CalcData(destinationPlu, pluId);
-				data = StockItemStatsItemData.Add(data, d);
+				var destinationPluData = CalcData(destinationPlu, pluId);
+				data = StockItemStatsItemData.Add(data, destinationPluData);
 			}
 		}
 
@@ -121,8 +121,8 @@ internal sealed class StockItemStatsItem : IStockItemStatsItem
 
 			foreach (var receiptItem in itemPlu.Receipt.Where(i => i.IsOrContainsPlu(pluId)))
 			{
-				var d = CalcData(receiptItem, pluId, quantityFactor * itemPlu.Quantity.Amount);
-				data = StockItemStatsItemData.Add(data, d);
+				var receiptItemData = CalcData(receiptItem, pluId, quantityFactor * itemPlu.Quantity.Amount);
+				data = StockItemStatsItemData.Add(data, receiptItemData);
 			}
 
 			return data;
@@ -157,9 +157,9 @@ internal sealed class StockItemStatsItem : IStockItemStatsItem
 
 			if (x is not null && y is not null)
 			{
-				var c = x.Value.TotalQuantity + y.Value.TotalQuantity.Amount;
-				var p = x.Value.TotalPurchasePriceWithoutVat + y.Value.TotalPurchasePriceWithoutVat.Amount;
-				return new StockItemStatsItemData(c, p);
+				var totalQuantity = x.Value.TotalQuantity + y.Value.TotalQuantity.Amount;
+				var totalPurchasePriceWithoutVat = x.Value.TotalPurchasePriceWithoutVat + y.Value.TotalPurchasePriceWithoutVat.Amount;
+				return new StockItemStatsItemData(totalQuantity, totalPurchasePriceWithoutVat);
 			}
 
 			return x ?? y ?? null;
