@@ -16,11 +16,11 @@ namespace CyroRex.Portos.Link.Shared.Converters
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            if (value is not PluType packageType)
+            if (value is not PluType pluType)
             {
                 return Binding.DoNothing;
             }
-            return Convert(packageType);
+            return Convert(pluType);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
