@@ -53,8 +53,8 @@ namespace CyroRex.Portos.Link.Shared
 
                 // Unescaping runs in reverse of the escaping order, with the backslash last.
                 var key = currentPair.Substring(0, keyValueSeparatorIndex).UnescapeCharacter(PairsSeparator, EscapeCharacter).UnescapeCharacter(KeyValueSeparator, EscapeCharacter).UnescapeCharacter(EscapeCharacter);
-                var value1 = currentPair.Substring(keyValueSeparatorIndex + 1, currentPair.Length - (keyValueSeparatorIndex + 1)).UnescapeCharacter(PairsSeparator, EscapeCharacter).UnescapeCharacter(EscapeCharacter);
-                var metaValue = MetaValue.Deserialize(value1, formatProvider);
+                var serializedValue = currentPair.Substring(keyValueSeparatorIndex + 1, currentPair.Length - (keyValueSeparatorIndex + 1)).UnescapeCharacter(PairsSeparator, EscapeCharacter).UnescapeCharacter(EscapeCharacter);
+                var metaValue = MetaValue.Deserialize(serializedValue, formatProvider);
 
                 meta.SetValue(key, metaValue);
             }
