@@ -54,8 +54,8 @@ namespace CyroRex.Portos.Link.Shared
                 if (!isEscaped)
                 {
                     var substrLength = sepIdx - lastSubstringStartIndex;
-                    var v = value.Substring(lastSubstringStartIndex, substrLength);
-                    result.Add(v);
+                    var part = value.Substring(lastSubstringStartIndex, substrLength);
+                    result.Add(part);
 
                     lastSubstringStartIndex = sepIdx + 1;
                 }
