@@ -20,7 +20,6 @@ public sealed class ProgressUpdateAdapter
         }
 
         this.totalItemsCount = totalItemsCount;
-        this.progress = progress;
         this.progress = progress ?? throw new ArgumentNullException(nameof(progress));
     }
 
