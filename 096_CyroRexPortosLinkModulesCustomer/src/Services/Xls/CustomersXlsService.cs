@@ -60,9 +60,7 @@ internal sealed class CustomersXlsService : ICustomersXlsService
         return await ImportAsync(() =>
         {
             var excelMapper = new ExcelMapper(excelFilePath);
-            var partialCustomers = excelMapper.Fetch<CustomerXlsRow>().ToList();
-
-            return partialCustomers;
+            return excelMapper.Fetch<CustomerXlsRow>().ToList();
 
         }, progress, cancellationToken).ConfigureAwait(false);
     }
@@ -166,8 +164,7 @@ internal sealed class CustomersXlsService : ICustomersXlsService
             progressAdapter.ReportStageProgress();
         }
 
-        var result = resultBuilder.Build();
-        return result;
+        return resultBuilder.Build();
     }
 
     public async Task ExportAsync(
