@@ -409,7 +409,7 @@ internal class CustomerXlsRow : IPartialCustomer
             i => i.Processor == "P" && i.IsActive)
             ?? customer.Cards.FirstOrDefault(i => i.Processor == "P")
             ?? customer.Cards.FirstOrDefault();
-        var result = new CustomerXlsRow()
+        return new CustomerXlsRow()
         {
             AddressCity = customer.Address?.City,
             AddressCountry = customer.Address?.Country,
@@ -443,7 +443,5 @@ internal class CustomerXlsRow : IPartialCustomer
             Note = customer.Note,
             Phone = customer.Phone,
         };
-
-        return result;
     }
 }
