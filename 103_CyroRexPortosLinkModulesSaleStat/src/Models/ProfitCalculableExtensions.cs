@@ -37,8 +37,7 @@ internal static class ProfitCalculableExtensions
 
         var totalSaleRevenueCostWithoutVat = self.GetCostWithoutVat().Amount;
 
-        var result = (totalSaleRevenueWithoutVat - totalSaleRevenueCostWithoutVat) / totalSaleRevenueWithoutVat;
-        return result;
+        return (totalSaleRevenueWithoutVat - totalSaleRevenueCostWithoutVat) / totalSaleRevenueWithoutVat;
     }
 
     /// <summary>
@@ -60,7 +59,6 @@ internal static class ProfitCalculableExtensions
             return null;
         }
 
-        var result = (totalSaleRevenueWithoutVat - totalSaleRevenueCostWithoutVat) / totalSaleRevenueCostWithoutVat;
-        return result;
+        return (totalSaleRevenueWithoutVat - totalSaleRevenueCostWithoutVat) / totalSaleRevenueCostWithoutVat;
     }
 }
