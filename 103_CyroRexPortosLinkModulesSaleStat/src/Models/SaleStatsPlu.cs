@@ -64,8 +64,7 @@ internal sealed class SaleStatsPlu : IReadOnlySaleStatsPlu, IProfitCalculable
             .Select(i => i.TotalPurchasePriceWithoutVat)
             .SumOrCreateDefault(currencyLabel);
 
-        var result = receiptItemsPurchasePrice + CostsWithoutVat;
-        return result;
+        return receiptItemsPurchasePrice + CostsWithoutVat;
     }
 
     public void Add(StockTransferItemPlu plu, DiscountRate stockTransferDiscountRate)
