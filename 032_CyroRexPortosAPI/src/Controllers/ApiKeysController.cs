@@ -78,9 +78,9 @@ namespace CyroRex.Portos.API.Controllers
 
             // Projects each model in the page to its DTO while keeping the paging data of the
             // result.
-            var resultDto2 = result.Project(ApiKeyDto.Create);
+            var queryResultDto = result.Project(ApiKeyDto.Create);
 
-            return Ok(resultDto2);
+            return Ok(queryResultDto);
         }
         
         [HttpGet("{id}")]

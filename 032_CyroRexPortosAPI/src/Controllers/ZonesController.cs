@@ -73,8 +73,8 @@ namespace CyroRex.Portos.API.Controllers
             {
                 // Only count and return it
                 var count = await zoneService.Count(Principal, queryFilter, cancellationToken);
-                var result1 = QueryCountResultDto.Create(count, pagination);
-                return Ok(result1);
+                var countResult = QueryCountResultDto.Create(count, pagination);
+                return Ok(countResult);
             }
 
             // Missing include or sort options fall back to empty ones, so the query always

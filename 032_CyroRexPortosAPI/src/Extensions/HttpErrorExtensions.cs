@@ -86,24 +86,24 @@ namespace CyroRex.Portos.API.Extensions
                 {
                     for (var i = 0; i < errors.Count; i++)
                     {
-                        var error2 = errors[i];
+                        var modelError = errors[i];
                         string code = null;
                         string message;
 
                         // The exception message replaces ErrorMessage only when detail is allowed.
-                        if (includeErrorDetail && error2.Exception != null)
+                        if (includeErrorDetail && modelError.Exception != null)
                         {
-                            message = error2.Exception.Message;
+                            message = modelError.Exception.Message;
                         }
                         else
                         {
                             // Empty messages get a generic text so every entry has a message.
-                            message = string.IsNullOrEmpty(error2.ErrorMessage)
+                            message = string.IsNullOrEmpty(modelError.ErrorMessage)
                                 ? "An error has occured."
-                                : error2.ErrorMessage;
+                                : modelError.ErrorMessage;
                         }
 
-                        if (error2 is ModelErrorEx ex)
+                        if (modelError is ModelErrorEx ex)
                             code = ex.Code;
 
                         var memberError = new MemberHttpError(code, message);
