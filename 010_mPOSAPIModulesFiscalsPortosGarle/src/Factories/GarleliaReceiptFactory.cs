@@ -96,8 +96,8 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
             // Characters that ReceiptText rejects are dropped from the header so the receipt text
             // can be built.
             var headerChars = header.Where(ReceiptText.IsValid).ToArray();
-            var header2 = new string(headerChars);
-            receipt.HeaderText = header2;
+            var headerText = new string(headerChars);
+            receipt.HeaderText = headerText;
 
             var footer = ComposeFooter(ticket, formOptions, settings.Footer);
             receipt.FooterText = footer;

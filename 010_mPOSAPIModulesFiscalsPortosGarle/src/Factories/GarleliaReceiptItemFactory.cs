@@ -81,7 +81,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
             var fiscalVatRate = new VatRate(item.Plu.VatInfo.Rate);
 
             ReceiptItemType fiscalReceiptItemType;
-            UnitPriceAmount fiscalUnitPriceAmount2;
+            UnitPriceAmount fiscalUnitPrice;
             Money? ticketItemDiscountAmount = default(Money?);
 
             switch (item.IncomeType)
@@ -95,7 +95,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
                     if (fiscalUnitPriceAmount >= decimal.Zero
                         && item.DiscountRate >= decimal.Zero)
                     {
-                        fiscalUnitPriceAmount2 = fiscalUnitPriceAmount;
+                        fiscalUnitPrice = fiscalUnitPriceAmount;
                         // Gross total minus net total. For example, 10.00 gross with 8.50 net
                         // gives a 1.50 discount line.
                         ticketItemDiscountAmount = item.TotalPriceBrutto - totalPriceNetto;
@@ -109,20 +109,20 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
                             fiscalReceiptItemType = ReceiptItemType.Discount;
                         }
 
-                        fiscalUnitPriceAmount2 = unitPriceNettoAmount;
+                        fiscalUnitPrice = unitPriceNettoAmount;
                     }
 
                     break;
 
                 case TicketItemIncomeType.Repayment:
                     fiscalReceiptItemType = ReceiptItemType.Returned;
-                    fiscalUnitPriceAmount2 = item.GetUnitPriceNetto(ticketDiscountRate).Amount;
+                    fiscalUnitPrice = item.GetUnitPriceNetto(ticketDiscountRate).Amount;
                     break;
 
                 case TicketItemIncomeType.Negative:
                     fiscalReceiptItemType = ReceiptItemType.Voucher;
                     // Vouchers negate the net unit price, so a 5.00 voucher is sent as -5.00.
-                    fiscalUnitPriceAmount2 = item.GetUnitPriceNetto(ticketDiscountRate).Amount * decimal.MinusOne;
+                    fiscalUnitPrice = item.GetUnitPriceNetto(ticketDiscountRate).Amount * decimal.MinusOne;
                     break;
 
                 default:
@@ -133,7 +133,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
             var receiptItem = new ReceiptItem(
                 type: fiscalReceiptItemType,
                 name: fiscalName,
-                unitPrice: fiscalUnitPriceAmount2,
+                unitPrice: fiscalUnitPrice,
                 quantity: fiscalQuantity,
                 vatRate: fiscalVatRate,
                 specialRegulation: default(TaxFreeReason?),
