@@ -178,19 +178,19 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
             if (context.Operation is PluIsStockQuantitySufficientFilterOperation isStockQuantitySufficientOperation)
             {
                 bool isStockQuantitySufficient = isStockQuantitySufficientOperation.IsStockQuantitySufficient;
-                FilterDefinition<PluDto> q3 = builder.Exists(x => x.StockQuantity) & builder.Ne(x => x.StockQuantity,
+                FilterDefinition<PluDto> hasStockQuantity = builder.Exists(x => x.StockQuantity) & builder.Ne(x => x.StockQuantity,
                                                                                               default(QuantityDto));
-                FilterDefinition<PluDto> q4 = builder.Exists(x => x.MinStockQuantity) & builder.Ne(x => x.MinStockQuantity,
+                FilterDefinition<PluDto> hasMinStockQuantity = builder.Exists(x => x.MinStockQuantity) & builder.Ne(x => x.MinStockQuantity,
                                                                                                   default(QuantityDto));
                 // Compares two fields of the same document with a server-side $where expression.
                 // Number() makes the amounts compare as numbers. This runs script on each
                 // candidate document, so it is slow on large collections.
-                FilterDefinition<PluDto> q5 = new JsonFilterDefinition<PluDto>("{\"$where\" : " +
+                FilterDefinition<PluDto> isStockQuantityAtLeastMinimum = new JsonFilterDefinition<PluDto>("{\"$where\" : " +
                                                                                   "\"Number(this.StockQuantity.Amount)>=" +
                                                                                   "Number(this.MinStockQuantity.Amount)\"}"); // NOTE: http://stackoverflow.com/questions/28892868/query-between-two-fields-in-the-same-document/28892971#28892971
                 // Negating only the comparison keeps the existence checks, so "insufficient" does
                 // not pick up items whose stock fields are missing.
-                result = isStockQuantitySufficient ? q3 & q4 & q5 : q3 & q4 & !q5;
+                result = isStockQuantitySufficient ? hasStockQuantity & hasMinStockQuantity & isStockQuantityAtLeastMinimum : hasStockQuantity & hasMinStockQuantity & !isStockQuantityAtLeastMinimum;
                 return true;
             }
 

@@ -44,7 +44,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
             // Items are mapped explicitly rather than auto-mapped, so only Plu, ActualQuantity and
             // ExpectedQuantity are stored; any other member of StockTakingItemDto is not
             // persisted.
-            var classMapConfig2 = new System.Action<BsonClassMap<StockTakingItemDto>>(cm =>
+            var itemClassMapConfig = new System.Action<BsonClassMap<StockTakingItemDto>>(cm =>
             {
                 cm.MapProperty(m => m.Plu);
                 cm.MapProperty(m => m.ActualQuantity);
@@ -52,7 +52,7 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
             });
             // Both maps are registered separately so each type is registered once even if the
             // other already exists.
-            BsonClassMapHelper.RegisterClassMapIfMissing(classMapConfig2);
+            BsonClassMapHelper.RegisterClassMapIfMissing(itemClassMapConfig);
         }
 
         #endregion
