@@ -19,7 +19,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing
         {
         }
 
-        public void PrintDailySalesReport(IDailySalesReportFiscalInfoContext i)
+        public void PrintDailySalesReport(IDailySalesReportFiscalInfoContext context)
         {
         }
 
