@@ -159,8 +159,8 @@ namespace CyroRex.mPOS.Orders
                     {
                         // Identifiers are cast to string and treated as endpoint names. An
                         // identifier of another type throws InvalidCastException.
-                        string resourceIdentifiers = (string)e.ResourceIdentifiers[i];
-                        this.OrderEndpoints.Detach(resourceIdentifiers);
+                        string orderEndpointName = (string)e.ResourceIdentifiers[i];
+                        this.OrderEndpoints.Detach(orderEndpointName);
                     }
 
                     break;
