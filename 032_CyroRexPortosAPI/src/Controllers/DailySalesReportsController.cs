@@ -154,9 +154,9 @@ namespace CyroRex.Portos.API.Controllers
                 // data, so those errors are reported the same way as local ones.
                 dailySalesReport = await dailySalesReportService.UpdateOrCreate(Principal, dailySalesReport, cancellationToken);
             }
-            catch (ValidationException lex)
+            catch (ValidationException vex)
             {
-                ModelState.AddModelErrors(nameof(dailySalesReportDto), lex);
+                ModelState.AddModelErrors(nameof(dailySalesReportDto), vex);
                 return BadRequest(ModelState);
             }
 
