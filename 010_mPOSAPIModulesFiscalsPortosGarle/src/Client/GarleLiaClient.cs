@@ -299,8 +299,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
         private static String GetRegisterReceiptUrl(ReceiptType receiptType)
         {
             var pathPart = GetReceiptUrlPathPart(receiptType);
-            var path = $"v1/requests/receipts/{pathPart}";
-            return path;
+            return $"v1/requests/receipts/{pathPart}";
         }
 
         /// <summary>
@@ -361,8 +360,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
 
         private HttpRequestMessage CreateRequest(HttpMethod method, String url)
         {
-            var request = new HttpRequestMessage(method, url);
-            return request;
+            return new HttpRequestMessage(method, url);
         }
 
         /// <summary>
@@ -482,15 +480,13 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
         private async Task<Object> DeserializeAsync(HttpContent content, Type type)
         {
             var contentString = await content.ReadAsStringAsync().ConfigureAwait(false);
-            var obj = JsonConvert.DeserializeObject(contentString, type, JsonSerializerSettings);
-            return obj;
+            return JsonConvert.DeserializeObject(contentString, type, JsonSerializerSettings);
         }
 
         private HttpContent Serialize(Object payload)
         {
             var serialized = JsonConvert.SerializeObject(payload, JsonSerializerSettings);
-            var content = new StringContent(serialized, DefaultEncoding, DefaultJsonMediaType);
-            return content;
+            return new StringContent(serialized, DefaultEncoding, DefaultJsonMediaType);
         }
 
         #endregion

@@ -60,8 +60,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Printing.Documents
         string IDocument.GetPrintOutput()
         {
             var bytes = this.GetBytes();
-            var output = Encoding.GetString(bytes);
-            return output;
+            return Encoding.GetString(bytes);
         }
 
         protected virtual IEnumerable<byte> GetHeader()
