@@ -49,8 +49,7 @@ namespace CyroRex.Portos.API
             // it rather than calling this method per request, because each call rebuilds every
             // mapping rule. Mappings are checked when they are first used, not here, unless
             // something else asserts the configuration is valid.
-            var mapper = mapperConfiguration.CreateMapper();
-            return mapper;
+            return mapperConfiguration.CreateMapper();
         }
     }
 }

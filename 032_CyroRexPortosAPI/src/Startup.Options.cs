@@ -201,8 +201,7 @@ namespace CyroRex.Portos.API
 			{
 				var environmentIsDevelopment = this.env.IsDevelopment();
 				var httpError = new System.Web.Http.HttpError(context.ModelState, environmentIsDevelopment);
-				var result = new BadRequestObjectResult(httpError);
-				return result;
+				return new BadRequestObjectResult(httpError);
 			};
 		}
 

@@ -48,8 +48,7 @@ namespace CyroRex.Portos.API.Controllers
 			// The error is written through the Web API compatibility shim, giving unauthorized and
 			// bad-request replies the same HttpError body shape.
 			var responseMessage = HttpContext.GetHttpRequestMessage().CreateErrorResponse(System.Net.HttpStatusCode.Unauthorized, error);
-			var result = new ResponseMessageResult(responseMessage);
-			return result;
+			return new ResponseMessageResult(responseMessage);
 		}
 
 		public IActionResult BadRequest(ModelStateDictionary modelState)
@@ -57,8 +56,7 @@ namespace CyroRex.Portos.API.Controllers
 			// Builds the 400 body from all model state errors, passing true to the factory.
 			var error = HttpErrorFactory.Create(modelState, true);
 			var responseMessage = HttpContext.GetHttpRequestMessage().CreateErrorResponse(System.Net.HttpStatusCode.BadRequest, error);
-			var result = new ResponseMessageResult(responseMessage);
-			return result;
+			return new ResponseMessageResult(responseMessage);
 		}
 	}
 }

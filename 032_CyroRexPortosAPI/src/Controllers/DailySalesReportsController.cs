@@ -198,8 +198,7 @@ namespace CyroRex.Portos.API.Controllers
             if (resource == null) throw new ArgumentNullException(nameof(resource));
             // The URL is built from the route in the current request, so it keeps the versioned or
             // unversioned form the caller used.
-            var action = Url.Action(nameof(Get), new { id = resource.GetId() });
-            return action;
+            return Url.Action(nameof(Get), new { id = resource.GetId() });
         }
     }
 }

@@ -106,8 +106,7 @@ namespace CyroRex.Portos.API.Controllers
             }
 
             fiscalDto = FiscalDto.Create(fiscal);
-            var result = Created(GetResourceUrl(fiscal), fiscalDto);
-            return result;
+            return Created(GetResourceUrl(fiscal), fiscalDto);
         }
 
         [HttpPut("{id}")]

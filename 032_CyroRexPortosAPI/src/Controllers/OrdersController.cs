@@ -127,8 +127,7 @@ namespace CyroRex.Portos.API.Controllers
 
             // A 202 is returned because the orders are only submitted for processing here, not
             // completed; the body holds the orders as the service returned them.
-            var result = Accepted(orderDtos);
-            return result;
+            return Accepted(orderDtos);
         }
 
         [HttpPost("{id}/status")]
@@ -149,8 +148,7 @@ namespace CyroRex.Portos.API.Controllers
 
             var dtoOrder = OrderDto.Create(order);
 
-            var result = Ok(dtoOrder);
-            return result;
+            return Ok(dtoOrder);
         }
 
         [HttpPost("{id}/items/{itemId}/status")]
@@ -171,8 +169,7 @@ namespace CyroRex.Portos.API.Controllers
 
             var dtoOrder = OrderDto.Create(order);
 
-            var result = Ok(dtoOrder);
-            return result;
+            return Ok(dtoOrder);
         }
 
         [HttpPost("{id}/endpoints/{endpointName}/status")]
@@ -193,8 +190,7 @@ namespace CyroRex.Portos.API.Controllers
 
             var dtoOrder = OrderDto.Create(order);
 
-            var result = Ok(dtoOrder);
-            return result;
+            return Ok(dtoOrder);
         }
 
         [HttpDelete("{id}")]
@@ -210,8 +206,7 @@ namespace CyroRex.Portos.API.Controllers
             {
                 var dtoOrder = OrderDto.Create(order);
 
-                var result = Ok(dtoOrder);
-                return result;
+                return Ok(dtoOrder);
             }
             
             return NotFound();

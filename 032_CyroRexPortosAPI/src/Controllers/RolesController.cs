@@ -120,8 +120,7 @@ namespace CyroRex.Portos.API.Controllers
                 return BadRequest(ModelState);
             }
 
-            var result = Created(GetResourceUrl(role), roleDto);
-            return result;
+            return Created(GetResourceUrl(role), roleDto);
         }
 
         [HttpPut("{id}")]
@@ -192,8 +191,7 @@ namespace CyroRex.Portos.API.Controllers
         {
             if (resource == null) throw new ArgumentNullException(nameof(resource));
 
-            var url = this.Url.Action(nameof(Get), new { id = resource.GetId() });
-            return url;
+            return this.Url.Action(nameof(Get), new { id = resource.GetId() });
         }
     }
 }

@@ -156,8 +156,7 @@ namespace CyroRex.Portos.API.Controllers
             // is reflected in the Location header.
             string url = GetResourceUrl(stockTransferNumbering);
             stockTransferNumberingDto = StockTransferNumberingDto.Create(stockTransferNumbering);
-            var result = Created(url, stockTransferNumberingDto);
-            return result;
+            return Created(url, stockTransferNumberingDto);
         }
 
         #endregion Create

@@ -143,8 +143,7 @@ namespace CyroRex.Portos.API.Controllers
 
             stockDto = StockDto.Create(stock);
 
-            var result = Created(GetResourceUrl(stock), stockDto);
-            return result;
+            return Created(GetResourceUrl(stock), stockDto);
         }
 
         /// <summary>

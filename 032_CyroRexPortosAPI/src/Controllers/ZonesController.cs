@@ -132,8 +132,7 @@ namespace CyroRex.Portos.API.Controllers
 
             zoneDto = ZoneDto.Create(zone);
             // The 201 Location header points at the Get action for the created zone's id.
-            var result = Created(GetResourceUrl(zone), zoneDto);
-            return result;
+            return Created(GetResourceUrl(zone), zoneDto);
         }
 
         [HttpPut("{id}")]

@@ -450,8 +450,7 @@ namespace CyroRex.Portos.API.Extensions
         {
             var typeMap = mapper.Internal().FindTypeMapFor(sourceType, destType);
             var propertyMap = typeMap.PropertyMaps.First(pm => pm.SourceMember == sourceType.GetProperty(sourcePropertyName));
-            var destPropertyName = propertyMap.DestinationMember.Name;
-            return destPropertyName;
+            return propertyMap.DestinationMember.Name;
         }
 
         private static string[] Map(

@@ -49,8 +49,7 @@ namespace CyroRex.Portos.API.Handlers
         protected override async Task<AuthenticateResult> HandleAuthenticateAsync()
         {
             var httpRequestMessage = Context.GetHttpRequestMessage();
-            var result = await HandleAuthenticateAsync(httpRequestMessage, Context.RequestAborted);
-            return result;
+            return await HandleAuthenticateAsync(httpRequestMessage, Context.RequestAborted);
         }
 
         private async Task<AuthenticateResult> HandleAuthenticateAsync(HttpRequestMessage httpRequestMessage, CancellationToken cancellationToken)

@@ -132,8 +132,7 @@ namespace CyroRex.Portos.API.Handlers
                 var identity = PortosIdentity.Create(userProfile, headerContext.Scheme);
                 var principal = new PortosPrincipal(identity);
                 var ticket = new AuthenticationTicket(principal, headerContext.Scheme);
-                var result = AuthenticateResult.Success(ticket);
-                return result;
+                return AuthenticateResult.Success(ticket);
             }
 
             return AuthenticateResult.Fail("Invalid credentials.");

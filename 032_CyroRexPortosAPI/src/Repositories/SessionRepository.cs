@@ -87,8 +87,7 @@ namespace CyroRex.Portos.API.Repositories
 		public Task<Session[]> GetAllByDeviceName(string deviceName, CancellationToken cancellationToken)
 		{
 			var filter = Builders<SessionDto>.Filter.Eq(s => s.Identity.DeviceName, deviceName);
-			var result = FindInternalAsync(filter, cancellationToken);
-			return result;
+			return FindInternalAsync(filter, cancellationToken);
 		}
 
 

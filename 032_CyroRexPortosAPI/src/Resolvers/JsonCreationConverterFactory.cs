@@ -25,8 +25,7 @@ namespace CyroRex.Portos.API.Resolvers
         /// </summary>
         protected override T Create(Type objectType, object existingValue, JObject<T> jObject)
         {
-            var obj = factoryMethod(objectType, jObject);
-            return obj;
+            return factoryMethod(objectType, jObject);
         }
     }
 }

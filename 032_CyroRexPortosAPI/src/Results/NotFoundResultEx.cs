@@ -28,8 +28,7 @@ namespace CyroRex.Portos.API.Results
         protected override HttpError CreateHttpError(ActionContext context)
         {
             // A null or empty message falls back to the factory's default not-found error.
-            var error = !string.IsNullOrEmpty(Message) ? HttpErrorFactory.CreateNotFound(Message) : HttpErrorFactory.CreateNotFound();
-            return error;
+            return !string.IsNullOrEmpty(Message) ? HttpErrorFactory.CreateNotFound(Message) : HttpErrorFactory.CreateNotFound();
         }
     }
 }

@@ -114,8 +114,7 @@ namespace CyroRex.Portos.API.Services
                     sessionRefreshToken = new SessionRefreshToken(refreshToken, now, expiresAt, request.IPAddress);
                     session.RefreshTokens.Add(sessionRefreshToken);
 
-                    var result = new RefreshTokenResult(accessToken, refreshToken);
-                    return result;                   
+                    return new RefreshTokenResult(accessToken, refreshToken);
                 }
                 else
                 {

@@ -53,8 +53,7 @@ namespace CyroRex.Portos.API.Services
             var dto = new SubjectDTO();
             // Keys missing from configuration leave the DTO defaults, so SID becomes 0.
             SubjectConfiguration.Bind(dto);
-            var subject = dto.ToSubject();
-            return subject;
+            return dto.ToSubject();
         }
 
         public Task SetSubjectAsync(Subject subject, CancellationToken cancellationToken) => Task.Run(() => SetSubject(subject), cancellationToken);

@@ -61,8 +61,7 @@ namespace CyroRex.Portos.API.Services
         {
             lock(changeTokens)
             {
-                var founded = changeTokens.FirstOrDefault(i => i.Filter == resourceFilter);
-                return founded;
+                return changeTokens.FirstOrDefault(i => i.Filter == resourceFilter);
             }
         }
 
@@ -71,8 +70,7 @@ namespace CyroRex.Portos.API.Services
             lock(changeTokens)
             {
                 // Every token whose filter accepts the change is signalled.
-                var founded = changeTokens.Where(i => i.Filter(change)).ToList();
-                return founded;
+                return changeTokens.Where(i => i.Filter(change)).ToList();
             }
         }
 

@@ -87,8 +87,7 @@ namespace CyroRex.Portos.API.Services
 
             // Resource must be a TModel or null, and ResourceId must be a string or null,
             // otherwise the casts throw InvalidCastException.
-            var change = new ResourceChangeInfo<TModel>(changeInfo.Action, changeInfo.ResourceType, (TModel)changeInfo.Resource, (string)changeInfo.ResourceId);
-            return change;
+            return new ResourceChangeInfo<TModel>(changeInfo.Action, changeInfo.ResourceType, (TModel)changeInfo.Resource, (string)changeInfo.ResourceId);
         }
     }
 }

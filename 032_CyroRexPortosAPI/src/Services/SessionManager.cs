@@ -226,8 +226,7 @@ namespace CyroRex.Portos.API.Services
             await storageLock.WaitAsync(cancellationToken);
             try
             {
-                var session = await AddSession(context, cancellationToken);
-                return session;
+                return await AddSession(context, cancellationToken);
             }
             finally
             {

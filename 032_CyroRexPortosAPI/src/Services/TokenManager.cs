@@ -48,8 +48,7 @@ namespace CyroRex.Portos.API.Services
             using (var rng = RandomNumberGenerator.Create())
             {
                 rng.GetBytes(randomNumber);
-                var token = Convert.ToBase64String(randomNumber);
-                return token;
+                return Convert.ToBase64String(randomNumber);
             }
         }
 
@@ -72,8 +71,7 @@ namespace CyroRex.Portos.API.Services
             };
 
             var accessToken = jwtTokenHandler.CreateJwtSecurityToken(securityTokenDescriptor);
-            var accessTokenString = jwtTokenHandler.WriteToken(accessToken);
-            return accessTokenString;
+            return jwtTokenHandler.WriteToken(accessToken);
         }
 
         /// <summary>
@@ -93,8 +91,7 @@ namespace CyroRex.Portos.API.Services
             };
 
             var principal = jwtTokenHandler.ValidateToken(accessToken, validationParameters, out _);
-            var sid = principal.FindFirstValue("sid");
-            return sid;
+            return principal.FindFirstValue("sid");
         }
     }
 }
