@@ -30,9 +30,9 @@ namespace CyroRex.Data.MongoDB.NData.Extensions
             using (StringWriter stringWriter = new StringWriter())
             {
                 // Falls back to the driver's default JSON settings when none are given.
-                using (JsonWriter jsonWriter = new JsonWriter((TextWriter)stringWriter, writerSettings ?? JsonWriterSettings.Defaults))
+                using (JsonWriter jsonWriter = new JsonWriter(stringWriter, writerSettings ?? JsonWriterSettings.Defaults))
                 {
-                    BsonSerializationContext context = BsonSerializationContext.CreateRoot((IBsonWriter)jsonWriter, configurator);
+                    BsonSerializationContext context = BsonSerializationContext.CreateRoot(jsonWriter, configurator);
                     self.Serialize(context, args, value);
                 }
                 // The JSON writer is disposed before the text is read, so all of its output has
