@@ -140,7 +140,7 @@ namespace CyroRex.Portos.API.Controllers
 
             // Model-level validation runs before the id check so every error is reported together
             // in one 400 response.
-            ModelState.AddModelErrors(nameof(stockTransferDto), (IValidatableObject)stockTransfer);
+            ModelState.AddModelErrors(nameof(stockTransferDto), stockTransfer);
 
             // The route id must equal the body id; a mismatch is reported as an attempt to change
             // a read-only member.
