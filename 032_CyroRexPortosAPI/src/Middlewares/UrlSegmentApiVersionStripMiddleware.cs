@@ -22,12 +22,12 @@ namespace CyroRex.Portos.API.Middlewares
     public class UrlSegmentApiVersionStripMiddleware
     {
         private readonly IOptions<ApiVersioningOptions> _options;
-        private readonly String _apiVersionVersion;
+        private readonly String _apiVersionPrefix;
         private readonly RequestDelegate _next;
 
         public UrlSegmentApiVersionStripMiddleware(RequestDelegate next, IOptions<ApiVersioningOptions> options, string apiVersionPrefix = null)
         {
-            _apiVersionVersion = Regex.Escape(apiVersionPrefix ?? DEFAULT_API_VERSION_PREFIX);
+            _apiVersionPrefix = Regex.Escape(apiVersionPrefix ?? DEFAULT_API_VERSION_PREFIX);
 
             _options = options ?? throw new ArgumentNullException(nameof(options));
             _next = next ?? throw new ArgumentNullException(nameof(next));
