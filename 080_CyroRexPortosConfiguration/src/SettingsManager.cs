@@ -24,7 +24,7 @@ namespace CyroRex.Portos.Configuration
 
             // The repository holds this handler, and so this manager, until Dispose detaches it;
             // an undisposed manager keeps receiving and raising change events.
-            settingRepository.Changed += KeyValueRepository_Changed;
+            settingRepository.Changed += SettingRepository_Changed;
         }
 
         public event Action<SettingsChange> SettingsChanged;
@@ -34,11 +34,11 @@ namespace CyroRex.Portos.Configuration
         {
             ThrowIfDisposed();
 
-            var repository = await settingRepository.GetAll(cancellationToken)
+            var storedValues = await settingRepository.GetAll(cancellationToken)
                 .ConfigureAwait(false);
             // A stored value that deserializes to null stays in the result as a null entry rather
             // than being dropped.
-            return repository.ToDictionary(i => i.Key, i => Deserialize(i.Value));
+            return storedValues.ToDictionary(i => i.Key, i => Deserialize(i.Value));
         }
 
         public async Task<MetaValue> GetValueAsync(string key, CancellationToken cancellationToken = default)
@@ -149,7 +149,7 @@ namespace CyroRex.Portos.Configuration
             }
         }
 
-        private void KeyValueRepository_Changed(SettingRepositoryChange change)
+        private void SettingRepository_Changed(SettingRepositoryChange change)
         {
             // A null Value in the change gives a null Settings in the event.
             var value = Deserialize(change.Value);
@@ -177,7 +177,7 @@ namespace CyroRex.Portos.Configuration
             {
                 if (disposing)
                 {
-                    settingRepository.Changed -= KeyValueRepository_Changed;
+                    settingRepository.Changed -= SettingRepository_Changed;
                 }
 
                 // Marked disposed even when called without disposing, so later calls throw
