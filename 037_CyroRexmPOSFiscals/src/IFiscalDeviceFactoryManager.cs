@@ -32,6 +32,6 @@ namespace CyroRex.mPOS.Fiscals
     /// </summary>
     /// <param name="orderEndpoint">The <see cref="IFiscal" /> instance that must be customized.</param>
     /// <exception cref="System.ArgumentNullException">orderEndpoint</exception>
-    IFiscalDeviceFactory FindFactoryOrDefault(IFiscal orderEndpoint);
+    IFiscalDeviceFactory FindFactoryOrDefault(IFiscal fiscal);
   }
 }
