@@ -14,7 +14,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
 
         private readonly byte value;
 
-        public VatCategory(VatCategory amount) : this(amount.value)
+        public VatCategory(VatCategory category) : this(category.value)
         {
         }
 
@@ -43,7 +43,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
 
         public static bool operator <=(VatCategory x, VatCategory y) => x.value <= y.value;
 
-        public static implicit operator byte(VatCategory amount) => amount.value;
+        public static implicit operator byte(VatCategory category) => category.value;
 
         public override int GetHashCode() => value.GetHashCode();
 

@@ -14,7 +14,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
 
         private readonly byte value;
 
-        public VatRate(VatRate amount) : this(amount.value)
+        public VatRate(VatRate rate) : this(rate.value)
         {
         }
 
@@ -41,7 +41,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
 
         public static bool operator <=(VatRate x, VatRate y) => x.value <= y.value;
 
-        public static implicit operator byte(VatRate amount) => amount.value;
+        public static implicit operator byte(VatRate rate) => rate.value;
 
         public override int GetHashCode() => value.GetHashCode();
 
