@@ -53,10 +53,10 @@ namespace CyroRex.Portos.API.Helpers
                     bool hasTimeComponent = dt.TimeOfDay != TimeSpan.Zero;
                     if (!hasTimeComponent)
                     {
-                        T a = (T)(object)dt;
-                        T b = (T)(object)dt.AddDays(1);
-                        min = new IntervalValue<T>(a, IntervalValueType.Inclusive);
-                        max = new IntervalValue<T>(b, IntervalValueType.Exclusive);
+                        T dayStart = (T)(object)dt;
+                        T nextDayStart = (T)(object)dt.AddDays(1);
+                        min = new IntervalValue<T>(dayStart, IntervalValueType.Inclusive);
+                        max = new IntervalValue<T>(nextDayStart, IntervalValueType.Exclusive);
                     }
                 }
                 else if (value is DateTimeOffset)
@@ -65,10 +65,10 @@ namespace CyroRex.Portos.API.Helpers
                     bool hasTimeComponent = dto.TimeOfDay != TimeSpan.Zero;
                     if (!hasTimeComponent)
                     {
-                        T a = (T)(object)dto;
-                        T b = (T)(object)dto.AddDays(1);
-                        min = new IntervalValue<T>(a, IntervalValueType.Inclusive);
-                        max = new IntervalValue<T>(b, IntervalValueType.Exclusive);
+                        T dayStart = (T)(object)dto;
+                        T nextDayStart = (T)(object)dto.AddDays(1);
+                        min = new IntervalValue<T>(dayStart, IntervalValueType.Inclusive);
+                        max = new IntervalValue<T>(nextDayStart, IntervalValueType.Exclusive);
                     }
                 }
 
