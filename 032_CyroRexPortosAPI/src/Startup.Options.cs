@@ -134,10 +134,10 @@ namespace CyroRex.Portos.API
 				if (!ApiVersion.TryParse(docName.TrimStart('v'), out var docApiVersion))
 					return false;
 
-				if (!apiDesc.TryGetMethodInfo(out var m))
+				if (!apiDesc.TryGetMethodInfo(out var methodInfo))
 					return false;
 
-				var actionApiVersionModel = m.DeclaringType
+				var actionApiVersionModel = methodInfo.DeclaringType
 					.GetCustomAttributes(true)
 					.OfType<ApiVersionAttribute>()
 					.SelectMany(attr => attr.Versions);
