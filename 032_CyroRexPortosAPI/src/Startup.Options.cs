@@ -142,9 +142,7 @@ namespace CyroRex.Portos.API
 					.OfType<ApiVersionAttribute>()
 					.SelectMany(attr => attr.Versions);
 
-				var eq = actionApiVersionModel.Any(v => v == docApiVersion);
-
-				return eq;
+				return actionApiVersionModel.Any(v => v == docApiVersion);
 			});
 
 			options.OperationFilter<RemoveVersionParameters>();
