@@ -368,9 +368,7 @@ namespace CyroRex.Data.MongoDB
             // dtoModels is never null when this line is reached: any failure above has already
             // thrown.
             var array = dtoModels?.Select(this.ConvertBack).ToArray();
-            var queryResult = new QueryResult<TModel>(queryOptions, array, totalCount);
-
-            return queryResult;
+            return new QueryResult<TModel>(queryOptions, array, totalCount);
         }
 
         /// <summary>

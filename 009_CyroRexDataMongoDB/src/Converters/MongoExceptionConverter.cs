@@ -48,9 +48,7 @@ namespace CyroRex.Data.MongoDB.Converters
 		public StorageException Convert(DatabaseOperation operation, MongoException ex)
 		{
 			var errorMessage = GetErrorMessage(operation);
-			var result = new StorageException(errorMessage, ex);
-
-			return result;
+			return new StorageException(errorMessage, ex);
 		}
 
 		/// <summary>
@@ -169,9 +167,7 @@ namespace CyroRex.Data.MongoDB.Converters
 			// names.
 			var mappedDuplicateKeyNames = this.mappingProvider.MapMemberNames(duplicateKeyNames, true).ToArray();
 
-			var duplicateKeyException = new DuplicateKeyException(model, mappedDuplicateKeyNames, innerException);
-
-			return duplicateKeyException;
+			return new DuplicateKeyException(model, mappedDuplicateKeyNames, innerException);
 		}
 
 		private DuplicateKeyException CreateDuplicateKeyException(object model, MongoCommandException ex)
@@ -179,9 +175,7 @@ namespace CyroRex.Data.MongoDB.Converters
 			var duplicateKeyNames = GetDuplicateKeyNames(ex, this.collection);
 			var mappedDuplicateKeyNames = this.mappingProvider.MapMemberNames(duplicateKeyNames, true).ToArray();
 
-			var duplicateKeyException = new DuplicateKeyException(model, mappedDuplicateKeyNames, ex);
-
-			return duplicateKeyException;
+			return new DuplicateKeyException(model, mappedDuplicateKeyNames, ex);
 		}
 
 		private DuplicateKeyException CreateDuplicateKeyException(object model, MongoWriteException ex)
@@ -189,9 +183,7 @@ namespace CyroRex.Data.MongoDB.Converters
 			var duplicateKeyNames = GetDuplicateKeyNames(ex, this.collection);
 			var mappedDuplicateKeyNames = this.mappingProvider.MapMemberNames(duplicateKeyNames, true).ToArray();
 
-			var duplicateKeyException = new DuplicateKeyException(model, mappedDuplicateKeyNames, ex);
-
-			return duplicateKeyException;
+			return new DuplicateKeyException(model, mappedDuplicateKeyNames, ex);
 		}
 
 		/// <summary>
@@ -215,16 +207,12 @@ namespace CyroRex.Data.MongoDB.Converters
 				throw new ArgumentException("Error is not duplicate key error.", nameof(error));
 			}
 
-			var result = ParseDuplicateKeyNamesFromErrorMessage<T>(error.Message, collection);
-
-			return result;
+			return ParseDuplicateKeyNamesFromErrorMessage<T>(error.Message, collection);
 		}
 
 		private static string[] GetDuplicateKeyNames<T>(MongoWriteException ex, IMongoCollection<T> collection)
 		{
-			var result = GetDuplicateKeyNames(ex.WriteError, collection);
-
-			return result;
+			return GetDuplicateKeyNames(ex.WriteError, collection);
 		}
 
 		private static string[] GetDuplicateKeyNames<T>(MongoCommandException ex, IMongoCollection<T> collection)
@@ -240,9 +228,7 @@ namespace CyroRex.Data.MongoDB.Converters
 
 			// The "err" field of the command result is preferred, with the exception message as a
 			// fallback. A null Result throws ArgumentNullException.
-			var result = ParseDuplicateKeyNamesFromErrorMessage<T>(GetErrorMessageOrDefault(ex.Result) ?? ex.Message, collection);
-
-			return result;
+			return ParseDuplicateKeyNamesFromErrorMessage<T>(GetErrorMessageOrDefault(ex.Result) ?? ex.Message, collection);
 		}
 
 		private static string[] ParseDuplicateKeyNamesFromErrorMessage<T>(string errorMessage, IMongoCollection<T> collection)
