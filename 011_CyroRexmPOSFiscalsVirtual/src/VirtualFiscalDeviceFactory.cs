@@ -116,9 +116,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual
 
             var vatService = new VatService(vatRateRepository);
 
-            var fiscalService = new VirtualFiscalService(dkp, printService, currentDateProvider, currencyRepository, vatService, tickets, dsrs, currentDsrs);
-
-            return fiscalService;
+            return new VirtualFiscalService(dkp, printService, currentDateProvider, currencyRepository, vatService, tickets, dsrs, currentDsrs);
         }
     }
 }

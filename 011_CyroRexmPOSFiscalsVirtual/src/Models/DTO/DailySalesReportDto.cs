@@ -53,9 +53,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Models.DTO
 			// Rates are taken in category order, and VatRates requires exactly five lines. Any
 			// other count throws.
 			var items = VatSummary.OrderBy(i => i.Category).Select(i => i.Rate).ToArray();
-			var result = new VatRates(items);
-
-			return result;
+			return new VatRates(items);
 		}
 
 		internal VatCategoriesSummary GetVatSummary()
