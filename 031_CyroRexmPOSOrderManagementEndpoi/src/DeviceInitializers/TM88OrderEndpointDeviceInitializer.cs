@@ -32,9 +32,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DeviceInitializers
             // A factory rather than one builder, so each document starts from a fresh builder.
             var documentBuilderFactory = new Func<IDocumentBuilder>(() => new EpsonDocumentBuilder(builderOptions));
 
-            var orderEndpointDevice = new PrinterOrderEndpointDevice(printerDriver, documentBuilderFactory);
-
-            return orderEndpointDevice;
+            return new PrinterOrderEndpointDevice(printerDriver, documentBuilderFactory);
         }
     }
 }
