@@ -130,9 +130,7 @@ namespace CyroRex.Portos.API.Controllers
             
             var resourceDto = ApiKeyDto.Create(resource);
 
-            var result = Created(url, resourceDto);
-
-            return result;
+            return Created(url, resourceDto);
         }
 
         [HttpPut("{id}")]

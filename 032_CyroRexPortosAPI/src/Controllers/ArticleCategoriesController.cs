@@ -129,9 +129,7 @@ namespace CyroRex.Portos.API.Controllers
 
             var url = GetResourceUrl(articleCategory);
             articleCategoryDto = ArticleCategoryDto.Create(articleCategory);
-            var result = Created(url, articleCategoryDto);
-
-            return result;
+            return Created(url, articleCategoryDto);
         }
 
         #endregion

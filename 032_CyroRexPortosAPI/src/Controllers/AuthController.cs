@@ -49,9 +49,7 @@ namespace CyroRex.Portos.API.Controllers
             // sign-in request.
             var logInContext = new LogInRequest(credentials, timeToLive) { IPAddress = HttpContext.Connection.RemoteIpAddress };
             var authResult = await authService.LogIn(logInContext, cancellationToken);
-            var authResultDto = authResult.ToAuthResultDto();
-
-            return authResultDto;
+            return authResult.ToAuthResultDto();
         }
 
         [Authorize]

@@ -134,9 +134,7 @@ namespace CyroRex.Portos.API.Controllers
             currencyDto = CurrencyDto.Create(currency);
 
             // The Location header points at the Get action for the new currency.
-            var result = Created(GetResourceUrl(currency), currencyDto);
-
-            return result;
+            return Created(GetResourceUrl(currency), currencyDto);
         }
 
         /// <summary>

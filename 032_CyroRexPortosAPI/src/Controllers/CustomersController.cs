@@ -259,9 +259,7 @@ namespace CyroRex.Portos.API.Controllers
             // Map resource to dto
             customerDto = CustomerDto.Create(customer);
             // The Location header points at the Get action for the new customer's id.
-            var result = Created(GetResourceUrl(customer), customerDto);
-
-            return result;
+            return Created(GetResourceUrl(customer), customerDto);
         }
 
         #endregion

@@ -157,9 +157,7 @@ namespace CyroRex.Portos.API.Controllers
             orderEndpointDto = OrderEndpointDto.Create(orderEndpoint);
             // The Location header of the 201 response is the address of Get for the created
             // record.
-            var result = Created(GetResourceUrl(orderEndpoint), orderEndpointDto);
-
-            return result;
+            return Created(GetResourceUrl(orderEndpoint), orderEndpointDto);
         }
 
         /// <summary>

@@ -134,9 +134,7 @@ namespace CyroRex.Portos.API.Controllers
 
             paymentTypeDto = PaymentTypeDto.Create(paymentType);
 
-            var result = Created(GetResourceUrl(paymentType), paymentTypeDto);
-
-            return result;
+            return Created(GetResourceUrl(paymentType), paymentTypeDto);
         }
 
 

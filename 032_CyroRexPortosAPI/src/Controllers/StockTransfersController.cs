@@ -118,9 +118,7 @@ namespace CyroRex.Portos.API.Controllers
             stockTransferDto = StockTransferDto.Create(stockTransfer);
             // The Location header points at the Get action using the identifier assigned by the
             // service, so it is built only after Create returns.
-            var result = Created(GetResourceUrl(stockTransfer), stockTransferDto);
-            
-            return result;
+            return Created(GetResourceUrl(stockTransfer), stockTransferDto);
         }
 
         [HttpPut("{id}")]

@@ -138,9 +138,7 @@ namespace CyroRex.Portos.API.Controllers
 			}
 
 			var userProfileDto = UserProfileDto.Create(userProfile);
-			var result = Created(GetResourceUrl(userProfile), userProfileDto);
-
-			return result;
+			return Created(GetResourceUrl(userProfile), userProfileDto);
 		}
 
 		[HttpPut("{id}")]

@@ -131,9 +131,7 @@ namespace CyroRex.Portos.API.Controllers
 
 			vatDto = VatDto.Create(vat);
 
-			var result = Created(GetResourceUrl(vat), vatDto);
-
-			return result;
+			return Created(GetResourceUrl(vat), vatDto);
 		}
 
 		[HttpPut("{id}")]

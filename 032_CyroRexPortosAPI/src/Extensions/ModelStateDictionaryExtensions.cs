@@ -395,9 +395,7 @@ namespace CyroRex.Portos.API.Extensions
                 self.ValidationResult.Message,
                 memberValidationFailures);
 
-            var exception = new ValidationException(self.Message, validationResult, model);
-
-            return exception;
+            return new ValidationException(self.Message, validationResult, model);
         }
 
         /// <summary>
@@ -433,9 +431,7 @@ namespace CyroRex.Portos.API.Extensions
                 self.ValidationResult.Message,
                 memberValidationFailures);
 
-            var exception = new ValidationException(self.Message, validationResult, model);
-
-            return exception;
+            return new ValidationException(self.Message, validationResult, model);
         }
 
         /// <summary>

@@ -114,9 +114,7 @@ namespace CyroRex.Portos.API.Handlers
                 var principal = new PortosPrincipal(identity);
 
                 var authenticationTicket = new AuthenticationTicket(principal, headerContext.Scheme);
-                var result = AuthenticateResult.Success(authenticationTicket);
-
-                return result;
+                return AuthenticateResult.Success(authenticationTicket);
             }
 
             // Reached only for an unknown or inactive API key.

@@ -47,9 +47,7 @@ namespace CyroRex.Portos.API.Handlers
         {
             var httpRequestMessage = Context.GetHttpRequestMessage();
             
-            var result = await HandleAuthenticateAsync(httpRequestMessage, Context.RequestAborted);
-            
-            return result;
+            return await HandleAuthenticateAsync(httpRequestMessage, Context.RequestAborted);
         }
 
         private async Task<AuthenticateResult> HandleAuthenticateAsync(HttpRequestMessage httpRequestMessage, CancellationToken cancellationToken)

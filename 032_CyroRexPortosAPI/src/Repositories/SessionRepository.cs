@@ -104,9 +104,7 @@ namespace CyroRex.Portos.API.Repositories
 		public async Task<bool> Contains(string sessionId, CancellationToken cancellationToken)
 		{
 			var session = await FindByIdInternalAsync(sessionId, cancellationToken);
-			var result = session != null;
-
-			return result;
+			return session != null;
 		}
 
 		public async Task RemoveAllByDevice(string deviceName, CancellationToken cancellationToken)
@@ -160,9 +158,7 @@ namespace CyroRex.Portos.API.Repositories
 			// IPAddress.Parse throws on a malformed stored string, so one bad token makes the
 			// whole session fail to load.
 			var ipAddress = !string.IsNullOrEmpty(IPAddress) ? System.Net.IPAddress.Parse(IPAddress) : null;
-			var value = new SessionRefreshToken(Value, CreatedAt, ExpiresAt, ipAddress);
-
-			return value;
+			return new SessionRefreshToken(Value, CreatedAt, ExpiresAt, ipAddress);
 		}
 	}
 

@@ -26,9 +26,7 @@ namespace CyroRex.Portos.API.Services
 
                 var buffer = sha1.ComputeHash(bufferMessage);
 
-                var clientId = buffer.ToHexString(true);
-                
-                return clientId;
+                return buffer.ToHexString(true);
             }
         }
     }

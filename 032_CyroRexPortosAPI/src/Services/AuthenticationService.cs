@@ -63,9 +63,7 @@ namespace CyroRex.Portos.API.Services
             // The access token is issued from the stored session so it carries the session id that
             // Refresh later parses.
             var accessToken = tokenManager.IssueAccessToken(session);
-            var authResult = new AuthResult(userProfile, accessToken, refreshToken);
-
-            return authResult;
+            return new AuthResult(userProfile, accessToken, refreshToken);
         }
 
         public async Task<UserProfileContext> GetProfile(UserIdentity user, CancellationToken cancellationToken)

@@ -25,9 +25,7 @@ namespace CyroRex.Portos.API.Services
             // One wrapper per filter lets repeated Watch calls with the same filter match
             // an existing token in the base instead of registering another token.
             var filterWrapper = filterWrappers.GetOrAdd(resourceFilter, f => new ResourceChangeInfoFilterWrapper(f));
-            var token = base.Watch(filterWrapper.Filter);
-
-            return token;
+            return base.Watch(filterWrapper.Filter);
         }
 
         #region Wrapper       
@@ -48,9 +46,7 @@ namespace CyroRex.Portos.API.Services
                 // The typed view is built per change, so a throwing filter propagates into the
                 // repository's change event.
                 var typedChange = ResourceChangeInfo<TModel>.Create(changeInfo);
-                var applies = filter.Invoke(typedChange);
-
-                return applies;
+                return filter.Invoke(typedChange);
             }
         }
 

@@ -31,9 +31,7 @@ namespace CyroRex.Portos.API.Services
         {
             // Reuses the token already registered for the same delegate instance, compared by
             // delegate equality.
-            var changeToken = GetOrAddChangeToken(resourceFilter);
-            
-            return changeToken;
+            return GetOrAddChangeToken(resourceFilter);
         }
 
         #endregion
