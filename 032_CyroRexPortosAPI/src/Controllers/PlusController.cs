@@ -179,8 +179,7 @@ namespace CyroRex.Portos.API.Controllers
             // the ID, are returned.
             pluDto = PluDto.Create(plu);
 
-            CreatedResult result = Created(GetResourceUrl(plu), pluDto);
-            return result;
+            return Created(GetResourceUrl(plu), pluDto);
         }
 
 

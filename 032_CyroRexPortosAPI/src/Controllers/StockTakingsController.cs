@@ -159,8 +159,7 @@ namespace CyroRex.Portos.API.Controllers
 			// The DTO is rebuilt from what the service returned, so values set by the service,
 			// such as the identifier, appear in the 201 body.
 			stockTakingDto = StockTakingDto.Create(stockTaking);
-			CreatedResult result = Created(GetResourceUrl(stockTaking), stockTakingDto);
-			return result;
+			return Created(GetResourceUrl(stockTaking), stockTakingDto);
 		}
 
 		/// <summary>
