@@ -63,9 +63,9 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
             IsDailySalesReportPrintOutputEnabled = settings.GetAsOrDefault("IsDailySalesReportPrintOutputEnabled", true);
 
             // Zero or a missing value leaves the interval null, meaning no time limit.
-            if (settings.TryGetAs("DailySalesReportInterval", out uint daiySalesReportInterval) && daiySalesReportInterval > 0)
+            if (settings.TryGetAs("DailySalesReportInterval", out uint dailySalesReportInterval) && dailySalesReportInterval > 0)
             {
-                DailySalesReportInterval = daiySalesReportInterval;
+                DailySalesReportInterval = dailySalesReportInterval;
             }
 
             if (settings.TryGetAs("IsFooterDoubleHeightAndWithEnabled", out bool isFooterDoubleHeightAndWithEnabled))
@@ -96,10 +96,10 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
         {
             if (DailySalesReportInterval.HasValue)
             {
-                var daiySalesReportInterval = DailySalesReportInterval.Value;
-                if (daiySalesReportInterval > 0)
+                var dailySalesReportInterval = DailySalesReportInterval.Value;
+                if (dailySalesReportInterval > 0)
                 {
-                    return TimeSpan.FromHours(daiySalesReportInterval);
+                    return TimeSpan.FromHours(dailySalesReportInterval);
                 }
             }
 
