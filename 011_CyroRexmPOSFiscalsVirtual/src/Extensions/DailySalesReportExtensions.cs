@@ -33,10 +33,10 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Extensions
 
 			foreach (var item in fiscalInfo.VatIncomes)
 			{
-				var itemSummay = result.GetVatCategorySummary(item.VATCategory);
+				var itemSummary = result.GetVatCategorySummary(item.VATCategory);
 				// Assignment replaces the amount rather than adding to it, so if a category
 				// appears twice, its last line wins.
-				itemSummay.Amount = item.TotalAmount;
+				itemSummary.Amount = item.TotalAmount;
 			}
 
 			return result;

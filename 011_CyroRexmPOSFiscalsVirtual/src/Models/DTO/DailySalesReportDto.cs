@@ -66,8 +66,8 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Models.DTO
 			// last line wins.
 			foreach (var item in this.VatSummary)
 			{
-				var itemSummay = result.GetVatCategorySummary(item.Category);
-				itemSummay.Amount = new Math.Money(item.Income, currencyLabel);
+				var itemSummary = result.GetVatCategorySummary(item.Category);
+				itemSummary.Amount = new Math.Money(item.Income, currencyLabel);
 			}
 
 			return result;

@@ -40,7 +40,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
             foreach (var intervalSalesReport in intervalSalesReports)
                 foreach (var dsr in intervalSalesReport)
                 {
-                    var dsrDocument = new DetailedIntervalSalesReportSectiionDocument(dsr);
+                    var dsrDocument = new DetailedIntervalSalesReportSectionDocument(dsr);
                     bytes.AddRange(dsrDocument.GetBytes());
                 }
 
@@ -50,9 +50,9 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
         /// <summary>
         /// Copy document with an empty footer, so the sections repeat no footer between reports.
         /// </summary>
-        private class DetailedIntervalSalesReportSectiionDocument : DailySalesReportCopyDocument
+        private class DetailedIntervalSalesReportSectionDocument : DailySalesReportCopyDocument
         {
-            public DetailedIntervalSalesReportSectiionDocument(DailySalesReport dailySalesReport)
+            public DetailedIntervalSalesReportSectionDocument(DailySalesReport dailySalesReport)
                 : base(dailySalesReport)
             {
             }
