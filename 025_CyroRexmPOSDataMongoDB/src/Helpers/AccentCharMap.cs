@@ -58,12 +58,12 @@ namespace CyroRex.mPOS.Data.MongoDB.Helpers
             foreach (var c in unicodeChars)
             {
                 var value = c.ToString();
-                var delburred = StringHelper.Deburr(value);
+                var deburred = StringHelper.Deburr(value);
                 // Characters that deburr to nothing, or to themselves, have no base letter and are
                 // left out.
-                if (delburred != string.Empty && delburred != value)
+                if (deburred != string.Empty && deburred != value)
                 {
-                    result.Add(new KeyValuePair<char, string>(delburred[0], value));
+                    result.Add(new KeyValuePair<char, string>(deburred[0], value));
                 }
             }
 
