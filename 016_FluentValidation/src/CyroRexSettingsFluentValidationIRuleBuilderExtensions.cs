@@ -37,9 +37,7 @@ public static class CyroRexSettingsFluentValidationIRuleBuilderExtensions
 
         // The nested validator is attached as one property validator, and its first inner error
         // becomes this rule's message.
-        var result = ruleBuilder.SetValidator(validator);
-
-        return result;
+        return ruleBuilder.SetValidator(validator);
     }
 
     [PublicAPI]
@@ -49,11 +47,9 @@ public static class CyroRexSettingsFluentValidationIRuleBuilderExtensions
     {
         // Fails when the Optional is unset. No cascade mode is set here, so later rules in the
         // chain still run.
-        var result = ruleBuilder
+        return ruleBuilder
             .Must((_, val) => val.HasValue)
             .WithMessage("Value must be provided.");
-
-        return result;
     }
 
     [PublicAPI]
@@ -67,7 +63,7 @@ public static class CyroRexSettingsFluentValidationIRuleBuilderExtensions
 
         // Reuses an existing IValidator<TValue> on the inner value. When a predicate is given, it
         // decides per Optional whether that validator runs at all.
-        var builder = ruleBuilder.SetValidator(
+        return ruleBuilder.SetValidator(
             new OptionalValidator<TValue>(
                 b =>
                 {
@@ -80,7 +76,5 @@ public static class CyroRexSettingsFluentValidationIRuleBuilderExtensions
                 }
             )
         );
-
-        return builder;
     }
 }

@@ -14,12 +14,10 @@ public static class IRuleBuilderInitialExtensions
     {
         // Cascade Stop keeps later rules in this chain from running after the presence check
         // fails.
-        var result = ruleBuilder
+        return ruleBuilder
             .Cascade(CascadeMode.Stop)
             .Must(val => val.HasValue)
             .WithMessage("Value must be provided.");
-
-        return result;
     }
 
     [PublicAPI]
@@ -30,12 +28,10 @@ public static class IRuleBuilderInitialExtensions
     {
         // With Stop, the ForValue rules run only when a value is present, so they never read Value
         // from an unset Optional.
-        var result = ruleBuilder
+        return ruleBuilder
             .Cascade(CascadeMode.Stop)
             .Must(val => val.HasValue)
             .WithMessage("Value must be provided.")
             .ForValue(valueRuleBuilder);
-
-        return result;
     }
 }

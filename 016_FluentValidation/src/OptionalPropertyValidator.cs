@@ -40,11 +40,9 @@ internal class OptionalPropertyValidator<T, TProperty> : PropertyValidator<T, Op
     {
         // The first inner error message is used when the last run failed. Otherwise the generic
         // template applies.
-        var result = this.lastValidationResult?.IsValid == false
+        return this.lastValidationResult?.IsValid == false
             ? this.lastValidationResult.Errors[0].ErrorMessage
             : "Value for property {PropertyName} is invalid."
             ;
-
-        return result;
     }
 }

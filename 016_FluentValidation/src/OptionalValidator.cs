@@ -26,22 +26,16 @@ internal class OptionalValidator<TValue> : AbstractValidator<Optional<TValue>>
 
     protected override bool PreValidate(ValidationContext<Optional<TValue>> context, ValidationResult result)
     {
-        var validationResult = base.PreValidate(context, result);
-
-        return validationResult;
+        return base.PreValidate(context, result);
     }
 
     public override ValidationResult Validate(ValidationContext<Optional<TValue>> context)
     {
-        var result = base.Validate(context);
-
-        return result;
+        return base.Validate(context);
     }
 
     public override IValidatorDescriptor CreateDescriptor()
     {
-        var result = base.CreateDescriptor();
-
-        return result;
+        return base.CreateDescriptor();
     }
 }
