@@ -270,9 +270,7 @@ public static class MemberHelper
             return CreateValueAccessor(propertyInfo);
         }
 
-        var accessor = CreateAccessor(propertyInfo);
-
-        return accessor;
+        return CreateAccessor(propertyInfo);
     }
 
     private static IFieldValueAccessor CreateAccessorInternal(FieldInfo fieldInfo)
@@ -288,9 +286,7 @@ public static class MemberHelper
             return CreateValueAccessor(fieldInfo);
         }
 
-        var accessor = CreateAccessor(fieldInfo);
-
-        return accessor;
+        return CreateAccessor(fieldInfo);
     }
 
     public static IPropertyValueAccessor CreateAccessorInternal(PropertyInfo propertyInfo, object indexValue)
@@ -306,8 +302,6 @@ public static class MemberHelper
             return CreateValueAccessor(propertyInfo, indexValue);
         }
 
-        var accessor = CreateAccessor(propertyInfo, indexValue);
-
-        return accessor;
+        return CreateAccessor(propertyInfo, indexValue);
     }
 }
