@@ -45,10 +45,8 @@ internal class LocalEventBusSubscription : IEquatable<LocalEventBusSubscription>
     {
         Guard.IsNotNull(eventHandler, nameof(eventHandler));
 
-        var subscription = new LocalEventBusSubscription(typeof(TEvent), typeof(IEventHandler<TEvent>),
+        return new LocalEventBusSubscription(typeof(TEvent), typeof(IEventHandler<TEvent>),
             eventHandler.GetType(), eventHandler);
-
-        return subscription;
     }
 
     /// <summary>
@@ -65,10 +63,8 @@ internal class LocalEventBusSubscription : IEquatable<LocalEventBusSubscription>
         Guard.IsNotNull(eventHandler, nameof(eventHandler));
 
         var eventHandlerInterface = typeof(IEventHandler<>).MakeGenericType(eventType);
-        var subscription = new LocalEventBusSubscription(eventType, eventHandlerInterface,
+        return new LocalEventBusSubscription(eventType, eventHandlerInterface,
             eventHandler.GetType(), eventHandler);
-
-        return subscription;
     }
 
     public override int GetHashCode()
