@@ -29,8 +29,8 @@ public static class CyroRexSettingsFluentValidationIRuleBuilderExtensions
             new OptionalValidator<TValue>(
                 b =>
                 {
-                    var r = b.RuleFor(m => m.Value);
-                    builder.Invoke(r);
+                    var valueRule = b.RuleFor(m => m.Value);
+                    builder.Invoke(valueRule);
                 }
             )
         );
@@ -67,11 +67,11 @@ public static class CyroRexSettingsFluentValidationIRuleBuilderExtensions
             new OptionalValidator<TValue>(
                 b =>
                 {
-                    var r = b.RuleFor(m => m.Value).SetValidator(validator);
+                    var valueRule = b.RuleFor(m => m.Value).SetValidator(validator);
 
                     if (predicate != null)
                     {
-                        r.When(predicate);
+                        valueRule.When(predicate);
                     }
                 }
             )
