@@ -217,22 +217,22 @@ namespace CyroRex.Threading.Tasks.Extensions
             return task;
         }
 
-        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> func)
-            => task.OnError(func, CancellationToken.None);
+        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> action)
+            => task.OnError(action, CancellationToken.None);
 
-        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> func, CancellationToken cancellationToken)
-            => task.OnError(func, cancellationToken, TaskSchedulerHelper.FromCurrentSynchronizationContextOrDefault());
+        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> action, CancellationToken cancellationToken)
+            => task.OnError(action, cancellationToken, TaskSchedulerHelper.FromCurrentSynchronizationContextOrDefault());
 
-        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> func, TaskScheduler taskScheduler)
-            => task.OnError(func, CancellationToken.None, taskScheduler);
+        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> action, TaskScheduler taskScheduler)
+            => task.OnError(action, CancellationToken.None, taskScheduler);
 
         /// <summary>
-        /// Runs for cancelled as well as faulted sources. Reading Result inside func throws
+        /// Runs for cancelled as well as faulted sources. Reading Result inside action throws
         /// AggregateException in both cases.
         /// </summary>
-        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> func, CancellationToken cancellationToken, TaskScheduler taskScheduler)
+        public static Task<TResult> OnError<TResult>(this Task<TResult> task, Action<Task<TResult>> action, CancellationToken cancellationToken, TaskScheduler taskScheduler)
         {
-            task.ContinueWith(func, cancellationToken, TaskContinuationOptions.NotOnRanToCompletion, taskScheduler);
+            task.ContinueWith(action, cancellationToken, TaskContinuationOptions.NotOnRanToCompletion, taskScheduler);
             return task;
         }
 
