@@ -8,11 +8,11 @@ namespace CyroRex.WebSockets;
 /// </summary>
 internal sealed class WebSocketConnectedState : WebSocketStateBase
 {
-	public WebSocketConnectedState(WebSocketTransportContext thread)
+	public WebSocketConnectedState(WebSocketTransportContext transportContext)
 		: base(WebSocketState.Connected)
 	{
 		// A connected state always has a transport, so Receive is declared non-nullable here.
-		Receive = thread ?? throw new ArgumentNullException(nameof(thread));
+		Receive = transportContext ?? throw new ArgumentNullException(nameof(transportContext));
 	}
 
 	public override WebSocketTransportContext Receive { get; protected init; }

@@ -99,9 +99,9 @@ internal sealed class WebSocketReconnectingState : WebSocketStateBase
 		return true;
 	}
 
-	protected override bool TryToConnectedState(WebSocketTransportContext threadContext, [NotNullWhen(true)] out WebSocketConnectedState? state)
+	protected override bool TryToConnectedState(WebSocketTransportContext transportContext, [NotNullWhen(true)] out WebSocketConnectedState? state)
 	{
-		state = new WebSocketConnectedState(threadContext);
+		state = new WebSocketConnectedState(transportContext);
 		return true;
 	}
 

@@ -39,14 +39,14 @@ internal abstract class WebSocketStateBase : State<WebSocketState>
 		return true;
 	}
 
-	public bool TryToConnected(WebSocketTransportContext threadContext)
+	public bool TryToConnected(WebSocketTransportContext transportContext)
 	{
-		return TryToConnected(threadContext, out _);
+		return TryToConnected(transportContext, out _);
 	}
 
-	public bool TryToConnected(WebSocketTransportContext threadContext, [NotNullWhen(true)] out WebSocketConnectedState? state)
+	public bool TryToConnected(WebSocketTransportContext transportContext, [NotNullWhen(true)] out WebSocketConnectedState? state)
 	{
-		if (TryToConnectedState(threadContext, out state))
+		if (TryToConnectedState(transportContext, out state))
 		{
 			TransitionTo(state);
 			return true;
@@ -102,9 +102,9 @@ internal abstract class WebSocketStateBase : State<WebSocketState>
 		throw ToTransitionNotAllowed(WebSocketState.Disconnected);
 	}
 
-	public WebSocketConnectedState ToConnected(WebSocketTransportContext threadContext)
+	public WebSocketConnectedState ToConnected(WebSocketTransportContext transportContext)
 	{
-		if (TryToConnected(threadContext, out var state))
+		if (TryToConnected(transportContext, out var state))
 		{
 			return state;
 		}
@@ -152,7 +152,7 @@ internal abstract class WebSocketStateBase : State<WebSocketState>
 		return false;
 	}
 
-	protected virtual bool TryToConnectedState(WebSocketTransportContext threadContext, [NotNullWhen(true)] out WebSocketConnectedState? state)
+	protected virtual bool TryToConnectedState(WebSocketTransportContext transportContext, [NotNullWhen(true)] out WebSocketConnectedState? state)
 	{
 		state = default;
 		return false;
