@@ -16,6 +16,6 @@ public sealed record CompleteProxyRequestDto : IRateLimitMeasurable
     /// </summary>
     RateLimitMeasure IRateLimitMeasurable.Measure()
     {
-        return new RateLimitMeasure((long)RateLimitMeasurableHelper.GetSize(Response), 1);
+        return new RateLimitMeasure(RateLimitMeasurableHelper.GetSize(Response), 1);
     }
 }
