@@ -144,18 +144,18 @@ namespace CyroRex.Expose.Net.Client
 
         internal HttpRequestMessage GetApplicationRequestMessage(HttpRequestMessage requestMessage, Uri sharedUrl, CreateProxyOptions proxyOptions)
         {
-            var forceHttp = false;
+            var forceHttps = false;
 
-            // If the host cannot be parsed, forceHttp stays false and the request keeps the shared
+            // If the host cannot be parsed, forceHttps stays false and the request keeps the shared
             // URL's scheme.
             if (HttpHelper.TryParseHttpHost(proxyOptions.Host, out var original))
             {
                 // The local application is reached over HTTPS when its configured host uses https
                 // or port 443.
-                forceHttp = original.Scheme == Uri.UriSchemeHttps || original.Port == 443;
+                forceHttps = original.Scheme == Uri.UriSchemeHttps || original.Port == 443;
             }
 
-            requestMessage.RequestUri = CreateRequestUri(sharedUrl, requestMessage.RequestUri, forceHttp);
+            requestMessage.RequestUri = CreateRequestUri(sharedUrl, requestMessage.RequestUri, forceHttps);
             return requestMessage;
         }
 
