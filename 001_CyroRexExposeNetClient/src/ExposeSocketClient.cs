@@ -362,8 +362,7 @@ namespace CyroRex.Expose.Net.Client
             // An unknown event name throws NotSupportedException.
             var messageType = GetResponseMessageType(header.Event);
 
-            var result = Deserialize(json, messageType);
-            return (Messages.Response.ResponseMessage)result;
+            return (Messages.Response.ResponseMessage)Deserialize(json, messageType);
         }
 
         private T Deserialize<T>(string json)
