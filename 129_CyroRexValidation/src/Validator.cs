@@ -20,9 +20,7 @@ namespace CyroRex.Validation
             // Builds a new validator instance on every call; throws InvalidOperationException when
             // the model's type has no ValidatorAttribute.
             var validator = GetValidator(model.GetType());
-            var result = validator.Validate(model);
-
-            return result;
+            return validator.Validate(model);
         }
 
 
@@ -52,9 +50,7 @@ namespace CyroRex.Validation
             if (validator == null)
                 throw new ArgumentNullException(nameof(validator));
 
-            var validationResult = validator.Validate(model);
-
-            return validationResult;
+            return validator.Validate(model);
         }
 
 
@@ -136,9 +132,7 @@ namespace CyroRex.Validation
                 }
             }
 
-            var validationResult = ValidationResult.Create(failures);
-
-            return validationResult;
+            return ValidationResult.Create(failures);
         }
 
 
@@ -188,9 +182,7 @@ namespace CyroRex.Validation
                 }
             }
 
-            var validationResult = ValidationResult.Create(failures);
-
-            return validationResult;
+            return ValidationResult.Create(failures);
         }
 
 

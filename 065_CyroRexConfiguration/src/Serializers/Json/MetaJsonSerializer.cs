@@ -142,9 +142,7 @@ namespace CyroRex.Configuration.Serializers.Json
             if (o == null)
                 throw new ArgumentNullException(nameof(o));
 
-            Meta meta = new(CreateMetaDictionary(o, String.Empty));
-
-            return meta;
+            return new Meta(CreateMetaDictionary(o, String.Empty));
         }
 
         #endregion
