@@ -22,7 +22,7 @@ namespace CyroRex.PrismWpfApp.Modules.Interactivity.ViewModels;
 internal sealed class MultiSelectionDialogViewModel : DialogViewModelBase, IMultiSelectionDialogViewModel
 {
     private string confirmationActionName;
-    private string cancelActioName;
+    private string cancelActionName;
     private int? maxSelectedOptionsCount;
     private int minSelectedOptionsCount;
     private bool isReorderEnabled;
@@ -31,7 +31,7 @@ internal sealed class MultiSelectionDialogViewModel : DialogViewModelBase, IMult
         : base(MultiSelectionDialogViewModelValidator.Instance)
     {
         confirmationActionName = UIMessages.DefaultConfirmationActionName;
-        cancelActioName = UIMessages.DefaultCancelActionName;
+        cancelActionName = UIMessages.DefaultCancelActionName;
 
         Options = new ObservableCollection<SelectOption>();
         // Needed to refresh the move commands after a reorder.
@@ -53,8 +53,8 @@ internal sealed class MultiSelectionDialogViewModel : DialogViewModelBase, IMult
 
     public string CancelActionName
     {
-        get => cancelActioName;
-        private set => SetProperty(ref cancelActioName, value);
+        get => cancelActionName;
+        private set => SetProperty(ref cancelActionName, value);
     }
 
     public int? MaxSelectedOptionsCount

@@ -20,12 +20,12 @@ internal sealed class SelectionDialogViewModel : DialogViewModelBase,
 {
     private SelectOption selectedItem;
     private string confirmationActionName;
-    private string cancelActioName;
+    private string cancelActionName;
 
     public SelectionDialogViewModel() : base(validator: SelectionDialogViewModelValidator.Instance)
     {
         confirmationActionName = UIMessages.DefaultConfirmationActionName;
-        cancelActioName = UIMessages.DefaultCancelActionName;
+        cancelActionName = UIMessages.DefaultCancelActionName;
 
         Options = new ObservableCollection<SelectOption>();
     }
@@ -38,8 +38,8 @@ internal sealed class SelectionDialogViewModel : DialogViewModelBase,
 
     public string CancelActionName
     {
-        get => cancelActioName;
-        private set => SetProperty(ref cancelActioName, value);
+        get => cancelActionName;
+        private set => SetProperty(ref cancelActionName, value);
     }
 
     public ObservableCollection<SelectOption> Options { get; }
