@@ -18,7 +18,7 @@ internal sealed class ActivityDialogViewModel : ActivityDialogViewModelBase, IAc
         progress.ProgressChanged += OnProgressChanged;
     }
 
-    private void OnProgressChanged(object? e, string message)
+    private void OnProgressChanged(object? sender, string message)
     {
         Message = message;
     }

@@ -54,7 +54,7 @@ internal sealed class MultiStageProgressActivityDialogViewModel :
         this.progress.ProgressChanged += OnProgressChanged;
     }
 
-    private void OnProgressChanged(object i, MultiStageProgressUpdate e)
+    private void OnProgressChanged(object sender, MultiStageProgressUpdate e)
     {
         OverallProgressPercentage = e.Percentage;
 

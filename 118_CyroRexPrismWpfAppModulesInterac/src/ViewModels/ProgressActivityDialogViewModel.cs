@@ -35,7 +35,7 @@ internal sealed class ProgressActivityDialogViewModel :
         this.progress.ProgressChanged += OnProgressChanged;
     }
 
-    private void OnProgressChanged(object i, ProgressUpdate e)
+    private void OnProgressChanged(object sender, ProgressUpdate e)
     {
         ProgressPercentage = e.Percentage;
 
