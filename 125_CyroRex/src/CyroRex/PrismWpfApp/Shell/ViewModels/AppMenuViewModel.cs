@@ -117,7 +117,7 @@ internal sealed class AppMenuViewModel : ViewModelBase, IAppMenuViewModel, IAppM
         RecalculateTotalBadgeNumber();
     }
 
-    private void OnItemIsVisibleChanged(object e, bool isVisible)
+    private void OnItemIsVisibleChanged(object sender, bool isVisible)
     {
         DispatcherHelper.InvokeOnUI(
             () => CollectionView.Refresh());
