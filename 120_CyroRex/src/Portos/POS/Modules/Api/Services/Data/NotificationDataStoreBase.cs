@@ -288,7 +288,7 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data
             }
         }
 
-        private void OnNotificationClientConnectionStateChanged(object? e, ConnectionState connectionState)
+        private void OnNotificationClientConnectionStateChanged(object? sender, ConnectionState connectionState)
         {
             this.OnNotificationClientIsConnectedChanged(connectionState == ConnectionState.Connected);
         }
