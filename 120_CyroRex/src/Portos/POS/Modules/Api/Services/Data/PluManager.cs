@@ -235,15 +235,15 @@ internal class PluManager : ManagerBase<Plu>, IPluManager
         }
 
 
-        /// <param name="stockId"></param>
+        /// <param name="pluId"></param>
         /// <param name="id"></param>
         /// <returns><c>True</c> If the item is indexed and <paramref name="id"/> is available, otherwise <c>false</c>.</returns>
-        public bool TryGetId(PluId stockId, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out string? id)
+        public bool TryGetId(PluId pluId, [System.Diagnostics.CodeAnalysis.NotNullWhen(true)] out string? id)
         {
             var pair = default(KeyValuePair<string, PluId>?);
             // Linear scan by value under the lock; cost grows with the number of indexed items.
             lock (map)
-                pair = map.FirstOrDefault(i => i.Value == stockId);
+                pair = map.FirstOrDefault(i => i.Value == pluId);
 
             // A nullable pair that stays null means no entry matched the requested PluId.
             if (!pair.EqualsDefaultValue())
