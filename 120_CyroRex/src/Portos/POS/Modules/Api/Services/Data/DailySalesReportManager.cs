@@ -93,8 +93,8 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data {
             query.Sort.Add(new SortOption(typeof(DailySalesReport), nameof(DailySalesReport.OpenDate), SortOrder.Descending));
             query.Pagination = Pagination.TakeFirst;
 
-            IEnumerable<DailySalesReport> retval = await GetAllAsync(query, cancellationToken).ConfigureAwait(false);
-            return retval.FirstOrDefault();
+            IEnumerable<DailySalesReport> dailySalesReports = await GetAllAsync(query, cancellationToken).ConfigureAwait(false);
+            return dailySalesReports.FirstOrDefault();
         }
 
         /// <summary>
@@ -108,8 +108,8 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data {
             query.Sort.Add(new SortOption(typeof(DailySalesReport), nameof(DailySalesReport.OpenDate), SortOrder.Descending));
             query.Pagination = Pagination.TakeFirst;
 
-            IEnumerable<DailySalesReport> retval = await GetAllAsync(query, cancellationToken).ConfigureAwait(false);
-            return retval.FirstOrDefault();
+            IEnumerable<DailySalesReport> dailySalesReports = await GetAllAsync(query, cancellationToken).ConfigureAwait(false);
+            return dailySalesReports.FirstOrDefault();
         }
 
         public async Task<DailySalesReport> PerformDailySalesReportAsync(string fiscalName, CancellationToken cancellationToken) {
