@@ -44,8 +44,8 @@ namespace CyroRex.Portos.POS.Modules.Api.Services.Data {
 
         public async Task<IReadOnlyList<Fiscal>> GetAllAsync(FiscalQuery query, CancellationToken cancellationToken) {
             // Only the items are returned, so the paging total from the service is dropped.
-            var retval = await GetAllAsync(query, GetAllAsyncDelegate, cancellationToken).ConfigureAwait(false);
-            return retval.Items;
+            var queryResult = await GetAllAsync(query, GetAllAsyncDelegate, cancellationToken).ConfigureAwait(false);
+            return queryResult.Items;
         }
 
         private async Task<QueryResult<Fiscal>> GetAllAsyncDelegate(FiscalQuery query, CancellationToken cancellationToken) {
