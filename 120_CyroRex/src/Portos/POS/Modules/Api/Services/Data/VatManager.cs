@@ -105,11 +105,11 @@ internal class VatManager : ManagerBase<Vat, int>, IVatManager
             var resultDto = await api.UpdateAsync(id, dto, cancellationToken).ConfigureAwait(false);
             return resultDto.ToModel();
         }
-        catch (ApiValidationResponseException x)
+        catch (ApiValidationResponseException exception)
         {
             // Validation errors are rethrown in flattened form so callers get a single message
             // instead of the nested response detail.
-            throw x.FlattenMessage();
+            throw exception.FlattenMessage();
         }
     }
 
@@ -130,7 +130,7 @@ internal class VatManager : ManagerBase<Vat, int>, IVatManager
             var resultDto = await api.DeleteAsync((byte)key, cancellationToken).ConfigureAwait(false);
             return resultDto.ToModel();
         }
-        catch (ApiResponseException x) when (x.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
+        catch (ApiResponseException exception) when (exception.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
         {
             return null;
         }
