@@ -100,9 +100,9 @@ internal sealed class ZoneManager : ManagerBase<Zone>, IZoneManager
 			var resultDto = await api.CreateAsync(dto, cancellationToken).ConfigureAwait(false);
 			return resultDto.ToModel();
 		}
-		catch (ApiValidationResponseException x)
+		catch (ApiValidationResponseException exception)
 		{
-			throw x.FlattenMessage();
+			throw exception.FlattenMessage();
 		}
 	}
 
@@ -128,9 +128,9 @@ internal sealed class ZoneManager : ManagerBase<Zone>, IZoneManager
 			var resultDto = await api.UpdateAsync(id, dto, cancellationToken).ConfigureAwait(false);
 			return resultDto.ToModel();
 		}
-		catch (ApiValidationResponseException x)
+		catch (ApiValidationResponseException exception)
 		{
-			throw x.FlattenMessage();
+			throw exception.FlattenMessage();
 		}
 	}
 
@@ -158,7 +158,7 @@ internal sealed class ZoneManager : ManagerBase<Zone>, IZoneManager
 			var resultDto = await api.DeleteAsync(key, cancellationToken).ConfigureAwait(false);
 			return resultDto.ToModel();
 		}
-		catch (ApiResponseException x) when (x.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
+		catch (ApiResponseException exception) when (exception.HttpResponseMessage.StatusCode == HttpStatusCode.NotFound)
 		{
 			return null;
 		}
