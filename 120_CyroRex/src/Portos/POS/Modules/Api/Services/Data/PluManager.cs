@@ -147,13 +147,13 @@ internal class PluManager : ManagerBase<Plu>, IPluManager
         var client = portosClient.GetPlusApi();
         // An item without an id is created; an item with an id updates the existing record under
         // that key.
-        var result = string.IsNullOrWhiteSpace(key)
+        var requestTask = string.IsNullOrWhiteSpace(key)
             ? client.CreateAsync(dto, cancellationToken)
             : client.UpdateAsync(key, dto, cancellationToken);
 
         try
         {
-            var pluDto = await result
+            var pluDto = await requestTask
                 .ConfigureAwait(false);
 
             return pluDto.ToModel();
