@@ -107,7 +107,7 @@ internal class OrderManager : ManagerBase<Order>, IOrderManager
 
         var model = result.ToModel();
 
-        // Reported as Modified straight after the server confirms the new status.
+        // Reported as Updated straight after the server confirms the new status.
         OnDataChanged(ResourceChangeAction.Updated, model);
 
         return model;
