@@ -71,7 +71,7 @@ public class BooleanToVisibilityConverter : MarkupExtension, IValueConverter
 	/// </summary>
 	public static Visibility Convert(bool val, BooleanVisibilityConversionMode param)
 	{
-		var visibility = param switch
+		return param switch
 		{
 			BooleanVisibilityConversionMode.VisibleOnTrueHiddenOnFalse
 				=> val ? Visibility.Visible : Visibility.Hidden,
@@ -84,8 +84,6 @@ public class BooleanToVisibilityConverter : MarkupExtension, IValueConverter
 
 			_ => val ? Visibility.Visible : Visibility.Collapsed,
 		};
-
-		return visibility;
 	}
 
 	public object ConvertBack(object? value, Type targetType, object? parameter, CultureInfo culture)
