@@ -11,9 +11,9 @@ namespace CyroRex.EscPos.Models
         public CodabarBarcode(byte[] content)
             : base(content, BarcodeSystemType.CODABAR)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
-            if (cl < 1 || cl > 255)
+            if (contentLength < 1 || contentLength > 255)
             {
                 throw new ArgumentException("CODABAR barcode system requires length of data to be between 1 and 255", nameof(content));
             }

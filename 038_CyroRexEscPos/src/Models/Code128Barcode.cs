@@ -17,9 +17,9 @@ namespace CyroRex.EscPos.Models
         public Code128Barcode(byte[] content, Code128BarcodeCharacterSet characterSet)
             : base(Code128Barcode.CreateContent(content, characterSet), BarcodeSystemType.CODE128)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
-            if (cl < 1 || cl > 255)
+            if (contentLength < 1 || contentLength > 255)
             {
                 throw new ArgumentException("CODE128 barcode system requires length of data to be between 1 and 255", nameof(content));
             }

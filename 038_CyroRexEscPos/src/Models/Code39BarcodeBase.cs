@@ -17,9 +17,9 @@ namespace CyroRex.EscPos.Models
                 throw new ArgumentException("Invalid barcode system type.", nameof(type));
             }
 
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
-            if (cl < 1 || cl > 255)
+            if (contentLength < 1 || contentLength > 255)
             {
                 throw new ArgumentException("CODE39 barcode system requires length of data to be between 1 and 255", nameof(content));
             }

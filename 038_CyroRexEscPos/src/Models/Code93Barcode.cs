@@ -11,9 +11,9 @@ namespace CyroRex.EscPos.Models
         public Code93Barcode(byte[] content)
             : base(content, BarcodeSystemType.CODE93)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
-            if (cl < 1 || cl > 255)
+            if (contentLength < 1 || contentLength > 255)
             {
                 throw new ArgumentException("CODE93 barcode system requires length of data to be between 1 and 255", nameof(content));
             }

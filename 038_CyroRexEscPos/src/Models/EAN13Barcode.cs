@@ -8,10 +8,10 @@ namespace CyroRex.EscPos.Models
         public EAN13Barcode(byte[] content)
             : base(content, BarcodeSystemType.EAN13)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
             // Accepts 12 or 13 digits and nothing else.
-            if (cl < 12 || cl > 13)
+            if (contentLength < 12 || contentLength > 13)
             {
                 throw new ArgumentException("EAN13 barcode system requires length of data to be 12 or 13", nameof(content));
             }

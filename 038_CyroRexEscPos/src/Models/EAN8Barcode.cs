@@ -8,10 +8,10 @@ namespace CyroRex.EscPos.Models
         public EAN8Barcode(byte[] content)
             : base(content, BarcodeSystemType.EAN8)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
             // Accepts 7 or 8 digits and nothing else.
-            if (cl < 7 || cl > 8)
+            if (contentLength < 7 || contentLength > 8)
             {
                 throw new ArgumentException("EAN8 barcode system requires length of data to be between 7 and 8", nameof(content));
             }

@@ -8,11 +8,11 @@ namespace CyroRex.EscPos.Models
         public ITFBarcode(byte[] content)
             :base(content, BarcodeSystemType.ITF)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
             // The length must be even, so 2, 4, and so on up to 254. A length of 255 fails the
             // even check.
-            if (cl < 1 || cl > 255 || cl % 2 != 0)
+            if (contentLength < 1 || contentLength > 255 || contentLength % 2 != 0)
             {
                 throw new ArgumentException("ITFBarcode barcode system requires length of data to be even number between 1 and 255", nameof(content));
             }

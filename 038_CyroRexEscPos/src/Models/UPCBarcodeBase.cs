@@ -8,10 +8,10 @@ namespace CyroRex.EscPos.Models
         internal UPCBarcodeBase(byte[] content, BarcodeSystemType type)
             : base(content, type)
         {
-            var cl = this.ContentLength;
+            var contentLength = this.ContentLength;
 
             // Accepts 11 or 12 bytes for both UPCA and UPCE.
-            if (cl < 11 || cl > 12)
+            if (contentLength < 11 || contentLength > 12)
             {
                 throw new ArgumentException("UPC barcode system requires length of data to be between 11 and 12", nameof(content));
             }
