@@ -57,11 +57,11 @@ public sealed class LicenseApiClient
 
         // The model is wrapped in its DTO form before sending; the caller's object is not sent
         // directly.
-        var activation = new ProductLicenseRequestDto(request);
+        var requestDto = new ProductLicenseRequestDto(request);
 
         // The response body is read as a string, which holds the request code.
         return
-            api.CreatePostRequest("api/v2/license/getrequestcode", activation)
+            api.CreatePostRequest("api/v2/license/getrequestcode", requestDto)
                 .SendAsync<string>(cancellationToken)
                 .EnsureResponseDataAsync();
     }
