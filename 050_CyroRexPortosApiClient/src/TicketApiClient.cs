@@ -71,7 +71,7 @@ public sealed class TicketApiClient
     public Task PrintPreliminaryTicketAsync(string ticketId, PrintPreliminaryTicketContext context, CancellationToken cancellationToken)
     {
         // An empty or whitespace id is rejected here, before any request is built.
-        string url = GetPrelimiaryTicketUrl(ticketId);
+        string url = GetPreliminaryTicketUrl(ticketId);
 
         return api.CreatePostRequest(url, context)
             .SetAuthorize()
@@ -173,7 +173,7 @@ public sealed class TicketApiClient
         return ApiUrlHelper.GetResourceUrl(apiTicketCloseUrl, ticketId);
     }
 
-    private static string GetPrelimiaryTicketUrl(string ticketId)
+    private static string GetPreliminaryTicketUrl(string ticketId)
     {
         if (string.IsNullOrWhiteSpace(ticketId))
         {

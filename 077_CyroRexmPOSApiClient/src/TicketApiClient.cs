@@ -73,7 +73,7 @@ namespace CyroRex.mPOS.ApiClient
             if (string.IsNullOrEmpty(ticketId)) { throw new ArgumentNullException(nameof(ticketId)); }
 
             // Builds the tickets/{id}/print_preliminary_ticket path.
-            var url = GetPrelimiaryTicketUrl(ticketId);
+            var url = GetPreliminaryTicketUrl(ticketId);
             return api.CreatePostRequest(url, context)
                 .SetAuthorize()
                 .SendAsync(cancellationToken)
@@ -147,7 +147,7 @@ namespace CyroRex.mPOS.ApiClient
 
             return ApiUrlHelper.GetResourceUrl("api/v1/tickets/{id}/close", ticketId);
         }
-        static string GetPrelimiaryTicketUrl(string ticketId)
+        static string GetPreliminaryTicketUrl(string ticketId)
         {
             if (string.IsNullOrEmpty(ticketId)) { throw new ArgumentNullException(nameof(ticketId)); }
 
