@@ -30,9 +30,7 @@ namespace CyroRex.mPOS.ApiClient
         public Task<QueryResultDto<OrderDto>> GetAll(CancellationToken cancellationToken)
         {
             // Uses the default OrderQuery, so paging and filters take its defaults.
-            var query = new OrderQuery();
-
-            return GetAll(query, cancellationToken);
+            return GetAll(new OrderQuery(), cancellationToken);
         }
 
         /// <summary>

@@ -193,8 +193,7 @@ namespace CyroRex.mPOS.ApiClient
             if (string.IsNullOrEmpty(userName)) { throw new ArgumentNullException(nameof(userName)); }
 
             // For example, user name "anna" fills the id slot of "api/v1/users/{id}".
-            string url = ApiUrlHelper.GetResourceUrl("api/v1/users/{id}", userName);
-            return url;
+            return ApiUrlHelper.GetResourceUrl("api/v1/users/{id}", userName);
         }
 
         #endregion

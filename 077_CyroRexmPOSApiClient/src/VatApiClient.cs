@@ -177,8 +177,7 @@ namespace CyroRex.mPOS.ApiClient
         /// </summary>
         private static string GetVatUrl(byte category)
         {
-            string url = ApiUrlHelper.GetResourceUrl("api/v1/vats/{id}", category.ToString());
-            return url;
+            return ApiUrlHelper.GetResourceUrl("api/v1/vats/{id}", category.ToString());
         }
 
         #endregion

@@ -188,8 +188,7 @@ namespace CyroRex.mPOS.ApiClient
             if (string.IsNullOrEmpty(zoneName)) { throw new ArgumentNullException(nameof(zoneName)); }
 
             // For example, zone name "bar" fills the id slot of "api/v1/zones/{id}".
-            string url = ApiUrlHelper.GetResourceUrl("api/v1/zones/{id}", zoneName);
-            return url;
+            return ApiUrlHelper.GetResourceUrl("api/v1/zones/{id}", zoneName);
         }
 
         #endregion
