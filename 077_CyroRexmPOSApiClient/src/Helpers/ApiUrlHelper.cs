@@ -42,13 +42,13 @@ namespace CyroRex.mPOS.ApiClient.Helpers {
             var culture = CultureInfo.InvariantCulture;
 
 			var query = new Dictionary<string, object>();
-			var opt = new QueryOptionsParametersSerializationOptions {
+			var settings = new QueryOptionsParametersSerializationOptions {
 				Culture = culture,
 			};
 			// Sort options are written in the query-sort form expected by the server.
-			opt.Sort.Format = CyroRex.NData.WebApiCore.Helpers.SortOptionsSerializationFormat.QuerySortOption;
+			settings.Sort.Format = CyroRex.NData.WebApiCore.Helpers.SortOptionsSerializationFormat.QuerySortOption;
 
-			var queryParameters = opts.ToQueryParameters(opt);
+			var queryParameters = opts.ToQueryParameters(settings);
 			foreach (var key in queryParameters.AllKeys) {
 				// Add throws on a duplicate key, so each parameter name may appear only once.
 				query.Add(key, queryParameters[key]);

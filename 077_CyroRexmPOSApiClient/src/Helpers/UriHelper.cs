@@ -80,25 +80,25 @@ namespace CyroRex.mPOS.ApiClient.Helpers
             var urlWithoutQuery = StripQueryString(url);
             var query = HttpUtility.ParseQueryString(GetQueryString(url));
 
-            var tupleList = query.ToKeyValuePairList();
-            var kvp = new Dictionary<string, object> ();
+            var existingQueryItems = query.ToKeyValuePairList();
+            var parameters = new Dictionary<string, object> ();
             var names = new List<string>();
 
-            foreach (var kv in tupleList) {
+            foreach (var kv in existingQueryItems) {
                 var encodedKey = HttpUtility.UrlEncode(kv.Key);
 
                 // Repeated keys in the existing query, or a key that is also in queryParams, make
                 // Add throw ArgumentException.
-                kvp.Add(encodedKey, kv.Value);
+                parameters.Add(encodedKey, kv.Value);
             }
 
             foreach (var kv in queryParams) {
                 var encodedKey = HttpUtility.UrlEncode(kv.Key);
 
-                kvp.Add(encodedKey, kv.Value);
+                parameters.Add(encodedKey, kv.Value);
             }
 
-            foreach (var kv in kvp) {
+            foreach (var kv in parameters) {
                 // Strings are checked first because string is itself IEnumerable and must not be
                 // exploded.
                 if (kv.Value is string) {
@@ -114,7 +114,7 @@ namespace CyroRex.mPOS.ApiClient.Helpers
             // The form-query expression {?a,b} encodes the values; variables with null values are
             // left out when resolved.
             var uriTemplate = new UriTemplate(urlWithoutQuery + "{?" + string.Join(",", names) + "}")
-                .AddParameters(kvp);
+                .AddParameters(parameters);
 
             return uriTemplate.Resolve();
         }
