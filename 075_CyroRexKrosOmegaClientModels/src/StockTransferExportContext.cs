@@ -56,8 +56,7 @@ namespace CyroRex.KrosOmegaClient.Models
             Document doc = new Document(DocumentNodeType.StockTransfers, args);
             // Each transfer node is placed one level below the document.
             byte childLevel = (byte)(doc.Level + 1);
-            StockTransfer[] transfers = this.StockTransfers;
-            foreach (StockTransfer stockTransfer in transfers)
+            foreach (StockTransfer stockTransfer in this.StockTransfers)
             {
                 IDocumentNode stockTransferNode = stockTransfer.AsDocumentNode(childLevel);
                 doc.AddChild(stockTransferNode);
