@@ -67,14 +67,13 @@ namespace CyroRex.mPOS.ApiClient.Models
 
 		public Task<Response<T>> SendAsync<T>(CancellationToken cancellationToken)
 		{
-			// The cast reaches the IHttpClient send path of the client this request was built
-			// with.
-			return ((IHttpClient)client).SendAsync<T>(this, cancellationToken);
+			// Sent through the client this request was built with.
+			return client.SendAsync<T>(this, cancellationToken);
 		}
 
 		public Task<Response> SendAsync(CancellationToken cancellationToken)
 		{
-			return ((IHttpClient)client).SendAsync(this, cancellationToken);
+			return client.SendAsync(this, cancellationToken);
 		}
 	}
 }
