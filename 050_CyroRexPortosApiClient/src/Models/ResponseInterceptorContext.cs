@@ -4,7 +4,7 @@ namespace CyroRex.Portos.ApiClient.Models {
   /// Context for <see cref="IResponseInterceptor"/>.
   /// </summary>
   public sealed class ResponseInterceptorContext {
-    internal ResponseInterceptorContext(IPortosApiClient client, Request request, Response response) : this(client, request, response, (Exception?) null) {
+    internal ResponseInterceptorContext(IPortosApiClient client, Request request, Response response) : this(client, request, response, null) {
     }
     internal ResponseInterceptorContext(IPortosApiClient client, Request request, Exception exception) : this(client, request, null, exception) {
     }
