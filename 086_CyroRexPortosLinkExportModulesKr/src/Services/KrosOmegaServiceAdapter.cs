@@ -80,14 +80,12 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
             var localPlus = await GetLocalPlus(localStockName, cancellationToken);
             var vatConverter = CreateVATCategoryConverter();
 
-            var result = new PlusExportContext(
+            return new PlusExportContext(
                 krosStockName,
                 krosStockCode,
                 localPlus,
                 localVats,
                 vatConverter);
-
-            return result;
         }
 
         /// <summary>
@@ -97,9 +95,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
         public async Task<SaleExportStatus> UploadMissingSalesReports(DateTime? lastSyncDate, CancellationToken cancellationToken)
         {
             var saleExportContext = await CreateSaleExportContext(lastSyncDate, cancellationToken);
-            var saleExportStatus = await saleExportContext.ExportMissingSalesReports(cancellationToken);
-
-            return saleExportStatus;
+            return await saleExportContext.ExportMissingSalesReports(cancellationToken);
         }
 
         private async Task<SaleExportContext> CreateSaleExportContext(DateTime? lastSyncDate, CancellationToken cancellationToken)
@@ -133,7 +129,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
             var localPlus = await GetLocalPlus(localStockName, cancellationToken);
             var stockTransfersRepo = new StockTransfersRepository(databaseConnectionString);
 
-            var result = new SaleExportContext(
+            return new SaleExportContext(
                 currentSyncDate,
                 stockTransfersRepo,
                 dailySalesReports,
@@ -144,8 +140,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
                 localStockName,
                 exportFilePath
                 );
-
-            return result;
         }
 
         /// <summary>
@@ -188,9 +182,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
             // Cancellation is checked before any write, so a cancel that arrives while the delta
             // is being built causes no API changes.
             cancellationToken.ThrowIfCancellationRequested();
-            var syncResults = await pluDelta.Synchronize(this.plus, this.articleCategories, progress, cancellationToken);
-
-            return syncResults;
+            return await pluDelta.Synchronize(this.plus, this.articleCategories, progress, cancellationToken);
         }
 
         /// <summary>
@@ -227,9 +219,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
             // Checked after all reads and before the delta is built, so a cancel during the reads
             // stops the work here.
             cancellationToken.ThrowIfCancellationRequested();
-            var result = new PlusDelta(localPlus, remotePlus, localArticleCategories, localStockName, currencyLabel, vatConverter);
-
-            return result;
+            return new PlusDelta(localPlus, remotePlus, localArticleCategories, localStockName, currencyLabel, vatConverter);
         }
 
         /// <summary>
@@ -254,9 +244,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
 
         private async Task<Plu[]> GetLocalPlus(string localStockName, CancellationToken cancellationToken)
         {
-            var localPlus = await this.pluService.GetAll(localStockName, cancellationToken);
-
-            return localPlus;
+            return await this.pluService.GetAll(localStockName, cancellationToken);
         }
 
         /// <summary>
@@ -283,24 +271,19 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
                 throw new InvalidOperationException($"Sklad s názvom '{krosStockName}' nebol nájdený v databáze Kros Omega.");
             }
 
-            var results = krosStock.Items.ToArray();
-
-            return results;
+            return krosStock.Items.ToArray();
         }
 
         private async Task<ArticleCategory[]> GetLocalArticleCategories(CancellationToken cancellationToken)
         {
             var collectionResult = await this.articleCategories.GetAll(cancellationToken);
-            var result = collectionResult.Items.Select(i => i.ToModel()).ToArray();
-            return result;
+            return collectionResult.Items.Select(i => i.ToModel()).ToArray();
         }
 
         private async Task<Vat[]> GetVats(CancellationToken cancellationToken)
         {
             var collectionResult = await this.vats.GetAll(cancellationToken);
-            var result = collectionResult.Items.Select(i => i.ToModel()).ToArray();
-
-            return result;
+            return collectionResult.Items.Select(i => i.ToModel()).ToArray();
         }
     }
 }
