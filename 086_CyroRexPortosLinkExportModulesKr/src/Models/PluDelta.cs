@@ -139,7 +139,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             var retailPrice = rawPlu.GetFirstRetailPriceWithVATOrDefault() ?? 0m;
             var retailPriceMoney = new Money(retailPrice, currencyLabel);
 
-            var plu = new Plu
+            return new Plu
             {
                 ArticleCategoryLabel = artCatLabel,
                 Code = rawPlu.Id,
@@ -164,8 +164,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                 Unit = unit,
                 VatCategory = vatCategory,
             };
-
-            return plu;
         }
 
         /// <summary>
@@ -286,8 +284,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
 
         public override string ToString()
         {
-            var info = $"[{State}] Remote ID: '{RemotePlu?.Id}', local ID: '{LocalPlu?.Id}'";
-            return info;
+            return $"[{State}] Remote ID: '{RemotePlu?.Id}', local ID: '{LocalPlu?.Id}'";
         }
 
         #endregion
