@@ -85,7 +85,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
             var localTotalWithoutVat = new Money(493m, currencyLabel);
             var localTotalWithVat = new Money(678m, currencyLabel);
 
-            var item = new SaleExportStatusItem(
+            return new SaleExportStatusItem(
                 DailySalesReportMock,
                 saleStockTransfer: krosTransfer,
                 refundStockTransfer: localTransfer,
@@ -94,8 +94,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
                 localTotalWithoutVat,
                 localTotalWithVat
                 );
-
-            return item;
         }
 
         /// <summary>
@@ -110,7 +108,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
             var localTotalWithoutVat = new Money(493.81m, currencyLabel);
             var localTotalWithVat = new Money(592.57m, currencyLabel);
 
-            var item = new SaleExportStatusItem(
+            return new SaleExportStatusItem(
                 DailySalesReportMock,
                 saleStockTransfer: krosTransfer,
                 refundStockTransfer: localTransfer,
@@ -119,8 +117,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
                 localTotalWithoutVat,
                 localTotalWithVat
                 );
-
-            return item;
         }
 
         /// <summary>
@@ -132,7 +128,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
             get
             {
                 var currencyLabel = "EUR";
-                var result = new DailySalesReport
+                return new DailySalesReport
                 {
                     Number = 1234,
                     FiscalInfo = new DailySalesReportFiscalInfo
@@ -172,8 +168,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
                     Id = "38f98sd7dsrh223fjj3",
                     OpenDate = DateTime.Now,
                 };
-
-                return result;
             }
         }
     }

@@ -17,7 +17,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
         /// </summary>
         private static SaleExportStatusItem[] CreateItemMocks()
         {
-            var results = new[]
+            return new[]
             {
                 SaleExportStatusItemMock.CreateMatching(),
                 SaleExportStatusItemMock.CreateNonMatching(),
@@ -26,8 +26,6 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.ViewModels.Mocks
                 SaleExportStatusItemMock.CreateNonMatching(),
                 SaleExportStatusItemMock.CreatePending(),
             };
-
-            return results;
         }
     }
 }
