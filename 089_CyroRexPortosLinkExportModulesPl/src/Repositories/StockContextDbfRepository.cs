@@ -262,7 +262,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
             // Spárujeme receptúry.
             this.ApplyReceiptsToPlus(receptury, plus);
 
-            var context = new StockContext()
+            return new StockContext()
             {
                 ArticleCategories = tovarove_skupiny.ToArray(),
                 Companies = firmy.ToArray(),
@@ -271,8 +271,6 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
                 Stocks = sklady.ToArray(),
                 Vats = sadzby_dph,
             };
-
-            return context;
         }
 
         /// <summary>

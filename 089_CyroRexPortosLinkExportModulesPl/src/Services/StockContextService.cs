@@ -77,7 +77,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services
             var stocksArray = stocks.Items.OrderBy(i => i.Name).Select(i => i.ToModel()).ToArray();
             var vatsArray = vats.Items.OrderBy(i => i.Category).Select(i => i.ToModel()).ToArray();
 
-            var stockContext = new StockContext()
+            return new StockContext()
             {
                 ArticleCategories = articleCategoriesArray,
                 Companies = partnerCompaniesArray,
@@ -86,8 +86,6 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services
                 Stocks = stocksArray,
                 Vats = vatsArray
             };
-
-            return stockContext;
         }
 
         /// <summary>

@@ -148,9 +148,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                     throw new InvalidOperationException("Cannot determine update requirement based on two order enpdoints with different names.");
                 }
 
-                var result = default(OrderEndpoint);
-
-                return result;
+                return default(OrderEndpoint);
             }
 
             /// <summary>
