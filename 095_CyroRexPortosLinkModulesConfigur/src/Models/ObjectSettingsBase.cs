@@ -81,8 +81,7 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Models
 
             if (Items.TryGetValue(key, out object value))
             {
-                T result = (T)Deserialize(value, typeof(T));
-                return result;
+                return (T)Deserialize(value, typeof(T));
             }
 
             return default(T);
@@ -102,8 +101,7 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Models
 
             if (Items.TryGetValue(key, out object value))
             {
-                T result = (T)Deserialize(value, typeof(T));
-                return result;
+                return (T)Deserialize(value, typeof(T));
             }
 
             // The given default is returned only when the key is absent, never when conversion

@@ -89,9 +89,7 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Models
             if (settingsFactory == null)
                 throw new ArgumentNullException(nameof(settingsFactory));
 
-            T module = settingsFactory(settings);
-
-            return module;
+            return settingsFactory(settings);
         }
     }
 }

@@ -45,7 +45,7 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Models
                 }
             }
 
-            var dto = new YamlAppSettingsDto
+            return new YamlAppSettingsDto
             {
                 ApiUrl = settings.ApiUrl,
                 Culture = settings.Culture,
@@ -53,8 +53,6 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Models
                 Modules = modules,
                 ApplicationUpdateUrl = settings.ApplicationUpdateUrl
             };
-
-            return dto;
         }
     }
 }

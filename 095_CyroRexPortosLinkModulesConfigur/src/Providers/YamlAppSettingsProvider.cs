@@ -64,8 +64,7 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Providers
                     // requested type lazily, on each Get call.
                     var valueDeserializer = new YamlSettingsValueDeserializer(deserializer);
                     var dto = deserializer.Deserialize<YamlAppSettingsDto>(parser);
-                    var settings = YamlAppSettings.Create(this, valueDeserializer, dto);
-                    return settings;
+                    return YamlAppSettings.Create(this, valueDeserializer, dto);
                 }
             }
         }
