@@ -48,7 +48,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Converters
         {
             // The char's code is checked as an int, so only R, K, C, D and S in upper case are
             // accepted; any other letter throws here.
-            RawPluTypes pluType = Enum.IsDefined(typeof(RawPluTypes), (int)value) ?
+            RawPluTypes rawPluType = Enum.IsDefined(typeof(RawPluTypes), (int)value) ?
                 (RawPluTypes)value :
                 throw new ArgumentOutOfRangeException(
                     nameof(value),
@@ -56,7 +56,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Converters
 
             // Every member is listed explicitly; the discard arm falls back to Recipe and is not
             // reached by a letter that passed the check.
-            return pluType switch
+            return rawPluType switch
             {
                 RawPluTypes.Credit => PluType.Credit,
                 RawPluTypes.Discount => PluType.Discount,
