@@ -265,11 +265,11 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
             var companiesMapper = xlsDatabase.CreateMapperForSheet<CompanyXlsRow>(
                 config.XlsCompaniesSheetName);
             var plusMapper = xlsDatabase.CreateMapperForSheet<PluXlsRow>(config.XlsPlusSheetName);
-            var ordersMapper = xlsDatabase.CreateMapperForSheet<OrderEndpointXlsRow>(config.XlsPrintersSheetName);
+            var orderEndpointsMapper = xlsDatabase.CreateMapperForSheet<OrderEndpointXlsRow>(config.XlsPrintersSheetName);
             var receiptsMapper = xlsDatabase.CreateMapperForSheet<ReceiptXlsRow>(config.XlsReceiptsSheetName);
             var stocksMapper = xlsDatabase.CreateMapperForSheet<StockXlsRow>(config.XlsStocksSheetName);
             return new StockContextXlsRepository(absoluteFilePath, articleCategoriesMapper,
-                companiesMapper, plusMapper, ordersMapper, receiptsMapper, stocksMapper);
+                companiesMapper, plusMapper, orderEndpointsMapper, receiptsMapper, stocksMapper);
         }
     }
 }
