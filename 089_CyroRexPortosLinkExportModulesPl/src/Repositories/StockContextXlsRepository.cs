@@ -190,7 +190,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Repositories
                 {
                     continue;
                 }
-                // A receipt row attaches only to products of type Products in the named warehouse.
+                // A receipt row attaches only to products of type Recipe in the named warehouse.
                 // If no product matches, the row has no effect.
                 var itemsToAddTo = plus.Where(i => i.StockName == receiptXlsRow.PluStockName && i.Code == pluCode &&
                                                    i.Type == PluType.Recipe);
