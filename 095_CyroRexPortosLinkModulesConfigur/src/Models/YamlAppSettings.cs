@@ -84,8 +84,8 @@ namespace CyroRex.Portos.Link.Modules.Configuration.Models
         /// <returns></returns>
         public bool TryGetSection(string sectionName, out ISettings settings)
         {
-            bool result = TryGetSection(sectionName, out Settings s);
-            settings = s;
+            bool result = TryGetSection(sectionName, out Settings section);
+            settings = section;
             return result;
         }
 
