@@ -64,10 +64,9 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
             // InvalidOperationException with the original as the inner exception.
             try
             {
-                var s = settings;
-                krosStockName = s.KrosStockName;
-                krosStockCode = s.KrosStockCode;
-                localStockName = s.LocalStockName;
+                krosStockName = settings.KrosStockName;
+                krosStockCode = settings.KrosStockCode;
+                localStockName = settings.LocalStockName;
             }
             catch (Exception ex)
             {
@@ -109,13 +108,12 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
 
             try
             {
-                var s = settings;
                 synchronizeFrom = settings.SynchronizeFrom;
-                krosStockName = s.KrosStockName;
-                localStockName = s.LocalStockName;
-                databaseConnectionString = s.DatabaseConnectionString;
-                syncTresholdDays = s.SyncTresholdInDays;
-                exportFilePath = s.ExportFilePath;
+                krosStockName = settings.KrosStockName;
+                localStockName = settings.LocalStockName;
+                databaseConnectionString = settings.DatabaseConnectionString;
+                syncTresholdDays = settings.SyncTresholdInDays;
+                exportFilePath = settings.ExportFilePath;
             }
             catch (Exception ex)
             {
@@ -199,10 +197,9 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
 
             try
             {
-                var s = settings;
-                krosStockName = s.KrosStockName;
-                localStockName = s.LocalStockName;
-                databaseConnectionString = s.DatabaseConnectionString;
+                krosStockName = settings.KrosStockName;
+                localStockName = settings.LocalStockName;
+                databaseConnectionString = settings.DatabaseConnectionString;
             }
             catch (Exception ex)
             {
@@ -230,10 +227,9 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
         {
             try
             {
-                var s = settings;
-                byte higherVATRateCategory = s.HigherVATRateCategory;
-                byte lowerVATRateCategory = s.LowerVATRateCategory;
-                byte zeroVATRateCategory = s.ZeroVATRateCategory;
+                byte higherVATRateCategory = settings.HigherVATRateCategory;
+                byte lowerVATRateCategory = settings.LowerVATRateCategory;
+                byte zeroVATRateCategory = settings.ZeroVATRateCategory;
                 return new VATCategoryConverter(higherVATRateCategory, lowerVATRateCategory, zeroVATRateCategory);
             }
             catch (Exception ex)
