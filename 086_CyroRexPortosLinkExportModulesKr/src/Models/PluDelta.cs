@@ -130,11 +130,11 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
         private Plu CreatePlu(StockItem rawPlu, string currencyLabel, string localStockName)
         {
             var artCatLabel = rawPlu.FreeItem?.Trim().Crop(3).AsNullIfEmpty() ?? DefaultArticleCategoryLabel;
-            var plutType = PluTypeConverter.Convert(rawPlu.Type.Value);
+            var pluType = PluTypeConverter.Convert(rawPlu.Type.Value);
             var unit = rawPlu.MeasurementUnit?.Trim().Crop(3).AsNullIfEmpty() ?? DefaultUnit;
             var vatCategory = this.vatCategoryConverter.Convert(rawPlu.VATRate.Value);
             var stockValue = rawPlu.StockQuantity ?? 0.0m;
-            var stockQuantity = plutType == PluType.StockItem ? new Quantity(stockValue, unit) : default(Quantity?);
+            var stockQuantity = pluType == PluType.StockItem ? new Quantity(stockValue, unit) : default(Quantity?);
 
             var retailPrice = rawPlu.GetFirstRetailPriceWithVATOrDefault() ?? 0m;
             var retailPriceMoney = new Money(retailPrice, currencyLabel);
@@ -153,7 +153,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
                 IsSplittable = true,
                 Name = rawPlu.Name,
                 OrderEndpointNames = new OrderEndpointNames(),
-                Type = plutType,
+                Type = pluType,
                 PriceHistory = new PluPriceHistory(),
                 RetailPrice = retailPriceMoney,
                 Receipt = null,
@@ -241,10 +241,10 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Models
             }
 
             //PLU: Type
-            var plutType = PluTypeConverter.Convert(rawPlu.Type.Value);
-            if (plu.Type != plutType)
+            var pluType = PluTypeConverter.Convert(rawPlu.Type.Value);
+            if (plu.Type != pluType)
             {
-                plu.Type = plutType;
+                plu.Type = pluType;
                 isUpdateNeeded = true;
             }
 
