@@ -82,8 +82,7 @@ namespace CyroRex.Portos.Link.Modules.InteractionModule.Services
                 throw new ArgumentException("At least one file filter is required.");
             }
 
-            var s = filters.Select(f => $"{f.Description} (*.{f.Extension})|*.{f.Extension}");
-            return string.Join("|", s);
+            return string.Join("|", filters.Select(f => $"{f.Description} (*.{f.Extension})|*.{f.Extension}"));
         }
     }
 }
