@@ -66,7 +66,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             this.authService = authService;
             // The sign-in event is published before this view model is built, so the user signed in
             // by then is read from the auth service; the event brings later changes.
-            this.userInfo = authService.User is UserProfileContext up ? new UserInfo(up.Name, up.UserName) : null;
+            this.userInfo = authService.User is UserProfileContext userProfile ? new UserInfo(userProfile.Name, userProfile.UserName) : null;
             this.settings = settings;
             this.repositoryFactory = repositoryFactory;
             this.stockContextService = stockContextService;
@@ -199,8 +199,8 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
         private void OnAuthenticatedUserChanged(EventContext<UserProfileContext> e)
         {
-            var up = e.Payload;
-            this.userInfo = up != null ? new UserInfo(up.Name, up.UserName) : null;
+            var userProfile = e.Payload;
+            this.userInfo = userProfile != null ? new UserInfo(userProfile.Name, userProfile.UserName) : null;
         }
 
         /// <summary>
