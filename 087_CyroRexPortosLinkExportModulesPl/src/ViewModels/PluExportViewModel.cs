@@ -298,8 +298,8 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 return;
             }
 
-            var ac = new ActivityContext("Odstraňujem zvolené údaje.", "Zrušiť", cts);
-            var progressActivityToken = await this.interactionService.RaiseProgressActivityAsync(ac);
+            var activityContext = new ActivityContext("Odstraňujem zvolené údaje.", "Zrušiť", cts);
+            var progressActivityToken = await this.interactionService.RaiseProgressActivityAsync(activityContext);
 
             try
             {
