@@ -37,16 +37,16 @@ namespace CyroRex.Portos.Link.Modules.API.Services {
                 query.Pagination = new Data.Pagination(loadedCount, pageSize);
                 var data = await getDataDelegate(query, cancellationToken).ConfigureAwait(false);
 
-                int acuiredCount = (int)data.Count;
+                int acquiredCount = (int)data.Count;
                 long totalCount = (long)data.TotalCount;
-                loadedCount += acuiredCount;
+                loadedCount += acquiredCount;
 
                 result.AddRange(data.Items);
                 progress?.Report(new LoadProgressContext(loadedCount, (int)totalCount));
 
                 // An empty page also ends the loop, so a total count that is too high cannot cause
                 // endless requests.
-                if (acuiredCount == 0 || loadedCount == totalCount) {
+                if (acquiredCount == 0 || loadedCount == totalCount) {
                     hasMoreData = false;
                     continue;
                 }
