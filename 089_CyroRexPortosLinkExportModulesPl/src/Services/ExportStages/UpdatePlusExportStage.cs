@@ -314,33 +314,33 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                                     // Cloning keeps instanceToUpdate's receipt for the second
                                     // pass. When no update is needed, instanceToUpdate is
                                     // presumably null, so this state is only reached with changes.
-                                    var updateModel1 = instanceToUpdate.DeepClone();
+                                    var updateModelWithoutReceipt = instanceToUpdate.DeepClone();
 
-                                    if (updateModel1.Receipt != null && updateModel1.Receipt.Count > 0)
-                                        updateModel1.Receipt = new PluReceipt();
+                                    if (updateModelWithoutReceipt.Receipt != null && updateModelWithoutReceipt.Receipt.Count > 0)
+                                        updateModelWithoutReceipt.Receipt = new PluReceipt();
 
-                                    validationResult = updateModel1.Validate();
+                                    validationResult = updateModelWithoutReceipt.Validate();
 
                                     if (!validationResult.IsValid)
                                         break;
 
-                                    var updatePluRequestDto = PluDto.Create(updateModel1);
+                                    var updatePluRequestDto = PluDto.Create(updateModelWithoutReceipt);
 
                                     await pluApi.Update(updatePluRequestDto.Id, updatePluRequestDto, cancellationToken);
 
                                     break;
 
                                 case PluDeltaExecutionStep.ProcessWithReceipt:
-                                    var updateModel2 = instanceToUpdate;
+                                    var updateModelWithReceipt = instanceToUpdate;
 
                                     // Updates without components stop after the first pass.
-                                    if (updateModel2.Receipt != null && updateModel2.Receipt.Count > 0)
+                                    if (updateModelWithReceipt.Receipt != null && updateModelWithReceipt.Receipt.Count > 0)
                                     {
-                                        validationResult = updateModel2.Validate();
+                                        validationResult = updateModelWithReceipt.Validate();
 
                                         if (validationResult.IsValid)
                                         {
-                                            var updatePluWithReceiptRequestDto = PluDto.Create(updateModel2);
+                                            var updatePluWithReceiptRequestDto = PluDto.Create(updateModelWithReceipt);
 
                                             await pluApi.Update(updatePluWithReceiptRequestDto.Id, updatePluWithReceiptRequestDto, cancellationToken);
                                         }
