@@ -214,7 +214,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                     // Only vouchers keep a component list, and a voucher without one gets an empty
                     // list rather than null.
                     var receipt = pluType != PluType.Recipe ? null : newPlu.Receipt ?? new PluReceipt();
-                    var pluToUpdate = new Plu
+                    return new Plu
                     {
                         ArticleCategoryLabel = newPlu.ArticleCategoryLabel,
                         Code = newPlu.Code,
@@ -243,8 +243,6 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                         Unit = unit,
                         VatCategory = newPlu.VatCategory
                     };
-
-                    return pluToUpdate;
                 }
                 else
                 {
