@@ -211,7 +211,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                     // the item's unit.
                     var stockValue = pluType != PluType.Service ? null : (Money?)new Money(newPlu.StockValue?.Amount ?? decimal.Zero, currency);
                     var stockQuantity = pluType != PluType.Service ? null : (Quantity?)new Quantity(newPlu.StockQuantity?.Amount ?? decimal.Zero, unit);
-                    // Only vouchers keep a component list, and a voucher without one gets an empty
+                    // Only recipes keep a component list, and a recipe without one gets an empty
                     // list rather than null.
                     var receipt = pluType != PluType.Recipe ? null : newPlu.Receipt ?? new PluReceipt();
                     return new Plu
