@@ -43,10 +43,10 @@ namespace CyroRex.Portos.Link.ExportModules.AnalyticalStats.Models
                 throw new ArgumentNullException(nameof(currencyLabel));
             }
 
-            foreach (var x in analyticalGroups)
+            foreach (var analyticalGroup in analyticalGroups)
             {
-                var y = new AnalyticalGroupAmount(x, currencyLabel);
-                this.Add(y);
+                var groupAmount = new AnalyticalGroupAmount(analyticalGroup, currencyLabel);
+                this.Add(groupAmount);
             }
         }
 
