@@ -64,12 +64,12 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                     // and never in the middle of one.
                     cancellationToken.ThrowIfCancellationRequested();
 
-                    var applioResult = await delta.Apply(companiesApi, cancellationToken);
-                    if (!applioResult.IsValid)
+                    var applyResult = await delta.Apply(companiesApi, cancellationToken);
+                    if (!applyResult.IsValid)
                     {
                         // Only the first validation error is reported, even when the result holds
                         // several.
-                        var message = applioResult.Errors.First();
+                        var message = applyResult.Errors.First();
                         // Anything that is not an Update is reported as a creation, including a
                         // Deletion.
                         errorMessage = $"{(delta.State == DeltaState.Update ? "Aktualizácia" : "Vytvorenie")} obchodného partnera s názvom '{delta.Model.Name}' zlyhalo pre validačnú chybu: {message.Message} ({message.MemberName})";

@@ -59,11 +59,11 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Xls.Services.ExportStages
                     // calls.
                     cancellationToken.ThrowIfCancellationRequested();
 
-                    var applioResult = await delta.Apply(orderEndpointService, cancellationToken);
-                    if (!applioResult.IsValid)
+                    var applyResult = await delta.Apply(orderEndpointService, cancellationToken);
+                    if (!applyResult.IsValid)
                     {
                         // Only the first validation error is reported.
-                        var message = applioResult.Errors.First();
+                        var message = applyResult.Errors.First();
                         errorMessage = $"{(delta.State == DeltaState.Update ? "Aktualizácia" : "Vytvorenie")} objednávkového zariadenia s označením '{delta.Model.Name}' bolo vynechané pre validačnú chybu: {message.Message} ({message.MemberName})";
                     }
                 }
