@@ -138,8 +138,8 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.ViewModels
         {
             var cts = new CancellationTokenSource();
             CancellationToken cancellationToken = cts.Token;
-            var activityReqestContext = new ActivityContext("Dáta predaja sa exportujú", "Zrušiť export", cts);
-            IActivityTerminationToken activityToken = await interactionService.RaiseActivityAsync(activityReqestContext);
+            var activityRequestContext = new ActivityContext("Dáta predaja sa exportujú", "Zrušiť export", cts);
+            IActivityTerminationToken activityToken = await interactionService.RaiseActivityAsync(activityRequestContext);
             try
             {
                 // Only selected printers with both ends of the report range chosen are exported;
@@ -178,8 +178,8 @@ namespace CyroRex.Portos.Link.ExportModules.Sale.ViewModels
                 ExportHistory = settings.ExportHistory.ToList();
 
                 activityToken.TerminateActivity();
-                var snackbarReqestContext = SnackbarContext.WithFileOpenAction("Export údajov bol úspešne dokončený.", filePath, "OTVORIŤ");
-                await interactionService.RaiseSnackbarAsync(snackbarReqestContext);
+                var snackbarRequestContext = SnackbarContext.WithFileOpenAction("Export údajov bol úspešne dokončený.", filePath, "OTVORIŤ");
+                await interactionService.RaiseSnackbarAsync(snackbarRequestContext);
             }
             catch (OperationCanceledException)
             {
