@@ -241,13 +241,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 var message = "Nastala chyba pri získavaní údajov skladu";
                 this.logger.LogError(ex, message);
 
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = message,
                     Message = ex.FlattenErrorMessageFromInnerExceptions(),
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
                 return;
             }
 
@@ -323,13 +323,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
                 progressActivityToken.TerminateActivity();
 
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = message,
                     Message = ex.FlattenErrorMessageFromInnerExceptions(),
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
             }
         }
 
@@ -358,13 +358,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             }
             catch (Exception ex)
             {
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = "Chýbajúce konfiguračné nastavenie",
                     Message = ex.FlattenErrorMessageFromInnerExceptions(),
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
 
                 return;
             }
@@ -469,13 +469,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 var message = "Nastala chyba pri exportovaní skladu.";
                 this.logger.LogError(ex, message);
 
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = message,
                     Message = ex.FlattenErrorMessageFromInnerExceptions(),
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
             }
         }
 
@@ -495,13 +495,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             {
                 var message = ex.FlattenErrorMessageFromInnerExceptions();
 
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = "Chýbajúce konfiguračné nastavenie",
                     Message = message,
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
 
                 return;
             }
@@ -667,13 +667,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 var title = "Nastala chyba pri získavaní domácej meny";
                 this.logger.LogError(ex, title);
 
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = title,
                     Message = ex.FlattenErrorMessageFromInnerExceptions(),
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
                 return;
             }
 
@@ -699,13 +699,13 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 var message = "Nastala chyba pri importovaní skladu.";
                 this.logger.LogError(ex, message);
 
-                var failureNot = new NotificationContext
+                var failureNotification = new NotificationContext
                 {
                     Title = message,
                     Message = ex.FlattenErrorMessageFromInnerExceptions(),
                     ConfirmationActionName = "Potvrdiť"
                 };
-                await this.interactionService.RaiseNotificationAsync(failureNot);
+                await this.interactionService.RaiseNotificationAsync(failureNotification);
                 return;
             }
 
@@ -713,7 +713,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             // both lead to the plain success snackbar.
             if (this.Warnings?.Count() > 0)
             {
-                var succesNot = new NotificationContext
+                var successNotification = new NotificationContext
                 {
                     Title = "Hotovo",
                     Message = "Sklad bol importovaný s upozorneniami.",
@@ -722,7 +722,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
                 // With warnings present, a notification replaces the snackbar. The warnings
                 // themselves stay in Warnings until they are dismissed.
-                await this.interactionService.RaiseNotificationAsync(succesNot);
+                await this.interactionService.RaiseNotificationAsync(successNotification);
             }
             else
             {
