@@ -281,7 +281,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                       + Environment.NewLine + Environment.NewLine
                       + "Táto operácia je nevratná.";
 
-            var cont = new ConfirmationContext
+            var confirmationContext = new ConfirmationContext
             {
                 Title = "Upozornenie",
                 Message = msg,
@@ -290,7 +290,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
             };
 
-            var res = await this.interactionService.RaiseConfirmationAsync(cont);
+            var res = await this.interactionService.RaiseConfirmationAsync(confirmationContext);
             // A null result, such as a dialog closed without a choice, counts as a refusal just
             // like Cancel.
             if (res != true)
@@ -369,7 +369,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 return;
             }
 
-            var cont = new ConfirmationContext
+            var confirmationContext = new ConfirmationContext
             {
                 Title = "Export skladu do SM SHOP",
                 Message = $"Sklad bude exportovaný do adresáru '{exportDir}'.",
@@ -378,7 +378,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
             };
 
-            var res = await this.interactionService.RaiseConfirmationAsync(cont);
+            var res = await this.interactionService.RaiseConfirmationAsync(confirmationContext);
             // The export starts only on an explicit positive answer. A null or false result does
             // nothing.
             if (res == true)
@@ -506,7 +506,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 return;
             }
 
-            var cont = new ConfirmationContext
+            var confirmationContext = new ConfirmationContext
             {
                 Title = "Import skladu z SM SHOP",
                 Message = $"Sklad bude importovaný z adresáru '{exportDir}'.",
@@ -515,7 +515,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
                 Buttons = ConfirmationButtons.Yes | ConfirmationButtons.Cancel,
             };
 
-            var res = await this.interactionService.RaiseConfirmationAsync(cont);
+            var res = await this.interactionService.RaiseConfirmationAsync(confirmationContext);
             if (res == true)
             {
                 // The repository is created off the UI thread. ConfigureAwait(true) resumes on the
