@@ -385,9 +385,9 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
             {
                 var repo = this.repositoryFactory.GetFromDbfDirectory(exportDir, settings);
 
-                var snack = SnackbarContext.WithFileOpenAction("Sklad bol úspešne exportovaný.", exportDir, "OTVORIŤ ADRESÁR");
+                var snackbarContext = SnackbarContext.WithFileOpenAction("Sklad bol úspešne exportovaný.", exportDir, "OTVORIŤ ADRESÁR");
 
-                await this.DoExport(repo, snack);
+                await this.DoExport(repo, snackbarContext);
             }
         }
 
@@ -414,9 +414,9 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.ViewModels
 
             var repo = this.repositoryFactory.GetFromXlsFile(filePath, settings);
 
-            var snack = SnackbarContext.WithFileOpenAction("Sklad bol úspešne exportovaný.", filePath, "OTVORIŤ");
+            var snackbarContext = SnackbarContext.WithFileOpenAction("Sklad bol úspešne exportovaný.", filePath, "OTVORIŤ");
 
-            await this.DoExport(repo, snack);
+            await this.DoExport(repo, snackbarContext);
         }
 
         private bool CanExportToXls()
