@@ -29,13 +29,13 @@ namespace CyroRex.Portos.Link.ExportModules.SaleStats.Models
 
             // Configured groups keep their configuration order. AddSourcePlu offers a PLU to each
             // in turn, and the first that accepts it takes it.
-            var grops = analyticalGroups.Select(i => new SaleStatsAnalyticalGroup(i, articleCategoryHelper, domesticCurrencyLabel)).ToList<ISaleStatsAnalyticalGroup>();
+            var groups = analyticalGroups.Select(i => new SaleStatsAnalyticalGroup(i, articleCategoryHelper, domesticCurrencyLabel)).ToList<ISaleStatsAnalyticalGroup>();
             // The fallback group is added last and accepts everything. Any labelled PLU that no
             // configured group takes therefore ends up there.
-            grops.Add(
+            groups.Add(
                 this.fallbackGroup = new UncategorizedSaleStatsAnalyticalGroup("Nezaradené", domesticCurrencyLabel));
 
-            this.Groups = grops;
+            this.Groups = groups;
         }
 
         public IReadOnlyList<ISaleStatsAnalyticalGroup> Groups { get; }
