@@ -136,7 +136,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Services
             cancellationToken.ThrowIfCancellationRequested();
             progress.Report(ProgressValue.Create(++currentStep, totalSteps, "Analýza súboru"));
 
-            var pluFactory = new PluFatory(domesticCurrencyLabel, settings);
+            var pluFactory = new PluFactory(domesticCurrencyLabel, settings);
             var deltaCollection = new PluDeltaCollection(settings, pluFactory, pluCodeProvider, plus, vats);
 
             // A single bad row stops the whole import. No server data has been written yet at this

@@ -9,12 +9,12 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Models
 	/// Creates new products with the configured defaults, active, discountable and splittable,
 	/// priced in the domestic currency.
 	/// </summary>
-	class PluFatory : IFactory<Plu>
+	class PluFactory : IFactory<Plu>
 	{
 		readonly string domesticCurrencyLabel;
 		readonly ICsvImportSettings settings;
 
-		public PluFatory (string domesticCurrencyLabel, ICsvImportSettings settings)
+		public PluFactory (string domesticCurrencyLabel, ICsvImportSettings settings)
 		{
 			// Whitespace labels are rejected here because every created price and stock value
 			// inherits this currency.
