@@ -231,7 +231,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Services
             // products as they now stand on the server.
             var stockTransferFactory = new StockTransferFactory(pluApi, deltaCollection, vats, userInfo, domesticCurrencyLabel);
 
-            var stockTransferIncome = await stockTransferFactory.GetIncomeOrDefautAsync(cancellationToken).ConfigureAwait(false);
+            var stockTransferIncome = await stockTransferFactory.GetIncomeOrDefaultAsync(cancellationToken).ConfigureAwait(false);
             // A null result means there is nothing to book, and no receipt is created. The same
             // rule applies to the issue below.
             if (stockTransferIncome != null)
@@ -243,7 +243,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Services
             cancellationToken.ThrowIfCancellationRequested();
             progress.Report(ProgressValue.Create(++currentStep, totalSteps, "Vytváranie skladovej výdajky"));
 
-            var stockTransferOutcome = await stockTransferFactory.GetOutcomeOrDefautAsync(cancellationToken).ConfigureAwait(false);
+            var stockTransferOutcome = await stockTransferFactory.GetOutcomeOrDefaultAsync(cancellationToken).ConfigureAwait(false);
             if (stockTransferOutcome != null)
             {
                 var dto = mPOS.Core.DTOs.StockTransferDto.Create(stockTransferOutcome);

@@ -32,10 +32,10 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Services
 			this.currencyLabel = currencyLabel;
 		}
 
-		public Task<StockTransfer> GetIncomeOrDefautAsync (CancellationToken cancellationToken) =>
+		public Task<StockTransfer> GetIncomeOrDefaultAsync (CancellationToken cancellationToken) =>
 			CreateOrDefaultAsync (StockTransferType.Income, amount => amount > 0m, cancellationToken);
 
-		public Task<StockTransfer> GetOutcomeOrDefautAsync (CancellationToken cancellationToken) =>
+		public Task<StockTransfer> GetOutcomeOrDefaultAsync (CancellationToken cancellationToken) =>
 			CreateOrDefaultAsync (StockTransferType.Outcome, amount => amount < 0m, cancellationToken);
 
 		async Task<StockTransfer> CreateOrDefaultAsync (StockTransferType type, Func<decimal, bool> predicate, CancellationToken cancellationToken)
