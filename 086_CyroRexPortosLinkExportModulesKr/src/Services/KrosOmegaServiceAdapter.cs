@@ -103,7 +103,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
             string localStockName;
             string databaseConnectionString;
             DateTime? synchronizeFrom;
-            int syncTresholdDays;
+            int syncThresholdDays;
             string exportFilePath;
 
             try
@@ -112,7 +112,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
                 krosStockName = settings.KrosStockName;
                 localStockName = settings.LocalStockName;
                 databaseConnectionString = settings.DatabaseConnectionString;
-                syncTresholdDays = settings.SyncTresholdInDays;
+                syncThresholdDays = settings.SyncTresholdInDays;
                 exportFilePath = settings.ExportFilePath;
             }
             catch (Exception ex)
@@ -122,7 +122,7 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
 
             // The start date is worked out before any service call, so the threshold applies the
             // same way to the fiscal, PLU and report reads.
-            var currentSyncDate = GetCurrentSyncDate(lastSyncDate, synchronizeFrom, syncTresholdDays);
+            var currentSyncDate = GetCurrentSyncDate(lastSyncDate, synchronizeFrom, syncThresholdDays);
             var activeFiscals = await fiscals.GetAllActive(cancellationToken);
             var localPlus = await GetLocalPlus(localStockName, cancellationToken);
             var stockTransfersRepo = new StockTransfersRepository(databaseConnectionString);
@@ -147,10 +147,10 @@ namespace CyroRex.Portos.Link.ExportModules.KrosOmega.Services
         /// March, not 7 March. With no last sync date, SynchronizeFrom is used as it stands, and it
         /// may be null.
         /// </summary>
-        private DateTime? GetCurrentSyncDate(DateTime? lastSyncDate, DateTime? synchronizeFrom, int syncTresholdDays)
+        private DateTime? GetCurrentSyncDate(DateTime? lastSyncDate, DateTime? synchronizeFrom, int syncThresholdDays)
         {
             DateTime? currentSyncDate = lastSyncDate.HasValue
-                ? lastSyncDate.Value.AddDays(System.Math.Abs(syncTresholdDays) * -1)
+                ? lastSyncDate.Value.AddDays(System.Math.Abs(syncThresholdDays) * -1)
                 : default(DateTime?);
 
             if (!currentSyncDate.HasValue)
