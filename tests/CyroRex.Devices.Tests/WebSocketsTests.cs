@@ -3,7 +3,7 @@ using Xunit;
 
 namespace CyroRex.Devices.Tests;
 
-public class WebSocketsMendTests
+public class WebSocketsTests
 {
     [Fact]
     public void InvokeAsync_waits_for_every_subscriber_of_a_multicast_handler()
