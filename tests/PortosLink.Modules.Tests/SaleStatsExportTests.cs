@@ -39,7 +39,7 @@ public sealed class SaleStatsExportTests : IDisposable
         var stats = new SaleStats(new ArticleCategoryHelper(new[] { category }, new[] { StockContextFixture.CreatePlu(1, "Káva", 1.5m) }), new SaleStatsOptionsBuilder().Build(), "EUR")
             .Add(new PurchaseContext(sale, null));
 
-        await ((ISaleStatsExportService)new SaleStatsExportService(NullLoggerFactory.Instance)).ExportSaleStatsAsync(stats, filePath, CancellationToken.None);
+        await new SaleStatsExportService(NullLoggerFactory.Instance).ExportSaleStatsAsync(stats, filePath, CancellationToken.None);
 
         using var workbook = new XLWorkbook(filePath);
         var row = workbook.Worksheet("Statistiky_predaja").Row(2);
@@ -52,7 +52,7 @@ public sealed class SaleStatsExportTests : IDisposable
     {
         var stats = new SaleStats(new ArticleCategoryHelper(Array.Empty<ArticleCategory>(), Array.Empty<Plu>()), new SaleStatsOptionsBuilder().Build(), "EUR");
 
-        await ((ISaleStatsExportService)new SaleStatsExportService(NullLoggerFactory.Instance)).ExportSaleStatsAsync(stats, filePath, CancellationToken.None);
+        await new SaleStatsExportService(NullLoggerFactory.Instance).ExportSaleStatsAsync(stats, filePath, CancellationToken.None);
 
         using var workbook = new XLWorkbook(filePath);
         var sheet = workbook.Worksheet("Statistiky_predaja");
