@@ -122,8 +122,7 @@ namespace Tavis.UriTemplates
             var text = parts.Count == 0 ? String.Empty : op.First + String.Join(op.Separator, parts);
             if (resolvePartially && unresolved.Count > 0)
             {
-                var rest = "{" + (operatorChar == '\0' ? "" : (parts.Count > 0 && (operatorChar == '?' || operatorChar == '&') ? "&" : operatorChar.ToString())) + String.Join(",", unresolved) + "}";
-                text += rest;
+                text += "{" + (operatorChar == '\0' ? "" : (parts.Count > 0 && (operatorChar == '?' || operatorChar == '&') ? "&" : operatorChar.ToString())) + String.Join(",", unresolved) + "}";
             }
 
             return text;
