@@ -1,4 +1,3 @@
-using System.ComponentModel;
 using System.Windows.Input;
 using CyroRex.Data.Querying;
 using CyroRex.Portos.Core.Models;
@@ -41,7 +40,7 @@ public sealed class LinkViewModelsTests
     {
         using var viewModel = new SaleModuleSettingsViewModel(new SignedOut(), new FileDialogs("D:\\export"));
         var changed = new List<string?>();
-        ((INotifyPropertyChanged)viewModel).PropertyChanged += (_, e) => changed.Add(e.PropertyName);
+        viewModel.PropertyChanged += (_, e) => changed.Add(e.PropertyName);
 
         viewModel.ChangeDbfDirectoryPathCommand.Execute(null);
         viewModel.ResetToFactorySettings();
