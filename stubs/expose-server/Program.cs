@@ -417,7 +417,7 @@ public sealed class MainHub : Hub
 public static class JsonExtensions
 {
     public static JToken? Get(this JToken token, string name) =>
-        token is JObject o ? o.GetValue(name, StringComparison.OrdinalIgnoreCase) : null;
+        token is JObject jsonObject ? jsonObject.GetValue(name, StringComparison.OrdinalIgnoreCase) : null;
 }
 
 /// <summary>
