@@ -39,7 +39,7 @@ public sealed class ApiFixture : IAsyncLifetime
         {
             var line = await mongo.StandardOutput.ReadLineAsync().WaitAsync(TimeSpan.FromSeconds(30))
                 ?? throw new InvalidOperationException("The MongoDB stand-in ended: " + await mongo.StandardError.ReadToEndAsync());
-            port = Regex.Match(line, @"listening on 127\.0\.0\.1:(\d+)") is { Success: true } m ? m.Groups[1].Value : null;
+            port = Regex.Match(line, @"listening on 127\.0\.0\.1:(\d+)") is { Success: true } match ? match.Groups[1].Value : null;
         }
 
         Environment.SetEnvironmentVariable("ASPNETCORE_ENVIRONMENT", "Development");
