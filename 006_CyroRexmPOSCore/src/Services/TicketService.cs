@@ -457,13 +457,13 @@ namespace CyroRex.mPOS.Core.Services
                         .AppendLine(" - items delta: ");
 
                     int deltaCount = itemsDelta.Count();
-                    for (int id = 0; id < deltaCount; id++)
+                    for (int j = 0; j < deltaCount; j++)
                     {
-                        var delta = itemsDelta.ElementAt(id);
+                        var delta = itemsDelta.ElementAt(j);
                         var originalItem = delta.OriginalInstance;
                         var item = delta.Instance;
 
-                        verboseInfo.Append($"    - item delta {id + 1}/{deltaCount}")
+                        verboseInfo.Append($"    - item delta {j + 1}/{deltaCount}")
                                    .AppendFormat(", state: {0}", delta.IsNew ? "new" : delta.IsUpdated ? "updated" : delta.IsDeleted ? "deleted" : "unknown")
                                    .AppendLine();
 
@@ -1264,9 +1264,9 @@ namespace CyroRex.mPOS.Core.Services
                 string[] currencyLabels = currencies.Select(c => c.Label).ToArray();
 
                 // Get active payment types
-                var getPaymentTypeProvider = new PaymentTypeQuery();
-                getPaymentTypeProvider.Filter.IsActive.Equal(true);
-                var paymentTypes = await this.paymentTypes.GetAll(getPaymentTypeProvider, cancellationToken);
+                var paymentTypeQuery = new PaymentTypeQuery();
+                paymentTypeQuery.Filter.IsActive.Equal(true);
+                var paymentTypes = await this.paymentTypes.GetAll(paymentTypeQuery, cancellationToken);
                 byte[] paymentTypeNumbers = paymentTypes.Items.Select(p => p.Number).ToArray();
 
                 // Validate payments
