@@ -821,12 +821,12 @@ namespace CyroRex.mPOS.Core.Services
                         logger.LogInformation(creditSummary);
                     }
 
-                    Vat[] vatReceiptItems = null;
-                    vatReceiptItems = await vats.GetAll(CancellationToken.None);
+                    Vat[] vats = null;
+                    vats = await this.vats.GetAll(CancellationToken.None);
 
                     try
                     {
-                        var stockTransfer = await stockTransferFactory.CreateStockTransfer(ticket, vatReceiptItems, userInfo, CancellationToken.None);
+                        var stockTransfer = await stockTransferFactory.CreateStockTransfer(ticket, vats, userInfo, CancellationToken.None);
 
                         // An empty stock transfer, for example one with no stock-tracked items, is
                         // not stored.
