@@ -761,7 +761,7 @@ namespace CyroRex.Portos.Core.Services
                                 ? default(Price?)
                                 : ticket.CashbackItemsAmountAfterDiscountIncludingVat * ticket.Customer.CreditRate;
 
-                            string logMessage = string.Empty;
+                            string footerText = string.Empty;
 
                             if (!ticket.Customer.IsAnonymous)
                             {
@@ -771,7 +771,7 @@ namespace CyroRex.Portos.Core.Services
 
                                 if (customerCustomDisplayName != null)
                                 {
-                                    logMessage = $"Zákazník: {customerCustomDisplayName}{Environment.NewLine}";
+                                    footerText = $"Zákazník: {customerCustomDisplayName}{Environment.NewLine}";
                                 }
                             }
 
@@ -860,7 +860,7 @@ namespace CyroRex.Portos.Core.Services
 
                                     if (cashbackAmount.Value.Amount > 0)
                                     {
-                                        logMessage += $"Vďaka tomuto nákupu ste na Váš zákaznícky účet získali {cashbackAmount.Value}.{Environment.NewLine}";
+                                        footerText += $"Vďaka tomuto nákupu ste na Váš zákaznícky účet získali {cashbackAmount.Value}.{Environment.NewLine}";
                                     }
                                 }
                             }
@@ -873,7 +873,7 @@ namespace CyroRex.Portos.Core.Services
                                     ? new Price(0, newCustomerCredit.CurrencyLabel)
                                     : newCustomerCredit;
 
-                                logMessage += $"Zostávajúci kredit: {displayAmount}{Environment.NewLine}";
+                                footerText += $"Zostávajúci kredit: {displayAmount}{Environment.NewLine}";
                             }
 
                             // The fiscal ticket context is created here so the customer footer has
@@ -888,8 +888,8 @@ namespace CyroRex.Portos.Core.Services
                             // The customer lines come before any footer text the caller already
                             // supplied, separated by a blank line.
                             closeContext.Fiscal.Ticket.FormOptions.FooterText = (Models.Primitives.ReceiptText)(string.IsNullOrEmpty(currentCloseContextFooterText)
-                                ? logMessage
-                                : logMessage + Environment.NewLine + currentCloseContextFooterText);
+                                ? footerText
+                                : footerText + Environment.NewLine + currentCloseContextFooterText);
 
                             // Leaving customerToUpdate null makes the customer save further down
                             // skip the write when the credit did not move. The receipt footer
@@ -1245,13 +1245,13 @@ namespace CyroRex.Portos.Core.Services
                     // This is the acting user, compared with the previous and new owner: giving
                     // one's own ticket away needs Handover, taking one over needs Takeover. A
                     // change between two other employees needs neither.
-                    var ticketEmployee = UserInfo.Create(user.Identity);
+                    var userInfo = UserInfo.Create(user.Identity);
 
-                    if (ticketDelta.IsEmployeeChangedFrom(ticketEmployee))
+                    if (ticketDelta.IsEmployeeChangedFrom(userInfo))
                     {
                         user.RequireRole(Roles.TicketHandover);
                     }
-                    else if (ticketDelta.IsEmployeeChangedTo(ticketEmployee))
+                    else if (ticketDelta.IsEmployeeChangedTo(userInfo))
                     {
                         user.RequireRole(Roles.TicketTakeover);
                     }
