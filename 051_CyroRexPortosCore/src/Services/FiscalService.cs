@@ -426,10 +426,9 @@ namespace CyroRex.Portos.Core.Services
 			DateTime dsrCloseDateTime = DateTime.Now;
 			if (!currentDsrExists)
 			{
-				var closedAt = dsrCloseDateTime;
 				// A report that was never stored, for instance a day with no cash transfers, is
 				// created from the device's number and serial number before being closed.
-				currentDsr = DailySalesReport.Create((uint)dsrInfo.Number, dsrInfo.FiscalMemorySerialNumber, closedAt, domesticCurrencyLabel, fiscalName);
+				currentDsr = DailySalesReport.Create((uint)dsrInfo.Number, dsrInfo.FiscalMemorySerialNumber, dsrCloseDateTime, domesticCurrencyLabel, fiscalName);
 			}
 			currentDsr.Close(dsrCloseDateTime, dsrInfo);
 
