@@ -20,12 +20,12 @@ namespace CyroRex.mPOS.Core.Services
 {
     public sealed class DailySalesReportService : NotificationServiceBase, IDailySalesReportService
     {
-        private readonly IDailySalesReportRepository dailySaleReports;
+        private readonly IDailySalesReportRepository dailySalesReports;
 
         public DailySalesReportService(IEventAggregator eventAggregator, INotificationService notificationService, IDailySalesReportRepository dailySalesReportRepository)
             : base(eventAggregator, notificationService)
         {
-            dailySaleReports = dailySalesReportRepository ?? throw new ArgumentNullException(nameof(dailySalesReportRepository));
+            dailySalesReports = dailySalesReportRepository ?? throw new ArgumentNullException(nameof(dailySalesReportRepository));
         }
 
         public IQueryable<DailySalesReport> GetAll(PortosPrincipal user)
@@ -34,7 +34,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports;
+            return dailySalesReports;
         }
 
         public Task<IQueryResult<DailySalesReport>> GetAll(PortosPrincipal user, DailySalesReportQuery query, CancellationToken cancellationToken)
@@ -43,7 +43,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.GetAll(query, cancellationToken);
+            return dailySalesReports.GetAll(query, cancellationToken);
         }
 
         public Task<DailySalesReport[]> GetAll(PortosPrincipal user, CancellationToken cancellationToken)
@@ -52,7 +52,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.GetAll(cancellationToken);
+            return dailySalesReports.GetAll(cancellationToken);
         }
 
         public Task<long> Count(PortosPrincipal user, CancellationToken cancellationToken)
@@ -61,7 +61,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.Count(cancellationToken);
+            return dailySalesReports.Count(cancellationToken);
         }
 
         public Task<long> Count(PortosPrincipal user, DailySalesReportQueryFilter filter, CancellationToken cancellationToken)
@@ -70,7 +70,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.Count(filter, cancellationToken);
+            return dailySalesReports.Count(filter, cancellationToken);
         }
 
         public Task<DailySalesReport> Get(PortosPrincipal user, string id, CancellationToken cancellationToken)
@@ -80,7 +80,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.Get(id, cancellationToken);
+            return dailySalesReports.Get(id, cancellationToken);
         }
 
         public async Task<DailySalesReport> Create(PortosPrincipal user, DailySalesReport dsr, CancellationToken cancellationToken)
@@ -93,7 +93,7 @@ namespace CyroRex.mPOS.Core.Services
 
             try
             {
-                dsr = await dailySaleReports.Create(dsr, cancellationToken);
+                dsr = await dailySalesReports.Create(dsr, cancellationToken);
             }
             catch (DuplicateKeyException exc)
             {
@@ -113,13 +113,13 @@ namespace CyroRex.mPOS.Core.Services
 
             dsr.ValidateAndThrow();
 
-            bool dsrExists = dsr.Id.IsNotNullNorEmpty() && await dailySaleReports.Exists(dsr.Id, cancellationToken);
+            bool dsrExists = dsr.Id.IsNotNullNorEmpty() && await dailySalesReports.Exists(dsr.Id, cancellationToken);
 
             user.RequireRole(dsrExists ? Roles.DailySalesReportUpdate : Roles.DailySalesReportCreate);
 
             try
             {
-                dsr = await dailySaleReports.UpdateOrCreate(dsr, cancellationToken);
+                dsr = await dailySalesReports.UpdateOrCreate(dsr, cancellationToken);
             }
             catch (DuplicateKeyException exc)
             {
@@ -141,7 +141,7 @@ namespace CyroRex.mPOS.Core.Services
 
             user.RequireRole(Roles.DailySalesReportDelete);
 
-            var dsr = await dailySaleReports.Delete(id, cancellationToken);
+            var dsr = await dailySalesReports.Delete(id, cancellationToken);
 
             if (dsr != null)
             {

@@ -23,7 +23,7 @@ namespace CyroRex.Portos.Core.Services
     /// </summary>
     public sealed class DailySalesReportService : NotificationServiceBase, IDailySalesReportService
     {
-        private readonly IDailySalesReportRepository dailySaleReports;
+        private readonly IDailySalesReportRepository dailySalesReports;
         private readonly ILogger logger;
 
         public DailySalesReportService(
@@ -38,7 +38,7 @@ namespace CyroRex.Portos.Core.Services
 
             this.logger = loggerFactory.CreateLogger<DailySalesReportService>();
 
-            this.dailySaleReports = dailySalesReportRepository ?? throw new ArgumentNullException(nameof(dailySalesReportRepository));
+            this.dailySalesReports = dailySalesReportRepository ?? throw new ArgumentNullException(nameof(dailySalesReportRepository));
         }
 
         public IQueryable<DailySalesReport> GetAll(PortosPrincipal user)
@@ -48,7 +48,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports;
+            return dailySalesReports;
         }
 
         public Task<IQueryResult<DailySalesReport>> GetAll(PortosPrincipal user, DailySalesReportQuery query, CancellationToken cancellationToken)
@@ -58,7 +58,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.GetAll(query, cancellationToken);
+            return dailySalesReports.GetAll(query, cancellationToken);
         }
 
         public Task<DailySalesReport[]> GetAll(PortosPrincipal user, CancellationToken cancellationToken)
@@ -68,7 +68,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.GetAll(cancellationToken);
+            return dailySalesReports.GetAll(cancellationToken);
         }
 
         public Task<long> Count(PortosPrincipal user, CancellationToken cancellationToken)
@@ -78,7 +78,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.Count(cancellationToken);
+            return dailySalesReports.Count(cancellationToken);
         }
 
         public Task<long> Count(PortosPrincipal user, DailySalesReportQueryFilter filter, CancellationToken cancellationToken)
@@ -88,7 +88,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.Count(filter, cancellationToken);
+            return dailySalesReports.Count(filter, cancellationToken);
         }
 
         public Task<DailySalesReport> Get(PortosPrincipal user, string id, CancellationToken cancellationToken)
@@ -100,7 +100,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            return dailySaleReports.Get(id, cancellationToken);
+            return dailySalesReports.Get(id, cancellationToken);
         }
 
         public async Task<DailySalesReport> Create(PortosPrincipal user, DailySalesReport dsr, CancellationToken cancellationToken)
@@ -117,7 +117,7 @@ namespace CyroRex.Portos.Core.Services
 
             try
             {
-                dsr = await dailySaleReports.Create(dsr, cancellationToken);
+                dsr = await dailySalesReports.Create(dsr, cancellationToken);
             }
             catch (StorageDuplicateKeyException e)
             {
@@ -143,7 +143,7 @@ namespace CyroRex.Portos.Core.Services
             // is treated as a creation and needs the create role.
             if (dsr.Id.IsNotNullNorEmpty())
             {
-                var stored = await dailySaleReports.Get(dsr.Id, cancellationToken);
+                var stored = await dailySalesReports.Get(dsr.Id, cancellationToken);
                 dsrExists = stored != null;
                 // Once a report is closed it cannot be changed through this method, and this check
                 // runs before the role check.
@@ -160,7 +160,7 @@ namespace CyroRex.Portos.Core.Services
 
             try
             {
-                dsr = await dailySaleReports.UpdateOrCreate(dsr, cancellationToken);
+                dsr = await dailySalesReports.UpdateOrCreate(dsr, cancellationToken);
             }
             catch (StorageDuplicateKeyException e)
             {
@@ -184,7 +184,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireRole(Roles.DailySalesReportCloseManually);
 
-            var dsr = await dailySaleReports.Get(id, cancellationToken).ConfigureAwait(false);
+            var dsr = await dailySalesReports.Get(id, cancellationToken).ConfigureAwait(false);
             // An unknown id returns null without raising events or writing a log entry.
             if (dsr != null)
             {
@@ -196,7 +196,7 @@ namespace CyroRex.Portos.Core.Services
 
                 // Writes directly to the repository, which bypasses the closed-report guard in
                 // UpdateOrCreate. Duplicate-key errors are not converted here.
-                dsr = await dailySaleReports.UpdateOrCreate(dsr, cancellationToken);
+                dsr = await dailySalesReports.UpdateOrCreate(dsr, cancellationToken);
                 RaiseResourceUpdatedEvent(user, dsr);
                 await NotificationService.RaiseResourceUpdatedAsync(user, dsr, cancellationToken);
 
@@ -215,7 +215,7 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireRole(Roles.DailySalesReportDelete);
 
-            var dsr = await dailySaleReports.Delete(id, cancellationToken);
+            var dsr = await dailySalesReports.Delete(id, cancellationToken);
             if (dsr != null)
             {
                 RaiseResourceDeletedEvent(user, dsr);
