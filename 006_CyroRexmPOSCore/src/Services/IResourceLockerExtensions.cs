@@ -17,9 +17,9 @@ namespace CyroRex.mPOS.Core.Services
             // The resource's id is passed, so the same key is used as by the id-based and
             // timeout overloads.
             object id = resource.GetId();
-            // -1 means no timeout, which is the CancellationTokenSource convention for an infinite
-            // delay.
-            return self.LockAsync<T>(id, -1, cancellationToken);
+            // Timeout.Infinite (-1) means no timeout, which is the CancellationTokenSource
+            // convention for an infinite delay.
+            return self.LockAsync<T>(id, Timeout.Infinite, cancellationToken);
         }
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, T resource, int millisecondsTimeout, CancellationToken cancellationToken) where T : IModel
@@ -34,7 +34,7 @@ namespace CyroRex.mPOS.Core.Services
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, object id, CancellationToken cancellationToken) where T : IModel
         {
-            return self.LockAsync<T>(id, -1, cancellationToken);
+            return self.LockAsync<T>(id, Timeout.Infinite, cancellationToken);
         }
 
         public static Task<IDisposable> LockAsync<T>(this IResourceLocker self, object id, int millisecondsTimeout, CancellationToken cancellationToken) where T : IModel
@@ -48,7 +48,7 @@ namespace CyroRex.mPOS.Core.Services
 
         public static Task<IDisposable> LockAllAsync<T>(this IResourceLocker self, T[] resources, CancellationToken cancellationToken) where T : IModel
         {
-            return LockAllAsync(self, resources, -1, cancellationToken);
+            return LockAllAsync(self, resources, Timeout.Infinite, cancellationToken);
         }
 
         public static Task<IDisposable> LockAllAsync<T>(this IResourceLocker self, T[] resources, int millisecondsTimeout, CancellationToken cancellationToken) where T : IModel
@@ -66,7 +66,7 @@ namespace CyroRex.mPOS.Core.Services
 
         public static Task<IDisposable> LockAllAsync<T>(this IResourceLocker self, object[] ids, CancellationToken cancellationToken) where T : IModel
         {
-            return self.LockAllAsync<T>(ids, -1, cancellationToken);
+            return self.LockAllAsync<T>(ids, Timeout.Infinite, cancellationToken);
         }
 
         public static Task<IDisposable> LockAllAsync<T>(this IResourceLocker self, object[] ids, int millisecondsTimeout, CancellationToken cancellationToken) where T : IModel
