@@ -85,9 +85,7 @@ namespace CyroRex.mPOS.Core.Services
         {
             var lockTimeoutCancellationToken = CreateCancellationToken(lockTimeout);
             var combinedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(lockTimeoutCancellationToken, cancellationToken);
-            var combinedCancellationToken = combinedTokenSource.Token;
-
-            return combinedCancellationToken;
+            return combinedTokenSource.Token;
         }
 
         private static CancellationToken CreateCancellationToken(int lockTimeout)
