@@ -397,9 +397,7 @@ namespace CyroRex.mPOS.Core.Services
                 originalPlu = await this.plus.Get(plu.Id, cancellationToken);
             }
 
-            var pluDelta = new PluDelta(plu, originalPlu);
-
-            return pluDelta;
+            return new PluDelta(plu, originalPlu);
         }
     }
 }
