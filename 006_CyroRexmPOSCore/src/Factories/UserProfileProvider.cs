@@ -75,9 +75,7 @@ namespace CyroRex.mPOS.Core.Factories
         {
             var allRoles = await roles.GetAll(cancellationToken);
 
-            var userProfileContext = UserProfileContext.Create(user, device, allRoles);
-
-            return userProfileContext;
+            return UserProfileContext.Create(user, device, allRoles);
         }
     }
 }
