@@ -38,8 +38,7 @@ namespace CyroRex.mPOS.Core.Helpers
                 }
             }
 
-            Money roundedAmount = new Money(absoluteAmount * sign, amount.CurrencyLabel);
-            return roundedAmount;
+            return new Money(absoluteAmount * sign, amount.CurrencyLabel);
         }
 
         /// <summary>
@@ -48,8 +47,7 @@ namespace CyroRex.mPOS.Core.Helpers
         public static Money GetRoundingAmount(Money amount, decimal treshold)
         {
             Money roundedAmount = RoundAmount(amount, treshold);
-            Money roundingAmount = roundedAmount - amount;
-            return roundingAmount;
+            return roundedAmount - amount;
         }
 
         #endregion
