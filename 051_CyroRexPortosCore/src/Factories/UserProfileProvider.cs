@@ -102,17 +102,13 @@ namespace CyroRex.Portos.Core.Factories
             // All roles are loaded, and picking the roles that apply to this user is left to
             // UserProfileContext.Create.
             var roles = await this.roles.GetAll(cancellationToken);
-            var result = UserProfileContext.Create(user, device, roles);
-
-            return result;
+            return UserProfileContext.Create(user, device, roles);
         }
 
         private async Task<UserProfileContext> Create(UserProfile user, Device device, CancellationToken cancellationToken)
         {
             var roles = await this.roles.GetAll(cancellationToken);
-            var result = UserProfileContext.Create(user, device, roles);
-
-            return result;
+            return UserProfileContext.Create(user, device, roles);
         }
     }
 }
