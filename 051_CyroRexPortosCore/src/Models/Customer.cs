@@ -614,9 +614,7 @@ public sealed class Customer : VersionableResource, IEquatable<Customer>, IDeepC
   /// </summary>
   public TCard? FindActiveCard<TCard>(string serialNumber) where TCard : CustomerCard
   {
-    var card = cards.OfType<TCard>().FirstOrDefault(i => i.SerialNumber == serialNumber);
-
-    return card;
+    return cards.OfType<TCard>().FirstOrDefault(i => i.SerialNumber == serialNumber);
   }
 
   public bool RemoveCard(CustomerCard card)
