@@ -37,9 +37,7 @@ namespace CyroRex.Portos.Core.Models.Deltas
 
                 string unit = OriginalInstance?.Quantity.Unit ?? Instance.Quantity.Unit;
 
-                Quantity delta = new Quantity(newAmount - oldAmount, unit);
-
-                return delta;
+                return new Quantity(newAmount - oldAmount, unit);
             }
         }
 
