@@ -200,10 +200,7 @@ namespace CyroRex.Portos.Core.Services
         /// </summary>
         Task<Ticket[]> UpdateOrCreate(PortosPrincipal user, Ticket[] tickets, TicketsUpdateAction action, CancellationToken token);
         Task<Ticket[]> UpdateOrCreateLockedTickets(PortosPrincipal user, Ticket[] tickets, TicketsUpdateAction updateMode, CancellationToken cancellationToken);
-        /// <summary>
-        /// The parameter is named tickets but holds a single Ticket.
-        /// </summary>
-        Task<Ticket> UpdateOrCreateLockedTicket(PortosPrincipal user, Ticket tickets, CancellationToken cancellationToken);
+        Task<Ticket> UpdateOrCreateLockedTicket(PortosPrincipal user, Ticket ticket, CancellationToken cancellationToken);
         Task<Ticket> Delete(PortosPrincipal user, string ticketId, CancellationToken token);
         /// <summary>
         /// Closing takes a TicketCloseContext next to the ticket id.
