@@ -11,13 +11,13 @@ namespace CyroRex.Portos.Core.Services
     /// </summary>
     public sealed class GetOrCreateVirtualUserInput
     {
-        public GetOrCreateVirtualUserInput(string userName, string moduleName, RoleNames roles)
+        public GetOrCreateVirtualUserInput(string userName, string featureName, RoleNames roles)
         {
             if (userName.IsNullOrEmpty())
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(userName));
 
             UserName = userName;
-            FeatureName = moduleName;
+            FeatureName = featureName;
             Roles = new ReadOnlyRoleNames(roles);
         }
 
