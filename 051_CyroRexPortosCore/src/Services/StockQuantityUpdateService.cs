@@ -20,7 +20,7 @@ namespace CyroRex.Portos.Core.Services
         /// This is the total time allowed for acquiring the locks on all PLUs in one transfer.
         /// Running out raises ResourceLockedException.
         /// </summary>
-        private const int ResourceLockTimeoutMilliseconds = 10000;
+        private const int ResourceLockTimeoutMilliseconds = Constants.ResourceLockWaitTimeout;
 
         private readonly IPluRepository pluRepository;
         private readonly IResourceLocker resourceLocker;
