@@ -234,11 +234,11 @@ namespace CyroRex.Portos.Core.Services
 
             // The action comes from the delta computed before the write, not from the object the
             // repository returns.
-            var resouceChangeAction = pluDelta.GetResourceChangeAction();
+            var resourceChangeAction = pluDelta.GetResourceChangeAction();
 
-            this.RaiseResourceChangedEvent(user, resouceChangeAction, plu);
+            this.RaiseResourceChangedEvent(user, resourceChangeAction, plu);
 
-            await this.NotificationService.RaiseResourceChangedAsync(user, resouceChangeAction, plu, cancellationToken);
+            await this.NotificationService.RaiseResourceChangedAsync(user, resourceChangeAction, plu, cancellationToken);
 
             return plu;
         }
