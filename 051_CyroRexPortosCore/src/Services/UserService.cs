@@ -61,8 +61,8 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            var res = await users.GetAll(cancellationToken);
-            return res
+            var result = await users.GetAll(cancellationToken);
+            return result
                 .Select(UserProfile.Create)
                 .ToArray();
         }
@@ -74,13 +74,13 @@ namespace CyroRex.Portos.Core.Services
 
             user.RequireAuthentication();
 
-            var queryDto = UserQuery.Create(query, mapper);
+            var repositoryQuery = UserQuery.Create(query, mapper);
 
-            var res = await users.GetAll(queryDto, cancellationToken);
+            var result = await users.GetAll(repositoryQuery, cancellationToken);
 
-            var items = res.Items.Select(UserProfile.Create).ToArray();
+            var items = result.Items.Select(UserProfile.Create).ToArray();
 
-            return new QueryResult<UserProfile>(query, items, res.TotalCount);
+            return new QueryResult<UserProfile>(query, items, result.TotalCount);
         }
 
 
