@@ -85,16 +85,16 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public Company DeepClone()
         {
-            var adrs = this.Addresses?.DeepClone();
-            var bnkAcs = this.BankAccounts?.DeepClone();
-            var cnts = this.Contacts?.DeepClone();
+            var addresses = this.Addresses?.DeepClone();
+            var bankAccounts = this.BankAccounts?.DeepClone();
+            var contacts = this.Contacts?.DeepClone();
             // The version is read before the copy is built and applied afterwards, so the clone
             // carries the same revision.
-            var v = this.GetVersion();
+            var version = this.GetVersion();
 
             // Copying into the backing fields avoids raising change notifications while the clone
             // is built.
-            var comp = new Company
+            var result = new Company
             {
                 id = this.id,
                 name = this.name,
@@ -109,14 +109,14 @@ namespace CyroRex.mPOS.Core.Models
                 discountRate = this.discountRate,
                 isDefault = this.isDefault,
 
-                addresses = adrs,
-                bankAccounts = bnkAcs,
-                contacts = cnts,
+                addresses = addresses,
+                bankAccounts = bankAccounts,
+                contacts = contacts,
             };
 
-            comp.SetVersion(v);
+            result.SetVersion(version);
 
-            return comp;
+            return result;
         }
 
         object IDeepCloneable.DeepClone() => this.DeepClone();
