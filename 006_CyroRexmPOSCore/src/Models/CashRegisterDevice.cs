@@ -49,7 +49,7 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public CashRegisterDevice DeepClone()
         {
-            var pref = this.Preferences.IfNotNull(p => p.DeepClone());
+            var preferences = this.Preferences.IfNotNull(p => p.DeepClone());
             var roles = this.Roles.IfNotNull(r => r.DeepClone());
             // Settings may be null, and then the copy has null settings. A non-null value is
             // rebuilt through the copy constructor.
@@ -60,7 +60,7 @@ namespace CyroRex.mPOS.Core.Models
             device.IsActive = this.IsActive;
             device.Name = this.Name;
             device.Description = Description;
-            device.Preferences = pref;
+            device.Preferences = preferences;
             device.Roles = roles;
             device.Settings = settings;
             // The version is copied from the source so that the clone compares as the same
@@ -92,7 +92,7 @@ namespace CyroRex.mPOS.Core.Models
             // Each null part stays null, and non-null parts are copied so that the new device
             // shares no mutable state with the source.
             var roles = device.Roles.IfNotNull(r => new DeviceRoles(device.Roles));
-            var pref = device.Preferences.IfNotNull(p => new DevicePreferences(p));
+            var preferences = device.Preferences.IfNotNull(p => new DevicePreferences(p));
             var settings = device.Settings.IfNotNull(s => new CashRegisterDeviceSettings(s));
 
             newDev.BeginInit();
@@ -100,7 +100,7 @@ namespace CyroRex.mPOS.Core.Models
             newDev.Name = device.Name;
             newDev.Description = device.Description;
             newDev.Roles = roles;
-            newDev.Preferences = pref;
+            newDev.Preferences = preferences;
             newDev.Settings = settings;
             // The version is taken from the source device, so the conversion does not count as a
             // new revision.

@@ -41,7 +41,7 @@ namespace CyroRex.Portos.Core.Models
         /// </summary>
         public new ToolDevice DeepClone()
         {
-            var pref = Preferences.IfNotNull(p => p.DeepClone());
+            var preferences = Preferences.IfNotNull(p => p.DeepClone());
             var roles = Roles.IfNotNull(r => r.DeepClone());
             var settings = Settings.IfNotNull(s => new ToolDeviceSettings(s));
 
@@ -50,7 +50,7 @@ namespace CyroRex.Portos.Core.Models
                 IsActive = this.IsActive,
                 Name = this.Name,
                 Description = this.Description,
-                Preferences = pref,
+                Preferences = preferences,
                 Roles = roles,
                 Settings = settings,
             };
