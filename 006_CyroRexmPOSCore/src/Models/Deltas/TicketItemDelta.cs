@@ -31,10 +31,10 @@ namespace CyroRex.mPOS.Core.Models.Deltas
         {
             get
             {
-                var oQty = this.OriginalInstance?.Quantity.Amount ?? decimal.Zero;
-                var nQty = this.Instance?.Quantity.Amount ?? decimal.Zero;
+                var oldAmount = this.OriginalInstance?.Quantity.Amount ?? decimal.Zero;
+                var newAmount = this.Instance?.Quantity.Amount ?? decimal.Zero;
                 var unit = this.OriginalInstance?.Quantity.Unit ?? this.Instance.Quantity.Unit;
-                return new Quantity(nQty - oQty, unit);
+                return new Quantity(newAmount - oldAmount, unit);
             }
         }
 
