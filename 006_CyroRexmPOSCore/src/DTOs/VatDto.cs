@@ -31,14 +31,14 @@ namespace CyroRex.mPOS.Core.DTOs
         {
             if (vat == null) throw new ArgumentNullException(nameof(vat));
 
-            var v = vat.GetVersion();
+            var version = vat.GetVersion();
 
             var dto = new VatDto
             {
                 Category = vat.Category,
                 Rate = vat.Rate
             };
-            dto.SetVersion(v);
+            dto.SetVersion(version);
 
             return dto;
         }

@@ -43,14 +43,14 @@ namespace CyroRex.mPOS.Core.DTOs
             if (zone == null) throw new ArgumentNullException(nameof(zone));
 
             var dtoItems = zone.Items?.Select(ZoneItemDto.Create).ToList();
-            var v = zone.GetVersion();
+            var version = zone.GetVersion();
             var dto = new ZoneDto
             {
                 Name = zone.Name,
                 DefaultFiscalName = zone.DefaultFiscalName,
                 Items = dtoItems
             };
-            dto.SetVersion(v);
+            dto.SetVersion(version);
 
             return dto;
         }
