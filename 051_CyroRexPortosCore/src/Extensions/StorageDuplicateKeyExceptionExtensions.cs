@@ -26,16 +26,16 @@ namespace CyroRex.Portos.Core.Extensions
     {
       if (self == null) throw new ArgumentNullException(nameof(self));
 
-      var vr = new ValidationResult(self.Keys.Select(CreateUniqueMemberValidationFailure));
-      return new ValidationException(vr, model, self);
+      var validationResult = new ValidationResult(self.Keys.Select(CreateUniqueMemberValidationFailure));
+      return new ValidationException(validationResult, model, self);
     }
 
     private static MemberValidationFailure CreateUniqueMemberValidationFailure(string keyName)
     {
       // The key name serves both as the member name and as the argument of the message format.
-      var vf = new MemberValidationFailure(keyName, ValidationMessages.UniqueKeyFormat.FormatWith(keyName));
-      vf.SetCode(ValidationConstraint.Unique);
-      return vf;
+      var failure = new MemberValidationFailure(keyName, ValidationMessages.UniqueKeyFormat.FormatWith(keyName));
+      failure.SetCode(ValidationConstraint.Unique);
+      return failure;
     }
   }
 }
