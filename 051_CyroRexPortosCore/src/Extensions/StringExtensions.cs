@@ -10,9 +10,9 @@ namespace CyroRex.Portos.Core.Extensions
     /// </summary>
     public static bool IsLike(this string self, string q)
     {
-      var ci = CultureInfo.InvariantCulture.CompareInfo;
-      var opt = CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace;
-      return ci.IndexOf(self, q, opt) != -1;
+      var compare = CultureInfo.InvariantCulture.CompareInfo;
+      var options = CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace;
+      return compare.IndexOf(self, q, options) != -1;
     }
   }
 }
