@@ -240,7 +240,7 @@ namespace CyroRex.Portos.Core.Models.Primitives
             }
 
             var xFrom = x.From;
-            var xto = x.To;
+            var xTo = x.To;
 
             var yFrom = y.From;
             var yTo = y.To;
@@ -249,7 +249,7 @@ namespace CyroRex.Portos.Core.Models.Primitives
             // ends. A missing end on one side takes the other side's end. For example, [1,5] and
             // [3,8] give [3,5].
             var from = xFrom.HasValue && yFrom.HasValue ? comparer.Compare(xFrom.Value, yFrom.Value) >= 0 ? xFrom : yFrom : xFrom ?? yFrom;
-            var to = xto.HasValue && yTo.HasValue ? comparer.Compare(xto.Value, yTo.Value) <= 0 ? xto : yTo : xto ?? yTo;
+            var to = xTo.HasValue && yTo.HasValue ? comparer.Compare(xTo.Value, yTo.Value) <= 0 ? xTo : yTo : xTo ?? yTo;
 
             // An open end on either side always overlaps. With two bounded ends, the start must
             // not pass the end. For example, [1,2] and [4,6] give a start of 4 and an end of 2, so
