@@ -296,15 +296,15 @@ namespace CyroRex.Portos.Core.Models
 			if (status == CustomerCardState.NotYetValid || status == CustomerCardState.Valid || status == CustomerCardState.Expired)
 			{
 				// ToUniversalTime treats an Unspecified kind as local time.
-				var nows = now.ToUniversalTime();
+				var utcNow = now.ToUniversalTime();
 				var startsAt = ActivationTime.ToUniversalTime();
 				var endsAt = ExpirationTime?.ToUniversalTime() ?? null;
 
-				if (nows < startsAt)
+				if (utcNow < startsAt)
 				{
 					newStatus = CustomerCardState.NotYetValid;
 				}
-				else if (endsAt is not null && nows >= endsAt)
+				else if (endsAt is not null && utcNow >= endsAt)
 				{
 					newStatus = CustomerCardState.Expired;
 				}
@@ -318,7 +318,7 @@ namespace CyroRex.Portos.Core.Models
 				if (changed && persist)
 				{
 					Status = newStatus;
-					StatusTime = nows;
+					StatusTime = utcNow;
 					StatusReason = default;
 				}
 			}
