@@ -45,10 +45,10 @@ namespace CyroRex.Portos.Core.Comparers
                 if (x == null || y == null)
                     return false;
 
-                var xp = selector(x);
-                var yp = selector(y);
+                var xProjection = selector(x);
+                var yProjection = selector(y);
 
-                return comparer.Equals(xp, yp);
+                return comparer.Equals(xProjection, yProjection);
             }
 
             /// <summary>
@@ -57,8 +57,8 @@ namespace CyroRex.Portos.Core.Comparers
             /// </summary>
             public int GetHashCode(T o)
             {
-                var p = selector(o);
-                return comparer.GetHashCode(p);
+                var projection = selector(o);
+                return comparer.GetHashCode(projection);
             }
 
 
