@@ -52,7 +52,7 @@ namespace CyroRex.mPOS.Core.DTOs
             var address = info.Address.IfNotNull(AddressDto.Create);
             var contact = info.Contact.IfNotNull(ContactDto.Create);
 
-            var dto = new CustomerInfoDto
+            return new CustomerInfoDto
             {
                 Name = info.Name,
                 CardId = info.CardId,
@@ -62,8 +62,6 @@ namespace CyroRex.mPOS.Core.DTOs
                 Address = address,
                 Contact = contact,
             };
-
-            return dto;
         }
     }
 }

@@ -16,26 +16,22 @@ namespace CyroRex.mPOS.Core.DTOs
         {
             // Null fiscal totals are passed to the model constructor as null.
             var fiscalInfo = FiscalInfo?.ToModel();
-            var model = new DailySalesReportFiscalInfoContext(
+            return new DailySalesReportFiscalInfoContext(
                 this.DailySalesReportNumber, 
                 this.FiscalMemorySerialNumber, 
                 fiscalInfo);
-
-            return model;
         }
 
         public static DailySalesReportFiscalInfoContextDto Create(DailySalesReportFiscalInfoContext info)
         {
             if (info == null) throw new ArgumentNullException(nameof(info));
 
-            var dto = new DailySalesReportFiscalInfoContextDto
+            return new DailySalesReportFiscalInfoContextDto
             {
                 DailySalesReportNumber = info.DailySalesReportNumber,
                 FiscalInfo = DailySalesReportFiscalInfoDto.Create(info.FiscalInfo),
                 FiscalMemorySerialNumber = info.FiscalMemorySerialNumber,
             };
-
-            return dto;
         }
     }
 }

@@ -89,7 +89,7 @@ namespace CyroRex.mPOS.Core.DTOs
             // VAT incomes keep their order; a null collection stays null.
             var vatIncomes = info.VatIncomes?.Select(VatIncomeDto.Create).ToList();
 
-            var dto = new DailySalesReportFiscalInfoDto
+            return new DailySalesReportFiscalInfoDto
             {
                 TicketsCount = info.TicketsCount,
                 StornoAmount = stornoAmount,
@@ -108,8 +108,6 @@ namespace CyroRex.mPOS.Core.DTOs
                 VatIncomes = vatIncomes,
                 GrandTotal = grandTotal,
             };
-
-            return dto;
         }
     }
 }

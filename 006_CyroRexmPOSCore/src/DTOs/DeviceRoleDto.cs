@@ -20,13 +20,11 @@ namespace CyroRex.mPOS.Core.DTOs
             // Rights are copied into a new list; a null collection stays null.
             var rights = role.Rights?.ToList();
 
-            var dto = new DeviceRoleDto
+            return new DeviceRoleDto
             {
                 Name = role.Name,
                 Rights = rights,
             };
-
-            return dto;
         }
     }
 }

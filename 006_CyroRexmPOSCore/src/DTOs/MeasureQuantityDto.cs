@@ -14,35 +14,29 @@ namespace CyroRex.mPOS.Core.DTOs
 
         public MeasureQuantity ToModel()
         {
-            var model = new MeasureQuantity
+            return new MeasureQuantity
             {
                 Amount = this.Amount,
                 Unit = (MeasureUnit)Enum.Parse(typeof(MeasureUnit), this.Unit, ignoreCase: true)
             };
-
-            return model;
         }
 
         public static MeasureQuantityDto Create(MeasureQuantity model)
         {
-            var dto = new MeasureQuantityDto
+            return new MeasureQuantityDto
             {
                 Amount = model.Amount,
                 Unit = model.Unit.ToString()
             };
-
-            return dto;
         }
 
         public MeasureQuantityDto DeepClone()
         {
-            var dto = new MeasureQuantityDto
+            return new MeasureQuantityDto
             {
                 Amount = this.Amount,
                 Unit = this.Unit,
             };
-
-            return dto;
         }
 
         object IDeepCloneable.DeepClone()

@@ -13,13 +13,11 @@ namespace CyroRex.mPOS.Core.DTOs
 
         public MoneyDto DeepClone()
         {
-            var dto = new MoneyDto
+            return new MoneyDto
             {
                 Amount = this.Amount,
                 CurrencyLabel = this.CurrencyLabel,
             };
-
-            return dto;
         }
 
         public Money ToMoney()
@@ -29,13 +27,11 @@ namespace CyroRex.mPOS.Core.DTOs
 
         public static MoneyDto Create(Money money)
         {
-            var dto = new MoneyDto
+            return new MoneyDto
             {
                 Amount = money.Amount,
                 CurrencyLabel = money.CurrencyLabel,
             };
-
-            return dto;
         }
 
         /// <summary>

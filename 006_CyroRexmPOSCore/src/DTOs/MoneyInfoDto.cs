@@ -15,15 +15,13 @@ namespace CyroRex.mPOS.Core.DTOs
 
         public static MoneyInfoDto Create(MoneyInfo info)
         {
-            var dto = new MoneyInfoDto
+            return new MoneyInfoDto
             {
                 Amount = info.Amount,
                 CurrencyLabel = info.CurrencyLabel,
                 DomesticCurrencyLabel = info.DomesticCurrencyLabel,
                 ExchangeRate = info.ExchangeRate,
             };
-
-            return dto;
         }
 
         /// <summary>

@@ -38,15 +38,13 @@ namespace CyroRex.mPOS.Core.DTOs
 			var sourcePlu = this.SourcePlu?.ToModel();
 			var destinationPlu = this.DestinationPlu?.ToModel();
 
-			var model = new StockTransferItem
+			return new StockTransferItem
 			{
 				Id = this.Id,
 				SourcePlu = sourcePlu,
 				DestinationPlu = destinationPlu,
 				Note = this.Note
 			};
-
-			return model;
 		}
 
 		/// <summary>
@@ -61,15 +59,13 @@ namespace CyroRex.mPOS.Core.DTOs
 			var sourcePlu = item.SourcePlu.IfNotNull(StockTransferItemPluDto.Create);
 			var destinationPlu = item.DestinationPlu.IfNotNull(StockTransferItemPluDto.Create);
 
-			var dto = new StockTransferItemDto
+			return new StockTransferItemDto
 			{
 				Id = item.Id,
 				SourcePlu = sourcePlu,
 				DestinationPlu = destinationPlu,
 				Note = item.Note,
 			};
-
-			return dto;
 		}
 	}
 }

@@ -91,7 +91,7 @@ namespace CyroRex.mPOS.Core.DTOs
 			// A missing VAT falls back to the VatInfo default instead of failing.
 			var vat = this.Vat?.ToModel() ?? default(VatInfo);
 
-			var plu = new StockTransferItemPlu
+			return new StockTransferItemPlu
 			{
 				Code = this.Code,
 				DiscountRate = this.DiscountRate,
@@ -106,8 +106,6 @@ namespace CyroRex.mPOS.Core.DTOs
 				UnitRetailPrice = retailPrice,
 				Vat = vat
 			};
-
-			return plu;
 		}
 
 		/// <summary>
@@ -125,7 +123,7 @@ namespace CyroRex.mPOS.Core.DTOs
 			var unitRetailPriceDto = MoneyDto.Create(plu.UnitRetailPrice);
 			var vatDto = VatInfoDto.Create(plu.Vat);
 
-			var dto = new StockTransferItemPluDto
+			return new StockTransferItemPluDto
 			{
 				Code = plu.Code,
 				DiscountRate = plu.DiscountRate,
@@ -140,8 +138,6 @@ namespace CyroRex.mPOS.Core.DTOs
 				UnitRetailPrice = unitRetailPriceDto,
 				Vat = vatDto
 			};
-
-			return dto;
 		}
 	}
 }

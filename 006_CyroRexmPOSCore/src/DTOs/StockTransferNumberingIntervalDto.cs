@@ -29,12 +29,10 @@ namespace CyroRex.mPOS.Core.DTOs
 			// A missing period becomes the period type's default value.
 			var intervalPeriodModel = this.Period?.ToModel() ?? default(StockTransferNumberingIntervalPeriod);
 
-			var model = new StockTransferNumberingInterval(this.CreatedAt, intervalPeriodModel, this.CurrentNumber)
+			return new StockTransferNumberingInterval(this.CreatedAt, intervalPeriodModel, this.CurrentNumber)
 			{
 				IsActive = this.IsActive
 			};
-
-			return model;
 		}
 
 		public static StockTransferNumberingIntervalDto Create(StockTransferNumberingInterval intervalNumbering)
@@ -46,7 +44,7 @@ namespace CyroRex.mPOS.Core.DTOs
 			// must have a value or this throws.
 			var periodDto = StockTransferNumberingIntervalPeriodDto.Create(intervalNumbering.Period);
 
-			var dto = new StockTransferNumberingIntervalDto
+			return new StockTransferNumberingIntervalDto
 			{
 				IsActive = intervalNumbering.IsActive,
 				CreatedAt = intervalNumbering.CreatedAt.UtcDateTime,
@@ -54,8 +52,6 @@ namespace CyroRex.mPOS.Core.DTOs
 				Period = periodDto,
 				CurrentNumber = intervalNumbering.CurrentNumber
 			};
-
-			return dto;
 		}
 	}
 }

@@ -22,13 +22,11 @@ namespace CyroRex.mPOS.Core.DTOs
 		/// </summary>
 		public static StockTransferNumberingIntervalPeriodDto Create(StockTransferNumberingIntervalPeriod period)
 		{
-			var dto = new StockTransferNumberingIntervalPeriodDto
+			return new StockTransferNumberingIntervalPeriodDto
 			{
 				Unit = period.Unit,
 				Amount = period.Amount
 			};
-
-			return dto;
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace CyroRex.mPOS.Core.DTOs
 			var amount = this.Amount?.ToMoneyInfo() ?? default;
 			var createdUser = this.CreatedBy?.ToModel();
 
-			var payment = new StockTransferPayment()
+			return new StockTransferPayment()
 			{
 				Amount = amount,
 				CreatedAt = this.CreatedAt,
@@ -55,8 +55,6 @@ namespace CyroRex.mPOS.Core.DTOs
 				PaymentType = this.PaymentType,
 				Note = this.Note
 			};
-
-			return payment;
 		}
 
 		/// <summary>
@@ -68,7 +66,7 @@ namespace CyroRex.mPOS.Core.DTOs
 			if (payment == null)
 				throw new ArgumentNullException(nameof(payment));
 
-			var dto = new StockTransferPaymentDto
+			return new StockTransferPaymentDto
 			{
 				PaymentType = payment.PaymentType,
 				Amount = MoneyInfoDto.Create(payment.Amount),
@@ -77,8 +75,6 @@ namespace CyroRex.mPOS.Core.DTOs
 				CreatedBy = UserInfoDto.Create(payment.CreatedBy),
 				Note = payment.Note
 			};
-
-			return dto;
 		}
 	}
 }

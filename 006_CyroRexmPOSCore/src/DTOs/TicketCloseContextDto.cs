@@ -43,12 +43,10 @@ namespace CyroRex.mPOS.Core.DTOs
 				fiscal.Name = fiscalName;
 			}
 
-			var context = new TicketCloseContext(fiscal)
+			return new TicketCloseContext(fiscal)
 			{
 				Employee = employee
 			};
-
-			return context;
 		}
 
 		/// <summary>
@@ -63,13 +61,11 @@ namespace CyroRex.mPOS.Core.DTOs
 			var fiscal = context.Fiscal.IfNotNull(TicketCloseContextFiscalDto.Create);
 			var employee = context.Employee.IfNotNull(UserInfoDto.Create);
 
-			var dto = new TicketCloseContextDto
+			return new TicketCloseContextDto
 			{
 				Fiscal = fiscal,
 				Employee = employee
 			};
-
-			return dto;
 		}
 	}
 }

@@ -31,13 +31,11 @@ namespace CyroRex.mPOS.Core.DTOs
 			// Null options become an empty Settings, so the model always has settings.
 			var descriptors = this.Options.IfNotNull(s => new Models.Settings(s)) ?? new Models.Settings();
 
-			var fiscal = new TicketCloseContextFiscal(descriptors)
+			return new TicketCloseContextFiscal(descriptors)
 			{
 				Ticket = ticket,
 				Name = Name
 			};
-
-			return fiscal;
 		}
 
 		/// <summary>
@@ -52,14 +50,12 @@ namespace CyroRex.mPOS.Core.DTOs
 			var ticketDto = fiscal.Ticket.IfNotNull(TicketCloseContextFiscalTicketDto.Create);
 			var optionsDto = fiscal.Options.ToDictionary();
 
-			var dto = new TicketCloseContextFiscalDto
+			return new TicketCloseContextFiscalDto
 			{
 				Name = fiscal.Name,
 				Ticket = ticketDto,
 				Options = optionsDto
 			};
-
-			return dto;
 		}
 	}
 }

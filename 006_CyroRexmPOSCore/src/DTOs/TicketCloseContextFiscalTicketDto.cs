@@ -49,13 +49,11 @@ namespace CyroRex.mPOS.Core.DTOs
 		{
 			var optionsDto = ticket.FormOptions.ToDictionary();
 
-			var dto = new TicketCloseContextFiscalTicketDto
+			return new TicketCloseContextFiscalTicketDto
 			{
 				Form = ticket.Form,
 				FormOptions = optionsDto
 			};
-
-			return dto;
 		}
 	}
 }

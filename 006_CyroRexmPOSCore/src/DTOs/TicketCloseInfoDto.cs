@@ -56,7 +56,7 @@ namespace CyroRex.mPOS.Core.DTOs
 			if (info == null)
 				throw new ArgumentNullException(nameof(info));
 
-			var dto = new TicketCloseInfoDto
+			return new TicketCloseInfoDto
 			{
 				CloseDate = info.CloseDate,
 				DailySalesReportNumber = info.DailySalesReportNumber,
@@ -65,8 +65,6 @@ namespace CyroRex.mPOS.Core.DTOs
 				FiscalName = info.FiscalName,
 				DeviceName = info.DeviceName
 			};
-
-			return dto;
 		}
 	}
 }

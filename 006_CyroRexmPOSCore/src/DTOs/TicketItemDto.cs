@@ -62,7 +62,7 @@ namespace CyroRex.mPOS.Core.DTOs
             MoneyDto unitPriceBrutto = MoneyDto.Create(item.UnitPriceBrutto);
             QuantityDto quantity = QuantityDto.Create(item.Quantity);
 
-            var result = new TicketItemDto()
+            return new TicketItemDto()
             {
                 Id = item.Id,
                 Plu = pluInfo,
@@ -71,8 +71,6 @@ namespace CyroRex.mPOS.Core.DTOs
                 Quantity = quantity,
                 DiscountRate = item.DiscountRate,
             };
-
-            return result;
         }
     }
 }
