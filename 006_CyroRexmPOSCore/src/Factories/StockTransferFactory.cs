@@ -325,13 +325,11 @@ namespace CyroRex.mPOS.Core.Factories
 
             var destinationPlu = hasSurplusQuantity ? locationPlu : null;
             var sourcePlu = !hasSurplusQuantity ? locationPlu : null;
-            var stockTransferItem = new StockTransferItem
+            return new StockTransferItem
             {
                 SourcePlu = sourcePlu,
                 DestinationPlu = destinationPlu
             };
-
-            return stockTransferItem;
         }
     }
 }

@@ -242,11 +242,9 @@ namespace CyroRex.mPOS.Core.Models
             get
             {
                 var zeroMoney = Money.Create(this.currencyLabel);
-                var sumOrDefault = this.Items
+                return this.Items
                     .SumOrDefault(i => i.PurchasePriceWithoutVat ?? zeroMoney,
                         this.CurrencyLabel);
-
-                return sumOrDefault;
             }
         }
 
@@ -255,10 +253,8 @@ namespace CyroRex.mPOS.Core.Models
             get
             {
                 var zeroMoney = Money.Create(this.currencyLabel);
-                var sumOrDefault = this.Items
+                return this.Items
                     .SumOrDefault(i => i.PurchasePriceVat ?? zeroMoney, this.CurrencyLabel);
-
-                return sumOrDefault;
             }
         }
 

@@ -912,9 +912,8 @@ namespace CyroRex.mPOS.Core.Models
 
         public bool Equals(Ticket other)
         {
-            var result = !ReferenceEquals(other, null) &&
+            return !ReferenceEquals(other, null) &&
                 this.data == other.data;
-            return result;
         }
 
         public static bool operator ==(Ticket item1, Ticket item2)

@@ -107,7 +107,7 @@ namespace CyroRex.mPOS.Core.Models
             // the PLU's list.
             var orderEndpointNames = plu.OrderEndpointNames.IfNotNull ( x => new TicketItemPluOrderEndpointNames ( x.ToArray() ) );
 
-            var result = new TicketItemPluData
+            return new TicketItemPluData
             {
                 ArticleCategoryLabel = plu.ArticleCategoryLabel,
                 CourseNumber = plu.CourseNumber,
@@ -122,8 +122,6 @@ namespace CyroRex.mPOS.Core.Models
                 IsSplittable = plu.IsSplittable,
                 Type = plu.Type
             };
-
-            return result;
         }
 
         /// <summary>
