@@ -50,7 +50,7 @@ namespace CyroRex.Portos.Core.DTOs
             var rights = role.Rights?.ToCollection();
             var envNames = role.EnvNames?.ToCollection();
 
-            var result = new RoleDto()
+            return new RoleDto()
             {
                 Name = role.Name,
                 Label = role.Label,
@@ -58,8 +58,6 @@ namespace CyroRex.Portos.Core.DTOs
                 Rights = rights,
                 EnvNames = envNames
             }.SetVersionFrom(role);
-
-            return result;
         }
     }
 }

@@ -16,13 +16,11 @@ namespace CyroRex.Portos.Core.DTOs
         /// </summary>
         public Stock ToModel()
         {
-            var result = new Stock
+            return new Stock
             {
                 Name = Name,
                 Description = Description
             }.SetVersionFrom(this);
-
-            return result;
         }
 
         public static StockDto Create(Stock stock)

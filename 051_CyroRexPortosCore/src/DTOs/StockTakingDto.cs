@@ -37,7 +37,7 @@ namespace CyroRex.Portos.Core.DTOs
             // Missing items become an empty collection, so the model never receives null items.
             var items = Items?.ToStockTakingItems() ?? new StockTakingItems();
 
-            var result = new StockTaking
+            return new StockTaking
             {
                 Id = Id,
                 CreatedAt = CreatedAt,
@@ -47,8 +47,6 @@ namespace CyroRex.Portos.Core.DTOs
                 CurrencyLabel = currencyLabel,
                 Items = items
             }.SetVersionFrom(this);
-
-            return result;
         }
 
         public static StockTakingDto Create(StockTaking stockTaking)

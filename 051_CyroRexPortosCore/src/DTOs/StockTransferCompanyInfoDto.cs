@@ -38,7 +38,7 @@ namespace CyroRex.Portos.Core.DTOs
             var shippingAddress = ShippingAddress?.ToModel();
             var bankAccount = BankAccount?.ToModel();
 
-            var result = new StockTransferCompanyInfo(Name!, CRN!)
+            return new StockTransferCompanyInfo(Name!, CRN!)
             {
                 VatId = VatId,
                 TaxId = TaxId,
@@ -49,8 +49,6 @@ namespace CyroRex.Portos.Core.DTOs
                 ShippingAddress = shippingAddress,
                 BankAccount = bankAccount
             };
-
-            return result;
         }
 
         /// <summary>
@@ -70,7 +68,7 @@ namespace CyroRex.Portos.Core.DTOs
             var shippingAddress = model.ShippingAddress.IfNotNull(AddressDto.Create);
             var bankAccount = model.BankAccount.IfNotNull(BankAccountDto.Create);
 
-            var result = new StockTransferCompanyInfoDto
+            return new StockTransferCompanyInfoDto
             {
                 Name = model.Name,
                 CRN = model.CRN,
@@ -83,8 +81,6 @@ namespace CyroRex.Portos.Core.DTOs
                 ShippingAddress = shippingAddress,
                 BankAccount = bankAccount
             };
-
-            return result;
         }
     }
 }

@@ -77,7 +77,7 @@ namespace CyroRex.Portos.Core.DTOs
             // type.
             var discountRate = new DiscountRate(DiscountRate);
 
-            var result = new StockTransfer
+            return new StockTransfer
             {
                 Id = Id,
                 Type = Type,
@@ -103,8 +103,6 @@ namespace CyroRex.Portos.Core.DTOs
                 PaymentType = PaymentType,
                 Meta = meta
             }.SetVersionFrom(this);
-
-            return result;
         }
 
         /// <summary>
@@ -124,7 +122,7 @@ namespace CyroRex.Portos.Core.DTOs
             // Meta is copied into a new dictionary, so edits to the DTO do not change the model.
             var meta = stockTransfer.Meta.ToDictionary();
 
-            var result = new StockTransferDto
+            return new StockTransferDto
             {
                 ClosedAt = stockTransfer.ClosedAt,
                 ClosedBy = closedBy,
@@ -150,8 +148,6 @@ namespace CyroRex.Portos.Core.DTOs
                 Type = stockTransfer.Type,
                 VariableSymbol = stockTransfer.VariableSymbol
             }.SetVersionFrom(stockTransfer);
-
-            return result;
         }
     }
 }

@@ -19,15 +19,13 @@ namespace CyroRex.Portos.Core.DTOs
         /// </summary>
         public StockTransferItem ToModel()
         {
-            var result = new StockTransferItem
+            return new StockTransferItem
             {
                 Id = Id,
                 SourcePlu = SourcePlu?.ToModel(),
                 DestinationPlu = DestinationPlu?.ToModel(),
                 Note = Note
             };
-
-            return result;
         }
 
         /// <summary>
