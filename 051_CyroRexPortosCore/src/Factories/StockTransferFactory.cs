@@ -333,13 +333,11 @@ namespace CyroRex.Portos.Core.Factories
             var destPlu = surplus ? correctionPlu : null;
             var sourcePlu = surplus ? null : correctionPlu;
 
-            var result = new StockTransferItem
+            return new StockTransferItem
             {
                 DestinationPlu = destPlu,
                 SourcePlu = sourcePlu
             };
-
-            return result;
         }
     }
 }

@@ -150,7 +150,7 @@ namespace CyroRex.Portos.Core.Models
         /// </summary>
         private static Device CreateSystemDevice()
         {
-            var device = new Device(new DeviceCreateContext
+            return new Device(new DeviceCreateContext
             {
                 IsActive = true,
                 EnvName = Envs.System.ToString(),
@@ -160,8 +160,6 @@ namespace CyroRex.Portos.Core.Models
                 Preferences = null,
                 Settings = new DeviceSettings()
             });
-
-            return device;
         }
         /// <summary>
         /// Built once when the type is first used and shared by every caller; it cannot be altered

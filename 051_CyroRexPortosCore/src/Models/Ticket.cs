@@ -448,7 +448,7 @@ namespace CyroRex.Portos.Core.Models
             var clonedItems = Items.DeepClone();
             var clonedPayments = Payments.DeepClone();
 
-            var newTicket = new Ticket(CurrencyLabel, clonedItems, clonedPayments)
+            return new Ticket(CurrencyLabel, clonedItems, clonedPayments)
             {
                 CloseDate = default,
                 CloseInfo = null,
@@ -469,8 +469,6 @@ namespace CyroRex.Portos.Core.Models
                 State = TicketStatus.Open,
                 Type = Type
             };
-
-            return newTicket;
         }
 
         /// <summary>
@@ -482,7 +480,7 @@ namespace CyroRex.Portos.Core.Models
             var clonedItems = Items.DeepClone();
             var clonedPayments = Payments.DeepClone();
 
-            var newTicket = new Ticket(CurrencyLabel, clonedItems, clonedPayments)
+            return new Ticket(CurrencyLabel, clonedItems, clonedPayments)
             {
                 CloseDate = default,
                 CloseInfo = null,
@@ -503,8 +501,6 @@ namespace CyroRex.Portos.Core.Models
                 State = TicketStatus.Open,
                 Type = Type
             };
-
-            return newTicket;
         }
 
         public void Close(TicketCloseInfo closeInfo)

@@ -34,11 +34,9 @@ namespace CyroRex.Portos.Core.Models.Deltas
 		/// </summary>
 		public PluIdStockDelta Invert()
 		{
-			var invertedPluIdStockDelta = new PluIdStockDelta(this.PluId,
+			return new PluIdStockDelta(this.PluId,
 				-this.StockValueDelta,
 				-this.StockQuantityDelta);
-
-			return invertedPluIdStockDelta;
 		}
 
 		public void Apply(Plu plu, bool updateLastPurchasePrice)

@@ -18,10 +18,8 @@ namespace CyroRex.Portos.Core.Models.Security
 
         public static Claim GetSingle(this IEnumerable<Claim> self, string type)
         {
-            var claim = self.GetSingleOrDefault(type)
+            return self.GetSingleOrDefault(type)
                 ?? throw new InvalidOperationException($"Claim type `{type}` was not found.");
-
-            return claim;
         }
 
         /// <summary>
