@@ -672,13 +672,13 @@ public sealed class Customer : VersionableResource, IEquatable<Customer>, IDeepC
       // from the stored one.
       if (isEqual == true) {
         // Just update.
-        var updateCustomer = new UpdateCustomerCreditTransaction() {
+        var updateTransaction = new UpdateCustomerCreditTransaction() {
           Meta = createTransaction.Meta
         };
-        var updateCustomerFull = new UpdateCustomerCreditTransaction(existingTransactionRequest);
+        var updateTransactionFull = new UpdateCustomerCreditTransaction(existingTransactionRequest);
 
-        if (Equals(updateCustomer, updateCustomerFull) == false) {
-          existingTransaction.Update(updateCustomer);
+        if (Equals(updateTransaction, updateTransactionFull) == false) {
+          existingTransaction.Update(updateTransaction);
         }
       } else {
         throw new DuplicateKeyException("Transaction with same index already exists.");
