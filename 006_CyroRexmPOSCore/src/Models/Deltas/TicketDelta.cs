@@ -59,10 +59,10 @@ namespace CyroRex.mPOS.Core.Models.Deltas
         {
             get
             {
-                var origCust = this.OriginalInstance?.Customer;
+                var originalCustomer = this.OriginalInstance?.Customer;
                 // Uses the == operator of the customer type; whether that is value or reference
                 // equality depends on that type.
-                return this.Instance?.Customer != origCust;
+                return this.Instance?.Customer != originalCustomer;
             }
         }
 
