@@ -37,8 +37,8 @@ namespace CyroRex.mPOS.Core.Helpers
             var graph = new List<Vertex<PluId>>();
 
             await this.CreateGraph(plu, vertexCache, graph, cancellationToken);
-            var componenets = graphDetector.DetectCycle(graph);
-            var cycles = from i in componenets
+            var components = graphDetector.DetectCycle(graph);
+            var cycles = from i in components
                          where i.IsCycle
                          select i;
 
