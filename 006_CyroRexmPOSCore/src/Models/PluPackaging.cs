@@ -60,7 +60,7 @@ namespace CyroRex.mPOS.Core.Models
 
 		#endregion
 
-		#region Eqauls
+		#region Equals
 
 		public override bool Equals(object obj)
 		{
