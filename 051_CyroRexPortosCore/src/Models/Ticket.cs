@@ -367,10 +367,10 @@ namespace CyroRex.Portos.Core.Models
             // totals mirror the original with the opposite sign.
             var operationResultTicket = CreateReversal(openDate, deviceName, TicketItemType.Correction);
 
-            var clonedPayments = Payments.Select(i => i.CreateReversal());
+            var reversedPayments = Payments.Select(i => i.CreateReversal());
 
             operationResultTicket.Payments.Clear();
-            operationResultTicket.Payments.AddRange(clonedPayments);
+            operationResultTicket.Payments.AddRange(reversedPayments);
             operationResultTicket.RoundingAmount = RoundingAmount * -1;
 
             return operationResultTicket;
