@@ -821,8 +821,7 @@ namespace CyroRex.mPOS.Core.Services
                         logger.LogInformation(creditSummary);
                     }
 
-                    Vat[] vats = null;
-                    vats = await this.vats.GetAll(CancellationToken.None);
+                    Vat[] vats = await this.vats.GetAll(CancellationToken.None);
 
                     try
                     {
