@@ -69,11 +69,7 @@ namespace CyroRex.mPOS.Core.Services {
         /// Unlike the Print methods, this returns the report, so the caller can keep its figures.
         /// </summary>
         System.Threading.Tasks.Task<DailySalesReport> DoDailySalesReport(PortosPrincipal user, string fiscalName, System.Threading.CancellationToken cancellationToken);
-        /// <summary>
-        /// The parameter is named nonFiscalRecord but its type is DailySalesReportCopyContext,
-        /// which selects the daily report to copy.
-        /// </summary>
-        System.Threading.Tasks.Task PrintDailySalesReportCopy(PortosPrincipal user, string fiscalName, DailySalesReportCopyContext nonFiscalRecord, CancellationToken cancellationToken);        
+        System.Threading.Tasks.Task PrintDailySalesReportCopy(PortosPrincipal user, string fiscalName, DailySalesReportCopyContext context, CancellationToken cancellationToken);        
         System.Threading.Tasks.Task PrintLastDailySalesReportCopy(PortosPrincipal user, string fiscalName, System.Threading.CancellationToken cancellationToken);
         System.Threading.Tasks.Task PrintNonfiscalRecord(CyroRex.mPOS.Core.Models.Security.PortosPrincipal user, string fiscalName, CyroRex.mPOS.Core.Models.NonfiscalRecordContext nonFiscalRecord, System.Threading.CancellationToken cancellationToken);        
     }

@@ -63,10 +63,7 @@ namespace CyroRex.Portos.Core.Services
         /// </summary>
         Task<DailySalesReport> DoDailySalesReport(PortosPrincipal user, String fiscalName, CancellationToken cancellationToken);
 
-        /// <summary>
-        /// The parameter is named nonFiscalRecord but carries a daily sales report copy context.
-        /// </summary>
-        Task PrintDailySalesReportCopy(PortosPrincipal user, String fiscalName, DailySalesReportCopyContext nonFiscalRecord, CancellationToken cancellationToken);
+        Task PrintDailySalesReportCopy(PortosPrincipal user, String fiscalName, DailySalesReportCopyContext context, CancellationToken cancellationToken);
 
         Task PrintLastDailySalesReportCopy(PortosPrincipal user, String fiscalName, CancellationToken cancellationToken);
 
