@@ -59,7 +59,7 @@ namespace CyroRex.Portos.Core.Services
         /// <summary>
         /// Batch upsert; returns the stored customers as a list.
         /// </summary>
-        Task<IReadOnlyList<Customer>> UpdateOrCreate(PortosPrincipal user, IReadOnlyList<Customer> customer, CancellationToken cancellationToken);
+        Task<IReadOnlyList<Customer>> UpdateOrCreate(PortosPrincipal user, IReadOnlyList<Customer> customers, CancellationToken cancellationToken);
 
         Task<Customer> Delete(PortosPrincipal user, String id, CancellationToken cancellationToken);
         
