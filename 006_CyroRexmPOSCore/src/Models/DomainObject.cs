@@ -55,20 +55,20 @@ namespace CyroRex.mPOS.Core.Models
 			get => this.initStatus;
 			set {
 				var old = InitStatus;
-				var newSt = value;
+				var newStatus = value;
 
 				// Status may only move one step at a time; NotInitialized to Initialized without
 				// BeginInit throws.
-				if(System.Math.Abs(old - newSt) > 1) {
+				if(System.Math.Abs(old - newStatus) > 1) {
 					throw new ArgumentException("Invalid status value for current object state.", nameof(value));
 				}
 
 				// Setting the same status again does nothing, so OnInitialized runs only on an
 				// actual transition to Initialized.
-				if(newSt != old) {
+				if(newStatus != old) {
 					this.initStatus = value;
 
-					if(newSt == InitializingStatus.Initialized) {
+					if(newStatus == InitializingStatus.Initialized) {
 						OnInitialized();
 					}
 				}
