@@ -122,12 +122,12 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         internal void Merge(UserCreateUpdateContext context)
         {
-            var _devices = context.Devices.IfNotNull(d => new UserDeviceList(d));
+            var devices = context.Devices.IfNotNull(d => new UserDeviceList(d));
 
             this.IsActive = context.IsActive;
             this.UserName = context.UserName;
             this.Name = context.Name;
-            this.Devices = _devices;
+            this.Devices = devices;
 
             if (context.Password != null)
             {
@@ -168,8 +168,8 @@ namespace CyroRex.mPOS.Core.Models
 
         public bool HasRole(string deviceName, Roles role)
         {
-            var _roleName = RoleHelper.GetRoleName(role);
-            return this.HasRole(deviceName, _roleName);
+            var roleName = RoleHelper.GetRoleName(role);
+            return this.HasRole(deviceName, roleName);
         }
 
         /// <summary>
@@ -178,14 +178,14 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public bool HasRole(string deviceName, string roleName)
         {
-            var _device = this.GetDevice(deviceName);
+            var device = this.GetDevice(deviceName);
 
-            if (_device == null)
+            if (device == null)
             {
                 throw new ArgumentException("Device '{0}' does not exist.".FormatWith(deviceName));
             }
 
-            return _device.HasRole(roleName);
+            return device.HasRole(roleName);
         }
 
         /// <summary>
