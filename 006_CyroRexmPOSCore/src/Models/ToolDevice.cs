@@ -51,9 +51,9 @@ namespace CyroRex.mPOS.Core.Models
         public ToolDevice DeepClone()
         {
             // Preferences, Roles and Settings may be null, and a null part stays null.
-            var _preferences = this.Preferences.IfNotNull(p => p.DeepClone());
-            var _roles = this.Roles.IfNotNull(r => r.DeepClone());
-            var _settings = this.Settings.IfNotNull(s => new ToolDeviceSettings(s));
+            var preferences = this.Preferences.IfNotNull(p => p.DeepClone());
+            var roles = this.Roles.IfNotNull(r => r.DeepClone());
+            var settings = this.Settings.IfNotNull(s => new ToolDeviceSettings(s));
 
             ToolDevice toDeepCloned = new ToolDevice();
 
@@ -62,9 +62,9 @@ namespace CyroRex.mPOS.Core.Models
             toDeepCloned.IsActive = this.IsActive;
             toDeepCloned.Name = this.Name;
             toDeepCloned.Description = this.Description;
-            toDeepCloned.Preferences = _preferences;
-            toDeepCloned.Roles = _roles;
-            toDeepCloned.Settings = _settings;
+            toDeepCloned.Preferences = preferences;
+            toDeepCloned.Roles = roles;
+            toDeepCloned.Settings = settings;
             toDeepCloned.SetVersionFrom(this);
 
             toDeepCloned.EndInit();
@@ -89,18 +89,18 @@ namespace CyroRex.mPOS.Core.Models
             }
 
             var toCreate = new ToolDevice();
-            var _roles = device.Roles.IfNotNull(r => new DeviceRoles(device.Roles));
-            var _preferences = device.Preferences.IfNotNull(p => new DevicePreferences(p));
-            var _settings = device.Settings.IfNotNull(s => new ToolDeviceSettings(s));
+            var roles = device.Roles.IfNotNull(r => new DeviceRoles(device.Roles));
+            var preferences = device.Preferences.IfNotNull(p => new DevicePreferences(p));
+            var settings = device.Settings.IfNotNull(s => new ToolDeviceSettings(s));
 
             toCreate.BeginInit();
 
             toCreate.IsActive = device.IsActive;
             toCreate.Name = device.Name;
             toCreate.Description = device.Description;
-            toCreate.Roles = _roles;
-            toCreate.Preferences = _preferences;
-            toCreate.Settings = _settings;
+            toCreate.Roles = roles;
+            toCreate.Preferences = preferences;
+            toCreate.Settings = settings;
             toCreate.SetVersionFrom(device);
 
             toCreate.EndInit();
