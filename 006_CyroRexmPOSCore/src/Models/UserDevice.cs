@@ -113,8 +113,8 @@ namespace CyroRex.mPOS.Core.Models
 
         public bool HasRole(Roles role)
         {
-            string _roleName = RoleHelper.GetRoleName(role);
-            return this.HasRole(_roleName);
+            string roleName = RoleHelper.GetRoleName(role);
+            return this.HasRole(roleName);
         }
 
         /// <summary>
@@ -122,8 +122,8 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public bool HasRole(string roleName)
         {
-            var _roles = this.Roles;
-            return _roles != null && _roles.Contains(roleName);
+            var roles = this.Roles;
+            return roles != null && roles.Contains(roleName);
         }
 
         /// <summary>
