@@ -29,8 +29,8 @@ namespace CyroRex.mPOS.Core.Models
                 throw new ArgumentNullException(nameof(paymentType));
             }
 
-            var _paymentTypeInfo = TicketPaymentTypeInfo.Create(paymentType);
-            return new TicketPayment(_paymentTypeInfo, amount);
+            var paymentTypeInfo = TicketPaymentTypeInfo.Create(paymentType);
+            return new TicketPayment(paymentTypeInfo, amount);
         }
 
         /// <summary>
@@ -39,17 +39,17 @@ namespace CyroRex.mPOS.Core.Models
         /// </summary>
         public TicketPayment CreateStornoPayment()
         {
-            var _storno_payment_amount = this.Amount;
+            var amount = this.Amount;
 
-            decimal _amount_as_decimal = _storno_payment_amount.Amount * -1;
+            decimal negatedAmount = amount.Amount * -1;
 
-            MoneyInfo _storno_money_info = new MoneyInfo(
-                _amount_as_decimal, 
-                _storno_payment_amount.CurrencyLabel, 
-                _storno_payment_amount.DomesticCurrencyLabel, 
-                _storno_payment_amount.ExchangeRate);
+            MoneyInfo stornoMoneyInfo = new MoneyInfo(
+                negatedAmount, 
+                amount.CurrencyLabel, 
+                amount.DomesticCurrencyLabel, 
+                amount.ExchangeRate);
 
-            return new TicketPayment(this.PaymentType, _storno_money_info);
+            return new TicketPayment(this.PaymentType, stornoMoneyInfo);
         }
 
         public override bool Equals(object obj)
