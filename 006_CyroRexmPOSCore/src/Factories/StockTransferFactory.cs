@@ -119,7 +119,7 @@ namespace CyroRex.mPOS.Core.Factories
                     // Average purchase price wins; the last purchase price is used only when no
                     // average exists, and both may be null.
                     var unitPurchasePrice = plu.AveragePurchasePrice ?? plu.LastPurchasePrice;
-                    var plu_type = plu.Type;
+                    var pluType = plu.Type;
 
                     stockTransferItemPlu = new StockTransferItemPlu
                     {
@@ -132,7 +132,7 @@ namespace CyroRex.mPOS.Core.Factories
                         Quantity = ticketItem.Quantity,
                         UnitRetailPrice = ticketItem.GetUnitPriceNetto(ticketDiscountRate),
                         StockName = ticketItemPlu.StockName,
-                        Type = plu_type,
+                        Type = pluType,
                         Vat = ticketItemPlu.VatInfo,
                         Receipt = null,
                     };
