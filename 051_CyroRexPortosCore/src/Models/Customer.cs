@@ -526,12 +526,12 @@ public sealed class Customer : VersionableResource, IEquatable<Customer>, IDeepC
     changed = false;
     if (originalStatus is CustomerState.Valid or CustomerState.NotYetValid or CustomerState.Expired) {
       // A value with Kind Unspecified is treated as local time by ToUniversalTime.
-      var now_Utc = now.ToUniversalTime();
-      var activationTime_Utc = ActivationTime?.ToUniversalTime();
-      var expirationTime_Utc = ExpirationTime?.ToUniversalTime();
-      if (activationTime_Utc.HasValue && now_Utc < activationTime_Utc.Value) {
+      var nowUtc = now.ToUniversalTime();
+      var activationTimeUtc = ActivationTime?.ToUniversalTime();
+      var expirationTimeUtc = ExpirationTime?.ToUniversalTime();
+      if (activationTimeUtc.HasValue && nowUtc < activationTimeUtc.Value) {
         currentStatus = CustomerState.NotYetValid;
-      } else if (expirationTime_Utc.HasValue && now_Utc >= expirationTime_Utc.Value) {
+      } else if (expirationTimeUtc.HasValue && nowUtc >= expirationTimeUtc.Value) {
         currentStatus = CustomerState.Expired;
       } else {
         currentStatus = CustomerState.Valid;
