@@ -76,14 +76,14 @@ namespace CyroRex.Portos.Core.Factories
             {
                 // This returns null for anonymous PLUs or PLUs not found in the repository. Those
                 // ticket items are skipped without any error.
-                var pluReceipt = await GetStockTransferItemPluOrDefault(ticketItem, ticketDiscountRate, vats, cancellationToken);
+                var stockTransferItemPlu = await GetStockTransferItemPluOrDefault(ticketItem, ticketDiscountRate, vats, cancellationToken);
 
-                if (pluReceipt != null)
+                if (stockTransferItemPlu != null)
                 {
                     var stockTransferItem = new StockTransferItem
                     {
                         DestinationPlu = null,
-                        SourcePlu = pluReceipt
+                        SourcePlu = stockTransferItemPlu
                     };
 
                     stockTransferItems.Add(stockTransferItem);
