@@ -246,7 +246,7 @@ namespace CyroRex.Portos.Core.Factories
             }
 
             var userInfo = stockTaking.ClosedBy;
-            var openedAt = stockTaking.ClosedAt.Value;
+            var closedAt = stockTaking.ClosedAt.Value;
 
             var items = CreateStockTransferItems(stockTaking.Items);
 
@@ -254,11 +254,11 @@ namespace CyroRex.Portos.Core.Factories
             {
                 Type = StockTransferType.Correction,
                 CurrencyLabel = stockTaking.CurrencyLabel,
-                CreatedAt = openedAt,
+                CreatedAt = closedAt,
                 CreatedBy = userInfo,
-                ClosedAt = openedAt,
+                ClosedAt = closedAt,
                 ClosedBy = userInfo,
-                DocumentDate = openedAt,
+                DocumentDate = closedAt,
                 Items = items,
                 Meta = new Dictionary<string, string> { { "stockTakingId", stockTaking.Id } }
             };
