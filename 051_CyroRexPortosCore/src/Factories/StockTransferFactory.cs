@@ -303,7 +303,7 @@ namespace CyroRex.Portos.Core.Factories
                 throw new ArgumentException("Stock transfer item cannot be produced from stock taking item that does not have inequal quantity", nameof(stockTakingItem));
             }
 
-            var abs = Math.QuantityExtensions.Abs(stockTakingItem.QuantityDelta.Value);
+            var quantity = Math.QuantityExtensions.Abs(stockTakingItem.QuantityDelta.Value);
             var plu = stockTakingItem.Plu;
             var currencyLabel = plu.UnitRetailPrice.CurrencyLabel;
 
@@ -326,16 +326,16 @@ namespace CyroRex.Portos.Core.Factories
                 DiscountRate = default,
                 IsDiscountAllowed = false,
                 Note = null,
-                Quantity = abs,
+                Quantity = quantity,
                 Receipt = null
             };
 
-            var destPlu = surplus ? correctionPlu : null;
+            var destinationPlu = surplus ? correctionPlu : null;
             var sourcePlu = surplus ? null : correctionPlu;
 
             return new StockTransferItem
             {
-                DestinationPlu = destPlu,
+                DestinationPlu = destinationPlu,
                 SourcePlu = sourcePlu
             };
         }
