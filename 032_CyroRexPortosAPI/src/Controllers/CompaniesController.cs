@@ -58,8 +58,7 @@ namespace CyroRex.Portos.API.Controllers
 			{
 				var count = await companyService.Count(Principal, queryFilter, cancellationToken);
 
-                var result = QueryCountResultDto.Create(count, pagination);
-				return Ok(result);
+				return Ok(QueryCountResultDto.Create(count, pagination));
 			}
             
 			// Absent include or sort options fall back to empty ones, so the query is never built
@@ -74,8 +73,7 @@ namespace CyroRex.Portos.API.Controllers
 			var queryResult = await companyService.GetAll(Principal, query, cancellationToken);
 			// The result is projected to DTOs per item, keeping whatever paging data the service
 			// returned.
-			var queryResultDto = queryResult.Project<Company, CompanyDto>(CompanyDto.Create);
-			return Ok(queryResultDto);
+			return Ok(queryResult.Project<Company, CompanyDto>(CompanyDto.Create));
 		}
 
 		[HttpGet("{id}")]
@@ -87,8 +85,7 @@ namespace CyroRex.Portos.API.Controllers
 			var company = await companyService.Get(Principal, id, cancellationToken);
 			if (company != null)
 			{
-				var companyDto = CompanyDto.Create(company);
-				return Ok(companyDto);
+				return Ok(CompanyDto.Create(company));
 			}
 			return NotFound();
 		}
@@ -118,10 +115,9 @@ namespace CyroRex.Portos.API.Controllers
 			// the id reach the client.
 			companyDto = CompanyDto.Create(company);
 
-			var result = Created(
+			return Created(
 				GetResourceUrl(company),
 				companyDto);
-			return result;
 		}
 
 		[HttpPut("{id}")]
@@ -172,8 +168,7 @@ namespace CyroRex.Portos.API.Controllers
 			var company = await companyService.Delete(Principal, id, cancellationToken);
 			if (company != null)
 			{
-				var companyDto = CompanyDto.Create(company);
-				return Ok(companyDto);
+				return Ok(CompanyDto.Create(company));
 			}
 			return NotFound();
 		}

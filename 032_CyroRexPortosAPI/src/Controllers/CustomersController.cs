@@ -166,8 +166,7 @@ namespace CyroRex.Portos.API.Controllers
             {
                 // Only customers found by card id are returned; a null lookup falls through to
                 // 404.
-                var customerDto = CustomerDto.Create(customer);
-                return Ok(customerDto);
+                return Ok(CustomerDto.Create(customer));
             }
            
             // Otherwise, return 404 not found
@@ -390,8 +389,7 @@ namespace CyroRex.Portos.API.Controllers
             // If exists, return it
             if (customer != null)
             {
-                var customerDto = CustomerDto.Create(customer);
-                return Ok(customerDto);
+                return Ok(CustomerDto.Create(customer));
             }
 
             // Otherwise, return 404 not found

@@ -108,8 +108,7 @@ namespace CyroRex.Portos.API.Controllers
             var dsr = await dailySalesReportService.Get(Principal, id, cancellationToken);
             if (dsr != null)
             {
-                var dsrDto = DailySalesReportDto.Create(dsr);
-                return Ok(dsrDto);
+                return Ok(DailySalesReportDto.Create(dsr));
             }
             else
             {
@@ -181,8 +180,7 @@ namespace CyroRex.Portos.API.Controllers
             var dsr = await dailySalesReportService.Delete(Principal, id, cancellationToken);
             if (dsr != null)
             {
-                var dsrDto = DailySalesReportDto.Create(dsr);
-                return Ok(dsrDto);
+                return Ok(DailySalesReportDto.Create(dsr));
             }
             else
             {

@@ -52,8 +52,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 var count       = await fiscalService.Count(Principal, queryFilter, cancellationToken);
-                var resultCount = QueryCountResultDto.Create(count, pagination);
-                return Ok(resultCount);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
             var includeOptions = includeOpts?.ToModel<FiscalDto, Fiscal>(mapper) ?? new IncludeOptions<Fiscal>();
             var sortOptions    = sortOpts?.ToModel<FiscalDto, Fiscal>(mapper) ?? new SortOptions<Fiscal>();
@@ -65,8 +64,7 @@ namespace CyroRex.Portos.API.Controllers
             };
 
             var result = await fiscalService.GetAll(Principal, query, cancellationToken);
-            var resultDto = result.Project(FiscalDto.Create);
-            return Ok(resultDto);
+            return Ok(result.Project(FiscalDto.Create));
         }
 
         [AllowAnonymous]
@@ -80,8 +78,7 @@ namespace CyroRex.Portos.API.Controllers
             var fiscal     = await fiscalService.GetByName(Principal, fiscalName, cancellationToken);
             if (fiscal != null)
             {
-                var fiscalDto = FiscalDto.Create(fiscal);
-                return Ok(fiscalDto);
+                return Ok(FiscalDto.Create(fiscal));
             }
 
             return NotFound();
@@ -152,8 +149,7 @@ namespace CyroRex.Portos.API.Controllers
             var fiscal     = await fiscalService.DeleteByName(Principal, fiscalName, cancellationToken);
             if (fiscal != null)
             {
-                var fiscalDto = FiscalDto.Create(fiscal);
-                return Ok(fiscalDto);
+                return Ok(FiscalDto.Create(fiscal));
             }
 
             return NotFound();
@@ -192,8 +188,7 @@ namespace CyroRex.Portos.API.Controllers
                 return BadRequest(ModelState);
             }
 
-            var currentDsrDto = DailySalesReportDto.Create(currentDsr);
-            return Ok(currentDsrDto);
+            return Ok(DailySalesReportDto.Create(currentDsr));
         }
 
         [HttpPost("{id}/print_record_copy")]
@@ -290,8 +285,7 @@ namespace CyroRex.Portos.API.Controllers
 
             var currentDsr = await fiscalService.DoDailySalesReport(Principal, fiscalName, cancellationToken);
 
-            var currentDsrDto = DailySalesReportDto.Create(currentDsr);
-            return Ok(currentDsrDto);
+            return Ok(DailySalesReportDto.Create(currentDsr));
         }
 
         [HttpPost("{id}/daily_sales_report_copy")]

@@ -119,8 +119,7 @@ namespace CyroRex.Portos.API.Controllers
             var orderEndpoint = await orderEndpointService.GetByName(Principal, orderEndpointName, cancellationToken);
             if (orderEndpoint != null)
             {
-                var orderEndpointDto = OrderEndpointDto.Create(orderEndpoint);
-                return Ok(orderEndpointDto);
+                return Ok(OrderEndpointDto.Create(orderEndpoint));
             }
 
             return NotFound();
@@ -227,8 +226,7 @@ namespace CyroRex.Portos.API.Controllers
             var orderEndpoint = await orderEndpointService.DeleteByName(Principal, orderEndpointName, cancellationToken);
             if (orderEndpoint != null)
             {
-                var orderEndpointDto = OrderEndpointDto.Create(orderEndpoint);
-                return Ok(orderEndpointDto);
+                return Ok(OrderEndpointDto.Create(orderEndpoint));
             }
 
             return NotFound();

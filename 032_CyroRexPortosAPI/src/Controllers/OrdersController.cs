@@ -66,8 +66,7 @@ namespace CyroRex.Portos.API.Controllers
 
                 // Pagination is passed along with the count so the count result can be shaped by
                 // the same paging the caller sent, even though no rows are fetched.
-                var dto = QueryCountResultDto.Create(count, pagination);
-                return Ok(dto);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
             else
             {
@@ -90,8 +89,7 @@ namespace CyroRex.Portos.API.Controllers
 
                 // Each Order in the result is projected to an OrderDto, and the result's wrapping
                 // data is carried into the QueryResultDto shape.
-                var dto = queryResult.Project(OrderDto.Create);
-                return Ok(dto);
+                return Ok(queryResult.Project(OrderDto.Create));
             }
         }
 

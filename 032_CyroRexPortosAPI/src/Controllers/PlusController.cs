@@ -83,8 +83,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 var count = await pluService.Count(Principal, queryFilter, cancellationToken);
-                var countDto = QueryCountResultDto.Create(count, pagination);
-                return Ok(countDto);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // Missing include or sort options fall back to empty defaults for Plu, so the query
@@ -106,8 +105,7 @@ namespace CyroRex.Portos.API.Controllers
 
             // Each Plu in the result is turned into a PluDto while the result's paging and count
             // data are kept.
-            var resultDto = result.Project<Plu, PluDto>(PluDto.Create);
-            return Ok(resultDto);
+            return Ok(result.Project<Plu, PluDto>(PluDto.Create));
         }
 
         /// <summary>
@@ -130,8 +128,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (plu != null)
             {
-                var pluDto = PluDto.Create(plu);
-                return Ok(pluDto);
+                return Ok(PluDto.Create(plu));
             }
 
             return NotFound();
@@ -278,8 +275,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (plu != null)
             {
-                var pluDto = PluDto.Create(plu);
-                return Ok(pluDto);
+                return Ok(PluDto.Create(plu));
             }
 
             return NotFound();

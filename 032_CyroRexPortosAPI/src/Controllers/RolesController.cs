@@ -94,8 +94,7 @@ namespace CyroRex.Portos.API.Controllers
             var result = await roleService.GetByName(Principal, id, cancellationToken);
             if (result != null)
             {
-                var resultDto = RoleDto.Create(result);
-                return Ok(resultDto);
+                return Ok(RoleDto.Create(result));
             }
             else
             {
@@ -161,8 +160,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (isNew)
             {
-                var resourceUrl = GetResourceUrl(role);
-                return Created(resourceUrl, roleDto);
+                return Created(GetResourceUrl(role), roleDto);
             }
             else
             {
@@ -178,8 +176,7 @@ namespace CyroRex.Portos.API.Controllers
             var role = await roleService.DeleteByName(Principal, id, cancellationToken);
             if (role != null)
             {
-                var roleDto = RoleDto.Create(role);
-                return Ok(roleDto);
+                return Ok(RoleDto.Create(role));
             }
             else
             {

@@ -80,13 +80,11 @@ namespace CyroRex.Portos.API.Controllers
 
             if (countOpts)
             {
-                var countResult = QueryCountResultDto.Create(queryResult);
-                return Ok(countResult);
+                return Ok(QueryCountResultDto.Create(queryResult));
             }
             else
             {
-                var resultDto = queryResult.Project(SessionDto.Create);
-                return Ok(resultDto);
+                return Ok(queryResult.Project(SessionDto.Create));
             }
         }
 
@@ -104,8 +102,7 @@ namespace CyroRex.Portos.API.Controllers
             var session = await sessionManager.GetSessionById(id, cancellationToken);
             if (session != null)
             {
-                var sessionDto = SessionDto.Create(session);
-                return Ok(sessionDto);
+                return Ok(SessionDto.Create(session));
             }
             else
             {

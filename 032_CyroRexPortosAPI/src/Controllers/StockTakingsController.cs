@@ -73,8 +73,7 @@ namespace CyroRex.Portos.API.Controllers
 			if (countOpts)
 			{
 				var count = await stockTakingService.Count(Principal, queryFilter, cancellationToken);
-				var dto = QueryCountResultDto.Create(count, pagination);
-				return Ok(dto);
+				return Ok(QueryCountResultDto.Create(count, pagination));
 			}
 			else
 			{
@@ -91,8 +90,7 @@ namespace CyroRex.Portos.API.Controllers
 				var items = await stockTakingService.GetAll(Principal, query, cancellationToken);
 				// Each returned item is turned into a DTO while the result wrapper is kept, so the
 				// response still carries the paging data from the query.
-				var dtos = items.Project(StockTakingDto.Create);
-				return Ok(dtos);
+				return Ok(items.Project(StockTakingDto.Create));
 			}
 			
 		}
@@ -117,8 +115,7 @@ namespace CyroRex.Portos.API.Controllers
 			// bare 404 with no body.
 			if (stockTaking is object)
 			{
-				var stockTakingDto = StockTakingDto.Create(stockTaking);
-				return Ok(stockTakingDto);
+				return Ok(StockTakingDto.Create(stockTaking));
 			}
 
 			return NotFound();
@@ -250,8 +247,7 @@ namespace CyroRex.Portos.API.Controllers
 
 			if (stockTaking is object)
 			{
-				var stockTakingDto = StockTakingDto.Create(stockTaking);
-				return Ok(stockTakingDto);
+				return Ok(StockTakingDto.Create(stockTaking));
 			}
 
 			return NotFound();

@@ -79,8 +79,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 long count = await stockTransferNumberingService.Count(Principal, queryFilter, cancellationToken);
-                var queryCountResultDto = QueryCountResultDto.Create(count, pagination);
-                return Ok(queryCountResultDto);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // A missing include or sort parameter falls back to empty options, so the service
@@ -93,8 +92,7 @@ namespace CyroRex.Portos.API.Controllers
                 Pagination = pagination
             };
             var queryResult = await stockTransferNumberingService.GetAll(Principal, query, cancellationToken);
-            var queryResultDto = queryResult.Project(StockTransferNumberingDto.Create);
-            return Ok(queryResultDto); // 200
+            return Ok(queryResult.Project(StockTransferNumberingDto.Create)); // 200
         }
 
         #endregion GetAll
@@ -116,8 +114,7 @@ namespace CyroRex.Portos.API.Controllers
             // reported as 404.
             if (stockTransferNumbering != null)
             {
-                var stockTransferNumberingDto = StockTransferNumberingDto.Create(stockTransferNumbering);
-                return Ok(stockTransferNumberingDto); // 200
+                return Ok(StockTransferNumberingDto.Create(stockTransferNumbering)); // 200
             }
 
             return NotFound(); // 404
@@ -230,8 +227,7 @@ namespace CyroRex.Portos.API.Controllers
             var stockTransferNumbering = await stockTransferNumberingService.Delete(Principal, stockTransferNumberingLabel, cancellationToken);
             if (stockTransferNumbering != null)
             {
-                var stockTransferNumberingDto = StockTransferNumberingDto.Create(stockTransferNumbering);
-                return Ok(stockTransferNumberingDto); // 200
+                return Ok(StockTransferNumberingDto.Create(stockTransferNumbering)); // 200
             }
 
             return NotFound(); // 404

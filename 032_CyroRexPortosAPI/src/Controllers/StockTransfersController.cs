@@ -59,8 +59,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 var count = await stockTransferService.Count(Principal, queryFilter, cancellationToken);
-                var resultCount = QueryCountResultDto.Create(count, pagination);
-                return Ok(resultCount);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // Absent include or sort query parameters fall back to empty option sets, so the
@@ -75,8 +74,7 @@ namespace CyroRex.Portos.API.Controllers
             };
 
             var result = await stockTransferService.GetAll(Principal, query, cancellationToken);
-            var resultDto = result.Project(StockTransferDto.Create);
-            return Ok(resultDto);
+            return Ok(result.Project(StockTransferDto.Create));
         }
 
         [HttpGet("{id}")]
@@ -88,8 +86,7 @@ namespace CyroRex.Portos.API.Controllers
             var stockTransfer = await stockTransferService.Get(Principal, id, cancellationToken);
             if (stockTransfer != null)
             {
-                var stockTransferDto = StockTransferDto.Create(stockTransfer);
-                return Ok(stockTransferDto);
+                return Ok(StockTransferDto.Create(stockTransfer));
             }
 
             return NotFound();
@@ -173,8 +170,7 @@ namespace CyroRex.Portos.API.Controllers
             var stockTransfer = await stockTransferService.Delete(Principal, id, cancellationToken);
             if (stockTransfer != null)
             {
-                var stockTransferDto = StockTransferDto.Create(stockTransfer);
-                return Ok(stockTransferDto);
+                return Ok(StockTransferDto.Create(stockTransfer));
             }
 
             return NotFound();

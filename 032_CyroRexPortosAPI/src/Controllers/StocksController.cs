@@ -82,8 +82,7 @@ namespace CyroRex.Portos.API.Controllers
             };
             var queryResult = await stockService.GetAll(Principal, query, cancellationToken);
             // Each stock model is turned into its DTO while the rest of the query result is kept.
-            var queryResultDTO = queryResult.Project(StockDto.Create);
-            return Ok(queryResultDTO);
+            return Ok(queryResult.Project(StockDto.Create));
         }
 
         ///	<summary>
@@ -105,8 +104,7 @@ namespace CyroRex.Portos.API.Controllers
             // which the client sees as 404.
             if (stock != null)
             {
-                var stockDto = StockDto.Create(stock);
-                return Ok(stockDto);
+                return Ok(StockDto.Create(stock));
             }
             else
             {
@@ -217,8 +215,7 @@ namespace CyroRex.Portos.API.Controllers
             Stock stock = await stockService.DeleteByName(Principal, stockName, cancellationToken);
             if (stock != null)
             {
-                var stockDto = StockDto.Create(stock);
-                return Ok(stockDto);
+                return Ok(StockDto.Create(stock));
             }
             else
             {

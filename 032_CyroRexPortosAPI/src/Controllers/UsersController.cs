@@ -110,8 +110,7 @@ namespace CyroRex.Portos.API.Controllers
 
 			if (user != null)
 			{
-				var userDto = UserProfileDto.Create(user);
-				return Ok(userDto);
+				return Ok(UserProfileDto.Create(user));
 			}
 
 			return NotFound();
@@ -204,8 +203,7 @@ namespace CyroRex.Portos.API.Controllers
 
 			if (user != null)
 			{
-				var userDto = UserProfileDto.Create(user);
-				return Ok(userDto);
+				return Ok(UserProfileDto.Create(user));
 			}
 
 			return NotFound();

@@ -101,8 +101,7 @@ namespace CyroRex.Portos.API.Controllers
 
 			if (vat != null)
 			{
-				var vatDto = VatDto.Create(vat);
-				return Ok(vatDto);
+				return Ok(VatDto.Create(vat));
 			}
 
 			return NotFound();
@@ -194,8 +193,7 @@ namespace CyroRex.Portos.API.Controllers
 
 			if (vat != null)
 			{
-				var vatDto = VatDto.Create(vat);
-				return Ok(vatDto);
+				return Ok(VatDto.Create(vat));
 			}
 
 			return NotFound();

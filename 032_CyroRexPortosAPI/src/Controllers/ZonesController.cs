@@ -73,8 +73,7 @@ namespace CyroRex.Portos.API.Controllers
             {
                 // Only count and return it
                 var count = await zoneService.Count(Principal, queryFilter, cancellationToken);
-                var countResult = QueryCountResultDto.Create(count, pagination);
-                return Ok(countResult);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // Missing include or sort options fall back to empty ones, so the query always
@@ -85,8 +84,7 @@ namespace CyroRex.Portos.API.Controllers
             var qResult = await zoneService.GetAll(Principal, qOptions, cancellationToken);
             // Each zone in the result is converted to its DTO; the result shape returned to the
             // client is kept.
-            var dtoResult = qResult.Project(ZoneDto.Create);
-            return Ok(dtoResult);
+            return Ok(qResult.Project(ZoneDto.Create));
         }
 
         [HttpGet("{id}")]
@@ -102,8 +100,7 @@ namespace CyroRex.Portos.API.Controllers
             var zone = await zoneService.GetByName(Principal, zoneName, cancellationToken);
             if (zone != null)
             {
-                var zoneDto = ZoneDto.Create(zone);
-                return Ok(zoneDto);
+                return Ok(ZoneDto.Create(zone));
             }
 
             return NotFound();
@@ -194,8 +191,7 @@ namespace CyroRex.Portos.API.Controllers
             var zone = await zoneService.DeleteByName(Principal, zoneName, cancellationToken);
             if (zone != null)
             {
-                var zoneDto = ZoneDto.Create(zone);
-                return Ok(zoneDto);
+                return Ok(ZoneDto.Create(zone));
             }
 
             return NotFound();
