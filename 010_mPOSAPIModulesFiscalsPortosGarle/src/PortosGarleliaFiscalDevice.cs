@@ -108,7 +108,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia {
 					throw new InvalidOperationException($"Vytvorenie garleLia dokladu na odoslanie bolo neúspešné: {ex.Message}", ex);
 				}
 				var externalId = ticket.Id;
-				var isDuplicitRegistration = false;
+				var isDuplicateRegistration = false;
 				RegisterReceiptResult registerResult;
 				try {
 					registerResult = receipt switch {
@@ -120,7 +120,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia {
 					// If the registration request with the specified external id was already successfully registered
 					registerResult = await client.GetReceiptRegistrationResultAsync(externalId, cancellationToken)
 						.ConfigureAwait(false);
-					isDuplicitRegistration = true;
+					isDuplicateRegistration = true;
 				} catch (Exception ex) {
 					throw new InvalidOperationException($"Odoslanie garleLia dokladu bolo neúspešné: {ex.Message}", ex);
 				}
@@ -130,7 +130,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia {
 				// A duplicate registration means the receipt was not printed on this call, so a
 				// copy is printed here; without it the customer would get no printout for a
 				// retried ticket.
-				if (isDuplicitRegistration) {
+				if (isDuplicateRegistration) {
 					try {
 						await this.client.PrintRecordCopyByExternalIdAsync(this.settings.CashRegisterCode, externalId, cancellationToken)
 							.ConfigureAwait(false);
