@@ -35,7 +35,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Printing.Documents
 
         private const string CashTransfersHeader = "-- POHYBY --------------------------------";
 
-        private const string NegativeTurnoversheader = "-- ZÁPORNÝ OBRAT --- Počet ---------- Suma";
+        private const string NegativeTurnoversHeader = "-- ZÁPORNÝ OBRAT --- Počet ---------- Suma";
 
         private const int RowLength = 42;
 
@@ -249,7 +249,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Printing.Documents
             var roundingAmount = salesReport.RoundingUp - salesReport.RoundingDown;
 
             var negativeAmountsSection = new ByteCollection(Encoding)
-                .AddLine(NegativeTurnoversheader)
+                .AddLine(NegativeTurnoversHeader)
                 .AddRange(this.AddAmountLine("Zľava", discountCount, discountAmount))
                 .AddRange(this.AddAmountLine("Záporné", negativeCount, negativeAmount))
                 .AddRange(this.AddAmountLine("Vrátenie tovaru", returnCount, returnAmount))

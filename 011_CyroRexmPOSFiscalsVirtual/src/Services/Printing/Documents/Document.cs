@@ -19,7 +19,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
         private const string VatSummarySection = "-- OBRAT ---------------------------------";
         private const string VatSummaryHeader = "DPH        Základ         Daň        Obrat";
         private const string CashTransfersHeader = "-- POHYBY --------------------------------";
-        private const string NegativeTurnoversheader = "-- ZÁPORNÝ OBRAT --- Počet ---------- Suma";
+        private const string NegativeTurnoversHeader = "-- ZÁPORNÝ OBRAT --- Počet ---------- Suma";
 
         /// <summary>
         /// Must match the Pc852 code table selected in GetBytes, or accented text prints as wrong
@@ -216,7 +216,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
             var roundingAmount = salesReport.RoundingUp - salesReport.RoundingDown;
 
             return new ByteCollection(Encoding)
-                .AddLine(Document.NegativeTurnoversheader)
+                .AddLine(Document.NegativeTurnoversHeader)
                 .AddRange(GetAmountLine("Zľava", discountCount, discountAmount))
                 .AddRange(GetAmountLine("Záporné", errorCount, errorAmount))
                 .AddRange(GetAmountLine("Vrátenie tovaru", returnedCount, returnedAmount))
