@@ -330,7 +330,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services
                     .ConfigureAwait(false);
 
                 currentDsr = DailySalesReport.CreateEmpty(
-                    number: (uint)(lastDsr != null ? lastDsr.Number + 1 : 1),
+                    number: lastDsr != null ? lastDsr.Number + 1 : 1,
                     fiscalMemorySerialNumber: fiscalMemorySerialNumber,
                     currencyLabel: domesticCurrencyLabel,
                     openDate: openDate,
