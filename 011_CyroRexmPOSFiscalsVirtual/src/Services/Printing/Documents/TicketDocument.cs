@@ -142,8 +142,8 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
       var result = new ByteCollection(Encoding);
 
       // Set double height and double with style.
-      bool isDobleFontSizeEnabled = options.IsFooterDoubleHeightAndWithEnabled;
-      if (isDobleFontSizeEnabled)
+      bool isDoubleFontSizeEnabled = options.IsFooterDoubleHeightAndWithEnabled;
+      if (isDoubleFontSizeEnabled)
       {
         result.AddRange(EscPosPrinter.SetFontStyle(FontStyle.DoubleHeight | FontStyle.DoubleWidth));
       }
@@ -170,7 +170,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
         result.AddLine(deliveryOrTakeAwayInfo);
       }
 
-      if (isDobleFontSizeEnabled)
+      if (isDoubleFontSizeEnabled)
       {
         // Return the default (normal) font style.
         result.AddRange(EscPosPrinter.SetFontStyle(FontStyle.CharacterFontA));
@@ -256,13 +256,11 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
 
       // Placeholders are replaced literally and case-sensitively; a missing customer makes the
       // customer placeholder resolve to an empty string.
-      var result = template
+      return template
                    .Replace("$ticket.name$", ticket.Name)
                    .Replace("$ticket.customer.name$", ticket.Customer?.Name)
                    .Replace("$ticket.employee.name$", ticket.Employee.Name)
                    ;
-
-      return result;
     }
 
     private IEnumerable<byte> GetItems()
@@ -282,7 +280,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
 
         // Description Text
         string itemsText = string.IsNullOrEmpty(plu.Description) ? plu.Name : plu.Description;
-        byte vatForm = plu.VatInfo.Category;
+        byte vatCategory = plu.VatInfo.Category;
         result.AddLine(itemsText);
 
         // Quantity, Unit, Price, Total price
@@ -291,7 +289,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
                              item.Quantity.Amount,
                              item.Quantity.Unit,
                              item.UnitPriceBrutto.Amount,
-                             GetVatCategorySymbol(vatForm),
+                             GetVatCategorySymbol(vatCategory),
                              item.TotalPriceBrutto.Amount);
 
         // Discount
@@ -305,7 +303,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
                                "zľava",
                                item.DiscountRate,
                                unitPriceWithoutDiscount.Amount,
-                               GetVatCategorySymbol(vatForm),
+                               GetVatCategorySymbol(vatCategory),
                                discountAmount.Amount);
         }
       }
