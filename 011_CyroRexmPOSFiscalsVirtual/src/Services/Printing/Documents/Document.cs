@@ -122,7 +122,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
                 throw new ArgumentNullException("vatSummary");
             }
 
-            var bc = new ByteCollection(Encoding)
+            var vatSection = new ByteCollection(Encoding)
                 .AddLine(VatSummaryHeader);
 
             // Categories with zero turnover are left out, but the totals line below is always
@@ -137,7 +137,7 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
                 var vatCategory = vatCategorySummary.Category;
 
                 // Widths 1+1+2+1+1+11+1+11+1+12 give 42 columns.
-                bc.AddFormatLine(InvariantCulture, "{0,1} {1,2}% {2,11:N2} {3,11:N2} {4,12:N2}",
+                vatSection.AddFormatLine(InvariantCulture, "{0,1} {1,2}% {2,11:N2} {3,11:N2} {4,12:N2}",
                     GetVatCategorySymbol(vatCategory),
                     vatCategorySummary.Rate,
                     vatCategorySummary.Base.Amount,
@@ -145,10 +145,10 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
                     vatCategorySummary.Amount.Amount);
             }
 
-            bc.AddFormatLine(InvariantCulture, "Spolu {0,11:N2} {1,11:N2} {2,12:N2}",
+            vatSection.AddFormatLine(InvariantCulture, "Spolu {0,11:N2} {1,11:N2} {2,12:N2}",
                 vatSummary.TotalBase.Amount, vatSummary.TotalVat.Amount, vatSummary.TotalAmount.Amount);
 
-            return bc.GetBytes();
+            return vatSection.GetBytes();
         }
 
         protected IEnumerable<byte> GetCurrentDate(DateTime dateTime)

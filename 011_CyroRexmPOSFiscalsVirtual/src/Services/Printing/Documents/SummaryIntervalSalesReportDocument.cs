@@ -33,13 +33,13 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
 
         protected override IEnumerable<byte> GetBody()
         {
-            var bc = new ByteCollection(Document.Encoding);
+            var byteCollection = new ByteCollection(Document.Encoding);
 
             // The overall range is printed only when there is more than one report, since a single
             // section already shows its own range.
             if (intervalSalesReports.Count > 1)
             {
-                bc
+                byteCollection
                     .AddRange(GetInterval(intervalSalesReports.Interval))
                     .AddLine(Document.Separator);
             }
@@ -48,13 +48,13 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Services.Printing.Documents
             // collection's order.
             foreach (var currentIntervalSalesReport in intervalSalesReports)
             {
-                bc
+                byteCollection
                     .AddLine()
                     .AddLine(GetInterval(currentIntervalSalesReport.Interval))
                     .AddRange(GetSalesReportBody(currentIntervalSalesReport));
             }
 
-            return bc.GetBytes();
+            return byteCollection.GetBytes();
         }
     }
 }
