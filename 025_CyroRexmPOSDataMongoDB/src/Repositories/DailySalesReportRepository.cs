@@ -178,9 +178,9 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
 
                 // A report counts as closed exactly when its fiscal info is present, so the open
                 // filter is the negation of this one.
-                var isNotClosedFilter = builder.Ne<DailySalesReportFiscalInfoDto>(x => x.FiscalInfo, null);
+                var isClosedFilter = builder.Ne<DailySalesReportFiscalInfoDto>(x => x.FiscalInfo, null);
 
-                result = isClosed ? isNotClosedFilter : builder.Not(isNotClosedFilter);
+                result = isClosed ? isClosedFilter : builder.Not(isClosedFilter);
 
                 return true;
             }

@@ -133,8 +133,8 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
                     var isClosed = op.IsClosed;
                     // A ticket counts as open exactly when CloseInfo is null, and IsClosed simply
                     // negates that test.
-                    var isClosedFilter = filterBuilder.Eq(x => x.CloseInfo, null);
-                    result = isClosed ? !isClosedFilter : isClosedFilter;
+                    var isOpenFilter = filterBuilder.Eq(x => x.CloseInfo, null);
+                    result = isClosed ? !isOpenFilter : isOpenFilter;
                     return true;
                 case TicketDeviceNameFilterOperation op:
                     var deviceNames = op.DeviceNames;
@@ -158,8 +158,8 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
                 case TicketHasCustomerFilterOperation op:
                     var hasCustomer = op.HasCustomer;
                     // HasCustomer true selects tickets whose Customer is not null.
-                    var hasCustomerFilter = filterBuilder.Eq(x => x.Customer, null);
-                    result = hasCustomer ? !hasCustomerFilter : hasCustomerFilter;
+                    var hasNoCustomerFilter = filterBuilder.Eq(x => x.Customer, null);
+                    result = hasCustomer ? !hasNoCustomerFilter : hasNoCustomerFilter;
                     return true;
                 case TicketHasDiscountFilterOperation op:
                     var hasDiscount = op.HasDiscount;
