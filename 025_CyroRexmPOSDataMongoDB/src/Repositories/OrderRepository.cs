@@ -157,12 +157,12 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
             {
                 // With no numbered items Max yields null, so numbering starts at 1; with ids 2 and
                 // 7 present, three new items get 8, 9 and 10.
-                var lastEndpointIndex = order.Items.Where(i => i.Id.HasValue).Max(i => i.Id) ?? 0;
+                var lastId = order.Items.Where(i => i.Id.HasValue).Max(i => i.Id) ?? 0;
 
                 for (int i = 0; i < newItems.Count; i++)
                 {
                     // Gaps in existing Ids are left unfilled and existing Ids are never changed.
-                    newItems[i].Id = ++lastEndpointIndex;
+                    newItems[i].Id = ++lastId;
                 }
             }
         }
