@@ -245,9 +245,8 @@ namespace CyroRex.mPOS.Data.MongoDB.Repositories
         /// </summary>
         private async Task<PluDto> Get(PluIdDto pluId, CancellationToken cancellationToken)
         {
-            var result = await Collection.Find(m => m.Code == pluId.Code &&
-                                                    m.StockName == pluId.StockName).SingleOrDefaultAsync(cancellationToken);
-            return result;
+            return await Collection.Find(m => m.Code == pluId.Code &&
+                                              m.StockName == pluId.StockName).SingleOrDefaultAsync(cancellationToken);
         }
 
         public Task<Plu> Get(string id, CancellationToken cancellationToken)
