@@ -49,24 +49,24 @@ namespace CyroRex.Portos.API.Helpers
                 // [2020-01-05, 2020-01-06).
                 if (value is DateTime)
                 {
-                    var dt = (DateTime)(object)value;
-                    bool hasTimeComponent = dt.TimeOfDay != TimeSpan.Zero;
+                    var dateTime = (DateTime)(object)value;
+                    bool hasTimeComponent = dateTime.TimeOfDay != TimeSpan.Zero;
                     if (!hasTimeComponent)
                     {
-                        T dayStart = (T)(object)dt;
-                        T nextDayStart = (T)(object)dt.AddDays(1);
+                        T dayStart = (T)(object)dateTime;
+                        T nextDayStart = (T)(object)dateTime.AddDays(1);
                         min = new IntervalValue<T>(dayStart, IntervalValueType.Inclusive);
                         max = new IntervalValue<T>(nextDayStart, IntervalValueType.Exclusive);
                     }
                 }
                 else if (value is DateTimeOffset)
                 {
-                    var dto = (DateTimeOffset)(object)value;
-                    bool hasTimeComponent = dto.TimeOfDay != TimeSpan.Zero;
+                    var dateTimeOffset = (DateTimeOffset)(object)value;
+                    bool hasTimeComponent = dateTimeOffset.TimeOfDay != TimeSpan.Zero;
                     if (!hasTimeComponent)
                     {
-                        T dayStart = (T)(object)dto;
-                        T nextDayStart = (T)(object)dto.AddDays(1);
+                        T dayStart = (T)(object)dateTimeOffset;
+                        T nextDayStart = (T)(object)dateTimeOffset.AddDays(1);
                         min = new IntervalValue<T>(dayStart, IntervalValueType.Inclusive);
                         max = new IntervalValue<T>(nextDayStart, IntervalValueType.Exclusive);
                     }
