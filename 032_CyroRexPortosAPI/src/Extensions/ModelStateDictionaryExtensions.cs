@@ -484,8 +484,8 @@ namespace CyroRex.Portos.API.Extensions
 
             if (isNestedProperty)
             {
-                var sp = propertyMap.SourceMember;
-                var dp = propertyMap.DestinationMember;
+                var sourceMember = propertyMap.SourceMember;
+                var destinationMember = propertyMap.DestinationMember;
             }
 
             return toPropertyPath;
