@@ -9,8 +9,7 @@ namespace CyroRex.Portos.API.Handlers
     {
         public static bool Contains(this MemoryCache self, object key)
         {
-            bool containsKey = self.TryGetValue(key, out _);
-            return containsKey;
+            return self.TryGetValue(key, out _);
         }
     }
 

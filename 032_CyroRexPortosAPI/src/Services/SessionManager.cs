@@ -126,8 +126,7 @@ namespace CyroRex.Portos.API.Services
         public async Task<bool> HasSession(string userName, string deviceName, CancellationToken cancellationToken)
         {
             var session = await GetSession(userName, deviceName, cancellationToken);
-            bool hasSession = session != null;
-            return hasSession;
+            return session != null;
         }
 
         public async Task<bool> RemoveSession(string sessionId, CancellationToken cancellationToken)
