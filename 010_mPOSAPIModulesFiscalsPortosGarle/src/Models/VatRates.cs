@@ -20,10 +20,10 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
                 throw new ArgumentNullException(nameof(rates));
             }
 
-            var n = rates.Count();
-            if (n != Count)
+            var ratesCount = rates.Count();
+            if (ratesCount != Count)
             {
-                var msg = $"To create {nameof(VatRates)} collection, {Count} elements are expected, but got {n}.";
+                var msg = $"To create {nameof(VatRates)} collection, {Count} elements are expected, but got {ratesCount}.";
                 throw new ArgumentException(msg, nameof(rates));
             }
 
