@@ -370,11 +370,10 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
         private HttpRequestMessage CreateRequest(HttpMethod method, String url, Object payload)
         {
             var content = Serialize(payload);
-            var request = new HttpRequestMessage(method, url)
+            return new HttpRequestMessage(method, url)
             {
                 Content = content
             };
-            return request;
         }
 
         /// <summary>
@@ -396,9 +395,8 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
                 .SendAsync(request, cancellationToken)
                 .ConfigureAwait(false);
 
-            var result = await ProcessResponse<T>(response)
+            return await ProcessResponse<T>(response)
                 .ConfigureAwait(false);
-            return result;
         }
 
         /// <summary>
@@ -414,9 +412,8 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
             await EnsureSucessStatusCodeAsync(response)
                 .ConfigureAwait(false);
 
-            var result = await DeserializeAsync<T>(response.Content)
+            return await DeserializeAsync<T>(response.Content)
                 .ConfigureAwait(false);
-            return result;
         }
 
         private async Task EnsureSucessStatusCodeAsync(HttpResponseMessage response)
