@@ -385,7 +385,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
                 .SendAsync(request, cancellationToken)
                 .ConfigureAwait(false);
 
-            await EnsureSucessStatusCodeAsync(response)
+            await EnsureSuccessStatusCodeAsync(response)
                 .ConfigureAwait(false);
         }
 
@@ -409,14 +409,14 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Client
                 throw new ArgumentNullException(nameof(response));
             }
 
-            await EnsureSucessStatusCodeAsync(response)
+            await EnsureSuccessStatusCodeAsync(response)
                 .ConfigureAwait(false);
 
             return await DeserializeAsync<T>(response.Content)
                 .ConfigureAwait(false);
         }
 
-        private async Task EnsureSucessStatusCodeAsync(HttpResponseMessage response)
+        private async Task EnsureSuccessStatusCodeAsync(HttpResponseMessage response)
         {
             if (response == null)
             {
