@@ -185,11 +185,9 @@ namespace CyroRex.Portos.API.Controllers
 
             currencyDto = CurrencyDto.Create(currency);
 
-            var result = isNew
+            return isNew
                 ? (IActionResult)Created(GetResourceUrl(currency), currencyDto)
                 : Ok(currencyDto);
-
-            return result;
         }
 
         /// <summary>
@@ -229,9 +227,7 @@ namespace CyroRex.Portos.API.Controllers
             // Get route.
             var routeValues = new { id = resource.GetId() };
 
-            string url = Url.Action(nameof(Get), routeValues);
-
-            return url;
+            return Url.Action(nameof(Get), routeValues);
         }
     }
 }

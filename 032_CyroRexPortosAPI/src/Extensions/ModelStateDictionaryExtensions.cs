@@ -214,14 +214,12 @@ namespace CyroRex.Portos.API.Extensions
                 ?.Select(projection)
                 .ToList();
 
-            var result = new QueryResultDto<TProjection>
+            return new QueryResultDto<TProjection>
             {
                 Items = value,
                 Count = self.Count,
                 TotalCount = self.TotalCount
             };
-
-            return result;
         }
     }
 }

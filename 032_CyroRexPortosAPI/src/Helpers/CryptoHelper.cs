@@ -15,9 +15,7 @@ namespace CyroRex.Portos.API.Helpers
             {
                 byte[] randomBytes = new byte[keyLength];
                 rngCryptoServiceProvider.GetBytes(randomBytes);
-                string base64String = Convert.ToBase64String(randomBytes);
-
-                return base64String;
+                return Convert.ToBase64String(randomBytes);
             }
         }
     }

@@ -181,13 +181,12 @@ namespace CyroRex.Portos.API.Repositories
 			var identity = Identity?.ToModel();
 			var refreshTokenModels = RefreshTokens?.Select(i => i.ToModel()) ?? Enumerable.Empty<SessionRefreshToken>();
 
-			var session = new Session(SessionId, identity, refreshTokenModels)	
+			return new Session(SessionId, identity, refreshTokenModels)	
 			{
 				StartedAt = StartedAt,
 				ExpiresAt = ExpiresAt,
 				LastAccessAt = LastAccessAt,
 			};
-			return session;
 		}
 
 		public static SessionDto Create(Session session)
