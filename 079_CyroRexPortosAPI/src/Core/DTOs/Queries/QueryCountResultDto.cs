@@ -53,13 +53,11 @@ namespace CyroRex.Portos.API.Core.DTOs.Queries
             // totalCount 25, Skip 20 and Take 10 this gives 5.
             long count = System.Math.Min(totalCount - skip, take);
 
-            QueryCountResultDto result = new QueryCountResultDto()
+            return new QueryCountResultDto()
             {
                 Count = count,
                 TotalCount = totalCount,
             };
-
-            return result;
         }
     }
 }
