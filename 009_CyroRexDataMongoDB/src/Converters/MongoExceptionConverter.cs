@@ -277,8 +277,8 @@ namespace CyroRex.Data.MongoDB.Converters
 				// any depth throws InvalidOperationException.
 				var memberClassMap = BsonClassMap.LookupClassMap(member.MemberType);
 				var childrenPath = string.Join(".", elementSplitted.Skip(1));
-				var mappedChildenElementPath = MapMemberElementPath(memberClassMap, childrenPath);
-				result += "." + mappedChildenElementPath;
+				var mappedChildrenElementPath = MapMemberElementPath(memberClassMap, childrenPath);
+				result += "." + mappedChildrenElementPath;
 			}
 
 			return result;

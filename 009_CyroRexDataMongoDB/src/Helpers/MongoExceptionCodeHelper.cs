@@ -5,7 +5,7 @@ namespace CyroRex.Data.MongoDB.Helpers
         /// <summary>
         /// Both codes count as duplicate-key errors; any other code gives false.
         /// </summary>
-        public static bool IsDulpicateKeyErrorCode(int code)
+        public static bool IsDuplicateKeyErrorCode(int code)
         {
             return code == 11000 || code == 11001;
         }

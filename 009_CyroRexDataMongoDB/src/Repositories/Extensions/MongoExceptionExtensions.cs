@@ -21,7 +21,7 @@ namespace CyroRex.Data.MongoDB.Repositories.Extensions
                 throw new ArgumentNullException(nameof(self));
             }
 
-            return MongoExceptionCodeHelper.IsDulpicateKeyErrorCode(self.Code);
+            return MongoExceptionCodeHelper.IsDuplicateKeyErrorCode(self.Code);
         }
     }
 }
