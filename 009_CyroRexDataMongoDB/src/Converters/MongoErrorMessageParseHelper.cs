@@ -14,7 +14,7 @@ namespace CyroRex.Data.MongoDB.Converters
 			// An optional dotted prefix ending in '$' is skipped, so "index: db.coll.$email_1 dup"
 			// and "index: email_1 dup" both yield "email_1".
 			var match = Regex.Match(errorMessage, @"\sindex:\s(?:(?:[^\.\s]+\.)*\$)?(?<indexName>[^ ]+)\s");
-			indexName = match.Success ? indexName = match.Groups["indexName"].Value : null;
+			indexName = match.Success ? match.Groups["indexName"].Value : null;
 
 			return match.Success;
 		}
