@@ -84,9 +84,9 @@ namespace CyroRex.Data.MongoDB.NData {
 
             // The returned flag means the filter could be produced. The filter is stored even when
             // the flag is false.
-            var resultFilter = translator(context, out FilterDefinition<TModel> result);
+            var canTranslate = translator(context, out FilterDefinition<TModel> result);
 
-            return new OperationTranslationResult<TModel>(context, result, resultFilter);
+            return new OperationTranslationResult<TModel>(context, result, canTranslate);
         }
     }
 }
