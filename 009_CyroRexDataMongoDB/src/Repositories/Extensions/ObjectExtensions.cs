@@ -24,7 +24,7 @@ namespace CyroRex.Data.MongoDB.Repositories.Extensions
             var type = typeof(TModel);
             // The serializer comes from the global registry; only the GUID representation is taken
             // from the collection settings.
-            var subject = BsonSerializer.LookupSerializer(type);
+            var serializer = BsonSerializer.LookupSerializer(type);
 
             var bsonDocument = new BsonDocument();
             var writerSettings = new BsonDocumentWriterSettings { GuidRepresentation = settings.GuidRepresentation };
@@ -34,7 +34,7 @@ namespace CyroRex.Data.MongoDB.Repositories.Extensions
                 var context = BsonSerializationContext.CreateRoot(writer);
                 // Serializes as the nominal type TModel, with the id written first.
                 var args = new BsonSerializationArgs(type, true, true);
-                subject.Serialize(context, args, model);
+                serializer.Serialize(context, args, model);
             }
 
             // _id is immutable on the server, so it is left out. Every other serialized field,
