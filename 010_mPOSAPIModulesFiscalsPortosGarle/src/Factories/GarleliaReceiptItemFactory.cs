@@ -158,7 +158,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Factories
                         type: ReceiptItemType.Discount,
                         name: new ReceiptItemName($" - zľava na položku {discountItemRate:0.##}%"),
                         unitPrice: ticketItemDiscountAmountValue.Amount * decimal.MinusOne,
-                        quantity: (decimal)1m,
+                        quantity: 1m,
                         vatRate: fiscalVatRate,
                         specialRegulation: default(TaxFreeReason?),
                         referenceReceiptId: default(ReferenceReceiptId),
