@@ -53,18 +53,18 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
 
             // All amounts start at zero in the report's own currency, so later additions keep one
             // currency label.
-            var currency = new Money(0, currencyLabel);
-            this.cashTransferBalance = currency;
+            var zeroAmount = new Money(0, currencyLabel);
+            this.cashTransferBalance = zeroAmount;
             this.cashTransfersCount = 0;
-            this.discountAmount = currency;
+            this.discountAmount = zeroAmount;
             this.discountCount = 0;
-            this.negativeAmount = currency;
+            this.negativeAmount = zeroAmount;
             this.negativeCount = 0;
-            this.returnAmount = currency;
+            this.returnAmount = zeroAmount;
             this.returnCount = 0;
             this.ticketsCount = 0;
-            this.roundingDown = currency;
-            this.roundingUp = currency;
+            this.roundingDown = zeroAmount;
+            this.roundingUp = zeroAmount;
             this.GrandTotal = grandTotal;
         }
 
@@ -153,7 +153,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
         /// comparing, so a deadline of OpenDate plus the limit is checked against the current local
         /// time.
         /// </summary>
-        internal bool IsTimeLimitExceeded(ICurrentDateProvider currentDateProvider, TimeSpan timeLimt)
+        internal bool IsTimeLimitExceeded(ICurrentDateProvider currentDateProvider, TimeSpan timeLimit)
         {
             if (currentDateProvider == null)
             {
@@ -165,7 +165,7 @@ namespace mPOS.API.Modules.Fiscals.PortosGarlelia.Models
                 throw new InvalidOperationException("Instance of daily sales report is already marked as closed.");
             }
 
-            var closeDeadlineDate = OpenDate.Add(timeLimt).ToLocalTime();
+            var closeDeadlineDate = OpenDate.Add(timeLimit).ToLocalTime();
             var currentDate = currentDateProvider.GetCurrentDate().ToLocalTime();
 
             return currentDate > closeDeadlineDate;
