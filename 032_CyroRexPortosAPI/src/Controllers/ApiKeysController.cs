@@ -59,9 +59,7 @@ namespace CyroRex.Portos.API.Controllers
                 // skipped; pagination only shapes the count result.
                 long count = await apiKeyService.Count(Principal, queryFilter, cancellationToken);
 
-                var resultDto = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(resultDto);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // get query
@@ -78,9 +76,7 @@ namespace CyroRex.Portos.API.Controllers
 
             // Projects each model in the page to its DTO while keeping the paging data of the
             // result.
-            var queryResultDto = result.Project(ApiKeyDto.Create);
-
-            return Ok(queryResultDto);
+            return Ok(result.Project(ApiKeyDto.Create));
         }
         
         [HttpGet("{id}")]
@@ -94,9 +90,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (resource != null)
             {
-                var resourceDto = ApiKeyDto.Create(resource);
-
-                return Ok(resourceDto);
+                return Ok(ApiKeyDto.Create(resource));
             }
 
             return NotFound();
@@ -184,9 +178,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (resource != null)
             {
-                var resourceDto = ApiKeyDto.Create(resource);
-
-                return Ok(resourceDto);
+                return Ok(ApiKeyDto.Create(resource));
             }
 
             return NotFound();

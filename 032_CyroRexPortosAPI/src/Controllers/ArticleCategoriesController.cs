@@ -62,9 +62,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 var count = await articleCategoryService.Count(Principal, queryFilter, cancellationToken);
-                var result = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(result);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // Missing include or sort options fall back to empty defaults so the query never
@@ -97,9 +95,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (articleCategory != null)
             {
-                var articleCategoryDto = ArticleCategoryDto.Create(articleCategory);
-
-                return Ok(articleCategoryDto);
+                return Ok(ArticleCategoryDto.Create(articleCategory));
             }
 
             return NotFound();
@@ -195,9 +191,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (articleCategory != null)
             {
-                var articleCategoryDto = ArticleCategoryDto.Create(articleCategory);
-
-                return Ok(articleCategoryDto);
+                return Ok(ArticleCategoryDto.Create(articleCategory));
             }
 
             return NotFound();

@@ -63,9 +63,7 @@ namespace CyroRex.Portos.API.Controllers
 
             var userIdentity = mPOS.Core.Models.Security.UserIdentity.Create(Principal.GetIdentity());
             var profile = await authService.GetProfile(userIdentity, cancellationToken);
-            var profileDto = UserProfileContextDto.Create(profile);
-
-            return Ok(profileDto);
+            return Ok(UserProfileContextDto.Create(profile));
         }
 
         /// <param name="cancellationToken">Propagates notification that operations should be cancelled.</param>
@@ -85,9 +83,7 @@ namespace CyroRex.Portos.API.Controllers
                 IPAddress = HttpContext.Connection.RemoteIpAddress
             };
             var result = await authService.Refresh(refreshTokenRequest, cancellationToken);
-            var resultDto = result.ToRefreshTokenResult();
-
-            return Ok(resultDto);
+            return Ok(result.ToRefreshTokenResult());
         }
 
         /// <summary>

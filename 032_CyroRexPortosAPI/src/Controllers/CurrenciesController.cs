@@ -64,9 +64,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 long count = await currencyService.Count(Principal, queryFilter, cancellationToken);
-                var countResult = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(countResult);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // Absent include or sort options fall back to empty defaults, so the query is never

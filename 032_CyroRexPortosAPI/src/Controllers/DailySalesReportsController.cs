@@ -89,9 +89,7 @@ namespace CyroRex.Portos.API.Controllers
                 var queryResult = await dailySalesReportService.GetAll(Principal, query, cancellationToken);
                 // Each model in the result is projected into a DTO, so the response never exposes
                 // the model types.
-                var queryResultDto = queryResult.Project(DailySalesReportDto.Create);
-
-                return Ok(queryResultDto);
+                return Ok(queryResult.Project(DailySalesReportDto.Create));
             }
         }
 

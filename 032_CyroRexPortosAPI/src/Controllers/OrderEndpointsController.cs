@@ -73,9 +73,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 long totalCount = await orderEndpointService.Count(Principal, queryFilter, cancellationToken);
-                var result = QueryCountResultDto.Create(totalCount, pagination);
-
-                return Ok(result);
+                return Ok(QueryCountResultDto.Create(totalCount, pagination));
             }
 
             // Missing include or sort options fall back to empty option sets, so the query is

@@ -105,9 +105,7 @@ namespace CyroRex.Portos.API.Controllers
             // order, and it becomes a 404.
             if (order != null)
             {
-                var dtoOrder = OrderDto.Create(order);
-
-                return Ok(dtoOrder);
+                return Ok(OrderDto.Create(order));
             }
             
             return NotFound();
@@ -144,9 +142,7 @@ namespace CyroRex.Portos.API.Controllers
                 return NotFound();
             }
 
-            var dtoOrder = OrderDto.Create(order);
-
-            return Ok(dtoOrder);
+            return Ok(OrderDto.Create(order));
         }
 
         [HttpPost("{id}/items/{itemId}/status")]
@@ -165,9 +161,7 @@ namespace CyroRex.Portos.API.Controllers
                 return NotFound();
             }
 
-            var dtoOrder = OrderDto.Create(order);
-
-            return Ok(dtoOrder);
+            return Ok(OrderDto.Create(order));
         }
 
         [HttpPost("{id}/endpoints/{endpointName}/status")]
@@ -186,9 +180,7 @@ namespace CyroRex.Portos.API.Controllers
                 return NotFound();
             }
 
-            var dtoOrder = OrderDto.Create(order);
-
-            return Ok(dtoOrder);
+            return Ok(OrderDto.Create(order));
         }
 
         [HttpDelete("{id}")]
@@ -202,9 +194,7 @@ namespace CyroRex.Portos.API.Controllers
             // nothing matched and gives a 404.
             if (order != null)
             {
-                var dtoOrder = OrderDto.Create(order);
-
-                return Ok(dtoOrder);
+                return Ok(OrderDto.Create(order));
             }
             
             return NotFound();

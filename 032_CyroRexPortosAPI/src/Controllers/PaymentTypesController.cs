@@ -59,9 +59,7 @@ namespace CyroRex.Portos.API.Controllers
             {
                 var count = await paymentTypeService.Count(Principal, queryFilter, cancellationToken);
 
-                var resultCount = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(resultCount);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
             else
             {
@@ -77,9 +75,7 @@ namespace CyroRex.Portos.API.Controllers
                 };
 
                 var result = await paymentTypeService.GetAll(Principal, query, cancellationToken);
-                var resultDto = result.Project(PaymentTypeDto.Create);
-
-                return Ok(resultDto);
+                return Ok(result.Project(PaymentTypeDto.Create));
             }
         }
 
@@ -99,9 +95,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (paymentType != null)
             {
-                var paymentTypeDto = PaymentTypeDto.Create(paymentType);
-
-                return Ok(paymentTypeDto);
+                return Ok(PaymentTypeDto.Create(paymentType));
             }
 
             return NotFound();
@@ -196,9 +190,7 @@ namespace CyroRex.Portos.API.Controllers
 
             if (paymentType != null)
             {
-                var paymentTypeDto = PaymentTypeDto.Create(paymentType);
-
-                return Ok(paymentTypeDto);
+                return Ok(PaymentTypeDto.Create(paymentType));
             }
 
             return NotFound();

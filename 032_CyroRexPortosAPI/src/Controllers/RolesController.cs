@@ -68,9 +68,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 var count = await roleService.Count(Principal, queryFilter, cancellationToken);
-                var countResult = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(countResult);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
             else
             {
@@ -79,9 +77,7 @@ namespace CyroRex.Portos.API.Controllers
                 var query = new RoleQuery(sort, include) { Filter = queryFilter, Pagination = pagination };
 
                 var result = await roleService.GetAll(Principal, query, cancellationToken);
-                var resultDto = result.Project(RoleDto.Create);
-
-                return Ok(resultDto);
+                return Ok(result.Project(RoleDto.Create));
             }
         }
 

@@ -64,9 +64,7 @@ namespace CyroRex.Portos.API.Controllers
             if (countOpts)
             {
                 var count = await stockService.Count(Principal, queryFilter, cancellationToken);
-                var queryCountResult = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(queryCountResult);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
 

@@ -75,9 +75,7 @@ namespace CyroRex.Portos.API.Controllers
                 // tickets the same query would return across all pages.
                 var count = await ticketService.Count(Principal, queryFilter, cancellationToken);
 
-                var countResult = QueryCountResultDto.Create(count, pagination);
-
-                return Ok(countResult);
+                return Ok(QueryCountResultDto.Create(count, pagination));
             }
 
             // Missing include or sort parameters fall back to empty option sets rather than null,
@@ -95,9 +93,7 @@ namespace CyroRex.Portos.API.Controllers
 
             // Each Ticket in the result is projected to a TicketDto, so whatever paging the
             // service applied is kept.
-            var dtos = queryResult.Project<Ticket, TicketDto>(TicketDto.Create);
-            
-            return Ok(dtos);
+            return Ok(queryResult.Project<Ticket, TicketDto>(TicketDto.Create));
         }
 
         /// <summary>
@@ -115,9 +111,7 @@ namespace CyroRex.Portos.API.Controllers
             var ticket = await ticketService.Get(Principal, id, cancellationToken);
             if (ticket != null)
             {
-                var ticketDto = TicketDto.Create(ticket);
-
-                return Ok(ticketDto);
+                return Ok(TicketDto.Create(ticket));
             }
 
             return NotFound();
@@ -309,9 +303,7 @@ namespace CyroRex.Portos.API.Controllers
             var ticket = await ticketService.Delete(Principal, id, cancellationToken);
             if (ticket != null)
             {
-                var ticketDto = TicketDto.Create(ticket);
-
-                return Ok(ticketDto);
+                return Ok(TicketDto.Create(ticket));
             }
 
             return NotFound();
@@ -348,9 +340,7 @@ namespace CyroRex.Portos.API.Controllers
             {
                 var ticket = await ticketService.Close(Principal, id, context, cancellationToken);
 
-                var ticketDto = TicketDto.Create(ticket);
-
-                return Ok(ticketDto);
+                return Ok(TicketDto.Create(ticket));
             }
             catch (ArgumentException ex)
             {

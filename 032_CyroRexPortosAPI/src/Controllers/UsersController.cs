@@ -73,9 +73,7 @@ namespace CyroRex.Portos.API.Controllers
 			if (countOpts)
 			{
 				var itemsCount = await userService.Count(Principal, queryFilter, cancellationToken);
-				var countResultDto = QueryCountResultDto.Create(itemsCount, pagination);
-
-				return Ok(countResultDto);
+				return Ok(QueryCountResultDto.Create(itemsCount, pagination));
 			}
 
 			// Include and sort options arrive in terms of the DTO; the mapper turns them into
@@ -90,9 +88,7 @@ namespace CyroRex.Portos.API.Controllers
 			};
 
 			var users = await userService.GetAll(Principal, query, cancellationToken);
-			var userDtos = users.Project(UserProfileDto.Create);
-
-			return Ok(userDtos);
+			return Ok(users.Project(UserProfileDto.Create));
 		}
 
 		[HttpGet("{id}")]

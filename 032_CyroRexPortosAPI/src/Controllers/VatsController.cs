@@ -69,9 +69,7 @@ namespace CyroRex.Portos.API.Controllers
 			if (countOpts)
 			{
 				var itemsCount = await vatService.Count(Principal, queryFilter, cancellationToken);
-				var countResultDto = QueryCountResultDto.Create(itemsCount, pagination);
-
-				return Ok(countResultDto);
+				return Ok(QueryCountResultDto.Create(itemsCount, pagination));
 			}
 
 			var include = (includeOpts ?? new IncludeOptionsDto()).ToModel<VatDto, Vat>(mapper);
@@ -84,9 +82,7 @@ namespace CyroRex.Portos.API.Controllers
 			};
 
 			var vats = await vatService.GetAll(Principal, query, cancellationToken);
-			var vatDtos = vats.Project(VatDto.Create);
-
-			return Ok(vatDtos);
+			return Ok(vats.Project(VatDto.Create));
 		}
 
 		[HttpGet("{id}")]
