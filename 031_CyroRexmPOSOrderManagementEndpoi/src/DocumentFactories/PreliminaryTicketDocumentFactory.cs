@@ -43,7 +43,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
 
             // Merged items, so repeated PLUs print as one line with a summed quantity.
             var items = ticket.GetMergedItems();
-            var unitLabel = ticket.CurrencyLabel;
+            var currencyLabel = ticket.CurrencyLabel;
 
             foreach (var item in items)
             {
@@ -63,7 +63,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
                     item.UnitPriceBrutto.Amount,
                     item.Quantity.Unit,
                     itemTotalAmountBrutto.Amount,
-                    unitLabel);
+                    currencyLabel);
 
                 // A discount line appears only for discounted items and shows the rate, the net
                 // unit price and the discount as a negative amount.
@@ -73,7 +73,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
                         item.DiscountRate,
                         itemUnitPriceNetto.Amount,
                         itemUnitDiscount.Amount * (-1),
-                        unitLabel);
+                        currencyLabel);
                 }
             }
 
@@ -100,13 +100,13 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
             // takes two columns. With 42 characters per line that is 21, and the text is padded to
             // fill it.
             var maxColumnWidth = Builder.Options.CharactersPerLine / 2;
-            var suma = "SUMA: ";
+            var sumLabel = "SUMA: ";
             var sum = String.Format(Builder.FormatProvider, "{0,9:N2} {1,3}", totalAmountNetto.Amount, totalAmountNetto.CurrencyLabel);
             // Math.Max keeps the padding non-negative when the amount is too wide for the half
             // line; the line then just runs longer.
-            var sumSpaces = new string(' ', System.Math.Max(0, (int)maxColumnWidth - suma.Length - sum.Length));
+            var sumSpaces = new string(' ', System.Math.Max(0, (int)maxColumnWidth - sumLabel.Length - sum.Length));
 
-            Builder.AddText(suma + sumSpaces + sum, Models.TextFormat.Bold | Models.TextFormat.DoubleWidth | Models.TextFormat.DoubleHeight);
+            Builder.AddText(sumLabel + sumSpaces + sum, Models.TextFormat.Bold | Models.TextFormat.DoubleWidth | Models.TextFormat.DoubleHeight);
 
             Builder.AddSeparator();
 
@@ -136,12 +136,12 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.DocumentFactories
             Builder.AddLine();
             Builder.AddLine();
             Builder.AddLine();
-            Builder.AddText("+ TIP:              ................ " + unitLabel);
+            Builder.AddText("+ TIP:              ................ " + currencyLabel);
 
             Builder.AddLine();
             Builder.AddLine();
             Builder.AddLine();
-            Builder.AddText("= CELKOM / TOTAL:   ................ " + unitLabel);
+            Builder.AddText("= CELKOM / TOTAL:   ................ " + currencyLabel);
             Builder.AddLine();
             Builder.AddLine();
             Builder.AddLine();
