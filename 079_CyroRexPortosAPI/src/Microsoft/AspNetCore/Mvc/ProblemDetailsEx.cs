@@ -40,13 +40,13 @@ public static class ProblemDetailsExtensions
         errorCode = default;
         // An absent key, or a value that is not a string (for example an unconverted JSON element
         // after deserialisation), yields false.
-        if (self.Extensions.TryGetValue("errorCode", out object value) && value is string v)
-            return ErrorCode.TryParse(v, out errorCode);
+        if (self.Extensions.TryGetValue("errorCode", out object value) && value is string errorCodeText)
+            return ErrorCode.TryParse(errorCodeText, out errorCode);
         else
             return false;
     }
 
-    public static ErrorCode? GetErrorCodeOrNull(this ProblemDetails self) => self.TryGetErrorCode(out ErrorCode v) ? v : null;
+    public static ErrorCode? GetErrorCodeOrNull(this ProblemDetails self) => self.TryGetErrorCode(out ErrorCode errorCode) ? errorCode : null;
 
     /// <summary>
     /// False both when no code is present and when a different code is present.
