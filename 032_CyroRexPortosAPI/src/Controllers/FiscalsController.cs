@@ -51,7 +51,7 @@ namespace CyroRex.Portos.API.Controllers
         {
             if (countOpts)
             {
-                var count       = await fiscalService.Count(Principal, queryFilter, cancellationToken);
+                var count = await fiscalService.Count(Principal, queryFilter, cancellationToken);
                 return Ok(QueryCountResultDto.Create(count, pagination));
             }
             var includeOptions = includeOpts?.ToModel<FiscalDto, Fiscal>(mapper) ?? new IncludeOptions<Fiscal>();
