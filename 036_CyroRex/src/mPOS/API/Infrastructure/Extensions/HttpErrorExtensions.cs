@@ -134,13 +134,13 @@ namespace CyroRex.mPOS.API.Infrastructure.Extensions
 
         private static void ValidateEnumValue<TEnum>(this int value)
         {
-            Type stateType = typeof(TEnum);
+            Type enumType = typeof(TEnum);
 
             // Enum.IsDefined checks single named values only, so a combination of flags that has
             // no name of its own is rejected.
-            if (!Enum.IsDefined(stateType, value))
+            if (!Enum.IsDefined(enumType, value))
             {
-                throw new ArgumentException($"Provided code is not specified in {stateType.Name} enum.", nameof(value));
+                throw new ArgumentException($"Provided code is not specified in {enumType.Name} enum.", nameof(value));
             }
         }
     }
