@@ -4,12 +4,17 @@ using portos::CyroRex.Calrevo.Core.Validation;
 using portos::CyroRex.Portos.Core.Helpers;
 using portos::CyroRex.Portos.Core.Models;
 using CyroRex.Validation.Extensions;
+using System.Reflection;
+using System.Security.Claims;
+using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
+using M = CyroRex.mPOS.Core.Models;
 
 namespace CyroRex.Portos.Core.Tests;
 
 /// <summary>
-/// Rules of the Portos core (051): discounts, foreign payments, stock value, cash transfers and validation constraint kinds.
+/// Rules of the Portos core (051): discounts, foreign payments, stock value, cash transfers and validation constraint kinds;
+/// with the mPOS core (006): the right to delete customers.
 /// </summary>
 public class PortosCoreRulesTests
 {
@@ -109,5 +114,49 @@ public class PortosCoreRulesTests
 
         Assert.Equal("Required", failure.Code);
         Assert.Equal("1", mposFailure.Code);
+    }
+
+    public class NullProxy<T> : DispatchProxy
+    {
+        public static T Create() => DispatchProxy.Create<T, NullProxy<T>>();
+
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args)
+        {
+            var type = targetMethod!.ReturnType;
+            if (type == typeof(Task))
+                return Task.CompletedTask;
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Task<>))
+                return typeof(Task).GetMethod(nameof(Task.FromResult))!.MakeGenericMethod(type.GetGenericArguments()[0]).Invoke(null, new object?[] { null });
+            return null;
+        }
+    }
+
+    private static IEnumerable<Claim> UserWithRight(string right) => new[]
+    {
+        new Claim(ClaimTypes.NameIdentifier, "1"),
+        new Claim(ClaimTypes.Name, "anna"),
+        new Claim(ClaimTypes.Role, right),
+        new Claim("http://www.schemas.cyrorex.sk/ws/2019/09/identity/claims/devicenameclaim", "BO1"),
+        new Claim("http://www.schemas.cyrorex.sk/ws/2019/09/identity/claims/deviceenvironmentnameclaim", "BackOffice"),
+    };
+
+    [Fact]
+    public async Task DeleteCustomer_NeedsTheCustomerDeleteRight()
+    {
+        var service = new CyroRex.mPOS.Core.Services.CustomerService(NullLoggerFactory.Instance,
+            NullProxy<CyroRex.mPOS.Core.Interfaces.Events.IEventAggregator>.Create(), NullProxy<CyroRex.mPOS.Core.Interfaces.INotificationService>.Create(),
+            NullProxy<CyroRex.mPOS.Core.Interfaces.Repositories.ICustomerRepository>.Create(), new CyroRex.mPOS.Core.Services.ResourceLocker());
+        var portosService = new portos::CyroRex.Portos.Core.Services.CustomerService(NullLoggerFactory.Instance,
+            NullProxy<portos::CyroRex.Portos.Core.Interfaces.Events.IEventAggregator>.Create(), NullProxy<portos::CyroRex.Portos.Core.Interfaces.INotificationService>.Create(),
+            NullProxy<portos::CyroRex.Portos.Core.Interfaces.Repositories.ICustomerRepository>.Create(), new portos::CyroRex.Portos.Core.Services.ResourceLocker(NullLoggerFactory.Instance));
+        M.Security.PortosPrincipal User(string right) => new(new M.Security.PortosIdentity(UserWithRight(right), "test"));
+        portos::CyroRex.Portos.Core.Models.Security.PortosPrincipal PortosUser(string right) => new(new portos::CyroRex.Portos.Core.Models.Security.PortosIdentity(UserWithRight(right), "test"));
+
+        Assert.Null(await service.DeleteByCardId(User("customerDelete"), "C1", CancellationToken.None));
+        await Assert.ThrowsAsync<CyroRex.mPOS.Core.Exceptions.UnauthorizedException>(() => service.DeleteByCardId(User("userDelete"), "C1", CancellationToken.None));
+        Assert.Null(await portosService.Delete(PortosUser("customerDelete"), "C1", CancellationToken.None));
+        Assert.Null(await portosService.DeleteByExternalId(PortosUser("customerDelete"), "C1", CancellationToken.None));
+        await Assert.ThrowsAsync<portos::CyroRex.Portos.Core.Exceptions.UnauthorizedException>(() => portosService.Delete(PortosUser("userDelete"), "C1", CancellationToken.None));
+        await Assert.ThrowsAsync<portos::CyroRex.Portos.Core.Exceptions.UnauthorizedException>(() => portosService.DeleteByExternalId(PortosUser("userDelete"), "C1", CancellationToken.None));
     }
 }

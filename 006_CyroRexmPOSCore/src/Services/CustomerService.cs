@@ -238,9 +238,8 @@ namespace CyroRex.mPOS.Core.Services
             if (user == null) { throw new ArgumentNullException(nameof(user)); }
             if (cardId.IsNullOrEmpty()) { throw new ArgumentException(ValidationMessages.NotEmpty, nameof(cardId)); }
 
-            // Deletion checks the user-delete role rather than a customer role, and needs no
-            // lookup before the lock.
-            user.RequireRole(Roles.UserDelete);
+            // Deletion checks the customer-delete role, and needs no lookup before the lock.
+            user.RequireRole(Roles.CustomerDelete);
 
             Customer customer;
 

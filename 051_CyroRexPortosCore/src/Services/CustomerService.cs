@@ -327,9 +327,9 @@ namespace CyroRex.Portos.Core.Services
             if (id.IsNullOrEmpty())
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(id));
 
-            // Deleting requires the UserDelete role, while reading only requires the user to be
+            // Deleting requires the CustomerDelete role, while reading only requires the user to be
             // signed in.
-            user.RequireRole(Roles.UserDelete);
+            user.RequireRole(Roles.CustomerDelete);
 
             Customer customer;
             // Only the repository delete runs under the lock, and the events are raised after it
@@ -356,7 +356,7 @@ namespace CyroRex.Portos.Core.Services
             if (string.IsNullOrEmpty(externalId))
                 throw new ArgumentException(ValidationMessages.NotEmpty, nameof(externalId));
 
-            user.RequireRole(Roles.UserDelete);
+            user.RequireRole(Roles.CustomerDelete);
 
             // This delete is not locked, unlike Delete by id.
             var customer = await customers.DeleteByExternalId(externalId, cancellationToken);
