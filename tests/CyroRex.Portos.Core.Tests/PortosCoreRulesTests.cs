@@ -14,7 +14,7 @@ namespace CyroRex.Portos.Core.Tests;
 
 /// <summary>
 /// Rules of the Portos core (051): discounts, foreign payments, stock value, cash transfers and validation constraint kinds;
-/// with the mPOS core (006): the right to delete customers.
+/// with the mPOS core (006): the change of a rounded ticket and the right to delete customers.
 /// </summary>
 public class PortosCoreRulesTests
 {
@@ -114,6 +114,29 @@ public class PortosCoreRulesTests
 
         Assert.Equal("Required", failure.Code);
         Assert.Equal("1", mposFailure.Code);
+    }
+
+    [Fact]
+    public void GetAmountToReturn_CountsTheRoundingAsIsPaidDoes()
+    {
+        // 9.98 rounded up by 0.02 and paid with 10.00 in cash leaves no change.
+        var cash = new M.TicketPaymentTypeInfo(1, true, "Cash", M.PaymentTypeCategory.Cash);
+        var ticket = new M.Ticket("EUR", "POS1", null) { RoundingAmount = new CyroRex.Math.Money(0.02m, "EUR") };
+        ticket.Items.Add(new M.TicketItem(new M.TicketItemPlu(new M.TicketItemPluData { Name = "Coffee" }))
+        {
+            UnitPriceBrutto = new CyroRex.Math.Money(9.98m, "EUR"),
+            Quantity = new CyroRex.Math.Quantity(1m),
+        });
+        ticket.Payments.Add(new M.TicketPayment(cash, new CyroRex.Math.MoneyInfo(new CyroRex.Math.Money(10m, "EUR"))));
+        var portosTicket = new Ticket("EUR",
+            new[] { new TicketItem(new TicketItemPlu(new TicketItemPluData { Name = "Coffee" })) { UnitPrice = new UnitPrice(9.98m, "EUR"), Quantity = new CyroRex.Math.Quantity(1m) } },
+            new[] { new TicketPayment(new TicketPaymentTypeInfo(1, true, "Cash", PaymentTypeCategory.Cash), new ForeignPrice(new Price(10m, "EUR"))) })
+        { RoundingAmount = new Price(0.02m, "EUR") };
+
+        Assert.True(ticket.IsPaid);
+        Assert.Equal(0m, ticket.GetAmountToReturn().Amount);
+        Assert.True(portosTicket.IsPaid);
+        Assert.Equal(0m, portosTicket.GetAmountToReturn().Amount);
     }
 
     public class NullProxy<T> : DispatchProxy

@@ -645,7 +645,7 @@ namespace CyroRex.mPOS.Core.Models
 
         /// <summary>
         /// Change is due only from changeable payments: whatever the non-changeable ones leave of
-        /// the net total is subtracted from them. Example: total 30, card 10 (non-changeable), cash
+        /// the rounded net total is subtracted from them. Example: total 30, card 10 (non-changeable), cash
         /// 50 gives 50 - (30 - 10) = 30.
         /// </summary>
         public Money GetAmountToReturn()
@@ -653,8 +653,8 @@ namespace CyroRex.mPOS.Core.Models
             // performance optimizations
             var payments = this.Payments;
             var currencyLabel = this.CurrencyLabel;
-            // Rounding is not included here, unlike IsPaid.
-            var ticketAmount = this.TotalAmountNetto;
+            // Rounding is included here, as in IsPaid.
+            var ticketAmount = this.TotalAmountNetto + this.RoundingAmount;
 
             var amountNotChangeable = payments
                 .Where(p => p.PaymentType.IsChangeable == false)

@@ -586,7 +586,7 @@ namespace CyroRex.Portos.Core.Models
         {
             var payments = Payments;
             var currency = CurrencyLabel;
-            var totalPriceAfterDiscount = TotalPriceAfterDiscountIncludingVat;
+            var totalPriceAfterDiscount = TotalPriceAfterDiscountIncludingVatAndRounding;
             var nonChangeablePaymentsAmount = payments
                 .Where(p => p.PaymentType.IsChangeable is false)
                 .SumToDomesticPriceOrDefault(p => p.Amount, currency);
@@ -596,7 +596,7 @@ namespace CyroRex.Portos.Core.Models
 
             // Change comes only from changeable payments: what they cover beyond the part the
             // other payments leave unpaid. Example: total 30, card 20, cash 50 gives 50 - (30 -
-            // 20) = 40. Rounding is not included.
+            // 20) = 40. Rounding is included, as in IsPaid.
             return changeablePaymentsAmount - (totalPriceAfterDiscount - nonChangeablePaymentsAmount);
         }
 
