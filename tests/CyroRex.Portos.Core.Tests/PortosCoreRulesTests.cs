@@ -14,7 +14,7 @@ namespace CyroRex.Portos.Core.Tests;
 
 /// <summary>
 /// Rules of the Portos core (051): discounts, foreign payments, stock value, cash transfers and validation constraint kinds;
-/// with the mPOS core (006): the change of a rounded ticket and the right to delete customers.
+/// with the mPOS core (006): the change of a rounded ticket, the ticket discount filter and the right to delete customers.
 /// </summary>
 public class PortosCoreRulesTests
 {
@@ -137,6 +137,26 @@ public class PortosCoreRulesTests
         Assert.Equal(0m, ticket.GetAmountToReturn().Amount);
         Assert.True(portosTicket.IsPaid);
         Assert.Equal(0m, portosTicket.GetAmountToReturn().Amount);
+    }
+
+    [Fact]
+    public void TicketHasDiscountFilter_MatchesDiscountedNotReturnedLines()
+    {
+        M.Ticket TicketWith(decimal quantity, decimal discountRate)
+        {
+            var ticket = new M.Ticket("EUR", "POS1", null);
+            ticket.Items.Add(new M.TicketItem(new M.TicketItemPlu(new M.TicketItemPluData { Name = "Coffee" }))
+            {
+                UnitPriceBrutto = new CyroRex.Math.Money(2m, "EUR"),
+                Quantity = new CyroRex.Math.Quantity(quantity),
+                DiscountRate = discountRate,
+            });
+            return ticket;
+        }
+        var hasDiscount = new CyroRex.mPOS.Core.Models.Queries.TicketHasDiscountFilterOperation(true);
+
+        Assert.True(hasDiscount.Passes(TicketWith(1m, 10m)));
+        Assert.False(hasDiscount.Passes(TicketWith(-1m, 0m)));
     }
 
     public class NullProxy<T> : DispatchProxy

@@ -6,8 +6,8 @@ using CyroRex.NData.Providers;
 namespace CyroRex.mPOS.Core.Models.Queries
 {
     /// <summary>
-    /// Matches a ticket by comparing the requested flag with whether any of its lines has a
-    /// negative quantity.
+    /// Matches a ticket by comparing the requested flag with whether the ticket or any of its
+    /// lines has a discount rate above zero.
     /// </summary>
     public class TicketHasDiscountFilterOperation : SingleArgumentQueryModelFilterOperation<bool, Ticket>
     {
@@ -39,9 +39,9 @@ namespace CyroRex.mPOS.Core.Models.Queries
             if (ticket == null)
                 return false;
 
-            // A ticket with no lines yields false here.
-            bool hasDiscount = ticket.Items
-                .Any(i => i.Quantity.Amount < decimal.Zero);
+            // A ticket with no lines counts only its own rate.
+            bool hasDiscount = ticket.DiscountRate > decimal.Zero || ticket.Items
+                .Any(i => i.DiscountRate > decimal.Zero);
 
             return HasDiscount == hasDiscount;
         }
