@@ -53,6 +53,18 @@ public class ModelCopyTests
     }
 
     [Fact]
+    public void DeepClone_Order_TakesNewEndpointStatuses()
+    {
+        var order = new Order { Items = new OrderItems { new OrderItem { Endpoints = new OrderItemEndpoints { new OrderItemEndpoint("Kitchen") } } } };
+        var clone = order.DeepClone();
+
+        clone.Items[0].SetStatus("Kitchen", OrderStatus.Created);
+
+        Assert.Equal(OrderStatus.Unknown, order.Items[0].Endpoints[0].OrderItemStatus);
+        Assert.Equal(OrderStatus.Created, clone.Items[0].Endpoints[0].OrderItemStatus);
+    }
+
+    [Fact]
     public void UserDevice_DeepClone_EqualsItsSource()
     {
         var device = new P.UserDevice(new P.Device(new P.DeviceCreateContext

@@ -92,9 +92,10 @@ namespace CyroRex.mPOS.Core.Models
 
         public OrderItem DeepClone()
         {
-            // This copy shares Endpoints, Plu and Quantity with the source, so status changes on
-            // the copy reach the original.
-            return (OrderItem)MemberwiseClone();
+            // Endpoints are cloned, so status changes on the copy do not reach the original.
+            var result = (OrderItem)MemberwiseClone();
+            result.Endpoints = Endpoints?.DeepClone();
+            return result;
         }
 
         #region IDeepCloneable Members
