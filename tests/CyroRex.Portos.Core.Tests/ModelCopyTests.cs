@@ -53,6 +53,16 @@ public class ModelCopyTests
     }
 
     [Fact]
+    public void DeepClone_ReceiptItemWithArticle_KeepsACopyOfTheArticle()
+    {
+        var item = new PluReceiptItemDto { Plu = new PluDto { Name = "Coffee" } };
+        var clone = item.DeepClone();
+
+        Assert.Equal("Coffee", clone.Plu?.Name);
+        Assert.NotSame(item.Plu, clone.Plu);
+    }
+
+    [Fact]
     public void DeepClone_Order_TakesNewEndpointStatuses()
     {
         var order = new Order { Items = new OrderItems { new OrderItem { Endpoints = new OrderItemEndpoints { new OrderItemEndpoint("Kitchen") } } } };
