@@ -1,6 +1,8 @@
 using Microsoft.AspNetCore.Http.Connections;
+using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using CyroRex.mPOS.Core.Events;
@@ -13,10 +15,10 @@ namespace CyroRex.Portos.API.Tests;
 [Collection("api")]
 public class MainHubTests(ApiFixture api)
 {
-    private HubConnection Connection(string accessToken) => new HubConnectionBuilder()
-        .WithUrl(new Uri(api.Factory.Server.BaseAddress, "signalr/v1/mainHub"), options =>
+    private HubConnection Connection(string accessToken, WebApplicationFactory<Program> factory = null) => new HubConnectionBuilder()
+        .WithUrl(new Uri((factory ?? api.Factory).Server.BaseAddress, "signalr/v1/mainHub"), options =>
         {
-            options.HttpMessageHandlerFactory = _ => api.Factory.Server.CreateHandler();
+            options.HttpMessageHandlerFactory = _ => (factory ?? api.Factory).Server.CreateHandler();
             options.Transports = HttpTransportType.LongPolling;
             options.AccessTokenProvider = () => Task.FromResult(accessToken);
         })
@@ -31,6 +33,19 @@ public class MainHubTests(ApiFixture api)
         await using var connection = Connection(await api.SignInAsync());
         await connection.StartAsync();
         Assert.Equal(HubConnectionState.Connected, connection.State);
+    }
+
+    [Fact]
+    public async Task MainHub_keeps_the_error_details_from_clients_when_the_settings_turn_them_off()
+    {
+        var settings = new Dictionary<string, string> { ["Notifications:EnableDetailedErrors"] = "false" };
+        await using var factory = api.Factory.WithWebHostBuilder(builder => builder.ConfigureAppConfiguration((_, configuration) => configuration.AddInMemoryCollection(settings)));
+        await using var connection = Connection(await api.SignInAsync(), factory);
+        await connection.StartAsync();
+
+        var error = await Assert.ThrowsAsync<HubException>(() => connection.InvokeAsync("Subscribe", (object)null));
+
+        Assert.Equal("Failed to invoke 'Subscribe' due to an error on the server.", error.Message);
     }
 
     [Fact]

@@ -51,9 +51,8 @@ namespace Microsoft.Extensions.DependencyInjection
                     .AddNewtonsoftJsonProtocol() // IOptions<NewtonsoftJsonHubProtocolOptions> arrives second
                     .AddHubOptions<MainHub>(opts => // IOptions<HubOptions<THub>>
                     {
-                        // This runs for MainHub only and turns detailed errors on for it, whatever
-                        // Connection.EnableDetailedErrors says.
-                        opts.EnableDetailedErrors = true;
+                        // Detailed errors for MainHub follow Connection.EnableDetailedErrors, as
+                        // ConfigureMainHubOptions sets them; nothing here overrides them.
                     });
 
             return services;
