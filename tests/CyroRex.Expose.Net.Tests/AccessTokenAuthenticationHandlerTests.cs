@@ -1,7 +1,9 @@
 using System.Net;
 using System.Net.Http;
+using System.Security.Claims;
 using CyroRex.Expose.Net.AspNetCore;
 using CyroRex.Expose.Net.AspNetCore.Authentication;
+using CyroRex.Expose.Net.Security;
 using Microsoft.AspNetCore.Authentication;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -64,5 +66,21 @@ public class AccessTokenAuthenticationHandlerTests
         request.Headers.Add("x-access-token", Token);
 
         Assert.Equal("none", await (await client.SendAsync(request)).Content.ReadAsStringAsync());
+    }
+
+    [Fact]
+    public void A_user_s_subdomain_and_proxy_timeouts_are_read_from_their_own_claims()
+    {
+        var subdomainId = Guid.NewGuid();
+        var user = new ClaimsPrincipal(new ClaimsIdentity(
+        [
+            new Claim(ExposeClaimTypes.SubdomainIdentifier, subdomainId.ToString()),
+            new Claim(ExposeClaimTypes.ProxyClientConnectionTimeout, "00:00:30"),
+            new Claim(ExposeClaimTypes.ProxyEndpointConnectionTimeout, "00:01:00"),
+        ], "test"));
+
+        Assert.Equal([subdomainId], user.FindSubdomainIds());
+        Assert.Equal(TimeSpan.FromSeconds(30), user.ProxyClientConnectionTimeout());
+        Assert.Equal(TimeSpan.FromMinutes(1), user.ProxyEndpointConnectionTimeout());
     }
 }

@@ -96,7 +96,7 @@ public static class ClaimsPrincipalExtensions
 
     public static TimeSpan? ProxyClientConnectionTimeout(this ClaimsPrincipal self)
     {
-        var value = self.FindFirst(ExposeClaimTypes.SubdomainIdentifier)?.Value;
+        var value = self.FindFirst(ExposeClaimTypes.ProxyClientConnectionTimeout)?.Value;
 
         // A missing claim (null value) or unparsable text yields null instead of throwing; for
         // example "00:00:30" parses to 30 seconds.
@@ -110,7 +110,7 @@ public static class ClaimsPrincipalExtensions
 
     public static TimeSpan? ProxyEndpointConnectionTimeout(this ClaimsPrincipal self)
     {
-        var value = self.FindFirst(ExposeClaimTypes.SubdomainIdentifier)?.Value;
+        var value = self.FindFirst(ExposeClaimTypes.ProxyEndpointConnectionTimeout)?.Value;
 
         if (!TimeSpan.TryParse(value, formatProvider: System.Globalization.CultureInfo.InvariantCulture, out var result))
         {
