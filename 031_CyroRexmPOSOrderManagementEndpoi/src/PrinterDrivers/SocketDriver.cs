@@ -12,8 +12,8 @@ using CyroRex.mPOS.OrderManagement.Endpoints.Generic.Resources;
 namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.PrinterDrivers
 {
     /// <summary>
-    /// Sends the raw document bytes over TCP to one fixed IPv4 endpoint. Each driver owns one
-    /// socket, which is released in Dispose.
+    /// Sends the raw document bytes over TCP to one fixed IPv4 endpoint, on a new socket for
+    /// each print that is closed once the bytes are sent.
     /// </summary>
     internal sealed class SocketDriver : IPrinterDriver, IDisposable
     {
@@ -87,10 +87,14 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.PrinterDrivers
                 throw new ArgumentNullException(nameof(document));
             }
 
-            var socket = this.socket;
+            // A closed socket cannot connect again, so each print opens its own.
+            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp)
+            {
+                NoDelay = true
+            };
             var data = document.ToArray();
-            // Connect, send and close happen under one lock, so concurrent prints on the shared
-            // socket never interleave.
+            // Connect, send and close happen under one lock, so concurrent prints never
+            // interleave.
             lock (socketAccessLock)
             {
                 socket.Connect(ipEndpoint);
