@@ -1,8 +1,11 @@
+using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http.Connections;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using CyroRex.mPOS.Core.Events;
@@ -33,6 +36,32 @@ public class MainHubTests(ApiFixture api)
         await using var connection = Connection(await api.SignInAsync());
         await connection.StartAsync();
         Assert.Equal(HubConnectionState.Connected, connection.State);
+    }
+
+    private sealed class LogLines : ILoggerProvider, ILogger
+    {
+        public readonly List<string> Lines = [];
+        public ILogger CreateLogger(string categoryName) => this;
+        public IDisposable BeginScope<TState>(TState state) => null;
+        public bool IsEnabled(LogLevel logLevel) => true;
+        public void Log<TState>(LogLevel logLevel, EventId eventId, TState state, Exception exception, Func<TState, Exception, string> formatter)
+        {
+            lock (Lines) Lines.Add(formatter(state, exception));
+        }
+        public void Dispose() { }
+    }
+
+    [Fact]
+    public async Task MainHub_logs_the_user_and_device_of_a_connecting_client()
+    {
+        var log = new LogLines();
+        await using var factory = api.Factory.WithWebHostBuilder(builder => builder.ConfigureServices(services => services.AddSingleton<ILoggerFactory>(new LoggerFactory([log]))));
+        await using var connection = Connection(await api.SignInAsync(), factory);
+        await connection.StartAsync();
+
+        // The hub logs the connect once the handshake is answered, so the line may come a moment later.
+        var line = $"Client 'tester@POS1@{connection.ConnectionId}' connected.";
+        Assert.True(SpinWait.SpinUntil(() => { lock (log.Lines) return log.Lines.Contains(line); }, TimeSpan.FromSeconds(5)));
     }
 
     [Fact]

@@ -19,13 +19,14 @@ namespace CyroRex.Portos.Notifications.AspNetCoreSignalR.Server.Models
         public HubClient(HubCallerContext context)
         {
             this.context = context ?? throw new ArgumentNullException(nameof(context));
+            Identity = GetUserIdentity();
         }
 
         public string UserId => context.UserIdentifier;
 
         /// <summary>
-        /// Identity is never assigned in this class, so it stays null; HubClients matches on it
-        /// together with UserId.
+        /// The connecting user's identity, read when the client is made (null for an
+        /// unauthenticated user); HubClients matches on it together with UserId.
         /// </summary>
         public UserIdentity Identity { get; }
 
