@@ -92,13 +92,12 @@ public sealed class ApiConfiguration : IEquatable<ApiConfiguration>, IDeepClonea
     #region IEquatable
 
     /// <summary>
-    /// Authentication is left out of the hash; only client and extensions count.
+    /// Authentication and extensions are left out of the hash, as Equals compares only the client.
     /// </summary>
     public override int GetHashCode()
     {
         var hash = new HashCode();
         hash.Add(Client);
-        hash.Add(Extensions);
         var hashCode = hash.ToHashCode();
         return hashCode;
     }
