@@ -166,7 +166,8 @@ namespace WellaLio.API.Shopify
             LineItem item)
         {
             decimal unitPrice = item.Price ?? 0m;    // 0xPrice + xDiscount == xlineItemPrice
-            decimal quantity = item.Quantity is null ? decimal.One : item.Quantity.Value;
+            // An order line sells its current quantity, what is left after edits and removals.
+            decimal quantity = (item as LineItemEx)?.CurrentQuantity ?? item.Quantity ?? decimal.One;
 
             string? description = string.IsNullOrEmpty(item.SKU) ? null : $"SKU: {item.SKU}";
 
