@@ -246,9 +246,9 @@ namespace BlockStorage
 		public ReceiptNumber GetReceiptNumber() => (ReceiptNumber)BytesDataToValueRequired<uint>(StorageKey.ReceiptNumber2, UIntConverter.Instance);
 
 		/// <summary>
-		/// Decodes the signature key with the same string converter and casts it to ORPCode.
+		/// Decodes the signature key with the same string converter.
 		/// </summary>
-		public ORPCode GetUnprocessedRequestsSignature() => (ORPCode)BytesDataToValueRequired<string>(StorageKey.UnprocessedRequestsSignature2, StringConverter2.Instance);
+		public string GetUnprocessedRequestsSignature() => BytesDataToValueRequired<string>(StorageKey.UnprocessedRequestsSignature2, StringConverter2.Instance);
 
 		/// <summary>
 		/// Every part is required here, so a missing month or year throws instead of returning a
