@@ -79,7 +79,7 @@ internal partial class InterceptingDbContext : DbContext
             if (synchronization is not null)
                 await synchronization.ConfigureAwait(false);
 
-            var result = base.SaveChanges(acceptAllChangesOnSuccess);
+            var result = await base.SaveChangesAsync(acceptAllChangesOnSuccess, cancellationToken).ConfigureAwait(false);
 
             synchronization = interceptor?.SaveChangesCompletedAsync(new SavedChangesEventData(this, entities, acceptAllChangesOnSuccess, result), cancellationToken);
             if (synchronization is not null)
