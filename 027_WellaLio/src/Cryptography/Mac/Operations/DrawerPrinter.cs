@@ -146,14 +146,14 @@ namespace Cryptography.Mac.Operations
         {
             DrawerConnector drawerConnector;
 
-            // An explicit pin overrides the configured drawer pin.
-            if (pin != null)
-                drawerConnector = pin.Value.ToDrawerConnector();
-            else
-                drawerConnector = this.drawerConfiguration.Pin.ToDrawerConnector();
-
             try
             {
+                // An explicit pin overrides the configured drawer pin.
+                if (pin != null)
+                    drawerConnector = pin.Value.ToDrawerConnector();
+                else
+                    drawerConnector = this.drawerConfiguration.Pin.ToDrawerConnector();
+
                 // Connecting sits inside the try so connection errors are also turned into a
                 // failed result.
                 var connection = await this.connector.ConnectAsync(ct).ConfigureAwait(false);
