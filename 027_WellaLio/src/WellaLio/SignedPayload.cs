@@ -228,10 +228,10 @@ public sealed class SignedPayload : IEquatable<SignedPayload>, IComparable<Signe
                 return "Neplatny";
 
             case ReceiptType.Withdraw:
-                return "Vklad";
+                return "Vyber";
 
             case ReceiptType.Deposit:
-                return "Vyber";
+                return "Vklad";
 
             default:
                 // Any value not listed, such as an undefined integer cast to ReceiptType, throws.
