@@ -267,7 +267,7 @@ namespace App.Printing2
                 // Each report also overwrites finalOperationStatus, so the method returns the last
                 // status that was reported. Without a caller sink, no proxy is made and the
                 // default status is kept.
-                var progressProxy = progress is not null ? new Progress<BlockProgress>(x => progress.Report(finalOperationStatus = new MemoryStreamingStatus(x))) : null;
+                var progressProxy = progress is not null ? new SynchronousProgress<BlockProgress>(x => progress.Report(finalOperationStatus = new MemoryStreamingStatus(x))) : null;
 
                 // This converts a byte offset to a block index: byte 2048 becomes block 4.
                 var startAddress = (BlockAddress)(startSourceAddress / 512);
@@ -669,6 +669,14 @@ namespace App.Printing2
             // There is no finalizer here, but suppressing finalization follows the standard
             // dispose pattern.
             GC.SuppressFinalize(this);
+        }
+
+        /// <summary>
+        /// Runs the handler on the reporting thread, before Report returns.
+        /// </summary>
+        private sealed class SynchronousProgress<T>(Action<T> handler) : IProgress<T>
+        {
+            public void Report(T value) => handler(value);
         }
     }
 }
