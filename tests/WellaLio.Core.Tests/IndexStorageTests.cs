@@ -127,6 +127,35 @@ public sealed class IndexStorageTests : IDisposable
         Assert.Equal(4L, command.ExecuteScalar());
     }
 
+    [Fact]
+    public async Task BackupAtAStoredAddressIsAcceptedWhenEqualAndRefusedWhenDifferent()
+    {
+        // Each batch in a newly opened store: equal backups under Default, then a different one under Throw.
+        async Task InsertBackupAsync(uint blocksCount, string strategy)
+        {
+            var backup = Internals.New("WellaLio.Storage.Indexing.Domain.BackupEntry");
+            Internals.Set(backup, "Address", 7u);
+            Internals.Set(backup, "BlocksCount", blocksCount);
+            var entries = Array.CreateInstance(Internals.Type("WellaLio.Storage.Indexing.Domain.Entry"), 1);
+            entries.SetValue(backup, 0);
+            var options = Internals.New("WellaLio.Storage.Indexing.Domain.InsertBatchOptions");
+            var backups = options.GetType().GetProperty("Backups")!.GetValue(options)!;
+            Internals.Set(backups, "ValidationIssueResolverStrategy", Enum.Parse(Internals.Type("WellaLio.Storage.Indexing.Domain.ValidationIssueResolverStrategyAlias"), strategy));
+            using var store = Open();
+            await Internals.CallAsync(store, "InsertAsync", entries, options, CancellationToken.None);
+        }
+
+        await InsertBackupAsync(1u, "Default");
+        await InsertBackupAsync(1u, "Default");
+        await Assert.ThrowsAsync<WellaLio.Core.Exceptions.UniqueConstraintStorageException>(() => InsertBackupAsync(2u, "Throw"));
+
+        using var connection = new SqliteConnection(connectionString);
+        connection.Open();
+        using var command = connection.CreateCommand();
+        command.CommandText = "SELECT COUNT(*) FROM Backups";
+        Assert.Equal(1L, command.ExecuteScalar());
+    }
+
     public void Dispose()
     {
         SqliteConnection.ClearAllPools();

@@ -15,9 +15,11 @@ internal abstract class InsertBatchEntryValidator<TEntry> : IInsertBatchEntryVal
             throw new ArgumentNullException(nameof(options));
         }
 
-        // Only StopOnFirstIssue is carried over into the lookup options.
+        // StopOnFirstIssue is carried over, and the entries to insert are grouped by address
+        // together with the stored ones.
         LookupDuplicatesOptions lookupDuplicatesOptions = new() {
-            StopOnFirstIssue = options.StopOnFirstIssue
+            StopOnFirstIssue = options.StopOnFirstIssue,
+            EnvolveMemoryEntriesInLookup = true
         };
 
         var duplicateResults = await LookupDuplicatesAsync(entriesToInsert, lookupDuplicatesOptions, cancellationToken).ConfigureAwait(false);
