@@ -18,7 +18,6 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.PrinterDrivers
     internal sealed class SocketDriver : IPrinterDriver, IDisposable
     {
         private readonly IPEndPoint ipEndpoint;
-        private readonly Socket socket;
         private readonly object socketAccessLock = new object();
 
         public SocketDriver(string ipAddress, int port)
@@ -34,12 +33,6 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.PrinterDrivers
         public SocketDriver(IPEndPoint ipEndpoint)
         {
             this.ipEndpoint = ipEndpoint ?? throw new ArgumentNullException(nameof(ipEndpoint));
-            // InterNetwork limits this driver to IPv4. NoDelay turns off Nagle buffering, so short
-            // slips are sent at once.
-            this.socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp)
-            {
-                NoDelay = true
-            };
         }
 
         /// <summary>
@@ -87,8 +80,9 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.PrinterDrivers
                 throw new ArgumentNullException(nameof(document));
             }
 
-            // A closed socket cannot connect again, so each print opens its own.
-            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp)
+            // A closed socket cannot connect again, so each print opens its own. InterNetwork limits
+            // this driver to IPv4. NoDelay turns off Nagle buffering, so short slips are sent at once.
+            using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp)
             {
                 NoDelay = true
             };
@@ -105,7 +99,7 @@ namespace CyroRex.mPOS.OrderManagement.Endpoints.Generic.PrinterDrivers
 
         public void Dispose()
         {
-            socket.Dispose();
+            // Each print disposes its own socket, so the driver holds nothing to release.
         }
     }
 }
