@@ -64,6 +64,15 @@ public class PortosCoreRulesTests
     }
 
     [Fact]
+    public void Intersection_OfUnboundedAndBoundedRange_IsTheBoundedRange()
+    {
+        var march = new portos::CyroRex.Portos.Core.Models.Primitives.DateTimeOffsetRange(
+            new DateTimeOffset(2024, 3, 1, 0, 0, 0, TimeSpan.Zero), new DateTimeOffset(2024, 3, 31, 0, 0, 0, TimeSpan.Zero));
+
+        Assert.Equal(march, new portos::CyroRex.Portos.Core.Models.Primitives.DateTimeOffsetRange().Intersection(march));
+    }
+
+    [Fact]
     public void ToString_PriceWithoutCurrencyLabel_WritesTheAmount()
     {
         Assert.StartsWith("5.00", new Price(5m, (string)null!).ToString(System.Globalization.CultureInfo.InvariantCulture));

@@ -231,12 +231,12 @@ namespace CyroRex.Portos.Core.Models.Primitives
 
             if (x.IsUnbounded())
             {
-                return new Tuple<TValue?, TValue?>(x.From, x.To);
+                return new Tuple<TValue?, TValue?>(y.From, y.To);
             }
 
             if (y.IsUnbounded())
             {
-                return new Tuple<TValue?, TValue?>(y.From, y.To);
+                return new Tuple<TValue?, TValue?>(x.From, x.To);
             }
 
             var xFrom = x.From;
