@@ -91,6 +91,18 @@ public class ModelCopyTests
     }
 
     [Fact]
+    public void Customer_DeepClone_GivesANewTransactionTheNextId()
+    {
+        P.CreateCustomerCreditTransaction Deposit(decimal amount) => new() { Amount = new P.Price(amount, "EUR"), Type = P.CustomerCreditTransactionType.Deposit, CreationTime = DateTime.UtcNow };
+        var customer = new P.Customer(new P.Customer.CreateCustomer { Id = "C1", CreditCurrencyLabel = "EUR", Meta = new() });
+        customer.TryAddCreditTransaction(Deposit(10m), out _);
+        customer.TryAddCreditTransaction(Deposit(5m), out _);
+
+        Assert.True(customer.DeepClone().TryAddCreditTransaction(Deposit(1m), out var added));
+        Assert.Equal("3", added.Id);
+    }
+
+    [Fact]
     public void UserProfileDto_ToModel_KeepsTheVersion()
     {
         var profile = new UserProfileDto { UserName = "anna", _v = 7 }.ToModel();

@@ -158,8 +158,6 @@ public sealed class Customer : VersionableResource, IEquatable<Customer>, IDeepC
       throw new ArgumentNullException(nameof(customer));
     } //if
 
-    transactionIdGenerator = new(transactions);
-
     Id = customer.Id;
     ExternalId = customer.ExternalId;
     IsActive = customer.IsActive;
@@ -181,6 +179,7 @@ public sealed class Customer : VersionableResource, IEquatable<Customer>, IDeepC
     CreditAmount = customer.CreditAmount;
     CreditCurrencyLabel = customer.CreditCurrencyLabel;
     transactions = customer.transactions.DeepClone();
+    transactionIdGenerator = new(transactions);
     cards = customer.cards.DeepClone();
     Note = customer.Note;
     Meta = customer.Meta.Clone();
