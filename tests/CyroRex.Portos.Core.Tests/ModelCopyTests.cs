@@ -103,6 +103,14 @@ public class ModelCopyTests
     }
 
     [Fact]
+    public void StockTaking_DeepClone_KeepsTheVersion()
+    {
+        var stockTaking = new portos::CyroRex.Portos.Core.DTOs.StockTakingDto { Id = "S1", CreatedBy = new portos::CyroRex.Portos.Core.DTOs.UserInfoDto { Name = "Anna", UserName = "anna" }, CurrencyLabel = "EUR", _v = 4 }.ToModel();
+
+        Assert.Equal(4, stockTaking.DeepClone().GetVersion());
+    }
+
+    [Fact]
     public void UserProfileDto_ToModel_KeepsTheVersion()
     {
         var profile = new UserProfileDto { UserName = "anna", _v = 7 }.ToModel();

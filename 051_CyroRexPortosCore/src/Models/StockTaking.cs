@@ -104,7 +104,7 @@ namespace CyroRex.Portos.Core.Models
             CurrencyLabel = this.CurrencyLabel,
             Id = this.Id,
             Items = this.Items.DeepClone(),
-        };
+        }.SetVersionFrom(this);
 
         /// <summary>
         /// Returns a deep copy of current instance.
