@@ -14,9 +14,9 @@ public abstract class AggregateRootEqualityComparer<TEntity, TKey> :
         base.AreEqual(x, y)
         && StringComparer.Ordinal.Equals(x.ConcurrencyStamp, y.ConcurrencyStamp);
 
-    protected override void GetHashCode(TEntity obj, HashCode builder)
+    protected override void GetHashCode(TEntity obj, ref HashCode builder)
     {
-        base.GetHashCode(obj, builder);
+        base.GetHashCode(obj, ref builder);
 
         // The stamp goes into the hash with the same ordinal comparer used for equality, so equal
         // roots hash equal.

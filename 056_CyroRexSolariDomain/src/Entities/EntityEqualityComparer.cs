@@ -34,7 +34,7 @@ public abstract class EntityEqualityComparer<TEntity, TKey> : IEqualityComparer<
     protected virtual bool AreEqual([DisallowNull] TEntity x, [DisallowNull] TEntity y) =>
         Equals(x.Id, y.Id);
 
-    protected virtual void GetHashCode(TEntity obj, HashCode builder)
+    protected virtual void GetHashCode(TEntity obj, ref HashCode builder)
     {
         // A null id hashes as 0, so entities without an id land in the same bucket.
         builder.Add(obj.Id != null ? GetHashCode(obj.Id) : 0);
@@ -42,10 +42,10 @@ public abstract class EntityEqualityComparer<TEntity, TKey> : IEqualityComparer<
 
     public int GetHashCode(TEntity obj)
     {
-        // The builder is a struct passed by value, so fields added inside the overrides may not
-        // reach this copy.
+        // The builder is a struct passed by reference, so fields added inside the overrides reach
+        // this copy.
         var hash = new HashCode();
-        GetHashCode(obj, hash);
+        GetHashCode(obj, ref hash);
         return hash.ToHashCode();
     }
 }

@@ -15,9 +15,9 @@ public abstract class CreationAuditedEntityEqualityComparer<TEntity, TKey> :
         && x.CreationTime.ToUniversalTime() == y.CreationTime.ToUniversalTime()
         && x.CreatorId == y.CreatorId;
 
-    protected override void GetHashCode(TEntity obj, HashCode builder)
+    protected override void GetHashCode(TEntity obj, ref HashCode builder)
     {
-        base.GetHashCode(obj, builder);
+        base.GetHashCode(obj, ref builder);
 
         // Hash uses UTC too, to stay consistent with AreEqual.
         builder.Add(obj.CreationTime.ToUniversalTime());

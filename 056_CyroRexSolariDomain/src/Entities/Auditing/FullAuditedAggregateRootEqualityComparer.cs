@@ -22,11 +22,11 @@ namespace CyroRex.Solari.Domain.Entities.Auditing
                    && x.DeleterId == y.DeleterId;
         }
 
-        protected override void GetHashCode(TEntity obj, HashCode builder)
+        protected override void GetHashCode(TEntity obj, ref HashCode builder)
         {
             // Hash fields mirror the fields in AreEqual, so that equal entities always produce
             // equal hashes.
-            base.GetHashCode(obj, builder);
+            base.GetHashCode(obj, ref builder);
             builder.Add(obj.CreationTime.ToUniversalTime());
             builder.Add(obj.CreatorId);
             builder.Add(obj.LastModificationTime?.ToUniversalTime());

@@ -17,11 +17,11 @@ namespace CyroRex.Solari.Domain.Entities.Auditing
                    && x.DeleterId == y.DeleterId;
         }
 
-        protected override void GetHashCode(TEntity obj, HashCode builder)
+        protected override void GetHashCode(TEntity obj, ref HashCode builder)
         {
             // The base hash goes first, and the two added fields match the fields compared in
             // AreEqual.
-            base.GetHashCode(obj, builder);
+            base.GetHashCode(obj, ref builder);
             builder.Add(obj.DeletionTime?.ToUniversalTime());
             builder.Add(obj.DeleterId);
         }

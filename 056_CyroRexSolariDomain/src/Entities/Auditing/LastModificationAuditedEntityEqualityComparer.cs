@@ -14,11 +14,11 @@ namespace CyroRex.Solari.Domain.Entities.Auditing
                    && x.LastModifierId == y.LastModifierId;
         }
 
-        protected override void GetHashCode(TEntity obj, HashCode builder)
+        protected override void GetHashCode(TEntity obj, ref HashCode builder)
         {
             // The base hash comes first so that each level adds its fields to the same builder in
             // turn.
-            base.GetHashCode(obj, builder);
+            base.GetHashCode(obj, ref builder);
             builder.Add(obj.LastModificationTime?.ToUniversalTime());
             builder.Add(obj.LastModifierId);
         }
