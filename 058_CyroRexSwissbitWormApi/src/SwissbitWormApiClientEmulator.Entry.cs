@@ -6,9 +6,9 @@ namespace CyroRex.SwissbitWormApi;
 
 /// <summary>
 /// The layout of one entry on the emulated card, appended as whole 512-byte blocks:
-/// the magic "WORM", the data length (4 bytes, little-endian), the data, zero padding when needed so
-/// that the trailer lies in the last block, then the trailer: the entry's block count (4 bytes,
-/// little-endian) and the entry hash (32 bytes), then zero padding up to the block end.
+/// the magic "WORM", the data length (4 bytes, little-endian), the data, zero padding, then the
+/// trailer, which ends at the end of the last block: the entry's block count (4 bytes,
+/// little-endian) and the entry hash (32 bytes).
 /// The hash is SHA-256 over the previous entry's hash (nothing for the first entry), the header and
 /// the data, so every entry chains to the one before it.
 /// </summary>
@@ -24,7 +24,8 @@ public sealed partial class SwissbitWormApiClientEmulator
         int contentLength = EntryHeaderLength + data.Length;
 
         // The trailer must not cross a block boundary, so it moves to the next block when the
-        // content leaves too little room in its last block.
+        // content leaves too little room in its last block. It is written at the end of that block,
+        // so readers find the hash there even when its last bytes are zero.
         int trailerStart = contentLength;
         if (contentLength % BlockSize + EntryTrailerLength > BlockSize)
             trailerStart = contentLength.ToBlockCount() * BlockSize;
@@ -44,8 +45,8 @@ public sealed partial class SwissbitWormApiClientEmulator
             currentHash = new WormApiEntryHash(sha.GetHashAndReset());
         }
 
-        BinaryPrimitives.WriteUInt32LittleEndian(entry.AsSpan(trailerStart), (uint)blockCount);
-        currentHash.ToArray().CopyTo(entry, trailerStart + sizeof(uint));
+        BinaryPrimitives.WriteUInt32LittleEndian(entry.AsSpan(entry.Length - EntryTrailerLength), (uint)blockCount);
+        currentHash.ToArray().CopyTo(entry, entry.Length - WormApiEntryHash.Length);
 
         return entry;
     }

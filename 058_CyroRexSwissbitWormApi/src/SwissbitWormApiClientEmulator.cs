@@ -169,10 +169,8 @@ public sealed partial class SwissbitWormApiClientEmulator : ISwissBitWormApiClie
         _stream.Seek(_stream.Length - BlockSize, SeekOrigin.Begin);
         _stream.ReadExactly(lastBlock, 0, BlockSize);
 
-        // skip trailing 0x00 padding
+        // The trailer ends at the block end, so the hash is the last bytes of the block.
         int lastIndex = BlockSize - 1;
-        while (lastIndex >= 0 && lastBlock[lastIndex] == 0x00)
-            lastIndex--;
 
         const int hashLength = WormApiEntryHash.Length;
 

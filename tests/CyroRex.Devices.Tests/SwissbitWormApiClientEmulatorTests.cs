@@ -23,4 +23,21 @@ public class SwissbitWormApiClientEmulatorTests
         Assert.Equal("first"u8.ToArray(), emulator.ReadBlock(0).Data.AsSpan(8, 5).ToArray());
         Assert.Throws<ArgumentOutOfRangeException>(() => emulator.ReadBlock(3));
     }
+
+    [Fact]
+    public void An_entry_whose_hash_ends_in_a_zero_byte_is_still_chained_to_and_found()
+    {
+        var stream = new MemoryStream();
+        using var emulator = new SwissbitWormApiClientEmulator(42, stream);
+
+        var last = emulator.WriteData(new WormApiWriteRequest("entry"u8.ToArray()));
+        while (last.EntryHash.ToArray()[^1] != 0)
+            last = emulator.WriteData(new WormApiWriteRequest("entry"u8.ToArray()));
+        var zeroEndedStart = (int)(stream.Length / 512) - 1;
+
+        var next = emulator.WriteData(new WormApiWriteRequest("next"u8.ToArray()));
+
+        Assert.Equal(last.EntryHash.ToArray(), next.PreviousEntryHash!.ToArray());
+        Assert.Equal(zeroEndedStart + 1, (int)(uint)emulator.GetMemoryStatus().LastEntryStartAddress!.Value);
+    }
 }

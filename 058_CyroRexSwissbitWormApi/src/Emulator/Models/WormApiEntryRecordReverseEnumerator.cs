@@ -36,7 +36,7 @@ public sealed class WormApiEntryRecordReverseEnumerator : IEnumerator<WormApiEnt
         }
 
         var lastBlock = _client.ReadBlock((WormApiAddress)(int)_nextLastBlock).Data;
-        int end = ((ReadOnlySpan<byte>)lastBlock).LastNonZeroIndex();
+        int end = lastBlock.Length - 1;
         const int trailerLength = sizeof(uint) + WormApiEntryHash.Length;
         if (end < trailerLength - 1)
             throw new InvalidDataException("Corrupted WORM data: entry trailer not found in last block.");
