@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.Serialization;
 
 namespace CyroRex.Configuration.Binding.Exceptions
 {
@@ -32,6 +33,11 @@ namespace CyroRex.Configuration.Binding.Exceptions
 
         public KeyNotFoundException(string message, string key, Exception innerException)
             : base(message, key, innerException)
+        {
+        }
+
+        protected KeyNotFoundException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
