@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 
 namespace CyroRex.Metadata.Binding
 {
@@ -26,6 +27,10 @@ namespace CyroRex.Metadata.Binding
         }
 
         public KeyNotFoundException(string? message, string? key, Exception? innerException) : base(message, key, innerException)
+        {
+        }
+
+        protected KeyNotFoundException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
     }
