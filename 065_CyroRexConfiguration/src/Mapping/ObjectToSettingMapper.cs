@@ -27,6 +27,12 @@ namespace CyroRex.Configuration.Mapping
                 throw new ArgumentException(string.Format("Invalid destination type. Expecting '{0}'.", typeof(Setting<>)));
             }
 
+            // An unset Setting source stays unset, so mapping keeps "not given" apart from null.
+            if (source is ISetting setting && !setting.IsSet)
+            {
+                return Setting.Create(valueType, false, null);
+            }
+
             // A null source gives a set Setting with a null value, not an unset one, and the
             // nested value is mapped through the full mapper configuration.
             var value = source != null ? context.Mapper.Map(source, sourceType, valueType) : null;
