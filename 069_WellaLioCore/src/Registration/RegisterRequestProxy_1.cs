@@ -131,7 +131,7 @@ namespace Registration
         /// Cancels the token, then forces Canceled. If the operation is already finished, the
         /// setter throws InvalidOperationException.
         /// </summary>
-        public void Register()
+        public void Cancel()
         {
             ThrowIsDisposed();
 
@@ -139,7 +139,7 @@ namespace Registration
             ResetState(RegisterRequestState.Canceled);
         }
 
-        public void Cancel()
+        public void Register()
         {
             Initialize(CancellationToken.None);
         }
