@@ -41,12 +41,12 @@ namespace App.Receipts.Printing
 
         public static bool IsDoubleHeight(this TextFormat format)
         {
-            return format.HasFlag(TextFormat.DoubleWidth);
+            return format.HasFlag(TextFormat.DoubleHeight);
         }
 
         public static bool IsDoubleWidth(this TextFormat format)
         {
-            return format.HasFlag(TextFormat.DoubleHeight);
+            return format.HasFlag(TextFormat.DoubleWidth);
         }
 
         /// <summary>

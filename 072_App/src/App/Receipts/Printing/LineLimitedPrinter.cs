@@ -79,9 +79,9 @@ namespace App.Receipts.Printing
       }
 
       int length = content.Length;
-      // Double-height text uses half the width, at least 1. Width 42 gives 21, so a 50-character
+      // Double-width text uses half the width, at least 1. Width 42 gives 21, so a 50-character
       // string goes out as 21, 21 and 8 characters, which counts as three lines.
-      int chunkWidth = format.HasValue && FontStyleExtensions.IsDoubleHeight(format.Value) ? Math.Max(lineWidth / 2, 1) : lineWidth;
+      int chunkWidth = format.HasValue && FontStyleExtensions.IsDoubleWidth(format.Value) ? Math.Max(lineWidth / 2, 1) : lineWidth;
       int offset = 0;
 
       // Empty content writes nothing and counts no line.

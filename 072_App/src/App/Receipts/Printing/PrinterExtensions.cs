@@ -81,9 +81,9 @@ namespace App.Receipts.Printing
         throw new ArgumentNullException(nameof(obj));
       }
 
-      // Double-height text wraps at half the width, at least 1. LineWidth 42 gives 21, and
+      // Double-width text wraps at half the width, at least 1. LineWidth 42 gives 21, and
       // LineWidth 1 stays 1.
-      uint pageWidth = ((format != null) && FontStyleExtensions.IsDoubleHeight(format.Value))
+      uint pageWidth = ((format != null) && FontStyleExtensions.IsDoubleWidth(format.Value))
         ? Math.Max(obj.LineWidth / 2, 1U)
         : obj.LineWidth;
 
