@@ -100,9 +100,9 @@ namespace Printing
             var status = await ChduInstance.GetStatusAsync()
                 .ConfigureAwait(false);
 
-            // Only two statuses come back: a ready printer maps to BusyOperation, and any other
-            // state maps to BusyHardware.
-            return status.IsPrinterReady ? PrinterStatus.BusyOperation : PrinterStatus.BusyHardware;
+            // Only two statuses come back: a ready printer maps to Ready, and any other state maps
+            // to BusyHardware.
+            return status.IsPrinterReady ? PrinterStatus.Ready : PrinterStatus.BusyHardware;
         }
 
         #endregion
