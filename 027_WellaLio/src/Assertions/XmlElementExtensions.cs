@@ -33,7 +33,7 @@ namespace Assertions
             if (namespaceDefinition == null)
                 throw new ArgumentNullException(CB());
 
-            element.SetAttribute(namespaceDefinition.Prefix, namespaceDefinition.URI);
+            element.SetAttribute("xmlns:" + namespaceDefinition.Prefix, namespaceDefinition.URI);
         }
 
         public static bool TryGetAttribute(this XmlElement element, string localName, string namespaceUri, out string value)

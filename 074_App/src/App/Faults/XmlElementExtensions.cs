@@ -61,8 +61,8 @@ namespace App.Faults
                 throw new ArgumentNullException(StringTable.GetString23());
             }
 
-            // Prefix becomes the whole attribute name and NamespaceUri its value.
-            element.SetAttribute(xmlNamespace.Prefix, xmlNamespace.NamespaceUri);
+            // Declares the prefix on the element: xmlns:Prefix="NamespaceUri".
+            element.SetAttribute("xmlns:" + xmlNamespace.Prefix, xmlNamespace.NamespaceUri);
         }
 
         public static bool TryGetAttribute(this XmlElement element, string localName, string namespaceUri, out string value)
