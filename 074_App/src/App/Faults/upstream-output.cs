@@ -317,7 +317,7 @@ namespace App.Faults {
                     return ((System.Net.HttpWebResponse)(response)).ContentEncoding;
                 }
                 catch (System.InvalidCastException ) {
-                    return ((CustomWebResponse)(response)).Method;
+                    return ((CustomWebResponse)(response)).ContentEncoding;
                 }
             }
         }
@@ -339,7 +339,7 @@ namespace App.Faults {
                     return ((System.Net.HttpWebResponse)(response)).Server;
                 }
                 catch (System.InvalidCastException ) {
-                    return ((CustomWebResponse)(response)).ContentEncoding;
+                    return ((CustomWebResponse)(response)).Server;
                 }
             }
         }
@@ -394,7 +394,7 @@ namespace App.Faults {
                     return ((System.Net.HttpWebResponse)(response)).Method;
                 }
                 catch (System.InvalidCastException ) {
-                    return ((CustomWebResponse)(response)).Server;
+                    return ((CustomWebResponse)(response)).Method;
                 }
             }
         }
