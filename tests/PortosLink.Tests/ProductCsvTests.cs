@@ -76,6 +76,18 @@ namespace CyroRex.Portos.Link.Tests
         }
 
         [Fact]
+        public async Task Import_updates_a_product_the_server_holds_without_a_printer_list()
+        {
+            api.Lists["/api/v1/plus"] = Beer.Replace("\"OrderEndpointNames\":[]", "\"OrderEndpointNames\":null");
+            var file = Path.Combine(directory, "bez-tlaciarni.csv");
+            File.WriteAllText(file, "SKLAD;CISLO;NAZOV;CENA\nBar;12;Pivo;2,20\n", Encoding.UTF8);
+
+            var result = await service.ImportFromCsvAsync(file, ';', null, new Progress<ProgressValue>(), CancellationToken.None);
+
+            Assert.Equal(1u, result.UpdatedPlusCount);
+        }
+
+        [Fact]
         public async Task Import_stops_at_a_rate_the_server_does_not_know_before_writing_anything()
         {
             var file = Path.Combine(directory, "zla-dph.csv");

@@ -177,7 +177,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Models
 		internal IReadOnlyCollection<PartialOrderEndpoint> GetPartialOrderEndpoints ()
 		{
 			return this
-				.Where (i => (i.NewInstance != null) && (i.NewInstance.OrderEndpointNames?.Count != 0))
+				.Where (i => (i.NewInstance != null) && (i.NewInstance.OrderEndpointNames?.Count > 0))
 				.SelectMany (i => i.NewInstance.OrderEndpointNames)
 				.Distinct ()
 				.Where (i => !string.IsNullOrEmpty(i))
