@@ -185,5 +185,11 @@ internal sealed class PluDeltaCollection : DeltaCollection<PluDelta, Plu, IParti
     /// each PLU after the PLUs its receipt uses.
     /// </summary>
     public IEnumerable<PluDelta> GetOrderedItems()
-        => this.OrderBy(i => i, new PluDeltaSyncComparer(new PluReceiptDependencyComparer(new PluIdGraphs(this))));
+    {
+        // The comparer finds a receipt's components only in the graphs of the PLUs added here; a PLU
+        // given by several rows is added once.
+        var graphs = new PluIdGraphs(this);
+        graphs.AddRange(this.Where(i => i.State.IsCreateOrUpdate()).Select(i => i.NewInstance!).DistinctBy(p => PluId.Create(p)));
+        return this.OrderBy(i => i, new PluDeltaSyncComparer(new PluReceiptDependencyComparer(graphs)));
+    }
 }

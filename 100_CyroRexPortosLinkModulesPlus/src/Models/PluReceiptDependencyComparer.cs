@@ -43,8 +43,8 @@ internal sealed class PluReceiptDependencyComparer : IComparer<Plu>
             if (yGraph.IsDependentOn(xPluId)) return -1;
         }
 
-        // Unrelated items compare equal, so the order is not a total one; sorting results for
-        // independent recipe items may vary.
-        return 0;
+        // Unrelated items go by the number of items in their graphs: an item's graph holds its
+        // components' graphs and the item itself, so this keeps the order transitive.
+        return (xGraph?.Count ?? 0).CompareTo(yGraph?.Count ?? 0);
     }
 }
