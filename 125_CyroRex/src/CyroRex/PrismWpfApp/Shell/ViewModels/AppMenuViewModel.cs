@@ -156,15 +156,15 @@ internal sealed class AppMenuViewModel : ViewModelBase, IAppMenuViewModel, IAppM
         item.BadgeNumberChanged += OnItemBadgeNumberChanged;
         item.IsVisibleChanged += OnItemIsVisibleChanged;
 
-        lock (itemsLock)
+        DispatcherHelper.InvokeOnUI(() =>
         {
-            DispatcherHelper.InvokeOnUI(() =>
+            lock (itemsLock)
             {
                 items.Add(item);
 
                 CollectionView.Refresh();
-            });
-        }
+            }
+        });
 
         return this;
     }
@@ -186,15 +186,15 @@ internal sealed class AppMenuViewModel : ViewModelBase, IAppMenuViewModel, IAppM
 
         bool removed = false;
 
-        lock (itemsLock)
+        DispatcherHelper.InvokeOnUI(() =>
         {
-            DispatcherHelper.InvokeOnUI(() =>
+            lock (itemsLock)
             {
                 removed = items.Remove(item);
 
                 CollectionView.Refresh();
-            });
-        }
+            }
+        });
 
         // Only an entry that was actually removed is disposed.
         if (removed)
