@@ -259,7 +259,7 @@ internal sealed class InteractionService : IInteractionService
 
         try
         {
-            var parameters = new DialogParameters().SetOptions(options);
+            var parameters = new DialogParameters().SetOptions(options).SetIsPassword(isPassword);
             var result = await this.dialogService.ShowDialogAsync("PromptDialogView", parameters).ConfigureAwait(true);
 
             // Text may be null when the dialog returns no value, and callers of both prompt
