@@ -34,7 +34,7 @@ namespace Prism.Events
 			switch (handleStatus)
 			{
 				case EventHandleStatus.NotHandled:
-					result = EventNotificationResult.RegisteredNotHandled;
+					result = Subscriptions.Count == 0 ? EventNotificationResult.NotRegistered : EventNotificationResult.RegisteredNotHandled;
 					break;
 				case EventHandleStatus.HandledContinue:
 					result = EventNotificationResult.Handled;
