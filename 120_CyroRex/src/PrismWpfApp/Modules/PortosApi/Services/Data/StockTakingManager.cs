@@ -37,7 +37,8 @@ internal sealed class StockTakingManager : ManagerBase<StockTaking>, IStockTakin
     }
 
     /// <summary>
-    /// The base is given the "companies" resource type here, the same string CompanyManager uses.
+    /// The base is given the "stockTakings" resource name, the one the back-end's stock-taking
+    /// change notifications carry.
     /// </summary>
     private static NotificationDataStoreOptions CreateNotificationDataStoreOptions()
     {
