@@ -1,6 +1,5 @@
 using System.Buffers.Binary;
 using System.Collections;
-using CyroRex.SwissbitWormApi.Core.Extensions;
 
 namespace CyroRex.SwissbitWormApi.Emulator.Models;
 
@@ -36,13 +35,10 @@ public sealed class WormApiEntryRecordReverseEnumerator : IEnumerator<WormApiEnt
         }
 
         var lastBlock = _client.ReadBlock((WormApiAddress)(int)_nextLastBlock).Data;
-        int end = lastBlock.Length - 1;
+        // The trailer ends at the block end: the block count, then the hash.
         const int trailerLength = sizeof(uint) + WormApiEntryHash.Length;
-        if (end < trailerLength - 1)
-            throw new InvalidDataException("Corrupted WORM data: entry trailer not found in last block.");
-
-        var hash = new WormApiEntryHash(lastBlock.AsSpan(end - WormApiEntryHash.Length + 1, WormApiEntryHash.Length));
-        int blockCount = (int)BinaryPrimitives.ReadUInt32LittleEndian(lastBlock.AsSpan(end - trailerLength + 1, sizeof(uint)));
+        var hash = new WormApiEntryHash(lastBlock.AsSpan(lastBlock.Length - WormApiEntryHash.Length));
+        int blockCount = (int)BinaryPrimitives.ReadUInt32LittleEndian(lastBlock.AsSpan(lastBlock.Length - trailerLength, sizeof(uint)));
         long start = _nextLastBlock - blockCount + 1;
         if (blockCount <= 0 || start < 0)
             throw new InvalidDataException("Corrupted WORM data: invalid entry block count.");
