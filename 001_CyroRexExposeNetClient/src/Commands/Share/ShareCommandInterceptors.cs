@@ -35,12 +35,20 @@ public sealed class ShareCommandInterceptors : IEnumerable<IShareCommandIntercep
         {
             InvalidatableValue<Uri> invalidatableValue
                 = await interceptor.ClientCreatingAsync(
-                    uri,
+                    result.Value,
                     context,
                     cancellationToken).ConfigureAwait(false);
 
-            // Each interceptor gets the original URL, not the previous result, and only the last
-            // one's value is returned.
+            // Each interceptor gets the previous result's URL. Once an earlier value can be
+            // invalidated, the returned value is invalidated when it or the new one is.
+            if (result.IsInvalidatable)
+            {
+                var combined = new InvalidatableValue<Uri>(invalidatableValue.Value);
+                result.OnInvalidated((_, _) => combined.Invalidate());
+                invalidatableValue.OnInvalidated((_, _) => combined.Invalidate());
+                invalidatableValue = combined;
+            }
+
             result = invalidatableValue;
         }
 
