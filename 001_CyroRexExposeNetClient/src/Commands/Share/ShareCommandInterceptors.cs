@@ -90,9 +90,9 @@ public sealed class ShareCommandInterceptors : IEnumerable<IShareCommandIntercep
             exception = result.Exception;
         }
 
-        // If none handles it, the unhandled result built from the first exception is returned, not
-        // the last swapped one.
-        return value;
+        // If none handles it, the unhandled result keeps the first exception as the original and
+        // carries the last swapped one.
+        return HandleErrorResult.Unhandled(value.OriginalException, exception);
     }
 
 
