@@ -182,11 +182,25 @@ internal sealed class ExposeProxyManager : IDisposable
             }
         }
 
+        Task OnDisconnectedAsync(object? sender, DisconnectionInfo info, CancellationToken ct)
+        {
+            // A failed connect or a close by the server ends the wait with an error, since no
+            // reconnect follows. This call's own close is by user and leaves the wait to the
+            // handler that sent the response.
+            if (info.Type != DisconnectionType.ByUser)
+            {
+                tcs.TrySetException(info.Exception ?? new System.Net.WebSockets.WebSocketException(System.Net.WebSockets.WebSocketError.ConnectionClosedPrematurely));
+            }
+
+            return Task.CompletedTask;
+        }
+
         // Handlers are attached before Start so the Connected change cannot be missed.
         try
         {
             socketClient.Received += OnClientReceivedAsync;
             socketClient.StateChanged += OnStateChangedAsync;
+            socketClient.Disconnected += OnDisconnectedAsync;
 
             connectStopwatch.Start();
             socketClient.Start();
@@ -199,6 +213,7 @@ internal sealed class ExposeProxyManager : IDisposable
             // Detached first so no handler runs while the socket closes.
             socketClient.Received -= OnClientReceivedAsync;
             socketClient.StateChanged -= OnStateChangedAsync;
+            socketClient.Disconnected -= OnDisconnectedAsync;
 
             try
             {
