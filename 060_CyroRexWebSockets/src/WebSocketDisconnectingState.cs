@@ -13,6 +13,7 @@ internal sealed class WebSocketDisconnectingState : WebSocketStateBase
 	public WebSocketDisconnectingState(WebSocketDisconnectingStateContext context)
 		: base(WebSocketState.Disconnecting)
 	{
+		Receive = context.Receive;
 		DisconnectionType = context.DisconnectionType;
 		Status = context.Status;
 		StatusDescription = context.StatusDescription;
@@ -20,8 +21,8 @@ internal sealed class WebSocketDisconnectingState : WebSocketStateBase
 	}
 
 	/// <summary>
-	/// Left unset by the constructor, so Receive is always null in this state even when the context
-	/// held a transport.
+	/// The transport being closed, taken from the context; null when the close happens before a
+	/// connection exists.
 	/// </summary>
 	public override WebSocketTransportContext? Receive { get; protected init; }
 

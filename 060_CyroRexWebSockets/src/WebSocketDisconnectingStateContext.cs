@@ -10,7 +10,7 @@ internal sealed class WebSocketDisconnectingStateContext
 {
 	public WebSocketDisconnectingStateContext(WebSocketTransportContext? receive, DisconnectionType disconnectionType, WebSocketCloseStatus? status, string? statusDescription = default, Exception? error = default)
 	{
-		// Kept here, but the disconnecting state copies everything except the transport.
+		// The disconnecting state copies everything, the transport included.
 		Receive = receive;
 
 		DisconnectionType = disconnectionType;
