@@ -73,7 +73,8 @@ public sealed class PhysicalAddress : IDeepCloneable<PhysicalAddress>, IDeepClon
             throw new ArgumentException(ValidationMessages.InvalidFormat, nameof(municipality));
         }
 
-        if (!IsBuildingNumberValid(buildingNumber))
+        // The empty default means no building number and is not checked.
+        if (buildingNumber != string.Empty && !IsBuildingNumberValid(buildingNumber))
         {
             throw new ArgumentException(ValidationMessages.InvalidFormat, nameof(buildingNumber));
         }
