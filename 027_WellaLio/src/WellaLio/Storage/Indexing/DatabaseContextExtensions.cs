@@ -212,6 +212,8 @@ internal static class DatabaseContextExtensions
 		// the same UUID that were sent the same number of times. SendingCount is used only there.
 		pars.Add(new SqliteParameter(nameof(RegistrationBase.UUID), requestEntry.UUID));
 		pars.Add(new SqliteParameter(nameof(RegistrationBase.SendingCount), requestEntry.SendingCount));
+		// The same-external-id count leaves out the entry itself: its id is its row's ROWID.
+		pars.Add(new SqliteParameter("EntryId", requestEntry.Id));
 
 		// FirstAsync throws InvalidOperationException if the query returns no row. Callers depend
 		// on getting exactly one populated result, and the COALESCE(..., 0) wrappers turn missing
