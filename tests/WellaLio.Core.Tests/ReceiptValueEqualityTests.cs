@@ -39,4 +39,13 @@ public class ReceiptValueEqualityTests
 
         Assert.False(okp == other);
     }
+
+    [Fact]
+    public void ReceiptKeepsAnEightDigitIco()
+    {
+        var data = Receipts.Deposit();
+        data.ICO = new ICO("12345678");
+
+        Assert.Equal("12345678", (string)new ReceiptRegistrationRequestReceipt(data).ICO);
+    }
 }

@@ -92,8 +92,9 @@ namespace WellaLio.Core.Data {
 				return value;
 			}
 
+			// An eight-digit value is kept as given, so it stays valid and clones unchanged.
 			if (IsValidUnnormalized(value)) {
-				return "+999+999+" + value;
+				return value;
 			}
 
 			// Anything matching neither form throws, so Normalize never returns null.
