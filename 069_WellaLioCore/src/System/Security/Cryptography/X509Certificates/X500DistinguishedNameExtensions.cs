@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace System.Security.Cryptography.X509Certificates
 {
@@ -69,9 +70,9 @@ namespace System.Security.Cryptography.X509Certificates
         }
 
         /// <summary>
-        /// Splits on every comma and equals sign, so a value containing either throws
-        /// FormatException. An empty name also throws FormatException. A repeated attribute, such
-        /// as two OU parts, keeps the value of its first part. Keys match
+        /// Splits on the commas outside quotes and on the first equals sign of each part, and
+        /// gives a quoted value without its quotes. An empty name throws FormatException. A
+        /// repeated attribute, such as two OU parts, keeps the value of its first part. Keys match
         /// case-sensitively.
         /// </summary>
         public static IDictionary<string, string> Parse(this X500DistinguishedName self)
@@ -82,8 +83,7 @@ namespace System.Security.Cryptography.X509Certificates
             }
 
             var name = self.Name;
-            return name
-                    .Split(',')
+            return Regex.Split(name, ",(?=(?:[^\"]*\"[^\"]*\")*[^\"]*$)")
                     .Select(c => c.Trim())
                     .Select(c =>
                     {
@@ -92,7 +92,7 @@ namespace System.Security.Cryptography.X509Certificates
                             throw new ArgumentNullException("x509 distinguished name part");
                         }
 
-                        var parts = c.Split('=');
+                        var parts = c.Split('=', 2);
                         if (parts.Length != 2)
                         {
                             throw new FormatException("Expecting explicit mapping between param-value");
@@ -100,6 +100,11 @@ namespace System.Security.Cryptography.X509Certificates
 
                         var key = parts[0];
                         var value = parts[1];
+                        if (value.Length > 1 && value[0] == '"' && value[value.Length - 1] == '"')
+                        {
+                            value = value.Substring(1, value.Length - 2).Replace("\"\"", "\"");
+                        }
+
                         return new KeyValuePair<string, string>(key, value);
                     })
                     .GroupBy(c => c.Key)
