@@ -213,11 +213,9 @@ namespace WellaLio.Infrastructure.Printing.Printers.Pdf
                 printJob.SetInfo("FIK_IC_DPH", receipt.ICDPH.ToString());
             }
 
-            // This uses the same key as ICDPH, so when both values are present the ICO value is
-            // the one that remains.
             if (receipt.ICO != null)
             {
-                printJob.SetInfo("FIK_IC_DPH", receipt.ICO.ToString());
+                printJob.SetInfo("FIK_ICO", receipt.ICO.ToString());
             }
 
             if (receipt.Customer != null)
