@@ -16,4 +16,14 @@ public class HttpWebResponseAdapterTests
 
         Assert.Equal(response.GetType().GetProperty(property)!.GetValue(response), adapter.GetType().GetProperty(property)!.GetValue(adapter));
     }
+
+    [Fact]
+    public void AdapterOfARebuiltResponseReadsTheCharacterSetOfItsContentType()
+    {
+        var response = Internals.New("App.Faults.CustomWebResponse");
+        Internals.Set(response, "ContentType", "text/xml; charset=utf-8");
+        var adapter = Internals.New("App.Faults.HttpWebResponseAdapter", response);
+
+        Assert.Equal("utf-8", adapter.GetType().GetProperty("CharacterSet")!.GetValue(adapter));
+    }
 }

@@ -328,7 +328,7 @@ namespace App.Faults {
                     return ((System.Net.HttpWebResponse)(response)).CharacterSet;
                 }
                 catch (System.InvalidCastException ) {
-                    return ((CustomWebResponse)(response)).Location;
+                    return System.Net.Http.Headers.MediaTypeHeaderValue.TryParse(((CustomWebResponse)(response)).ContentType, out var mediaType) ? mediaType.CharSet : null;
                 }
             }
         }
