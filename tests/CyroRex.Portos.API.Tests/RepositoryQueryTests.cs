@@ -1,15 +1,19 @@
 using CyroRex.Data;
 using CyroRex.Data.Exceptions;
 using CyroRex.Data.Querying;
+using System.Security.Claims;
+using CyroRex.Math;
 using CyroRex.mPOS.Core.Interfaces.Repositories;
 using CyroRex.mPOS.Core.Models;
 using CyroRex.mPOS.Core.Models.Queries;
+using CyroRex.mPOS.Core.Models.Security;
+using CyroRex.mPOS.Core.Services;
 using CyroRex.NData.Operations;
 
 namespace CyroRex.Portos.API.Tests;
 
 /// <summary>
-/// The repositories the API registers, querying the MongoDB stand-in.
+/// The repositories the API registers, querying the MongoDB stand-in, and a service that saves through them.
 /// </summary>
 [Collection("api")]
 public class RepositoryQueryTests(ApiFixture api)
@@ -53,5 +57,30 @@ public class RepositoryQueryTests(ApiFixture api)
 
         await Assert.ThrowsAsync<DuplicateKeyException>(() => numberings.Create(
             new StockTransferNumbering { Id = "income-2", Type = StockTransferType.Income, Format = "P{0}", IsActive = true }, CancellationToken.None));
+    }
+
+    [Fact]
+    public async Task A_stock_transfer_that_cannot_be_saved_leaves_the_stock_as_it_was()
+    {
+        var plus = api.Get<IPluRepository>();
+        await plus.UpdateOrCreate(new Plu { Code = 7001, StockName = "Sklad", Name = "Káva", RetailPrice = new Money(2m, "EUR"), StockQuantity = new Quantity(0m, "ks"), StockValue = new Money(0m, "EUR") }, CancellationToken.None);
+        var user = new PortosPrincipal(new PortosIdentity(new[] { new Claim(ClaimTypes.NameIdentifier, "anna"), new Claim(ClaimTypes.Name, "Anna"),
+            new Claim(ClaimTypes.Role, "stockTransferCreate"), new Claim(ClaimTypes.Role, "stockTransferUpdate"),
+            new Claim("http://www.schemas.cyrorex.sk/ws/2019/09/identity/claims/devicenameclaim", "BO1"),
+            new Claim("http://www.schemas.cyrorex.sk/ws/2019/09/identity/claims/deviceenvironmentnameclaim", "BackOffice") }, "test"));
+        StockTransfer Income(decimal quantity) => new StockTransfer
+        {
+            Id = "st-7001", Type = StockTransferType.Income, DocumentNumber = "P7001", CurrencyLabel = "EUR", CreatedBy = new UserInfo("Anna", "anna"),
+            CreatedAt = new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc), DocumentDate = new DateTime(2024, 3, 1, 0, 0, 0, DateTimeKind.Utc),
+            Items = { new StockTransferItem { DestinationPlu = new StockTransferItemPlu { Code = 7001, StockName = "Sklad", Name = "Káva",
+                Quantity = new Quantity(quantity, "ks"), UnitRetailPrice = new Money(2m, "EUR"), UnitPurchasePrice = new Money(1m, "EUR"), Vat = new VatInfo(1, 20) } } },
+        };
+        var transfers = api.Get<IStockTransferService>();
+        await transfers.Create(user, Income(5m), CancellationToken.None);
+
+        // The id is taken, so the second create fails at the save after the stock was adjusted.
+        await Assert.ThrowsAsync<CyroRex.Validation.ValidationException>(() => transfers.Create(user, Income(8m), CancellationToken.None));
+
+        Assert.Equal(5m, (await plus.Get(new PluId(7001, "Sklad"), CancellationToken.None)).StockQuantity!.Value.Amount);
     }
 }

@@ -222,16 +222,23 @@ namespace CyroRex.mPOS.Core.Services
                 cancellationToken.ThrowIfCancellationRequested();
 
                 // Stock quantities are changed before the transfer is stored. If the save then
-                // fails, the quantity changes already applied are not reversed in this method.
+                // fails, the reverse delta (from the incoming transfer back to the stored one) puts
+                // them back, as Delete reverses a stored transfer.
                 await ApplyStockTransferDelta(stockTransferDelta, user, CancellationToken.None);
 
                 try
                 {
                     stockTransfer = await saveDelegate(stockTransfer, CancellationToken.None);
                 }
-                catch (DuplicateKeyException e)
+                catch (Exception e)
                 {
-                    throw e.ToValidationException();
+                    await ApplyStockTransferDelta(new StockTransferDelta(stockTransfer, stockTransferDelta.OriginalInstance), user, CancellationToken.None);
+                    if (e is DuplicateKeyException duplicateKeyException)
+                    {
+                        throw duplicateKeyException.ToValidationException();
+                    }
+
+                    throw;
                 }
 
                 // Created, Updated or Deleted is decided from the delta, that is, from whether an

@@ -192,15 +192,22 @@ namespace CyroRex.Portos.Core.Services
 				// stock quantities change.
 				cancellationToken.ThrowIfCancellationRequested();
 				// Stock quantities are adjusted before the transfer is saved; if the save fails
-				// afterwards, those adjustments have already been applied.
+				// afterwards, the reverse delta (from the incoming transfer back to the stored one)
+				// puts them back, as Delete reverses a stored transfer.
 				await ApplyStockTransferDelta(stockTransferDelta, user, CancellationToken.None);
 				try
 				{
 					stockTransfer = await saveDelegate(stockTransfer, CancellationToken.None);
 				}
-				catch (StorageDuplicateKeyException ex)
+				catch (Exception ex)
 				{
-					throw ex.ToValidationException();
+					await ApplyStockTransferDelta(new StockTransferDelta(stockTransfer, stockTransferDelta.OriginalInstance), user, CancellationToken.None);
+					if (ex is StorageDuplicateKeyException duplicateKeyException)
+					{
+						throw duplicateKeyException.ToValidationException();
+					}
+
+					throw;
 				}
 
 				// The action comes from the delta, which compares the stored original with the
