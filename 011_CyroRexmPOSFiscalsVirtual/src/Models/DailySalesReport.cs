@@ -165,6 +165,8 @@ namespace CyroRex.mPOS.Fiscals.Virtual.Models
       returnAmount += ticket.RepaymentAmountNetto;
       returnCount += ticket.RepaymentItemsCount;
 
+      GrandTotal += ticket.TotalAmountNetto;
+
       return new FiscalClosedRecordInfo(ticketRecordNumber, Number, currentSystemDate, dsrSerialNumber);
     }
 
