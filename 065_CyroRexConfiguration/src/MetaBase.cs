@@ -29,14 +29,14 @@ namespace CyroRex.Configuration
         }
 
         /// <summary>
-        /// Matches by plain ordinal prefix, with no delimiter check. Removing "ab" also removes
-        /// "abc" and "ab:x", as well as "ab" itself.
+        /// Matches the key itself and the keys below it, as HasScope does. Removing "ab" removes
+        /// "ab" and "ab:x", but keeps "abc".
         /// </summary>
         public void RemoveScope(string key)
         {
             foreach (string itemKey in Data
                 .Keys
-                .Where(k => k.StartsWith(key, StringComparison.Ordinal))
+                .Where(k => KeyComparer.Equals(k, key) || k.StartsWith(key + MetaPath.KeyDelimiter, StringComparison.Ordinal))
                 .ToArray())
             {
                 Data.Remove(itemKey);

@@ -43,6 +43,17 @@ public class ConfigurationTests
     }
 
     [Fact]
+    public void Removing_a_scope_keeps_the_keys_that_only_share_its_prefix()
+    {
+        var meta = new MetaJsonSerializer().Deserialize(new StringReader("{\"Printer\":{\"Name\":\"POS-1\"},\"PrinterCopies\":2}"));
+
+        meta.SetScope("Printer", (IMeta?)null);
+
+        Assert.False(meta.HasScope("Printer"));
+        Assert.Equal(2, meta.GetOptionalInt32("PrinterCopies"));
+    }
+
+    [Fact]
     public void A_setting_that_looks_like_a_date_is_kept_as_text()
     {
         var meta = new MetaJsonSerializer().Deserialize(new StringReader("{\"Since\":\"2024-01-02T03:04:05\"}"));
