@@ -50,6 +50,17 @@ public class RepositoryQueryTests(ApiFixture api)
     }
 
     [Fact]
+    public async Task A_legacy_ticket_query_by_device_counts_the_open_tickets_of_that_device()
+    {
+        var tickets = api.Get<ITicketRepository>();
+        await tickets.Create(new Ticket("EUR", "POS-LEGACY", null) { Name = "Stol 1" }, CancellationToken.None);
+
+        var query = new CyroRex.mPOS.Core.Models.Queries.Legacy.V1.TicketQuery { DeviceName = "POS-LEGACY" };
+
+        Assert.Equal(1, await tickets.Count((TicketQueryFilter)query, CancellationToken.None));
+    }
+
+    [Fact]
     public async Task A_second_numbering_of_the_same_transfer_type_is_refused_by_the_unique_index()
     {
         var numberings = api.Get<IStockTransferNumberingRepository>();

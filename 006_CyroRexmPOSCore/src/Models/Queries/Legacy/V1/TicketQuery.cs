@@ -261,7 +261,7 @@ namespace CyroRex.mPOS.Core.Models.Queries.Legacy.V1
             if (query.CloseDateTo.HasValue)
                 filter.CloseDate.LessThanOrEqual(query.CloseDateTo.Value);
             if (query.DeviceName.IsNotNullNorEmpty())
-                filter.CloseInfoDeviceName.Equal(query.DeviceName);
+                filter.DeviceName.SetValue(new[] { query.DeviceName });
             if (query.DsrNumberFrom.HasValue)
                 filter.CloseInfoDailySalesReportNumber.GreaterThanOrEqual(query.DsrNumberFrom.Value);
             if (query.DsrNumberTo.HasValue)
