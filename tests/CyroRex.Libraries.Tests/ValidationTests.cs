@@ -1,4 +1,5 @@
 using CyroRex.Validation;
+using CyroRex.Validation.Extensions;
 
 namespace CyroRex.Libraries.Tests;
 
@@ -74,5 +75,6 @@ public class ValidationTests
         Assert.Throws<ArgumentNullException>(() => new MemberValidationFailure("", "message"));
         Assert.Throws<ArgumentException>(() => new MemberValidationFailure("Name", ""));
         Assert.Equal("E1", new MemberValidationFailure("Name", null!, "E1", null).Code);
+        Assert.Equal("E1", new MemberValidationFailure("Name", "", "E1", null).ToItemFailure(1, "Lines").Code);
     }
 }

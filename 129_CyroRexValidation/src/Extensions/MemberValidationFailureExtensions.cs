@@ -50,12 +50,8 @@ namespace CyroRex.Validation.Extensions
             var memberName = Validator.CreateIndexedMemberName(index, memberAccessorPrefix);
 
             // Example: index 1, prefix "Lines", member "Qty" gives "Lines[1].Qty". The code is
-            // copied after construction because this constructor takes no code; a failure with a
-            // code but no message is rejected here.
-            return new MemberValidationFailure(memberName + "." + self.MemberName, self.Message, self.Value)
-            {
-                Code = self.Code
-            };
+            // passed to the constructor, so a failure with a code but no message is kept.
+            return new MemberValidationFailure(memberName + "." + self.MemberName, self.Message, self.Code, self.Value);
         }
     }
 }
