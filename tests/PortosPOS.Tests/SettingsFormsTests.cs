@@ -59,7 +59,7 @@ public sealed class SettingsFormsTests : IDisposable
     }
 
     [Fact]
-    public void The_save_prompt_stays_on_cancel_and_discards_and_leaves_on_zahodit_zmeny()
+    public void The_save_prompt_stays_on_cancel_or_a_failed_save_and_discards_and_leaves_on_zahodit_zmeny()
     {
         using var settings = AppSettings.Load(Path.Combine(directory, "appsettings.json"));
         var eventAggregator = new EventAggregator();
@@ -74,6 +74,12 @@ public sealed class SettingsFormsTests : IDisposable
         login.IsNumericKeyboardVisible = true;
 
         ((Prompt)(object)prompt).Answer = ConfirmationButtons.Cancel;
+        page.ConfirmNavigationRequest(new NavigationContext(null, new Uri("Menu", UriKind.Relative)), result => leaves = result);
+        Assert.False(leaves);
+        Assert.True(login.IsNumericKeyboardVisible);
+
+        Directory.CreateDirectory(Path.Combine(directory, "appsettings.json"));
+        ((Prompt)(object)prompt).Answer = ConfirmationButtons.Yes;
         page.ConfirmNavigationRequest(new NavigationContext(null, new Uri("Menu", UriKind.Relative)), result => leaves = result);
         Assert.False(leaves);
         Assert.True(login.IsNumericKeyboardVisible);

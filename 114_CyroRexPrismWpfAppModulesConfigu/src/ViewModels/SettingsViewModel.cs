@@ -94,16 +94,19 @@ internal sealed class SettingsViewModel :
 		var canContinue = await this.RaiseSaveChangesPromptIfDirtyAsync().ConfigureAwait(true);
 		if (!canContinue)
 		{
-			// Closing is cancelled only when the user picks Cancel in the save prompt.
+			// Closing is cancelled when the user picks Cancel in the save prompt or the save fails.
 			e.CancelApplicationClosing();
 		}
 	}
 
 	private void OnSaveSettings()
 	{
-		// SaveSettings catches its own errors, so after a failed save the forms are still refilled
-		// from stored values and the page is left, which drops the edits.
-		this.SaveSettings();
+		// SaveSettings catches its own errors; after a failed save the page stays with the edits.
+		if (!this.SaveSettings())
+		{
+			return;
+		}
+
 		this.PrefillFormsWithSavedAppSettings();
 		this.NavigateBack();
 	}
@@ -127,17 +130,19 @@ internal sealed class SettingsViewModel :
 		sectionForm?.ResetToFactorySettings();
 	}
 
-	private void SaveSettings()
+	private bool SaveSettings()
 	{
 		try
 		{
 			this.Forms.SaveEditableForms();
 			_ = this.interactionService.RaiseSnackbarAsync("Nastavenia boli uložené.");
+			return true;
 		}
 		catch (Exception ex)
 		{
 			var options = new NotificationOptions("Nastavenia sa nepodarilo uložiť", ex.Message);
 			_ = this.interactionService.RaiseNotificationAsync(options);
+			return false;
 		}
 	}
 
@@ -165,15 +170,15 @@ internal sealed class SettingsViewModel :
 
 		var result = await this.interactionService.RaiseSaveChangesPromptAsync().ConfigureAwait(true);
 		// Cancel means stay on the page. Yes saves, and No ("Zahodiť zmeny") discards. In every case
-		// except Cancel the forms are refilled from stored settings before leaving.
+		// except Cancel and a failed save the forms are refilled from stored settings before leaving.
 		if (result == ConfirmationButtons.Cancel)
 		{
 			return false;
 		}
 
-		if (result == ConfirmationButtons.Yes)
+		if (result == ConfirmationButtons.Yes && !this.SaveSettings())
 		{
-			this.SaveSettings();
+			return false;
 		}
 
 		this.PrefillFormsWithSavedAppSettings();
