@@ -39,6 +39,7 @@ namespace CyroRex.Portos.Link.Tests
         [Fact]
         public async Task Import_updates_the_known_product_and_creates_the_new_one_with_its_category_stock_and_printer()
         {
+            api.Lists["/api/v1/plus"] = Beer.Replace("\"Receipt\":[]", "\"Receipt\":[{\"PluId\":{\"Code\":5,\"StockName\":\"Bar\"},\"Quantity\":{\"Amount\":0.5,\"Unit\":\"l\"}}]");
             var file = Path.Combine(directory, "tovary.csv");
             File.WriteAllText(file,
                 "SKLAD;CISLO;NAZOV;SKUPINA;TLACIARNE;DPH;CENA\n" +
@@ -52,6 +53,7 @@ namespace CyroRex.Portos.Link.Tests
             var update = Assert.Single(api.Requests, r => r.Method == "PUT" && r.Path.StartsWith("/api/v1/plus"));
             Assert.Equal("/api/v1/plus/p12", update.Path);
             Assert.Equal(2.20m, update.Body["RetailPrice"].Value<decimal>("Amount"));
+            Assert.Equal(5, update.Body["Receipt"][0]["PluId"].Value<int>("Code"));  // the recipe is kept
             var create = Assert.Single(api.Requests, r => r.Method == "POST" && r.Path == "/api/v1/plus");
             Assert.Equal("Guláš", create.Body.Value<string>("Name"));
             Assert.Equal(1, create.Body.Value<int>("Code"));                 // first free code of the new stock

@@ -131,7 +131,7 @@ namespace CyroRex.Portos.Link.ExportModules.Plus.Csv.Models
 				model.StockQuantity = null;
 				model.StockValue = null;
 				model.LastPurchasePrice = null;
-				model.Receipt = (model.Type == PluType.Recipe) ? new PluReceipt (): null;
+				model.Receipt = (model.Type == PluType.Recipe) ? (model.Receipt ?? new PluReceipt ()): null;
 			}
 
 			var validationResult = model.Validate ();
