@@ -36,6 +36,21 @@ public sealed class LinkViewModelsTests
     }
 
     [Fact]
+    public void A_sale_csv_row_names_the_customers_company()
+    {
+        var item = new TicketItem(new TicketItemPlu(new TicketItemPluData { Name = "Káva" })) { UnitPrice = new UnitPrice(1.5m, "EUR"), Quantity = new CyroRex.Math.Quantity(1m) };
+        var ticket = new Ticket("EUR", new[] { item }, null, new CyroRex.Portos.Core.DTOs.TicketCloseInfoDto { Number = 1 }.ToModel())
+        {
+            CloseDate = DateTime.Now,
+            Employee = new UserInfo("Jana", "jana"),
+            Customer = new CustomerInfo { Company = new CustomerCompany(new CreateUpdateCustomerCompany { Name = "Firma s.r.o.", CRN = "12345678" }) },
+        };
+
+        var entry = Assert.Single(ticket.ToCsvEntries());
+        Assert.Equal(("Firma s.r.o.", "12345678"), (entry.TicketCustomerCompanyName, entry.TicketCustomerCrn));
+    }
+
+    [Fact]
     public void Sale_settings_show_the_picked_folder_and_the_factory_settings()
     {
         using var viewModel = new SaleModuleSettingsViewModel(new SignedOut(), new FileDialogs("D:\\export"));

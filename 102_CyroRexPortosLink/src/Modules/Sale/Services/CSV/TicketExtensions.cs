@@ -136,7 +136,7 @@ namespace CyroRex.Portos.Link.Modules.Sale.Services.CSV
 			entry.TicketCustomerAddressCountry = self.Customer?.Address?.Country;
 			entry.TicketCustomerContactEmail = self.Customer?.Email;
 			entry.TicketCustomerContactPhone = self.Customer?.Phone;
-			entry.TicketCustomerCompanyName = self.Customer?.Company?.CRN;
+			entry.TicketCustomerCompanyName = self.Customer?.Company?.Name;
 			entry.TicketCustomerCrn = self.Customer?.Company?.CRN;
 			entry.TicketCustomerTaxId = self.Customer?.Company?.TaxId;
 			entry.TicketCustomerVatId = self.Customer?.Company?.VatId;
