@@ -36,9 +36,9 @@ public sealed class LinkViewModelsTests
     }
 
     [Fact]
-    public void A_sale_csv_row_names_the_customers_company()
+    public void A_sale_csv_row_names_the_customers_company_and_the_items_unit_price()
     {
-        var item = new TicketItem(new TicketItemPlu(new TicketItemPluData { Name = "Káva" })) { UnitPrice = new UnitPrice(1.5m, "EUR"), Quantity = new CyroRex.Math.Quantity(1m) };
+        var item = new TicketItem(new TicketItemPlu(new TicketItemPluData { Name = "Káva" })) { UnitPrice = new UnitPrice(1.5m, "EUR"), Quantity = new CyroRex.Math.Quantity(2m) };
         var ticket = new Ticket("EUR", new[] { item }, null, new CyroRex.Portos.Core.DTOs.TicketCloseInfoDto { Number = 1 }.ToModel())
         {
             CloseDate = DateTime.Now,
@@ -47,7 +47,7 @@ public sealed class LinkViewModelsTests
         };
 
         var entry = Assert.Single(ticket.ToCsvEntries());
-        Assert.Equal(("Firma s.r.o.", "12345678"), (entry.TicketCustomerCompanyName, entry.TicketCustomerCrn));
+        Assert.Equal(("Firma s.r.o.", "12345678", 1.5m), (entry.TicketCustomerCompanyName, entry.TicketCustomerCrn, entry.ItemUnitPriceBruttoWithVat));
     }
 
     [Fact]

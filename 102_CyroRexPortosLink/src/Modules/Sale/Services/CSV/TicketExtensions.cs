@@ -83,7 +83,7 @@ namespace CyroRex.Portos.Link.Modules.Sale.Services.CSV
 			entry.ItemQuantity = self.Quantity.Amount;
 			// Items without a unit are exported with "x".
 			entry.ItemQuantityUnit = self.Quantity.Unit ?? "x";
-			entry.ItemUnitPriceBruttoWithVat = self.TotalPriceIncludingVat.Amount;
+			entry.ItemUnitPriceBruttoWithVat = self.UnitPriceIncludingVat.Amount;
 			// The unit and total prices after discount both include the whole-ticket discount rate
 			// on top of the item's own discount.
 			entry.ItemUnitPriceNettoWithVat = self.GetUnitPriceAfterDiscountIncludingVat(ticketDiscount).Amount;
