@@ -27,7 +27,7 @@ internal class ValidationOptions<TEntry> where TEntry : StorageEntry {
     /// Copies settings once; later changes to the settings object do not reach this instance. Null
     /// throws ArgumentNullException.
     /// </summary>
-    public ValidationOptions(ValidationSettings<TEntry> settings) {
+    public ValidationOptions(ValidationOptions<TEntry> settings) {
         if (settings == null)
             throw new ArgumentNullException(Strings.fx());
         Skip = settings.Skip;
