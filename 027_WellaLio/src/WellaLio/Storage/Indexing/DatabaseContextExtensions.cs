@@ -26,20 +26,20 @@ internal static class DatabaseContextExtensions
 		}
 
 		// language=SQL
-		var sql = $"SELECT {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentRequestUUID)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentExternalId)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentInternalId)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentOriginUUID)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumber)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumberMonth)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumberYear)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentCashRegisterCodeAndAddress)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentBlocksCount)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentDate)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentType)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameExternalId)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameUUID)}, " +
-		          $"       {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameSendingCount)} " +
+		var sql = $"SELECT b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentRequestUUID)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentExternalId)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentInternalId)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentOriginUUID)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumber)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumberMonth)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentReceiptNumberYear)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentCashRegisterCodeAndAddress)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentBlocksCount)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentDate)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentType)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameExternalId)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameUUID)}, " +
+		          $"       b.{nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameSendingCount)} " +
 		          $"FROM (SELECT * " +
 		          $"      FROM {nameof(DatabaseContext.RegistrationRequestEntries)} " +
 		          $"      WHERE {nameof(RegistrationBase.Address)} = @{nameof(RegistrationBase.Address)} AND " +
@@ -95,7 +95,7 @@ internal static class DatabaseContextExtensions
 		var isReceiptRequest = requestEntry.Type == RegistrationType.Receipt;
 		// language=SQL
 		sql +=
-			$") AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentRequestUUID)} " +
+			$")) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentRequestUUID)} " +
 			$"  LEFT OUTER JOIN (" +
 			$"      SELECT {(requestEntry.ExternalId != null ? $"{nameof(RegistrationBase.ExternalId)}" : "NULL")} AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentExternalId)}, " +
 			$"             {(isReceiptRequest ? $"{nameof(RegistrationBase.InternalId)}" : "NULL")} AS {nameof(RegistrationRequestEntryValidationResult.NumberOfRegistrationRequestsWithDifferentInternalId)}, " +
@@ -110,7 +110,7 @@ internal static class DatabaseContextExtensions
 			$"      WHERE Address = @Address AND " +
 			$"            {nameof(RegistrationBase.CashRegisterCode)} = @CashRegisterCode AND " +
 			$"            {nameof(RegistrationBase.ExternalId)} <> @{nameof(RegistrationBase.ExternalId)} " +
-			$"      ORDER BY EntryResultRowId DESC) " +
+			$"      ORDER BY EntryResultRowId DESC " +
 			$"  LIMIT 1) AS a " +
 			$"JOIN (SELECT COALESCE((SELECT COUNT(*) " +
 			$"                      FROM {nameof(DatabaseContext.RegistrationRequestEntries)} " +
@@ -190,7 +190,7 @@ internal static class DatabaseContextExtensions
 			$"                      WHERE Address = @Address AND " +
 			$"                            {nameof(RegistrationBase.CashRegisterCode)} = @CashRegisterCode AND " +
 			$"                            {nameof(RegistrationBase.UUID)} = @UUID AND " +
-			$"                            {nameof(RegistrationBase.SendingCount)} = @SendingCount), 0) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameSendingCount)})" +
+			$"                            {nameof(RegistrationBase.SendingCount)} = @SendingCount), 0) AS {nameof(RegistrationRequestEntryValidationResult.NumberOfOtherRegistrationRequestsWithTheSameSendingCount)}" +
 			$") AS b";
 
 		// These parameters are added after the whole SQL string is built. Their names must still
