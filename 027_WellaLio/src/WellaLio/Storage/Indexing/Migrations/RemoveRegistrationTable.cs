@@ -134,6 +134,14 @@ namespace WellaLio.Storage.Indexing.Migrations
                 table: "sqlitestudio_temp_table",
                 column: "UUID",
                 unique: true);
+            // The other unique indexes that the target model declares on connected_devices.
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_request_id_uindex ON sqlitestudio_temp_table (DeviceSeed);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_paragon_sequence_uindex ON sqlitestudio_temp_table (DeviceParagonCertificateId, SequentialNumber);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_edes_sequence_uindex ON sqlitestudio_temp_table (Organization, DeviceEdesCertificateId, SequentialNumber);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_eet_sequence_uindex ON sqlitestudio_temp_table (Organization, DeviceEetCertificateId, SequentialNumber);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_organization_kind_seed_uindex ON sqlitestudio_temp_table (Organization, Unknown, DeviceSeed);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_organization_paragon_status_seed_uindex ON sqlitestudio_temp_table (Organization, DeviceParagonCertificateId, DeviceReceiptStatus, DeviceSeed);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX connected_devices_receipt_uindex ON sqlitestudio_temp_table (Organization, FiscalDeviceCashier, DeviceReceiptBody, DeviceReceiptLength, SequentialNumber);");
 
             migrationBuilder.Sql("PRAGMA foreign_keys = 1;");
             migrationBuilder.Sql("PRAGMA foreign_keys = 0;");
@@ -198,6 +206,9 @@ namespace WellaLio.Storage.Indexing.Migrations
                 table: "sqlitestudio_temp_table_2",
                 column: "RequestUUID",
                 unique: true);
+            // The other unique indexes that the target model declares on cash_registers.
+            migrationBuilder.Sql("CREATE UNIQUE INDEX cash_registers_UUID_uindex ON sqlitestudio_temp_table_2 (DeviceSeed);");
+            migrationBuilder.Sql("CREATE UNIQUE INDEX cash_registers_organization_kind_seed_uindex ON sqlitestudio_temp_table_2 (Organization, Unknown, DeviceSeed);");
 
             migrationBuilder.Sql("PRAGMA foreign_keys = 1;");
 
